@@ -1,0 +1,12 @@
+/// <summary>
+/// WEAPON is 0, so a default value reads as WEAPON.
+/// </summary>
+public enum AssetType
+{
+	WEAPON,
+	MAP,
+	SOLDIER,
+	PERK,
+	COSMETIC,
+	SYSTEM
+}

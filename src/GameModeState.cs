@@ -1,0 +1,9 @@
+/// <summary>
+/// Ready is 0, so a default value reads as Ready.
+/// </summary>
+public enum GameModeState
+{
+	Ready,
+	WaitingGameModeInfo,
+	WaitingClientList
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// None is 0, so a default value reads as None.
+/// </summary>
+public enum HeadshotType
+{
+	None,
+	Headshot,
+	MarksmanHeadshot
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Lets one call switch a network component on.
+/// </summary>
+public interface INetworkComponent
+{
+	void Enable();
+}

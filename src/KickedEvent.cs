@@ -1,0 +1,23 @@
+using Electrotank.Electroserver5.Api;
+
+public partial class KickedEvent : INetworkEvent
+{
+	public  string             reason;
+
+	#region constructors
+
+	/// <summary>
+	/// Built from the room-eviction event, keeping only its reason text.
+	/// </summary>
+	public KickedEvent( UserEvictedFromRoomEvent p_evictedFromRoomEvent)
+	{
+		reason = p_evictedFromRoomEvent.Reason;
+	}
+	#endregion
+
+
+    public bool IsValid()
+    {
+        return true;
+    }
+}

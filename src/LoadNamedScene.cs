@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class LoadNamedScene : MonoBehaviour {
+
+	public string sceneName;
+	
+	void Start () {
+		Application.LoadLevelAsync(sceneName);
+	}
+}

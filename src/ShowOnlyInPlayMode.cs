@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ShowOnlyInPlayMode : MonoBehaviour
+{
+    private void  Start()
+    {
+        // Start runs only in play mode here, so the renderer is switched on only then.
+        renderer.enabled = true;
+    }
+
+}

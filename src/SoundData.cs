@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class SoundData
+{
+	public GameSystem.TagType 	TagName;
+	public SoundEffect[]		SoundList;
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class TeamScoreBoardComponent:ScoreBoardComponent
+{
+	/// <summary>
+	/// Adds no behaviour beyond ScoreBoardComponent.
+	/// </summary>
+	public TeamScoreBoardComponent()
+	{
+	}
+}

@@ -1,0 +1,27 @@
+using com.branevia.ballistic.core.audio;
+using UnityEngine;
+
+public class VolumeController : MonoBehaviour
+{
+	public AudioSourceType type;
+
+	private float _originalVolume;
+
+	private void Awake()
+	{
+		if(audio == null)
+		{
+			Destroy(gameObject);
+			return;
+		}
+
+		_originalVolume = audio.volume;
+	}
+
+	private void Update()
+	{
+		audio.volume = _originalVolume * ((type == AudioSourceType.FX)
+											? OptionVolume.currentVolume.fxVolume
+											: OptionVolume.currentVolume.musicVolume);
+	}
+}

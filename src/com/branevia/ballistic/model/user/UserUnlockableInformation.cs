@@ -1,0 +1,9 @@
+namespace com.branevia.ballistic.model.user
+{
+	public class UserUnlockableInformation
+	{
+		public UserUnlockableInformation ()
+		{
+		}
+	}
+}
