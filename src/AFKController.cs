@@ -1,5 +1,4 @@
 using System.Collections;
-using BallisticModelContainer;
 using com.branevia.ballistic.model.settings;
 using com.branevia.platform;
 using UnityEngine;

@@ -1,9 +1,7 @@
 using System.Collections;
-using NGUI.Meta;
 using com.branevia.ballistic.model;
 using UnityEngine;
 using System.Collections.Generic;
-using QCCommon.Testing;
 
 // ReSharper disable PossibleNullReferenceException
 public class AddFriendModal : BallisticScreen

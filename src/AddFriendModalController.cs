@@ -1,4 +1,3 @@
-using Branevia.Ballistic.Presentation.Bridge;
 using com.branevia.platform;
 
 /// <summary>

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using com.branevia.ballistic.controllers;
-using com.branevia.ballistic.events;
 using com.branevia.ballistic.factory;
 using com.branevia.ballistic.filter;
 using com.branevia.ballistic.model;
@@ -8,10 +6,7 @@ using com.branevia.ballistic.model.item.game;
 using com.branevia.ballistic.model.item.game.hero;
 using com.branevia.ballistic.model.item.game.hero.skill;
 using com.branevia.ballistic.model.item.game.weapon;
-using com.branevia.ballistic.model.item.inventory;
 using com.branevia.ballistic.model.item.player;
-using com.branevia.ballistic.util;
-using com.branevia.engine;
 using com.branevia.platform;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using ch.hsr.geometry;
 using com.branevia.platform;
 using UnityEngine;
 

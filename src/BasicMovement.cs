@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
-using ElectroServer;
 using Ballistic.Signalling;
-using Ballistic.Signals.UI.HUD;
 
 // Controls the movement of a character
 [Serializable]

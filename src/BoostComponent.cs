@@ -4,8 +4,6 @@ using com.branevia.ballistic.model.item.game.boost;
 using Branevia.Ballistic.Presentation.View.Handler;
 using Branevia.Ballistic.Presentation.Adapter;
 using com.branevia.platform;
-using Branevia.Ballistic.Presentation.Modal;
-using Branevia.Ballistic.Presentation.Facade.GameItem;
 
 /// <summary>
 /// Lists boost rows cloned from a hidden template under a grid, keyed by item id, and forwards buy

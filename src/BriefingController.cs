@@ -1,6 +1,3 @@
-using com.branevia.ballistic.model.data;
-using com.branevia.ballistic.model.item.game.map;
-using com.branevia.ballistic.model.item.game.mode;
 using com.branevia.platform;
 using System.Collections.Generic;
 using UnityEngine;

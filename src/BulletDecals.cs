@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using GameSystem;
 
 public class BulletDecals : SingletonBehaviour<BulletDecals>
 {

@@ -1,4 +1,3 @@
-using com.branevia.ballistic.environmentawareness;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using com.branevia.engine;
 
 public partial class CapturePointEvent : INetworkEvent
 {

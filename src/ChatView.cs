@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityTranslationSystem;
 
 /// <summary>
 /// In-match chat with an all-players input and a team-only input, each with its own panel.

@@ -1,4 +1,3 @@
-using com.branevia.ballistic.logic;
 using com.branevia.ballistic.model;
 using com.branevia.ballistic.model.item.player;
 using com.branevia.ballistic.network;

@@ -7,7 +7,6 @@ using com.branevia.platform.model;
 using com.branevia.platform.model.response;
 
 using com.branevia.ballistic.model.item.player;
-using com.branevia.ballistic.model.item.core;
 using com.branevia.ballistic.model.item.game;
 using com.branevia.ballistic.model.item.game.weapon;
 using com.branevia.ballistic.model.item.game.hero;

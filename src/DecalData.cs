@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using GameSystem;
 
 /// <summary>
 /// Pairs a surface tag with the decal variants picked at random for it.

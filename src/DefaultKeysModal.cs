@@ -1,7 +1,5 @@
-using com.branevia.ballistic.model.game;
 using com.branevia.platform;
 using UnityEngine;
-using Vexe.Runtime.Extensions;
 
 public class DefaultKeysModal : BallisticScreen
 {        

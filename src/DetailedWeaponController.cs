@@ -8,7 +8,6 @@ using com.branevia.platform.model;
 using com.branevia.platform.model.response;
 
 using Branevia.Ballistic.Presentation.Tools;
-using Branevia.Asset.Utils.CacheLayer;
 using com.branevia.ballistic.model.item.game.weapon;
 using com.branevia.ballistic.model.settings;
 

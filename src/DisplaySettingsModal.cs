@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using com.branevia.ballistic.model;
 using com.branevia.platform;
 using UnityEngine;
-using Vexe.Runtime.Extensions;
 
 public class DisplaySettingsModal : BallisticScreen
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Ballistic.Asset.Utils;
-using Branevia.Asset.Utils.CacheLayer;
 using com.branevia.ballistic.model.item.game.lockbox;
 using com.branevia.platform;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using com.branevia.ballistic.model.item.game.hero.skill;
-using com.branevia.ballistic.service.game.hero.skill;
 
 //This class allows adding dynamic skills to the skill controller, versus an fsm. This allows adding various instances of a certain skill, or multiple skills at the same time, easier than PlayMaker nested FSM can.
 public class DynamicSkillComponent : DynamicSkillDefinition

@@ -2,7 +2,6 @@ using com.branevia.ballistic.model.item.game.hero;
 using com.branevia.ballistic.model.item.game.hero.skill;
 using com.branevia.ballistic.model.item.player;
 using com.branevia.ballistic.model.settings;
-using com.branevia.ballistic.model.settings.xml.xmlobjects;
 using com.branevia.platform;
 using System.Collections.Generic;
 using UnityEngine;

@@ -2,10 +2,7 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using com.branevia.ballistic.model.item.customGear;
-using com.branevia.ballistic.model.item.game.abilities;
 using com.branevia.ballistic.model.item.game.hero;
-using com.branevia.ballistic.model.item.game.ranking;
 using com.branevia.ballistic.model.item.game.weapon;
 using com.branevia.ballistic.model.item.player;
 using com.branevia.ballistic.model.settings;

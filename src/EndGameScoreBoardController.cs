@@ -5,7 +5,6 @@ using UnityEngine;
 using com.branevia.ballistic.model.settings;
 using com.branevia.platform;
 using com.branevia.ballistic.model.item.game.weapon;
-using huq.clouds;
 
 /// <summary>
 /// Drives two scoreboard views, its own and an optional "endgame_scoreboards" view, and pushes the

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using com.branevia.platform;
-using com.branevia.ballistic.view;
 
 /// <summary>
 /// Final score screen: team scores with win, loss or tie, or an FFA ranking with the player's

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using com.branevia.platform;
 using UnityEngine;
-using Vexe.Runtime.Extensions;
 
 
 /// <summary>

@@ -1,17 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using com.branevia.ballistic.item.config.group.Enum;
 using com.branevia.ballistic.model.item.game;
-using com.branevia.ballistic.model.progression;
-using com.branevia.ballistic.presentation.view.mvc;
-using com.branevia.ballistic.presentation.mvc.controller;
-using com.branevia.ballistic.presentation.managers;
-using com.branevia.ballistic.presentation.tools.userdata;
-using com.branevia.ballistic.presentation.tools.helpers;
-using com.branevia.engine.api.item.config.group;
-using com.branevia.engine.api.item.config.set;
-using com.branevia.engine.api.tools;
 using com.branevia.ballistic.model.item.game.bundle;
 using Branevia.Ballistic.Presentation.Tools;
 using Branevia.Ballistic.Presentation.View;

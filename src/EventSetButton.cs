@@ -1,4 +1,3 @@
-using Branevia.Ballistic.Presentation.Modal;
 using Branevia.Ballistic.Presentation.View;
 using com.branevia.ballistic.model.item.game.bundle;
 using UnityEngine;

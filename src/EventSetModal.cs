@@ -1,20 +1,10 @@
 using System;
 using System.Collections.Generic;
-using com.branevia.ballistic.item.config.group.Enum;
 using com.branevia.ballistic.model.item.game;
 using com.branevia.ballistic.model.item.game.bundle;
-using com.branevia.engine.api.item.group;
-using com.branevia.engine.api.item.list;
 using Branevia.Ballistic.Presentation.Controller;
 using Branevia.Ballistic.Presentation.Tools;
 using Branevia.Ballistic.Presentation.View;
-using com.branevia.ballistic.presentation.controller;
-using com.branevia.ballistic.presentation.managers;
-using com.branevia.ballistic.presentation.mvc.controller;
-using com.branevia.ballistic.presentation.tools.helpers;
-using com.branevia.ballistic.presentation.tools.userdata;
-using com.branevia.ballistic.presentation.view.mvc;
-using com.branevia.ballistic.patchnotesmanager;
 
 using UnityEngine;
 

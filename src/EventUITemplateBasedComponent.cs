@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using com.branevia.ballistic.model.item.config.events;
 using Branevia.Ballistic.Presentation.Tools;
-using com.branevia.ballistic.model.item.game.step;
 
 /// <summary>
 /// Concrete non-generic subclass so Unity can serialize the list in the inspector.

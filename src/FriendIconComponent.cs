@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using com.branevia.platform.socialNetwork;
-using Branevia.Ballistic.Presentation.Screen;
 using UnityEngine;
 
 /// <summary>

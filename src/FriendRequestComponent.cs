@@ -1,6 +1,4 @@
 using UnityEngine;
-using Branevia.Ballistic.Presentation.Screen;
-using Branevia.Ballistic.Presentation.Model;
 
 /// <summary>
 /// One row of a friend invitation; Accept and Decline report the answer for the stored gukey to the

@@ -1,5 +1,4 @@
 using Electrotank.Electroserver5.Api;
-using Branevia.Game.NetworkEvent;
 
 /// <summary>
 /// This NetworkEvent requires one of the GameClients sending it. 

@@ -1,6 +1,5 @@
 using com.branevia.ballistic;
 using Electrotank.Electroserver5.Api;
-using Electrotank.Electroserver5.Extensions.Api;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System.Collections;
-using Branevia.Integration.Rumble.Platform.Events;
 using UnityEngine;
 
 public class GameLoadingController : BallisticScreenController

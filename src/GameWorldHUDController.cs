@@ -4,7 +4,6 @@ using System.Collections;
 using UnityEngine;
 
 using com.branevia.ballistic.model;
-using SPECIALIST = com.branevia.ballistic.model.item.game.specialist.Specialist;
 using com.branevia.ballistic.model.item.game.weapon;
 using Ballistic.Signalling;
 using Ballistic.Signals.Weapons;

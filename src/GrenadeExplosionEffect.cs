@@ -1,10 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Ballistic.Supervision;
 using Ballistic.Signalling;
 using Ballistic.Signals.Weapons;
-using ElectroServer;
 using com.branevia.ballistic.model.item.game.weapon;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using com.branevia.ballistic.gui.screenObjects.player;
 
 
 /// <summary>

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using com.branevia.platform;
 using Branevia.Integration.Rumble;
 using UnityEngine;
-using DorsazaSocialNetwork;
 
 /// <summary>
 /// Drives the match HUD chat and the end-game chat, adding flood throttling, connection state and

@@ -1,4 +1,3 @@
-using com.branevia.ballistic.presentation.mvc.controller;
 
 using UnityEngine;
 

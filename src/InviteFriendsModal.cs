@@ -1,17 +1,7 @@
 using System;
 using System.Collections.Generic;
-using com.branevia.ballistic.presentation.mvc.controller;
 using com.branevia.ballistic.model.item.game.hero;
-using com.branevia.ballistic.model.progression;
-using com.branevia.ballistic.item.config.group.Enum;
-using com.branevia.engine.api.item.list;
 using Branevia.Ballistic.Presentation.Controller;
-using Branevia.Ballistic.Presentation.Data;
-using Branevia.Ballistic.Progression.Extension;
-using Branevia.Ballistic.Progression.Model;
-using Branevia.Unity.Progression.Model;
-using com.branevia.ballistic.presentation.skin.NGUI;
-using com.branevia.ballistic.presentation.tools.userdata;
 
 using UnityEngine;
 

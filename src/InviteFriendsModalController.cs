@@ -10,7 +10,6 @@ using System.Linq;
 using System.Collections;
 using com.branevia.ballistic.model.item.game.hero;
 using com.branevia.ballistic.model.item.player;
-using com.branevia.ballistic.model.item.game.map;
 
 /// <summary>
 /// Controller for the party lobby modal: lists online friends for the chosen bracket, sends

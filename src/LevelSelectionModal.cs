@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using com.branevia.ballistic.presentation.mvc.controller;
 
-using Branevia.Unity.Advertising;
 
 using UnityEngine;
 

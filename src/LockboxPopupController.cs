@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using com.branevia.ballistic.events;
 using com.branevia.ballistic.model.item.game;
 using com.branevia.ballistic.model.item.game.lockbox;
 using com.branevia.ballistic.model.item.player;

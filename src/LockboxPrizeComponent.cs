@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using com.branevia.platform.content;
 using Branevia.Ballistic.Presentation.Tools;
 using Branevia.Ballistic.Presentation.View;
 using com.branevia.platform;

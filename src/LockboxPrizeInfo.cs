@@ -1,17 +1,13 @@
 using System;
 using System.Linq;
-using com.branevia.platform.content;
-using com.branevia.platform.avatar;
 using com.branevia.ballistic.model.item.game.lockbox;
 using com.branevia.platform;
 using com.branevia.ballistic.model.item.game;
 using com.branevia.ballistic.model.item.game.weapon;
-using Branevia.Ballistic.Utils.Classes;
 using Branevia.Ballistic.Utils.Localization;
 using com.branevia.ballistic.model.item.game.consumable;
 using com.branevia.ballistic.model.settings.pricemodel;
 using UnityEngine;
-using com.branevia.ballistic.model.music;
 
 
 /// <summary>

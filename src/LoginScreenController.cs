@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using com.branevia.network;
 
     /// <summary>
     /// Shows login progress on the loading screen and hides itself once the connection succeeds or

@@ -4,12 +4,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Branevia.Ballistic.Party;
-using Branevia.Ballistic.Webservice;
-using Branevia.Ballistic.Utility;
-using Branevia.Ballistic.Debug;
 using Branevia.Integration.Rumble;
 using com.branevia.platform;
-using com.branevia.platform.store;
 using com.branevia.ballistic.model.settings;
 using com.branevia.ballistic.model.settings.eventInfo;
 using com.branevia.ballistic.model.settings.eventInfo.tournament;

@@ -1,10 +1,4 @@
-using com.branevia.ballistic.presentation.mvc.controller;
-using com.branevia.engine.api.item.game;
-using com.branevia.engine.api.item;
-using com.branevia.ballistic.presentation.view.mvc;
-using Branevia.Ballistic.ServerEvent;
 
-using com.branevia.ballistic.presentation.managers;
 using UnityEngine;
 
 /// <summary>

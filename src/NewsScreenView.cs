@@ -1,5 +1,4 @@
 using UnityEngine;
-using branevia.engine;
 using System.Collections.Generic;
 
 public class NewsScreenView : BallisticScreen

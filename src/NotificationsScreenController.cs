@@ -1,5 +1,4 @@
 using com.branevia.platform;
-using branevia.engine;
 
 using UnityEngine;
 

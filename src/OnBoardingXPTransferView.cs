@@ -1,9 +1,5 @@
 using System;
 using UnityEngine;
-using com.branevia.ballistic.model.item.queue;
-using com.branevia.ballistic.model.item.queue.hero;
-using com.branevia.ballistic.model.item.experience;
-using com.branevia.ballistic.model.factory;
 using com.branevia.ballistic.model.item.game.hero;
 
 public class OnBoardingXPTransferView : BallisticScreen

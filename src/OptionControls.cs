@@ -1,4 +1,3 @@
-using com.branevia.ballistic.core.audio;
 using System;
 using System.Collections.Generic;
 using System.Linq;

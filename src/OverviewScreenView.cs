@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using com.branevia.ballistic.model.item.game.hero;
 using com.branevia.ballistic.model.item.player;
-using com.branevia.TextAndCulture;
 using com.branevia.ballistic.model.settings;
 using com.branevia.ballistic.model.item.game.weapon;
 using com.branevia.platform;

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using Nito;
+using Nito.Collections;
 
 /// <summary>
 /// Lazily created holder for per-prefab pools of particle systems.

@@ -1,7 +1,6 @@
 using System;
 using Branevia.Ballistic.Party;
 using UnityEngine;
-using DorsazaSocialNetwork;
 
 /// <summary>
 /// Party chat inside the invite-friends popup, relayed through PartyServices.

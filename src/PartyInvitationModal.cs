@@ -1,6 +1,4 @@
 using Branevia.Ballistic.Presentation.View;
-using Branevia.Ballistic.ServerEvent;
-using com.branevia.ballistic.presentation.mvc.controller;
 
 using UnityEngine;
 

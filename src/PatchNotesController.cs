@@ -3,7 +3,6 @@ using System;
 using System.IO;
 using UnityEngine;
 using com.branevia.ballistic;
-using com.branevia.ballistic.logic;
 using com.branevia.ballistic.model;
 using com.branevia.ballistic.model.item;
 using com.branevia.ballistic.model.item.game;

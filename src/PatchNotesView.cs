@@ -1,8 +1,4 @@
 using System;
-using com.branevia.ballistic.patchnotesmanager;
-using com.branevia.ballistic.presentation.mvc.controller;
-using com.branevia.ballistic.presentation.mvc.events;
-using com.branevia.ballistic.presentation.view.mvc;
 using Branevia.Ballistic.Presentation.Controller;
 
 using UnityEngine;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.branevia.ballistic.model.ls;
 using com.branevia.ballistic.model.settings;
 
 public class PlayerInformationScreenView : BallisticScreen 

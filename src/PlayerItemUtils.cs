@@ -5,7 +5,6 @@ using com.branevia.ballistic.model.item.game.weapon;
 using com.branevia.ballistic.model.item.player;
 using com.branevia.platform;
 using com.branevia.ballistic.model.item.game.boost;
-using com.branevia.ballistic.model.settings.levelbracket;
 using System.Collections.Generic;
 using com.branevia.ballistic.model.settings;
 

@@ -9,18 +9,12 @@ using Branevia.Ballistic.Utils.Localization;
 using com.branevia.ballistic.model.settings.pricemodel;
 using com.branevia.ballistic.model.item.game;
 using com.branevia.ballistic.model.item.game.boost;
-using com.branevia.ballistic.model.item.game.character;
 using com.branevia.ballistic.model.item.game.hero;
 using com.branevia.ballistic.model.item.game.hero.skill;
 using com.branevia.ballistic.model.item.game.weapon;
 using com.branevia.ballistic.model.item.game.consumable;
 using com.branevia.ballistic.model.item.game.bundle;
-using com.branevia.ballistic.model.item.game.dynamictimer;
 using com.branevia.ballistic.model.item.player;
-using com.branevia.ballistic.view.screen.item;
-using com.branevia.ballistic.view.screen.item.hero;
-using com.branevia.ballistic.view.screen.purchase;
-using com.branevia.ballistic.view.screen.purchase.hero;
 using com.branevia.platform;
 
 public class PurchaseModalController : BallisticScreenController

@@ -1,27 +1,10 @@
 using UnityEngine;
-using Rumble.Platform.Gui.Modules;
-using Rumble.Platform.Gui.Portal.Actions;
-using Rumble.Platform.ClientApplication;
 using com.branevia.ballistic.notification.model;
-using com.branevia.platform.gui;
 using com.branevia.platform;
-using com.branevia.platform.link;
-using com.branevia.platform.http;
-using com.branevia.platform.i18n;
 using com.branevia.platform.rapi;
-using Wox.Core.Entity;
-using Newtonsoft.Json;
 using System.IO.Compression;
 using Branevia.Ballistic.Presentation.Marketing;
 using Branevia.Ballistic.Party;
-using Rumble.Commerce.Client.DataCatalog;
-using Rumble.Commerce.Client.Wallet;
-using Rumble.Platform.ClientSecurity;
-using Rumble.Platform.Common.Enum;
-using Rumble.Platform.Common.Utilities;
-using Rumble.Platform.CommonClient;
-using branevia.keycloak;
-using com.branevia.ballistic.i18n;
 
 /// <summary>
 /// Singleton that owns the game-wide controllers; Awake destroys any second copy, so only the first

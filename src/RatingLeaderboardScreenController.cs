@@ -2,7 +2,6 @@ using System;
 
 using com.branevia.platform;
 using com.branevia.platform.model.response;
-using com.branevia.ballistic.webservices;
 
 /// <summary>
 /// Paged rating leaderboard, opened on the player's own neighbourhood.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using com.branevia.ballistic;
-using com.branevia.ballistic.control.unity;
 using com.branevia.ballistic.network.request;
 using com.branevia.ballistic.network.response;
 using UnityEngine;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Jabber.protocol.client;
 
 /// <summary>
 /// Keeps the two team rosters in step with game controller events and sends both lists to listeners

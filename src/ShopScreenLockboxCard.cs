@@ -7,9 +7,7 @@ using Branevia.Ballistic.Presentation.View;
 
 using Branevia.Ballistic.Presentation.Adapter;
 using com.branevia.ballistic.model.item.game.lockbox;
-using com.branevia.ballistic.model.item.game.item;
 using com.branevia.ballistic.model.item.game.weapon;
-using SessionStates = QuantumCore.SessionStates;
 
 /// <summary>
 /// This card displays either a single lockbox or a lockbox pack, and switches layouts by adapter

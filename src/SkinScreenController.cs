@@ -6,7 +6,6 @@ using com.branevia.ballistic.model.utils;
 using com.branevia.ballistic.factory;
 using com.branevia.ballistic.filter;
 using com.branevia.platform;
-using E5UE;
 using Branevia.Ballistic.Business.Notification;
 using UnityEngine;
 using System.Collections.Generic;

@@ -8,7 +8,6 @@ using Branevia.Ballistic.Business.Item;
 using com.branevia.platform;
 using Ballistic.Appendages;
 using Ballistic.Asset.Utils;
-using Branevia.Asset.Utils.CacheLayer;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;

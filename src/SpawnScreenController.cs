@@ -10,7 +10,6 @@ using com.branevia.ballistic.network.request;
 using com.branevia.platform;
 using com.branevia.ballistic.model.settings;
 using com.branevia.ballistic.model.settings.eventInfo.tournament;
-using com.branevia.ballistic.model.item.player.weapon;
 
 /// <summary>
 /// Drives two spawn views (full and simplified) plus the briefing panel, keeping hero and loadout

@@ -1,5 +1,4 @@
 using com.branevia.ballistic.model.item.game;
-using com.branevia.ballistic.model.item.game.pack;
 using com.branevia.platform;
 
 public class SpecialGearModal : BallisticScreen

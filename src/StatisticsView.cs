@@ -2,7 +2,6 @@ using Branevia.Ballistic.Presentation.Controller;
 using UnityEngine;
 using com.branevia.ballistic.model.item.game;
 using com.branevia.ballistic.model.item.game.hero;
-using com.branevia.ballistic.model.item.player.statistics.checkpoint;             
 
 /// <summary>
 /// Statistics screen showing overall totals and the currently selected hero's stats. The controller

@@ -1,5 +1,3 @@
-using com.branevia.ballistic.presentation.mvc.controller;
-using com.branevia.ballistic.presentation.tools.helpers;
 using Branevia.Unity.Web;
 using Branevia.Unity.Web.Browser;
 

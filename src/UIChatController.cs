@@ -1,16 +1,11 @@
-using branevia.ballistic.utils;
 using Branevia.Integration.Rumble;
 using com.branevia.ballistic.notification.model;
 using com.branevia.platform;
 using com.branevia.platform.rapi;
-using com.branevia.platform.rapi.protobuf.platform.client.entity;
-using Rumble.Communication.ClientSerializers.Xmpp;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
-using TMPro;
-using Branevia.Ballistic.Events;
 
 [Obsolete("Kunai based code will be removed <<Muahahahaha>>. Please consider using one of the NGUI based solutions.")]
 public class UIChatController : MonoBehaviour {

@@ -3,36 +3,13 @@ using Branevia;
 using System.Collections.Generic;
 using System.Collections;
 using System;
-using Rumble.Platform.Gui.Modules;
-using Rumble.Platform.ClientApplication;
-using Com.Branevia.Ballistic.GUI;
-using com.branevia.ballistic.i18n;
 using com.branevia.ballistic.notification.model;
-using com.branevia.platform.gui;
 using com.branevia.platform;
-using com.branevia.platform.link;
-using com.branevia.platform.i18n;
-using com.branevia.platform.http;
 using com.branevia.platform.rapi;
-using com.branevia.platform.rapi.protobuf.platform.client.entity;
-using Newtonsoft.Json;
 using Branevia.Ballistic.Party;
 using Branevia.Ballistic;
-using Branevia.Ballistic.Events;
-using Branevia.Gukey.Gui.Modules;
-using UnityEngine.Networking.Match;
-using Branevia.Commons.Gui;
 using Branevia.Integration.Rumble;
-using branevia.keycloak;
-using Branevia.Integration.Services.Offer.Response.Item;
 using Branevia.Ballistic.Presentation.Marketing;
-using BraneviaCommons.Helper;
-using Rumble.Commerce.Client.DataCatalog;
-using Rumble.Commerce.Client.Wallet;
-using Branevia.Integration.Services;
-using Branevia.Integration.Services.Offer.Request;
-using Branevia.Integration.Rumble.Entities;
-using Branevia.Ballistic.Presentation.Marketing.Events;
 
 /// <summary>
 /// Drives the main menu scene: boots the connection, then shows the home screen or the ban and

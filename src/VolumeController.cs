@@ -1,4 +1,3 @@
-using com.branevia.ballistic.core.audio;
 using UnityEngine;
 
 public class VolumeController : MonoBehaviour

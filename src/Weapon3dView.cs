@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-using Branevia.Ballistic.Presentation.Abstract;
 using Branevia.Ballistic.Presentation.Tools;
 using com.branevia.ballistic.model.item.game;
 using com.branevia.ballistic.model.item.game.weapon;

@@ -4,9 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Branevia.Asset.Utils;
 using Ballistic.Asset.Utils;
-using Ballistic.Network;
-using Ballistic.UI.Model;
-using Ballistic.Model.Battleroom;
 
 /// <summary>
 /// Debug viewer that loads a weapon's first- and third-person models side by side, with an optional

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using Ballistic.Appendages;
-using com.branevia.ballistic.control.proxy.model.persist;
 
 
 /// <summary>

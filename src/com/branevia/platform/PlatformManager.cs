@@ -6,7 +6,6 @@ using LitJson;
 
 using Electrotank.Electroserver5.Api;
 
-using com.branevia.ballistic.utils;
 using com.branevia.ballistic.model.item.player;
 using com.branevia.ballistic.model.item.game;
 using com.branevia.ballistic.model.item.game.hero;
@@ -15,8 +14,6 @@ using com.branevia.ballistic.model.item.game.hero.skill;
 using com.branevia.ballistic.model.item.game.weapon;
 using com.branevia.ballistic.model.item.config;
 
-using com.branevia.ballistic.model.item.game.settings;
-using com.branevia.ballistic.model.item.game.specialization;
 
 using Branevia.Integration.Rumble;
 
@@ -26,7 +23,6 @@ using com.branevia.platform.model.request;
 using com.branevia.platform.rapi;
 using com.branevia.platform.business.mapping;
 
-using com.branevia.ballistic.model.settings.tick;
 using com.branevia.ballistic.model.settings.pricemodel;
 
 namespace com.branevia.platform

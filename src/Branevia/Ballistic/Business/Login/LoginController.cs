@@ -1,6 +1,4 @@
 using System;
-using Branevia.Ballistic.Data;
-using com.branevia.ballistic.model.room;
 using com.branevia.ballistic.model.settings;
 using Electrotank.Electroserver5.Api;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using Branevia.Ballistic.Business.Login.Step;
 
 namespace Branevia.Ballistic.Business.Login
 {

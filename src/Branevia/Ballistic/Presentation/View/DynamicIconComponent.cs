@@ -1,7 +1,5 @@
 using UnityEngine;
-using Branevia.Ballistic.Presentation.Screen;
 using com.branevia.ballistic.model.item.game;
-using com.branevia.ballistic.model.item.config.vanity;
 
 namespace Branevia.Ballistic.Presentation.View
 {

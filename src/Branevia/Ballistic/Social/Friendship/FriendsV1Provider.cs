@@ -5,8 +5,6 @@ using LitJson;
 using UnityEngine;
 using com.branevia;
 using com.branevia.platform;
-using com.branevia.platform.auth;
-using com.branevia.platform.config;
 using com.branevia.platform.rapi;
 using Branevia.Ballistic.Social.Friendship.Mapping;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Electrotank.Electroserver5.Api;
-using Electrotank.Electroserver5.Extensions.Data;
 
 namespace com.branevia.ballistic.specialization
 {

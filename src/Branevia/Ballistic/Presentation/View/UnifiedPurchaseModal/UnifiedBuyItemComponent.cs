@@ -1,5 +1,4 @@
 using com.branevia.ballistic.model.item.game;
-using Sett = com.branevia.ballistic.model.settings.Settings;
 using com.branevia.ballistic.model.settings.pricemodel;
 using System;
 using UnityEngine;

@@ -4,8 +4,6 @@ using UnityEngine;
 using LitJson;
 using com.branevia;
 using com.branevia.platform;
-using com.branevia.platform.auth;
-using com.branevia.platform.config;
 using com.branevia.platform.rapi;
 using Branevia.Ballistic.Social.Friendship.V2.Mapping;
 using Branevia.Ballistic.Social.Friendship.V2.Response;

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using com.branevia.ballistic.filter;
-using com.branevia.ballistic.helper;
-using com.branevia.ballistic.model.action;
-using com.branevia.ballistic.model.effect;
 using com.branevia.ballistic.model.item.game.boost;
 using com.branevia.ballistic.model.item.player;
 using com.branevia.platform;

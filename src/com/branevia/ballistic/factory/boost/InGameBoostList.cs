@@ -1,6 +1,5 @@
 using com.branevia.ballistic.model.item.game.boost;
 using com.branevia.ballistic.factory.boost;
-using com.branevia.ballistic.core;
 
 namespace com.branevia.ballistic.factory.boost
 {

@@ -3,7 +3,6 @@ using Electrotank.Electroserver5.Api;
 using com.branevia.ballistic.model.item.player;
 using com.branevia.ballistic.model.item.game;
 using com.branevia.ballistic.model.item.player.config;
-using com.branevia.platform.memento;
 using com.branevia.ballistic.model.item.game.hero.skill;
 using com.branevia.platform.utils;
 

@@ -1,4 +1,3 @@
-using Branevia.Ballistic.Extension;
 
 namespace com.branevia.ballistic.model.item.game.lockbox
 {

@@ -1,4 +1,3 @@
-using com.branevia.ballistic.model.user.gameplay;
 
 namespace com.branevia.ballistic.model.item.game.weapon
 {
