@@ -4,10 +4,6 @@ using com.branevia.ballistic.gameplay.spawn;
 using com.branevia.ballistic.model.item.player;
 using UnityEngine;
 
-public delegate void OnGameModeEnd(GameModeEndEvent endEvent);
-public delegate void OnGameModeUpdate(GameModeUpdateEvent updateEvent);
-public delegate void OnGameModeEmptyGame();
-
 public partial class BaseGameMode : MonoBehaviour
 {
     private const float SuicideDelay = 5.0f;

@@ -1,14 +1,5 @@
 using UnityEngine;
 
-[System.Serializable]
-public class AnimationInfo
-{
-    public AnimationClip clip;
-    public float speed = 1;
-    public int layer = 0;
-    public float blendTime = 0.3f;
-}
-
 /// <summary>
 /// Test rig that picks one of eight run clips from raw input, relative to this transform's facing.
 /// </summary>

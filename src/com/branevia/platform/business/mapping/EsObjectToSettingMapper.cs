@@ -236,55 +236,55 @@ namespace com.branevia.platform.business.mapping
 			// object.
 			switch (settings.getByte(MappingConstants.SETTING_TYPE))
 			{
-				case (byte)SettingType.MATCHMAKING:
+				case (byte)SettingType.Matchmaking:
 					return buildMatchmakingSettings(settings);
 
-				case (byte)SettingType.GENERAL:
+				case (byte)SettingType.General:
 					return buildGeneralSettings(settings);
 
-				case (byte)SettingType.HERO_XP_CURVE:
+				case (byte)SettingType.HeroXPCurve:
 					return buildHeroXPCurveSettings(settings);
 
-				case (byte)SettingType.SKILL_COST:
+				case (byte)SettingType.SkillCost:
 					return buildSkillCostSettings(settings);
 
-				case (byte)SettingType.LEAGUE:
+				case (byte)SettingType.League:
 					return buildLeagueSettings(settings);
 
-				case (byte)SettingType.BONUS_SETTINGS:
+				case (byte)SettingType.Bonus:
 					return buildBonusSettings(settings);
 
-				case (byte)SettingType.LEVEL_BRACKETS:
+				case (byte)SettingType.LevelBracket:
 					return buildLevelBracketSettings(settings);
 
-				case (byte)SettingType.EMPTY_GAME:
+				case (byte)SettingType.EmptyGame:
 					return buildEmptyGameSettings(settings);
 
-				case (byte)SettingType.EVENT:
+				case (byte)SettingType.EventInfo:
 					return buildEventSettings(settings);
 
-				case (byte)SettingType.SERVER_GAME_MAP_CONFIGURATION:
+				case (byte)SettingType.ServerMapInfo:
 					return buildServerMapSettings(settings);
 
-				case (byte)SettingType.WEAPON_INFO_SERVER_SIDE_BOOSTS:
+				case (byte)SettingType.WeaponInfo:
 					return buildWeaponInfoSettings(settings);
 
-				case (byte)SettingType.PRICE_MODEL:
+				case (byte)SettingType.PriceModelV2:
 					return buildPriceModelV2Settings(settings);
 
-				case (byte)SettingType.LEVEL_GATE:
+				case (byte)SettingType.LevelGate:
 					return buildLevelGateSettings(settings);
 
-				case (byte)SettingType.MARKETING_TAG:
+				case (byte)SettingType.MarketingTag:
 					return buildMarketingTagSettings(settings);
 
-				case (byte)SettingType.BANNERS:
+				case (byte)SettingType.BannerSetting:
 					return buildBannerSettings(settings);
 
-				case (byte) SettingType.PWF:
+				case (byte) SettingType.PlayWithFriends:
 					return buildPlayWithFriendsSettings(settings);
 
-				case (byte) SettingType.CHEAT_DETECTION:
+				case (byte) SettingType.CheatDetection:
 					return buildCheatDetectionSettings(settings);
 
 				default:
@@ -394,7 +394,7 @@ namespace com.branevia.platform.business.mapping
 			// A ping limit of -1 is the value used when the server sends none.
 			int pingLimit = data.getInteger(MappingConstants.GENERAL_PING_LIMIT, -1);
 			
-			return new GeneralSettings(profanityFilterEnabled, speedHackDetectionEnabled, chatEnabled, paywallEnabled, afkInfo, pingLimit);
+			return new GeneralSettings(chatEnabled, paywallEnabled, speedHackDetectionEnabled, profanityFilterEnabled, afkInfo, pingLimit);
 		}
 		
 		private static HeroXPCurveSettings buildHeroXPCurveSettings(EsObject data)

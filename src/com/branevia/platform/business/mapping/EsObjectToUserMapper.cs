@@ -7,6 +7,10 @@ using Electrotank.Electroserver5.Api;
 
 namespace com.branevia.platform.business.mapping
 {
+	// The global SuspendInfo/BanInfo would win name lookup here; this mapper builds the model's.
+	using SuspendInfo = com.branevia.ballistic.model.user.SuspendInfo;
+	using BanInfo = com.branevia.ballistic.model.user.BanInfo;
+
 	/// <summary>
 	/// Turns a player profile EsObject sent by the game server into the game's User model. Every
 	/// field is read by a one-letter key, so the keys below must match what the server writes.
