@@ -187,13 +187,13 @@ public class ActionFeedbackHUDView : BallisticScreen {
 		action.transform.localRotation = NotificationRoot.transform.localRotation;
 		action.transform.localScale = NotificationRoot.transform.localScale;
 		
-        action.GetSame<UILabel>(NotificationRoot, NotificationLabel).text = notificationText;
+        TransformTools.GetSame<UILabel>(action, NotificationRoot, NotificationLabel).text = notificationText;
 		foreach(var tween in TeamTweens)
 		{
 			if(tween == null)
                 continue;
-		    UITweener tweener = action.GetSame<UITweener>(NotificationRoot, tween); 
-			if(p_team ==  Team.Blue)
+		    UITweener tweener = TransformTools.GetSame<UITweener>(action, NotificationRoot, tween); 
+			if(p_team ==  Team.MFA)
 			    tweener.Play(false);
 			else
 			    tweener.Play(true);
@@ -205,7 +205,7 @@ public class ActionFeedbackHUDView : BallisticScreen {
 		// The call-in starts 0.2 s in, slightly before the older notices finish sliding up.
 		yield return new WaitForSeconds(MOVE_TIME - 0.1f);
 		
-		action.GetSame(NotificationRoot, CallIn).SendMessage("OnClick");
+		TransformTools.GetSame(action, NotificationRoot, CallIn).SendMessage("OnClick");
         m_playingActions.Add(action);
     }
 

@@ -484,7 +484,7 @@ public class AimController : MonoBehaviour
 	{
 		// Semi-automatic weapons keep driving toward the recoil pose for as long as the shooting
 		// state lasts.
-		if (m_Recoiling || (weaponController.localCharacter.state.GetState(PlayerState.State.IsShooting) && weaponController.shootController.shootData.shootMode == ShootMode.SemiAutomatic))
+		if (m_Recoiling || (weaponController.localCharacter.state.GetState(PlayerState.State.IsShooting) && weaponController.shootController.shootData.shootMode == ShootMode.SEMI_AUTOMATIC))
 		{
 			weaponController.localCharacter.armsObject.transform.localRotation = Quaternion.Slerp(weaponController.localCharacter.armsObject.transform.localRotation, recoilRotation, m_RecoilInFactor + aimData.recoilSpeed * Time.deltaTime);
 			if (Quaternion.Angle(weaponController.localCharacter.armsObject.transform.localRotation, recoilRotation) <= 0.002f)

@@ -109,8 +109,8 @@ public class ArmyScreenView : BallisticScreen
 			viewItem.AvailableToPlay(p_playerHero != null && p_isAvailable, isOwned);
 
             viewItem.SetPrice(
-                GameItemUtils.GetPriceModel(p_hero).GetPermanentPurchaseOption().GetPriceForCurrency(InGameCurrency.Trophies),
-                GameItemUtils.GetPriceModel(p_hero).GetPermanentPurchaseOption().GetPriceForCurrency(InGameCurrency.Cash));
+                GameItemUtils.GetPriceModel(p_hero).GetPermanentPurchaseOption().GetPriceForCurrency(InGameCurrency.Platinum),
+                GameItemUtils.GetPriceModel(p_hero).GetPermanentPurchaseOption().GetPriceForCurrency(InGameCurrency.Credits));
 
 			// Level is shown one-based, so a stored level 0 displays as 1; -1 is passed when the
 			// player has no record for this hero.

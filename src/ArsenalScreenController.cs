@@ -197,6 +197,19 @@ public class ArsenalScreenController : BallisticScreenController
     {
         base.OnViewEnabled();
     }
+
+    /// <summary>
+    /// Reads the current hero's loadouts again, when the player owns the hero, and redraws the
+    /// open window.
+    /// </summary>
+    public void UpdateView()
+    {
+        if (this.m_currentPlayerHero != null)
+        {
+            this.GetLoadouts();
+        }
+        this.m_view.Enabling();
+    }
     
 	private void GetLoadouts()
 	{

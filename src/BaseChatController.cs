@@ -228,7 +228,7 @@ public class BaseChatController : BallisticScreenController
                 p_sender = esPublicMessage.Sender.nickname;
                 p_channel = BaseChatController.ChatChannel.all;
                 // Any team other than MFA is coloured as SMOKE.
-                p_color = (esPublicMessage.Sender.team != Team.MFA) ? GameChatOrigin.SMOKE : GameChatOrigin.MFA;
+                p_color = (esPublicMessage.Sender.team != Team.MFA) ? GameChatOrigin.Smokes : GameChatOrigin.MFA;
                 // Marks whether the sender shares the local player's team, independent of the
                 // channel.
                 p_teamMessage = (esPublicMessage.Sender.team == this.m_cachedClient.team);
@@ -249,7 +249,7 @@ public class BaseChatController : BallisticScreenController
                     }
                     p_channel = BaseChatController.ChatChannel.team;
                     p_sender = esPublicMessage2.Sender.nickname;
-                    p_color = (esPublicMessage2.Sender.team != Team.MFA) ? GameChatOrigin.SMOKE : GameChatOrigin.MFA;
+                    p_color = (esPublicMessage2.Sender.team != Team.MFA) ? GameChatOrigin.Smokes : GameChatOrigin.MFA;
                     p_teamMessage = (esPublicMessage2.Sender.team == this.m_cachedClient.team);
                     break;
                 }

@@ -436,8 +436,8 @@ public partial class BaseGameMode : MonoBehaviour
             return;
         }
 
-        // Only lobby joins and room leaves change the rosters. Other update types are ignored.
-        if (p_evt.updateType == UserUpdateType.UserJoinedLobby)
+        // Only room joins and room leaves change the rosters. Other update types are ignored.
+        if (p_evt.updateType == UserUpdateType.UserJoinedRoom)
         {
             if (p_evt.gameClient.team == Team.MFA)
             {

@@ -92,4 +92,24 @@ public partial class CapturePointEvent : INetworkEvent
         return string.Format("[CapturePointEvent: Owner={0}, PointName={1}, Capturers={2}]", Owner, PointName, Capturers);
     }
     #endregion
+
+    #region INetworkEvent
+
+    /// <summary>
+    /// Valid when the server named the point; a missing "n" leaves the name empty.
+    /// </summary>
+    public bool IsValid()
+    {
+        return !string.IsNullOrEmpty(m_pointName);
+    }
+
+    /// <summary>
+    /// This event is only received. Turning it back into a message throws.
+    /// </summary>
+    public Electrotank.Electroserver5.Api.EsObject ToEsObject()
+    {
+        throw new System.NotSupportedException();
+    }
+
+    #endregion
 }

@@ -71,7 +71,7 @@ public class ChatController : BaseChatController
 
     public void ClickChatAll()
     {
-        this.EnterChatMode(false, (UserProfile.LocalGameClient.team != Team.MFA) ? GameChatOrigin.SMOKE : GameChatOrigin.MFA);
+        this.EnterChatMode(false, (UserProfile.LocalGameClient.team != Team.MFA) ? GameChatOrigin.Smokes : GameChatOrigin.MFA);
     }
 
     public void SendTeamMessage(string text)
@@ -81,7 +81,7 @@ public class ChatController : BaseChatController
 
     public void ClickChatTeam()
     {
-        this.EnterChatMode(true, (UserProfile.LocalGameClient.team != Team.MFA) ? GameChatOrigin.SMOKE : GameChatOrigin.MFA);
+        this.EnterChatMode(true, (UserProfile.LocalGameClient.team != Team.MFA) ? GameChatOrigin.Smokes : GameChatOrigin.MFA);
     }
 
     protected override void DisplayChatMessage(BaseChatController.ChatChannel p_channel, string p_sender, string p_message, GameChatOrigin p_color, bool p_teamOnlyMessage, bool p_teamMessage)

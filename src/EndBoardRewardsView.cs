@@ -105,7 +105,7 @@ public class EndBoardRewardsView : BallisticScreen
                 m_controller.FillCard(Cards[0], m_index);
                 StartTween(Cards[0], MidWayPoints[2]);
                 Cards[0].CallIn();
-                Cards[0].SetForAnimation();
+                Cards[0].SetForAnimation(true);
 
                 m_step++;
                 m_index++;
@@ -115,7 +115,7 @@ public class EndBoardRewardsView : BallisticScreen
                 StartTween(Cards[0], MidWayPoints[1]);
                 StartTween(Cards[1], MidWayPoints[3]);
                 Cards[1].CallIn();
-                Cards[1].SetForAnimation();
+                Cards[1].SetForAnimation(true);
 
                 m_step++;
                 m_index++;
@@ -126,7 +126,7 @@ public class EndBoardRewardsView : BallisticScreen
                 StartTween(Cards[1], MidWayPoints[2]);
                 StartTween(Cards[2], MidWayPoints[4]);
                 Cards[2].CallIn();
-                Cards[2].SetForAnimation();
+                Cards[2].SetForAnimation(true);
 
                 m_step++;
                 m_index++;

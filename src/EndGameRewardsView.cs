@@ -102,7 +102,7 @@ public class EndGameRewardsView : BallisticScreen
 
     public void SetSoldierButtonStatus(HeroClass p_class, bool p_isAvailable)
     {
-        m_soldierBtnDict[p_class].SetStatus(p_isAvailable, p_hasDiscount: false);
+        m_soldierBtnDict[p_class].SetStatus(p_isAvailable, p_availableToPlay: true);
     }
 
     /// <summary>

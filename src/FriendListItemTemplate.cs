@@ -22,9 +22,7 @@ public class FriendListItemTemplate : SuggestedFriendListItemTemplate
 		switch (p_status)
 		{
 		case PlayerStatus.Status.Ingame:
-		case PlayerStatus.Status.AFK:
-		case PlayerStatus.Status.Busy:
-		case PlayerStatus.Status.Invisible:
+		case PlayerStatus.Status.Afk:
 		case PlayerStatus.Status.Online:
 			break;
 		// Offline turns off the collider so the row cannot be clicked; the other statuses change

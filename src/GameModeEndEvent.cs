@@ -41,7 +41,7 @@ public class GameModeEndEvent : INetworkEvent {
 		}
 
 		// A missing "w" reads as false, so SMOKES is reported as the winner.
-		WinnerTeam = p_data.getBoolean("w", false) ? Team.MFA : Team.SMOKES;
+		WinnerTeam = p_data.getBoolean("w", false) ? Team.MFA : Team.SMOKE;
 		// CurrentPlayerRating stays 0 when "pr" is absent.
 		if (p_data.variableExists("pr"))
 		{

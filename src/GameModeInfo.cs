@@ -23,8 +23,8 @@ public class GameModeInfo
 	
 	public GameModeInfo (Electrotank.Electroserver5.Api.EsObject p_data) : this ()
 	{
-		// A missing "gt" falls back to GetTest.
-		gameMode = ((GameModeType)p_data.getByte ("gt", (byte)GameModeType.GetTest));
+		// A missing "gt" falls back to Invalid.
+		gameMode = ((GameModeType)p_data.getByte ("gt", (byte)GameModeType.Invalid));
 		// Absent ticket and drain values read 0.
 		mfaStartTickets = p_data.getInteger ("mt", 0);
 		smokesStartTickets = p_data.getInteger ("st", 0);
@@ -33,8 +33,8 @@ public class GameModeInfo
 		matchTime = p_data.getFloat ("3", 0f);
 		// "dw" and "d" default to true, so absent values make MFA both the draw winner and the
 		// defender.
-		drawWinner = p_data.getBoolean("dw",true) ? Team.MFA : Team.SMOKES;
-		defender = p_data.getBoolean("d",true) ? Team.MFA : Team.SMOKES;
+		drawWinner = p_data.getBoolean("dw",true) ? Team.MFA : Team.SMOKE;
+		defender = p_data.getBoolean("d",true) ? Team.MFA : Team.SMOKE;
 		// Data for points
 		if (p_data.variableExists ("pi"))
 		{

@@ -70,7 +70,7 @@ public class HeroUnlockModal : BallisticScreen
         }
 
         // Default to 3 usages for armor
-        m_controller.PurchaseHeroUnlock(m_unlockItem, InGameCurrency.Credits, m_playerHero, new PurchasePeriod(PeriodMode.Usage, 3));
+        m_controller.PurchaseHeroUnlock(m_unlockItem, InGameCurrency.Credits, m_playerHero, new PurchasePeriod(PeriodMode.Match, 3));
 
         Clear();
 

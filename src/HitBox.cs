@@ -39,7 +39,7 @@ public class HitBox : MonoBehaviour, IShootable {
 			// Teammate hits are dropped entirely when friendly fire is off, with no blood and no
 			// event.
 			if(!GameController.gameController.gameMode.friendlyFire 
-				&& !GameController.gameController.gameMode.maybeIsEnemy(shooter.gameClient, networkCharacter.gameClient)) {
+				&& !GameController.gameController.gameMode.IsEnemy(shooter.gameClient, networkCharacter.gameClient)) {
 				return;		
 			}
 			if(bodyElement == BodyElement.HEAD) {
@@ -53,9 +53,9 @@ public class HitBox : MonoBehaviour, IShootable {
 					WeaponShootData = localShooter.currentWeapon.shootController.shootData,
 					WeaponTier = localShooter.currentWeapon.generalWeaponData.Tier,
 					Distance = hit.distance,
-					Direction = eulerAngle <45 ? Branevia.Ballistic.Gameplay.Damage.HitDirection.Back
-									: (eulerAngle > 135 ? Branevia.Ballistic.Gameplay.Damage.HitDirection.Front
-									   : Branevia.Ballistic.Gameplay.Damage.HitDirection.Normal),
+					Direction = eulerAngle <45 ? Branevia.Ballistic.Gameplay.Damage.HitDirection.Behind
+									: (eulerAngle > 135 ? Branevia.Ballistic.Gameplay.Damage.HitDirection.Frontal
+									   : Branevia.Ballistic.Gameplay.Damage.HitDirection.Sideways),
 					BodyPart = bodyElement,
 					ShooterSkills = shooter.Skills,
 					ShooterState = shooter.state,

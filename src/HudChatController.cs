@@ -339,7 +339,7 @@ public class HudChatController : BaseChatController
             if (OptionControls.GetKeyDown(KeyType.ChatAll) || teamOnly)
             {
                 // The team decides the send colour, and team-only is chosen by the ChatTeam key.
-                EnterChatMode(teamOnly, UserProfile.LocalGameClient.team == Team.TRoskanian ? GameChatOrigin.SendTeamRoskanian : GameChatOrigin.SendTeamRuvian);
+                EnterChatMode(teamOnly, UserProfile.LocalGameClient.team == Team.MFA ? GameChatOrigin.MFA : GameChatOrigin.Smokes);
                 return;
             }
             // Once the display timer from the base class runs out without a chat key press, the

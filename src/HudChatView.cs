@@ -139,7 +139,7 @@ private Queue<ChatLineComponent> m_chatLineList;
 
 		foreach (UITweener teamTween in p_teamTweens)
 		{
-			if (p_team == Team.SPECTATOR)
+			if (p_team == Team.MFA)
 			{
 				teamTween.Play(false);
 			}

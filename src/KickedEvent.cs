@@ -20,4 +20,12 @@ public partial class KickedEvent : INetworkEvent
     {
         return true;
     }
+
+    /// <summary>
+    /// This event is only received. Turning it back into a message throws.
+    /// </summary>
+    public EsObject ToEsObject()
+    {
+        throw new System.NotSupportedException();
+    }
 }

@@ -531,7 +531,7 @@ public class LocalCharacter : FPSCharacter
 
         // Held fire is flagged only for automatic weapons, and never while reloading.
         if (state.GetState(PlayerState.State.IsReloading) ||
-            currentWeapon.shootController.shootData.shootMode != ShootMode.Automatic ||
+            currentWeapon.shootController.shootData.shootMode != ShootMode.AUTOMATIC ||
             !m_isPressingShoot)
         {
             state.SetState(PlayerState.State.IsPressingFire, false);

@@ -433,11 +433,11 @@ public class LockboxPopupView : BallisticScreen {
     }
 
     public void BuyByCredits() {
-        Buy(false, InGameCurrency.Credit);
+        Buy(false, InGameCurrency.Credits);
     }
 
     public void OpenAgainByCredits() {
-        Buy(true, InGameCurrency.Credit);
+        Buy(true, InGameCurrency.Credits);
     }
 
     /// <summary>

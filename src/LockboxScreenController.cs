@@ -77,7 +77,7 @@ public class LockboxScreenController : BallisticScreenController {
     private void UpdateItemView(LockboxGameItem p_item) {
         // The wallet amount is cast to int for the card.
         int currentQuantity = (int)UserProfile.Instance.UserData.Wallet.GetCurrency(p_item.CurrencyType);
-        com.branevia.ballistic.model.settings.pricemodel.PurchaseOption purchaseOptions = p_item.GetPriceModel().GetPermanentPurchaseOption();
+        com.branevia.ballistic.model.settings.pricemodel.PurchaseOption purchaseOptions = GameItemUtils.GetPriceModel(p_item).GetPermanentPurchaseOption();
         int creditCost = 0;
         int bpEarlyUnlockCost = 0;
         if (purchaseOptions != null) {

@@ -43,9 +43,6 @@ public class MapManager : MonoBehaviour
                     // state reach players.
                     if (map.State == MapState.INTERNAL_TESTING_ALPHA || map.State == MapState.INTERNAL_TESTING_BETA)
                         continue;
-
-                    if (map.State == MapState.INTERNAL_TEST)
-                        continue;
                     
                     m_supportedMaps.Add(map);
                 }

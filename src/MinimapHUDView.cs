@@ -190,7 +190,7 @@ public class MinimapHUDView : BallisticScreen
 		
 		foreach(UITweener tween in m_teamTweens)
 		{
-			if (p_team == Team.blue)
+			if (p_team == Team.MFA)
 			{
 				tween.Play(false);
 			}
@@ -222,7 +222,7 @@ public class MinimapHUDView : BallisticScreen
 			
 			if(m_gameMode != GameModeType.FreeForAll)
 			{
-				if (m_currentTeam == Team.blue)
+				if (m_currentTeam == Team.MFA)
 				{
 					label.text = NGUILocalization.Localize("blue_team") + " - " + NGUILocalization.Localize(postfix);
 				}

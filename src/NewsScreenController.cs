@@ -35,7 +35,7 @@ public class NewsScreenController : BallisticScreenController
 	// PROPERTIES
 	//==================================================
   protected override string Path { get { return "notifications/notifications/screens/news"; } }
-  protected NewsScreenView m_view { get { return m_viewBase as NewsScreenView; } }
+  protected NewsScreenView m_view { get { return base.m_view as NewsScreenView; } }
 
   //==================================================
   // UNITY METHODS

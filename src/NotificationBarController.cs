@@ -18,7 +18,7 @@ public class NotificationBarController : BallisticScreenController
   /// <value>The path.</value>
   protected override string Path { get { return string.Empty; } }
 
-  protected NotificationBarView m_view { get { return m_viewBase as NotificationBarView; } }
+  protected NotificationBarView m_view { get { return base.m_view as NotificationBarView; } }
   #endregion
 
   #region Public methods

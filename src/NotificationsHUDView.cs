@@ -166,7 +166,7 @@ public class NotificationsHUDView : BallisticScreen
         m_itemsToShow++;
 
         UILabel label;
-        if (p_agentTeam == Team.BLUE)
+        if (p_agentTeam == Team.MFA)
         {
             label = GetItem<UILabel>(go, m_agentPlayer.AgentNameBlue);
         }
@@ -262,7 +262,7 @@ public class NotificationsHUDView : BallisticScreen
         GameObject go = NewNotification("_notification_self", p_agentName, p_agentTeam);
         GetItem<Transform>(go, m_actionSelf.Group).gameObject.SetActive(true);
         GetItem<Transform>(go, m_actionVictim.Group).gameObject.SetActive(false);
-        if (p_agentTeam == Team.BLUE)
+        if (p_agentTeam == Team.MFA)
         {
             // Team colour comes from the tween's direction: reverse (false) for blue, forward
             // (true) for red.
@@ -286,7 +286,7 @@ public class NotificationsHUDView : BallisticScreen
         GetItem<Transform>(go, m_actionVictim.Group).gameObject.SetActive(true);
 
         bool red;
-        if ( p_agentTeam == Team.BLUE )
+        if ( p_agentTeam == Team.MFA )
             red = false;
         else
             red = true;
@@ -304,7 +304,7 @@ public class NotificationsHUDView : BallisticScreen
         GetItem<UISprite>(go, m_actionVictim.WeaponIconGlow).MakePixelPerfect();
 
         UILabel label;
-        if ( p_victimTeam == Team.BLUE )
+        if ( p_victimTeam == Team.MFA )
         {
             label = GetItem<UILabel>(go, m_actionVictim.VictimNameBlue);
         }

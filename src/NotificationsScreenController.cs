@@ -36,7 +36,7 @@ public class NotificationsScreenController : BallisticScreenController
         get { return m_chat; }
     }
 
-    protected NotificationsView m_view { get { return m_viewBase as NotificationsView; } }
+    protected NotificationsView m_view { get { return base.m_view as NotificationsView; } }
 
   /// <summary>
   /// The child controllers are resolved in Awake, so the public accessors return null before this

@@ -32,7 +32,7 @@ public class OverviewScreenController : BallisticScreenController
   #endregion
 
   protected override string Path { get { return "overview"; } }
-  protected OverviewScreenView m_view { get { return m_viewBase as OverviewScreenView; } }
+  protected OverviewScreenView m_view { get { return base.m_view as OverviewScreenView; } }
   protected string MenuPath { get { return "_menu_class"; } }
 
   protected override void Start()

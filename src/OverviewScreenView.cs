@@ -157,10 +157,9 @@ public class OverviewScreenView : BallisticScreen
         m_buyClass.gameObject.SetActive(true); ;
         m_editClass.gameObject.SetActive(false);
 
-        // HARD is shown as the credit price and SOFT as the platinum price; a zero credit price
-        // switches to the platinum-only panel.
-        var price = GameItemUtils.GetPriceModel(p_hero).GetPermanentPurchaseOption().GetPriceForCurrency(InGameCurrency.HARD);
-        var platinum = GameItemUtils.GetPriceModel(p_hero).GetPermanentPurchaseOption().GetPriceForCurrency(InGameCurrency.SOFT);
+        // A zero credit price switches to the platinum-only panel.
+        var price = GameItemUtils.GetPriceModel(p_hero).GetPermanentPurchaseOption().GetPriceForCurrency(InGameCurrency.Credits);
+        var platinum = GameItemUtils.GetPriceModel(p_hero).GetPermanentPurchaseOption().GetPriceForCurrency(InGameCurrency.Platinum);
         m_goPlatinumAndCredit.SetActive(price > 0);
         m_goPlatinumOnly.SetActive(price <= 0);
         // "N0" adds group separators and no decimals, for example 12500 becomes "12,500" in an

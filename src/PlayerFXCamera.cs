@@ -99,7 +99,7 @@ public class PlayerFXCamera : SingletonBehaviour<PlayerFXCamera>
 
     private void UpdateEffectsBasedOnQuality()
     {
-        if(OptionController.CurrentQualityLevel >= OptionController.QualityLevel.MEDIUM){
+        if(OptionController.CurrentQualityLevel >= OptionPresetLevel.Medium){
             Tonemapping.enabled = true;
             GlowEffect.enabled = true;
         } else{

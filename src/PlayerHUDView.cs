@@ -209,27 +209,27 @@ public class PlayerHUDView : BallisticScreen
 	/// <summary>
 	/// Slots fill from index 0 in this order: armour, ammo, special gear. Any slots left over are
 	/// hidden. The sprite name is the enum member's name. Equipment needs one slot per value that
-	/// is not NONE.
+	/// is not the empty one (NoArmor, Common ammo, NoGear).
 	/// </summary>
 	public void SetEquipment( ArmorType p_armorType, AmmoType p_ammoType, HeroGear p_specialGear )
 	{
 		int index = 0;
 
-		if ( p_armorType != ArmorType.GEAR_ARMOUR_NONE )
+		if ( p_armorType != ArmorType.NoArmor )
 		{
 			Equipment[index].Group.SetActive( true );
 			Equipment[index].Icon.spriteName = p_armorType.ToString();
 			Equipment[index].Icon.MakePixelPerfect();
 			index++;
 		}
-		if ( p_ammoType != AmmoType.GEAR_AMMUNITION_NONE )
+		if ( p_ammoType != AmmoType.Common )
 		{
 			Equipment[index].Group.SetActive( true );
 			Equipment[index].Icon.spriteName = p_ammoType.ToString();
 			Equipment[index].Icon.MakePixelPerfect();
 			index++;
 		}
-		if ( p_specialGear != HeroGear.SPECIALGEAR_NONE )
+		if ( p_specialGear != HeroGear.NoGear )
 		{
 			Equipment[index].Group.SetActive( true );
 			Equipment[index].Icon.spriteName = p_specialGear.ToString();
@@ -266,7 +266,7 @@ public class PlayerHUDView : BallisticScreen
 	{
 		foreach ( UITweener tween in TeamTweens )
 		{
-			if ( p_team == Team.BLUE  )
+			if ( p_team == Team.MFA  )
 			{
 				tween.Play (false);
 			}

@@ -13,7 +13,7 @@ using UnityEngine;
 public class PlayerInformationScreenController : BallisticScreenController
 {
     protected override string Path { get { return "player_stats"; } }
-    protected PlayerInformationScreenView m_view { get { return m_viewBase as PlayerInformationScreenView; } }
+    protected PlayerInformationScreenView m_view { get { return base.m_view as PlayerInformationScreenView; } }
 
     private bool m_hasStarted;
     private bool m_hasFilledOnce;

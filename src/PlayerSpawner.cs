@@ -183,7 +183,7 @@ public class PlayerSpawner : MonoBehaviour
                     if (asset == null)
                     {
                         AssetsToLoad.Add(secondaryAssetName);
-                        AssetLoader.Instance.LoadAsset(secondaryAssetName, Ballistic.Asset.Utils.AssetType.WEAPON);
+                        AssetLoader.Instance.LoadAsset(secondaryAssetName, AssetType.WEAPON);
                         m_assetsReady = false;
                     }
                 }

@@ -605,8 +605,8 @@ public class PurchaseModalController : BallisticScreenController
 
     public void Purchase(GameItem p_item, InGameCurrency p_currency)
     {
-        // Without a period, the purchase is permanent (NOLIMIT).
-        Purchase(p_item, new PurchasePeriod(PeriodMode.NOLIMIT), p_currency);
+        // Without a period, the purchase is permanent.
+        Purchase(p_item, new PurchasePeriod(PeriodMode.Permanent), p_currency);
     }
 
     public void Purchase(GameItem p_item, PurchasePeriod p_purchasePeriod, InGameCurrency p_currency)
@@ -831,6 +831,15 @@ public class PurchaseModalController : BallisticScreenController
     public void CancelUpSell()
     {
         QCApplication.Instance.UI.OnBoarding.Subscription.RecordExpiredSubscriptionStep();
+    }
+
+    /// <summary>
+    /// Click from the general one-price dialog (BuyGeneralModal). That dialog carries no item and
+    /// InitializeView never registers it, so no purchase is pending here; the click is only logged.
+    /// </summary>
+    public void OnBuyGeneralClick(InGameCurrency p_currency)
+    {
+        Debug.LogWarning("PurchaseModalController::OnBuyGeneralClick no item is pending for " + p_currency + ".");
     }
 
     public void CancelItemPurchase()

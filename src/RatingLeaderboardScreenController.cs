@@ -9,7 +9,7 @@ using com.branevia.platform.model.response;
 public class RatingLeaderboardScreenController : BallisticScreenController
 {
   protected override string Path { get { return "notifications/notifications/screens/leaderboards"; } }
-  protected RatingLeaderboardScreenView m_view { get { return m_viewBase as RatingLeaderboardScreenView; } }
+  protected RatingLeaderboardScreenView m_view { get { return base.m_view as RatingLeaderboardScreenView; } }
 
   private LeaderboardRankingsResponse m_lastResponse;
 

@@ -34,7 +34,7 @@ public class RaycastWeapon : MonoBehaviour, IShooter
 
     public Vector3 Shoot()
     {
-        this.shootDirection = weaponController.aimController.BetterShootDirection();
+        this.shootDirection = weaponController.aimController.ShootDirection();
 
         // The ray starts at the camera, covers the full maxRange, and skips the shootableBy3rd
         // layer used by remote replay.

@@ -229,7 +229,7 @@ public class ReloadController : MonoBehaviour {
 
                 if (step.incrementAmmo) // ammunition clip
                 {
-                    if (reloadData.reloadType == ReloadType.Full)
+                    if (reloadData.reloadType == ReloadType.FULL_AMMO)
                     {
                         // Gets the remaining ammo to finish
                         if (weaponController.shootController.TotalRemainingAmmo < reloadAmmount)

@@ -107,7 +107,7 @@ public class ScopeAnimator : MonoBehaviour
 		foreach( Renderer ren in GetComponentsInChildren<Renderer>(true) ){
 			if( ren.material.HasProperty("_Team") ){
 				// Shader value 0 for the blue team, 1 for any other team.
-				ren.material.SetFloat( "_Team", LocalCharacter.Instance.team == Team.BLUE ? 0 : 1 );
+				ren.material.SetFloat( "_Team", LocalCharacter.Instance.team == Team.MFA ? 0 : 1 );
 			}
 		}
     }

@@ -493,7 +493,7 @@ public partial class ShootController : MonoBehaviour
 
 
         //Recoil on Shoot
-        aimController.MaybeRecoil();
+        aimController.Recoil();
 
         if ( OnLocalShotFired != null ) OnLocalShotFired( this );
         FXSystem.Instance.GenerateShotFX( true, _shootDirection, visualEffects, aimController.isAiming, audioSource, soundEffects, aimingSoundEffects, m_muzzleBlastLight );

@@ -493,7 +493,7 @@ public class ShopScreenController : BallisticScreenController
         m_skinFilter.FilterAvailableByValue(true);
         m_skinFilter.FilterByState(UIState.DisplayOnHeroSkinStore);
         m_skinFilter.FilterOwnedByValue(false);
-        m_skinFilter.FilterByCheapestPrice(InGameCurrency.Platinum);
+        m_skinFilter.FilterByCheapestPrice(InGameCurrency.Platinum, 1);
         m_skinFilter.FilterDefaultSkins(true);
 
         return m_skinFilter.GetResultAsItemAdapter();

@@ -82,7 +82,7 @@ public class SpawningModal : BallisticScreen
 		bool isRed = false;
 		
 		// Any team other than Blue is shown as red.
-		if(GameController.localGameClient.team == Team.Blue)
+		if(GameController.localGameClient.team == Team.MFA)
 		{
 				teamName = NGUILocalization.Localize("blue_team");
 		}

@@ -13,6 +13,12 @@ public class StateSync : MonoBehaviour
     public bool isSender;
     public bool syncStarted;
 
+    /// <summary>
+    /// Per-client rates, set back to 0 for every new room (NetworkRoomController.LogNewZoneAndRoom).
+    /// Empty until a caller sizes it.
+    /// </summary>
+    public static float[] rpss = new float[0];
+
     #region Sender
 
     private FPSCharacter fpsCharacter;

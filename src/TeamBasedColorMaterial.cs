@@ -20,7 +20,7 @@ public class TeamBasedColorMaterial : MonoBehaviour
         if (string.IsNullOrEmpty(m_property))
             return;
 
-        if (p_team == Team.Blue)
+        if (p_team == Team.MFA)
             this.renderer.sharedMaterial.SetFloat (m_property, m_bluValue);
 
         else

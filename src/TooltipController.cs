@@ -115,7 +115,7 @@ public class TooltipController : BallisticScreenController
     private float GetWeaponBonus(Weapon p_weapon)
     {
         float value = 0;
-        if (p_weapon.IsBonusAvailable(WeaponBoost.Type.XPBonus) && SettingsContainer.Instance.GetSettingsOfType<com.branevia.ballistic.model.settings.WeaponInfoSettings>() != null
+        if (p_weapon.IsBonusAvailable((int)WeaponBoost.Type.XPBonus) && SettingsContainer.Instance.GetSettingsOfType<com.branevia.ballistic.model.settings.WeaponInfoSettings>() != null
             && SettingsContainer.Instance.GetSettingsOfType<com.branevia.ballistic.model.settings.WeaponInfoSettings>().Count > 0)
         {
             value = SettingsContainer.Instance.GetSettingsOfType<com.branevia.ballistic.model.settings.WeaponInfoSettings>()[0].GetWeaponBonusInfo(WeaponBoost.Type.XPBonus);

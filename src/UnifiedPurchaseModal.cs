@@ -192,9 +192,9 @@ public class UnifiedPurchaseModal : BallisticScreen {
                             || (op.PaymentOptions.Count == 0))) {
                     continue;
                 }
-                // Unavailable periods are skipped, and so are non-permanent ones whose duration is
+                // Invalid periods are skipped, and so are non-permanent ones whose duration is
                 // zero or less; permanent ones are kept whatever their duration.
-                if (((op.PurchasePeriod.Mode == com.branevia.ballistic.model.settings.pricemodel.PeriodMode.Unavailable) 
+                if (((op.PurchasePeriod.Mode == com.branevia.ballistic.model.settings.pricemodel.PeriodMode.Invalid) 
                             || ((op.PurchasePeriod.Duration <= 0) 
                             && (op.PurchasePeriod.Mode != com.branevia.ballistic.model.settings.pricemodel.PeriodMode.Permanent)))) {
                     continue;
@@ -225,7 +225,7 @@ public class UnifiedPurchaseModal : BallisticScreen {
                         info.RestrictionLevel = p_item.GetLevelRequirement(info.Currency);
                         info.CanBuy = CanBuyGameItem(p_item, info.RestrictionLevel);
                         // Any mode other than Permanent is treated as a duration purchase.
-                        info.PurchaseType = ((op.PurchasePeriod.Mode != com.branevia.ballistic.model.settings.pricemodel.PeriodMode.Permanent) ? PurchaseMethod.DurationPurchase : PurchaseMethod.PermanentPurchase);
+                        info.PurchaseType = ((op.PurchasePeriod.Mode != com.branevia.ballistic.model.settings.pricemodel.PeriodMode.Permanent) ? PurchaseMethod.Rent : PurchaseMethod.Buy);
                         info.DurationDays = op.PurchasePeriod.Duration;
                         if (p_descriptionIsPeriod) {
                             info.Description = PurchasePeriodUtils.GetPurchaseLocalizationString(op.PurchasePeriod);

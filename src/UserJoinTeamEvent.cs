@@ -43,8 +43,8 @@ public class UserJoinTeamEvent : GameClientNetworkEvent
 
 	public UserJoinTeamEvent(EsObject data) : base(data)
 	{
-		// A missing team key falls back to Defenders.
-		team = data.getBoolean(UserJoinTeamEvent.TEAM, false) ? Team.Attackers : Team.Defenders;
+		// A missing team key falls back to SMOKE.
+		team = data.getBoolean(UserJoinTeamEvent.TEAM, false) ? Team.MFA : Team.SMOKE;
 		succes = data.getBoolean(UserJoinTeamEvent.SUCCESS, false);
 		balance = data.getBoolean(UserJoinTeamEvent.BALANCE, false);
 		if (Sender != null)
@@ -59,7 +59,7 @@ public class UserJoinTeamEvent : GameClientNetworkEvent
 		EsObject obj = base.ToEsObject();
 		// Action code 7; only the team is sent, since success and balance come from the server.
 		obj.setByte("a", 7);
-		obj.setBoolean(UserJoinTeamEvent.TEAM, team == Team.Attackers);
+		obj.setBoolean(UserJoinTeamEvent.TEAM, team == Team.MFA);
 		return obj;
 	}
 }

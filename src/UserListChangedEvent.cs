@@ -25,7 +25,7 @@ public class UserListChangedEvent : INetworkEvent
     public UserListChangedEvent(EsObject data)
     {
         // A missing enter flag counts as a removal.
-        updateType = data.getBoolean(ServerConstants.IS_USER_ENTER, false) ? UserUpdateType.ADD : UserUpdateType.DELETE;
+        updateType = data.getBoolean(ServerConstants.IS_USER_ENTER, false) ? UserUpdateType.UserJoinedRoom : UserUpdateType.UserLeftRoom;
         // The byte is cast directly, so values other than 0 and 1 give an unnamed Reason.
         reason =  (UserListChangedEvent.Reason)data.getByte(ServerConstants.REASON);
         // The client is built from the same object that carries the flags.

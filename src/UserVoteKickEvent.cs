@@ -66,8 +66,8 @@ public class VoteKickEvent : GameClientNetworkEvent
         Data.StarterNickname = esData.getString(PLAYER_STARTED_VOTE_NICKNAME);
         Data.TargetNickname = esData.getString(PLAYER_BEING_VOTED_NICKNAME);
 
-        Data.StarterTeam = esData.getBoolean(PLAYER_STARTED_VOTE_TEAM) ? Team.Attackers : Team.Defenders;
-        Data.TargetTeam = esData.getBoolean(PLAYER_BEING_VOTED_TEAM) ? Team.Attackers : Team.Defenders;
+        Data.StarterTeam = esData.getBoolean(PLAYER_STARTED_VOTE_TEAM) ? Team.MFA : Team.SMOKE;
+        Data.TargetTeam = esData.getBoolean(PLAYER_BEING_VOTED_TEAM) ? Team.MFA : Team.SMOKE;
 
         Data.CurrentYesVotes = esData.getByte(CURRENT_YES_VOTES, byte.MaxValue);
         Data.CurrentNoVotes = esData.getByte(CURRENT_NO_VOTES, byte.MaxValue);

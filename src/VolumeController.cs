@@ -19,7 +19,7 @@ public class VolumeController : MonoBehaviour
 
 	private void Update()
 	{
-		audio.volume = _originalVolume * ((type == AudioSourceType.FX)
+		audio.volume = _originalVolume * ((type == AudioSourceType.SoundFX)
 											? OptionVolume.currentVolume.fxVolume
 											: OptionVolume.currentVolume.musicVolume);
 	}

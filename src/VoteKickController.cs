@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using com.branevia.ballistic.model.item.game.hero;
 using com.branevia.ballistic.network.request;
+using com.branevia.platform;
 
 /// <summary>
 /// Vote kick screen controller.
@@ -77,7 +79,7 @@ public class VoteKickController : BallisticScreenController {
 			return;
 		}
 
-		NetworkManager.networkManager.gameController.RaiseNetworkEvent(new com.branevia.ballistic.network.request.VoteKickRequest(gukey, p_isYesVote));
+		NetworkManager.networkManager.gameController.RaiseNetworkEvent(new com.branevia.ballistic.network.request.VoteKickRequest(gukey, p_isYesVote, false));
 	}
 
 	private void Update() {
@@ -144,7 +146,7 @@ public class VoteKickController : BallisticScreenController {
 				// up, for example 2300 ms left shows 3, never below 0.
 				int remainingTime = Mathf.Max(0, Mathf.CeilToInt((voteKick.EndTime - NetworkManager.networkManager.clock.ServerTime) * 0.001f));
 				m_view.SetVotingState(state, voteKick.StarterNickname, voteKick.TargetNickname, (int)voteKick.TotalYesVotes, remainingTime, initiateVote, (int)voteKick.CurrentYesVotes, (int)voteKick.CurrentNoVotes, remainingClosed);
-				m_voteKickHUDview.SetState(state, voteKick.StarterNickname, voteKick.StarterTeam, voteKick.TargetNickname, voteKick.TargetTeam, initiateVote, targetingLocalPlayer,  (int)voteKick.TotalYesVotes, (int)voteKick.CurrentYesVotes, (int)voteKick.CurrentNoVotes, remainingTime);
+				m_voteKickHUDview.SetState(state, voteKick.StarterNickname, voteKick.StarterTeam, voteKick.TargetNickname, voteKick.TargetTeam, initiateVote, targetingLocalPlayer,  (int)voteKick.TotalYesVotes, (int)voteKick.CurrentYesVotes, (int)voteKick.CurrentNoVotes, remainingTime, OptionControls.GetKeyCode(KeyType.VoteKickYes), OptionControls.GetKeyCode(KeyType.VoteKickNo));
 			} else {
 				m_view.SetVotingState(state, initiateVote);
 				m_voteKickHUDview.SetState(state);

@@ -7,7 +7,7 @@ public class WeaponModifier {
 	/// <summary>
 	/// Holds one value of each kind. Nothing here chooses which value is used.
 	/// </summary>
-	public AttachmentOperation operation = AttachmentOperation.ADDITIVE;
+	public AttachmentOperation operation = AttachmentOperation.SUM;
 	public ModifierValueType modifierValueType;
 	
 	public float floatModifier;

@@ -140,7 +140,7 @@ public class WeaponProjectile : MonoBehaviour {
 	void Explode () {
         Signal<OnProjectileExplodeData>.Dispatch(new OnProjectileExplodeData { WeaponName = weaponModel, ExplosionPoint = transform.position});
 		switch (projectileData.grenadeType){
-			case GrenadeType.Frag:
+			case GrenadeType.FRAG:
 				Frag();
             break;
 		}

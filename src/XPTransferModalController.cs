@@ -198,9 +198,9 @@ public class XPTransferModalController : BallisticScreenController
         
         base.OnViewEnabled();
 
-        // Price is read for one permanent purchase in real money; the total charged follows from
+        // Price is read for one permanent purchase in platinum; the total charged follows from
         // the charge counts built in OnBuyClick.
-        int t_cost = GameItemUtils.GetPriceModel(m_xpTransfer).GetPermanentPurchaseOption().GetPriceForCurrency(InGameCurrency.REAL_MONEY);
+        int t_cost = GameItemUtils.GetPriceModel(m_xpTransfer).GetPermanentPurchaseOption().GetPriceForCurrency(InGameCurrency.Platinum);
 
         m_view.SetPrice(t_cost);
 

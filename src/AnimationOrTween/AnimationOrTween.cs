@@ -25,4 +25,12 @@ namespace AnimationOrTween
 		DoNothing,
 		EnableThenPlay
 	}
+
+	/// <summary>
+	/// The event that makes a button play its animation.
+	/// </summary>
+	public enum Trigger
+	{
+		OnClick
+	}
 }

@@ -199,9 +199,9 @@ namespace Ballistic.Sound
 
 		private string GetSoundFromPack (string p_soundName, SkinSoundPackDefinition.SkinSoundPackType p_soundPack)
 		{
-			// ALL_NORMAL uses the base name; other packs add a suffix, e.g. "player_death_" plus
+			// Default uses the base name; other packs add a suffix, e.g. "player_death_" plus
 			// the pack name in lower case.
-			if (p_soundPack != SkinSoundPackDefinition.SkinSoundPackType.ALL_NORMAL) p_soundName += "_" + p_soundPack.ToString().ToLower();
+			if (p_soundPack != SkinSoundPackDefinition.SkinSoundPackType.Default) p_soundName += "_" + p_soundPack.ToString().ToLower();
 			return p_soundName;
 		}
 

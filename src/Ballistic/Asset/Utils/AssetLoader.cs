@@ -189,7 +189,7 @@ namespace Ballistic.Asset.Utils
 			}        
 		}
 
-		public void LoadAsset( string[] p_names, AssetType p_type, AssetLoadedDelegate p_delegate)
+		public void LoadAsset( string[] p_names, AssetType p_type, AssetLoadedDelegate p_delegate = null)
 		{
 			//call load asset for each name in the list
 			for(int i = 0; i < p_names.Length; i++)

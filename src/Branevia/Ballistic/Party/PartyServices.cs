@@ -87,6 +87,13 @@ namespace Branevia.Ballistic.Party {
 
         #region Singleton
         /// <summary>
+        /// The one shared instance, built on first use.
+        /// </summary>
+        public static PartyServices Instance {
+            get { return Singleton<PartyServices>.Instance; }
+        }
+
+        /// <summary>
         /// All handlers are given the same state instance, so a change made by one is seen by the
         /// others without copying.
         /// </summary>

@@ -18,6 +18,14 @@ namespace Branevia.Integration.Rumble
         private int m_lastFunnelEventTimeS;
         private String m_clientIPAddress;
 
+        /// <summary>
+        /// The one shared instance, built on first use.
+        /// </summary>
+        public static PlatformCanvas Instance
+        {
+            get { return Singleton<PlatformCanvas>.Instance; }
+        }
+
         private PlatformCanvas()
         {
             // This is the construction time in UTC seconds.

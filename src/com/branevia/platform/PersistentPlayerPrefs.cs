@@ -14,6 +14,14 @@ namespace com.branevia.platform
 	{
 		private Dictionary<string, string> m_preferences;
 
+		/// <summary>
+		/// The one shared instance, built on first use.
+		/// </summary>
+		public static PersistentPlayerPrefs Instance
+		{
+			get { return Singleton<PersistentPlayerPrefs>.Instance; }
+		}
+
 		private PersistentPlayerPrefs() {}
 
 		/// <summary>

@@ -204,6 +204,14 @@ namespace com.branevia.platform
         
 
         /// <summary>
+        /// The one shared instance, built on first use.
+        /// </summary>
+        public static PlatformManager Instance
+        {
+            get { return Singleton<PlatformManager>.Instance; }
+        }
+
+        /// <summary>
         /// Not public. Instances are created only from inside this class.
         /// </summary>
         PlatformManager()
@@ -633,7 +641,7 @@ namespace com.branevia.platform
                 currentAmount = 0;
             }
 
-            int price = gameItem.GetPriceModel().GetPurchaseOption(p_purchasePeriod).GetPriceForCurrency(p_currency, currentAmount);
+            int price = GameItemUtils.GetPriceModel(gameItem).GetPurchaseOption(p_purchasePeriod).GetPriceForCurrency(p_currency, currentAmount);
             
             // A negative price is treated as "no valid price for this currency or period", and the
             // purchase is refused without opening the paywall.

@@ -88,7 +88,7 @@ namespace com.branevia.platform
         /// </summary>
         private void SetHeroToLoadoutReference()
         {
-            List<PlayerItem> heroes = Inventory[PlayerItemType.Hero];
+            List<PlayerItem> heroes = Inventory[PlayerItemType.PlayerHero];
 
             m_heroLoadouts.Clear();
 
@@ -137,9 +137,9 @@ namespace com.branevia.platform
         {
             List<PlayerLoadout> loadouts = new List<PlayerLoadout>();
 
-            for (int i = 0; i < Inventory[PlayerItemType.Loadout].Count; i++)
+            for (int i = 0; i < Inventory[PlayerItemType.PlayerLoadout].Count; i++)
             {
-                PlayerLoadout lo = (PlayerLoadout)Inventory[PlayerItemType.Loadout][i];
+                PlayerLoadout lo = (PlayerLoadout)Inventory[PlayerItemType.PlayerLoadout][i];
                 if (lo.HeroId == heroId)
                 {
                     loadouts.Add(lo);

@@ -79,7 +79,7 @@ namespace Branevia.Ballistic.Business.Login
 			else if (p_event is LoginStepEvent)
 			{
 				// A step event with any other status is ignored.
-				if (((LoginStepEvent)p_event).StepStatus == LoginStepEvent.LoginStepStatus.InProgress)
+				if (((LoginStepEvent)p_event).StepStatus == LoginStepEvent.LoginStepStatus.Started)
 				{
 					executeStepStart();
 				}

@@ -88,7 +88,7 @@ namespace Branevia.Ballistic.Social.Friendship {
 		/// Each On... method does nothing when nobody is subscribed, and builds a new args object
 		/// per call.
 		/// </summary>
-		protected void OnFriendsListReceived(bool p_success, List<RumFriendship> p_rumbleFriends, List<SocialFriend> p_socialFriends) {
+		protected void OnFriendsListReceived(bool p_success, List<RumFriendship> p_rumbleFriends, List<SocialFriend> p_socialFriends = null) {
 			if (this.FriendsListReceived != null) {
 				this.FriendsListReceived(this, new FriendListReceivedEventArgs(p_success, p_rumbleFriends, p_socialFriends));
 			}
@@ -112,7 +112,7 @@ namespace Branevia.Ballistic.Social.Friendship {
 			}
 		}
 
-		protected void OnFriendshipStatusReceived(bool p_success, string p_targetRumPlayerGukey, bool p_status, string p_friendStatus) {
+		protected void OnFriendshipStatusReceived(bool p_success, string p_targetRumPlayerGukey, bool p_status = false, string p_friendStatus = null) {
 			if (this.FriendshipStatusReceived != null) {
 				this.FriendshipStatusReceived(this, new FriendshipStatusReceivedEventArgs(p_success, p_targetRumPlayerGukey, p_status, p_friendStatus));
 			}

@@ -117,7 +117,7 @@ namespace com.branevia.platform.business.mapping
 			esObject.setByte("lc", (byte)p_lockboxCurrency);
 			esObject.setString("i", p_lockboxGameItemId);
 			// Early unlocks always send a temporary period key.
-			PurchasePeriod purchasePeriod = new PurchasePeriod(PeriodMode.TemporaryPeriod);
+			PurchasePeriod purchasePeriod = new PurchasePeriod(PeriodMode.Limited);
 			esObject.setShort("p", purchasePeriod.getPurchasePeriodKey());
 			return esObject;
 		}

@@ -331,9 +331,9 @@ namespace com.branevia.platform.business.mapping
 
             itemInstance.SeasonEventColor = p_object.getInteger(SEASON_EVENT_COLOR, 0);
             itemInstance.SeasonEventColorSecondary = p_object.getInteger(SEASON_EVENT_COLOR_SECONDARY, 0);
-            // A missing template falls back to OBJECTIVE_THREE_COLUMNS; missing colours fall back
+            // A missing template falls back to Standard; missing colours fall back
             // to 0.
-            itemInstance.UITemplate = (SeasonEventUITemplate) p_object.getInteger(SEASON_EVENT_UI_TEMPLATE, (int)SeasonEventUITemplate.OBJECTIVE_THREE_COLUMNS);
+            itemInstance.UITemplate = (SeasonEventUITemplate) p_object.getInteger(SEASON_EVENT_UI_TEMPLATE, (int)SeasonEventUITemplate.Standard);
             itemInstance.PriceModelId = p_object.getShort(SEASON_EVENT_PRICE_MODEL);
             // Chains to the event builder, which then chains to the base builder, so the type's
             // fields from every level are filled.

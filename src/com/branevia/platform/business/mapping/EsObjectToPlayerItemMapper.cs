@@ -133,7 +133,7 @@ namespace com.branevia.platform.business.mapping{
           return buildPlayerItem(esObject);
         case (byte) PlayerItemType.PlayerVanityItem:
           return buildPlayerVanityItem(esObject);
-        case (byte) PlayerItemType.PlayerEventConfig:
+        case (byte) PlayerItemType.PlayerSeasonEventConfigItem:
           return buildPlayerSeasonEventConfigItem(esObject);
       }//switch
 

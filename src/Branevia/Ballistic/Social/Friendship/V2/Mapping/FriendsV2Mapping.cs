@@ -29,7 +29,7 @@ namespace Branevia.Ballistic.Social.Friendship.V2.Mapping {
             List<RumFriendship> friends = new List<RumFriendship>();
             for(int i = 0; i < friendListJsonData.Count; i++) {
                 JsonData friendJsonData = friendListJsonData[i];
-                RumAccount friend = RumAccount.GetAccount((string)friendJsonData["gukey"], (string)friendJsonData["screenName"]);
+                RumAccount friend = RumAccount.GetAccount((string)friendJsonData["gukey"], (string)friendJsonData["screenName"], null);
 
                 long dateCreated = 0L;
                 // A missing or non-numeric date_created leaves 0 instead of throwing.
@@ -68,7 +68,7 @@ namespace Branevia.Ballistic.Social.Friendship.V2.Mapping {
                 sentInvites = new List<RumFriendship>();
                 for(int i = 0; i < sentInvitesArray.Count; i++) {
                     JsonData sentInviteJsonData = sentInvitesArray[i];
-                    RumAccount recipient = RumAccount.GetAccount((string)sentInviteJsonData["gukey"], (string)sentInviteJsonData["screenName"]);
+                    RumAccount recipient = RumAccount.GetAccount((string)sentInviteJsonData["gukey"], (string)sentInviteJsonData["screenName"], null);
 
                     long dateCreated = 0L;
                     long.TryParse((string)sentInviteJsonData["date_created"], out dateCreated);
@@ -93,7 +93,7 @@ namespace Branevia.Ballistic.Social.Friendship.V2.Mapping {
                 pendingInvites = new List<RumFriendship>();
                 for(int i = 0; i < pendingInvitesArray.Count; i++) {
                     JsonData pendingInviteJsonData = pendingInvitesArray[i];
-                    RumAccount origin = RumAccount.GetAccount((string)pendingInviteJsonData["gukey"], (string)pendingInviteJsonData["screenName"]);
+                    RumAccount origin = RumAccount.GetAccount((string)pendingInviteJsonData["gukey"], (string)pendingInviteJsonData["screenName"], null);
 
                     long dateCreated = 0L;
                     long.TryParse((string)pendingInviteJsonData["date_created"], out dateCreated);

@@ -14,6 +14,11 @@ namespace com.branevia.ballistic.model.settings.pricemodel
         Hour,
         Day,
         Month,
-        Year
+        Year,
+        /// <summary>
+        /// Not permanent, with no length given: lockbox drops that are not permanent and the key
+        /// of early lockbox unlocks. Only the client sets it.
+        /// </summary>
+        Limited
     }
 }

@@ -33,6 +33,11 @@ namespace com.branevia.ballistic.model.item.game.weapon
         DualWield,
         Kamikaze,
         Smashed,
-        ToxicGas
+        ToxicGas,
+        /// <summary>
+        /// No category (e.g. a camera shake not tied to a weapon). 255, the highest byte value,
+        /// clear of the numbers the server sends.
+        /// </summary>
+        None = 255
     }
 }
