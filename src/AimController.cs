@@ -118,7 +118,7 @@ public class AimController : MonoBehaviour
 				{
 					// Depth blur is only turned on while aiming and only above medium quality; it
 					// is switched off whenever aiming ends.
-					component.enabled = m_isAiming && OptionController.CurrentQualityLevel > QualityLevel.MEDIUM;
+					component.enabled = m_isAiming && OptionController.CurrentQualityLevel > OptionPresetLevel.Medium;
 				}
 			}
 		}

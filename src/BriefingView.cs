@@ -168,7 +168,7 @@ public class BriefingView : BallisticScreen
 
     public void SetStartingTeam()
     {
-        if (m_controller.GetUserTeam() == GameTeam.TEAM_A)
+        if (m_controller.GetUserTeam() == Team.MFA)
         {
             PlayingBlueTeamObj.SetActive(true);
             PlayingRedTeamObj.SetActive(false);
@@ -196,7 +196,7 @@ public class BriefingView : BallisticScreen
 
             // Only the button for the opposite team is shown: a user on TEAM_A sees the
             // switch-to-red button.
-            if (m_controller.GetUserTeam() == GameTeam.TEAM_A)
+            if (m_controller.GetUserTeam() == Team.MFA)
             {
                 ChangeToRedButton.SetActive(true);
                 ChangeToBluButton.SetActive(false);

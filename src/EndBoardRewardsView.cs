@@ -229,12 +229,12 @@ public class EndBoardRewardsView : BallisticScreen
     public void FillBogusCard(RewardCardComponent p_card, HeroClass p_class = HeroClass.Berserker, int p_earnedXp = 1000, float p_previousXpPercent = 0.2f, float p_earnedXpPercent = 1.0f, float p_newLevelPercent = 0.5f)
     {
         p_card.StartCard(
-            onFinishedAction: this,
+            p_view: this,
             p_className: NGUILocalization.Localize("item_" + p_class.ToString().ToLower() + "_name"),
             p_earnedXp: p_earnedXp,
             p_previousXpPercent: p_previousXpPercent,
             p_earnedXpPercent: p_earnedXpPercent,
-            p_characterTexture: m_heroTextures[p_class],
+            p_classIcon: m_heroTextures[p_class],
             p_newLevelPercent: p_newLevelPercent,
             p_barFillSpeed: BarFillSpeed);
     }
@@ -242,12 +242,12 @@ public class EndBoardRewardsView : BallisticScreen
     public void FillCard(RewardCardComponent p_card, HeroClass p_class, int p_earnedXp, float p_previousXpPercent, float p_earnedXpPercent, float p_newLevelPercent, int p_level, int p_nextLevel, int p_xp = 0)
     {
         p_card.StartCard(
-            onFinishedAction: this,
+            p_view: this,
             p_className: NGUILocalization.Localize("item_" + p_class.ToString().ToLower() + "_name"),
             p_earnedXp: p_earnedXp,
             p_previousXpPercent: p_previousXpPercent,
             p_earnedXpPercent: p_earnedXpPercent,
-            p_characterTexture: m_heroTextures[p_class],
+            p_classIcon: m_heroTextures[p_class],
             p_newLevelPercent: p_newLevelPercent,
             p_barFillSpeed: BarFillSpeed,
             p_level: p_level,

@@ -294,13 +294,13 @@ public class GameWorldHUDController : BallisticScreenController
 				if (_armorDelta > 0)
 				{
 					//Display the armor damage
-					m_view.SetHitParticle(_char.gameObject, _armorDelta, true);
+					m_view.SetHitParticle(_char.gameObject, _armorDelta, true, false);
 				}
 
 				if (_lifeDelta > 0)
 				{
 					//Display the life damage
-					m_view.SetHitParticle(_char.gameObject, _lifeDelta, false);
+					m_view.SetHitParticle(_char.gameObject, _lifeDelta, false, false);
 				}
 			}
 

@@ -1,5 +1,6 @@
 using UnityEngine;
 using HutongGames.PlayMaker;
+using TooltipAttribute = HutongGames.PlayMaker.TooltipAttribute;
 
 /// <summary>
 /// Branches on the local player's secondary weapon state. With everyFrame set, the check repeats

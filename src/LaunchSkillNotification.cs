@@ -1,5 +1,6 @@
 using UnityEngine;
 using HutongGames.PlayMaker;
+using TooltipAttribute = HutongGames.PlayMaker.TooltipAttribute;
 using com.branevia.ballistic.model.item.game.hero.skill;
 
 [ActionCategory("Ballistic")]

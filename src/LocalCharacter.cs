@@ -334,7 +334,7 @@ public class LocalCharacter : FPSCharacter
                 m_ShadowProjectionCamera.enabled = true;
             }
         }
-        else if(OptionController.CurrentQualityLevel >= OptionEnum.QualityLevel.MEDIUM)
+        else if(OptionController.CurrentQualityLevel >= OptionPresetLevel.Medium)
         {
             GameObject tmpCandidate = GameObject.FindGameObjectWithTag("shadowProjectionCamera");
             if (tmpCandidate != null)
@@ -811,7 +811,7 @@ public class LocalCharacter : FPSCharacter
     private void InitializeArms()
     {
         // The arms asset depends on team: MERC uses the mfa arms, other teams the smoke arms.
-        string armsAssetName = (team == TeamType.MERC) ? currentLoadout.mfaArms : currentLoadout.smokeArms;
+        string armsAssetName = (team == Team.MFA) ? currentLoadout.mfaArms : currentLoadout.smokeArms;
 
         string name = armsAssetName;
 
@@ -873,7 +873,7 @@ public class LocalCharacter : FPSCharacter
             {
                 if (m_BodyRenderer.transform.Find("invisible") != null)
                 {
-                    (m_BodyRenderer.transform.Find("invisible").gameObject.GetComponent<SkinnedMeshRenderer>() as Renderer).material.SetFloat("_Team", ((team == TeamType.MERC) ? 0 : 1));
+                    (m_BodyRenderer.transform.Find("invisible").gameObject.GetComponent<SkinnedMeshRenderer>() as Renderer).material.SetFloat("_Team", ((team == Team.MFA) ? 0 : 1));
                 }
             }
         }

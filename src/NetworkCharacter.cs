@@ -1209,7 +1209,7 @@ public class NetworkCharacter : FPSCharacter
         }
     }
 
-    public void Reveal(bool shouldReveal)
+    public override void Reveal(bool shouldReveal)
     {
         m_isRevealed = shouldReveal;
     }

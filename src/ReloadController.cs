@@ -56,7 +56,7 @@ public class ReloadController : MonoBehaviour {
 
         // Precise aim waits 0.3s to see if aiming ends by itself, then forces it off and waits
         // another 0.25s before checking the reload conditions.
-        if (weaponController.aimController.aimData.aimMode == AimType.Precise)
+        if (weaponController.aimController.aimData.aimMode == AimMode.TextureOverlay)
         {
             // Stop aiming
             if (weaponController.aimController.isAiming)

@@ -1,5 +1,6 @@
 using UnityEngine;
 using HutongGames.PlayMaker;
+using TooltipAttribute = HutongGames.PlayMaker.TooltipAttribute;
 
 [ActionCategory("Ballistic")]
 [Tooltip("Removes special ability (AKA: Skills that need special behaviours controlled via code.")]

@@ -1,5 +1,6 @@
 using UnityEngine;
 using HutongGames.PlayMaker;
+using TooltipAttribute = HutongGames.PlayMaker.TooltipAttribute;
 
 [ActionCategory("Ballistic")]
 [Tooltip("Removes modifier from modifier stack. If the modifier value must be restored when the state exits, check \"Restore on exit\".")]

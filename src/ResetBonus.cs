@@ -1,5 +1,6 @@
 using UnityEngine;
 using HutongGames.PlayMaker;
+using TooltipAttribute = HutongGames.PlayMaker.TooltipAttribute;
 
 [ActionCategory("Ballistic")]
 [Tooltip("Resets bonus to its original value. WARNING: lose all stacked bonus")]

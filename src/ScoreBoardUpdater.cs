@@ -113,8 +113,8 @@ public class ScoreBoardUpdater : MonoBehaviour
 
     void UserListChanged(UserListChangedEvent userListChangedEvent)
     {
-        // Any update type other than NEW is treated as a removal, by client id, from both teams.
-        if (userListChangedEvent.updateType == UpdateType.NEW)
+        // Any update type other than UserJoinedRoom is treated as a removal, by client id, from both teams.
+        if (userListChangedEvent.updateType == UserUpdateType.UserJoinedRoom)
         {
             if (userListChangedEvent.gameClient.team == Team.MFA)
             {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using HutongGames.PlayMaker;
+using TooltipAttribute = HutongGames.PlayMaker.TooltipAttribute;
 
 [ActionCategory("Ballistic")]
 [Tooltip("Sets a skill bonus value. WARNING: It erases the previous bonus list")]

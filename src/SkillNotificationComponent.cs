@@ -41,7 +41,7 @@ using System.Collections.Generic;
             m_callIn.SendMessage("OnClick");
 
 			// For the Red team the colour tweens play in reverse to take the other team's tint.
-			if(LocalCharacter.Instance.team == com.branevia.ballistic.model.item.game.world.GameTeam.Red){
+			if(LocalCharacter.Instance.team == Team.SMOKE){
 				foreach(TweenColor tc in m_tweenColors){
 					tc.Play(false);
 				}

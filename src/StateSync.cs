@@ -184,8 +184,8 @@ public class StateSync : MonoBehaviour
                 fpsCharacter.state.Skills.DamageReduction = fpsCharacter.Skills.GetDamageReduction();
                 fpsCharacter.state.Skills.FrontalDamageReduction = fpsCharacter.Skills.GetFrontalDamageReduction();
                 fpsCharacter.state.Skills.ExplosiveDamageReduction = fpsCharacter.Skills.GetExplosiveDamageReduction();
-                fpsCharacter.state.Skills.HeadDamageReduction = fpsCharacter.Skills.GetBodypartDamageReduction(Branevia.CanonManager.BodyElement.HEAD);
-                fpsCharacter.state.Skills.ChestDamageReduction = fpsCharacter.Skills.GetBodypartDamageReduction(Branevia.CanonManager.BodyElement.CHEST);
+                fpsCharacter.state.Skills.HeadDamageReduction = fpsCharacter.Skills.GetBodypartDamageReduction(BodyElement.HEAD);
+                fpsCharacter.state.Skills.ChestDamageReduction = fpsCharacter.Skills.GetBodypartDamageReduction(BodyElement.CHEST);
                 // Rounded to whole milliseconds to fit the unsigned timestamp.
                 fpsCharacter.state.timeStamp = (uint)Math.Round(GetMatchAccumulatedTime());
 

@@ -1,0 +1,81 @@
+// Stand-in for the game engine's scripting API (UnityEngine): AssetBundle and AssetBundleRequest over a downloaded file.
+using System;
+
+namespace UnityEngine
+{
+	/// <summary>
+	/// A downloaded bundle file. The stand-in reads no engine objects out of it: the one asset it holds is a
+	/// TextAsset of the file's bytes, named after the file (without its extension).
+	/// </summary>
+	public class AssetBundle : Object
+	{
+		private byte[] m_bytes;
+		private TextAsset m_mainAsset;
+
+		internal AssetBundle(string p_name, byte[] p_bytes)
+		{
+			name = p_name;
+			m_bytes = p_bytes;
+		}
+
+		/// <summary>The bundle's main asset: a TextAsset of the file's bytes.</summary>
+		public Object mainAsset
+		{
+			get
+			{
+				if (m_mainAsset == null)
+				{
+					m_mainAsset = new TextAsset(name, m_bytes);
+				}
+				return m_mainAsset;
+			}
+		}
+
+		/// <summary>All assets of the bundle (its main asset).</summary>
+		public Object[] LoadAll()
+		{
+			return new Object[] { mainAsset };
+		}
+
+		/// <summary>Loads the named asset of the type; done at once, its asset null where the bundle holds no such asset.</summary>
+		public AssetBundleRequest LoadAsync(string p_name, Type p_type)
+		{
+			Object l_asset = mainAsset;
+			if (p_name != l_asset.name || !p_type.IsInstanceOfType(l_asset))
+			{
+				l_asset = null;
+			}
+			return new AssetBundleRequest(l_asset);
+		}
+
+		/// <summary>Frees the bundle (it then counts as null); with p_unloadAllLoadedObjects the assets loaded from it are destroyed too.</summary>
+		public void Unload(bool p_unloadAllLoadedObjects)
+		{
+			if (p_unloadAllLoadedObjects && m_mainAsset != null)
+			{
+				m_mainAsset.DestroyNow();
+			}
+			m_mainAsset = null;
+			m_bytes = null;
+			DestroyNow();
+		}
+	}
+
+	/// <summary>The result of AssetBundle.LoadAsync (the stand-in loads at once, so it is done when made).</summary>
+	public class AssetBundleRequest : AsyncOperation
+	{
+		private Object m_asset;
+
+		internal AssetBundleRequest(Object p_asset)
+		{
+			m_asset = p_asset;
+			m_isDone = true;
+		}
+
+		/// <summary>The loaded asset, null when the bundle held none of that name and type.</summary>
+		public Object asset
+		{
+			get { return m_asset; }
+		}
+	}
+}
