@@ -7,7 +7,6 @@ using Ballistic.Asset.Utils;
 using com.branevia.ballistic.model.item.game.hero;
 using com.branevia.ballistic.model.item.game.hero.skill;
 using com.branevia.ballistic.model.item.game.weapon;
-using SkillEnums = HeroSkillData.Enums;
 
 public class NetworkCharacter : FPSCharacter
 {

@@ -9,7 +9,10 @@ public class UserListChangedEvent : INetworkEvent
     private class ServerConstants
     {
         public const string IS_USER_ENTER = "ue";
-        public const string REASON = "r";
+        /// <summary>
+        /// Not "r": the game client read from the same object keeps its ready flag there.
+        /// </summary>
+        public const string REASON = "ur";
     }
 	
 	public enum Reason

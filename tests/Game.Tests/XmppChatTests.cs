@@ -32,17 +32,6 @@ public class XmppChatTests
 	/// </summary>
 	private const int RETRY_FRAMES = 1900;
 
-	/// <summary>
-	/// The launch data the hosting page sends (the format RAPIParser reads); chat enabled, the chat
-	/// user being the player.
-	/// </summary>
-	private const string LAUNCH_DATA = "{\"rapi\":{\"channel\":\"web\",\"gameGukey\":\"game\",\"assetPath\":\"\",\"paywallHost\":\"\","
-		+ "\"platformUrl\":\"\",\"telemetryUrl\":\"\",\"requestId\":\"1\",\"country\":\"US\",\"currentLocale\":\"en_US\",\"currentRegion\":\"us\","
-		+ "\"availableLocales\":{\"en_US\":\"English\"},\"availableRegions\":{\"us\":\"US\"},\"playerGukey\":\"my-gukey\",\"playerAccessToken\":\"token\","
-		+ "\"playerSampleBracket\":0,\"gameServerGroup\":\"\",\"gameServerHost\":\"127.0.0.1\",\"gameServerPort\":9899,\"gameClientUrl\":\"\","
-		+ "\"chatEnabled\":true,\"chatHost\":\"127.0.0.1\",\"chatResource\":\"chat.local\",\"chatUsername\":\"my-gukey\",\"chatPassword\":\"chat-secret\","
-		+ "\"facebookAppId\":\"\",\"facebookNamespace\":\"\",\"inviteFriendsEnabled\":false,\"paywallEnabled\":false,\"friends_v2_enabled\":false}}";
-
 	private XmppController m_controller;
 	private JabberClient m_friend;
 	private List<Presence> m_friendPresences = new List<Presence>();
@@ -155,23 +144,13 @@ public class XmppChatTests
 	#region Setup
 
 	/// <summary>
-	/// A fresh engine and chat server; the launch data is given once per process (the canvas is a
-	/// process-wide singleton).
+	/// A fresh engine and chat server; the launch data comes from the run's one launch (the canvas is
+	/// a process-wide singleton).
 	/// </summary>
 	private void Reset()
 	{
 		Host.Reset();
-		if (!PlatformCanvas.Instance.Initialized)
-		{
-			Host.ExternalCall = (p_function, p_args) =>
-			{
-				if (p_function == "requestRumbleUser")
-				{
-					GameObject.Find((string)p_args[0]).SendMessage((string)p_args[1], LAUNCH_DATA);
-				}
-			};
-			PlatformCanvas.Instance.Initialize(null);
-		}
+		PlatformLaunch.Launch();
 		ChatServers.Unregister(Launch().Chat.ChatResource);
 		UserProfile.Instance.ParseUserData(UserData(MY_NAME));
 	}

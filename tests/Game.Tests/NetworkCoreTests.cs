@@ -1,0 +1,340 @@
+using System.Net;
+using System.Net.Sockets;
+using Branevia.Integration.Rumble.Data;
+using com.branevia.platform;
+using Electrotank.Electroserver5.Api;
+using Electrotank.Electroserver5.Core;
+using Electrotank.Electroserver5.StandIn;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The network core (NetworkManager and its controllers) against the ElectroServer 5 client stand-in and the game
+/// server stand-in: login, clock, game plugin events, and the failures they rest on.
+/// </summary>
+public class NetworkCoreTests
+{
+	#region Login and session
+	[Fact]
+	public void ConnectLogsInThroughTheLoginPluginAndTheDataSyncsToConnectedToServer()
+	{
+		EsGameServer l_server = StartServer();
+		try
+		{
+			NetworkManager l_network = PlaceClient();
+
+			Assert.True(LogIn(l_network), "onConnectedToServer was not raised");
+			Assert.True(l_network.serverController.isConnected);
+			Assert.True(l_network.serverController.LoginController.Complete);
+			// The profile came with the user info reply: the game player id the server gave the new player.
+			Assert.Equal("g-" + UserProfile.Instance.RumPlayerId, UserProfile.Instance.Gukey);
+			Assert.True(UserProfile.FirstLogin);
+		}
+		finally
+		{
+			l_server.Stop();
+		}
+	}
+
+	[Fact]
+	public void AfterLoginTheClockLocksOnTheServerTime()
+	{
+		EsGameServer l_server = StartServer();
+		try
+		{
+			NetworkManager l_network = PlaceClient();
+			bool l_clockReady = false;
+			Assert.True(LogIn(l_network));
+			l_network.clock.onClockReady += p_evt => l_clockReady = true;
+
+			Assert.True(Host.StepUntil(() => l_network.clock.LockedInServerTime, 3000), "the clock did not lock");
+			Assert.True(l_clockReady);
+			// Server and client share this machine's clock: the synced server time is the local time.
+			long l_now = (long)(System.DateTime.UtcNow - new System.DateTime(1970, 1, 1)).TotalMilliseconds;
+			Assert.InRange(l_network.clock.ServerTime, l_now - 1000, l_now + 1000);
+		}
+		finally
+		{
+			l_server.Stop();
+		}
+	}
+
+	[Fact]
+	public void ConnectingWhereNoServerAnswersRaisesConnectionFailed()
+	{
+		EsGameServer l_server = StartServer();
+		try
+		{
+			NetworkManager l_network = PlaceClient();
+			int l_failures = 0;
+			l_network.serverController.onConnectionFailed += p_evt => l_failures++;
+
+			// Nothing listens: the socket policy cannot be fetched.
+			Assert.True(l_network.serverController.Connect("127.0.0.1", FreePort()));
+			Assert.Equal(1, l_failures);
+
+			// The policy is answered but no ElectroServer is there: the connection attempt fails.
+			ServerRegistry.Unregister(l_server.Host, l_server.Port);
+			l_network.serverController.Connect();
+			Assert.True(Host.StepUntil(() => l_failures == 2, 30));
+			Assert.False(l_network.serverController.isConnected);
+		}
+		finally
+		{
+			l_server.Stop();
+		}
+	}
+	#endregion
+
+	#region Game plugin
+	[Fact]
+	public void GamePluginMessagesBecomeTypedEventsAndRaisedEventsReachTheGamePlugin()
+	{
+		EsGameServer l_server = StartServer();
+		try
+		{
+			NetworkManager l_network = PlaceClient();
+			Assert.True(LogIn(l_network));
+			ClientListReceivedEvent l_clientList = null;
+			l_network.gameController.onClientListReceived += p_evt => l_clientList = p_evt;
+
+			// The room join picks the mode's game plugin; the client's initialisation is answered with the client list.
+			l_network.serverController.RequestGame(GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch, 0);
+			Assert.True(Host.StepUntil(() => l_clientList != null, 30), "no client list");
+			Assert.Equal("T", ElectroServerConstants.GameControllerPluginName);
+			GameClient l_me = Assert.Single(l_clientList.GameClientList);
+			Assert.True(l_me.isMe);
+			Assert.Same(l_me, l_network.gameController.GetClient(l_me.gameClientId));
+			Assert.Same(l_me, l_network.gameController.GetClientByGukey(UserProfile.Instance.RumPlayerId));
+
+			UserJoinTeamEvent l_joinTeam = new UserJoinTeamEvent();
+			l_joinTeam.team = Team.SMOKE;
+			l_network.gameController.RaiseNetworkEvent(l_joinTeam);
+
+			PluginRequest l_sent = l_server.PluginRequests[l_server.PluginRequests.Count - 1];
+			Assert.Equal("T", l_sent.PluginName);
+			Assert.Equal(l_network.roomController.RoomId, l_sent.RoomId);
+			Assert.Equal(l_joinTeam.ToEsObject().ToString(), l_sent.Parameters.ToString());
+		}
+		finally
+		{
+			l_server.Stop();
+		}
+	}
+
+	[Fact]
+	public void GameRequestsTheServerCannotServeFail()
+	{
+		EsGameServer l_server = StartServer();
+		try
+		{
+			NetworkManager l_network = PlaceClient();
+			Assert.True(LogIn(l_network));
+			bool? l_gameReceived = null;
+			EnterRoomEvent l_enterRoom = null;
+			l_network.serverController.onGameReceived += (p_success, p_host, p_port) => l_gameReceived = p_success;
+			l_network.roomController.onEnterRoom += p_evt => l_enterRoom = p_evt;
+
+			// A map the server has no configuration for: no game.
+			l_network.serverController.RequestGame(GameMap.HOLLOW, GameModeType.TeamDeathMatch, 0);
+			Assert.True(Host.StepUntil(() => l_gameReceived.HasValue, 30));
+			Assert.False(l_gameReceived.Value);
+
+			// A mode the map does not have: the room cannot be made, a room error the room controller reports.
+			l_network.serverController.RequestGame(GameMap.CORPORATE_PARK, GameModeType.Conquest, 0);
+			Assert.True(Host.StepUntil(() => l_enterRoom != null, 30));
+			Assert.False(l_enterRoom.Successful);
+			Assert.Equal(NetworkRoomController.JoinRoomError.OverCapacity, l_enterRoom.Error);
+			Assert.False(l_network.roomController.IsConnectedToRoom);
+		}
+		finally
+		{
+			l_server.Stop();
+		}
+	}
+
+	[Fact]
+	public void PlayersJoiningAndLeavingChangeTheClientsUnlessTheListIsFrozen()
+	{
+		EsGameServer l_server = StartServer();
+		try
+		{
+			NetworkManager l_network = PlaceClient();
+			Assert.True(LogIn(l_network));
+			Assert.True(JoinGame(l_network));
+			int l_changes = 0;
+			l_network.gameController.onUserListChanged += p_evt => l_changes++;
+
+			// A second player, on an engine of its own, logs in and asks for the same game.
+			Server l_address = new Server("other");
+			l_address.AddAvailableConnection(new AvailableConnection(l_server.Host, l_server.Port, AvailableConnection.TransportType.BinaryTCP));
+			ElectroServer l_other = new ElectroServer();
+			l_other.Engine.AddServer(l_address);
+			l_other.Engine.Connect();
+			l_other.Engine.Send(new LoginRequest { UserName = "other-player" });
+			EsObject l_login = new EsObject();
+			l_login.setString("a", "other-player");
+			l_login.setString("c", "token");
+			l_other.Engine.Send(new PluginRequest { PluginName = "LoginPlugin", Parameters = l_login });
+			EsObject l_request = new EsObject();
+			l_request.setByte("a", 0);
+			l_request.setByte("c", (byte)GameMap.CORPORATE_PARK);
+			l_request.setByte("b", (byte)GameModeType.TeamDeathMatch);
+			l_request.setInteger("d", 0);
+			l_other.Engine.Send(new PluginRequest { PluginName = "BNC", Parameters = l_request });
+
+			Assert.True(Host.StepUntil(() => l_changes == 1, 30));
+			Assert.Equal(2, l_network.gameController.clientsList.Count);
+			Assert.NotNull(l_network.gameController.GetClientByGukey("other-player"));
+
+			// Frozen, the list keeps a player who leaves; the change is still raised.
+			l_network.gameController.FreezePlayerList();
+			l_other.Engine.Close();
+			Assert.True(Host.StepUntil(() => l_changes == 2, 30));
+			Assert.Equal(2, l_network.gameController.clientsList.Count);
+
+			// A new client list ends the freeze.
+			l_network.gameController.RequestGameClientsInRoom();
+			Assert.True(Host.StepUntil(() => l_network.gameController.clientsList.Count == 1, 30));
+		}
+		finally
+		{
+			l_server.Stop();
+		}
+	}
+
+	[Fact]
+	public void StatesGoOutAtASteadyRateUnlessForced()
+	{
+		EsGameServer l_server = StartServer();
+		try
+		{
+			NetworkManager l_network = PlaceClient();
+			Assert.True(LogIn(l_network));
+			Assert.True(JoinGame(l_network));
+			MapBounds l_bounds = new MapBounds();
+			l_bounds.Max = new Vector3(100f, 100f, 100f);
+
+			l_network.gameController.UpdateState(new PlayerState(), l_bounds, false);
+			l_network.gameController.UpdateState(new PlayerState(), l_bounds, false);
+			Assert.Equal(1, StatesReceived(l_server));
+			l_network.gameController.UpdateState(new PlayerState(), l_bounds, true);
+			Assert.Equal(2, StatesReceived(l_server));
+			Host.Step(2);
+			l_network.gameController.UpdateState(new PlayerState(), l_bounds, false);
+			Assert.Equal(3, StatesReceived(l_server));
+		}
+		finally
+		{
+			l_server.Stop();
+		}
+	}
+	#endregion
+
+	#region Helpers
+	/// <summary>
+	/// Resets the engine and the transport, launches the game (PlatformLaunch: the launch data of the run) and
+	/// starts a game server stand-in at the address the launch data names, with a server map configuration of one
+	/// map (CORPORATE_PARK, team deathmatch) and one level bracket.
+	/// </summary>
+	private static EsGameServer StartServer()
+	{
+		Host.Reset();
+		ServerRegistry.Clear();
+		// The settings live as long as the process, as in the web player, where a login comes once: each test's
+		// login syncs them anew.
+		SettingsContainer.Instance.ResetContainer();
+		RAPI l_launchData = PlatformLaunch.Launch();
+
+		EsGameServer l_server = new EsGameServer();
+		l_server.Settings.Add(ServerMapSettings());
+		l_server.Settings.Add(LevelBracketSettings());
+		l_server.Start(l_launchData.GameServer.GameServerHost, l_launchData.GameServer.GameServerPort);
+		return l_server;
+	}
+
+	/// <summary>
+	/// The client as the program starts it: the network manager made in the first scene and kept across level
+	/// loads, then a menu level holding what the login reaches (the map loader and map manager of its syncs, the
+	/// game system the telemetry reads the version from).
+	/// </summary>
+	private static NetworkManager PlaceClient()
+	{
+		NetworkManager l_network = Host.Place<NetworkManager>("NetworkManager");
+		Host.RegisterScene("menu", () =>
+		{
+			Host.Place<GameSystem>("GameSystem").Version = ScriptableObject.CreateInstance<ClientVersion>();
+			Host.Place<MapLoader>("Loader");
+			Host.Place<MapManager>("Managers");
+		});
+		Application.LoadLevel("menu");
+		Host.Step();
+		UserProfile.Instance.SetBootPerformance(1, -1, 0);
+		return l_network;
+	}
+
+	private static bool LogIn(NetworkManager p_network)
+	{
+		bool l_connected = false;
+		p_network.serverController.onConnectedToServer += p_evt => l_connected = p_evt.Successful;
+		p_network.serverController.Connect();
+		return Host.StepUntil(() => l_connected, 100);
+	}
+
+	/// <summary>Asks for a game of the one configured map and mode and waits for the room's client list.</summary>
+	private static bool JoinGame(NetworkManager p_network)
+	{
+		bool l_listReceived = false;
+		p_network.gameController.onClientListReceived += p_evt => l_listReceived = true;
+		p_network.serverController.RequestGame(GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch, 0);
+		return Host.StepUntil(() => l_listReceived, 30);
+	}
+
+	private static int StatesReceived(EsGameServer p_server)
+	{
+		int l_count = 0;
+		foreach (PluginRequest l_request in p_server.PluginRequests)
+		{
+			if (l_request.PluginName == "T" && l_request.Parameters.getByte("a") == (byte)NetworkGameAction.UPDATE_STATE)
+			{
+				l_count++;
+			}
+		}
+		return l_count;
+	}
+
+	private static int FreePort()
+	{
+		TcpListener l_listener = new TcpListener(IPAddress.Loopback, 0);
+		l_listener.Start();
+		int l_port = ((IPEndPoint)l_listener.LocalEndpoint).Port;
+		l_listener.Stop();
+		return l_port;
+	}
+
+	/// <summary>Settings type ServerMapInfo: one ready map (CORPORATE_PARK) with team deathmatch, 8 players.</summary>
+	private static EsObject ServerMapSettings()
+	{
+		EsObject l_map = new EsObject();
+		l_map.setInteger("m", (int)GameMap.CORPORATE_PARK);
+		l_map.setString("b", "corporate_park");
+		l_map.setByte("c", 1);
+		l_map.setIntegerArray("e", new int[] { (int)GameModeType.TeamDeathMatch });
+		l_map.setInteger("f", 8);
+		EsObject l_settings = new EsObject();
+		l_settings.setByte("a", (byte)com.branevia.ballistic.model.settings.SettingType.ServerMapInfo);
+		l_settings.setEsObjectArray("l", new EsObject[] { l_map });
+		return l_settings;
+	}
+
+	/// <summary>Settings type LevelBracket: two brackets, up to level 10 and up to 20.</summary>
+	private static EsObject LevelBracketSettings()
+	{
+		EsObject l_settings = new EsObject();
+		l_settings.setByte("a", (byte)com.branevia.ballistic.model.settings.SettingType.LevelBracket);
+		l_settings.setIntegerArray("b", new int[] { 10, 20 });
+		return l_settings;
+	}
+	#endregion
+}
