@@ -42,6 +42,15 @@ public class FXSystem : SingletonBehaviour<FXSystem>
 		Signal<OnBulletHitData>.AddListener(HandleOnBulletHit);
 	}
 
+	/// <summary>
+	/// A system that is gone (a duplicate, or the one of a closed game) stops listening.
+	/// </summary>
+	protected override void OnDestroy()
+	{
+		base.OnDestroy();
+		Signal<OnBulletHitData>.RemoveListener(HandleOnBulletHit);
+	}
+
 	void HandleOnBulletHit(OnBulletHitData p_data)
 	{
 		GenerateBulletHitFX(

@@ -148,6 +148,7 @@ public class MapLoader : MonoBehaviour
 
 		yield return null;
 
+		BallisticScreenController.Root = ComponentFactory<BallisticUIMapLoadingContainer>.Get(null).GetComponent<UIRoot>();
 		if(BallisticScreenController.Root != null)
 			DontDestroyOnLoad(BallisticScreenController.Root.gameObject);
 		

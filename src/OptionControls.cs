@@ -138,7 +138,7 @@ public class OptionControls : ISerializable, ICloneable
 	//https://www.wolframalpha.com/input/?i=y+%3D+(((20*x%5E(1.5))-1)%2F19)
 	private static float OldSensitivityToNew(float p_old)
 	{
-		float val = Mathf.Pow((1f + p_old * MAX_MOUSE_SENSITIVITY) / 19f, 2f / 3f);
+		float val = Mathf.Pow((1f + p_old * 19f) / MAX_MOUSE_SENSITIVITY, 2f / 3f);
 
 		// clamp to 2 decimals
 		

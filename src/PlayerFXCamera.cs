@@ -111,7 +111,7 @@ public class PlayerFXCamera : SingletonBehaviour<PlayerFXCamera>
         var vsync = QualitySettings.vSyncCount == 1 ? true : false;
         if(vsync != OptionController.VSync)
         {
-            QualitySettings.vSyncCount = vsync ? 1 : 0;
+            QualitySettings.vSyncCount = OptionController.VSync ? 1 : 0;
         }
 
         //! AA

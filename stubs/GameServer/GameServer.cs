@@ -10,8 +10,9 @@ namespace GameServer
 	/// <summary>
 	/// The game server as the client's ElectroServer engine reaches it: registered in the stand-in transport at a
 	/// loopback host:port, with the socket policy answered on a TCP listener at the same address. It logs players
-	/// in, runs the login plugin ("LoginPlugin"), the clock plugin ("NT"), the platform data syncs of the login,
-	/// the node controller's game requests ("BNC") and the game rooms with their game plugin. Everything runs on
+	/// in, runs the login plugin ("LoginPlugin"), the clock plugin ("NT"), the platform actions ("U"), the
+	/// connection manager ("Z"), the node controller's matchmaking ("BNC"), the game rooms ("MMM") with the game
+	/// plugin of their mode (T, F, A, C, P) and room chat, and the party plugins ("PTY", "PTC"). Everything runs on
 	/// the client's thread, inside the engine's calls; the answers wait in the client's queue until it dispatches.
 	/// </summary>
 	public partial class EsGameServer : IServerStandIn
@@ -22,19 +23,20 @@ namespace GameServer
 		private const string PLAYER_UPDATE_PLUGIN = "U";
 		private const string NODE_CONTROLLER_PLUGIN = "BNC";
 		private const string ROOM_PLUGIN = "MMM";
+		private const string CONNECTION_MANAGER_PLUGIN = "Z";
+		private const string PARTY_MANAGER_PLUGIN = "PTY";
+		private const string PARTY_CONTROLLER_PLUGIN = "PTC";
 		#endregion
 
-		/// <summary>One connected client: its connection, and once logged in its player and room.</summary>
-		private class Session
+		/// <summary>
+		/// One connected client: its connection, and once logged in its player (its room and match state: Rooms.cs
+		/// and GamePlugin.cs, its party: Party.cs).
+		/// </summary>
+		private partial class Session
 		{
 			public ClientConnection Connection;
 			/// <summary>The login name: the player's platform id; null until logged in.</summary>
 			public string UserName;
-			public Room Room;
-			/// <summary>The player's id in its room.</summary>
-			public int GameClientId;
-			public bool Team;
-			public bool Ready;
 			public float Ping;
 		}
 
@@ -76,19 +78,22 @@ namespace GameServer
 			Host = p_host;
 			Port = m_policyListener.Port;
 			ServerRegistry.Register(Host, Port, this);
+			m_cluster.Add(this);
 		}
 
 		/// <summary>Stops listening and closes every open connection (the clients get a ConnectionClosedEvent).</summary>
 		public void Stop()
 		{
 			ServerRegistry.Unregister(Host, Port);
+			m_cluster.Remove(this);
 			m_policyListener.Stop();
-			foreach (Session l_session in new List<Session>(m_sessions.Values))
+			List<Session> l_sessions = new List<Session>(m_sessions.Values);
+			m_sessions.Clear();
+			foreach (Session l_session in l_sessions)
 			{
-				LeaveRoom(l_session);
+				SessionGone(l_session);
 				l_session.Connection.Close();
 			}
-			m_sessions.Clear();
 		}
 		#endregion
 
@@ -98,26 +103,33 @@ namespace GameServer
 			m_sessions[p_connection] = new Session { Connection = p_connection };
 		}
 
+		/// <summary>A client gone: it leaves its room, its party and the matchmaking queue.</summary>
 		public void OnDisconnect(ClientConnection p_connection)
 		{
 			Session l_session;
 			if (m_sessions.TryGetValue(p_connection, out l_session))
 			{
-				LeaveRoom(l_session);
 				m_sessions.Remove(p_connection);
+				SessionGone(l_session);
 			}
 		}
 
 		/// <summary>
-		/// A login first; then plugin requests go to their plugin by name, and room requests to the rooms. Requests
-		/// of a client not logged in are answered with nothing.
+		/// A login first; then plugin requests go to their plugin by name, and room requests (leave, chat) to the
+		/// rooms. Requests of a client not logged in are answered with nothing. After each request the rooms' timed
+		/// rules run (match time, captures, empty games, vote kicks), on the server's clock.
 		/// </summary>
 		public void OnRequest(ClientConnection p_connection, EsRequest p_request)
 		{
 			Session l_session = m_sessions[p_connection];
 			if (p_request is LoginRequest)
 			{
+				bool l_wasLoggedIn = l_session.UserName != null;
 				Login(l_session, (LoginRequest)p_request);
+				if (!l_wasLoggedIn && l_session.UserName != null)
+				{
+					SendKeepAlive();
+				}
 				return;
 			}
 			if (l_session.UserName == null)
@@ -127,34 +139,59 @@ namespace GameServer
 
 			if (p_request is LeaveRoomRequest)
 			{
-				LeaveRoom(l_session);
-				return;
+				LeaveRoomRequest l_leave = (LeaveRoomRequest)p_request;
+				if (l_session.Room != null && l_leave.RoomId == l_session.Room.Id)
+				{
+					LeaveRoom(l_session);
+				}
 			}
-
-			PluginRequest l_request = p_request as PluginRequest;
-			if (l_request == null)
+			else if (p_request is PublicMessageRequest)
 			{
-				return;
+				PublicMessage(l_session, (PublicMessageRequest)p_request);
 			}
-			m_pluginRequests.Add(l_request);
-			switch (l_request.PluginName)
+			else if (p_request is PluginRequest)
+			{
+				RoutePluginRequest(l_session, (PluginRequest)p_request);
+			}
+			UpdateRooms();
+		}
+		#endregion
+
+		#region Routing
+		/// <summary>A plugin request goes to its plugin by name; a room-level plugin's only from a member of the room.</summary>
+		private void RoutePluginRequest(Session p_session, PluginRequest p_request)
+		{
+			m_pluginRequests.Add(p_request);
+			switch (p_request.PluginName)
 			{
 				case LOGIN_PLUGIN:
-					LoginPluginRequest(l_session, l_request.Parameters);
+					LoginPluginRequest(p_session, p_request.Parameters);
 					break;
 				case CLOCK_PLUGIN:
-					ClockRequest(l_session, l_request.Parameters);
+					ClockRequest(p_session, p_request.Parameters);
 					break;
 				case PLAYER_UPDATE_PLUGIN:
-					PlatformRequest(l_session, l_request.Parameters);
+					PlatformRequest(p_session, p_request.Parameters);
 					break;
 				case NODE_CONTROLLER_PLUGIN:
-					NodeControllerRequest(l_session, l_request.Parameters);
+					NodeControllerRequest(p_session, p_request.Parameters);
+					break;
+				case CONNECTION_MANAGER_PLUGIN:
+					ConnectionManagerRequest(p_session, p_request.Parameters);
+					break;
+				case PARTY_MANAGER_PLUGIN:
+					PartyManagerRequest(p_session, p_request.Parameters);
+					break;
+				case PARTY_CONTROLLER_PLUGIN:
+					if (p_session.Party != null && p_request.RoomId == p_session.Party.RoomId)
+					{
+						PartyControllerRequest(p_session, p_request.Parameters);
+					}
 					break;
 				default:
-					if (l_session.Room != null && l_request.RoomId == l_session.Room.Id && l_request.PluginName == l_session.Room.PluginName)
+					if (p_session.Room != null && p_request.RoomId == p_session.Room.Id && p_request.PluginName == p_session.Room.PluginName)
 					{
-						GamePluginRequest(l_session, l_request.Parameters);
+						GamePluginRequest(p_session, p_request.Parameters);
 					}
 					break;
 			}

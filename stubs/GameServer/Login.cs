@@ -1,6 +1,5 @@
-// Stand-in for the game server (ElectroServer 5 with the game's plugins): the login, the login plugin's steps, the
-// player records, and the platform actions the login runs (the game item, settings and config item syncs, the user
-// info).
+// Stand-in for the game server (ElectroServer 5 with the game's plugins): the login and the login plugin's steps
+// (the player's record loaded or made, the daily bonus).
 using System.Collections.Generic;
 using Electrotank.Electroserver5.Api;
 
@@ -21,26 +20,23 @@ namespace GameServer
 		private const byte LOGIN_RESULT = 2;
 		private const byte LOGIN_STARTED = 3;
 		private const byte LOGIN_STEP = 4;
+		private const byte LOGIN_DAILY_BONUS = 6;
 		private const string LOGIN_EVENT_TYPE = "a";
 		private const string LOGIN_EVENT_VALUE = "b";
 		private const string LOGIN_STEP_STATUS = "c";
+		private const string LOGIN_EVENT_AMOUNTS = "c";
 		private const byte STEP_STARTED = 0;
 		private const byte STEP_COMPLETED = 1;
 
-		/// <summary>Platform actions (their number under "a") the login runs.</summary>
-		private const byte USER_INFO = 12;
-		private const byte CONFIG_ITEM_SYNC = 26;
-		private const byte GAME_ITEM_SYNC = 27;
-		private const byte SETTINGS_SYNC = 28;
+		/// <summary>The action of a plugin message ("a"), and the payload of a sync answer or of the user info ("b").</summary>
 		private const string ACTION = "a";
-		/// <summary>The updated items of a sync answer, and the profile in the user info answer.</summary>
 		private const string PAYLOAD = "b";
 		#endregion
 
 		/// <summary>The login plugin's steps, in order.</summary>
 		private static readonly string[] m_loginSteps = { "session", "profile" };
 
-		/// <summary>Player profiles by platform player id, made at a player's first login.</summary>
+		/// <summary>Player profiles by platform player id: the profiles of the player records.</summary>
 		private readonly Dictionary<string, EsObject> m_players = new Dictionary<string, EsObject>();
 
 		/// <summary>The login name is the player's platform id; an empty one, or a second login, is refused.</summary>
@@ -57,7 +53,8 @@ namespace GameServer
 		/// <summary>
 		/// Completes the login in steps, each reported started and completed: "session" checks that the request
 		/// names the logged in player and carries a session token (else the login fails there), "profile" loads
-		/// the player's profile, making it at the first login (reported as a profile reset). Then the result.
+		/// the player's record, making it from the new player's at the first login (reported as a profile reset);
+		/// the client is to get all the player's items. Then the daily bonus, when due, and the result.
 		/// </summary>
 		private void LoginPluginRequest(Session p_session, EsObject p_data)
 		{
@@ -72,13 +69,16 @@ namespace GameServer
 			SendLoginStep(p_session, m_loginSteps[0], STEP_COMPLETED);
 
 			SendLoginStep(p_session, m_loginSteps[1], STEP_STARTED);
-			if (!m_players.ContainsKey(p_session.UserName))
+			PlayerRecord l_record;
+			if (!m_records.TryGetValue(p_session.UserName, out l_record))
 			{
-				m_players[p_session.UserName] = NewProfile(p_session.UserName);
+				l_record = NewRecord(p_session.UserName);
 				SendLoginEvent(p_session, LOGIN_RESET_PROFILE, l_event => { });
 			}
+			l_record.SendAllItems = true;
 			SendLoginStep(p_session, m_loginSteps[1], STEP_COMPLETED);
 
+			GiveDailyBonus(p_session, l_record);
 			SendLoginEvent(p_session, LOGIN_RESULT, l_event => l_event.setBoolean(LOGIN_EVENT_VALUE, true));
 		}
 
@@ -100,72 +100,24 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A new player's profile in the shape the client's user mapper reads: no rating, XP or currency yet, the
-		/// platform id as nickname, a game player id of its own, three vote kick starts.
+		/// When the bonus setting's hours ("c") have passed since the player's last daily bonus, the player gets the
+		/// daily bonus credits ("b"), reported by a daily bonus login event (currencies "b", amounts "c").
 		/// </summary>
-		private static EsObject NewProfile(string p_playerId)
+		private void GiveDailyBonus(Session p_session, PlayerRecord p_record)
 		{
-			EsObject l_profile = new EsObject();
-			l_profile.setInteger("a", 0);
-			l_profile.setDoubleArray("b", new double[0]);
-			l_profile.setString("e", "g-" + p_playerId);
-			l_profile.setString("f", p_playerId);
-			l_profile.setInteger("g", 0);
-			l_profile.setByteArray("t", new byte[0]);
-			l_profile.setLongArray("u", new long[0]);
-
-			EsObject l_league = new EsObject();
-			l_league.setInteger("a", 0);
-			l_league.setInteger("b", 0);
-			l_profile.setEsObject("k", l_league);
-
-			EsObject l_preferences = new EsObject();
-			l_preferences.setString("a", string.Empty);
-			l_profile.setEsObject("l", l_preferences);
-
-			EsObject l_voteKick = new EsObject();
-			l_voteKick.setLongArray("s", new long[0]);
-			l_voteKick.setLongArray("k", new long[0]);
-			l_voteKick.setInteger("v", 3);
-			l_profile.setEsObject("r", l_voteKick);
-			return l_profile;
-		}
-
-		/// <summary>
-		/// The platform actions of the login: each sync answers with every item the server has ("b"); the user
-		/// info answers with the player's profile ("b"), then the player's user variables are updated, which ends
-		/// the client's login.
-		/// </summary>
-		private void PlatformRequest(Session p_session, EsObject p_data)
-		{
-			byte l_action = p_data.getByte(ACTION);
-			switch (l_action)
+			EsObject l_bonus = Settings.Find(l_each => l_each.getByte(SettingKind.Key) == SettingKind.Bonus);
+			if (l_bonus == null || ServerTime - p_record.LastDailyBonus < l_bonus.getInteger("c") * 3600000L)
 			{
-				case GAME_ITEM_SYNC:
-					SendSync(p_session, l_action, GameItems);
-					break;
-				case SETTINGS_SYNC:
-					SendSync(p_session, l_action, Settings);
-					break;
-				case CONFIG_ITEM_SYNC:
-					SendSync(p_session, l_action, ConfigItems);
-					break;
-				case USER_INFO:
-					EsObject l_answer = new EsObject();
-					l_answer.setByte(ACTION, l_action);
-					l_answer.setEsObject(PAYLOAD, m_players[p_session.UserName]);
-					Send(p_session, PLAYER_UPDATE_PLUGIN, l_answer);
-					p_session.Connection.Push(new UserVariableUpdateEvent());
-					break;
+				return;
 			}
-		}
-
-		private void SendSync(Session p_session, byte p_action, List<EsObject> p_items)
-		{
-			EsObject l_answer = new EsObject();
-			l_answer.setByte(ACTION, p_action);
-			l_answer.setEsObjectArray(PAYLOAD, p_items.ToArray());
-			Send(p_session, PLAYER_UPDATE_PLUGIN, l_answer);
+			int l_credits = l_bonus.getInteger("b");
+			p_record.LastDailyBonus = ServerTime;
+			SetBalance(p_record, CREDITS, Balance(p_record, CREDITS) + l_credits);
+			SendLoginEvent(p_session, LOGIN_DAILY_BONUS, l_event =>
+			{
+				l_event.setByteArray(LOGIN_EVENT_VALUE, new byte[] { CREDITS });
+				l_event.setIntegerArray(LOGIN_EVENT_AMOUNTS, new int[] { l_credits });
+			});
 		}
 	}
 }

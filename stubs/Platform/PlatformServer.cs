@@ -117,10 +117,10 @@ namespace Platform
 				reply = PlatformServices.Error(500, ex.Message);
 			}
 
-			byte[] body = Encoding.UTF8.GetBytes(reply.Body.ToJsonString());
+			byte[] body = reply.Image != null ? reply.Image : Encoding.UTF8.GetBytes(reply.Body.ToJsonString());
 			HttpListenerResponse response = p_context.Response;
 			response.StatusCode = reply.Status;
-			response.ContentType = "application/json; charset=utf-8";
+			response.ContentType = reply.Image != null ? "image/png" : "application/json; charset=utf-8";
 			response.ContentLength64 = body.Length;
 			try
 			{

@@ -1,5 +1,6 @@
 // Stand-in for the platform web service ("rapi"): the services the client calls (account read, friendships of the
-// first and second friends API, social network friends, event and log notes), answered from the in-memory records.
+// first and second friends API, social network friends and pictures, event and log notes), answered from the
+// in-memory records.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -14,6 +15,8 @@ namespace Platform
 	{
 		public int Status;
 		public JsonObject Body;
+		/// <summary>An image sent instead of the JSON body (as image/png), or null.</summary>
+		public byte[] Image;
 
 		public PlatformReply(int p_status, JsonObject p_body)
 		{
@@ -69,6 +72,10 @@ namespace Platform
 			if (parts.Length == 3 && parts[0] == "social" && parts[2] == "friends")
 			{
 				return ListSocialFriends(Field(p_fields, "access_token"), parts[1]);
+			}
+			if (parts.Length == 3 && parts[0] == "social" && parts[2] == "picture")
+			{
+				return Picture(Field(p_fields, "access_token"), parts[1]);
 			}
 
 			if (parts.Length >= 5 && parts[0] == "v2" && parts[1] == "player" && parts[3] == "friends")
@@ -208,6 +215,23 @@ namespace Platform
 				});
 			}
 			return new PlatformReply(200, new JsonObject { ["data"] = friends });
+		}
+
+		/// <summary>
+		/// The social network picture of player p_gukey, for any signed-in caller: the art is missing, so it is a
+		/// blank placeholder (an empty image/png).
+		/// </summary>
+		private PlatformReply Picture(string p_accessToken, string p_gukey)
+		{
+			if (FindByToken(p_accessToken) == null)
+			{
+				return Error(401, "invalid access token");
+			}
+			if (Find(p_gukey) == null)
+			{
+				return Error(404, "unknown player " + p_gukey);
+			}
+			return new PlatformReply(200, null) { Image = new byte[0] };
 		}
 
 		#endregion

@@ -1,5 +1,6 @@
 // Stand-in for the game engine's scripting API (UnityEngine): Host, the stand-in's own API (not engine API) with which a host program or test plays the engine's part.
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
@@ -14,7 +15,7 @@ namespace UnityEngine
 
 		/// <summary>
 		/// Runs frames: time advances, input edges update, Start, FixedUpdate (per fixed step), Update, coroutines,
-		/// Invoke timers, LateUpdate, end-of-frame coroutines, then deferred Destroy and pending level loads.
+		/// Invoke timers, LateUpdate, OnGUI, end-of-frame coroutines, then deferred Destroy and pending level loads.
 		/// </summary>
 		public static void Step(int p_frames = 1, float p_deltaTime = 1f / 30f)
 		{
@@ -91,6 +92,25 @@ namespace UnityEngine
 		public static void SetMousePosition(Vector3 p_position)
 		{
 			Input.SetMousePosition(p_position);
+		}
+
+		#endregion
+
+		#region Immediate-mode GUI
+
+		/// <summary>
+		/// The controls the last frame's OnGUI calls asked for, in order, each as "Kind:text" (Box, Label, Button,
+		/// TextField, Toggle).
+		/// </summary>
+		public static IList<string> GuiControls
+		{
+			get { return GuiPass.LastControls.AsReadOnly(); }
+		}
+
+		/// <summary>Clicks the GUILayout button with this text: it returns true once, in the next OnGUI pass that asks for it.</summary>
+		public static void ClickGuiButton(string p_text)
+		{
+			GuiPass.Click(p_text);
 		}
 
 		#endregion

@@ -197,7 +197,11 @@ namespace UnityEngine
 
 		private Dictionary<string, object> m_inputs = new Dictionary<string, object>();
 
-		internal ProceduralMaterial(Shader p_shader) : base(p_shader)
+		/// <summary>
+		/// A substance material of a scene; the host makes the ones its scenes hold (the engine makes them from
+		/// substance assets, which are not to be had: a new one stands in for one with its art missing).
+		/// </summary>
+		public ProceduralMaterial(Shader p_shader) : base(p_shader)
 		{
 		}
 

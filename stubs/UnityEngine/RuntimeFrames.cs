@@ -226,6 +226,9 @@ namespace UnityEngine
 			ResumeCoroutines(false);
 			RunInvokes();
 			RunMessage("LateUpdate");
+			GuiPass.Begin();
+			RunMessage("OnGUI");
+			GuiPass.End();
 			ResumeCoroutines(true);
 
 			s_inFrame = false;
@@ -437,6 +440,7 @@ namespace UnityEngine
 			s_levelLoadTime = 0f;
 			Time.Reset();
 			Input.Reset();
+			GuiPass.Reset();
 		}
 
 		#endregion

@@ -5,7 +5,7 @@ using System.Text;
 
 namespace UnityEngine
 {
-	/// <summary>A display mode: size in pixels and refresh rate.</summary>
+	/// <summary>A display mode: size in pixels and refresh rate (settable, as the game's JSON mapping fills it).</summary>
 	public struct Resolution
 	{
 		private int m_width;
@@ -15,16 +15,19 @@ namespace UnityEngine
 		public int width
 		{
 			get { return m_width; }
+			set { m_width = value; }
 		}
 
 		public int height
 		{
 			get { return m_height; }
+			set { m_height = value; }
 		}
 
 		public int refreshRate
 		{
 			get { return m_refreshRate; }
+			set { m_refreshRate = value; }
 		}
 
 		internal static Resolution Of(int p_width, int p_height, int p_refreshRate)

@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading;
 using Electrotank.Electroserver5.Api;
-using Electrotank.Electroserver5.StandIn;
+using GameServer;
 using UnityEngine;
 using com.branevia.ballistic.model.item.game.hero;
 using com.branevia.platform;
@@ -13,119 +9,23 @@ using com.branevia.platform;
 namespace Gameplay
 {
 	/// <summary>
-	/// The game server of a match, as the client sees it through the ElectroServer stand-in: it keeps
-	/// the game plugin requests the client sends and pushes game plugin messages to it.
-	/// </summary>
-	public class MatchServer : IServerStandIn
-	{
-		public const string PLUGIN = "GameplayTestPlugin";
-
-		public ClientConnection Connection;
-		public readonly List<EsObject> Received = new List<EsObject>();
-
-		/// <summary>
-		/// Answers each game plugin request as it arrives.
-		/// </summary>
-		public Action<EsObject> OnPluginRequest;
-
-		public void OnConnect(ClientConnection p_connection)
-		{
-			Connection = p_connection;
-		}
-
-		public void OnRequest(ClientConnection p_connection, EsRequest p_request)
-		{
-			PluginRequest l_request = p_request as PluginRequest;
-			if (l_request == null || l_request.PluginName != PLUGIN)
-			{
-				return;
-			}
-			Received.Add(l_request.Parameters);
-			if (OnPluginRequest != null)
-			{
-				OnPluginRequest(l_request.Parameters);
-			}
-		}
-
-		public void OnDisconnect(ClientConnection p_connection)
-		{
-		}
-
-		public void Send(NetworkGameAction p_action, EsObject p_data)
-		{
-			p_data.setByte("a", (byte)p_action);
-			Connection.Push(new PluginMessageEvent { PluginName = PLUGIN, Parameters = p_data });
-		}
-
-		public List<EsObject> ReceivedOf(NetworkGameAction p_action)
-		{
-			return Received.FindAll(p_data => p_data.getByte("a") == (byte)p_action);
-		}
-	}
-
-	/// <summary>
-	/// Answers the engine's socket policy request on a loopback port, as a game server host does.
-	/// </summary>
-	public class PolicyServer : IDisposable
-	{
-		private readonly TcpListener m_listener;
-		private readonly Thread m_thread;
-
-		public PolicyServer()
-		{
-			m_listener = new TcpListener(IPAddress.Loopback, 0);
-			m_listener.Start();
-			m_thread = new Thread(Serve) { IsBackground = true };
-			m_thread.Start();
-		}
-
-		public int Port
-		{
-			get { return ((IPEndPoint)m_listener.LocalEndpoint).Port; }
-		}
-
-		private void Serve()
-		{
-			try
-			{
-				while (true)
-				{
-					using (TcpClient l_client = m_listener.AcceptTcpClient())
-					{
-						NetworkStream l_stream = l_client.GetStream();
-						byte[] l_buffer = new byte[256];
-						l_stream.Read(l_buffer, 0, l_buffer.Length);
-						byte[] l_reply = Encoding.ASCII.GetBytes("<cross-domain-policy/>\0");
-						l_stream.Write(l_reply, 0, l_reply.Length);
-					}
-				}
-			}
-			catch (Exception)
-			{
-			}
-		}
-
-		public void Dispose()
-		{
-			UserProfile.LocalGameClient = null;
-			GameController.localGameClient = null;
-			m_listener.Stop();
-		}
-	}
-
-	/// <summary>
-	/// A match in progress: the client launched from the page, connected to a MatchServer and in its
-	/// room with three players (1, the local one, and 3 on MFA; 2 on SMOKE), a game controller with
-	/// a map, and the heroes' data (a Berserker).
+	/// A match in progress on the game server stand-in: the client logged in (GameServerSession) and in a team
+	/// deathmatch room with two other players, each on an engine of its own (OtherPlayer): the local player (ME, MFA),
+	/// the enemy (SMOKE) and the ally (MFA), in that order, the enemy and the ally spawned. The heroes have no armor and
+	/// no spawn protection, so a hit's damage goes to life at once. The client also has a game controller with a map,
+	/// and the heroes' data (a Berserker).
 	/// </summary>
 	public class MatchHarness : IDisposable
 	{
-		public const int ME = 1;
-		public const int ENEMY = 2;
-		public const int ALLY = 3;
+		/// <summary>The players' game client ids: the server numbers them in the order they join the room.</summary>
+		public const int ME = 0;
+		public const int ENEMY = 1;
+		public const int ALLY = 2;
 
-		public readonly MatchServer Server = new MatchServer();
-		public readonly PolicyServer Policy = new PolicyServer();
+		private readonly GameServerSession m_session;
+		private readonly int m_requestsBefore;
+		public readonly OtherPlayer EnemyPlayer;
+		public readonly OtherPlayer AllyPlayer;
 		public NetworkManager Network;
 		public GameController Game;
 		public Map Map;
@@ -133,30 +33,28 @@ namespace Gameplay
 
 		public MatchHarness()
 		{
-			Host.Reset();
-			ServerRegistry.Clear();
-			SettingsContainer.Instance.ResetContainer();
 			PlayerState.overridenClientID = -1;
-			ServerRegistry.Register("127.0.0.1", Policy.Port, Server);
-			ElectroServerConstants.GameControllerPluginName = MatchServer.PLUGIN;
+			m_session = GameServerSession.LogIn(p_server =>
+			{
+				p_server.SpawnInvincibleTime = 0;
+				foreach (EsObject l_item in p_server.GameItems.FindAll(p_item => p_item.getByte("a") == 10))
+				{
+					l_item.setIntegerArray("t", new int[] { 0 });
+				}
+			});
+			Network = m_session.Network;
 
-			// The game as it starts in the page: the launch data comes up first.
-			PlatformLaunch.Launch();
-			Host.Place<GameSystem>("GameSystem").Version = ScriptableObject.CreateInstance<ClientVersion>();
-
-			Network = Host.Place<NetworkManager>("NetworkManager");
-			Network.serverController.Connect("127.0.0.1", Policy.Port);
-			// What LoginController reports once the login plugin is done with the client.
-			Network.serverController.ConnectedToServer(new ConnectToServerEvent(true));
-			Server.Connection.Push(new JoinRoomEvent { ZoneId = 1, RoomId = 1, RoomName = "match" });
-			Host.Step();
-
-			// The room's players, the local one among them.
-			UserProfile.Instance.Gukey = PlatformLaunch.PlayerGukey;
-			EsObject l_list = new EsObject();
-			l_list.setEsObjectArray("ul", new EsObject[] { Client(ME, PlatformLaunch.PlayerGukey, true), Client(ENEMY, "enemy", false), Client(ALLY, "ally", true) });
-			Server.Send(NetworkGameAction.GET_GAME_USER_LIST, l_list);
-			Host.Step();
+			// The local player asks for the game, the others follow and spawn with their first loadout.
+			bool l_listReceived = false;
+			Network.gameController.onClientListReceived += p_evt => l_listReceived = true;
+			Network.serverController.RequestGame(GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch, 0);
+			EnemyPlayer = Join("enemy");
+			AllyPlayer = Join("ally");
+			if (!Host.StepUntil(() => l_listReceived && Enemy != null && Ally != null && Enemy.spawned && Ally.spawned, 30))
+			{
+				Dispose();
+				throw new TimeoutException("the match did not start");
+			}
 
 			Map = new GameObject("Map").AddComponent<Map>();
 			Map.enabled = false;
@@ -180,6 +78,12 @@ namespace Gameplay
 			Heroes.BaseData = l_base;
 			Heroes.HeroDatas = new HeroData[] { l_hero };
 			l_heroes.SetActive(true);
+			m_requestsBefore = Server.PluginRequests.Count;
+		}
+
+		public EsGameServer Server
+		{
+			get { return m_session.Server; }
 		}
 
 		public GameClient Me
@@ -197,32 +101,38 @@ namespace Gameplay
 			get { return Network.gameController.GetClient(ALLY); }
 		}
 
-		/// <summary>
-		/// The players of the room again, as the game plugin lists them; the local one not spawned yet.
-		/// </summary>
-		public void SendClientList()
+		/// <summary>Another player joining the game and spawning with its first loadout.</summary>
+		private OtherPlayer Join(string p_name)
 		{
-			EsObject l_me = Client(ME, PlatformLaunch.PlayerGukey, true);
-			l_me.setBoolean("s", false);
-			EsObject l_list = new EsObject();
-			l_list.setEsObjectArray("ul", new EsObject[] { l_me, Client(ENEMY, "enemy", false), Client(ALLY, "ally", true) });
-			Server.Send(NetworkGameAction.GET_GAME_USER_LIST, l_list);
+			OtherPlayer l_player = new OtherPlayer(Server, p_name);
+			l_player.RequestGame(GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch);
+			Spawn(l_player);
+			return l_player;
 		}
 
-		/// <summary>
-		/// A game client as the game plugin lists it.
-		/// </summary>
-		public static EsObject Client(int p_id, string p_gukey, bool p_mfa)
+		/// <summary>The player asks to spawn with its first loadout; the server spawns it at once.</summary>
+		public static void Spawn(OtherPlayer p_player)
 		{
-			EsObject l_client = new EsObject();
-			l_client.setInteger("gi", p_id);
-			l_client.setString("g", p_gukey);
-			l_client.setString("n", p_gukey);
-			l_client.setBoolean("t", p_mfa);
-			l_client.setBoolean("s", true);
-			l_client.setString("w", string.Empty);
-			l_client.setBoolean("r", true);
-			return l_client;
+			EsObject l_ready = new EsObject();
+			l_ready.setByte("a", (byte)NetworkGameAction.READY_TO_SPAWN);
+			l_ready.setBoolean("rts", true);
+			l_ready.setString("l", "loadout-1");
+			p_player.SendToGame(l_ready);
+		}
+
+		/// <summary>The game plugin requests with that action the server received since the match was set up.</summary>
+		public List<EsObject> ReceivedOf(NetworkGameAction p_action)
+		{
+			List<EsObject> l_found = new List<EsObject>();
+			for (int i = m_requestsBefore; i < Server.PluginRequests.Count; i++)
+			{
+				PluginRequest l_request = Server.PluginRequests[i];
+				if (l_request.PluginName == ElectroServerConstants.GameControllerPluginName && l_request.Parameters.getByte("a") == (byte)p_action)
+				{
+					l_found.Add(l_request.Parameters);
+				}
+			}
+			return l_found;
 		}
 
 		/// <summary>
@@ -238,8 +148,7 @@ namespace Gameplay
 		{
 			UserProfile.LocalGameClient = null;
 			GameController.localGameClient = null;
-			Policy.Dispose();
-			ServerRegistry.Clear();
+			m_session.Dispose();
 			PlayerState.overridenClientID = -1;
 			Host.Reset();
 		}

@@ -76,14 +76,13 @@ namespace Gameplay
 		{
 			using (MatchHarness l_match = new MatchHarness())
 			{
-				// The server relays every state packet as the state of the player it names.
-				l_match.Server.OnPluginRequest = p_data =>
+				// The server relays every state packet to the other players; the enemy's client plays back what it
+				// gets as its own state, as a recorded player's client would.
+				l_match.EnemyPlayer.OnMessage = p_message =>
 				{
-					if (p_data.getByte("a") == (byte)NetworkGameAction.UPDATE_STATE)
+					if (p_message.Parameters.getByte("a") == (byte)NetworkGameAction.UPDATE_STATE)
 					{
-						EsObject l_relay = new EsObject();
-						l_relay.setByteArray(UserStateUpdateEvent.PLAYER_STATE_DATA, p_data.getByteArray(UserStateUpdateEvent.PLAYER_STATE_DATA));
-						l_match.Server.Send(NetworkGameAction.UPDATE_STATE, l_relay);
+						l_match.EnemyPlayer.SendToGame(p_message.Parameters);
 					}
 				};
 
@@ -117,36 +116,7 @@ namespace Gameplay
 		{
 			using (MatchHarness l_match = new MatchHarness())
 			{
-				// The server takes the hit from the victim's life and, at zero, reports the death.
-				float l_life = 100f;
-				l_match.Server.OnPluginRequest = p_data =>
-				{
-					if (p_data.getByte("a") != (byte)NetworkGameAction.HIT)
-					{
-						return;
-					}
-					l_life = Mathf.Max(0f, l_life - p_data.getFloat("d"));
-					EsObject l_hit = new EsObject();
-					l_hit.setInteger("i", MatchHarness.ME);
-					l_hit.setInteger("uh", p_data.getInteger("uh"));
-					l_hit.setFloat("d", p_data.getFloat("d"));
-					l_hit.setInteger("b", p_data.getInteger("b"));
-					l_hit.setBoolean("h", p_data.getBoolean("h"));
-					l_hit.setByte("w", p_data.getByte("w"));
-					l_hit.setString("m", p_data.getString("m"));
-					l_hit.setFloat("l", l_life / 100f);
-					l_match.Server.Send(NetworkGameAction.HIT, l_hit);
-					if (l_life <= 0f)
-					{
-						EsObject l_die = new EsObject();
-						l_die.setInteger("i", p_data.getInteger("uh"));
-						l_die.setInteger("k", MatchHarness.ME);
-						l_die.setString("m", p_data.getString("m"));
-						l_die.setByte("h", (byte)(p_data.getBoolean("h") ? HeadshotType.Headshot : HeadshotType.None));
-						l_match.Server.Send(NetworkGameAction.DIE, l_die);
-					}
-				};
-
+				// The server takes each hit from the victim's life and, at zero, reports the death.
 				List<UserHitEvent> l_hits = new List<UserHitEvent>();
 				List<DieEvent> l_deaths = new List<DieEvent>();
 				l_match.Network.gameController.onUserHit += l_hits.Add;
@@ -199,7 +169,7 @@ namespace Gameplay
 					Host.Step(2);
 				}
 
-				List<EsObject> l_sent = l_match.Server.ReceivedOf(NetworkGameAction.HIT);
+				List<EsObject> l_sent = l_match.ReceivedOf(NetworkGameAction.HIT);
 				Assert.Equal(2, l_sent.Count);
 				Assert.Equal(60f, l_sent[0].getFloat("d"), 2);
 				Assert.Equal(MatchHarness.ENEMY, l_sent[0].getInteger("uh"));
@@ -267,6 +237,8 @@ namespace Gameplay
 			{
 				GameLoadout l_berserker = new GameLoadout();
 				List<PlayerState> l_walk = Track(5f);
+				// Without cheat detection settings (the login synced some: taken away) nothing is checked.
+				SettingsContainer.Instance.ResetContainer();
 				Assert.Equal(ValidationResult.Invalid, PlayerStateValidator.Validate(MatchHarness.ENEMY, l_berserker, l_walk, null));
 
 				SettingsContainer.Instance.AddSettings(new CheatDetectionSettings(0.03f, 4, 0.02f, 1f, 1f, 0.3f, 0.3f));
@@ -300,7 +272,7 @@ namespace Gameplay
 				Assert.Equal(ValidationResult.Fail, l_last);
 				Host.Step();
 
-				List<EsObject> l_reports = l_match.Server.ReceivedOf(NetworkGameAction.REPORT_PLAYER_CHEAT);
+				List<EsObject> l_reports = l_match.ReceivedOf(NetworkGameAction.REPORT_PLAYER_CHEAT);
 				Assert.Equal(2, l_reports.Count);
 				Assert.All(l_reports, p_report => Assert.Equal(MatchHarness.ENEMY, p_report.getInteger("p")));
 				Assert.Equal((int)CheatType.SpeedHack, l_reports[0].getInteger("t"));
@@ -382,40 +354,50 @@ namespace Gameplay
 				List<DieEvent> l_deaths = new List<DieEvent>();
 				l_match.Network.gameController.onDie += l_deaths.Add;
 
-				EsObject l_kill = new EsObject();
-				l_kill.setInteger("i", MatchHarness.ENEMY);
-				l_kill.setInteger("k", MatchHarness.ALLY);
-				l_kill.setByte("h", (byte)HeadshotType.MarksmanHeadshot);
-				l_kill.setIntegerArray("ap", new int[] { MatchHarness.ME, 99 });
-				l_kill.setIntegerArray("as", new int[] { ScoreSystem.CriticalKillAssist, ScoreSystem.KillAssist });
-				l_kill.setInteger("ps", 250);
-				l_match.Server.Send(NetworkGameAction.DIE, l_kill);
+				// The local player takes 60 of the enemy's life, then the ally finishes it with a headshot from afar.
+				l_match.Network.gameController.RaiseNetworkEvent(Hit(MatchHarness.ENEMY, 60f, false, Vector3.zero));
+				l_match.AllyPlayer.SendToGame(Hit(MatchHarness.ENEMY, 60f, true, new Vector3(0f, 0f, 80f)).ToEsObject());
+				Assert.True(Host.StepUntil(() => l_deaths.Count == 1, 30));
 
-				EsObject l_suicide = new EsObject();
-				l_suicide.setInteger("i", MatchHarness.ENEMY);
-				l_suicide.setInteger("k", MatchHarness.ENEMY);
-				l_suicide.setByte("w", (byte)WeaponCategory.Suicide);
-				l_match.Server.Send(NetworkGameAction.DIE, l_suicide);
-				Host.Step();
+				// Back in the match, the enemy kills itself.
+				MatchHarness.Spawn(l_match.EnemyPlayer);
+				UserHitEvent l_suicide = Hit(MatchHarness.ENEMY, 100f, false, Vector3.zero);
+				l_suicide.weaponCategory = WeaponCategory.Suicide;
+				l_match.EnemyPlayer.SendToGame(l_suicide.ToEsObject());
+				Assert.True(Host.StepUntil(() => l_deaths.Count == 2, 30));
 
-				Assert.Equal(2, l_deaths.Count);
 				DieEvent l_first = l_deaths[0];
 				Assert.Same(l_match.Ally, l_first.killer);
+				Assert.Equal(HeadshotType.MarksmanHeadshot, l_first.headshot);
 				Assert.True(l_first.isHeadshot);
-				Assert.Equal(2, l_first.AdditionalPlayers.Count);
-				Assert.Same(l_match.Me, l_first.AdditionalPlayers[0].Sender);
-				Assert.True(l_first.AdditionalPlayers[0].IsValid() && l_first.AdditionalPlayers[0].isAssist && l_first.AdditionalPlayers[0].IsCriticalAssist);
-				// An assister who is not in the room does not count.
-				Assert.False(l_first.AdditionalPlayers[1].IsValid());
+				AdditionalScorer l_assist = Assert.Single(l_first.AdditionalPlayers);
+				Assert.Same(l_match.Me, l_assist.Sender);
+				Assert.True(l_assist.IsValid() && l_assist.isAssist && l_assist.IsCriticalAssist);
 				Assert.Equal(1, l_match.Ally.kills);
-				Assert.Equal(250, l_match.Ally.score);
+				Assert.Equal(ScoreSystem.Kill + ScoreSystem.MarksmanHeadshot, l_match.Ally.score);
 
 				DieEvent l_second = l_deaths[1];
+				Assert.Same(l_match.Enemy, l_second.killer);
 				Assert.False(l_second.isHeadshot);
 				Assert.Null(l_second.AdditionalPlayers);
 				Assert.Equal(2, l_match.Enemy.deaths);
 				Assert.Equal(0, l_match.Enemy.kills);
 			}
+		}
+
+		/// <summary>A rifle hit on the chest (or the head) of the player with that id, fired from p_from.</summary>
+		private static UserHitEvent Hit(int p_victim, float p_damage, bool p_headshot, Vector3 p_from)
+		{
+			UserHitEvent l_hit = new UserHitEvent();
+			l_hit.victimGameClientId = p_victim;
+			l_hit.bodyPartHit = (int)(p_headshot ? BodyElement.HEAD : BodyElement.CHEST);
+			l_hit.damage = p_damage;
+			l_hit.headshot = p_headshot;
+			l_hit.shooterPosition = p_from;
+			l_hit.weaponCategory = WeaponCategory.AssaultRifle;
+			l_hit.weaponModel = "rifle";
+			l_hit.weaponId = "rifle-id";
+			return l_hit;
 		}
 
 		[Fact]
@@ -431,27 +413,28 @@ namespace Gameplay
 				l_team.transform.parent = l_points.transform;
 				new GameObject("North").transform.parent = l_team.transform;
 				Host.Step();
-				l_match.SendClientList();
+				l_match.Network.gameController.RequestGameClientsInRoom();
 				Host.Step(3);
-				Assert.Empty(l_match.Server.ReceivedOf(NetworkGameAction.READY_TO_SPAWN));
+				Assert.Empty(l_match.ReceivedOf(NetworkGameAction.READY_TO_SPAWN));
 
-				// The spawn screen hands over the loadout and enables the spawn.
+				// The spawn screen hands over the loadout and enables the spawn. It is not one of the player's: the
+				// server spawns no one, and the client keeps asking.
 				PlayerLoadout l_loadout = new PlayerLoadout();
-				l_loadout.ItemId = "loadout-1";
+				l_loadout.ItemId = "loadout-9";
 				l_mode.selectedLoadout = l_loadout;
 				l_mode.EnableSpawn();
-				EsObject l_request = Assert.Single(l_match.Server.ReceivedOf(NetworkGameAction.READY_TO_SPAWN));
+				EsObject l_request = Assert.Single(l_match.ReceivedOf(NetworkGameAction.READY_TO_SPAWN));
 				Assert.True(l_request.getBoolean("rts"));
-				Assert.Equal("loadout-1", l_request.getString("l"));
+				Assert.Equal("loadout-9", l_request.getString("l"));
 				Assert.Equal(new string[] { "m-north" }, l_request.getStringArray("s"));
 
 				// Asked again every server scheduler period while waiting.
 				Host.Step(70);
-				Assert.Equal(2, l_match.Server.ReceivedOf(NetworkGameAction.READY_TO_SPAWN).Count);
+				Assert.Equal(2, l_match.ReceivedOf(NetworkGameAction.READY_TO_SPAWN).Count);
 
 				// Leaving the spawn screen tells the server at once.
 				l_mode.DisableSpawn();
-				List<EsObject> l_requests = l_match.Server.ReceivedOf(NetworkGameAction.READY_TO_SPAWN);
+				List<EsObject> l_requests = l_match.ReceivedOf(NetworkGameAction.READY_TO_SPAWN);
 				Assert.Equal(3, l_requests.Count);
 				Assert.False(l_requests[2].getBoolean("rts"));
 			}

@@ -235,8 +235,8 @@ public class NetworkCoreTests
 	#region Helpers
 	/// <summary>
 	/// Resets the engine and the transport, launches the game (PlatformLaunch: the launch data of the run) and
-	/// starts a game server stand-in at the address the launch data names, with a server map configuration of one
-	/// map (CORPORATE_PARK, team deathmatch) and one level bracket.
+	/// starts a game server stand-in at the address the launch data names, with its data (among its maps
+	/// CORPORATE_PARK with team deathmatch only; no HOLLOW).
 	/// </summary>
 	private static EsGameServer StartServer()
 	{
@@ -248,8 +248,6 @@ public class NetworkCoreTests
 		RAPI l_launchData = PlatformLaunch.Launch();
 
 		EsGameServer l_server = new EsGameServer();
-		l_server.Settings.Add(ServerMapSettings());
-		l_server.Settings.Add(LevelBracketSettings());
 		l_server.Start(l_launchData.GameServer.GameServerHost, l_launchData.GameServer.GameServerPort);
 		return l_server;
 	}
@@ -311,30 +309,6 @@ public class NetworkCoreTests
 		int l_port = ((IPEndPoint)l_listener.LocalEndpoint).Port;
 		l_listener.Stop();
 		return l_port;
-	}
-
-	/// <summary>Settings type ServerMapInfo: one ready map (CORPORATE_PARK) with team deathmatch, 8 players.</summary>
-	private static EsObject ServerMapSettings()
-	{
-		EsObject l_map = new EsObject();
-		l_map.setInteger("m", (int)GameMap.CORPORATE_PARK);
-		l_map.setString("b", "corporate_park");
-		l_map.setByte("c", 1);
-		l_map.setIntegerArray("e", new int[] { (int)GameModeType.TeamDeathMatch });
-		l_map.setInteger("f", 8);
-		EsObject l_settings = new EsObject();
-		l_settings.setByte("a", (byte)com.branevia.ballistic.model.settings.SettingType.ServerMapInfo);
-		l_settings.setEsObjectArray("l", new EsObject[] { l_map });
-		return l_settings;
-	}
-
-	/// <summary>Settings type LevelBracket: two brackets, up to level 10 and up to 20.</summary>
-	private static EsObject LevelBracketSettings()
-	{
-		EsObject l_settings = new EsObject();
-		l_settings.setByte("a", (byte)com.branevia.ballistic.model.settings.SettingType.LevelBracket);
-		l_settings.setIntegerArray("b", new int[] { 10, 20 });
-		return l_settings;
 	}
 	#endregion
 }

@@ -45,9 +45,9 @@ internal static class PlatformLaunch
 				AssetPath = "file:///standin/assets",
 				RequestId = "request-1",
 				CurrentLocale = "en_US",
-				AvailableLocales = new Dictionary<string, string> { { "en_US", "English" } },
+				AvailableLocales = new Dictionary<string, string> { { "en_US", "English" }, { "de_DE", "Deutsch" } },
 				CurrentRegion = "local",
-				AvailableRegions = new Dictionary<string, string> { { "local", "Local" } },
+				AvailableRegions = new Dictionary<string, string> { { "local", "Local" }, { "eu", "Europe" } },
 				GameServerHost = "127.0.0.1",
 				GameServerPort = 9899,
 				ChatEnabled = true,
@@ -68,6 +68,12 @@ internal static class PlatformLaunch
 		Server.Start(m_port);
 		Page.Attach();
 
+		// The canvas calls every listener it was ever given again at each Initialize (the loading screen's of an
+		// earlier test among them): once it holds the launch data, the data is taken from it.
+		if (PlatformCanvas.Instance.Initialized)
+		{
+			return PlatformCanvas.Instance.RAPI;
+		}
 		RAPI launchData = null;
 		PlatformCanvas.Instance.Initialize((p_success, p_rapi) => launchData = p_rapi);
 		return launchData;

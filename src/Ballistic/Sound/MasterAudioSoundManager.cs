@@ -26,6 +26,13 @@ namespace Ballistic.Sound
 			OnWeaponInitialized.AddListener ( HandleOnWeaponInitialized );
 		}
 
+		protected override void OnDestroy()
+		{
+			base.OnDestroy();
+
+			OnWeaponInitialized.RemoveListener( HandleOnWeaponInitialized );
+		}
+
 		private void OnLevelWasLoaded()
 		{
 			m_weaponSoundManager.ResetData();

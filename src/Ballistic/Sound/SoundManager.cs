@@ -81,6 +81,23 @@ namespace Ballistic.Sound
             PlaySelectedScoreNotificationSounds();
         }
 
+        /// <summary>
+        /// A manager that is gone stops listening, so the signals do not reach it with the next one.
+        /// </summary>
+        protected virtual void OnDestroy()
+        {
+            Signal<OnAimData>.RemoveListener(HandleOnAim);
+            Signal<OnDrawData>.RemoveListener(HandleOnDraw);
+            Signal<OnReloadData>.RemoveListener(HandleOnReload);
+            Signal<OnShootData>.RemoveListener(HandleOnShoot);
+            Signal<OnProjectileHitData>.RemoveListener(HandleOnProjectileHit);
+            Signal<OnProjectileExplodeData>.RemoveListener(HandleOnProjectileExplode);
+            Signal<OnBulletHitData>.RemoveListener(HandleOnBulletHit);
+            Signal<OnPlayerTakingFireData>.RemoveListener(HandleOnPlayerTakingFire);
+
+            Signal<OnPlayerScoredData>.RemoveListener(HandleOnPlayerScored);
+        }
+
         private void RegisterSignalListeners()
         {
             Signal<OnAimData>.AddListener(HandleOnAim);

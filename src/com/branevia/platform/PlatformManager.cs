@@ -240,9 +240,11 @@ namespace com.branevia.platform
             onItemPurchase = null;
             onSkillSelect = null;
             onEquipSkin = null;
+            onVanityItemsChanged = null;
             onLockboxOpen = null;
             onRegionChange = null;
             onNearbyRankingsResponse = null;
+            onRankingsResponse = null;
             onConfigItemSync = null;
             onGameItemSync = null;
             onSettingsSync = null;

@@ -1,0 +1,95 @@
+using System.Collections.Generic;
+using Electrotank.Electroserver5.Api;
+using Electrotank.Electroserver5.Core;
+using GameServer;
+
+/// <summary>
+/// Another player of the game server stand-in: an ElectroServer engine of its own, logged in as that player; it sends
+/// the game's requests as EsObjects and keeps every message it receives (delivered as they arrive).
+/// </summary>
+public sealed class OtherPlayer
+{
+	private readonly ElectroServer m_client = new ElectroServer();
+
+	/// <summary>Its platform id.</summary>
+	public readonly string Name;
+	public readonly List<PluginMessageEvent> Messages = new List<PluginMessageEvent>();
+
+	/// <summary>Called with each plugin message as it arrives (after it was kept).</summary>
+	public System.Action<PluginMessageEvent> OnMessage;
+
+	/// <summary>The game room it is in (-1: none), the plugin of the room's game, and its party's room (-1: none).</summary>
+	public int RoomId = -1;
+	public string GamePlugin;
+	public int PartyRoomId = -1;
+
+	/// <summary>Connects to the server's address and logs in as p_name, login plugin included.</summary>
+	public OtherPlayer(EsGameServer p_server, string p_name)
+	{
+		Name = p_name;
+		Server l_address = new Server(p_name);
+		l_address.AddAvailableConnection(new AvailableConnection(p_server.Host, p_server.Port, AvailableConnection.TransportType.BinaryTCP));
+		m_client.Engine.AddServer(l_address);
+		m_client.Engine.PluginMessageEvent += p_message =>
+		{
+			Messages.Add(p_message);
+			if (OnMessage != null)
+			{
+				OnMessage(p_message);
+			}
+		};
+		m_client.Engine.JoinRoomEvent += p_join =>
+		{
+			if (p_join.PluginHandles.Contains("PartyController"))
+			{
+				PartyRoomId = p_join.RoomId;
+				return;
+			}
+			RoomId = p_join.RoomId;
+			GamePlugin = p_join.PluginHandles[0];
+		};
+		m_client.Engine.Connect();
+		m_client.Engine.Send(new LoginRequest { UserName = p_name });
+		EsObject l_login = new EsObject();
+		l_login.setString("a", p_name);
+		l_login.setString("c", "token-" + p_name);
+		Send("LoginPlugin", l_login);
+	}
+
+	/// <summary>Sends to a plugin: a server-level one, or the one of the room with that id.</summary>
+	public void Send(string p_plugin, EsObject p_data, int p_roomId = -1)
+	{
+		m_client.Engine.Send(new PluginRequest { PluginName = p_plugin, Parameters = p_data, RoomId = p_roomId });
+	}
+
+	/// <summary>Sends to the game plugin of its room.</summary>
+	public void SendToGame(EsObject p_data)
+	{
+		Send(GamePlugin, p_data, RoomId);
+	}
+
+	/// <summary>Asks the node controller for a game of that map, mode and level bracket.</summary>
+	public void RequestGame(GameMap p_map, GameModeType p_mode, int p_bracket = 0)
+	{
+		EsObject l_request = new EsObject();
+		l_request.setByte("a", 0);
+		l_request.setByte("c", (byte)p_map);
+		l_request.setByte("b", (byte)p_mode);
+		l_request.setInteger("d", p_bracket);
+		Send("BNC", l_request);
+	}
+
+	/// <summary>The messages of a plugin with that action under "a", oldest first.</summary>
+	public List<EsObject> Of(string p_plugin, byte p_action)
+	{
+		List<EsObject> l_found = new List<EsObject>();
+		foreach (PluginMessageEvent l_message in Messages)
+		{
+			if (l_message.PluginName == p_plugin && l_message.Parameters.getByte("a") == p_action)
+			{
+				l_found.Add(l_message.Parameters);
+			}
+		}
+		return l_found;
+	}
+}
