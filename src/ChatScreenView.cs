@@ -203,6 +203,10 @@ public class ChatScreenView : BaseChatView {
 	}
 
 	internal void SetCurrentPlayerName(string p) {
+		if(!m_started) {
+			Start ();
+		}
+
 		this.m_lblPlayerName.text = p;
 	}
 }

@@ -313,6 +313,7 @@ public class MapLoader : MonoBehaviour
 		}
 
 		QCApplication.Instance.InitializeMainMenuScreen();
+		MatchmakingController.LeavingGame = false;
 	}
 	
 	private void SetupGameLoadUINGUIRoot()

@@ -200,8 +200,14 @@ namespace GameServer
 
 		#region Clock plugin
 		/// <summary>
-		/// A time request (no parameters) is answered with the server time in milliseconds since 1970 under "k";
-		/// a ping report ("2") is kept.
+		/// Milliseconds the clock plugin takes to answer a time request, as a server far away would (0: at once). The
+		/// client measures its ping on its own clock around the request, so its ping is then at least this.
+		/// </summary>
+		public int ClockLatency { get; set; }
+
+		/// <summary>
+		/// A time request (no parameters) is answered, after ClockLatency, with the server time in milliseconds since
+		/// 1970 under "k"; a ping report ("2") is kept.
 		/// </summary>
 		private void ClockRequest(Session p_session, EsObject p_data)
 		{
@@ -211,6 +217,7 @@ namespace GameServer
 				return;
 			}
 
+			System.Threading.Thread.Sleep(ClockLatency);
 			EsObject l_answer = new EsObject();
 			l_answer.setLong("k", ServerTime);
 			Send(p_session, CLOCK_PLUGIN, l_answer);

@@ -1,6 +1,6 @@
 // Stand-in for the game server (ElectroServer 5 with the game's plugins): what a match takes from and gives to the
 // player records: the loadout a player spawns with (from its items and the catalog) and the rewards of a match
-// (credits, the hero's experience and levels, the rating).
+// (credits, lockbox points, the hero's experience and levels, the rating).
 using System.Collections.Generic;
 using Electrotank.Electroserver5.Api;
 
@@ -31,6 +31,9 @@ namespace GameServer
 
 		/// <summary>Rating won or lost in a match.</summary>
 		private const int RATING_CHANGE = 10;
+
+		/// <summary>The currency of the lockbox points a match gives (lockbox currency 1, the advanced lockbox's).</summary>
+		private const byte LOCKBOX_POINTS = 2;
 		#endregion
 
 		/// <summary>What a spawn takes from a player's loadout item.</summary>
@@ -111,8 +114,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A match's rewards on the player's record: the credits into its wallet, the experience to the hero it last
-		/// spawned with (AddXP: levelling it up by the hero XP curve),
+		/// A match's rewards on the player's record: the credits into its wallet, its score in lockbox points, the
+		/// experience to the hero it last spawned with (AddXP: levelling it up by the hero XP curve),
 		/// the rating up for a win and down for a loss. The items changed go to the client at its next item sync.
 		/// Returns the new rating.
 		/// </summary>
@@ -120,6 +123,7 @@ namespace GameServer
 		{
 			PlayerRecord l_record = m_records[p_session.UserName];
 			SetBalance(l_record, CREDITS, Balance(l_record, CREDITS) + p_credits);
+			SetBalance(l_record, LOCKBOX_POINTS, Balance(l_record, LOCKBOX_POINTS) + p_session.Score);
 			int l_rating = System.Math.Max(0, l_record.Profile.getInteger(ProfileKey.Rating, 0) + (p_won ? RATING_CHANGE : -RATING_CHANGE));
 			l_record.Profile.setInteger(ProfileKey.Rating, l_rating);
 

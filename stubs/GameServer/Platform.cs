@@ -361,7 +361,7 @@ namespace GameServer
 
 		/// <summary>
 		/// XP of heroes at the maximum level ("f", with as many charges each in "q") given to a hero below it ("t"):
-		/// each charge moves the XP transfer item's amount ("h") and costs its price; the receiver levels up as its XP
+		/// each charge moves the XP transfer item's amount ("n") and costs its price; the receiver levels up as its XP
 		/// reaches each level's.
 		/// </summary>
 		private bool TransferXP(PlayerRecord p_record, EsObject p_data)

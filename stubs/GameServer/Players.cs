@@ -93,7 +93,7 @@ namespace GameServer
 			public const string WeaponHeroes = "n";
 			public const string LockboxDropModels = "p";
 			public const string LockboxDropData = "q";
-			public const string XPTransferAmount = "h";
+			public const string XPTransferAmount = "n";
 		}
 
 		/// <summary>Game item types.</summary>

@@ -28,6 +28,8 @@ namespace GameServer
 				l_address = IPAddress.Loopback;
 			}
 			m_listener = new TcpListener(l_address, p_port);
+			// The port is taken again by the next server even while connections it closed still wait out their time.
+			m_listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
 			m_listener.Start();
 			Port = ((IPEndPoint)m_listener.LocalEndpoint).Port;
 

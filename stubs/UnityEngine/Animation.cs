@@ -34,6 +34,12 @@ namespace UnityEngine
 		[SerializeField]
 		private float m_length;
 
+		/// <summary>An empty clip (no curves, length 0), as the engine makes one; scene data built by code holds these.</summary>
+		public AnimationClip()
+			: this(string.Empty, 0f)
+		{
+		}
+
 		/// <summary>A clip of p_length seconds (Resources/AssetBundle make clips this way).</summary>
 		internal AnimationClip(string p_name, float p_length)
 		{

@@ -138,6 +138,16 @@ namespace UnityEngine
 
 		#endregion
 
+		#region Quitting
+
+		/// <summary>The player quits (the page is closed): every live behaviour gets OnApplicationQuit.</summary>
+		public static void Quit()
+		{
+			Runtime.Quit();
+		}
+
+		#endregion
+
 		#region Reset
 
 		/// <summary>

@@ -264,6 +264,12 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>OnApplicationQuit to every live behaviour, as the player quits.</summary>
+		internal static void Quit()
+		{
+			RunMessage("OnApplicationQuit");
+		}
+
 		private static void RunMessage(string p_name)
 		{
 			foreach (MonoBehaviour l_behaviour in new List<MonoBehaviour>(s_behaviours))

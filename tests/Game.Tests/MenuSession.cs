@@ -16,7 +16,7 @@ using UnityEngine;
 /// level (UIWork) with the menu's screens, modals and onboarding screens placed as the scene holds them (hidden, each
 /// with call-in/out objects playing its animation), then QCApplication.InitializeMainMenuScreen as MapLoader calls it;
 /// UIMenuController logs in and the home screen shows. PlayerPrefs live in a folder of their own for the session.
-/// Dispose stops the server and puts the PlayerPrefs folder back.
+/// Dispose stops the server, deletes the session's PlayerPrefs folder and puts the run's back.
 /// </summary>
 internal sealed class MenuSession : IDisposable
 {
@@ -150,6 +150,10 @@ internal sealed class MenuSession : IDisposable
 	public void Dispose()
 	{
 		Server.Stop();
+		if (Directory.Exists(Host.PrefsFolder))
+		{
+			Directory.Delete(Host.PrefsFolder, true);
+		}
 		Host.PrefsFolder = m_previousPrefsFolder;
 	}
 
@@ -165,6 +169,7 @@ internal sealed class MenuSession : IDisposable
 		Host.Place<RelationshipManager>("Managers");
 		Host.Place<NotificationController>("Managers");
 		Host.Place<XmppController>("Managers");
+		Host.Place<XmppConferenceManager>("Managers");
 		Root<BallisticUIGameLoadContainer>("UI_GameLoad");
 		View<GameLoadingView>(BallisticUI.ViewPath.GameLoadingView, true);
 		View<LoginScreenView>(BallisticUI.ViewPath.LoginView, true);
@@ -246,10 +251,11 @@ internal sealed class MenuSession : IDisposable
 	{
 		Root<BallisticUIMenuContainer>(ROOT);
 		View<PlayerInformationScreenView>(BallisticUI.ViewPath.PlayerStats, true);
-		// The header: the player's information and the wallet bar, saved shown (no code shows the bar).
-		View<WalletInformationBarView>(BallisticUI.ViewPath.TopBar, true);
+		WalletInformationBarView l_wallet = View<WalletInformationBarView>(BallisticUI.ViewPath.TopBar);
 		View<UtilityBarView>(BallisticUI.ViewPath.UtilityBar, true);
-		View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu);
+		MainMenuScreenView l_home = View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu);
+		// The home screen's call-in brings the header's wallet bar in with it (no code shows the bar).
+		l_home.transform.Find("m_callIn").GetComponent<UIButtonPlayAnimation>().target.Add(l_wallet.animation);
 		View<NotificationsView>(BallisticUI.ViewPath.NotificationsView);
 		View<DailyChallengesScreenView>(BallisticUI.ViewPath.DailyChallengesView);
 		View<FriendsScreenView>(BallisticUI.ViewPath.FriendsView);
@@ -320,6 +326,7 @@ internal sealed class MenuSession : IDisposable
 		View<OnBoardingSubscriptionExpiredView>(OnBoardingUI.ViewPath.SubscriptionExpiredView);
 		View<OnBoardingEventView>(OnBoardingUI.ViewPath.EventView);
 		WireOptions();
+		MenuScreens.Complete(GameObject.Find(m_root).transform);
 	}
 
 	/// <summary>

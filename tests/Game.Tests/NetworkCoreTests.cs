@@ -41,14 +41,17 @@ public class NetworkCoreTests
 	public void AfterLoginTheClockLocksOnTheServerTime()
 	{
 		EsGameServer l_server = StartServer();
+		// The client measures each time request's round trip in whole milliseconds of the machine's clock and drops
+		// a round trip of 0 ms: answered 1 ms late, every answer counts, however fast the frames run.
+		l_server.ClockLatency = 1;
 		try
 		{
 			NetworkManager l_network = PlaceClient();
 			bool l_clockReady = false;
-			Assert.True(LogIn(l_network));
 			l_network.clock.onClockReady += p_evt => l_clockReady = true;
+			Assert.True(LogIn(l_network));
 
-			Assert.True(Host.StepUntil(() => l_network.clock.LockedInServerTime, 3000), "the clock did not lock");
+			Assert.True(Host.StepUntil(() => l_network.clock.LockedInServerTime, 30), "the clock did not lock");
 			Assert.True(l_clockReady);
 			// Server and client share this machine's clock: the synced server time is the local time.
 			long l_now = (long)(System.DateTime.UtcNow - new System.DateTime(1970, 1, 1)).TotalMilliseconds;

@@ -493,7 +493,7 @@ namespace com.branevia.platform
         /// </summary>
         public void PurchaseXPTransfer(string[] p_fromId, string p_toId, string p_gameItemId, InGameCurrency p_currency, int[] quantity)
         {
-            if (!HasEnoughMoney(p_gameItemId, InGameCurrency.Credits))
+            if (!HasEnoughMoney(p_gameItemId, p_currency))
             {
                 OnTransferConsumed(false, null);
                 return;

@@ -277,7 +277,7 @@ namespace Branevia.Ballistic.Presentation.Marketing
 
 			if (p_useEnglishAsLanguage)
 			{
-				language = "en_US";
+				language = "en_us";
 			}
 			else
 			{

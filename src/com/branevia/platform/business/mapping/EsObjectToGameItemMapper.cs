@@ -74,7 +74,7 @@ namespace com.branevia.platform.business.mapping
 			public const String WEAPON_ATTACHMENT_LIST = "s";
 			public const String SKIN_NAME = "t";
             public const String AVAILABLE_BONUS = "u";
-            public const String XP_TRANSFER_AMOUNT = "h";
+            public const String XP_TRANSFER_AMOUNT = "n";
 			public const String LOCKBOX_TYPE_AND_CURRENCY = "n";
             public const String LOCKBOX_REOPEN_LOCKBOX_ID = "o";
             public const String LOCKBOX_DROP_CHANCE_MODEL = "p";

@@ -155,6 +155,9 @@ namespace com.branevia.platform.business.mapping
             userInstance.VoteKick = buildUserVoteKickInformation(esObject.getEsObject(MappingConstants.USER_VOTE_KICK_INFORMATION));
             // Missing defaults to an empty list rather than null.
             userInstance.ScoreHistory = new List<int>(esObject.getIntegerArray(MappingConstants.SCORE_HISTORY, new int[0]));
+            if (esObject.variableExists(MappingConstants.USER_SUBSCRIPTION_INFORMATION)) {
+                userInstance.SubscriptionInformation = buildUserSubscriptionInformation(esObject.getEsObject(MappingConstants.USER_SUBSCRIPTION_INFORMATION));
+            }
 
             return userInstance;
         }

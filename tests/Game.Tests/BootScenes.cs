@@ -1,0 +1,398 @@
+using System.Collections.Generic;
+using System.Reflection;
+using AnimationOrTween;
+using UnityEngine;
+
+/// <summary>
+/// The scenes the client loads by name, as the scene files would hold them, for tests of the boot, the scene flow
+/// and the loading screens: 0_loading (the loader, the network manager, the game-load UI root with the loading bar
+/// and the login screen), 2_map_loading (the match loading UI root), 1_menu and UIWork (the menu and its UI root),
+/// GameplayAssets, UIWork_ingame (the match UI root), the maps, 3_end_game and UIWork_endgame. Views are placed at
+/// the paths their controllers look them up by, hidden or shown as the scene saves them, with call-in and call-out
+/// objects playing their animation; other serialized fields are Host.Place's blank placeholders, or set here.
+/// </summary>
+internal static class BootScenes
+{
+	/// <summary>The login steps the login screen lists (its scene's step list): connecting, then the data syncs.</summary>
+	public static readonly LoginScreenView.LoginStepInfo[] LoginSteps =
+	{
+		new LoginScreenView.LoginStepInfo { InitialStep = 0, LocalizationKey = "login_step_connect" },
+		new LoginScreenView.LoginStepInfo { InitialStep = 3, LocalizationKey = "login_step_sync" }
+	};
+
+	/// <summary>The UI root views are being placed under.</summary>
+	private static string m_root;
+
+	/// <summary>Registers the scenes (call after Host.Reset), p_maps the map scenes.</summary>
+	public static void Register(params string[] p_maps)
+	{
+		foreach (string l_scene in new[] { "0_loading", "2_map_loading", "1_menu", "UIWork", "GameplayAssets", "UIWork_ingame", "3_end_game", "UIWork_endgame" })
+		{
+			Host.RegisterScene(l_scene, Builder(l_scene));
+		}
+		foreach (string l_map in p_maps)
+		{
+			Host.RegisterScene(l_map, Map);
+		}
+	}
+
+	/// <summary>The builder of a scene this class registers (a map's for any other name).</summary>
+	public static System.Action Builder(string p_scene)
+	{
+		switch (p_scene)
+		{
+			case "0_loading": return Loading;
+			case "2_map_loading": return MapLoading;
+			case "1_menu": return Menu;
+			case "UIWork": return MenuUI;
+			case "GameplayAssets": return () => { };
+			case "UIWork_ingame": return GameUI;
+			case "3_end_game": return EndGame;
+			case "UIWork_endgame": return EndGameUI;
+			default: return Map;
+		}
+	}
+
+	#region Scenes
+	/// <summary>
+	/// 0_loading: the game system, the network manager, the managers kept for the session, the game-load UI root
+	/// with the loading bar and the login screen and its step list, then the loader (MapLoader, the asset loader and
+	/// LoadingController, whose Awake builds the loading screens under that root).
+	/// </summary>
+	public static void Loading()
+	{
+		GameSystem();
+		Host.Place<NetworkManager>("NetworkManager");
+		Host.Place<RelationshipManager>("Managers");
+		Host.Place<NotificationController>("Managers");
+		Host.Place<FXSystem>("Managers");
+		GameObject l_xmpp = new GameObject("Xmpp");
+		l_xmpp.SetActive(false);
+		l_xmpp.AddComponent<XmppConferenceManager>().Controller = l_xmpp.AddComponent<XmppController>();
+		l_xmpp.SetActive(true);
+		Root<BallisticUIGameLoadContainer>("UI_GameLoad");
+		GameLoadingView l_loading = View<GameLoadingView>(BallisticUI.ViewPath.GameLoadingView, true);
+		CallObject(l_loading, "m_callOutObject", Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
+		// Saved hidden: the login screen shows (and lists its steps) once the translations are in.
+		LoginScreenView l_loginView = View<LoginScreenView>(BallisticUI.ViewPath.LoginView);
+		SetField(l_loginView, "m_stepsList", new List<LoginScreenView.LoginStepInfo>(LoginSteps));
+		Host.Place<MapLoader>("Loader");
+		// The asset loader lives with the loader, kept across the levels: the map's gear is looked up in the
+		// map's level in what it loaded since.
+		Host.Place<Ballistic.Asset.Utils.AssetLoader>("Loader");
+		Host.Place<LoadingController>("Loader");
+	}
+
+	/// <summary>2_map_loading: the game system, the match loading UI root and its screen.</summary>
+	public static void MapLoading()
+	{
+		GameSystem();
+		Root<BallisticUIMapLoadingContainer>("UI_MapLoading");
+		MapLoadingScreen();
+	}
+
+	/// <summary>
+	/// 1_menu: the camera, the game system, the menu's managers and its application object (QCApplication is not
+	/// kept across level loads: the level that builds the menu screens holds one, started before they are built).
+	/// </summary>
+	public static void Menu()
+	{
+		Host.Place<Camera>("Main Camera");
+		GameSystem();
+		Managers();
+		Host.Place<QCApplication>("QCApplication");
+	}
+
+	/// <summary>UIWork: the menu UI root with the menu's screens, modals and onboarding screens.</summary>
+	public static void MenuUI()
+	{
+		Root<BallisticUIMenuContainer>("UI_Menu");
+		View<PlayerInformationScreenView>(BallisticUI.ViewPath.PlayerStats, true);
+		WalletInformationBarView l_wallet = View<WalletInformationBarView>(BallisticUI.ViewPath.TopBar);
+		View<UtilityBarView>(BallisticUI.ViewPath.UtilityBar, true);
+		MainMenuScreenView l_home = View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu);
+		// The home screen's call-in brings the header's wallet bar in with it (no code shows the bar).
+		l_home.transform.Find("m_callIn").GetComponent<UIButtonPlayAnimation>().target.Add(l_wallet.animation);
+		View<NotificationsView>(BallisticUI.ViewPath.NotificationsView);
+		View<DailyChallengesScreenView>(BallisticUI.ViewPath.DailyChallengesView);
+		View<FriendsScreenView>(BallisticUI.ViewPath.FriendsView);
+		View<NewsScreenView>(BallisticUI.ViewPath.NewsView);
+		View<ChatScreenView>(BallisticUI.ViewPath.ChatView);
+		View<RatingLeaderboardScreenView>(BallisticUI.ViewPath.RatingLeaderboardView);
+		View<LockboxScreenView>(BallisticUI.ViewPath.LockboxView);
+		View<DealsScreenView>(BallisticUI.ViewPath.DealOfTheWeekView);
+		View<CustomMapView>(BallisticUI.ViewPath.CustomMapView);
+		View<CustomMapQueueView>(BallisticUI.ViewPath.CustomMapQueueView);
+		View<CustomGameMenuView>(BallisticUI.ViewPath.CustomGameMenu);
+		View<LoadoutScreenView>(BallisticUI.ViewPath.LoadoutsView);
+		View<SkillsPreviewScreen>(BallisticUI.ViewPath.SkillsPreviewScreen);
+		View<ControlsView>(BallisticUI.ViewPath.KeyBindingsView);
+		View<SettingsView>(BallisticUI.ViewPath.SettingsView);
+		View<GraphicsView>(BallisticUI.ViewPath.GraphicsView);
+		View<ArmyScreenView>(BallisticUI.ViewPath.ArmyView);
+		View<ArsenalScreenView>(BallisticUI.ViewPath.ArsenalView);
+		View<OverviewScreenView>(BallisticUI.ViewPath.HeroOverviewView);
+		View<HeroOverviewMenu>(BallisticUI.ViewPath.HeroOverviewMenu);
+		View<Soldier3dView>(BallisticUI.ViewPath.Soldier3dView);
+		View<Weapon3dView>(BallisticUI.ViewPath.Weapon3dView);
+		View<CareerStatsView>(BallisticUI.ViewPath.CareerStatsView);
+		View<ClassStatsView>(BallisticUI.ViewPath.ClassStatsView);
+		View<ShopScreenView>(BallisticUI.ViewPath.ShopView);
+		View<DetailedWeaponView>(BallisticUI.ViewPath.DetailedWeaponView);
+		View<SkinScreenView>(BallisticUI.ViewPath.SkinView);
+		View<Branevia.Ballistic.Presentation.View.SpecialOffersView>(BallisticUI.ViewPath.EndgameSpecialOffersView);
+		MenuModals();
+		View<PartyChatView>(BallisticUI.ViewPath.PartyChatView);
+		View<PlayerAliasView>(OnBoardingUI.ViewPath.AliasView, false, "m_callViewIn", "m_callViewOut");
+		View<OnBoardingSubscriptionView>(OnBoardingUI.ViewPath.SubscriptionView);
+		View<OnBoardingSubscriptionExpiredView>(OnBoardingUI.ViewPath.SubscriptionExpiredView);
+		View<OnBoardingEventView>(OnBoardingUI.ViewPath.EventView);
+		MenuScreens.Complete(GameObject.Find(m_root).transform);
+	}
+
+	/// <summary>
+	/// A map: the camera, the game system with the game controller prefab, the managers, the map with its bounds,
+	/// the annihilation mode with its spawn points, the character list, the texture precache with the map's substance material, and the minimap.
+	/// </summary>
+	public static void Map()
+	{
+		Host.Place<Camera>("Main Camera");
+		GameSystem();
+		Managers();
+		Host.Place<NetworkCharacterList>("Managers");
+		Host.Place<Branevia.Ballistic.Gameplay.Damage.DamageData>("Managers");
+		GameObject l_prefabs = new GameObject("Prefabs");
+		l_prefabs.SetActive(false);
+		// The game controller prefab with its references unset (its Start finds the map, the mode sets itself): placed,
+		// its Map field would hold a blank Map, whose Start makes another game controller from the prefab.
+		GameObject l_controller = new GameObject("GameController");
+		l_controller.transform.parent = l_prefabs.transform;
+		l_controller.AddComponent<GameController>();
+		Object.FindObjectOfType<GameSystem>().GameControllerPrefab = l_controller;
+		Host.Place<Map>("Map").bounds = new MapBounds { MinX = -100f, MaxX = 100f, MinY = -20f, MaxY = 60f, MinZ = -100f, MaxZ = 100f };
+		Host.Place<Transform>("Modes/Annihilation/SpawnPoints/MFA/spawn0").position = new Vector3(-50f, 0f, 0f);
+		Host.Place<Transform>("Modes/Annihilation/SpawnPoints/SMOKE/spawn0").position = new Vector3(50f, 0f, 0f);
+		Host.Place<AnnihilationMode>("Modes/Annihilation");
+		// The map's substance materials, whose textures are made while the match loads (art missing: a blank one).
+		Host.Place<SubstancePrecache>("SubstancePrecache").LoadTextures.proceduralMaterials.Add(new ProceduralMaterial(Shader.Find("Standard")));
+		new GameObject("_minimap");
+	}
+
+	/// <summary>UIWork_ingame: the match UI root with the loading screen, the HUD, the spawn screens and the match modals.</summary>
+	public static void GameUI()
+	{
+		Root<BallisticUIGameContainer>("UI_Game");
+		View<SpawnView>(BallisticUI.ViewPath.SpawnView, false, "m_callViewIn", "m_callViewOut");
+		View<SpawnView>(BallisticUI.ViewPath.SimplifiedSpawnView, false, "m_callViewIn", "m_callViewOut");
+		View<MenuBriefingView>(BallisticUI.ViewPath.MenuBriefingView);
+		View<ChatView>(BallisticUI.ViewPath.IngameChat);
+		View<HudChatView>(BallisticUI.ViewPath.HudChat);
+		View<UtilityBarView>(BallisticUI.ViewPath.UtilityBar);
+		View<ControlsView>(BallisticUI.ViewPath.KeyBindingsView);
+		View<SettingsView>(BallisticUI.ViewPath.SettingsView);
+		View<GraphicsView>(BallisticUI.ViewPath.GraphicsView);
+		View<BriefingView>(BallisticUI.ViewPath.BriefingView);
+		View<ScoreboardScreen>(BallisticUI.ViewPath.ScoreboardView);
+		MapLoadingScreen();
+		View<PlayerHUDView>(BallisticUI.ViewPath.PlayerHUDView);
+		View<NotificationsHUDView>(BallisticUI.ViewPath.NotificationsHUDView);
+		View<CPModeHUDView>(BallisticUI.ViewPath.CPModeHUDView);
+		View<MinimapHUDView>(BallisticUI.ViewPath.MinimapHUDView);
+		View<GameWorldHUDView>(BallisticUI.ViewPath.GameWorldHUDView);
+		View<ActionFeedbackHUDView>(BallisticUI.ViewPath.ActionFeedbackHUDView);
+		View<HUDCrosshairView>(BallisticUI.ViewPath.CrosshairFeedback);
+		View<EndGameScoreBoardView>(BallisticUI.ViewPath.EndBoardScoreboardView, false, "m_callViewIn");
+		View<StreamingAssetsView>(BallisticUI.ViewPath.StreamingAssetsView);
+		View<SkillNotificationsView>(BallisticUI.ViewPath.SkillNotificationsView);
+		View<KillCamView>(BallisticUI.ViewPath.KillCam);
+		View<ServerMessageHUDView>(BallisticUI.ViewPath.ServerMessageHUDView);
+		View<VoteKickView>(BallisticUI.ViewPath.VoteKick);
+		View<VoteKickHUDView>(BallisticUI.ViewPath.VoteKickHUD);
+		View<FirstMatchView>(OnBoardingUI.ViewPath.FirstMatchView);
+		View<ClassUnlockEquipmentView>(OnBoardingUI.ViewPath.UnlockEquipmentView);
+		View<QuitGameModal>(BallisticModal.ModalPath.QuitGameModal);
+		View<SpawningModal>(BallisticModal.ModalPath.SpawningModal);
+		PurchaseModals();
+		View<DefaultKeysModal>(BallisticModal.ModalPath.DefaultKeysModal);
+		ErrorModals();
+		View<DisplaySettingsModal>(BallisticModal.ModalPath.DisplaySettingsModal);
+		View<SpecialGearModal>(BallisticModal.ModalPath.SpecialGear);
+		View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
+	}
+
+	/// <summary>3_end_game: the camera, the game system and the managers.</summary>
+	public static void EndGame()
+	{
+		Host.Place<Camera>("Main Camera");
+		GameSystem();
+		Managers();
+	}
+
+	/// <summary>UIWork_endgame: the end UI root with the statistics, rewards and post-match menu.</summary>
+	public static void EndGameUI()
+	{
+		Root<BallisticUIEndGameContainer>("UI_EndGame");
+		View<HudChatView>(BallisticUI.ViewPath.EndGameChat);
+		View<StatisticsView>(BallisticUI.ViewPath.StatisticsView);
+		View<MenuMatchResultsView>(BallisticUI.ViewPath.MenuMatchResults);
+		View<EndGameRewardsView>(BallisticUI.ViewPath.EndGameRewardsView);
+		View<EndBoardRewardsView>(BallisticUI.ViewPath.EndBoardRewards);
+		View<EndLockboxesView>(BallisticUI.ViewPath.EndLockboxesView);
+		View<ControlsView>(BallisticUI.ViewPath.KeyBindingsView);
+		View<SettingsView>(BallisticUI.ViewPath.SettingsView);
+		View<GraphicsView>(BallisticUI.ViewPath.GraphicsView);
+		View<ArmyScreenView>(BallisticUI.ViewPath.ArmyView);
+		View<ArsenalScreenView>(BallisticUI.ViewPath.ArsenalView);
+		View<OverviewScreenView>(BallisticUI.ViewPath.HeroOverviewView);
+		View<HeroOverviewMenu>(BallisticUI.ViewPath.HeroOverviewMenu);
+		View<Soldier3dView>(BallisticUI.ViewPath.Soldier3dView);
+		View<Weapon3dView>(BallisticUI.ViewPath.Weapon3dView);
+		View<SkillsPreviewScreen>(BallisticUI.ViewPath.SkillsPreviewScreen);
+		View<LoadoutScreenView>(BallisticUI.ViewPath.LoadoutsView);
+		View<WalletInformationBarView>(BallisticUI.ViewPath.TopBar);
+		View<UtilityBarView>(BallisticUI.ViewPath.UtilityBar);
+		View<RatingLeaderboardScreenView>(BallisticUI.ViewPath.RatingLeaderboardView);
+		View<ShopScreenView>(BallisticUI.ViewPath.ShopView);
+		View<DetailedWeaponView>(BallisticUI.ViewPath.DetailedWeaponView);
+		View<SkinScreenView>(BallisticUI.ViewPath.SkinView);
+		View<Branevia.Ballistic.Presentation.View.SpecialOffersView>(BallisticUI.ViewPath.EndgameSpecialOffersView);
+		View<PartyChatView>(BallisticUI.ViewPath.PartyChatView);
+		View<OnBoardingLockboxView>(OnBoardingUI.ViewPath.LockboxView);
+		View<OnBoardingSubscriptionView>(OnBoardingUI.ViewPath.SubscriptionView);
+		View<OnBoardingSubscriptionExpiredView>(OnBoardingUI.ViewPath.SubscriptionExpiredView);
+		View<FinishFirstMatchView>(OnBoardingUI.ViewPath.FinishFirstMatchView);
+		View<FirstClassLevelUpView>(OnBoardingUI.ViewPath.FirstClassLevelUpView);
+		View<ClassLevelUpView>(OnBoardingUI.ViewPath.ClassLevelUpView);
+		View<OnBoardingEventView>(OnBoardingUI.ViewPath.EventView);
+		View<QuitGameModal>(BallisticModal.ModalPath.QuitGameModal);
+		MenuModals();
+	}
+	#endregion
+
+	#region Parts
+	/// <summary>The game system with the client's version, which every level holds (the telemetry reads the version).</summary>
+	private static void GameSystem()
+	{
+		GameSystem l_system = Host.Place<GameSystem>("GameSystem");
+		l_system.Version = ScriptableObject.CreateInstance<ClientVersion>();
+		l_system.Version.BuildVersion = "1.0";
+		l_system.Version.FullBuildName = "1.0.0";
+	}
+
+	/// <summary>The modals of the menu and of the end of a match.</summary>
+	private static void MenuModals()
+	{
+		View<PatchNotesView>(BallisticModal.ModalPath.PatchNotesModal);
+		View<MatchmakingModal>(BallisticModal.ModalPath.MatchmakingView);
+		PurchaseModals();
+		View<DefaultKeysModal>(BallisticModal.ModalPath.DefaultKeysModal);
+		View<DailyBonusModal>(BallisticModal.ModalPath.DailyBonus);
+		View<EventSetModal>(BallisticModal.ModalPath.EventSet);
+		View<LevelSelectionModal>(BallisticModal.ModalPath.LevelSelection);
+		View<EventLevelSelectionModal>(BallisticModal.ModalPath.EventLevelSelection);
+		ErrorModals();
+		View<XPTransferModal>(BallisticModal.ModalPath.XPTransferModal);
+		View<DisplaySettingsModal>(BallisticModal.ModalPath.DisplaySettingsModal);
+		View<SpecialGearModal>(BallisticModal.ModalPath.SpecialGear);
+		View<TournamentModal>(BallisticModal.ModalPath.Tournament);
+		View<LockboxPopupView>(BallisticUI.ViewPath.LockboxPopupView);
+		View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
+		View<TooltipView>(BallisticModal.ModalPath.Tooltip);
+		View<AddFriendModal>(BallisticModal.ModalPath.AddFriend);
+		View<PartyInvitationModal>(BallisticModal.ModalPath.PartyInvitation);
+		View<InviteFriendsModal>(BallisticModal.ModalPath.InviteFriends);
+		View<InMatchModal>(BallisticModal.ModalPath.InMatch);
+	}
+
+	/// <summary>The purchase modals PurchaseModalController looks up.</summary>
+	private static void PurchaseModals()
+	{
+		View<BuySimpleModal>(BallisticModal.ModalPath.BuySimpleModal);
+		View<BuyProcessingModal>(BallisticModal.ModalPath.BuyProcessingModal);
+		View<BuyUpSellModal>(BallisticModal.ModalPath.BuyUpSellModal);
+		View<BuyConfirmationModal>(BallisticModal.ModalPath.BuyConfirmationModal);
+		View<RespecModal>(BallisticModal.ModalPath.RespecModal);
+		View<UnlockSkillModal>(BallisticModal.ModalPath.UnlockSkillModal);
+		View<BuyLoadoutModal>(BallisticModal.ModalPath.BuyLoadoutModal);
+		View<HeroUnlockModal>(BallisticModal.ModalPath.HeroUnlockModal);
+		View<SubscriptionConfirmationModal>(BallisticModal.ModalPath.SubscriptionConfirmationModal);
+		View<BuyWeaponModal>(BallisticModal.ModalPath.BuyWeaponModal);
+		View<ExpiredItemsModal>(BallisticModal.ModalPath.ExpiredModal);
+	}
+
+	/// <summary>The error modals ErrorHandlingModalController looks up.</summary>
+	private static void ErrorModals()
+	{
+		View<ErrorHandlingModal>(BallisticModal.ModalPath.ErrorHandling);
+		View<SuspensionModal>(BallisticModal.ModalPath.SuspensionModal);
+		View<ErrorHandlingModal>(BallisticModal.ModalPath.InactiveUser);
+		View<ErrorHandlingModal>(BallisticModal.ModalPath.PingTooHigh);
+	}
+
+	/// <summary>
+	/// The match loading screen, its map picture with a material to show the map's loading texture on, and its
+	/// call-in and call-out objects beside it under the root (the screen clicks them itself, also while hidden).
+	/// </summary>
+	private static void MapLoadingScreen()
+	{
+		MapLoadingView l_view = View<MapLoadingView>(BallisticUI.ViewPath.MapLoadingView, false, "m_callInObject", "m_callOutObject");
+		l_view.transform.Find("m_rndMapDisplayImage").GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit/Texture"));
+		l_view.transform.Find("m_callInObject").parent = l_view.transform.parent;
+		l_view.transform.Find("m_callOutObject").parent = l_view.transform.parent;
+	}
+
+	/// <summary>The managers a level of the session holds (not kept across level loads).</summary>
+	private static void Managers()
+	{
+		Host.Place<MapManager>("Managers");
+		MenuScreens.HeroData(GameObject.Find("Managers").transform);
+		Host.Place<SeasonManager>("Managers");
+		Host.Place<ImageManager>("Managers");
+		MenuScreens.Colors(Host.Place<Branevia.Ballistic.Presentation.Tools.ColorMapper>("Managers"));
+		Host.Place<OnBoardingParameters>("Managers");
+	}
+	#endregion
+
+	#region Placing
+	/// <summary>A UI root: UIRoot and the container that tells which scene's UI it is; views go under it next.</summary>
+	private static void Root<TContainer>(string p_name) where TContainer : BallisticUIContainer
+	{
+		m_root = p_name;
+		Host.Place<UIRoot>(p_name);
+		Host.Place<TContainer>(p_name);
+	}
+
+	/// <summary>
+	/// A view at its path under the current UI root, shown or hidden as the scene saves it, with its call-in and
+	/// call-out objects playing its animation: forward to show it, backward to hide it.
+	/// </summary>
+	private static TView View<TView>(string p_path, bool p_visible = false, string p_callIn = "m_callIn", string p_callOut = "m_callOut") where TView : BallisticScreen
+	{
+		string l_path = m_root + "/" + p_path;
+		Animation l_animation = Host.Place<Animation>(l_path);
+		if (!p_visible)
+		{
+			l_animation.gameObject.SetActive(false);
+		}
+		TView l_view = Host.Place<TView>(l_path);
+		CallObject(l_view, p_callIn, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
+		CallObject(l_view, p_callOut, Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
+		return l_view;
+	}
+
+	private static void CallObject(BallisticScreen p_view, string p_name, Direction p_direction, EnableCondition p_enable, DisableCondition p_disable)
+	{
+		UIButtonPlayAnimation l_button = p_view.transform.Find(p_name).gameObject.AddComponent<UIButtonPlayAnimation>();
+		l_button.target.Add(p_view.animation);
+		l_button.playDirection = p_direction;
+		l_button.ifDisabledOnPlay = p_enable;
+		l_button.disableWhenFinished = p_disable;
+	}
+
+	/// <summary>Sets a private serialized field as the scene's data would (before the component's Awake).</summary>
+	private static void SetField(Component p_component, string p_field, object p_value)
+	{
+		p_component.GetType().GetField(p_field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(p_component, p_value);
+	}
+	#endregion
+}

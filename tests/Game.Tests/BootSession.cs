@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Branevia.Integration.Rumble.Data;
+using com.branevia.platform;
+using Electrotank.Electroserver5.Api;
+using Electrotank.Electroserver5.StandIn;
+using GameServer;
+using UnityEngine;
+
+/// <summary>
+/// The client run from its first scene, as a page starts it: the engine reset with PlayerPrefs in a folder of the
+/// session's own, the run's launch (PlatformLaunch), a game server stand-in with its data at the address the launch
+/// data names, and the scenes of BootScenes registered, each load of one recorded in Loaded.
+/// </summary>
+internal sealed class BootSession : IDisposable
+{
+	private readonly string m_previousPrefsFolder;
+
+	public EsGameServer Server { get; private set; }
+
+	public RAPI LaunchData { get; private set; }
+
+	/// <summary>The scenes loaded so far, in order.</summary>
+	public List<string> Loaded { get; private set; }
+
+	/// <summary>Starts the session; with p_gameServer false no game server answers at the launch data's address.</summary>
+	public BootSession(bool p_gameServer = true)
+	{
+		m_previousPrefsFolder = Host.PrefsFolder;
+		Host.PrefsFolder = Path.Combine(Path.GetTempPath(), "boot-session-prefs-" + Guid.NewGuid().ToString("N"));
+		Host.Reset();
+		ServerRegistry.Clear();
+		SettingsContainer.Instance.ResetContainer();
+		// A page load starts without a game being left (another test may have left one), and with no profile made anew
+		// in its login yet.
+		MatchmakingController.LeavingGame = false;
+		UserProfile.FirstLogin = false;
+		// Nor does it hold what the game keeps for the process from an earlier page (another test's): the game items, the
+		// player's items, persistent prefs and onboarding data.
+		GameItemContainer.Instance.ResetContainer();
+		Unset(typeof(PlayerItemContainer), "m_Instance");
+		Unset(typeof(Singleton<PersistentPlayerPrefs>), "m_instance");
+		Unset(typeof(OnBoardingController), "m_onboardingData");
+		LaunchData = PlatformLaunch.Launch();
+		if (p_gameServer)
+		{
+			Server = new EsGameServer();
+			Server.Start(LaunchData.GameServer.GameServerHost, LaunchData.GameServer.GameServerPort);
+		}
+		Loaded = new List<string>();
+		foreach (string l_scene in new[] { "0_loading", "2_map_loading", "1_menu", "UIWork", "GameplayAssets", "UIWork_ingame", MAP, "3_end_game", "UIWork_endgame" })
+		{
+			Host.RegisterScene(l_scene, Recorded(l_scene));
+		}
+	}
+
+	/// <summary>The map scene registered (the first map of the game server's configuration).</summary>
+	public const string MAP = "corporate_park";
+
+	/// <summary>Loads 0_loading and steps until the home screen shows after the login.</summary>
+	public bool BootToHome()
+	{
+		Application.LoadLevel("0_loading");
+		return Host.StepUntil(() => Application.loadedLevelName == "1_menu" && QCApplication.Instance.UI.MainMenu != null && QCApplication.Instance.UI.MainMenu.IsVisible, 600);
+	}
+
+	/// <summary>Asks the game server for a game of the map (team deathmatch) and steps until the client is in its room.</summary>
+	public RoomInfo JoinRoom()
+	{
+		NetworkManager.networkManager.serverController.RequestGame(GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch, 0);
+		Host.StepUntil(() => NetworkManager.networkManager.roomController.CurrentRoomInfo != null, 100);
+		return NetworkManager.networkManager.roomController.CurrentRoomInfo;
+	}
+
+	/// <summary>The user info (profile) requests the game server got, platform action 12 of plugin "U".</summary>
+	public int ProfileRequests()
+	{
+		int l_count = 0;
+		foreach (PluginRequest l_request in Server.PluginRequests)
+		{
+			if (l_request.PluginName == "U" && l_request.Parameters.getByte("a") == (byte)PlatformManager.Action.UpdateUserInfo)
+			{
+				l_count++;
+			}
+		}
+		return l_count;
+	}
+
+	/// <summary>
+	/// Stops the server and puts the PlayerPrefs folder back; what the session's page load set for the process
+	/// (the browser details, a menu load while leaving a game) is taken back, as the next page load starts without it.
+	/// </summary>
+	public void Dispose()
+	{
+		if (Server != null)
+		{
+			Server.Stop();
+		}
+		Host.PrefsFolder = m_previousPrefsFolder;
+		ClientTechInfo.BrowserName = null;
+		ClientTechInfo.BrowserVersion = null;
+		MatchmakingController.LeavingGame = false;
+	}
+
+	/// <summary>Clears a static field the game keeps for the process, as a new page's process starts without it.</summary>
+	private static void Unset(Type p_type, string p_field)
+	{
+		p_type.GetField(p_field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+	}
+
+	/// <summary>The scene's builder (as BootScenes registered it), recording the load first.</summary>
+	private Action Recorded(string p_scene)
+	{
+		Action l_builder = BootScenes.Builder(p_scene);
+		return () =>
+		{
+			Loaded.Add(p_scene);
+			l_builder();
+		};
+	}
+}

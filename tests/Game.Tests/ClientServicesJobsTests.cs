@@ -1,0 +1,697 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using com.branevia.platform;
+using com.branevia.platform.telemetry;
+using com.branevia.platform.telemetry.events;
+using Electrotank.Electroserver5.Api;
+using GameServer;
+using LitJson;
+using Ballistic.Signalling;
+using Ballistic.Signals.Environment;
+using Ballistic.Signals.Match;
+using Ballistic.Signals.Weapons;
+using Ballistic.Sound;
+using com.branevia.ballistic.model.item.game.weapon;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Area L, the client's services: funnel telemetry and performance reports (L1), settings kept in the engine's
+/// PlayerPrefs and on the game server (L2), music and sound effects (L3), localization (L4).
+/// </summary>
+public class ClientServicesJobsTests
+{
+	#region L1 Telemetry and performance reports
+	[Fact]
+	public void AFunnelStepReachesTheTelemetryServiceOnceWithTheLaunchDetails()
+	{
+		Host.Reset();
+		PlatformLaunch.Launch();
+		PlaceGameSystem();
+
+		// A step no other part of the client sends, so it goes out here for the first time in the run.
+		TelemetryController.SendFunnelEvent(TelemetryFunnelEvent.FunnelStep.Game_Load_110_User_Profile_Loaded);
+		TelemetryController.SendFunnelEvent(TelemetryFunnelEvent.FunnelStep.Game_Load_110_User_Profile_Loaded);
+
+		Dictionary<string, string> l_event = Assert.Single(PlatformLaunch.Server.NotedEvents);
+		Assert.Equal("Funnel", l_event["event"]);
+		// The event's fields, as JSON lowercased and base64 encoded.
+		JsonData l_data = JsonMapper.ToObject(Encoding.ASCII.GetString(Convert.FromBase64String(l_event["data"])));
+		Assert.Equal("game_load", (string)l_data["funnel_type"]);
+		Assert.Equal("game_load_110_user_profile_loaded", (string)l_data["funnel_step"]);
+		Assert.Equal(PlatformLaunch.PlayerGukey, (string)l_data["rumplayer_gukey"]);
+		Assert.Equal("request-1", (string)l_data["page_request_id"]);
+		Assert.Equal("standin", (string)l_data["client_channel"]);
+		Assert.Equal("1.0.0", (string)l_data["game_version"]);
+		Assert.True((int)l_data["gameplayer_time_since_last_step_s"] >= 0);
+	}
+
+	[Fact]
+	public void QuittingAMatchReportsItsLoadTimeFrameRateAndPlayTimeToTheGamePluginOnce()
+	{
+		using (GameServerSession l_session = GameServerSession.LogIn(p_server => SetPingLimit(p_server, 1000)))
+		{
+			Assert.True(JoinGame(l_session));
+
+			// The map's scene: its game controller reads the load time from the map loader as it wakes.
+			float l_loadTime = Time.realtimeSinceStartup - MapLoader.Instance.MapStartLoadingTime;
+			PlaceMapScene();
+			// Ten seconds of play at 30 frames a second.
+			Host.Step(300);
+
+			// The quit match dialog's confirm.
+			GameController.gameController.ReturnToMenu();
+			GameController.gameController.ReturnToMenu();
+
+			PluginRequest l_report = Assert.Single(RequestsOf(l_session.Server, ElectroServerConstants.GameControllerPluginName, 24));
+			EsObject l_performance = l_report.Parameters.getEsObject("m");
+			Assert.Equal((int)l_loadTime, l_performance.getInteger("a"));
+			Assert.Equal(30f, l_performance.getFloat("b"), 2);
+			Assert.Equal(30f, l_performance.getFloat("c"), 2);
+			Assert.Equal(30f, l_performance.getFloat("d"), 2);
+			Assert.Equal(10, l_performance.getInteger("e"));
+			Assert.Equal(OptionController.CurrentQualityLevel.ToString(), l_performance.getString("f"));
+			Assert.Equal(0, l_performance.getInteger("pl"));
+			Assert.Equal(0, l_performance.getInteger("pf"));
+		}
+	}
+
+	[Fact]
+	public void EachRunOfFramesOverThePingLimitCountsOnceAndEveryLaggedFrameCounts()
+	{
+		const int c_pingLimit = 10;
+		using (GameServerSession l_session = GameServerSession.LogIn(p_server => SetPingLimit(p_server, c_pingLimit)))
+		{
+			Assert.True(JoinGame(l_session));
+			NetworkClock l_clock = l_session.Network.clock;
+			Assert.True(Host.StepUntil(() => l_clock.LockedInServerTime, 3000));
+			PlaceMapScene();
+			int l_laggedFrames = 0;
+			// One frame of the match, counted when the clock's ping (what the game controller read) is over the limit.
+			Action<int> l_play = p_sleepMs =>
+			{
+				System.Threading.Thread.Sleep(p_sleepMs);
+				Host.Step();
+				if (l_clock.Ping > c_pingLimit)
+				{
+					l_laggedFrames++;
+				}
+			};
+
+			for (int l_run = 0; l_run < 2; l_run++)
+			{
+				// The clock measures again over a slow line (30 ms a frame): the ping goes over the limit...
+				l_clock.ForceSync();
+				while (!l_clock.LockedInServerTime)
+				{
+					l_play(30);
+				}
+				Assert.True(l_clock.Ping > c_pingLimit);
+				for (int i = 0; i < 30; i++)
+				{
+					l_play(0);
+				}
+				// ...then over a fast one: the ping falls back under it.
+				l_clock.ForceSync();
+				while (!l_clock.LockedInServerTime)
+				{
+					l_play(0);
+				}
+				Assert.True(l_clock.Ping <= c_pingLimit);
+				l_play(0);
+			}
+			GameController.gameController.ReturnToMenu();
+
+			EsObject l_performance = Assert.Single(RequestsOf(l_session.Server, ElectroServerConstants.GameControllerPluginName, 24)).Parameters.getEsObject("m");
+			Assert.Equal(2, l_performance.getInteger("pl"));
+			Assert.Equal(l_laggedFrames, l_performance.getInteger("pf"));
+			Assert.True(l_laggedFrames >= 60);
+		}
+	}
+
+	[Fact]
+	public void TheLoginCarriesTheBootFiguresAndTheClientsTechnicalDetails()
+	{
+		// The session's menu logs in with its boot figures: 1 s from start to the menu, no page time, no memory measured.
+		using (GameServerSession l_session = GameServerSession.LogIn())
+		{
+			EsObject l_login = RequestsOf(l_session.Server, "LoginPlugin", null)[0].Parameters;
+			EsObject l_boot = l_login.getEsObject("m");
+			Assert.Equal(1, l_boot.getInteger("a"));
+			Assert.Equal(-1, l_boot.getInteger("b"));
+			Assert.Equal(0, l_boot.getInteger("c"));
+			EsObject l_tech = l_login.getEsObject("n");
+			Assert.Equal(SingletonBehaviour<GameSystem>.Instance.Version.GetClientVersion(), l_tech.getString("a"));
+			Assert.Equal(Application.unityVersion, l_tech.getString("i"));
+			Assert.Equal(Screen.currentResolution.width, l_tech.getInteger("k"));
+		}
+	}
+	#endregion
+
+	#region L2 Settings persistence
+	[Fact]
+	public void OptionsChosenInASessionComeBackFromThePrefsFileInTheNext()
+	{
+		using (PrefsFolder l_prefs = new PrefsFolder())
+		{
+			// The application object makes the options as it wakes: nothing stored yet, so the defaults.
+			OptionController l_options = Host.Place<OptionController>("QCApplication");
+			Assert.Equal(OptionPresetLevel.Medium, OptionController.CurrentQualityLevel);
+			Assert.False(OptionController.Mute);
+			Assert.Equal(1f, AudioListener.volume);
+
+			// The player picks high quality and vertical sync in the graphics options, and mutes the sound in the utility bar.
+			l_options.OnQualityLevelChangedByUser(OptionPresetLevel.High);
+			OptionController.VSync = true;
+			OptionController.Mute = true;
+			PlayerPrefs.SetInt(OptionController.GetMuteKey(), 1);
+
+			// The next session reads the prefs file anew.
+			l_prefs.NextSession();
+			OptionController.Mute = false;
+			OptionPresetLevel l_changedTo = OptionPresetLevel.Low;
+			Host.Place<OptionController>("QCApplication").onQualityLevelChanged += p_level => l_changedTo = p_level;
+			Assert.Equal(OptionPresetLevel.High, OptionController.CurrentQualityLevel);
+			Assert.True(OptionController.Mute);
+			Assert.Equal(0f, AudioListener.volume);
+			Assert.True(OptionController.VSync);
+			Assert.False(OptionController.MotionBlur);
+		}
+	}
+
+	[Fact]
+	public void AStoredQualityThatIsNoLevelGivesTheRecommendedOneAndWakingWritesEveryOptionBack()
+	{
+		using (PrefsFolder l_prefs = new PrefsFolder())
+		{
+			PlayerPrefs.SetInt(OptionController.GetOptionQualityKey(), 7);
+			PlayerPrefs.SetFloat("e", 0.25f);
+			l_prefs.NextSession();
+
+			Host.Place<OptionController>("QCApplication");
+
+			Assert.Equal(OptionPresetLevel.Medium, OptionController.CurrentQualityLevel);
+			Assert.Equal(0.25f, OptionController.FxVolume);
+			Assert.Equal(0.25f, AudioListener.volume);
+			l_prefs.NextSession();
+			Assert.Equal((int)OptionPresetLevel.Medium, PlayerPrefs.GetInt(OptionController.GetOptionQualityKey()));
+			Assert.Equal(0, PlayerPrefs.GetInt(OptionController.GetMuteKey(), -1));
+			Assert.Equal(1f, PlayerPrefs.GetFloat("d"));
+			Assert.Equal(0.25f, PlayerPrefs.GetFloat("e"));
+			Assert.Equal(1f, PlayerPrefs.GetFloat("f"));
+			Assert.Equal(0, PlayerPrefs.GetInt(OptionController.GetOptionVsyncKey(), -1));
+			Assert.Equal(0, PlayerPrefs.GetInt(OptionController.GetOptionAAKey(), -1));
+			Assert.Equal(0, PlayerPrefs.GetInt(OptionController.GetOptionMotionBlurKey(), -1));
+		}
+	}
+
+	[Fact]
+	public void SavedControlsAreKeptInThePlayersPersistentPrefsOnTheGameServer()
+	{
+		using (GameServerSession l_session = GameServerSession.LogIn())
+		{
+			KeyCode l_jump = OptionControls.currentControls[KeyType.Jump];
+			try
+			{
+				// The controls screen rebinds jump and saves.
+				OptionControls.currentControls[KeyType.Jump] = KeyCode.L;
+				OptionControls.Save();
+				Assert.True(l_session.Await(() => RequestsOf(l_session.Server, "U", 11).Count == 1));
+
+				string l_prefs = RequestsOf(l_session.Server, "U", 11)[0].Parameters.getString("pp");
+				Assert.Equal(l_prefs, UserProfile.Instance.UserData.Preferences.ClientPrefs);
+				Assert.Equal(l_prefs, l_session.ServerProfile.getEsObject("l").getString("a"));
+				// The prefs: a count, then key and value strings; the controls are the base64 of their serialized form.
+				Dictionary<string, string> l_entries = ReadPersistentPrefs(l_prefs);
+				OptionControls l_saved = (OptionControls)new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Deserialize(new System.IO.MemoryStream(Convert.FromBase64String(l_entries["OptionControls"])));
+				Assert.Equal(KeyCode.L, l_saved[KeyType.Jump]);
+				Assert.Equal(KeyCode.W, l_saved[KeyType.Forward]);
+			}
+			finally
+			{
+				OptionControls.currentControls[KeyType.Jump] = l_jump;
+			}
+		}
+	}
+
+	[Fact]
+	public void NotificationsKeptThisSessionComeBackNextSessionButFriendRequestsDoNot()
+	{
+		using (PrefsFolder l_prefs = new PrefsFolder())
+		{
+			PlatformLaunch.Launch();
+			com.branevia.ballistic.notification.NotificationSystem l_system = new com.branevia.ballistic.notification.NotificationSystem();
+			l_system.Add(new com.branevia.ballistic.notification.model.LevelUpNotification(com.branevia.ballistic.model.item.game.hero.HeroClass.Berserker, 4) { Count = 1 });
+			l_system.Add(new com.branevia.ballistic.notification.model.FriendRequestNotification("friend-1"));
+			l_system.SaveNotifications();
+
+			l_prefs.NextSession();
+			PlatformLaunch.Launch();
+			com.branevia.ballistic.notification.NotificationSystem l_next = new com.branevia.ballistic.notification.NotificationSystem();
+			l_next.LoadNotifications();
+
+			com.branevia.ballistic.notification.model.LevelUpNotification l_levelUp = Assert.IsType<com.branevia.ballistic.notification.model.LevelUpNotification>(Assert.Single(l_next.ListAllNotifications()));
+			Assert.Equal(com.branevia.ballistic.model.item.game.hero.HeroClass.Berserker, l_levelUp.HeroClass);
+			Assert.Equal(4, l_levelUp.Level);
+			Assert.Equal(1, l_levelUp.Count);
+		}
+	}
+	#endregion
+
+	#region L3 Music and sound effects
+	[Fact]
+	public void AWeaponsSignalsPlayTheSoundGroupsItBroughtToMasterAudio()
+	{
+		Host.Reset();
+		MasterAudio l_audio = Host.Place<MasterAudio>("MasterAudio");
+		Host.Place<MasterAudioSoundManager>("MasterAudio");
+		LocalCharacter l_me = PlaceLocalPlayer();
+
+		// The player's rifle with its first-person sounds; the spawn initializes it.
+		WeaponController l_rifle = PlaceWeapon("rifle", SoundsPrefab("rifle_1st", "draw", "aim_in", "reload_step0", "shoot_1st"), null, null);
+		l_me.currentWeapon = l_rifle;
+		l_rifle.gameObject.BroadcastMessage("Initialize", SendMessageOptions.DontRequireReceiver);
+		Assert.NotNull(l_audio.transform.Find("rifle_shoot_1st"));
+
+		// What the weapon's controllers signal as the player draws, aims, reloads at double speed and fires.
+		Signal<OnDrawData>.Dispatch(new OnDrawData { WeaponName = "rifle", IsQuickDraw = false });
+		Signal<OnAimData>.Dispatch(new OnAimData { WeaponName = "rifle", IsAimingIn = true });
+		Signal<OnAimData>.Dispatch(new OnAimData { WeaponName = "rifle", IsAimingIn = false });
+		Signal<OnReloadData>.Dispatch(new OnReloadData { WeaponName = "rifle", ReloadStep = 0, ReloadSpeed = 2f });
+		Signal<OnShootData>.Dispatch(new OnShootData { WeaponName = "rifle", IsFirstPerson = true, IsAiming = false, ShooterOrigin = l_rifle.transform });
+
+		// The rifle has no aim-out sound: nothing plays for it.
+		Assert.Equal(new[] { "rifle_draw", "rifle_aim_in", "rifle_reload_step0", "rifle_shoot_1st" }, Names(l_audio.Requests));
+		Assert.All(l_audio.Requests, p_request =>
+		{
+			Assert.Equal("PlaySound3DFollowTransformAndForget", p_request.Call);
+			Assert.Same(l_rifle.transform, p_request.Transform);
+		});
+		// The reload step's delay follows the reload speed.
+		SoundGroupVariation l_step = l_audio.transform.Find("rifle_reload_step0").GetComponentInChildren<SoundGroupVariation>();
+		Assert.Equal(0.2f, l_step.introSilenceMin, 4);
+		Assert.Equal(0.2f, l_step.introSilenceMax, 4);
+	}
+
+	[Fact]
+	public void AnotherPlayersShotSoundsAtItsGunWithTheSoundOfItsDistance()
+	{
+		Host.Reset();
+		MasterAudio l_audio = Host.Place<MasterAudio>("MasterAudio");
+		Host.Place<MasterAudioSoundManager>("MasterAudio");
+		PlaceLocalPlayer();
+
+		// The enemy's rifle in third person: near up to 5 units from the player's ears, medium up to 15, far beyond.
+		WeaponController l_gun = PlaceWeapon("rifle", null, SoundsPrefab("rifle_3rd", "shoot_near", "shoot_medium", "shoot_far"), null);
+		Signal<OnWeaponInitializedData>.Dispatch(new OnWeaponInitializedData { WeaponName = "rifle", WeaponRoot = l_gun.transform, IsFirstPerson = false });
+
+		foreach (float l_distance in new[] { 3f, 10f, 20f })
+		{
+			l_gun.transform.position = new Vector3(0f, 1.6f, l_distance);
+			Signal<OnShootData>.Dispatch(new OnShootData { WeaponName = "rifle", IsFirstPerson = false, ShooterOrigin = l_gun.transform });
+		}
+
+		Assert.Equal(new[] { "rifle_shoot_near", "rifle_shoot_medium", "rifle_shoot_far" }, Names(l_audio.Requests));
+		Assert.All(l_audio.Requests, p_request => Assert.Equal("PlaySound3DAtTransformAndForget", p_request.Call));
+	}
+
+	[Fact]
+	public void AProjectileSoundsItsHitOnASurfaceOrElseItsDefaultHit()
+	{
+		Host.Reset();
+		MasterAudio l_audio = Host.Place<MasterAudio>("MasterAudio");
+		Host.Place<MasterAudioSoundManager>("MasterAudio");
+		PlaceLocalPlayer();
+		// The launcher's common sounds: a default hit and a hit on metal armor.
+		WeaponController l_launcher = PlaceWeapon("launcher", null, null, SoundsPrefab("launcher_common", "projectile_hit", "projectile_hit_metalarmor"));
+		Signal<OnWeaponInitializedData>.Dispatch(new OnWeaponInitializedData { WeaponName = "launcher", WeaponRoot = l_launcher.transform, IsFirstPerson = false });
+
+		// What the projectile signals as it bounces off armor, then off wood.
+		Signal<OnProjectileHitData>.Dispatch(new OnProjectileHitData { WeaponName = "launcher", HitPoint = new Vector3(1f, 0f, 0f), HitTag = "metalarmor" });
+		Signal<OnProjectileHitData>.Dispatch(new OnProjectileHitData { WeaponName = "launcher", HitPoint = new Vector3(2f, 0f, 0f), HitTag = "wood" });
+		// A weapon without common sounds is silent.
+		Signal<OnProjectileHitData>.Dispatch(new OnProjectileHitData { WeaponName = "rifle", HitPoint = Vector3.zero, HitTag = "wood" });
+
+		Assert.Equal(new[] { "launcher_projectile_hit_metalarmor", "launcher_projectile_hit" }, Names(l_audio.Requests));
+		Assert.Equal(new Vector3(2f, 0f, 0f), l_audio.Requests[1].Position);
+	}
+
+	[Fact]
+	public void BulletHitsSoundByTheSurfaceAndEachFramePlaysTheScoreNoticesOfHighestPriority()
+	{
+		Host.Reset();
+		MasterAudio l_audio = Host.Place<MasterAudio>("MasterAudio");
+		foreach (string l_group in new[] { "bulletHit_metalarmor", "score_notification_kill", "score_notification_headshot", "score_notification_doublekill" })
+		{
+			new GameObject(l_group).transform.parent = l_audio.transform;
+		}
+		// The manager's score priorities, as set in the scene: a headshot over a kill, a double kill always.
+		GameObject l_managerObject = new GameObject("SoundManager");
+		l_managerObject.SetActive(false);
+		MasterAudioSoundManager l_manager = l_managerObject.AddComponent<MasterAudioSoundManager>();
+		l_manager.NotificationPriorities = new List<SoundManager.ScoreNotificationSoundEntry>
+		{
+			new SoundManager.ScoreNotificationSoundEntry(ScoreSystem.Event.Kill, 1),
+			new SoundManager.ScoreNotificationSoundEntry(ScoreSystem.Event.HeadShot, 2),
+			new SoundManager.ScoreNotificationSoundEntry(ScoreSystem.Event.DoubleKill, 0, true)
+		};
+		l_managerObject.SetActive(true);
+		LocalCharacter l_me = PlaceLocalPlayer();
+
+		// Bullets on armor, on an untagged wall and on wood (which has no sound).
+		Dispatch(Surface("armor", "metalarmor"), new Vector3(1f, 2f, 3f));
+		Dispatch(Surface("wall", "Untagged"), Vector3.zero);
+		Dispatch(Surface("crate", "wood"), Vector3.zero);
+		Assert.Equal(new[] { "bulletHit_metalarmor" }, Names(l_audio.Requests));
+		Assert.Equal("PlaySound3DAtVector3AndForget", l_audio.Requests[0].Call);
+		Assert.Equal(new Vector3(1f, 2f, 3f), l_audio.Requests[0].Position);
+		l_audio.Requests.Clear();
+
+		// One frame's scores: the headshot outranks the kill; the double kill plays anyway. At the player's ears.
+		Signal<OnPlayerScoredData>.Dispatch(new OnPlayerScoredData { Event = ScoreSystem.Event.Kill });
+		Signal<OnPlayerScoredData>.Dispatch(new OnPlayerScoredData { Event = ScoreSystem.Event.HeadShot });
+		Signal<OnPlayerScoredData>.Dispatch(new OnPlayerScoredData { Event = ScoreSystem.Event.DoubleKill });
+		Assert.Empty(l_audio.Requests);
+		Host.Step();
+		Assert.Equal(new[] { "score_notification_headshot", "score_notification_doublekill" }, Names(l_audio.Requests));
+		Assert.All(l_audio.Requests, p_request => Assert.Same(l_me.localCharacterMovement.mouseMovementReference, p_request.Transform));
+		// The next frame's kill is alone.
+		Signal<OnPlayerScoredData>.Dispatch(new OnPlayerScoredData { Event = ScoreSystem.Event.Kill });
+		Host.Step();
+		Assert.Equal("score_notification_kill", l_audio.Requests[2].Name);
+		Assert.Equal(3, l_audio.Requests.Count);
+	}
+
+	[Fact]
+	public void HitsOnTheLocalPlayerPlayItsVoiceWarningAndImpactAndItsDeathPlaysTheDeathSound()
+	{
+		using (Gameplay.MatchHarness l_match = new Gameplay.MatchHarness())
+		{
+			MasterAudio l_audio = Host.Place<MasterAudio>("MasterAudio");
+			foreach (string l_group in new[] { "player_hitVocal", "player_lowHealth", "player_goBallistic", "player_hitImpact_auto", "player_hitConfirmation", "player_death" })
+			{
+				new GameObject(l_group).transform.parent = l_audio.transform;
+			}
+			Host.Place<MasterAudioSoundManager>("MasterAudio");
+			LocalCharacter l_me = PlaceLocalPlayer();
+			l_me.ownerID = Gameplay.MatchHarness.ME;
+			l_me.gameClient = l_match.Me;
+			l_me.MaxEnergy = 1f;
+			// The player spawns.
+			l_match.Network.gameController.RaiseNetworkEvent(new ReadyToSpawnRequestEvent { readyToSpawn = true, loadout = new com.branevia.ballistic.model.item.player.PlayerLoadout { ItemId = "loadout-1" }, PreferredSpawnPoints = new List<string>() });
+			Assert.True(Host.StepUntil(() => l_match.Me.spawned, 30));
+			FPSCharacterSounds l_sounds = l_me.gameObject.AddComponent<FPSCharacterSounds>();
+			l_sounds.MinLifeToPlayAlert = 0.3f;
+			l_me.transform.position = new Vector3(5f, 0f, 5f);
+			l_me.gameObject.SetActive(true);
+			// The character's own Start and Update (the integrity check) are left out; the spawn's Initialize broadcast starts the sounds.
+			l_me.enabled = false;
+			l_me.localCharacterMovement.enabled = false;
+			l_me.gameObject.BroadcastMessage("Initialize", SendMessageOptions.DontRequireReceiver);
+
+			// An enemy's rifle takes the player to a quarter of its life (the character's own hit handler takes the life).
+			l_me.energy = 0.25f;
+			l_match.EnemyPlayer.SendToGame(Hit(Gameplay.MatchHarness.ME, 10f).ToEsObject());
+			Assert.True(Host.StepUntil(() => l_audio.Requests.Count == 3, 30));
+			Assert.Equal(new[] { "player_hitVocal", "player_lowHealth", "player_hitImpact_auto" }, Names(l_audio.Requests));
+			Assert.Equal(l_me.transform.position, l_audio.Requests[2].Position);
+
+			// A second hit within the voice's delay: only the impact; the warning waits until the life is over the alert again.
+			l_match.EnemyPlayer.SendToGame(Hit(Gameplay.MatchHarness.ME, 10f).ToEsObject());
+			Assert.True(Host.StepUntil(() => l_audio.Requests.Count == 4, 30));
+			Assert.Equal(new[] { "player_hitVocal", "player_lowHealth", "player_hitImpact_auto", "player_hitImpact_auto" }, Names(l_audio.Requests));
+
+			// The player's own hit on the enemy is confirmed.
+			l_match.Network.gameController.RaiseNetworkEvent(Hit(Gameplay.MatchHarness.ENEMY, 10f));
+			Assert.True(Host.StepUntil(() => l_audio.Requests.Count == 5, 30));
+			Assert.Equal("player_hitConfirmation", l_audio.Requests[4].Name);
+
+			// Killed by the enemy: the last impact, then the death.
+			l_match.EnemyPlayer.SendToGame(Hit(Gameplay.MatchHarness.ME, 500f).ToEsObject());
+			Assert.True(Host.StepUntil(() => l_audio.Requests.Count == 7, 30));
+			Assert.Equal("player_hitImpact_auto", l_audio.Requests[5].Name);
+			Assert.Equal("player_death", l_audio.Requests[6].Name);
+
+			// The character going away stops the warning.
+			l_me.gameObject.SetActive(false);
+			Assert.Equal("StopAllOfSound", l_audio.Requests[7].Call);
+			Assert.Equal("player_lowHealth", l_audio.Requests[7].Name);
+		}
+	}
+
+	[Fact]
+	public void FootstepsSoundByGroundAndGaitAtTheirIntervalAndJumpsCrouchesAndLandingsOnTheirStart()
+	{
+		using (Gameplay.MatchHarness l_match = new Gameplay.MatchHarness())
+		{
+			MasterAudio l_audio = Host.Place<MasterAudio>("MasterAudio");
+			foreach (string l_group in new[] { "footstep_concrete", "footstep_sprint_concrete", "player_jump", "player_land_concrete", "player_crouch" })
+			{
+				new GameObject(l_group).transform.parent = l_audio.transform;
+			}
+			Host.Place<MasterAudioSoundManager>("MasterAudio");
+			PlayerSounds l_intervals = Host.Place<PlayerSounds>("PlayerSounds");
+			l_intervals.NormalStepInterval = 0.5f;
+			l_intervals.SprintStepInterval = 0.3f;
+			// Concrete underfoot.
+			GameObject l_ground = new GameObject("floor");
+			l_ground.tag = "concrete";
+			l_ground.transform.position = new Vector3(0f, -0.5f, 0f);
+			l_ground.AddComponent<BoxCollider>().size = new Vector3(50f, 1f, 50f);
+
+			LocalCharacter l_me = PlaceLocalPlayer();
+			l_me.ownerID = Gameplay.MatchHarness.ME;
+			l_me.gameClient = l_match.Me;
+			l_match.GiveHero(l_me);
+			// A quieter step from a skill: half the volume.
+			l_me.Skills.GetSkillControllerObject().GetComponent<SkillController>().AddModifier(SkillEnums.ModifierType.FootstepSound, -0.5f);
+			l_me.gameObject.AddComponent<FPSCharacterSounds>();
+			l_me.gameObject.SetActive(true);
+			l_me.enabled = false;
+			l_me.localCharacterMovement.enabled = false;
+			l_me.gameObject.BroadcastMessage("Initialize", SendMessageOptions.DontRequireReceiver);
+
+			// Walking on landing: a step and the landing at once, then a step each half second.
+			l_me.state.SetState(PlayerState.State.IsGrounded, true);
+			l_me.state.SetState(PlayerState.State.IsMoving, true);
+			Host.Step();
+			Assert.Equal(new[] { "footstep_concrete", "player_land_concrete" }, Names(l_audio.Requests));
+			Assert.Equal(0.5f, l_audio.Requests[0].Volume, 3);
+			Assert.InRange(FramesUntil(() => l_audio.Requests.Count == 3), 15, 17);
+			Assert.Equal("footstep_concrete", l_audio.Requests[2].Name);
+
+			// Sprinting steps sound as sprints, every 0.3 s.
+			l_me.state.SetState(PlayerState.State.IsSprinting, true);
+			Assert.True(FramesUntil(() => l_audio.Requests.Count == 4) <= 17);
+			Assert.Equal("footstep_sprint_concrete", l_audio.Requests[3].Name);
+			Assert.InRange(FramesUntil(() => l_audio.Requests.Count == 5), 9, 11);
+
+			// Standing still: no steps. A jump and a crouch sound once, as they start.
+			l_me.state.SetState(PlayerState.State.IsMoving, false);
+			l_me.state.SetState(PlayerState.State.IsJumping, true);
+			l_me.state.SetState(PlayerState.State.IsCrouching, true);
+			Host.Step(30);
+			Assert.Equal(new[] { "player_crouch", "player_jump" }, Names(l_audio.Requests.GetRange(5, l_audio.Requests.Count - 5)));
+			Assert.Equal("PlaySound3DFollowTransformAndForget", l_audio.Requests[5].Call);
+		}
+	}
+	#endregion
+
+	#region L4 Localization
+	[Fact]
+	public void EventLabelsAndItemTextsComeFromTheDownloadedLanguage()
+	{
+		Host.Reset();
+		PlatformLaunch.Launch();
+		Host.Place<SeasonManager>("Managers");
+		// An event screen's label, localized by its key.
+		UILabel l_label = Host.Place<UILabel>("UI Root/event/next");
+		l_label.gameObject.AddComponent<EventUILocalize>().key = "next_match";
+		Host.Step();
+		Assert.Equal("next_match", l_label.text);
+
+		// The player's language comes in: the label takes its text.
+		NGUILocalization.instance.currentLanguage = "en_US";
+		Assert.True(Host.StepUntil(() => l_label.text == "Next match", 5));
+
+		// A weapon's heroes, named in the language; "all" when it suits every hero.
+		Weapon l_weapon = new Weapon();
+		l_weapon.AvailableForHeroes = new Branevia.Utils.BigBitMask();
+		l_weapon.addHero((int)com.branevia.ballistic.model.item.game.hero.HeroClass.Berserker);
+		l_weapon.addHero((int)com.branevia.ballistic.model.item.game.hero.HeroClass.Tank);
+		Assert.Equal("Berserker, Tank", Branevia.Ballistic.Utils.Localization.LocalizationFacade.GetLocalizedHeroListForWeapon(l_weapon, true));
+		foreach (com.branevia.ballistic.model.item.game.hero.HeroClass l_hero in com.branevia.ballistic.model.item.game.hero.HeroClassUtils.HeroClassList)
+		{
+			l_weapon.addHero((int)l_hero);
+		}
+		Assert.Equal("All", Branevia.Ballistic.Utils.Localization.LocalizationFacade.GetLocalizedHeroListForWeapon(l_weapon, true));
+		Assert.StartsWith("Berserker, Grenadier, ", Branevia.Ballistic.Utils.Localization.LocalizationFacade.GetLocalizedHeroListForWeapon(l_weapon, false));
+	}
+	#endregion
+
+	#region Sound helpers
+	/// <summary>
+	/// The local player, left inactive (its Start runs the integrity check) with its ears (the mouse movement
+	/// reference of its movement) 1.6 above its feet at the origin.
+	/// </summary>
+	private static LocalCharacter PlaceLocalPlayer()
+	{
+		GameObject l_object = new GameObject("me");
+		l_object.SetActive(false);
+		GameObject l_ears = new GameObject("mouseMovementReference");
+		l_ears.transform.parent = l_object.transform;
+		l_ears.transform.localPosition = new Vector3(0f, 1.6f, 0f);
+		l_object.AddComponent<LocalCharacterMovement>().mouseMovementReference = l_ears.transform;
+		LocalCharacter l_me = l_object.AddComponent<LocalCharacter>();
+		l_me.state = new PlayerState();
+		LocalCharacter.Instance = l_me;
+		return l_me;
+	}
+
+	/// <summary>
+	/// A sound prefab of a weapon (kept out of the scene under an inactive root): a DynamicSoundGroupCreator with a
+	/// group per name, each with one variation that waits 0.4 s.
+	/// </summary>
+	private static DynamicSoundGroupCreator SoundsPrefab(string p_name, params string[] p_groups)
+	{
+		GameObject l_assets = new GameObject("Assets");
+		l_assets.SetActive(false);
+		GameObject l_prefab = new GameObject(p_name);
+		l_prefab.transform.parent = l_assets.transform;
+		foreach (string l_group in p_groups)
+		{
+			GameObject l_groupObject = new GameObject(l_group);
+			l_groupObject.transform.parent = l_prefab.transform;
+			l_groupObject.AddComponent<DynamicSoundGroup>();
+			GameObject l_variation = new GameObject("variation");
+			l_variation.transform.parent = l_groupObject.transform;
+			l_variation.AddComponent<SoundGroupVariation>().introSilenceMin = 0.4f;
+		}
+		return l_prefab.AddComponent<DynamicSoundGroupCreator>();
+	}
+
+	/// <summary>A weapon "&lt;model&gt;_root" with its WeaponSounds (medium from 5 units, far from 15).</summary>
+	private static WeaponController PlaceWeapon(string p_model, DynamicSoundGroupCreator p_first, DynamicSoundGroupCreator p_third, DynamicSoundGroupCreator p_common)
+	{
+		GameObject l_weapon = new GameObject(p_model + "_root");
+		l_weapon.AddComponent<Rigidbody>();
+		WeaponController l_controller = l_weapon.AddComponent<WeaponController>();
+		GameObject l_soundsObject = new GameObject("sounds");
+		l_soundsObject.transform.parent = l_weapon.transform;
+		WeaponSounds l_sounds = l_soundsObject.AddComponent<WeaponSounds>();
+		l_sounds.SoundsPrefabFirst = p_first;
+		l_sounds.SoundsPrefabThird = p_third;
+		l_sounds.SoundsPrefabCommon = p_common;
+		l_sounds.MediumDistanceThreshold = 5f;
+		l_sounds.FarDistanceThreshold = 15f;
+		return l_controller;
+	}
+
+	/// <summary>A surface that bullets hit: a box collider with that tag.</summary>
+	private static Collider Surface(string p_name, string p_tag)
+	{
+		GameObject l_surface = new GameObject(p_name);
+		l_surface.tag = p_tag;
+		return l_surface.AddComponent<BoxCollider>();
+	}
+
+	/// <summary>A first-person bullet hit, as the raycast weapon signals it.</summary>
+	private static void Dispatch(Collider p_collider, Vector3 p_point)
+	{
+		Signal<OnBulletHitData>.Dispatch(new OnBulletHitData { HitCollider = p_collider, HitPoint = p_point, HitNormal = Vector3.up, IsFirstPerson = true, WeaponDecalSize = 0.2f });
+	}
+
+	/// <summary>A chest hit from a rifle for that many life points, as the shooter's client raises it.</summary>
+	private static UserHitEvent Hit(int p_victim, float p_damage)
+	{
+		UserHitEvent l_hit = new UserHitEvent();
+		l_hit.victimGameClientId = p_victim;
+		l_hit.bodyPartHit = (int)BodyElement.CHEST;
+		l_hit.damage = p_damage;
+		l_hit.weaponCategory = WeaponCategory.AssaultRifle;
+		l_hit.weaponModel = "rifle";
+		l_hit.weaponId = "rifle-id";
+		return l_hit;
+	}
+
+	/// <summary>The frames played (at most 60) until the condition holds.</summary>
+	private static int FramesUntil(Func<bool> p_condition)
+	{
+		int l_frames = 0;
+		while (!p_condition() && l_frames < 60)
+		{
+			Host.Step();
+			l_frames++;
+		}
+		return l_frames;
+	}
+
+	private static string[] Names(List<MasterAudio.SoundRequest> p_requests)
+	{
+		return p_requests.ConvertAll(p_request => p_request.Name).ToArray();
+	}
+	#endregion
+
+	#region Helpers
+	private static GameSystem PlaceGameSystem()
+	{
+		GameSystem l_system = Host.Place<GameSystem>("Managers");
+		l_system.Version = ScriptableObject.CreateInstance<ClientVersion>();
+		l_system.Version.BuildVersion = "1.0";
+		return l_system;
+	}
+
+	/// <summary>The game server's general settings with that ping limit (ms).</summary>
+	private static void SetPingLimit(EsGameServer p_server, int p_pingLimit)
+	{
+		p_server.Settings.Find(p_setting => p_setting.getByte("a") == (byte)com.branevia.ballistic.model.settings.SettingType.General).setInteger("g", p_pingLimit);
+	}
+
+	/// <summary>Asks for a game of team deathmatch on Corporate Park and waits for the room's client list.</summary>
+	private static bool JoinGame(GameServerSession p_session)
+	{
+		bool l_listReceived = false;
+		p_session.Network.gameController.onClientListReceived += p_evt => l_listReceived = true;
+		p_session.Network.serverController.RequestGame(GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch, 0);
+		return p_session.Await(() => l_listReceived);
+	}
+
+	/// <summary>The map scene's objects the match's game controller works with.</summary>
+	private static GameController PlaceMapScene()
+	{
+		Host.Place<NetworkCharacterList>("Managers");
+		Host.Place<XmppConferenceManager>("Managers");
+		return Host.Place<GameController>("GameController");
+	}
+
+	/// <summary>The entries of the persistent prefs as PersistentPlayerPrefs writes them.</summary>
+	private static Dictionary<string, string> ReadPersistentPrefs(string p_base64)
+	{
+		System.IO.BinaryReader l_reader = new System.IO.BinaryReader(new System.IO.MemoryStream(Convert.FromBase64String(p_base64)));
+		Dictionary<string, string> l_entries = new Dictionary<string, string>();
+		int l_count = l_reader.ReadInt32();
+		for (int i = 0; i < l_count; i++)
+		{
+			string l_key = l_reader.ReadString();
+			l_entries[l_key] = l_reader.ReadString();
+		}
+		return l_entries;
+	}
+
+	/// <summary>The plugin requests the server got for that plugin (with that action under "a", unless null).</summary>
+	private static List<PluginRequest> RequestsOf(EsGameServer p_server, string p_plugin, byte? p_action)
+	{
+		List<PluginRequest> l_requests = new List<PluginRequest>();
+		foreach (PluginRequest l_request in p_server.PluginRequests)
+		{
+			if (l_request.PluginName == p_plugin && (p_action == null || l_request.Parameters.getByte("a") == p_action.Value))
+			{
+				l_requests.Add(l_request);
+			}
+		}
+		return l_requests;
+	}
+
+	#endregion
+}

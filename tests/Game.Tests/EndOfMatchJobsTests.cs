@@ -1,0 +1,511 @@
+using System.Collections.Generic;
+using Branevia.Ballistic.Party;
+using com.branevia.ballistic.model.item.game.hero;
+using com.branevia.platform;
+using Electrotank.Electroserver5.Api;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Area J, end of match: J1 the match end and the end-game scene, J2 the rewards and match statistics, J3 the
+/// end-of-match lockboxes, J4 the post-match menu. A match on the game server stand-in, played from the home screen
+/// and ended by the server (EndOfMatchSession); the screens are clicked as a player would.
+/// </summary>
+public class EndOfMatchJobsTests
+{
+	#region J1 Match end and end-game scene
+
+	[Fact]
+	public void TheMatchEndSendsTheMapPerformanceShowsTheScoreboardThenLoadsTheEndSceneWithTheProfileRefreshed()
+	{
+		using (EndOfMatchSession session = EndOfMatchSession.InMatch(false))
+		{
+			long credits = UserProfile.Instance.UserData.Wallet.GetCurrency(InGameCurrency.Credits);
+			int profileRequests = session.PlatformRequests(PlatformManager.Action.UpdateUserInfo).Count;
+			LoadingBarComponent bar = EndOfMatchSession.Part<LoadingBarComponent>(session.Scoreboard, "m_progressBar");
+
+			Assert.True(session.Server.EndGame(NetworkManager.networkManager.roomController.RoomId));
+			Assert.True(Host.StepUntil(() => BaseGameMode.GameEndData != null, 30));
+
+			// The map's performance goes to the game plugin; the scoreboard shows the teams' tickets (no one died: a
+			// tie, won by MFA, the player's team) and the rating the win gave.
+			Assert.Single(new List<PluginRequest>(session.Server.PluginRequests).FindAll(p_request => p_request.PluginName == ElectroServerConstants.GameControllerPluginName && p_request.Parameters.getByte("a") == 24 && p_request.Parameters.variableExists("m")));
+			Assert.True(session.Scoreboard.IsVisible);
+			Assert.Equal("20", EndOfMatchSession.Text(session.Scoreboard, "m_blueTeamScoreLabel"));
+			Assert.Equal("20", EndOfMatchSession.Text(session.Scoreboard, "m_redTeamScoreLabel"));
+			Assert.Equal("The teams tied", EndOfMatchSession.Text(session.Scoreboard, "m_victoryOrDefeatLabel"));
+			Assert.Equal("1010", EndOfMatchSession.Text(session.Scoreboard, "m_ratingLabel"));
+
+			// Six seconds on the map, then the loading bar fills while the profile is asked for and the scenes load.
+			Host.Step(170);
+			Assert.Equal("sunnsquare_mall", Application.loadedLevelName);
+			Assert.True(Host.StepUntil(() => bar.gameObject.activeSelf, 30));
+			float progress = bar.CurrentValue;
+			Host.Step(10);
+			Assert.True(bar.CurrentValue > progress);
+			Assert.True(Host.StepUntil(() => QCApplication.Instance.UI.MenuMatchResults != null, 300));
+
+			// The end scene, the scoreboard moved to its UI, the match UI gone, the profile with the match's credits.
+			Assert.Equal("3_end_game", Application.loadedLevelName);
+			Assert.Same(GameObject.Find("UI_EndGame").transform, session.Scoreboard.transform.parent);
+			Assert.Null(GameObject.Find("UI_Game"));
+			Assert.True(session.PlatformRequests(PlatformManager.Action.UpdateUserInfo).Count > profileRequests);
+			Assert.Equal(credits + 50, UserProfile.Instance.UserData.Wallet.GetCurrency(InGameCurrency.Credits));
+			Assert.True(EndOfMatchSession.Part<Collider>(session.Scoreboard, "m_clickToContinueCollider").enabled);
+
+			// Continue: the scoreboard goes, the first match's end comes.
+			session.Scoreboard.Continue();
+			Assert.True(Host.StepUntil(() => session.EndView<FinishFirstMatchView>(OnBoardingUI.ViewPath.FinishFirstMatchView).IsVisible, 60));
+			Assert.False(session.Scoreboard.gameObject.activeInHierarchy);
+		}
+	}
+
+	[Fact]
+	public void TheScoreboardShowsALossWhenTheOtherTeamHasMoreTickets()
+	{
+		using (EndOfMatchSession session = EndOfMatchSession.InMatch(true))
+		{
+			session.BeKilled();
+			session.EndMatch();
+
+			Assert.Equal(Team.SMOKE, BaseGameMode.GameEndData.WinnerTeam);
+			Assert.Equal("19", EndOfMatchSession.Text(session.Scoreboard, "m_blueTeamScoreLabel"));
+			Assert.Equal("20", EndOfMatchSession.Text(session.Scoreboard, "m_redTeamScoreLabel"));
+			Assert.Equal("Your team lost", EndOfMatchSession.Text(session.Scoreboard, "m_victoryOrDefeatLabel"));
+			Assert.Equal("990", EndOfMatchSession.Text(session.Scoreboard, "m_ratingLabel"));
+		}
+	}
+
+	#endregion
+
+	#region J2 Rewards and match statistics
+
+	[Fact]
+	public void TheRewardCardFillsTheHerosXPBarThroughItsLevelUpThenContinuesToTheLockboxes()
+	{
+		using (EndOfMatchSession session = EndOfMatchSession.InMatch(true))
+		{
+			session.Fight(4);
+			session.EndMatch();
+			ToFirstMatchEnd(session).Continue();
+			Host.Step();
+			EndBoardRewardsView cards = session.EndView<EndBoardRewardsView>(BallisticUI.ViewPath.EndBoardRewards);
+			RewardCardComponent card = cards.Cards[0];
+			UISlider bar = EndOfMatchSession.Part<UISlider>(card, "m_newXPScroll");
+
+			// Four kills in a row: 125 points, 1250 XP: the vanguard's bar fills level 1 (1000 XP)...
+			Assert.True(cards.IsVisible);
+			Assert.Equal("Vanguard", EndOfMatchSession.Text(card, "m_className"));
+			Assert.Equal("+ 1250 XP", EndOfMatchSession.Text(card, "m_earnedXP"));
+			Assert.True(Host.StepUntil(() => bar.sliderValue == 1f, 120));
+			Assert.Equal("1", EndOfMatchSession.Text(card, "m_previousLevelLabel"));
+			Assert.Equal("2", EndOfMatchSession.Text(card, "m_nextLevelLabel"));
+
+			// ... waits for the level-up animation, then fills level 2 to 250 of 1500.
+			Host.Step(30);
+			Assert.Equal(1f, bar.sliderValue);
+			card.RewardsAnimationFinished();
+			Assert.True(Host.StepUntil(() => cards.ClickToContinue.activeSelf, 120));
+			Assert.Equal(250f / 1500f, bar.sliderValue, 3);
+			Assert.Equal("2", EndOfMatchSession.Text(card, "m_previousLevelLabel"));
+			Assert.Equal("3", EndOfMatchSession.Text(card, "m_nextLevelLabel"));
+			Assert.True(cards.ClickToContinueCollider.enabled);
+
+			cards.Continue();
+			Host.Step();
+			Assert.True(session.EndView<OnBoardingLockboxView>(OnBoardingUI.ViewPath.LockboxView).IsVisible);
+		}
+	}
+
+	[Fact]
+	public void TheRewardsShowTheHerosXPCreditsLevelAndSkillPointWithAndWithoutBoost()
+	{
+		using (EndOfMatchSession session = EndOfMatchSession.InMatch(true))
+		{
+			session.Fight(4);
+			session.EndMatch();
+			EndGameRewardsView rewards = ToRewards(session, true);
+
+			Assert.True(rewards.IsVisible);
+			Assert.Equal("Vanguard", rewards.ClassNameLabel.text);
+			Assert.Equal("1250", rewards.XPWithoutBoostLabel1.text);
+			Assert.Equal("3125", rewards.XPWithBoostLabel1.text);
+			Assert.Equal("175", rewards.CreditsWithoutBoostLabel1.text);
+			Assert.Equal("438", rewards.CreditsWithBoostLabel1.text);
+			Assert.Equal("2", rewards.CurrentLevelLabel.text);
+			Assert.Equal("250", rewards.CurrentXPLabel.text);
+			Assert.Equal("1500", rewards.NextLevelLabel.text);
+			Assert.Equal(250f / 1500f, rewards.NextLevelSlider.sliderValue, 3);
+			Assert.True(rewards.LevelUpObject.activeSelf);
+			Assert.True(rewards.SkillPointsObject.activeSelf);
+			Assert.Equal("+1", rewards.SkillPointsLabel.text);
+			SoldierButton vanguard = Soldier(rewards, HeroClass.Vanguard);
+			Assert.True(vanguard.IsAvailable);
+			Assert.True(EndOfMatchSession.Part<Transform>(vanguard, "m_levelUpContainer").gameObject.activeSelf);
+			Assert.False(Soldier(rewards, HeroClass.Marksman).IsAvailable);
+		}
+	}
+
+	[Fact]
+	public void TheHeroButtonsShowAnOwnedHeroOfferAnotherForSaleAndSkillsOpenTheHeroWithoutTheNewPointHintAfter()
+	{
+		using (EndOfMatchSession session = EndOfMatchSession.InMatch(true))
+		{
+			session.Fight(4);
+			session.EndMatch();
+			EndGameRewardsView rewards = ToRewards(session, true);
+			GameObject newSkillPoint = EndOfMatchSession.Part<Transform>(rewards, "m_newSkillPointContainer").gameObject;
+			Assert.True(newSkillPoint.activeSelf);
+
+			// A hero not owned: its purchase.
+			Soldier(rewards, HeroClass.Marksman).HandleClick();
+			Host.Step();
+			Assert.True(session.EndView<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal).IsVisible);
+
+			// The owned hero: its rewards.
+			Soldier(rewards, HeroClass.Vanguard).HandleClick();
+			Assert.Equal("Vanguard", rewards.ClassNameLabel.text);
+
+			// Its skills: the hero's overview; back on the rewards, the level-up no longer calls for the skill point.
+			rewards.CustomizeSkillsButtonClick();
+			Assert.Equal(HeroClass.Vanguard, QCApplication.Instance.UI.HeroOverview.GetCurrentHeroClass());
+			rewards.Hide();
+			Host.Step(30);
+			QCApplication.Instance.UI.EndGameRewards.Show();
+			Host.Step(30);
+			Assert.True(rewards.IsVisible);
+			Assert.True(rewards.LevelUpObject.activeSelf);
+			Assert.False(newSkillPoint.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void TheStatisticsShowThePlayersAndItsHerosKillsDeathsRatioAndBestWeapon()
+	{
+		using (EndOfMatchSession session = EndOfMatchSession.InMatch(true))
+		{
+			session.Fight(4);
+			session.BeKilled();
+			session.EndMatch();
+			StatisticsView statistics = session.EndView<StatisticsView>(BallisticUI.ViewPath.StatisticsView);
+			QCApplication.Instance.UI.Statistics.Show();
+			Host.Step(30);
+
+			Assert.True(statistics.IsVisible);
+			Assert.Equal("04", EndOfMatchSession.Text(statistics, "m_lblTotalKills"));
+			Assert.Equal("01", EndOfMatchSession.Text(statistics, "m_lblTotalDeaths"));
+			Assert.Equal("4.00", EndOfMatchSession.Text(statistics, "m_lblTotalKillDeathRatio"));
+			Assert.Equal("125", EndOfMatchSession.Text(statistics, "m_lblTotalScore"));
+			Assert.Equal("Vanguard", EndOfMatchSession.Text(statistics, "m_lblHeroClass"));
+			Assert.Equal("04", EndOfMatchSession.Text(statistics, "m_lblHeroKills"));
+			Assert.Equal("01", EndOfMatchSession.Text(statistics, "m_lblHeroDeaths"));
+			Assert.Equal("4.0", EndOfMatchSession.Text(statistics, "m_lblHeroKillDeathRatio"));
+			Assert.Equal("STANDARD ASSAULT RIFLE", EndOfMatchSession.Text(statistics, "m_lblHeroWeapon"));
+			Assert.Equal("01", EndOfMatchSession.Text(statistics, "m_lblDoubleKills"));
+			Assert.Equal("01", EndOfMatchSession.Text(statistics, "m_lblTripleKills"));
+			Assert.Equal("01", EndOfMatchSession.Text(statistics, "m_lblMultiKills"));
+			// One hero played: nothing to page through.
+			Assert.False(EndOfMatchSession.Part<Transform>(statistics, "m_btnNext").gameObject.activeSelf);
+			Assert.False(EndOfMatchSession.Part<Transform>(statistics, "m_btnPrevious").gameObject.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void WithNoHeroPlayedTheFirstMatchEndGoesStraightToTheRewardsOfTheFirstHero()
+	{
+		using (EndOfMatchSession session = EndOfMatchSession.InMatch(false))
+		{
+			session.EndMatch();
+			EndGameRewardsView rewards = ToRewards(session, false);
+
+			Assert.Empty(BaseGameMode.GameEndData.heroStatistics);
+			Assert.False(session.EndView<EndBoardRewardsView>(BallisticUI.ViewPath.EndBoardRewards).IsVisible);
+			Assert.True(rewards.IsVisible);
+			Assert.Equal("Vanguard", rewards.ClassNameLabel.text);
+			Assert.Equal("0", rewards.XPWithoutBoostLabel1.text);
+			Assert.Equal("50", rewards.CreditsWithoutBoostLabel1.text);
+			Assert.Equal("125", rewards.CreditsWithBoostLabel1.text);
+			Assert.Equal("1", rewards.CurrentLevelLabel.text);
+			Assert.Equal("1000", rewards.NextLevelLabel.text);
+			Assert.False(rewards.LevelUpObject.activeSelf);
+			Assert.False(rewards.SkillPointsObject.activeSelf);
+		}
+	}
+
+	#endregion
+
+	#region J3 End-of-match lockboxes
+
+	[Fact]
+	public void TheLockboxCardCountsTheMatchsPointsFromTheWalletAndAFullCardUnlocksItsLockboxWithThem()
+	{
+		using (EndOfMatchSession session = EndOfMatchSession.InMatch(true))
+		{
+			session.Fight(4);
+			session.EndMatch();
+			EndLockboxesView lockboxes = ToLockboxes(session, true);
+
+			// 40 lockbox points before, 125 from the match: the advanced card fills from 40 to its price, 100.
+			Assert.Equal("125", EndOfMatchSession.Text(lockboxes, "m_matchPointsLabel"));
+			LockboxCardComponent advanced = lockboxes.GetComponentsInChildren<LockboxCardComponent>()[0];
+			Assert.Equal(" / 100", EndOfMatchSession.Text(advanced, "m_neededScoreLabel"));
+			Assert.True(Host.StepUntil(() => session.EndView<LockboxPopupView>(BallisticUI.ViewPath.LockboxPopupView).IsVisible, 120));
+			Assert.Equal("100", EndOfMatchSession.Text(advanced, "m_currentScoreLabel"));
+			Assert.True(EndOfMatchSession.Part<Transform>(advanced, "m_unlocked").gameObject.activeSelf);
+
+			// The lockbox is bought with the points.
+			Assert.True(Host.StepUntil(() => session.PlatformRequests(PlatformManager.Action.ItemPurchase).Count == 1, 30));
+			EsObject purchase = session.PlatformRequests(PlatformManager.Action.ItemPurchase)[0];
+			Assert.Contains("advanced", purchase.ToString());
+			Assert.True(Host.StepUntil(() => UserProfile.Instance.UserData.Wallet.GetCurrency(InGameCurrency.LockboxCurrency1) == 65, 60));
+		}
+	}
+
+	[Fact]
+	public void BuyOnALockboxCardOffersItEarlyForThePriceCutByThePointsHeld()
+	{
+		using (EndOfMatchSession session = EndOfMatchSession.InMatch(true))
+		{
+			session.EndMatch();
+			EndLockboxesView lockboxes = ToLockboxes(session, false);
+			Assert.True(Host.StepUntil(() => lockboxes.GetComponentsInChildren<LockboxCardComponent>().Length == 3, 120));
+			LockboxCardComponent advanced = lockboxes.GetComponentsInChildren<LockboxCardComponent>()[0];
+			Host.Step(120);
+
+			// No points from the match: 40 of 100, the early price of 500 credits cut by 40%.
+			Assert.Equal("0", EndOfMatchSession.Text(lockboxes, "m_matchPointsLabel"));
+			Assert.Equal("40", EndOfMatchSession.Text(advanced, "m_currentScoreLabel"));
+			Assert.Equal("300", EndOfMatchSession.Text(advanced, "m_bpPriceLabel"));
+			Assert.False(session.EndView<LockboxPopupView>(BallisticUI.ViewPath.LockboxPopupView).IsVisible);
+
+			advanced.Buy();
+			Host.Step();
+			LockboxPopupView popup = session.EndView<LockboxPopupView>(BallisticUI.ViewPath.LockboxPopupView);
+			Assert.True(popup.IsVisible);
+			long credits = UserProfile.Instance.UserData.Wallet.GetCurrency(InGameCurrency.Credits);
+			popup.BuyByCredits();
+			Assert.True(Host.StepUntil(() => session.PlatformRequests(PlatformManager.Action.EarlyLockboxPurchase).Count == 1, 30));
+			Assert.Contains("advanced", session.PlatformRequests(PlatformManager.Action.EarlyLockboxPurchase)[0].ToString());
+			Assert.True(Host.StepUntil(() => UserProfile.Instance.UserData.Wallet.GetCurrency(InGameCurrency.Credits) == credits - 300, 60));
+			Assert.Equal(0, UserProfile.Instance.UserData.Wallet.GetCurrency(InGameCurrency.LockboxCurrency1));
+		}
+	}
+
+	#endregion
+
+	#region J4 Post-match menu
+
+	[Fact]
+	public void PlayAgainAsksForTheQueuedGameAgainAndLoadsIt()
+	{
+		using (EndOfMatchSession session = EndOfMatchSession.InMatch(false))
+		{
+			session.EndMatch();
+			MenuMatchResultsView menu = session.EndView<MenuMatchResultsView>(BallisticUI.ViewPath.MenuMatchResults);
+			Assert.Equal("NEXT MATCH", EndOfMatchSession.Text(menu, "m_lblPlayAgain"));
+			Assert.Equal("MATCH RESULTS", EndOfMatchSession.Text(menu, "m_lblMatchResults"));
+			Assert.Equal("QUIT MATCH", EndOfMatchSession.Text(menu, "m_lblQuit"));
+			// The results menu left the match's room.
+			Assert.False(NetworkManager.networkManager.roomController.IsConnectedToRoom);
+			int requests = GameRequests(session, 0).Count;
+
+			menu.PlayAgain();
+
+			Assert.True(Host.StepUntil(() => GameController.gameController != null && GameController.gameController.gameMode != null && GameController.gameController.gameMode.state == GameModeState.Ready, 600));
+			List<EsObject> asked = GameRequests(session, 0);
+			Assert.Equal(requests + 1, asked.Count);
+			Assert.Equal((byte)GameMap.SUNNSQUARE_MALL, asked[asked.Count - 1].getByte("c"));
+			Assert.Equal((byte)GameModeType.TeamDeathMatch, asked[asked.Count - 1].getByte("b"));
+			Assert.Equal("sunnsquare_mall", Application.loadedLevelName);
+		}
+	}
+
+	[Fact]
+	public void PlayAgainAfterAnEventsMatchAsksForTheSameEventAndInAPartyOpensThePartyLobby()
+	{
+		using (EndOfMatchSession session = EndOfMatchSession.InMatch(false, true))
+		{
+			session.EndMatch();
+			MenuMatchResultsView menu = session.EndView<MenuMatchResultsView>(BallisticUI.ViewPath.MenuMatchResults);
+			int requests = GameRequests(session, 1).Count;
+
+			menu.PlayAgain();
+			Assert.True(Host.StepUntil(() => GameRequests(session, 1).Count == requests + 1, 60));
+			Assert.Equal(EndOfMatchSession.EVENT, GameRequests(session, 1)[requests].getInteger("e"));
+		}
+		using (EndOfMatchSession session = EndOfMatchSession.InMatch(false))
+		{
+			session.EndMatch();
+			MenuMatchResultsView menu = session.EndView<MenuMatchResultsView>(BallisticUI.ViewPath.MenuMatchResults);
+			PartyServices.Instance.Create();
+			Assert.True(Host.StepUntil(() => PartyServices.Instance.HasParty, 30));
+			int requests = GameRequests(session, 0).Count;
+
+			menu.PlayAgain();
+			Host.Step(30);
+			Assert.True(session.EndView<InviteFriendsModal>(BallisticModal.ModalPath.InviteFriends).IsVisible);
+			Assert.Equal(requests, GameRequests(session, 0).Count);
+		}
+	}
+
+	[Fact]
+	public void QuitGoesBackToTheMenuWhereTheNextGameStarts()
+	{
+		using (EndOfMatchSession session = EndOfMatchSession.InMatch(false))
+		{
+			session.EndMatch();
+			session.EndView<MenuMatchResultsView>(BallisticUI.ViewPath.MenuMatchResults).QuitMatch();
+
+			Assert.True(Host.StepUntil(() => Application.loadedLevelName == "1_menu" && QCApplication.Instance.UI.MainMenu != null && QCApplication.Instance.UI.MainMenu.IsVisible, 600));
+			Assert.False(NetworkManager.networkManager.roomController.IsConnectedToRoom);
+
+			GameObject.Find("UI_Menu").transform.Find(BallisticUI.ViewPath.MainMenu).GetComponent<MainMenuScreenView>().PlayNow();
+			Assert.True(Host.StepUntil(() => GameController.gameController != null && GameController.gameController.gameMode != null && GameController.gameController.gameMode.state == GameModeState.Ready, 600));
+			Assert.Equal("sunnsquare_mall", Application.loadedLevelName);
+		}
+	}
+
+	[Fact]
+	public void QuitInAPartyLeavesItAsAMemberAndDisbandsItAsItsOwner()
+	{
+		using (EndOfMatchSession session = EndOfMatchSession.InMatch(false))
+		{
+			session.EndMatch();
+			MenuMatchResultsView menu = session.EndView<MenuMatchResultsView>(BallisticUI.ViewPath.MenuMatchResults);
+
+			// Invited to another player's party, the player accepts, then quits: it leaves the party, the menu turns solo.
+			OtherPlayer friend = new OtherPlayer(session.Server, "friend");
+			friend.Send("PTY", Party(PartyRequestType.CREATE));
+			Host.StepUntil(() => friend.PartyRoomId >= 0, 30);
+			EsObject invite = Party(PartyRequestType.INVITE);
+			invite.setString("u", PlatformLaunch.PlayerGukey);
+			friend.Send("PTY", invite);
+			Assert.True(Host.StepUntil(() => PartyServices.Instance.Invites.Count == 1, 30));
+			PartyServices.Instance.AcceptInvitation(PartyServices.Instance.Invites[0].PartyGukey);
+			Assert.True(Host.StepUntil(() => PartyServices.Instance.HasParty, 30));
+
+			menu.QuitMatch();
+			Assert.True(Host.StepUntil(() => !PartyServices.Instance.HasParty, 30));
+			Assert.Equal("NEXT MATCH", EndOfMatchSession.Text(menu, "m_lblPlayAgain"));
+			Assert.Equal("QUIT MATCH", EndOfMatchSession.Text(menu, "m_lblQuit"));
+			Assert.Equal("3_end_game", Application.loadedLevelName);
+
+			// The owner of a party disbands it.
+			PartyServices.Instance.Create();
+			Assert.True(Host.StepUntil(() => PartyServices.Instance.HasParty && PartyServices.Instance.IsOwner, 30));
+			menu.QuitMatch();
+			Assert.True(Host.StepUntil(() => !PartyServices.Instance.HasParty, 30));
+			Assert.Equal("3_end_game", Application.loadedLevelName);
+		}
+	}
+
+	[Fact]
+	public void ShopOpensTheShopOnItsLockboxes()
+	{
+		using (EndOfMatchSession session = EndOfMatchSession.InMatch(false))
+		{
+			session.EndMatch();
+			session.EndView<MenuMatchResultsView>(BallisticUI.ViewPath.MenuMatchResults).Shop();
+			Host.Step();
+
+			ShopScreenView shop = session.EndView<ShopScreenView>(BallisticUI.ViewPath.ShopView);
+			Assert.True(shop.IsVisible);
+			Assert.Equal(ShopType.Lockboxes, shop.GetCurrentType());
+			Assert.True(EndOfMatchSession.Part<UIButtonMultiTarget>(shop, "tabs/lockboxes_tab").IsToggleActive);
+		}
+	}
+
+	#endregion
+
+	#region Helpers
+
+	/// <summary>Continue on the scoreboard: the first match's end comes once the scoreboard is gone.</summary>
+	private static FinishFirstMatchView ToFirstMatchEnd(EndOfMatchSession p_session)
+	{
+		p_session.Scoreboard.Continue();
+		FinishFirstMatchView l_end = p_session.EndView<FinishFirstMatchView>(OnBoardingUI.ViewPath.FinishFirstMatchView);
+		Assert.True(Host.StepUntil(() => l_end.IsVisible, 60));
+		return l_end;
+	}
+
+	/// <summary>
+	/// Clicks through the end screens to the card rewards (Continue on the scoreboard and on the first match's end);
+	/// with p_levelUp the card's bar waits for its level-up animation, which ends here as its animation event would.
+	/// </summary>
+	private static EndBoardRewardsView ToCardRewards(EndOfMatchSession p_session, bool p_levelUp)
+	{
+		ToFirstMatchEnd(p_session).Continue();
+		Host.Step();
+		EndBoardRewardsView l_cards = p_session.EndView<EndBoardRewardsView>(BallisticUI.ViewPath.EndBoardRewards);
+		if (p_levelUp)
+		{
+			UISlider l_bar = EndOfMatchSession.Part<UISlider>(l_cards.Cards[0], "m_newXPScroll");
+			Assert.True(Host.StepUntil(() => l_bar.sliderValue == 1f, 120));
+			Host.Step();
+			l_cards.Cards[0].RewardsAnimationFinished();
+		}
+		Assert.True(Host.StepUntil(() => l_cards.ClickToContinue.activeSelf, 120));
+		return l_cards;
+	}
+
+	/// <summary>Clicks through the end screens to the lockboxes: the card rewards, Continue there and on the lockbox tour.</summary>
+	private static EndLockboxesView ToLockboxes(EndOfMatchSession p_session, bool p_levelUp)
+	{
+		ToCardRewards(p_session, p_levelUp).Continue();
+		Host.Step();
+		p_session.EndView<OnBoardingLockboxView>(OnBoardingUI.ViewPath.LockboxView).Continue();
+		Host.Step();
+		EndLockboxesView l_lockboxes = p_session.EndView<EndLockboxesView>(BallisticUI.ViewPath.EndLockboxesView);
+		Assert.True(l_lockboxes.IsVisible);
+		return l_lockboxes;
+	}
+
+	/// <summary>
+	/// Clicks through the end screens to the rewards: with a hero played the card rewards and the lockboxes (Continue
+	/// there at once), then the first class level-up tour; with none, Continue on the scoreboard and the first
+	/// match's end lead there.
+	/// </summary>
+	private static EndGameRewardsView ToRewards(EndOfMatchSession p_session, bool p_heroPlayed)
+	{
+		if (p_heroPlayed)
+		{
+			ToLockboxes(p_session, true).SendMessage("Continue");
+			Host.Step();
+			p_session.EndView<FirstClassLevelUpView>(OnBoardingUI.ViewPath.FirstClassLevelUpView).Continue();
+		}
+		else
+		{
+			ToFirstMatchEnd(p_session).Continue();
+		}
+		Host.Step();
+		return p_session.EndView<EndGameRewardsView>(BallisticUI.ViewPath.EndGameRewardsView);
+	}
+
+	private static SoldierButton Soldier(EndGameRewardsView p_rewards, HeroClass p_hero)
+	{
+		return EndOfMatchSession.Part<SoldierButton>(p_rewards, "soldiers/" + p_hero);
+	}
+
+	/// <summary>The game requests (node controller "BNC": 0 a map and mode, 1 an event's game) the server received.</summary>
+	private static List<EsObject> GameRequests(EndOfMatchSession p_session, byte p_action)
+	{
+		List<EsObject> l_found = new List<EsObject>();
+		foreach (PluginRequest l_request in new List<PluginRequest>(p_session.Server.PluginRequests))
+		{
+			if (l_request.PluginName == "BNC" && l_request.Parameters.getByte("a") == p_action)
+			{
+				l_found.Add(l_request.Parameters);
+			}
+		}
+		return l_found;
+	}
+
+	private static EsObject Party(PartyRequestType p_request)
+	{
+		EsObject l_request = new EsObject();
+		l_request.setByte("a", (byte)p_request);
+		return l_request;
+	}
+
+	#endregion
+}

@@ -1,0 +1,503 @@
+using System.Collections.Generic;
+using System.Threading;
+using Branevia.Ballistic.Party;
+using Branevia.Ballistic.Presentation.View.UnifiedPurchaseModal;
+using com.branevia.platform;
+using Electrotank.Electroserver5.Api;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Area F, matchmaking and joining a game: F1 quick play and the custom game queue with their routes, F2 the tier
+/// (level bracket) choice, F3 the game request (ping check, tournament, the party's start), F4 the room join and the
+/// game start handshake. The menu is the one the program reaches after login (MenuSession), the game server stand-in
+/// answering; F4's game start runs through the program's scenes (BootSession).
+/// </summary>
+public class MatchmakingJobsTests
+{
+	#region F1 quick play, custom game queue
+	[Fact]
+	public void PlayNowSendsAReturningPlayerToTheTierPickerWhileATournamentRuns()
+	{
+		using (MatchmakingScene.OwnInventory())
+		using (MenuSession l_session = MenuSession.LogIn(MatchmakingScene.ReturningPlayer(0)))
+		{
+			QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
+			LevelSelectionModal l_tiers = MatchmakingScene.TierPicker(l_session);
+
+			l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu).PlayNow();
+			Host.Step(2);
+
+			Assert.True(l_tiers.IsVisible);
+			Assert.False(l_session.View<InviteFriendsModal>(BallisticModal.ModalPath.InviteFriends).IsVisible);
+			Assert.Equal(0, GameRequests(l_session.Server).Count);
+		}
+	}
+
+	[Fact]
+	public void PlayNowGoesToTheOnlyBracketsLobbyToTheTierPickerForTwoBracketsAndToTheIntroOfARunningEvent()
+	{
+		// No tournament for the player and heroes in one bracket (the second): that bracket's lobby.
+		using (MatchmakingScene.OwnInventory())
+		using (MenuSession l_session = MenuSession.LogIn(p_server => { MatchmakingScene.ReturningPlayer(0, 7)(p_server); MatchmakingScene.NoTournament(p_server); }))
+		{
+			QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
+			LevelSelectionModal l_tiers = MatchmakingScene.TierPicker(l_session);
+			InviteFriendsModal l_lobby = MatchmakingScene.Lobby(l_session);
+
+			l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu).PlayNow();
+			Host.Step(2);
+
+			Assert.True(l_lobby.IsVisible);
+			Assert.False(l_tiers.IsVisible);
+			Assert.Equal(1, PartyServices.Instance.Bracket);
+		}
+
+		// Heroes in two brackets: the tier picker.
+		using (MatchmakingScene.OwnInventory())
+		using (MenuSession l_session = MenuSession.LogIn(p_server => { MatchmakingScene.ReturningPlayer(7)(p_server); MatchmakingScene.NoTournament(p_server); }))
+		{
+			QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
+			LevelSelectionModal l_tiers = MatchmakingScene.TierPicker(l_session);
+			MatchmakingScene.Lobby(l_session);
+
+			l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu).PlayNow();
+			Host.Step(2);
+
+			Assert.True(l_tiers.IsVisible);
+		}
+
+		// A running event: its intro first, the event's tier picker after it; once the intro was seen, the picker at once.
+		using (MatchmakingScene.OwnInventory())
+		using (MenuSession l_session = MenuSession.LogIn(p_server => { MatchmakingScene.ReturningPlayer(0)(p_server); MatchmakingScene.EventRunning(p_server); }))
+		{
+			QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
+			// The event's screens tell its dates in the player's language, which the boot loads.
+			LoadLanguage(l_session);
+			LevelSelectionModal l_tiers = MatchmakingScene.TierPicker(l_session);
+			LevelSelectionModal l_eventTiers = MatchmakingScene.TierPicker(l_session, BallisticModal.ModalPath.EventLevelSelection);
+			OnBoardingEventView l_intro = MatchmakingScene.EventIntro(l_session);
+			MainMenuScreenView l_menu = l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu);
+
+			l_menu.PlayNow();
+			Host.Step(2);
+			Assert.True(l_intro.IsVisible);
+			Assert.False(l_eventTiers.IsVisible);
+			l_intro.SendMessage("OnContinueClick");
+			Host.Step(2);
+			Assert.False(l_intro.IsVisible);
+			Assert.True(l_eventTiers.IsVisible);
+
+			l_eventTiers.Hide();
+			Host.Step(2);
+			l_menu.PlayNow();
+			Host.Step(2);
+			Assert.False(l_intro.IsVisible);
+			Assert.True(l_eventTiers.IsVisible);
+			Assert.False(l_tiers.IsVisible);
+			Assert.Equal(0, GameRequests(l_session.Server).Count);
+		}
+	}
+
+	[Fact]
+	public void TheCustomGameQueuesUpToFiveMapAndModePairsAndItsStartHandsThemToMatchmaking()
+	{
+		using (MatchmakingScene.OwnInventory())
+		using (MenuSession l_session = MenuSession.LogIn(MatchmakingScene.ReturningPlayer(0)))
+		{
+			QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
+			CustomMapView l_maps = MatchmakingScene.CustomGame(l_session);
+			LevelSelectionModal l_tiers = MatchmakingScene.TierPicker(l_session);
+			QCApplication.Instance.UI.CustomGame.Show();
+			Host.Step(2);
+			Assert.True(l_maps.IsVisible);
+
+			// Corporate park has team deathmatch only: free for all is off there.
+			Mode(l_maps, GameModeType.TeamDeathMatch);
+			Mode(l_maps, GameModeType.FreeForAll);
+			l_maps.NextButton.SendMessage("OnClick");
+			Assert.Equal("map_name_sunnsquare_mall", l_maps.MapNameLabel.text);
+			Mode(l_maps, GameModeType.FreeForAll);
+			Mode(l_maps, GameModeType.TeamDeathMatch);
+			l_maps.NextButton.SendMessage("OnClick");
+			Mode(l_maps, GameModeType.Conquest);
+			Mode(l_maps, GameModeType.KingOfTheHill);
+			// A sixth pair does not fit.
+			Mode(l_maps, GameModeType.Conquest);
+			Assert.Equal(new[] { "corporate_park\nMODE_TEAMDEATHMATCH_NAME", "sunnsquare_mall\nMODE_FREEFORALL_NAME", "sunnsquare_mall\nMODE_TEAMDEATHMATCH_NAME", "museum\nMODE_CONQUEST_NAME", "museum\nMODE_KINGOFTHEHILL_NAME" }, Queue(l_session));
+			CustomGameMenuView l_menu = l_session.View<CustomGameMenuView>(BallisticUI.ViewPath.CustomGameMenu);
+			Assert.True(l_menu.StartMatchButton.isEnabled);
+
+			// Closing the first slot moves the others up.
+			l_session.View<CustomMapQueueView>(BallisticUI.ViewPath.CustomMapQueueView).transform.Find("slot_0/close").SendMessage("OnClick");
+			Assert.Equal("sunnsquare_mall\nMODE_FREEFORALL_NAME", Queue(l_session)[0]);
+			Assert.Equal(4, Queue(l_session).Count);
+
+			// Start: the queue replaces matchmaking's and is routed as Play's (a tournament runs: the tier picker); the
+			// game asked for is the queue's first.
+			l_menu.StartCustomMatch();
+			Host.Step(2);
+			Assert.True(l_tiers.IsVisible);
+			Assert.Equal(0, GameRequests(l_session.Server).Count);
+			QCApplication.Instance.Matchmaking.ProcessNextQueuedGame(0);
+			Assert.True(Host.StepUntil(() => GameRequests(l_session.Server).Count == 1, 600), "no game request");
+			Assert.Equal((byte)GameMap.SUNNSQUARE_MALL, GameRequests(l_session.Server)[0].getByte("c"));
+			Assert.Equal((byte)GameModeType.FreeForAll, GameRequests(l_session.Server)[0].getByte("b"));
+		}
+	}
+
+	/// <summary>The custom game queue's shown slots (map name key without its "map_name_" prefix, and mode).</summary>
+	private static List<string> Queue(MenuSession p_session)
+	{
+		return MatchmakingScene.QueueShown(p_session).ConvertAll(p_text => p_text.Replace("map_name_", ""));
+	}
+
+	/// <summary>Clicks the custom game screen's button of that mode.</summary>
+	private static void Mode(CustomMapView p_view, GameModeType p_mode)
+	{
+		p_view.transform.Find("modes/" + p_mode).SendMessage("OnClick");
+	}
+	#endregion
+
+	#region F2 tier choice
+	[Fact]
+	public void PickingATierOpensTheLobbyForThatBracketAndItsGameIsAskedInThatBracket()
+	{
+		using (MatchmakingScene.OwnInventory())
+		using (MenuSession l_session = MenuSession.LogIn(MatchmakingScene.ReturningPlayer(7)))
+		{
+			QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
+			LoadLanguage(l_session);
+			LevelSelectionModal l_tiers = MatchmakingScene.TierPicker(l_session);
+			InviteFriendsModal l_lobby = MatchmakingScene.Lobby(l_session);
+			l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu).PlayNow();
+			Host.Step(2);
+
+			// Each bracket shows its levels and the player's heroes in it.
+			BracketListComponent l_first = l_tiers.transform.Find("bracket_0").GetComponent<BracketListComponent>();
+			BracketListComponent l_second = l_tiers.transform.Find("bracket_1").GetComponent<BracketListComponent>();
+			Assert.Equal("Level 1 - 5", MenuSession.Field<UILabel>(l_first, "m_lblTitle").text);
+			Assert.Equal("Level 6 - 10", MenuSession.Field<UILabel>(l_second, "m_lblTitle").text);
+			Assert.Equal(new[] { "1_vanguard" }, l_first.ListOfHeroes.ConvertAll(p_row => p_row.name));
+			Assert.Equal(new[] { "7_tank" }, l_second.ListOfHeroes.ConvertAll(p_row => p_row.name));
+
+			// The second tier: its lobby; back from the lobby: the tier picker again.
+			l_tiers.OnSecondBracketClick();
+			Host.Step(2);
+			Assert.False(l_tiers.IsVisible);
+			Assert.True(l_lobby.IsVisible);
+			Assert.Equal(1, PartyServices.Instance.Bracket);
+			l_lobby.SendMessage("OnBack");
+			Host.Step(2);
+			Assert.False(l_lobby.IsVisible);
+			Assert.True(l_tiers.IsVisible);
+
+			// The first tier: its lobby, whose start asks for a game (any map and mode) in that bracket.
+			l_tiers.OnFirstBracketClick();
+			Host.Step(2);
+			Assert.True(l_lobby.IsVisible);
+			Assert.Equal(0, PartyServices.Instance.Bracket);
+			l_lobby.SendMessage("OnStartMatch");
+			Assert.True(Host.StepUntil(() => GameRequests(l_session.Server).Count == 1, 600), "no game request");
+			EsObject l_request = GameRequests(l_session.Server)[0];
+			Assert.Equal(0, l_request.getInteger("d"));
+			Assert.Equal((byte)GameMap.ANY, l_request.getByte("c"));
+			Assert.Equal((byte)GameModeType.Any, l_request.getByte("b"));
+			Assert.False(l_lobby.IsVisible);
+		}
+	}
+
+	[Fact]
+	public void TheLevelUpOfAHeroInATierOpensItsLevelUpPurchase()
+	{
+		using (MatchmakingScene.OwnInventory())
+		using (MenuSession l_session = MenuSession.LogIn(MatchmakingScene.ReturningPlayer(7)))
+		{
+			QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
+			LevelSelectionModal l_tiers = MatchmakingScene.TierPicker(l_session);
+			UnifiedPurchaseModal l_purchase = MatchmakingScene.LevelUpPurchase(l_session);
+			l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu).PlayNow();
+			Host.Step(2);
+
+			BracketClassComponent l_tank = l_tiers.transform.Find("bracket_1").GetComponent<BracketListComponent>().ListOfHeroes[0];
+			l_tank.transform.Find("m_button").SendMessage("OnClick");
+			Host.Step(2);
+
+			Assert.False(l_tiers.IsVisible);
+			Assert.True(l_purchase.IsVisible);
+			Transform l_card = l_purchase.transform.Find("level_up");
+			Assert.Equal("tank", MenuSession.Field<UISprite>(l_card.GetComponent<UnifiedBuyLevelComponent>(), "m_boostSprite").spriteName);
+			Assert.Equal("current_level: 7", MenuSession.Field<UILabel>(l_card.GetComponent<UnifiedBuyLevelComponent>(), "m_currentLevel").text);
+		}
+	}
+	#endregion
+
+	#region F3 game request: ping, tournament, party
+	[Fact]
+	public void AGameRequestWithThePingOverTheLimitIsNotSentButTakenBackWithTheHighLatencyError()
+	{
+		using (MenuSession l_session = MenuSession.LogIn(MatchmakingScene.PingLimit(1)))
+		{
+			LoadLanguage(l_session);
+			ErrorHandlingModal l_error = MatchmakingScene.HighLatencyError(l_session);
+			MatchmakingController l_matchmaking = QCApplication.Instance.Matchmaking;
+			l_matchmaking.ClearQueue();
+			l_matchmaking.AddToQueue(GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch);
+			// The login's clock syncs are over (a sync still running would be the one the request waits for).
+			NetworkClock l_clock = NetworkManager.networkManager.serverController.Clock;
+			Assert.True(Host.StepUntil(() => l_clock.LockedInServerTime, 600));
+
+			l_matchmaking.ProcessNextQueuedGame(0);
+			Assert.True(l_session.View<MatchmakingModal>(BallisticModal.ModalPath.MatchmakingView).IsVisible);
+
+			// The clock measures the ping on the wall clock, from a time request to its answer, which the client reads
+			// at its next dispatch (one per fixed step): frames 5 ms apart, with at most one fixed step each, give
+			// pings of 5 ms or more, over the limit of 1 ms.
+			Assert.True(Host.StepUntil(() =>
+			{
+				Thread.Sleep(5);
+				return l_error.IsVisible;
+			}, 300, Time.fixedDeltaTime * 0.75f), "no high latency error");
+
+			Assert.True(l_clock.Ping >= 5f);
+			Assert.Equal(string.Format("Your ping of {0} ms is above the limit of {1} ms. Pick a region closer to you.", (int)l_clock.Ping, 1), MenuSession.Field<UILabel>(l_error, "m_description").text);
+			Assert.False(l_session.View<MatchmakingModal>(BallisticModal.ModalPath.MatchmakingView).IsVisible);
+			Assert.Equal(0, GameRequests(l_session.Server).Count);
+			Assert.Equal(1, Requests(l_session.Server, "BNC", 2).Count);
+		}
+	}
+
+	[Fact]
+	public void JoiningATournamentAsksForItsGameAndAnUnknownOneComesBackToTheLobby()
+	{
+		using (MenuSession l_session = MenuSession.LogIn())
+		{
+			// A page load starts afresh: no new player's first match left from another session of the process.
+			MatchmakingController.m_onBoardingMatch = false;
+			InviteFriendsModal l_lobby = MatchmakingScene.Lobby(l_session);
+			MatchmakingModal l_waiting = l_session.View<MatchmakingModal>(BallisticModal.ModalPath.MatchmakingView);
+			NetworkRoomController l_rooms = NetworkManager.networkManager.roomController;
+
+			QCApplication.Instance.Matchmaking.JoinEvent(1);
+			Assert.True(Host.StepUntil(() => l_rooms.CurrentRoomInfo != null, 600), "no tournament room");
+			EsObject l_request = Requests(l_session.Server, "BNC", 1)[0];
+			Assert.Equal(1, l_request.getInteger("e"));
+			Assert.Equal(0, GameRequests(l_session.Server).Count);
+			// The event's game: its first mode and map.
+			Assert.Equal(GameMap.SUNNSQUARE_MALL, l_rooms.CurrentRoomInfo.map.Map);
+			Assert.Equal(GameModeType.TeamDeathMatch, l_rooms.CurrentRoomInfo.RoomGameMode);
+		}
+
+		using (MenuSession l_session = MenuSession.LogIn())
+		{
+			MatchmakingController.m_onBoardingMatch = false;
+			InviteFriendsModal l_lobby = MatchmakingScene.Lobby(l_session);
+			MatchmakingModal l_waiting = l_session.View<MatchmakingModal>(BallisticModal.ModalPath.MatchmakingView);
+
+			QCApplication.Instance.Matchmaking.JoinEvent(99);
+			Assert.True(l_waiting.IsVisible);
+			Assert.True(Host.StepUntil(() => l_lobby.IsVisible, 600), "the lobby did not come back");
+			Assert.False(l_waiting.IsVisible);
+			Assert.Equal(1, Requests(l_session.Server, "BNC", 1).Count);
+			Assert.False(NetworkManager.networkManager.roomController.IsConnectedToRoom);
+		}
+	}
+
+	[Fact]
+	public void APartyStartFromTheLobbyPutsItsMembersIntoMatchmakingAndIntoOneGameOfThePickedMapAndMode()
+	{
+		using (MatchmakingScene.OwnInventory())
+		using (MenuSession l_session = MenuSession.LogIn(p_server => { MatchmakingScene.ReturningPlayer(0)(p_server); MatchmakingScene.NoTournament(p_server); }))
+		{
+			PartyServices l_party = PartyServices.Instance;
+			try
+			{
+				QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
+				// A page load starts afresh: no party and no leaving game left from another session of the process.
+				if (l_party.HasParty)
+				{
+					l_party.DroppedFromRoom();
+				}
+				MatchmakingController.LeavingGame = false;
+				MatchmakingScene.TierPicker(l_session);
+				InviteFriendsModal l_lobby = MatchmakingScene.Lobby(l_session);
+				MatchmakingModal l_waiting = l_session.View<MatchmakingModal>(BallisticModal.ModalPath.MatchmakingView);
+				OtherPlayer l_friend = new OtherPlayer(l_session.Server, "p2");
+				l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu).PlayNow();
+				Host.Step(2);
+				Assert.True(l_lobby.IsVisible);
+
+				// The owner picks the first map with the map arrow, then its mode with the mode arrow.
+				MapModeSelectionComponent l_picker = MatchmakingScene.HostPicker(l_lobby);
+				l_picker.SendMessage("OnMapRight");
+				l_picker.SendMessage("OnModeRight");
+				Assert.Equal("MAP_NAME_CORPORATE_PARK", MenuSession.Field<UILabel>(l_picker, "m_lblMap").text);
+				Assert.Equal("MODE_TEAMDEATHMATCH_NAME", MenuSession.Field<UILabel>(l_picker, "m_lblMode").text);
+
+				// A friend invited from the lobby (the party is made for it) accepts and gets ready.
+				l_lobby.Invite(l_friend.Name);
+				Assert.True(Host.StepUntil(() => l_party.HasParty && l_party.MemberData.Members.ContainsKey(l_friend.Name), 60), "no invitation");
+				EsObject l_accept = new EsObject();
+				l_accept.setByte("a", (byte)PartyRequestType.ACCEPT);
+				l_accept.setString("p", l_party.CurrentParty.PartyGukey);
+				l_friend.Send("PTY", l_accept);
+				Assert.True(Host.StepUntil(() => l_friend.PartyRoomId >= 0 && l_party.MemberData.Members[l_friend.Name] == MemberState.NotReady, 60), "no accept");
+				EsObject l_ready = new EsObject();
+				l_ready.setByte("a", (byte)PartyRequestType.READY);
+				l_friend.Send("PTC", l_ready, l_friend.PartyRoomId);
+				Assert.True(Host.StepUntil(() => l_party.MemberData.Members[l_friend.Name] == MemberState.Ready, 60), "no ready");
+
+				// Start: the server puts every member into matchmaking (this client did not ask for a game itself): the
+				// lobby gives way to the waiting modal; then both join one game of the party's map and mode.
+				l_lobby.SendMessage("OnStartMatch");
+				Assert.True(Host.StepUntil(() => l_waiting.IsVisible, 30), "no matchmaking");
+				Assert.False(l_lobby.IsVisible);
+				Assert.Single(l_friend.Of("BNC", 4));
+				NetworkRoomController l_rooms = NetworkManager.networkManager.roomController;
+				Assert.True(Host.StepUntil(() => l_rooms.CurrentRoomInfo != null, 60), "no room");
+				Assert.Equal(l_friend.RoomId, l_rooms.RoomId);
+				Assert.Equal(GameMap.CORPORATE_PARK, l_rooms.CurrentRoomInfo.map.Map);
+				Assert.Equal(GameModeType.TeamDeathMatch, l_rooms.CurrentRoomInfo.RoomGameMode);
+				Assert.Equal(0, GameRequests(l_session.Server).Count);
+				// Into matchmaking, the player is no longer ready in the party.
+				Assert.Single(Requests(l_session.Server, "PTC", (byte)PartyRequestType.NOT_READY));
+			}
+			finally
+			{
+				if (l_party.HasParty)
+				{
+					l_party.DroppedFromRoom();
+				}
+				l_party.Invites.Clear();
+				l_party.ResetListeners();
+			}
+		}
+	}
+	#endregion
+
+	#region F4 room join and game start
+	[Fact]
+	public void AfterTheRoomJoinTheGameStartsOnTheRoomsMapAndTheChatJoinsTheGamesRoom()
+	{
+		using (BootSession l_session = new BootSession())
+		{
+			jabber.server.ChatServers.Register(l_session.LaunchData.Chat.ChatResource, new StandIn.Chat.ChatServer(l_session.LaunchData.Chat.ChatPassword));
+			try
+			{
+				Host.RegisterScene("sunnsquare_mall", BootScenes.Builder("sunnsquare_mall"));
+				Assert.True(l_session.BootToHome());
+				Assert.True(Host.StepUntil(() => XmppController.Instance.IsOnline, 400), "the chat did not sign in");
+
+				// A new player's first game: team deathmatch on Sunnsquare Mall.
+				MatchmakingController l_matchmaking = QCApplication.Instance.Matchmaking;
+				l_matchmaking.AddToQueue(GameMap.ANY, GameModeType.Any);
+				l_matchmaking.ProcessNextQueuedGame(0);
+				Assert.True(Host.StepUntil(() => Application.loadedLevelName == "sunnsquare_mall", 900), "the map did not load");
+
+				// The room's details from the room plugin: the game's mode picks its plugin, which the client told it is
+				// there and, with the room's client list in, that it is ready; the game start loaded the room's map.
+				RoomInfo l_room = NetworkManager.networkManager.roomController.CurrentRoomInfo;
+				Assert.Equal("game-" + NetworkManager.networkManager.roomController.RoomId, l_room.RoomName);
+				Assert.Equal(GameModeType.TeamDeathMatch, l_room.RoomGameMode);
+				Assert.Equal(GameMap.SUNNSQUARE_MALL, l_room.map.Map);
+				Assert.Equal("T", ElectroServerConstants.GameControllerPluginName);
+				Assert.Single(Requests(l_session.Server, "T", (byte)NetworkGameAction.INITIALIZE_GAME_CLIENT));
+				Assert.True(Requests(l_session.Server, "T", 22)[0].getBoolean("r"));
+				Assert.Equal(GameModeType.TeamDeathMatch, GameController.gameModeType);
+
+				// The chat joined the game's room.
+				Assert.True(XmppConferenceManager.Instance.IsConnectedToInGameChat());
+				Assert.Equal("game1-" + NetworkManager.networkManager.roomController.RoomId, XmppConferenceManager.Instance.GetCurrentChatRoomByType(XmppConferenceManager.ConferenceType.InGameChat).JID.User);
+			}
+			finally
+			{
+				jabber.server.ChatServers.Unregister(l_session.LaunchData.Chat.ChatResource);
+			}
+		}
+	}
+
+	[Fact]
+	public void EachGameModesRoomIsPlayedThroughItsOwnGamePlugin()
+	{
+		using (GameServerSession l_session = GameServerSession.LogIn())
+		{
+			NetworkRoomController l_rooms = l_session.Network.roomController;
+			foreach (object[] l_game in new[]
+			{
+				new object[] { GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch, "T" },
+				new object[] { GameMap.MUSEUM, GameModeType.Conquest, "C" },
+				new object[] { GameMap.MUSEUM, GameModeType.KingOfTheHill, "P" },
+				new object[] { GameMap.WONDERDOME, GameModeType.Arena, "A" },
+				new object[] { GameMap.SUNNSQUARE_MALL, GameModeType.FreeForAll, "F" }
+			})
+			{
+				l_session.Network.serverController.RequestGame((GameMap)l_game[0], (GameModeType)l_game[1], 0);
+				Assert.True(l_session.Await(() => l_rooms.CurrentRoomInfo != null && l_rooms.CurrentRoomInfo.RoomGameMode == (GameModeType)l_game[1]), "no room of " + l_game[1]);
+				Assert.Equal((string)l_game[2], ElectroServerConstants.GameControllerPluginName);
+				Assert.True(l_session.Await(() => Requests(l_session.Server, (string)l_game[2], (byte)NetworkGameAction.INITIALIZE_GAME_CLIENT).Count == 1), "no initialisation on " + l_game[2]);
+			}
+			// A mode without a game plugin has no game.
+			Assert.Throws<System.NotImplementedException>(() => ElectroServerConstants.SetGameMode(GameModeType.TugOfWar));
+		}
+	}
+
+	[Fact]
+	public void ARoomTheServerCannotMakeIsAFailedJoinAndMatchmakingTakesOneRequestAtATime()
+	{
+		using (MatchmakingScene.OwnInventory())
+		using (MenuSession l_session = MenuSession.LogIn(MatchmakingScene.ReturningPlayer(0)))
+		{
+			QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
+			MatchmakingController l_matchmaking = QCApplication.Instance.Matchmaking;
+			NetworkRoomController l_rooms = NetworkManager.networkManager.roomController;
+			List<EnterRoomEvent> l_entries = new List<EnterRoomEvent>();
+			l_rooms.onEnterRoom += l_entries.Add;
+
+			// Corporate park has no free for all: the server cannot make the room. A second request while the first
+			// is pending is not taken.
+			l_matchmaking.ClearQueue();
+			l_matchmaking.AddToQueue(GameMap.CORPORATE_PARK, GameModeType.FreeForAll);
+			l_matchmaking.ProcessNextQueuedGame(0);
+			l_matchmaking.ProcessNextQueuedGame(0);
+			Assert.True(Host.StepUntil(() => l_entries.Count == 1, 600), "no room entry");
+			Assert.Equal(1, GameRequests(l_session.Server).Count);
+			Assert.False(l_entries[0].Successful);
+			Assert.Equal(NetworkRoomController.JoinRoomError.OverCapacity, l_entries[0].Error);
+			Assert.False(l_rooms.IsConnectedToRoom);
+
+			// After the failed entry matchmaking takes the next request.
+			l_matchmaking.ProcessNextQueuedGame(0);
+			Assert.True(Host.StepUntil(() => GameRequests(l_session.Server).Count == 2, 600), "no second request");
+		}
+	}
+	#endregion
+
+	#region Helpers
+	/// <summary>Loads the player's language as the boot does (the menu session starts without one).</summary>
+	private static void LoadLanguage(MenuSession p_session)
+	{
+		NGUILocalization.instance.currentLanguage = p_session.LaunchData.Localization.CurrentLocale;
+		Assert.True(Host.StepUntil(() => NGUILocalization.instance.IsLanguageLoadedFromWWW(NGUILocalization.instance.currentLanguage), 30));
+	}
+
+	/// <summary>The game requests (node controller "BNC", action 0) the server received, oldest first.</summary>
+	private static List<EsObject> GameRequests(EsGameServer p_server)
+	{
+		return Requests(p_server, "BNC", 0);
+	}
+
+	private static List<EsObject> Requests(EsGameServer p_server, string p_plugin, byte p_action)
+	{
+		List<EsObject> l_found = new List<EsObject>();
+		foreach (PluginRequest l_request in new List<PluginRequest>(p_server.PluginRequests))
+		{
+			if (l_request.PluginName == p_plugin && l_request.Parameters.getByte("a") == p_action)
+			{
+				l_found.Add(l_request.Parameters);
+			}
+		}
+		return l_found;
+	}
+	#endregion
+}

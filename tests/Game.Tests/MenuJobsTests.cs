@@ -1,0 +1,816 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using com.branevia.ballistic.model.item.game;
+using com.branevia.ballistic.model.item.game.hero;
+using com.branevia.ballistic.model.item.game.hero.skill;
+using com.branevia.ballistic.model.item.game.lockbox;
+using com.branevia.ballistic.model.item.player;
+using com.branevia.platform;
+using Electrotank.Electroserver5.Api;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Area C, main menu and meta screens (C1-C9): the home screen and its daily bonus, the patch notes and the lockbox
+/// checks after them, the header with the wallet and the paywall, the army, the hero overview, skins and vanity
+/// items, the arsenal, loadouts and skills, and the shop. Each runs from the first scene (BootSession, with the
+/// menu's screens as BootScenes and MenuScreens place them) against the game server, platform and page stand-ins.
+/// </summary>
+public class MenuJobsTests
+{
+	#region C1 Home screen and daily bonus
+
+	[Fact]
+	public void TheHomeScreenShowsTheBuildAndNewNotesAndSendsShopTournamentAndPlayOn()
+	{
+		using (BootSession l_session = new BootSession())
+		{
+			Assert.True(l_session.BootToHome());
+			MainMenuScreenView l_home = View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu);
+
+			Assert.Equal("Build 1.0.0", Label(l_home, "m_lblBuildName"));
+			Assert.True(Child(l_home, "m_releaseNotesNotification").activeSelf);
+			// The first login of a player brings no daily bonus.
+			Assert.False(QCApplication.Instance.UI.Modal.DailyBonus.IsVisible);
+
+			l_home.SendMessage("OnShopClick");
+			Assert.True(QCApplication.Instance.UI.Shop.IsVisible);
+			QCApplication.Instance.UI.Shop.Hide();
+
+			l_home.SendMessage("Tournament");
+			Assert.True(QCApplication.Instance.UI.Modal.Tournament.IsVisible);
+			QCApplication.Instance.UI.Modal.Tournament.Hide();
+			Host.Step();
+
+			// A player without a nickname is asked for one first.
+			l_home.PlayNow();
+			Assert.True(QCApplication.Instance.UI.OnBoarding.Alias.IsVisible);
+		}
+	}
+
+	[Fact]
+	public void TheNextDaysLoginGivesTheDailyCreditsAndTheHomeScreenShowsThemInItsPopup()
+	{
+		EsGameServer l_server = FirstSession(null);
+		l_server.MakeDailyBonusDue(PlatformLaunch.PlayerGukey);
+
+		NextSession(l_server, () =>
+		{
+			DailyBonusModal l_popup = View<DailyBonusModal>(BallisticModal.ModalPath.DailyBonus);
+			Assert.True(l_popup.IsVisible);
+			Assert.Equal(new[] { "100 Credits" }, Prizes(l_popup));
+			Assert.Equal(1100, UserProfile.Instance.UserData.Wallet.GetCurrency(InGameCurrency.Credits));
+			Assert.Equal(1100L, l_server.PlayerProfile(PlatformLaunch.PlayerGukey).getLongArray("u")[0]);
+		});
+	}
+
+	[Fact]
+	public void PlayWithANicknameGoesStraightToMatchmaking()
+	{
+		using (BootSession l_session = new BootSession())
+		{
+			Assert.True(l_session.BootToHome());
+			QCApplication.Instance.OnBoarding.NotifyNicknameSet();
+
+			View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu).PlayNow();
+
+			Assert.False(QCApplication.Instance.UI.OnBoarding.Alias.IsVisible);
+			Assert.True(Host.StepUntil(() => QCApplication.Instance.UI.Modal.Matchmaking.IsVisible, 30));
+			// The request goes out once the clock is in step with the server again.
+			Assert.True(Host.StepUntil(() => GameRequests(l_session.Server) == 1, 300));
+		}
+	}
+
+	[Fact]
+	public void TheDailyPopupShowsTheCreditsItCanNameAndStaysClosedWithNothingToShow()
+	{
+		using (BootSession l_session = new BootSession())
+		{
+			Assert.True(l_session.BootToHome());
+			DailyBonusModalController l_daily = QCApplication.Instance.UI.Modal.DailyBonus;
+			DailyBonusModal l_popup = View<DailyBonusModal>(BallisticModal.ModalPath.DailyBonus);
+
+			// Event tickets while no event runs, and platinum, have no text: only the credits show.
+			l_daily.SetDailyPrize(new Dictionary<InGameCurrency, int> { { InGameCurrency.EventToken, 5 }, { InGameCurrency.Credits, 100 }, { InGameCurrency.Platinum, 7 } });
+			l_daily.Show();
+			Assert.True(l_popup.IsVisible);
+			Assert.Equal(new[] { "100 Credits" }, Prizes(l_popup));
+			l_daily.Hide();
+			Host.Step();
+
+			l_daily.SetDailyPrize(new Dictionary<InGameCurrency, int> { { InGameCurrency.EventToken, 5 } });
+			l_daily.Show();
+			Assert.False(l_popup.IsVisible);
+			l_daily.SetDailyPrize(new Dictionary<InGameCurrency, int>());
+			l_daily.Show();
+			Assert.False(l_popup.IsVisible);
+		}
+	}
+
+	#endregion
+
+	#region C2 Patch notes, then the lockbox checks
+
+	[Fact]
+	public void TheUpdateNotesShowOnceForTheBuildAndStaySeenInTheNextSession()
+	{
+		EsGameServer l_server = FirstSession(() =>
+		{
+			PatchNotesController l_notes = QCApplication.Instance.UI.Modal.PatchNotes;
+			PatchNotesView l_view = View<PatchNotesView>(BallisticModal.ModalPath.PatchNotesModal);
+			MainMenuScreenView l_home = View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu);
+
+			l_notes.Show();
+			Assert.True(l_view.IsVisible);
+			Assert.True(Host.StepUntil(() => Label(l_view, "m_lblReleaseTitle") == "Update 1.0", 5));
+			Assert.Equal("New tournament schedule for every region.\nDaily login bonus of credits.\n", Label(l_view, "m_lblHighlightsContent"));
+			Assert.StartsWith("The army screen shows each hero's level.\n", Label(l_view, "m_lblReleaseNotes"));
+			Assert.False(Child(l_home, "m_releaseNotesNotification").activeSelf);
+			Assert.True(l_notes.SeenCurrentVersionNotes());
+		});
+
+		NextSession(l_server, () =>
+		{
+			MainMenuScreenView l_home = View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu);
+			Assert.False(Child(l_home, "m_releaseNotesNotification").activeSelf);
+			QCApplication.Instance.UI.Modal.PatchNotes.Show();
+			Assert.False(QCApplication.Instance.UI.Modal.PatchNotes.IsVisible);
+		});
+	}
+
+	[Fact]
+	public void NotesMissingInTheLanguageComeInEnglish()
+	{
+		using (BootSession l_session = new BootSession())
+		{
+			Assert.True(l_session.BootToHome());
+			PatchNotesView l_view = View<PatchNotesView>(BallisticModal.ModalPath.PatchNotesModal);
+			NGUILocalization.instance.currentLanguage = "de_DE";
+
+			QCApplication.Instance.UI.Modal.PatchNotes.Show();
+
+			Assert.True(Host.StepUntil(() => Label(l_view, "m_lblHighlightsContent").StartsWith("New tournament schedule"), 5));
+			Assert.StartsWith("The army screen", Label(l_view, "m_lblReleaseNotes"));
+		}
+	}
+
+	[Fact]
+	public void AtTheHomeScreenALockboxLeftFromTheLastSessionOpensAtOnce()
+	{
+		using (BootSession l_session = new BootSession())
+		{
+			l_session.Server.NewPlayerItems.Add(PlayerLockbox("lockbox-1", "advanced"));
+
+			Assert.True(l_session.BootToHome());
+
+			LockboxPopupView l_popup = View<LockboxPopupView>(BallisticUI.ViewPath.LockboxPopupView);
+			Assert.True(l_popup.IsVisible);
+			Assert.False(Child(l_popup, "m_dailyLockboxComponents").activeSelf);
+			// Once the box has come in (its animation's event), it is opened without a click.
+			l_popup.SendMessage("AnimationFinished");
+			Assert.True(Host.StepUntil(() => ServerItem(l_session.Server, "lockbox-1") == null, 30));
+			Assert.Equal(1, PlatformRequests(l_session.Server, PlatformManager.Action.OpenLockbox));
+		}
+	}
+
+	[Fact]
+	public void ADailyBoxIsOfferedOnItsScreenOncePerSession()
+	{
+		using (BootSession l_session = new BootSession())
+		{
+			// A daily box in the catalog: the advanced box's price and drops.
+			EsObject l_advanced = l_session.Server.GameItems.Find(p_item => p_item.getString("c") == "advanced");
+			EsObject l_daily = new EsObject();
+			l_daily.setByte("a", l_advanced.getByte("a"));
+			l_daily.setString("b", "daily");
+			l_daily.setString("c", "daily");
+			l_daily.setString("d", "daily");
+			l_daily.setInteger("e", l_advanced.getInteger("e"));
+			l_daily.setBoolean("f", true);
+			l_daily.setShort("n", (short)((int)LockboxType.Daily << 8 | 2));
+			l_daily.setStringArray("p", l_advanced.getStringArray("p"));
+			l_daily.setIntegerArray("q", l_advanced.getIntegerArray("q"));
+			l_session.Server.GameItems.Add(l_daily);
+			l_session.Server.NewPlayerItems.Add(PlayerLockbox("lockbox-1", "daily"));
+
+			Assert.True(l_session.BootToHome());
+			LockboxPopupView l_popup = View<LockboxPopupView>(BallisticUI.ViewPath.LockboxPopupView);
+			Assert.True(l_popup.IsVisible);
+			Assert.True(Child(l_popup, "m_dailyLockboxComponents").activeSelf);
+
+			QCApplication.Instance.UI.LockboxPopup.ForceClose();
+			Host.Step();
+			Assert.False(l_popup.IsVisible);
+			// The checks again, after the patch notes: the daily box is not offered twice.
+			View<PatchNotesView>(BallisticModal.ModalPath.PatchNotesModal).Continue();
+			Assert.False(l_popup.IsVisible);
+		}
+	}
+
+	#endregion
+
+	#region C3 Header, wallet and paywall
+
+	[Fact]
+	public void TheHeaderShowsThePlayerAndTheWalletAndThePaywallOpensOnThePageUnpaid()
+	{
+		using (BootSession l_session = new BootSession())
+		{
+			Assert.True(l_session.BootToHome());
+			PlayerInformationScreenView l_player = View<PlayerInformationScreenView>(BallisticUI.ViewPath.PlayerStats);
+			WalletInformationBarView l_wallet = View<WalletInformationBarView>(BallisticUI.ViewPath.TopBar);
+
+			Assert.True(Host.StepUntil(() => Label(l_player, "PlayerRatingLabel") == "1000", 5));
+			Assert.Equal("New player", Label(l_player, "PlayerNameLabel"));
+			Assert.Equal("Unranked", Label(l_player, "PlayerLeagueNameLabel"));
+			Assert.True(l_wallet.IsVisible);
+			Assert.Equal("1,000", Label(l_wallet, "m_lblCredits"));
+			Assert.Equal("50", Label(l_wallet, "m_lblPlatinum"));
+			Assert.Equal("0", Label(l_wallet, "m_lblTickets"));
+			Assert.True(Child(l_wallet, "m_goPlatinumPurchase").activeSelf);
+			Assert.False(Child(l_wallet, "m_goTicketPurchase").activeSelf);
+
+			// A nickname given (as the alias screen gives it) and credits spent: the header follows the server.
+			QCApplication.Instance.OnBoarding.NotifyNicknameSet();
+			PlatformManager.Instance.ChangeNickname("Rookie_1");
+			Assert.True(Host.StepUntil(() => Label(l_player, "PlayerNameLabel") == "Rookie_1", 30));
+			PlatformManager.Instance.PurchaseItem("vanguard_urban", InGameCurrency.Credits);
+			Assert.True(Host.StepUntil(() => Label(l_wallet, "m_lblCredits") == "700", 30));
+
+			int l_calls = PlatformLaunch.Page.Calls.Count;
+			l_wallet.OpenPayWall();
+			Host.Step(5);
+
+			Assert.Equal("RG.openPaywall", PlatformLaunch.Page.Calls[l_calls].Function);
+			Assert.Equal(1, PlatformRequests(l_session.Server, PlatformManager.Action.OpenPaywallTelemetry));
+			Assert.Equal("50", Label(l_wallet, "m_lblPlatinum"));
+		}
+	}
+
+	#endregion
+
+	#region C4 Army
+
+	[Fact]
+	public void TheArmyShowsOwnedHeroesWithTheirLevelAndTheOthersPricesAndAHeroOpensItsOverview()
+	{
+		using (BootSession l_session = new BootSession())
+		{
+			Assert.True(l_session.BootToHome());
+
+			QCApplication.Instance.UI.Army.Show();
+			Host.Step();
+
+			Transform l_vanguard = ArmyEntry(HeroClass.Vanguard);
+			Assert.True(Child(l_vanguard, "_edit_class").activeSelf);
+			Assert.False(Child(l_vanguard, "_buy_class").activeSelf);
+			Assert.Equal("1", Label(l_vanguard, "_edit_class/level"));
+			Transform l_marksman = ArmyEntry(HeroClass.Marksman);
+			Assert.True(Child(l_marksman, "_buy_class").activeSelf);
+			Assert.False(Child(l_marksman, "_edit_class").activeSelf);
+			Assert.Equal("200", Label(l_marksman, "_buy_class/platinum_price"));
+			Assert.Equal("2,000", Label(l_marksman, "_buy_class/credit_price"));
+			Assert.Equal("5,000", Label(ArmyEntry(HeroClass.Tank), "_buy_class/credit_price"));
+
+			l_marksman.Find("button").SendMessage("OnClick");
+			Host.Step();
+
+			Assert.True(QCApplication.Instance.UI.HeroOverview.IsVisible);
+			Assert.Equal(HeroClass.Marksman, QCApplication.Instance.UI.HeroOverview.GetCurrentHeroClass());
+			Assert.Equal("Marksman", Label(View<HeroOverviewMenu>(BallisticUI.ViewPath.HeroOverviewMenu), "m_title"));
+		}
+	}
+
+	[Fact]
+	public void TheArmyPagesFollowTheirButtonsAndAHeroBoughtShowsOwnedAtOnce()
+	{
+		using (BootSession l_session = new BootSession())
+		{
+			l_session.Server.NewPlayerProfile.setLongArray("u", new long[] { 5000, 500, 40 });
+			Assert.True(l_session.BootToHome());
+			ArmyScreenView l_army = View<ArmyScreenView>(BallisticUI.ViewPath.ArmyView);
+			ScrollablePanel l_pages = l_army.transform.Find("m_scrollPanel").GetComponent<ScrollablePanel>();
+			QCApplication.Instance.UI.Army.Show();
+			Host.Step();
+
+			l_army.PageButtons[1].SendMessage("OnClick");
+			Assert.Equal(1, l_pages.GetCurrentOffset());
+			l_pages.JumpTo(0);
+			Assert.True(l_army.PageButtons[0].GetComponent<UIButtonMultiTarget>().IsToggleActive);
+
+			PlatformManager.Instance.PurchaseItem("marksman", InGameCurrency.Credits);
+
+			Transform l_marksman = ArmyEntry(HeroClass.Marksman);
+			Assert.True(Host.StepUntil(() => Child(l_marksman, "_edit_class").activeSelf, 30));
+			Assert.False(Child(l_marksman, "_buy_class").activeSelf);
+			Assert.Equal("1", Label(l_marksman, "_edit_class/level"));
+		}
+	}
+
+	#endregion
+
+	#region C5 Hero overview
+
+	[Fact]
+	public void TheOverviewShowsTheHerosStatsAndLevelAndItsOffersOpenThePurchase()
+	{
+		using (BootSession l_session = new BootSession())
+		{
+			Assert.True(l_session.BootToHome());
+			OverviewScreenView l_overview = View<OverviewScreenView>(BallisticUI.ViewPath.HeroOverviewView);
+			UnifiedPurchaseModal l_purchase = View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
+
+			OpenOverview(HeroClass.Vanguard);
+
+			Assert.Equal("6/10", Label(l_overview, "lblHealth"));
+			Assert.Equal("5/10", Label(l_overview, "lblArmor"));
+			Assert.Equal("6/10", Label(l_overview, "lblMobility"));
+			Assert.True(Child(l_overview, "overview/class_description/_edit_class_description").activeSelf);
+			Assert.Equal("1", Label(l_overview, "m_heroLevelContainer/m_lblLevel"));
+			Assert.Equal("1000", Label(l_overview, "m_heroLevelContainer/m_lblNextLevelXP"));
+			// No hero at the top level can give it XP.
+			Assert.False(Child(l_overview, "m_xptransferButton").GetComponent<UIButtonMultiTarget>().isEnabled);
+
+			l_overview.BuyLevel();
+			Assert.True(l_purchase.IsVisible);
+			Assert.True(Child(l_purchase, "left_levelup/m_holder").activeSelf);
+			QCApplication.Instance.UI.Modal.UnifiedPurchase.Hide();
+			Host.Step();
+
+			OpenOverview(HeroClass.Marksman);
+
+			Assert.True(Child(l_overview, "overview/class_description/_buy_class_description").activeSelf);
+			Assert.Equal("2,000", Label(l_overview, "m_lblCreditPrice"));
+			Assert.Equal("200", Label(l_overview, "m_lblPlatinumPrice"));
+			Assert.Equal("4/10", Label(l_overview, "lblHealth"));
+			l_overview.BuyHero();
+			Assert.True(l_purchase.IsVisible);
+			Assert.True(Child(l_purchase, "left_hero/m_holder").activeSelf);
+		}
+	}
+
+	#endregion
+
+	#region C6 Skins and vanity items
+
+	[Fact]
+	public void OwnedSkinsAndVanityItemsAreWornOnTheServerAndTheHeroFollows()
+	{
+		using (BootSession l_session = new BootSession())
+		{
+			l_session.Server.NewPlayerItems.Add(PlayerItem(2, "skin-2", "vanguard_urban"));
+			l_session.Server.NewPlayerItems.Add(PlayerItem(8, "vanity-1", "vanguard_helmet"));
+			Assert.True(l_session.BootToHome());
+			SkinScreenView l_skins = View<SkinScreenView>(BallisticUI.ViewPath.SkinView);
+			OpenOverview(HeroClass.Vanguard);
+
+			QCApplication.Instance.UI.SkinScreen.Show();
+			Host.Step();
+
+			Assert.Equal(new[] { "VANGUARD", "URBAN VANGUARD" }, Buttons(l_skins, p_button => Label(p_button, "m_name")));
+			Assert.Equal(new[] { SkinScreenButton.SkinButtonState.Equipped, SkinScreenButton.SkinButtonState.None }, Buttons(l_skins, p_button => p_button.GetState()));
+			Button(l_skins, "vanguard_urban").SendMessage("EquipClick");
+			Assert.True(Host.StepUntil(() => PlayerItemUtils.GetPlayerHero(HeroClass.Vanguard).EquippedSkinId == "skin-2", 30));
+			Assert.Equal("skin-2", ServerItem(l_session.Server, "hero-1").getString("n"));
+			Assert.Equal(new[] { SkinScreenButton.SkinButtonState.None, SkinScreenButton.SkinButtonState.Equipped }, Buttons(l_skins, p_button => p_button.GetState()));
+
+			l_skins.SendMessage("OnVanityClick");
+			Host.Step();
+			Assert.Equal(new[] { "VANGUARD HELMET" }, Buttons(l_skins, p_button => Label(p_button, "m_name")));
+			Button(l_skins, "vanguard_helmet").SendMessage("EquipClick");
+			Assert.True(Host.StepUntil(() => PlayerItemUtils.GetPlayerHero(HeroClass.Vanguard).EquippedVanityItems.ContainsValue("vanity-1"), 30));
+			Assert.Equal(new[] { "vanity-1" }, ServerItem(l_session.Server, "hero-1").getStringArray("q"));
+
+			Button(l_skins, "vanguard_helmet").SendMessage("UnequipClick");
+			Assert.True(Host.StepUntil(() => PlayerItemUtils.GetPlayerHero(HeroClass.Vanguard).EquippedVanityItems.Count == 0, 30));
+			Assert.Empty(ServerItem(l_session.Server, "hero-1").getStringArray("q"));
+		}
+	}
+
+	[Fact]
+	public void AHeroNotOwnedShowsItsSkinsAsAPreviewWithNothingToEquip()
+	{
+		using (BootSession l_session = new BootSession())
+		{
+			Assert.True(l_session.BootToHome());
+			SkinScreenView l_skins = View<SkinScreenView>(BallisticUI.ViewPath.SkinView);
+			OpenOverview(HeroClass.Marksman);
+
+			QCApplication.Instance.UI.SkinScreen.Show();
+			Host.Step();
+
+			Assert.Equal(new[] { SkinScreenButton.SkinButtonState.Selected }, Buttons(l_skins, p_button => p_button.GetState()));
+			Assert.False(Child(l_skins, "m_goGetMoreSkins").activeSelf);
+		}
+	}
+
+	#endregion
+
+	#region C7 Arsenal
+
+	[Fact]
+	public void TheArsenalEquipsAWeaponInTheLoadoutRenamesItAndSendsLockedSlotsAndBuysOn()
+	{
+		using (BootSession l_session = new BootSession())
+		{
+			l_session.Server.NewPlayerItems.Add(PlayerItem(4, "weapon-5", "ar_elite"));
+			Assert.True(l_session.BootToHome());
+			ArsenalScreenView l_arsenal = View<ArsenalScreenView>(BallisticUI.ViewPath.ArsenalView);
+			OpenOverview(HeroClass.Vanguard);
+
+			QCApplication.Instance.UI.Arsenal.Show();
+			Host.Step();
+			// The arsenal tab brings the hero's weapon window in.
+			l_arsenal.Window.gameObject.SetActive(true);
+			Host.Step();
+
+			Assert.Equal(new[] { "ar_elite", "ar_standard" }, Weapons(l_arsenal, p_button => p_button.weapon.weapon.ItemName));
+			Assert.Equal(new[] { false, true }, Weapons(l_arsenal, p_button => p_button.goEquipped.activeSelf));
+			Assert.Equal("LOADOUT 1", Label(l_arsenal, "loadouts/loadout_0/name").ToUpper());
+
+			WeaponButton(l_arsenal, "ar_elite").EquipButton.SendMessage("OnClick");
+			Assert.True(Host.StepUntil(() => ServerItem(l_session.Server, "loadout-1").getString("n") == "weapon-5", 30));
+			Assert.Equal(new[] { true, false }, Weapons(l_arsenal, p_button => p_button.goEquipped.activeSelf));
+
+			l_arsenal.OnLoadoutRename("Rush");
+			Assert.True(Host.StepUntil(() => ServerItem(l_session.Server, "loadout-1").getString("j") == "Rush", 30));
+
+			// A locked slot offers a loadout, the weapons' buy goes to the purchase, more weapons to the shop.
+			l_arsenal.transform.Find("loadouts/loadout_1/locked").SendMessage("OnClick");
+			Assert.True(Child(View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal), "left_loadout/m_holder").activeSelf);
+			QCApplication.Instance.UI.Modal.UnifiedPurchase.Hide();
+			l_arsenal.OnWeaponBuyClick(l_arsenal.Window.GetCurrentWeaponItem());
+			Assert.True(Child(View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal), "left_weapon/m_holder").activeSelf);
+			QCApplication.Instance.UI.Modal.UnifiedPurchase.Hide();
+			l_arsenal.HandleGetMoreWeaponsOnClick();
+			Assert.True(QCApplication.Instance.UI.Shop.IsVisible);
+		}
+	}
+
+	#endregion
+
+	#region C8 Loadout and skill tree
+
+	[Fact]
+	public void TheLoadoutScreenUnlocksASkillWithItsPointsAndSendsRespecLevelAndLoadoutBuysOn()
+	{
+		using (BootSession l_session = new BootSession())
+		{
+			Assert.True(l_session.BootToHome());
+			LoadoutScreenView l_loadout = View<LoadoutScreenView>(BallisticUI.ViewPath.LoadoutsView);
+			OpenOverview(HeroClass.Vanguard);
+
+			QCApplication.Instance.UI.Loadout.Show();
+			Assert.True(Host.StepUntil(() => l_loadout.AvailablePoints.text == "1", 10));
+
+			Assert.Equal("Standard assault rifle\n\r", l_loadout.PrimaryWeaponName.text);
+			Assert.Equal(new[] { LoadoutSkillButton.State.Available, LoadoutSkillButton.State.Available, LoadoutSkillButton.State.Locked, LoadoutSkillButton.State.Locked }, l_loadout.SkillIconList.ConvertAll(p_skill => p_skill.GetStatus()));
+
+			// The first skill (Fast hands) picked and unlocked with the hero's point.
+			l_loadout.SkillIconList[0].Locked.SendMessage("OnClick");
+			Host.Step(2);
+			Assert.True(l_loadout.UnlockSkillButton.gameObject.activeSelf);
+			l_loadout.UnlockSkillButton.SendMessage("OnClick");
+			Assert.True(Host.StepUntil(() => l_loadout.AvailablePoints.text == "0", 30));
+			Assert.Equal(new[] { (int)HeroSkill.FastHands }, ServerItem(l_session.Server, "loadout-1").getIntegerArray("m"));
+			Assert.Equal(LoadoutSkillButton.State.Selected, l_loadout.SkillIconList[0].GetStatus());
+			Assert.Equal(LoadoutSkillButton.State.Available, l_loadout.SkillIconList[2].GetStatus());
+
+			UnifiedPurchaseModal l_purchase = View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
+			l_loadout.RespecButton.SendMessage("OnClick");
+			Assert.True(Child(l_purchase, "left_respec/m_holder").activeSelf);
+			l_loadout.BuyLevelButton.SendMessage("OnClick");
+			Assert.True(Child(l_purchase, "left_levelup/m_holder").activeSelf);
+			l_loadout.transform.Find("loadouts/loadout_1/locked").SendMessage("OnClick");
+			Assert.True(Child(l_purchase, "left_loadout/m_holder").activeSelf);
+		}
+	}
+
+	[Fact]
+	public void AFirstSkillUnlockGivesItsFreeWeaponWhichGoesIntoTheLoadout()
+	{
+		using (BootSession l_session = new BootSession())
+		{
+			l_session.Server.NewPlayerItems.Add(PlayerItem(4, "weapon-5", "ar_elite"));
+			Assert.True(l_session.BootToHome());
+			// The onboarding's scene data: the Fast hands skill comes with the elite assault rifle.
+			OnBoardingParameters.Instance.FreeWeaponsOnSkillPurchase.Add(new OnBoardingParameters.FreeWeaponForSkill { Skill = HeroSkill.FastHands, WeaponName = "ar_elite" });
+			LoadoutScreenView l_loadout = View<LoadoutScreenView>(BallisticUI.ViewPath.LoadoutsView);
+			OpenOverview(HeroClass.Vanguard);
+			QCApplication.Instance.UI.Loadout.Show();
+			Assert.True(Host.StepUntil(() => l_loadout.AvailablePoints.text == "1", 10));
+
+			l_loadout.SkillIconList[0].Locked.SendMessage("OnClick");
+			Host.Step(2);
+			l_loadout.UnlockSkillButton.SendMessage("OnClick");
+
+			BuyConfirmationModal l_confirmation = View<BuyConfirmationModal>(BallisticModal.ModalPath.BuyConfirmationModal);
+			Assert.True(Host.StepUntil(() => QCApplication.Instance.OnBoarding.HasCompletedCustomStep("s_" + (int)HeroSkill.FastHands), 90));
+			l_confirmation.EquipItem();
+			Assert.True(Host.StepUntil(() => ServerItem(l_session.Server, "loadout-1").getString("n") == "weapon-5", 30));
+
+			// The step is done: another unlock of the skill gives nothing more.
+			Assert.True(QCApplication.Instance.OnBoarding.HasCompletedCustomStep("s_" + (int)HeroSkill.FastHands));
+		}
+	}
+
+	[Fact]
+	public void AHeroNotOwnedShowsItsSkillsAndPriceInThePreview()
+	{
+		using (BootSession l_session = new BootSession())
+		{
+			Assert.True(l_session.BootToHome());
+			SkillsPreviewScreen l_preview = View<SkillsPreviewScreen>(BallisticUI.ViewPath.SkillsPreviewScreen);
+			OpenOverview(HeroClass.Marksman);
+
+			QCApplication.Instance.UI.SkillsPreview.Show();
+			Host.Step();
+
+			Assert.Equal("HOLD BREATH", l_preview.DescriptionSkillName.text);
+			Assert.Equal("2,000", l_preview.CreditLabel.text);
+			Assert.Equal("200", l_preview.PlatinumLabel.text);
+		}
+	}
+
+	#endregion
+
+	#region C9 Shop
+
+	[Fact]
+	public void TheShopListsEachTabsItemsAndSendsTheirBuyAndInfoToTheirScreens()
+	{
+		using (BootSession l_session = new BootSession())
+		{
+			Assert.True(l_session.BootToHome());
+			ShopScreenView l_shop = View<ShopScreenView>(BallisticUI.ViewPath.ShopView);
+			UnifiedPurchaseModal l_purchase = View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
+
+			// From the menu the shop opens on its lockboxes.
+			QCApplication.Instance.UI.Shop.OpenShop();
+			Assert.True(l_shop.IsVisible);
+			Assert.Equal(new[] { "ADVANCED LOCKBOX" }, Cards(l_shop, "lockboxes", "m_title"));
+			Assert.Equal(new[] { "500" }, Cards(l_shop, "lockboxes", "m_credits"));
+			Card(l_shop, "lockboxes", 0).SendMessage("OnBuyButtonClick");
+			Assert.True(QCApplication.Instance.UI.LockboxPopup.IsVisible);
+			QCApplication.Instance.UI.LockboxPopup.ForceClose();
+			Host.Step();
+
+			Tab(l_shop, ShopType.Heroes);
+			Assert.Equal(new[] { "MARKSMAN", "TANK" }, Cards(l_shop, "heroes", "m_title"));
+			Card(l_shop, "heroes", 0).SendMessage("OnInfoButtonClick");
+			Assert.Equal(HeroClass.Marksman, QCApplication.Instance.UI.HeroOverview.GetCurrentHeroClass());
+			Card(l_shop, "heroes", 1).SendMessage("OnBuyButtonClick");
+			Assert.True(Child(l_purchase, "left_hero/m_holder").activeSelf);
+			QCApplication.Instance.UI.Modal.UnifiedPurchase.Hide();
+
+			Tab(l_shop, ShopType.Boosts);
+			Assert.Equal(new[] { "XP BOOST" }, Cards(l_shop, "boosts", "m_title"));
+			Card(l_shop, "boosts", 0).SendMessage("OnBuyButtonClick");
+			Assert.True(Child(l_purchase, "left_boost/m_holder").activeSelf);
+			QCApplication.Instance.UI.Modal.UnifiedPurchase.Hide();
+
+			Tab(l_shop, ShopType.Skins);
+			Assert.Equal(new[] { "URBAN VANGUARD" }, Cards(l_shop, "skins", "m_title"));
+			Card(l_shop, "skins", 0).SendMessage("OnBuyButtonClick");
+			Assert.True(Child(l_purchase, "left_skin/m_holder").activeSelf);
+			QCApplication.Instance.UI.Modal.UnifiedPurchase.Hide();
+			Host.Step();
+		}
+	}
+
+	[Fact]
+	public void TheWeaponTabListsTheQualityChosenAndSendsAWeaponToItsDetailsOrThePurchase()
+	{
+		using (BootSession l_session = new BootSession())
+		{
+			Assert.True(l_session.BootToHome());
+			ShopScreenView l_shop = View<ShopScreenView>(BallisticUI.ViewPath.ShopView);
+			ScrollablePanel l_quality = Child(l_shop, "weapons/quality_filter").GetComponent<ScrollablePanel>();
+			QCApplication.Instance.UI.Shop.OpenShop(null, ShopType.Weapons);
+
+			// The lowest quality listed first (the elite rifle is not among it), then the quality picked on the filter.
+			Assert.Empty(Cards(l_shop, "weapons", "m_title"));
+			l_quality.JumpTo((int)ItemQuality.Elite + 1);
+			Assert.Equal(new[] { "ELITE ASSAULT RIFLE" }, Cards(l_shop, "weapons", "m_title"));
+
+			Card(l_shop, "weapons", 0).SendMessage("OnInfoButtonClick");
+			Assert.True(QCApplication.Instance.UI.DetailedWeapon.IsVisible);
+			Card(l_shop, "weapons", 0).SendMessage("OnBuyButtonClick");
+			Assert.True(Child(View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal), "left_weapon/m_holder").activeSelf);
+		}
+	}
+
+	#endregion
+
+	#region Sessions
+	/// <summary>
+	/// A session from the first scene to the home screen with a new game server; p_atHome runs there. Returns the
+	/// server (stopped with the session), which keeps its players for a next session.
+	/// </summary>
+	private static EsGameServer FirstSession(Action p_atHome)
+	{
+		using (BootSession l_session = new BootSession())
+		{
+			Assert.True(l_session.BootToHome());
+			if (p_atHome != null)
+			{
+				p_atHome();
+			}
+			return l_session.Server;
+		}
+	}
+
+	/// <summary>The page loaded again later: a session from the first scene to the home screen with the same game server.</summary>
+	private static void NextSession(EsGameServer p_server, Action p_atHome)
+	{
+		using (BootSession l_session = new BootSession(false))
+		{
+			p_server.Start(l_session.LaunchData.GameServer.GameServerHost, l_session.LaunchData.GameServer.GameServerPort);
+			try
+			{
+				Assert.True(l_session.BootToHome());
+				p_atHome();
+			}
+			finally
+			{
+				p_server.Stop();
+			}
+		}
+	}
+
+	/// <summary>The platform requests ("U" plugin) of an action the server received.</summary>
+	private static int PlatformRequests(EsGameServer p_server, PlatformManager.Action p_action)
+	{
+		return p_server.PluginRequests.Count(p_request => p_request.PluginName == "U" && p_request.Parameters.getByte("a") == (byte)p_action);
+	}
+
+	/// <summary>The game requests ("BNC" action 0) the server received.</summary>
+	private static int GameRequests(EsGameServer p_server)
+	{
+		return p_server.PluginRequests.Count(p_request => p_request.PluginName == "BNC" && p_request.Parameters.getByte("a") == 0);
+	}
+
+	/// <summary>An item the player owns, as the server's player data holds it (type: 2 skin, 4 weapon, 6 lockbox, 8 vanity).</summary>
+	private static EsObject PlayerItem(byte p_type, string p_id, string p_gameItem)
+	{
+		EsObject l_item = new EsObject();
+		l_item.setByte("a", p_type);
+		l_item.setString("b", p_id);
+		l_item.setString("e", p_gameItem);
+		l_item.setBoolean("f", true);
+		l_item.setBoolean("g", true);
+		return l_item;
+	}
+
+	/// <summary>The player's item as the server keeps it.</summary>
+	private static EsObject ServerItem(EsGameServer p_server, string p_id)
+	{
+		return p_server.PlayerItems(PlatformLaunch.PlayerGukey).Find(p_item => p_item.getString("b") == p_id);
+	}
+
+	/// <summary>A lockbox item of the player (not opened) as the server's player data holds it.</summary>
+	private static EsObject PlayerLockbox(string p_id, string p_lockbox)
+	{
+		return PlayerItem(6, p_id, p_lockbox);
+	}
+	#endregion
+
+	#region Scene
+	/// <summary>The view at its path under the UI root.</summary>
+	private static T View<T>(string p_path) where T : Component
+	{
+		return BallisticScreenController.Root.transform.Find(p_path).GetComponent<T>();
+	}
+
+	/// <summary>The object the scene holds under the component at the path (a serialized field's object is named after the field).</summary>
+	private static GameObject Child(Component p_owner, string p_path)
+	{
+		return p_owner.transform.Find(p_path).gameObject;
+	}
+
+	private static string Label(Component p_owner, string p_path)
+	{
+		return p_owner.transform.Find(p_path).GetComponent<UILabel>().text;
+	}
+
+	/// <summary>The army's entry of the hero class.</summary>
+	private static Transform ArmyEntry(HeroClass p_class)
+	{
+		foreach (ArmyViewHero l_entry in View<ArmyScreenView>(BallisticUI.ViewPath.ArmyView).GetComponentsInChildren<ArmyViewHero>(true))
+		{
+			if (l_entry.Hero == p_class)
+			{
+				return l_entry.transform;
+			}
+		}
+		return null;
+	}
+
+	/// <summary>The hero's overview, as a click on its army entry opens it.</summary>
+	private static void OpenOverview(HeroClass p_class)
+	{
+		QCApplication.Instance.UI.Army.Show();
+		Host.Step();
+		ArmyEntry(p_class).Find("button").SendMessage("OnClick");
+		Host.Step();
+	}
+
+	/// <summary>What each button of the skins screen's list shows, in the grid's order.</summary>
+	private static List<T> Buttons<T>(SkinScreenView p_view, Func<SkinScreenButton, T> p_value)
+	{
+		List<T> l_values = new List<T>();
+		foreach (Transform l_button in Child(p_view, "m_grid").transform)
+		{
+			if (l_button.gameObject.activeSelf)
+			{
+				l_values.Add(p_value(l_button.GetComponent<SkinScreenButton>()));
+			}
+		}
+		return l_values;
+	}
+
+	/// <summary>The skins screen's button of the item (by its model).</summary>
+	private static SkinScreenButton Button(SkinScreenView p_view, string p_model)
+	{
+		foreach (Transform l_button in Child(p_view, "m_grid").transform)
+		{
+			if (l_button.gameObject.activeSelf && l_button.name.EndsWith("_" + p_model))
+			{
+				return l_button.GetComponent<SkinScreenButton>();
+			}
+		}
+		return null;
+	}
+
+	/// <summary>What each weapon button of the arsenal's window shows, in the list's order.</summary>
+	private static List<T> Weapons<T>(ArsenalScreenView p_view, Func<ArsenalWeaponButton, T> p_value)
+	{
+		List<T> l_values = new List<T>();
+		foreach (Transform l_button in Child(p_view.Window, "m_grid").transform)
+		{
+			l_values.Add(p_value(l_button.GetComponent<ArsenalWeaponButton>()));
+		}
+		return l_values;
+	}
+
+	private static ArsenalWeaponButton WeaponButton(ArsenalScreenView p_view, string p_weapon)
+	{
+		foreach (Transform l_button in Child(p_view.Window, "m_grid").transform)
+		{
+			if (l_button.GetComponent<ArsenalWeaponButton>().weapon.weapon.ItemName == p_weapon)
+			{
+				return l_button.GetComponent<ArsenalWeaponButton>();
+			}
+		}
+		return null;
+	}
+
+	/// <summary>A click on the shop's tab of the type.</summary>
+	private static void Tab(ShopScreenView p_shop, ShopType p_type)
+	{
+		Child(p_shop, "tabs/" + p_type.ToString().ToLower() + "_tab").SendMessage("OnClick");
+		Host.Step();
+	}
+
+	/// <summary>The shown cards of the shop's panel, in its grid's order.</summary>
+	private static List<Transform> ShopCards(ShopScreenView p_shop, string p_panel)
+	{
+		List<Transform> l_cards = new List<Transform>();
+		foreach (Transform l_card in Child(p_shop, p_panel + "/m_grid").transform)
+		{
+			if (l_card.gameObject.activeInHierarchy)
+			{
+				l_cards.Add(l_card);
+			}
+		}
+		return l_cards;
+	}
+
+	/// <summary>The text of the named label of each card shown on the shop's panel.</summary>
+	private static List<string> Cards(ShopScreenView p_shop, string p_panel, string p_label)
+	{
+		return ShopCards(p_shop, p_panel).ConvertAll(p_card => Label(p_card, p_label));
+	}
+
+	private static Transform Card(ShopScreenView p_shop, string p_panel, int p_index)
+	{
+		return ShopCards(p_shop, p_panel)[p_index];
+	}
+
+	/// <summary>The texts of the daily popup's prizes (copies of its template in its grid).</summary>
+	private static List<string> Prizes(DailyBonusModal p_popup)
+	{
+		List<string> l_prizes = new List<string>();
+		foreach (Transform l_prize in Child(p_popup, "m_targetGrid").transform)
+		{
+			if (l_prize.gameObject.activeSelf)
+			{
+				l_prizes.Add(Label(l_prize, "m_prizeLabel"));
+			}
+		}
+		return l_prizes;
+	}
+	#endregion
+}

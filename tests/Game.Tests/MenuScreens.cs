@@ -1,0 +1,507 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using AnimationOrTween;
+using Branevia.Ballistic.Presentation.Tools;
+using Branevia.Ballistic.Presentation.View.UnifiedPurchaseModal;
+using com.branevia.ballistic.model.item.game;
+using com.branevia.ballistic.model.item.game.hero;
+using com.branevia.ballistic.model.item.game.lockbox;
+using UnityEngine;
+
+/// <summary>
+/// The parts of the menu screens that their scene holds beyond what Host.Place fills in (blank placeholders for the
+/// serialized fields): the lockbox popup's box configurations and screens, the army's hero entries and pages, the hero
+/// overview's description parts and weapon category icons, the unified purchase modal's item panels, the loadout and
+/// arsenal screens' loadout slots and the skill tree, the shop's panels and tabs. The menu UI levels' builders
+/// (BootScenes.MenuUI, MenuSession) call Complete once the views are placed under the UI root; the levels' managers hold
+/// the hero data of HeroData and the colors of Colors.
+/// </summary>
+internal static class MenuScreens
+{
+	/// <summary>Completes the menu screens placed under the UI root.</summary>
+	public static void Complete(Transform p_root)
+	{
+		LockboxPopup(p_root.Find(BallisticUI.ViewPath.LockboxPopupView).GetComponent<LockboxPopupView>());
+		OverviewScreenView l_overview = p_root.Find(BallisticUI.ViewPath.HeroOverviewView).GetComponent<OverviewScreenView>();
+		Army(p_root.Find(BallisticUI.ViewPath.ArmyView).GetComponent<ArmyScreenView>(), l_overview);
+		Overview(l_overview);
+		UnifiedPurchase(p_root.Find(BallisticModal.ModalPath.UnifiedPurchaseModal).GetComponent<UnifiedPurchaseModal>());
+		Loadout(p_root.Find(BallisticUI.ViewPath.LoadoutsView).GetComponent<LoadoutScreenView>());
+		Arsenal(p_root.Find(BallisticUI.ViewPath.ArsenalView).GetComponent<ArsenalScreenView>());
+		Shop(p_root.Find(BallisticUI.ViewPath.ShopView).GetComponent<ShopScreenView>());
+		SkillsPreview(p_root.Find(BallisticUI.ViewPath.SkillsPreviewScreen).GetComponent<SkillsPreviewScreen>());
+		Skins(p_root.Find(BallisticUI.ViewPath.SkinView).GetComponent<SkinScreenView>());
+		SocialScreens.Complete(p_root);
+	}
+
+	/// <summary>Completes the screens the end-of-match UI shares with the menu (the social screens are not there).</summary>
+	public static void CompleteEndGame(Transform p_root)
+	{
+		LockboxPopup(p_root.Find(BallisticUI.ViewPath.LockboxPopupView).GetComponent<LockboxPopupView>());
+		OverviewScreenView l_overview = p_root.Find(BallisticUI.ViewPath.HeroOverviewView).GetComponent<OverviewScreenView>();
+		Army(p_root.Find(BallisticUI.ViewPath.ArmyView).GetComponent<ArmyScreenView>(), l_overview);
+		Overview(l_overview);
+		UnifiedPurchase(p_root.Find(BallisticModal.ModalPath.UnifiedPurchaseModal).GetComponent<UnifiedPurchaseModal>());
+		Loadout(p_root.Find(BallisticUI.ViewPath.LoadoutsView).GetComponent<LoadoutScreenView>());
+		Arsenal(p_root.Find(BallisticUI.ViewPath.ArsenalView).GetComponent<ArsenalScreenView>());
+		Shop(p_root.Find(BallisticUI.ViewPath.ShopView).GetComponent<ShopScreenView>());
+		SkillsPreview(p_root.Find(BallisticUI.ViewPath.SkillsPreviewScreen).GetComponent<SkillsPreviewScreen>());
+		Skins(p_root.Find(BallisticUI.ViewPath.SkinView).GetComponent<SkinScreenView>());
+	}
+
+	#region Loadouts and arsenal
+	/// <summary>Loadout slots a hero's screens show.</summary>
+	private const int LOADOUTS = 3;
+
+	/// <summary>Skill buttons of the skill tree (the tree's nodes, in order).</summary>
+	private const int SKILLS = 4;
+
+	/// <summary>
+	/// The loadout screen: its loadout slot buttons, the skill tree's buttons (a selected and a locked/available button
+	/// each, the latter with its lock mark), and its description animation.
+	/// </summary>
+	private static void Loadout(LoadoutScreenView p_view)
+	{
+		p_view.LoadoutButtonList.AddRange(LoadoutButtons(p_view.transform));
+		Transform l_tree = Child(p_view.transform, "skill_tree");
+		for (int i = 0; i < SKILLS; i++)
+		{
+			Transform l_node = Child(l_tree, "skill_" + i);
+			LoadoutSkillButton l_skill = l_node.gameObject.AddComponent<LoadoutSkillButton>();
+			l_skill.SkillIndex = i;
+			l_skill.Selected = Toggle(l_node, "selected", l_tree);
+			l_skill.Locked = Toggle(l_node, "locked", l_tree);
+			Child(l_skill.Locked.transform, "lock");
+			l_skill.IconMaterial = new UISprite[] { Child(l_node, "icon").gameObject.AddComponent<UISprite>() };
+			p_view.SkillIconList.Add(l_skill);
+		}
+		p_view.DescriptionAnimationClip = new AnimationClip();
+	}
+
+	/// <summary>Skill buttons of the skills preview (the first nodes of a tree: every hero's tree has them).</summary>
+	private const int PREVIEW_SKILLS = 2;
+
+	/// <summary>The skills preview (of a hero not owned): its skill buttons, each a toggle of the preview's group.</summary>
+	private static void SkillsPreview(SkillsPreviewScreen p_view)
+	{
+		Transform l_tree = Child(p_view.transform, "skill_tree");
+		for (int i = 0; i < PREVIEW_SKILLS; i++)
+		{
+			Transform l_node = Child(l_tree, "skill_" + i);
+			SkillButtonPreview l_skill = l_node.gameObject.AddComponent<SkillButtonPreview>();
+			l_skill.SkillIndex = i;
+			l_skill.Button = Toggle(l_node, "button", l_tree);
+			l_skill.IconMaterial = Child(l_node, "icon").gameObject.AddComponent<UISprite>();
+			p_view.SkillIconList.Add(l_skill);
+		}
+	}
+
+	/// <summary>The skins screen: its vanity item button template shows the item's icon.</summary>
+	private static void Skins(SkinScreenView p_view)
+	{
+		p_view.transform.Find("m_vanityReference").gameObject.AddComponent<Branevia.Ballistic.Presentation.View.DynamicIconComponent>();
+	}
+
+	/// <summary>The arsenal: its loadout slot buttons; its window lists the weapons of a hero owned, the preview window of one not.</summary>
+	private static void Arsenal(ArsenalScreenView p_view)
+	{
+		SceneField(p_view, "m_loadoutButtonList", LoadoutButtons(p_view.transform));
+		p_view.Window.isPreview = false;
+		p_view.PreviewWindow.isPreview = true;
+	}
+
+	/// <summary>
+	/// The loadout slot buttons: each with its available and locked buttons (a click on either is the slot's click),
+	/// its name labels and its rename field.
+	/// </summary>
+	private static List<LoadoutNumberButton> LoadoutButtons(Transform p_screen)
+	{
+		List<LoadoutNumberButton> l_buttons = new List<LoadoutNumberButton>();
+		Transform l_slots = Child(p_screen, "loadouts");
+		for (int i = 0; i < LOADOUTS; i++)
+		{
+			Transform l_slot = Child(l_slots, "loadout_" + i);
+			LoadoutNumberButton l_button = l_slot.gameObject.AddComponent<LoadoutNumberButton>();
+			l_button.LoadoutIndex = i;
+			l_button.Available = Toggle(l_slot, "available", l_slots);
+			l_button.Locked = Child(l_slot, "locked").gameObject.AddComponent<UIButtonMultiTarget>();
+			Message(l_button.Available, l_button, "HandleClick");
+			Message(l_button.Locked, l_button, "HandleClick");
+			l_button.InputField = Child(l_slot, "input").gameObject.AddComponent<UIInput>();
+			SceneField(l_button, "m_labels", new List<UILabel> { Child(l_slot, "name").gameObject.AddComponent<UILabel>() });
+			l_buttons.Add(l_button);
+		}
+		return l_buttons;
+	}
+	#endregion
+
+	#region Shop
+	/// <summary>
+	/// The shop's panels, one per tab: heroes, weapons (with its class and quality filters), boosts, lockboxes and
+	/// skins, each with the card type it lists, its call-in and call-out (playing the panel's animation, the panel
+	/// saved hidden) and its tab, a toggle of the tab group whose click the view receives.
+	/// </summary>
+	private static void Shop(ShopScreenView p_view)
+	{
+		List<ShopScreenView.ShopComponent> l_list = new List<ShopScreenView.ShopComponent>
+		{
+			ShopPanel<ShopScreenComponent, ShopScreenCard>(p_view, ShopType.Heroes, "HeroesClick"),
+			ShopPanel<ShopScreenComponent, ShopScreenWeaponCard>(p_view, ShopType.Weapons, "WeaponsClick"),
+			ShopPanel<ShopScreenComponent, ShopScreenBoostCard>(p_view, ShopType.Boosts, "BoostsClick"),
+			ShopPanel<ShopScreenComponent, ShopScreenLockboxCard>(p_view, ShopType.Lockboxes, "LockboxesClick"),
+			ShopPanel<ShopScreenSkinComponent, ShopScreenSkinCard>(p_view, ShopType.Skins, "SkinsClick")
+		};
+		SceneField(p_view, "m_list", l_list);
+		ShopScreenComponent l_weapons = l_list[1].Component;
+		List<ScrollablePanel> l_filters = new List<ScrollablePanel>();
+		// The class filter's entries: all, then each class; the quality filter's: all, then each quality.
+		string[] l_names = { "class_filter", "quality_filter" };
+		int[] l_entries = { m_heroClasses.Length + 1, Enum.GetValues(typeof(ItemQuality)).Length + 1 };
+		for (int i = 0; i < l_names.Length; i++)
+		{
+			ScrollablePanel l_filter = Host.Place<ScrollablePanel>(PathOf(l_weapons.transform) + "/" + l_names[i]);
+			SceneField(l_filter, "m_elementCount", l_entries[i]);
+			l_filters.Add(l_filter);
+		}
+		SceneField(l_weapons, "m_filters", l_filters);
+	}
+
+	private static ShopScreenView.ShopComponent ShopPanel<TPanel, TCard>(ShopScreenView p_view, ShopType p_type, string p_click) where TPanel : ShopScreenComponent where TCard : ShopScreenCard
+	{
+		string l_path = PathOf(p_view.transform) + "/" + p_type.ToString().ToLower();
+		Animation l_animation = Host.Place<Animation>(l_path);
+		l_animation.gameObject.SetActive(false);
+		TPanel l_panel = Host.Place<TPanel>(l_path);
+		Transform l_reference = l_panel.transform.Find("m_reference");
+		SceneField(l_panel, "m_reference", Host.Place<TCard>(PathOf(l_panel.transform) + "/card"));
+		UnityEngine.Object.Destroy(l_reference.gameObject);
+		l_panel.transform.Find("m_callInOut").gameObject.AddComponent<UIButtonPlayAnimation>();
+
+		ShopScreenView.ShopComponent l_entry = new ShopScreenView.ShopComponent();
+		l_entry.Type = p_type;
+		l_entry.Component = l_panel;
+		l_entry.CallIn = Play(p_view.transform, "call_in_" + l_panel.name, l_animation, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
+		l_entry.CallOut = Play(p_view.transform, "call_out_" + l_panel.name, l_animation, Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
+		Transform l_tabs = p_view.transform.Find("tabs") ?? Child(p_view.transform, "tabs");
+		l_entry.Button = Toggle(l_tabs, p_type.ToString().ToLower() + "_tab", l_tabs);
+		Message(l_entry.Button, p_view, p_click);
+		return l_entry;
+	}
+	#endregion
+
+	#region Unified purchase modal
+	/// <summary>The unified purchase modal's item panels: one per purchase type it sells, of the panel type for it.</summary>
+	private static void UnifiedPurchase(UnifiedPurchaseModal p_modal)
+	{
+		SceneField(p_modal, "m_leftComponentList", new List<UnifiedBuyItemComponent>
+		{
+			BuyPanel<UnifiedBuyHeroComponent>(p_modal, PurchaseType.Hero),
+			BuyPanel<UnifiedBuyWeaponComponent>(p_modal, PurchaseType.Weapon),
+			BuyPanel<UnifiedBuyBoostComponent>(p_modal, PurchaseType.Boost),
+			BuyPanel<UnifiedBuyRespecComponent>(p_modal, PurchaseType.Respec),
+			BuyPanel<UnifiedBuyLevelComponent>(p_modal, PurchaseType.LevelUp),
+			BuyPanel<UnifiedBuyLoadoutComponent>(p_modal, PurchaseType.Loadout),
+			BuyPanel<UnifiedBuySkinComponent>(p_modal, PurchaseType.Skin),
+			BuyPanel<UnifiedBuyWeaponLevelGateComponent>(p_modal, PurchaseType.WeaponLevelGate),
+			BuyPanel<UnifiedBuyEventTicketComponent>(p_modal, PurchaseType.SeasonEventToken)
+		});
+	}
+
+	private static UnifiedBuyItemComponent BuyPanel<T>(UnifiedPurchaseModal p_modal, PurchaseType p_type) where T : UnifiedBuyItemComponent
+	{
+		T l_panel = Host.Place<T>(PathOf(p_modal.transform) + "/left_" + p_type.ToString().ToLower());
+		l_panel.Type = p_type;
+		return l_panel;
+	}
+	#endregion
+
+	#region Hero data
+	/// <summary>
+	/// The level's hero data factory (on its own object under p_parent): a hero data asset per hero of the catalog
+	/// (named after its class) with the attribute values the hero overview shows, and the base data.
+	/// </summary>
+	public static void HeroData(Transform p_parent)
+	{
+		GameObject l_object = new GameObject("HeroDataFactory");
+		l_object.transform.parent = p_parent;
+		l_object.SetActive(false);
+		HeroDataFactory l_factory = l_object.AddComponent<HeroDataFactory>();
+		l_factory.BaseData = ScriptableObject.CreateInstance<BaseHeroData>();
+		l_factory.HeroDatas = new[]
+		{
+			Hero(HeroClass.Vanguard, 0.6f, 0.5f, 0.5f, 0.5f, 0.7f, 0.6f),
+			Hero(HeroClass.Marksman, 0.4f, 0.3f, 0.8f, 0.3f, 0.9f, 0.5f),
+			Hero(HeroClass.Tank, 0.9f, 0.9f, 0.4f, 0.6f, 0.4f, 0.3f)
+		};
+		l_object.SetActive(true);
+	}
+
+	private static HeroData Hero(HeroClass p_class, float p_health, float p_armor, float p_skill, float p_melee, float p_handling, float p_mobility)
+	{
+		HeroData l_data = ScriptableObject.CreateInstance<HeroData>();
+		l_data.name = p_class.ToString();
+		l_data.UIHealth = p_health;
+		l_data.UIArmor = p_armor;
+		l_data.UISkill = p_skill;
+		l_data.UIMelee = p_melee;
+		l_data.UIWeaponHandling = p_handling;
+		l_data.UIMobility = p_mobility;
+		return l_data;
+	}
+	#endregion
+
+	#region Colors
+	/// <summary>
+	/// The level's color mapper with its scene data: a color per item quality and per lockbox type, and each lockbox
+	/// type's default icons; the mapper's lookups are built from them again.
+	/// </summary>
+	public static void Colors(ColorMapper p_mapper)
+	{
+		List<ColorMapper.ItemQualityColorDefinition> l_qualities = new List<ColorMapper.ItemQualityColorDefinition>();
+		foreach (ItemQuality l_quality in Enum.GetValues(typeof(ItemQuality)))
+		{
+			l_qualities.Add(new ColorMapper.ItemQualityColorDefinition { Type = l_quality, QualityColor = Color.Lerp(Color.white, Color.red, (int)l_quality / 5f) });
+		}
+		List<ColorMapper.LockboxColorDefinition> l_lockboxes = new List<ColorMapper.LockboxColorDefinition>();
+		List<ColorMapper.LockboxIconDefinition> l_icons = new List<ColorMapper.LockboxIconDefinition>();
+		foreach (LockboxType l_type in Enum.GetValues(typeof(LockboxType)))
+		{
+			l_lockboxes.Add(new ColorMapper.LockboxColorDefinition { Type = l_type, ActiveColor = Color.yellow, InactiveColor = Color.gray });
+			l_icons.Add(new ColorMapper.LockboxIconDefinition { Type = l_type, Icon = new Texture2D(64, 64, TextureFormat.ARGB32, false), IconOpen = new Texture2D(64, 64, TextureFormat.ARGB32, false) });
+		}
+		SceneField(p_mapper, "m_itemQualityColors", l_qualities);
+		SceneField(p_mapper, "m_lockboxColors", l_lockboxes);
+		SceneField(p_mapper, "m_defaultLockboxIcons", l_icons);
+		p_mapper.RebuildAll();
+	}
+	#endregion
+
+	#region Army and hero overview
+	/// <summary>The hero classes of the game, each with its entry on the army screen.</summary>
+	private static readonly HeroClass[] m_heroClasses = { HeroClass.Berserker, HeroClass.Grenadier, HeroClass.Marksman, HeroClass.Shadow, HeroClass.Tank, HeroClass.Vanguard, HeroClass.Wraith, HeroClass.Medic, HeroClass.Engineer };
+
+	/// <summary>Army entries a page of the army screen holds.</summary>
+	public const int ARMY_PAGE = 5;
+
+	/// <summary>
+	/// The army screen: an entry per hero class (named after it) on pages of ARMY_PAGE, with its buy part (platinum
+	/// and credit prices, credit icon, premium flag), its edit part (level, free-for-premium mark) and its button, which
+	/// also brings the hero overview in; a pagination button per page, and the pages' scroll panel.
+	/// </summary>
+	private static void Army(ArmyScreenView p_view, OverviewScreenView p_overview)
+	{
+		Transform l_page = null;
+		for (int i = 0; i < m_heroClasses.Length; i++)
+		{
+			if (i % ARMY_PAGE == 0)
+			{
+				l_page = Child(p_view.transform, "page_" + (i / ARMY_PAGE));
+			}
+			Transform l_hero = Child(l_page, m_heroClasses[i].ToString().ToLower());
+			l_hero.gameObject.AddComponent<ArmyViewHero>();
+			Transform l_buy = Child(l_hero, "_buy_class");
+			Child(l_buy, "platinum_price").gameObject.AddComponent<UILabel>();
+			Child(l_buy, "credit_price").gameObject.AddComponent<UILabel>();
+			Child(l_buy, "credits").gameObject.AddComponent<UISprite>();
+			Child(l_buy, "flag_icon");
+			Transform l_edit = Child(l_hero, "_edit_class");
+			Child(l_edit, "level").gameObject.AddComponent<UILabel>();
+			Child(l_edit, "free_for_premium");
+			GameObject l_button = Child(l_hero, "button").gameObject;
+			l_button.AddComponent<UIButtonMultiTarget>();
+			UIButtonPlayAnimation l_bringOverview = l_button.AddComponent<UIButtonPlayAnimation>();
+			l_bringOverview.target.Add(p_overview.animation);
+			l_bringOverview.ifDisabledOnPlay = EnableCondition.EnableThenPlay;
+		}
+		int l_pages = (m_heroClasses.Length + ARMY_PAGE - 1) / ARMY_PAGE;
+		for (int i = 0; i < l_pages; i++)
+		{
+			PaginationButton l_pageButton = Child(p_view.transform, "page_button_" + i).gameObject.AddComponent<PaginationButton>();
+			l_pageButton.gameObject.AddComponent<UIButtonMultiTarget>();
+			l_pageButton.Index = i;
+			p_view.PageButtons.Add(l_pageButton);
+		}
+		SceneField(p_view.transform.Find("m_scrollPanel").GetComponent<ScrollablePanel>(), "m_elementCount", l_pages);
+	}
+
+	/// <summary>
+	/// The hero overview: its class description with the buy and edit parts, and four weapon category icons (button,
+	/// description, sprite).
+	/// </summary>
+	private static void Overview(OverviewScreenView p_view)
+	{
+		Transform l_description = Child(Child(p_view.transform, "overview"), "class_description");
+		Child(l_description, "_buy_class_description");
+		Child(l_description, "_edit_class_description");
+		List<OverviewScreenView.OverviewIcon> l_icons = new List<OverviewScreenView.OverviewIcon>();
+		for (int i = 0; i < 4; i++)
+		{
+			Transform l_icon = Child(p_view.transform, "category_" + i);
+			OverviewScreenView.OverviewIcon l_entry = new OverviewScreenView.OverviewIcon();
+			l_entry._transform = l_icon;
+			l_entry.button = l_icon.gameObject.AddComponent<UIButtonMultiTarget>();
+			Transform l_text = Child(l_icon, "description");
+			l_text.gameObject.AddComponent<UILabel>();
+			l_entry.btnDescription = l_text.gameObject.AddComponent<UILocalize>();
+			l_entry.sprite = Child(l_icon, "sprite").gameObject.AddComponent<UISprite>();
+			l_icons.Add(l_entry);
+		}
+		SceneField(p_view, "ArsenalList", l_icons);
+	}
+	#endregion
+
+	#region Lockbox popup
+	/// <summary>
+	/// The lockbox popup: a box of each lockbox type (its model, prize renderer and glow, its animation and the call
+	/// objects playing it), the popup's own call-in and call-out (its animation, as the view's), the prize template in
+	/// its grid, and the popup screens with the objects each one shows.
+	/// </summary>
+	private static void LockboxPopup(LockboxPopupView p_view)
+	{
+		List<LockboxPopupView.LockboxUIConfig> l_configs = new List<LockboxPopupView.LockboxUIConfig>();
+		foreach (LockboxType l_type in Enum.GetValues(typeof(LockboxType)))
+		{
+			if (l_type == LockboxType.None)
+			{
+				continue;
+			}
+			Transform l_box = Child(p_view.transform, "box_" + l_type.ToString().ToLower());
+			Animation l_animation = l_box.gameObject.AddComponent<Animation>();
+			LockboxPopupView.LockboxUIConfig l_config = new LockboxPopupView.LockboxUIConfig();
+			l_config.Type = l_type;
+			l_config.BoxObject = l_box.gameObject;
+			l_config.AnimationHolder = l_animation;
+			l_config.FinalPrizeRenderer = Renderer(Child(l_box, "item_image"));
+			Transform l_glow = Child(l_box, "item_background");
+			Renderer(l_glow);
+			l_config.FinalPrizeGlow = l_glow.gameObject.AddComponent<AnimatedMaterialProperty>();
+			l_config.LockboxCallIn = Call(l_box, "call_in", l_animation);
+			l_config.LockboxCallOut = Call(l_box, "call_out", l_animation);
+			l_config.CallOpen = Call(l_box, "call_open", l_animation);
+			l_config.CallClose = Call(l_box, "call_close", l_animation);
+			l_config.CallLoading = Call(l_box, "call_loading", l_animation);
+			l_config.CallOpenAgain = Call(l_box, "call_open_again", l_animation);
+			l_config.CallHover = Call(l_box, "call_hover", l_animation);
+			l_config.LoadingClip = new AnimationClip();
+			l_configs.Add(l_config);
+		}
+		SceneField(p_view, "m_uiConfigs", l_configs.ToArray());
+
+		PopupCall(p_view, "m_popupCallIn", Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
+		PopupCall(p_view, "m_popupCallOut", Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
+
+		// The prize template lies in the prizes' grid, inside the prizes panel.
+		Transform l_grid = Child(Child(p_view.transform, "prizes"), "grid");
+		l_grid.gameObject.AddComponent<UIGridAlignByMiddle>();
+		p_view.transform.Find("m_prizeTemplate").parent = l_grid;
+
+		SceneField(p_view, "m_screenConfigurations", new List<LockboxPopupView.PopupScreenConfiguration>
+		{
+			Screen(LockboxPopupView.LockboxPopupScreen.Daily, p_view, "m_dailyLockboxComponents"),
+			Screen(LockboxPopupView.LockboxPopupScreen.Store, p_view, "m_defaultBuyButtons"),
+			Screen(LockboxPopupView.LockboxPopupScreen.OpenAgain, p_view, "m_openAgain"),
+			Screen(LockboxPopupView.LockboxPopupScreen.ClaimWeapon, p_view, "m_claimComponents", "m_prizeInfoComponents"),
+			Screen(LockboxPopupView.LockboxPopupScreen.ClaimOther, p_view, "m_claimComponents")
+		});
+	}
+
+	/// <summary>A popup screen that shows the view's objects held in the named fields.</summary>
+	private static LockboxPopupView.PopupScreenConfiguration Screen(LockboxPopupView.LockboxPopupScreen p_type, LockboxPopupView p_view, params string[] p_fields)
+	{
+		LockboxPopupView.PopupScreenConfiguration l_screen = new LockboxPopupView.PopupScreenConfiguration();
+		l_screen.Type = p_type;
+		l_screen.Elements = new List<LockboxPopupView.PopupScreenElement>();
+		foreach (string l_field in p_fields)
+		{
+			l_screen.Elements.Add(new LockboxPopupView.PopupScreenElement { Obj = p_view.transform.Find(l_field).gameObject, Active = true });
+		}
+		return l_screen;
+	}
+
+	/// <summary>The popup's call object in the named field plays the popup's animation (as the view's call-in/out).</summary>
+	private static void PopupCall(LockboxPopupView p_view, string p_field, Direction p_direction, EnableCondition p_enable, DisableCondition p_disable)
+	{
+		UIButtonPlayAnimation l_button = p_view.transform.Find(p_field).gameObject.AddComponent<UIButtonPlayAnimation>();
+		l_button.target.Add(p_view.animation);
+		l_button.playDirection = p_direction;
+		l_button.ifDisabledOnPlay = p_enable;
+		l_button.disableWhenFinished = p_disable;
+	}
+
+	/// <summary>A renderer with its material on the object.</summary>
+	private static MeshRenderer Renderer(Transform p_object)
+	{
+		MeshRenderer l_renderer = p_object.gameObject.AddComponent<MeshRenderer>();
+		l_renderer.sharedMaterial = new Material(Shader.Find("Unlit/Texture"));
+		return l_renderer;
+	}
+
+	/// <summary>A toggle button of the group (the parent whose toggles take turns) under the parent.</summary>
+	private static UIButtonMultiTarget Toggle(Transform p_parent, string p_name, Transform p_group)
+	{
+		UIButtonMultiTarget l_button = Child(p_parent, p_name).gameObject.AddComponent<UIButtonMultiTarget>();
+		l_button.isToggle = true;
+		l_button.toggleGroup = p_group;
+		return l_button;
+	}
+
+	/// <summary>A click on the button sends the message to the target (the scene's UIButtonMessage).</summary>
+	private static void Message(Component p_button, Component p_target, string p_function)
+	{
+		UIButtonMessage l_message = p_button.gameObject.AddComponent<UIButtonMessage>();
+		l_message.target = p_target.gameObject;
+		l_message.functionName = p_function;
+	}
+
+	/// <summary>A call object under the parent that plays the animation.</summary>
+	private static GameObject Play(Transform p_parent, string p_name, Animation p_animation, Direction p_direction, EnableCondition p_enable, DisableCondition p_disable)
+	{
+		UIButtonPlayAnimation l_button = Child(p_parent, p_name).gameObject.AddComponent<UIButtonPlayAnimation>();
+		l_button.target.Add(p_animation);
+		l_button.playDirection = p_direction;
+		l_button.ifDisabledOnPlay = p_enable;
+		l_button.disableWhenFinished = p_disable;
+		return l_button.gameObject;
+	}
+
+	/// <summary>A call object under the box that plays the box's animation.</summary>
+	private static GameObject Call(Transform p_box, string p_name, Animation p_animation)
+	{
+		UIButtonPlayAnimation l_button = Child(p_box, p_name).gameObject.AddComponent<UIButtonPlayAnimation>();
+		l_button.target.Add(p_animation);
+		return l_button.gameObject;
+	}
+	#endregion
+
+	#region Scene data
+	/// <summary>The '/'-separated path of the object from its root.</summary>
+	private static string PathOf(Transform p_object)
+	{
+		return p_object.parent == null ? p_object.name : PathOf(p_object.parent) + "/" + p_object.name;
+	}
+
+	/// <summary>A new child object of the parent.</summary>
+	private static Transform Child(Transform p_parent, string p_name)
+	{
+		GameObject l_child = new GameObject(p_name);
+		l_child.transform.parent = p_parent;
+		return l_child.transform;
+	}
+
+	/// <summary>Sets a serialized field as the scene data does.</summary>
+	private static void SceneField(object p_owner, string p_field, object p_value)
+	{
+		for (Type l_type = p_owner.GetType(); l_type != null; l_type = l_type.BaseType)
+		{
+			FieldInfo l_field = l_type.GetField(p_field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			if (l_field != null)
+			{
+				l_field.SetValue(p_owner, p_value);
+				return;
+			}
+		}
+		throw new MissingFieldException(p_owner.GetType().Name, p_field);
+	}
+	#endregion
+}

@@ -1,0 +1,347 @@
+using Branevia.Integration.Rumble;
+using com.branevia.platform;
+using UnityEngine;
+using WebPage;
+using Xunit;
+
+/// <summary>
+/// Area D, options: D3 language, region and chat settings, D4 controls and key bindings, D5 graphics, display and
+/// audio. The screens are the menu's (MenuSession), driven by the clicks the toolkit sends them; the results are in
+/// the server-side persistent prefs (game server stand-in), the PlayerPrefs, the engine's display and the page.
+/// </summary>
+public class OptionsJobsTests
+{
+	#region D3 Language, region and chat
+
+	[Fact]
+	public void SettingsSwitchTheLanguageAndTheChatAndAnotherRegionReloadsThePageThere()
+	{
+		using (MenuSession l_session = MenuSession.LogIn())
+		{
+			PageReloaded();
+			try
+			{
+				SettingsView l_view = l_session.View<SettingsView>(BallisticUI.ViewPath.SettingsView);
+				ScrollablePanel l_languages = MenuSession.Field<ScrollablePanel>(l_view, "m_languagePanel");
+				ScrollablePanel l_regions = MenuSession.Field<ScrollablePanel>(l_view, "m_regionSelectionPanel");
+				UIButtonMultiTarget l_chat = MenuSession.Field<UIButtonMultiTarget>(l_view, "m_ingameChatButton");
+				int l_reloads = PageCalls("refreshBrowser");
+				QCApplication.Instance.UI.Settings.Show();
+				Host.Step(2);
+				string l_chatBefore = l_session.ServerPrefs()[SettingsController.INGAME_CHAT_ENABLED];
+
+				// Chat: a click flips the in-game chat setting kept in the server prefs.
+				l_chat.SendMessage("OnClick");
+				Assert.Equal(l_chatBefore == "1" ? "0" : "1", l_session.ServerPrefs()[SettingsController.INGAME_CHAT_ENABLED]);
+
+				// Closed on the page's region: the server keeps it as the preferred one, the page stays; closed again,
+				// there is nothing to change.
+				QCApplication.Instance.UI.Settings.Hide();
+				Assert.True(Host.StepUntil(() => !RegionController.IsChangingRegion, 30));
+				Assert.Equal("local", l_session.ServerProfile.getString("p"));
+				QCApplication.Instance.UI.Settings.Show();
+				Host.Step();
+				QCApplication.Instance.UI.Settings.Hide();
+				Host.Step(2);
+				Assert.Equal(1, l_session.PlatformRequestCount(PlatformManager.Action.ChangeRegion));
+				Assert.Equal(l_reloads, PageCalls("refreshBrowser"));
+
+				// Language: the picker's next entry is the language shown; closing the screen tells the page.
+				QCApplication.Instance.UI.Settings.Show();
+				Host.Step();
+				MenuSession.Field<UIButtonMultiTarget>(l_languages, "m_rightButton").SendMessage("OnClick");
+				Assert.Equal("de_DE", NGUILocalization.instance.currentLanguage);
+
+				// Region: the next entry, Europe, is not the page's: on close the server takes it as the preferred region
+				// and the page is reloaded there.
+				MenuSession.Field<UIButtonMultiTarget>(l_regions, "m_rightButton").SendMessage("OnClick");
+				QCApplication.Instance.UI.Settings.Hide();
+				Assert.True(Host.StepUntil(() => PageCalls("refreshBrowser") == l_reloads + 1, 30));
+				Assert.Equal(new[] { "de_DE" }, LastPageCall("RAPI.setLocale").Arguments);
+				Assert.Equal("de_DE", PlatformCanvas.Instance.RAPI.Localization.CurrentLocale);
+				Assert.Equal(new[] { "eu" }, LastPageCall("refreshBrowser").Arguments);
+				Assert.Equal("eu", l_session.ServerProfile.getString("p"));
+			}
+			finally
+			{
+				PlatformCanvas.Instance.UpdateLocale("en_US");
+				PageReloaded();
+			}
+		}
+	}
+
+	#endregion
+
+	#region D4 Controls and key bindings
+
+	[Fact]
+	public void AKeyBindingButtonBindsTheNextKeyReleasedAndTheControlsAreSavedInTheServerPrefs()
+	{
+		using (MenuSession l_session = MenuSession.LogIn())
+		{
+			ControlsView l_view = OpenControls(l_session);
+
+			RebindJump(l_view, KeyCode.H);
+
+			Assert.Equal(KeyCode.H, OptionControls.GetKeyCode(KeyType.Jump));
+			Assert.Equal(NGUILocalization.Localize("key_h"), l_view.keyBinding_jump.text);
+			Assert.Equal(KeyCode.H, SavedControls(l_session)[KeyType.Jump]);
+		}
+	}
+
+	[Fact]
+	public void AKeyBoundElsewhereMovesOnlyOnConfirmAndDefaultKeysPutEveryKeyBack()
+	{
+		using (MenuSession l_session = MenuSession.LogIn())
+		{
+			ControlsView l_view = OpenControls(l_session);
+			DefaultKeysModal l_defaults = l_session.View<DefaultKeysModal>(BallisticModal.ModalPath.DefaultKeysModal);
+			QCApplication.Instance.UI.Modal.DefaultKeys.Show();
+			Host.Step();
+			MenuSession.Field<UIButtonMultiTarget>(l_defaults, "m_confirmButton").SendMessage("OnClick");
+			Assert.Equal(KeyCode.W, SavedControls(l_session)[KeyType.Forward]);
+
+			// W moves Forward: the popup names the conflict and waits; the confirmation takes W from Forward.
+			RebindJump(l_view, KeyCode.W);
+			Assert.Equal(NGUILocalization.Localize("key_w"), l_view.KeyBindingPopupCtl.ConflictingKey.text);
+			Assert.Equal(KeyCode.Space, OptionControls.GetKeyCode(KeyType.Jump));
+			l_view.KeyBindingPopupCtl.ConfirmChange();
+			Assert.Equal(KeyCode.W, OptionControls.GetKeyCode(KeyType.Jump));
+			Assert.Equal(KeyCode.None, SavedControls(l_session)[KeyType.Forward]);
+			Assert.Equal(NGUILocalization.Localize("key_none"), l_view.keyBinding_fwd.text);
+
+			// The key already bound to the action itself is no conflict.
+			RebindJump(l_view, KeyCode.W);
+			Assert.Equal(KeyCode.W, OptionControls.GetKeyCode(KeyType.Jump));
+
+			// Default keys: every action gets its key again, and the options theirs.
+			MenuSession.Field<UIButtonMultiTarget>(l_defaults, "m_confirmButton").SendMessage("OnClick");
+			OptionControls l_saved = SavedControls(l_session);
+			Assert.Equal(KeyCode.W, l_saved[KeyType.Forward]);
+			Assert.Equal(KeyCode.Space, l_saved[KeyType.Jump]);
+			Assert.Equal(NGUILocalization.Localize("key_w"), l_view.keyBinding_fwd.text);
+		}
+	}
+
+	[Fact]
+	public void SensitivityInvertAndToggleOptionsAreSavedInTheServerPrefs()
+	{
+		using (MenuSession l_session = MenuSession.LogIn())
+		{
+			ControlsView l_view = OpenControls(l_session);
+			bool l_inverted = OptionControls.currentControls.invertMouse;
+			bool l_toggleAim = OptionControls.currentControls.toggleAim;
+			bool l_toggleCrouch = OptionControls.currentControls.toggleCrouch;
+
+			// The slider is kept at once and saved when the screen closes; 0 is raised to the least sensitivity.
+			l_view.SensitivitySlider.sliderValue = 0.5f;
+			l_view.OnSliderChange();
+			Assert.Equal("0.50", l_view.SensitivityNumber.text);
+			l_view.SensitivitySlider.sliderValue = 0f;
+			l_view.OnSliderChange();
+			Assert.Equal(0.01f, l_view.SensitivitySlider.sliderValue);
+			QCApplication.Instance.UI.KeyBindings.Hide();
+			Host.Step();
+			Assert.Equal(0.01f, SavedControls(l_session).mouseSensitivity, 3);
+
+			// The buttons step by 0.05 and save at once; each switch flips its option and saves it.
+			QCApplication.Instance.UI.KeyBindings.Show();
+			Host.Step();
+			l_view.MoreSensitivityButton.SendMessage("OnClick");
+			l_view.InvertMouseButton.SendMessage("OnClick");
+			l_view.keyBinding_toggle_aim.SendMessage("OnClick");
+			l_view.keyBinding_toggle_crouch.SendMessage("OnClick");
+			OptionControls l_saved = SavedControls(l_session);
+			Assert.Equal(0.06f, l_saved.mouseSensitivity, 3);
+			Assert.Equal("0.06", l_view.SensitivityNumber.text);
+			Assert.Equal(!l_inverted, l_saved.invertMouse);
+			Assert.Equal(!l_toggleAim, l_saved.toggleAim);
+			Assert.Equal(!l_toggleCrouch, l_saved.toggleCrouch);
+		}
+	}
+
+	#endregion
+
+	#region D5 Graphics, display and audio
+
+	[Fact]
+	public void GraphicsQualityAndSwitchesAreKeptInPlayerPrefsAndTheQualityReachesTheScene()
+	{
+		using (MenuSession l_session = MenuSession.LogIn())
+		{
+			GameObject l_highOnly = new GameObject("high_only");
+			l_highOnly.SetActive(false);
+			l_highOnly.AddComponent<QualityDependentObject>().EnableForHigh = true;
+			l_highOnly.SetActive(true);
+			GraphicsView l_view = l_session.View<GraphicsView>(BallisticUI.ViewPath.GraphicsView);
+			QCApplication.Instance.UI.Graphic.Show();
+			Host.Step(2);
+			Assert.Equal(OptionPresetLevel.Medium, OptionController.CurrentQualityLevel);
+			Assert.False(l_highOnly.activeSelf);
+
+			MenuSession.Field<UIButtonMultiTarget>(MenuSession.Field<ScrollablePanel>(l_view, "m_qualityPanel"), "m_rightButton").SendMessage("OnClick");
+			l_view.VsyncButton.SendMessage("OnClick");
+			l_view.AntiAliasingButton.SendMessage("OnClick");
+			l_view.MotionBlurButton.SendMessage("OnClick");
+
+			Assert.Equal(OptionPresetLevel.High, OptionController.CurrentQualityLevel);
+			Assert.True(l_highOnly.activeSelf);
+			Assert.Equal((int)OptionPresetLevel.High, PlayerPrefs.GetInt(OptionController.GetOptionQualityKey()));
+			Assert.Equal(1, PlayerPrefs.GetInt(OptionController.GetOptionVsyncKey()));
+			Assert.Equal(1, PlayerPrefs.GetInt(OptionController.GetOptionAAKey()));
+			Assert.Equal(1, PlayerPrefs.GetInt(OptionController.GetOptionMotionBlurKey()));
+
+			// A second click switches an option off again.
+			l_view.VsyncButton.SendMessage("OnClick");
+			Assert.False(OptionController.VSync);
+		}
+	}
+
+	[Fact]
+	public void ANewResolutionIsKeptForThisDeviceInTheServerPrefsOrRevertedByTheModalOrItsCountdown()
+	{
+		using (MenuSession l_session = MenuSession.LogIn())
+		{
+			GraphicsView l_view = l_session.View<GraphicsView>(BallisticUI.ViewPath.GraphicsView);
+			DisplaySettingsModal l_modal = l_session.View<DisplaySettingsModal>(BallisticModal.ModalPath.DisplaySettingsModal);
+			ScrollablePanel l_resolutions = MenuSession.Field<ScrollablePanel>(l_view, "m_resolutionPanel");
+			UIButtonMultiTarget l_apply = MenuSession.Field<UIButtonMultiTarget>(l_view, "m_applyResolutionButton");
+			QCApplication.Instance.UI.Graphic.Show();
+			Host.Step(2);
+			Resolution[] l_modes = Screen.resolutions;
+			Assert.False(l_apply.isEnabled);
+
+			// One mode down from the one in use, applied: full screen at that size, and the modal asks to keep it.
+			MenuSession.Field<UIButtonMultiTarget>(l_resolutions, "m_leftButton").SendMessage("OnClick");
+			Resolution l_chosen = l_modes[l_resolutions.GetCurrentOffset()];
+			Assert.True(l_apply.isEnabled);
+			l_apply.SendMessage("OnClick");
+			Host.Step();
+			Assert.True(l_modal.IsVisible);
+			Assert.True(Screen.fullScreen);
+			Assert.Equal(l_chosen.width, Screen.width);
+			Assert.Equal(l_chosen.height, Screen.height);
+
+			// Kept: stored for this device in the server prefs, and now the list's current mode.
+			l_modal.SendMessage("Keep");
+			FullScreenComponent l_stored = LitJson.JsonMapper.ToObject<FullScreenComponent>(l_session.ServerPrefs()[UtilityBarController.CURRENT_RESOLUTION]);
+			Resolution l_kept = l_stored.Map[SystemInfo.deviceUniqueIdentifier];
+			Assert.Equal(l_chosen.width, l_kept.width);
+			Assert.Equal(l_chosen.height, l_kept.height);
+			Assert.False(l_apply.isEnabled);
+			QCApplication.Instance.UI.Modal.DisplaySettings.Hide();
+			Host.Step();
+
+			// Another mode, reverted by the modal's button: back to the kept one.
+			MenuSession.Field<UIButtonMultiTarget>(l_resolutions, "m_leftButton").SendMessage("OnClick");
+			l_apply.SendMessage("OnClick");
+			Host.Step();
+			Assert.NotEqual(l_chosen.width, Screen.width);
+			l_modal.SendMessage("Revert");
+			Assert.Equal(l_chosen.width, Screen.width);
+			QCApplication.Instance.UI.Modal.DisplaySettings.Hide();
+			Host.Step();
+
+			// And reverted when the countdown runs out unanswered; the modal closes.
+			l_apply.SendMessage("OnClick");
+			Host.Step();
+			Assert.NotEqual(l_chosen.width, Screen.width);
+			Host.Step(22, 1f);
+			Assert.Equal(l_chosen.width, Screen.width);
+			Assert.False(l_modal.IsVisible);
+		}
+	}
+
+	[Fact]
+	public void TheUtilityBarMutesTheSoundAndItsButtonOrKeyTogglesFullScreenAtTheSavedResolution()
+	{
+		using (MenuSession l_session = MenuSession.LogIn())
+		{
+			UtilityBarView l_bar = l_session.View<UtilityBarView>(BallisticUI.ViewPath.UtilityBar);
+
+			// Sound: muted, kept in PlayerPrefs; a second click gives the sound back.
+			l_bar.SoundButton.SendMessage("OnClick");
+			Assert.True(OptionController.Mute);
+			Assert.Equal(0f, AudioListener.volume);
+			Assert.Equal(1, PlayerPrefs.GetInt(OptionController.GetMuteKey()));
+			l_bar.SoundButton.SendMessage("OnClick");
+			Assert.False(OptionController.Mute);
+			Assert.Equal(1f, AudioListener.volume);
+			Assert.Equal(0, PlayerPrefs.GetInt(OptionController.GetMuteKey()));
+
+			// Full screen: the button goes full screen at the resolution saved for this device.
+			Resolution l_saved = QCApplication.Instance.UI.UtilityBar.GetSavedResolution();
+			l_bar.FullscreenButton.SendMessage("OnClick");
+			Host.Step();
+			Assert.True(Screen.fullScreen);
+			Assert.Equal(l_saved.width, Screen.width);
+			Assert.Equal(l_saved.height, Screen.height);
+			Assert.True(l_bar.FullscreenButton.IsToggleActive);
+
+			// The full-screen key (P) goes back to the window, through the same button.
+			Host.PressKey(OptionControls.GetKeyCode(KeyType.ToggleFullscreen));
+			Host.Step();
+			Host.ReleaseKey(OptionControls.GetKeyCode(KeyType.ToggleFullscreen));
+			Host.Step();
+			Assert.False(Screen.fullScreen);
+			Assert.False(l_bar.FullscreenButton.IsToggleActive);
+		}
+	}
+
+	#endregion
+
+	#region Helpers
+
+	private static ControlsView OpenControls(MenuSession p_session)
+	{
+		QCApplication.Instance.UI.KeyBindings.Show();
+		Host.Step(2);
+		return p_session.View<ControlsView>(BallisticUI.ViewPath.KeyBindingsView);
+	}
+
+	/// <summary>
+	/// The Jump binding button is clicked, the popup's animation ends, and the player presses and releases the key.
+	/// </summary>
+	private static void RebindJump(ControlsView p_view, KeyCode p_key)
+	{
+		p_view.transform.Find("key_jump").SendMessage("OnClick");
+		p_view.SendMessage("FinishedBindingPopupAnim");
+		Host.PressKey(p_key);
+		Host.Step();
+		Host.ReleaseKey(p_key);
+		Host.Step();
+	}
+
+	/// <summary>The controls kept in the server prefs ("OptionControls": the binary-serialized options, base64).</summary>
+	private static OptionControls SavedControls(MenuSession p_session)
+	{
+		byte[] l_data = System.Convert.FromBase64String(p_session.ServerPrefs()["OptionControls"]);
+#pragma warning disable SYSLIB0011
+		return (OptionControls)new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Deserialize(new System.IO.MemoryStream(l_data));
+#pragma warning restore SYSLIB0011
+	}
+
+	/// <summary>
+	/// What reloading the page does to a region change that redirected it: the new web player has none in progress
+	/// (RegionController keeps it in statics for the page's life, which here is the test run's).
+	/// </summary>
+	private static void PageReloaded()
+	{
+		typeof(RegionController).GetProperty("IsChangingRegion").SetValue(null, false);
+		typeof(RegionController).GetProperty("RequireBrowserRefresh").SetValue(null, false);
+	}
+
+	/// <summary>How many times the page was called with the function in the run.</summary>
+	private static int PageCalls(string p_function)
+	{
+		return PlatformLaunch.Page.Calls.FindAll(p_call => p_call.Function == p_function).Count;
+	}
+
+	/// <summary>The page's last call of the function, null when none.</summary>
+	private static PageCall LastPageCall(string p_function)
+	{
+		return PlatformLaunch.Page.Calls.FindLast(p_call => p_call.Function == p_function);
+	}
+
+	#endregion
+}

@@ -1,0 +1,952 @@
+using System;
+using System.Collections.Generic;
+using Ballistic.Signalling;
+using Ballistic.Signals.Environment;
+using com.branevia.ballistic.model.item.game.hero.skill;
+using com.branevia.ballistic.model.item.game.weapon;
+using HutongGames.PlayMaker;
+using HutongGames.PlayMaker.Actions;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Area L, what runs in the scene: the PlayMaker actions of the skill FSMs (L5), the combat and world effects
+/// (L6) and the developer tools (L7).
+/// </summary>
+public class SkillFxToolsJobsTests
+{
+	#region L5 PlayMaker skill actions
+	[Fact]
+	public void TakingEnemyFireWhileCrouchedLetsTheSkillFsmRaiseTheDamageReduction()
+	{
+		Host.Reset();
+		LocalCharacter l_me;
+		SkillController l_controller = LocalSkills(out l_me);
+		// The skill: under enemy fire, crouching braces (a damage reduction bonus of 0.2, kept while braced).
+		CheckState l_crouched = new CheckState { playerState = PlayerState.State.IsCrouching, isTrue = new FsmEvent("BRACE"), isFalse = new FsmEvent("STAND") };
+		AddBonusValue l_brace = new AddBonusValue { bonusType = SkillEnums.BonusType.DamageReduction, bonusValue = 0.2f, restoreOnExit = true };
+		PlayMakerFSM l_prefab = SkillPrefab(HeroSkill.Sturdy);
+		l_prefab.Fsm.AddState("Idle");
+		l_prefab.Fsm.AddState("Check", l_crouched);
+		l_prefab.Fsm.AddState("Braced", l_brace);
+		l_prefab.Fsm.AddTransition("Idle", "OnTakingFire", "Check");
+		l_prefab.Fsm.AddTransition("Check", "BRACE", "Braced");
+		l_prefab.Fsm.AddTransition("Check", "STAND", "Idle");
+		l_prefab.Fsm.AddGlobalTransition("OnDie", "Idle");
+		l_me.Skills.InstantiateSkill(HeroSkill.Sturdy);
+		Host.Step();
+
+		// Fire from a teammate does not count; standing under enemy fire does nothing.
+		Signal<OnPlayerTakingFireData>.Dispatch(new OnPlayerTakingFireData { ShooterTeam = Team.MFA });
+		Signal<OnPlayerTakingFireData>.Dispatch(new OnPlayerTakingFireData { ShooterTeam = Team.SMOKE });
+		Assert.Equal(1f, l_me.Skills.GetDamageReduction());
+
+		l_me.state.SetState(PlayerState.State.IsCrouching, true);
+		Signal<OnPlayerTakingFireData>.Dispatch(new OnPlayerTakingFireData { ShooterTeam = Team.SMOKE });
+		Assert.Equal(1.2f, l_me.Skills.GetDamageReduction(), 4);
+		Assert.Equal("Braced", SkillFsmOf(l_controller, HeroSkill.Sturdy).Fsm.ActiveStateName);
+
+		// Leaving the state (the player dies) takes the bonus away.
+		l_me.Skills.FireEvent(SkillEnums.PlayerEvent.OnDie);
+		Assert.Equal(1f, l_me.Skills.GetDamageReduction());
+	}
+
+	[Fact]
+	public void EachCheckOfASkillFsmSendsTheEventOfWhatItFinds()
+	{
+		Host.Reset();
+		LocalCharacter l_me;
+		SkillController l_controller = LocalSkills(out l_me);
+		GameModeType l_mode = GameController.gameModeType;
+		bool l_offline = LocalCharacter.OFFLINE_MODE;
+		com.branevia.platform.GameItemContainer.Instance.ResetContainer();
+		try
+		{
+			// Each check on a skill FSM of its own, run when the player reloads.
+			Func<string> l_crouching = Checker(l_controller, HeroSkill.Sturdy, new CheckState { playerState = PlayerState.State.IsCrouching, isTrue = Yes(), isFalse = No() });
+			FsmFloat l_health = new FsmFloat();
+			Func<string> l_healthCheck = Checker(l_controller, HeroSkill.LastStand, new CheckHealth { variableToStore = l_health, threshold = 0.5f, tolerance = 0.05f, lessThan = new FsmEvent("LESS"), equal = new FsmEvent("EQUAL"), greaterThan = new FsmEvent("GREATER") });
+			Func<string> l_local = Checker(l_controller, HeroSkill.Bloodlust, new CheckCharacterType { IsLocal = Yes(), IsNetworked = No() });
+			Func<string> l_freeForAll = Checker(l_controller, HeroSkill.Stealth, new CheckFreeForAll { IsFFA = Yes(), IsNotFFA = No() });
+			Func<string> l_sniperInHands = Checker(l_controller, HeroSkill.Camouflage, new CompareWithCurrentWeaponClass { categoryToCompare = WeaponCategory.SniperRifle, eventOnEqual = Yes(), eventOnNotEqual = No() });
+			Func<string> l_hasKamikaze = Checker(l_controller, HeroSkill.Kamikaze, new HasSkill { skill = HeroSkill.Kamikaze, isTrue = Yes(), isFalse = No() });
+			Func<string> l_dead = Checker(l_controller, HeroSkill.SecondWind, new IsPlayerDead { isTrue = Yes(), isFalse = No() });
+			Func<string> l_secondary = Checker(l_controller, HeroSkill.Scavenger, new IsUsingSecondaryWeapon { isTrue = Yes(), isFalse = No() });
+			WeaponController l_rifle = Weapon("rifle", WeaponCategory.AssaultRifle, false);
+			WeaponController l_sniper = Weapon("sniper", WeaponCategory.SniperRifle, true);
+			// The rifle in the hands; the sniper rifle, the secondary weapon, holstered.
+			l_me.currentWeapon = l_rifle;
+			l_me.currentLoadout = new GameLoadout();
+			GameController.gameModeType = GameModeType.TeamDeathMatch;
+			l_me.energy = 0.2f;
+
+			Assert.Equal("No", l_crouching());
+			Assert.Equal("Less", l_healthCheck());
+			Assert.Equal(0.2f, l_health.Value, 4);
+			Assert.Equal("Yes", l_local());
+			Assert.Equal("No", l_freeForAll());
+			Assert.Equal("No", l_sniperInHands());
+			Assert.Equal("No", l_hasKamikaze());
+			Assert.Equal("No", l_dead());
+			Assert.Equal("No", l_secondary());
+
+			l_me.state.SetState(PlayerState.State.IsCrouching, true);
+			l_me.energy = 0.52f;
+			GameController.gameModeType = GameModeType.FreeForAll;
+			// The player switches to the sniper rifle (offline, so the switch is not reported to a match).
+			l_rifle.gameObject.SetActive(false);
+			LocalCharacter.OFFLINE_MODE = true;
+			l_me.ChangeWeapon(l_sniper);
+			l_me.currentLoadout = Loadout(HeroSkill.Kamikaze);
+			l_me.isDead = true;
+
+			Assert.Equal("Yes", l_crouching());
+			Assert.Equal("Equal", l_healthCheck());
+			Assert.Equal("Yes", l_freeForAll());
+			Assert.Equal("Yes", l_sniperInHands());
+			Assert.Equal("Yes", l_hasKamikaze());
+			Assert.Equal("Yes", l_dead());
+			Assert.Equal("Yes", l_secondary());
+			l_me.energy = 0.9f;
+			Assert.Equal("Greater", l_healthCheck());
+
+			// Another player's skills run on a networked character.
+			NetworkCharacter l_other = new GameObject("other").AddComponent<NetworkCharacter>();
+			SkillController l_otherController = new GameObject("other_skills").AddComponent<SkillController>();
+			l_otherController.fpsChar = l_other;
+			l_otherController.InitiateSkills();
+			Assert.Equal("No", Checker(l_otherController, HeroSkill.Bloodlust, new CheckCharacterType { IsLocal = Yes(), IsNetworked = No() })());
+		}
+		finally
+		{
+			GameController.gameModeType = l_mode;
+			LocalCharacter.OFFLINE_MODE = l_offline;
+			com.branevia.platform.GameItemContainer.Instance.ResetContainer();
+		}
+	}
+
+	[Fact]
+	public void StateListChecksAndBoolFlagsStoreTheirAnswerAndBranch()
+	{
+		Host.Reset();
+		LocalCharacter l_me;
+		SkillController l_controller = LocalSkills(out l_me);
+		PlayerState.State[] l_stances = { PlayerState.State.IsCrouching, PlayerState.State.IsAiming };
+		// On a reload: all the stances hold, or none, or some.
+		FsmBool l_all = new FsmBool();
+		FsmBool l_none = new FsmBool();
+		PlayMakerFSM l_stance = SkillFsm(l_controller, HeroSkill.Sturdy, p_fsm =>
+		{
+			p_fsm.AddState("Idle");
+			p_fsm.AddState("All", new CheckMultipleStates { states = l_stances, sendEvent = new FsmEvent("ALL"), storeResult = l_all });
+			p_fsm.AddState("None", new CheckMultipleStatesNone { states = l_stances, sendEvent = new FsmEvent("NONE"), storeResult = l_none });
+			p_fsm.AddState("Braced");
+			p_fsm.AddState("Relaxed");
+			p_fsm.AddState("Mixed");
+			p_fsm.AddTransition("All", "ALL", "Braced");
+			p_fsm.AddTransition("All", "FINISHED", "None");
+			p_fsm.AddTransition("None", "NONE", "Relaxed");
+			p_fsm.AddTransition("None", "FINISHED", "Mixed");
+			p_fsm.AddGlobalTransition("OnReload", "All");
+		});
+		// On a reload: any of the stances holds.
+		PlayMakerFSM l_any = SkillFsm(l_controller, HeroSkill.Stealth, p_fsm =>
+		{
+			p_fsm.AddState("Idle");
+			p_fsm.AddState("Any", new CheckMultipleStates { states = l_stances, anyState = true, sendEvent = new FsmEvent("ANY"), storeResult = new FsmBool() });
+			p_fsm.AddState("Some");
+			p_fsm.AddTransition("Any", "ANY", "Some");
+			p_fsm.AddTransition("Any", "FINISHED", "Idle");
+			p_fsm.AddGlobalTransition("OnReload", "Any");
+		});
+		// On each shot: a flag flips and is tested.
+		FsmBool l_flag = new FsmBool();
+		PlayMakerFSM l_toggle = SkillFsm(l_controller, HeroSkill.Bloodlust, p_fsm =>
+		{
+			p_fsm.AddState("Idle");
+			p_fsm.AddState("Flip", new BoolFlip { boolVariable = l_flag });
+			p_fsm.AddState("Test", new BoolTest { boolVariable = l_flag, isTrue = new FsmEvent("ON"), isFalse = new FsmEvent("OFF") });
+			p_fsm.AddState("On");
+			p_fsm.AddState("Off");
+			p_fsm.AddTransition("Flip", "FINISHED", "Test");
+			p_fsm.AddTransition("Test", "ON", "On");
+			p_fsm.AddTransition("Test", "OFF", "Off");
+			p_fsm.AddGlobalTransition("OnShotFired", "Flip");
+		});
+
+		l_controller.FireEvent(SkillEnums.PlayerEvent.OnReload);
+		Assert.Equal("Relaxed", l_stance.Fsm.ActiveStateName);
+		Assert.False(l_all.Value);
+		Assert.True(l_none.Value);
+		Assert.Equal("Idle", l_any.Fsm.ActiveStateName);
+
+		l_me.state.SetState(PlayerState.State.IsCrouching, true);
+		l_controller.FireEvent(SkillEnums.PlayerEvent.OnReload);
+		Assert.Equal("Mixed", l_stance.Fsm.ActiveStateName);
+		Assert.False(l_none.Value);
+		Assert.Equal("Some", l_any.Fsm.ActiveStateName);
+
+		l_me.state.SetState(PlayerState.State.IsAiming, true);
+		l_controller.FireEvent(SkillEnums.PlayerEvent.OnReload);
+		Assert.Equal("Braced", l_stance.Fsm.ActiveStateName);
+		Assert.True(l_all.Value);
+
+		l_controller.FireEvent(SkillEnums.PlayerEvent.OnShotFired);
+		Assert.Equal("On", l_toggle.Fsm.ActiveStateName);
+		l_controller.FireEvent(SkillEnums.PlayerEvent.OnShotFired);
+		Assert.Equal("Off", l_toggle.Fsm.ActiveStateName);
+		Assert.False(l_flag.Value);
+	}
+
+	[Fact]
+	public void ANearbyCheckerCountsThePlayersCloseToThePlayerUntilTheSkillRemovesIt()
+	{
+		Host.Reset();
+		LocalCharacter l_me;
+		SkillController l_controller = LocalSkills(out l_me);
+		NetworkCharacterList l_list = Host.Place<NetworkCharacterList>("Managers");
+		// An ally 3 units away, an enemy 1 unit away, another enemy 20 units away.
+		l_list.AddPlayer(Bystander("ally", Team.MFA, new Vector3(3f, 0f, 0f)));
+		l_list.AddPlayer(Bystander("enemy", Team.SMOKE, new Vector3(0f, 0f, 1f)));
+		l_list.AddPlayer(Bystander("far enemy", Team.SMOKE, new Vector3(20f, 0f, 0f)));
+		l_list.Initiate(l_me);
+
+		// The skill watches 5 units around the player while it lives.
+		FsmInt l_near = new FsmInt();
+		FsmFloat l_enemies = new FsmFloat();
+		PlayMakerFSM l_skill = SkillFsm(l_controller, HeroSkill.FearlessAdvance, p_fsm =>
+		{
+			p_fsm.AddState("Idle");
+			p_fsm.AddState("Register", new NearbyCheckerRegister { UseLocalCharacter = new FsmBool { Value = true }, CheckerOrigin = new FsmGameObject(), Distance = 5f, CheckEnemies = new FsmBool { Value = true }, CheckAllies = new FsmBool { Value = true }, Remove = new FsmBool() });
+			p_fsm.AddState("Watch", new CheckerNearbyChecker { VariableToStore = l_near, EveryFrame = new FsmBool { Value = true } }, new GetNearbyPlayers { Enemy = true, variableToStore = l_enemies, EveryFrame = true });
+			p_fsm.AddState("Unregister", new NearbyCheckerRegister { UseLocalCharacter = new FsmBool(), CheckerOrigin = new FsmGameObject(), Distance = 5f, CheckEnemies = new FsmBool(), CheckAllies = new FsmBool(), Remove = new FsmBool { Value = true } });
+			p_fsm.AddTransition("Register", "FINISHED", "Watch");
+			p_fsm.AddTransition("Unregister", "FINISHED", "Idle");
+			p_fsm.AddTransition("Idle", "OnReload", "Watch");
+			p_fsm.AddGlobalTransition("OnKill", "Register");
+			p_fsm.AddGlobalTransition("OnDie", "Unregister");
+		});
+		Host.Step();
+
+		l_controller.FireEvent(SkillEnums.PlayerEvent.OnKill);
+		Host.Step(45);
+		Assert.Equal("Watch", l_skill.Fsm.ActiveStateName);
+		Assert.Equal(2, l_near.Value);
+		// The list's own count: enemies alive within its nearby distance.
+		Assert.Equal(1f, l_enemies.Value);
+
+		// Once removed, the skill's checker counts nobody.
+		l_controller.FireEvent(SkillEnums.PlayerEvent.OnDie);
+		l_controller.FireEvent(SkillEnums.PlayerEvent.OnReload);
+		Host.Step();
+		Assert.Equal(0, l_near.Value);
+	}
+
+	[Fact]
+	public void AbilityActionsActOnThePlayerAndThenSendTheirEvent()
+	{
+		Host.Reset();
+		LocalCharacter l_me;
+		SkillController l_controller = LocalSkills(out l_me);
+		PlayMakerFSM l_skill = SkillFsm(l_controller, HeroSkill.Camouflage, p_fsm =>
+		{
+			p_fsm.AddState("Idle");
+			p_fsm.AddState("Hide", new ExecuteAbilityAction { actionToExecute = SkillEnums.PlayerAbilityEvent.StartCammouflage, eventToExecuteAfterwards = new FsmEvent("HIDDEN") });
+			p_fsm.AddState("Hidden");
+			p_fsm.AddState("Show", new ExecuteAbilityAction { actionToExecute = SkillEnums.PlayerAbilityEvent.StopCammouflage, eventToExecuteAfterwards = new FsmEvent("") });
+			p_fsm.AddState("Sneaking");
+			p_fsm.AddState("Rage", new ExecuteAbilityAction { actionToExecute = SkillEnums.PlayerAbilityEvent.EnterGoBallistic });
+			p_fsm.AddTransition("Hide", "HIDDEN", "Hidden");
+			p_fsm.AddTransition("Show", "FINISHED", "Idle");
+			p_fsm.AddGlobalTransition("OnReload", "Hide");
+			p_fsm.AddGlobalTransition("OnShotFired", "Show");
+			p_fsm.AddGlobalTransition("OnStartMovingInvisible", "Sneaking");
+			p_fsm.AddGlobalTransition("OnKill", "Rage");
+		});
+
+		l_controller.FireEvent(SkillEnums.PlayerEvent.OnReload);
+		Assert.Equal("Hidden", l_skill.Fsm.ActiveStateName);
+		Assert.True(l_me.isCamouflaged);
+		Assert.True(l_me.state.GetState(PlayerState.State.IsInvisible));
+
+		// Shooting ends the camouflage, unless the player may move invisible: then the skill hears of it instead.
+		l_controller.SetAbility(SkillEnums.PlayerAbility.CanMoveInvisible);
+		l_controller.FireEvent(SkillEnums.PlayerEvent.OnShotFired);
+		Assert.Equal("Sneaking", l_skill.Fsm.ActiveStateName);
+		Assert.True(l_me.isCamouflaged);
+		l_controller.SetAbility(SkillEnums.PlayerAbility.CanMoveInvisible, false);
+		l_controller.FireEvent(SkillEnums.PlayerEvent.OnShotFired);
+		Assert.Equal("Idle", l_skill.Fsm.ActiveStateName);
+		Assert.False(l_me.isCamouflaged);
+		Assert.False(l_me.state.GetState(PlayerState.State.IsInvisible));
+
+		l_controller.FireEvent(SkillEnums.PlayerEvent.OnKill);
+		Assert.True(l_me.isBallistic);
+	}
+
+	[Fact]
+	public void NotificationActionsLaunchChangeRetimeAndRemoveTheHudNotice()
+	{
+		Host.Reset();
+		LocalCharacter l_me;
+		SkillController l_controller = LocalSkills(out l_me);
+		List<string> l_hud = new List<string>();
+		SkillNotificationManager.Instance.onSkillNotificationCreate += p_notice => l_hud.Add("create " + p_notice.Id + " " + p_notice.ModifierValue + " " + p_notice.Duration);
+		SkillNotificationManager.Instance.onSkillNotificationModify += p_notice => l_hud.Add("modify " + p_notice.Id + " " + p_notice.ModifierValue + " " + p_notice.Duration);
+		SkillNotificationManager.Instance.onSkillNotificationRemove += p_notice => l_hud.Add("remove " + p_notice.Id);
+		FsmFloat l_value = 0.25f;
+		SkillFsm(l_controller, HeroSkill.Bloodlust, p_fsm =>
+		{
+			p_fsm.AddState("Idle");
+			p_fsm.AddState("Launch", new LaunchSkillNotification { actionType = LaunchSkillNotification.NotificationActionType.Launch, notificationType = SkillNotificationManager.NotificationType.Timer, modifierType = SkillEnums.ModifierType.Damage, modifierValue = l_value, notificationDuration = 5f, newTime = 0f });
+			p_fsm.AddState("Modify", new LaunchSkillNotification { actionType = LaunchSkillNotification.NotificationActionType.Modify, notificationType = SkillNotificationManager.NotificationType.Simple, modifierType = SkillEnums.ModifierType.Damage, modifierValue = 0.5f, notificationDuration = 0f, newTime = 0f });
+			p_fsm.AddState("Retime", new LaunchSkillNotification { actionType = LaunchSkillNotification.NotificationActionType.UpdateTime, modifierType = SkillEnums.ModifierType.Damage, modifierValue = 0f, notificationDuration = 0f, newTime = 1f });
+			p_fsm.AddState("Bonus", new LaunchSkillNotification { actionType = LaunchSkillNotification.NotificationActionType.Launch, notificationType = SkillNotificationManager.NotificationType.Simple, useBonus = true, bonusType = SkillEnums.BonusType.MovementSpeed, modifierValue = 0.1f, notificationDuration = 0f, newTime = 0f });
+			p_fsm.AddState("Remove", new LaunchSkillNotification { actionType = LaunchSkillNotification.NotificationActionType.Remove, useBonus = true, bonusType = SkillEnums.BonusType.MovementSpeed, modifierValue = 0f, notificationDuration = 0f, newTime = 0f });
+			p_fsm.AddGlobalTransition("OnKill", "Launch");
+			p_fsm.AddGlobalTransition("OnScoreHeadShot", "Modify");
+			p_fsm.AddGlobalTransition("OnReload", "Retime");
+			p_fsm.AddGlobalTransition("OnShotFired", "Bonus");
+			p_fsm.AddGlobalTransition("OnDie", "Remove");
+		});
+
+		l_controller.FireEvent(SkillEnums.PlayerEvent.OnKill);
+		l_controller.FireEvent(SkillEnums.PlayerEvent.OnScoreHeadShot);
+		l_controller.FireEvent(SkillEnums.PlayerEvent.OnReload);
+		l_controller.FireEvent(SkillEnums.PlayerEvent.OnShotFired);
+		l_controller.FireEvent(SkillEnums.PlayerEvent.OnDie);
+		Assert.Equal(new[]
+		{
+			"create Bloodlust.Damage 0.25 5",
+			"modify Bloodlust.Damage 0.5 3",
+			"modify Bloodlust.Damage 0.5 1",
+			"create Bloodlust.MovementSpeed 0.1 3",
+			"remove Bloodlust.MovementSpeed"
+		}, l_hud);
+		// The retimed notice goes after its one second.
+		Host.Step(31);
+		Assert.Equal("remove Bloodlust.Damage", l_hud[5]);
+	}
+	#endregion
+
+	#region L5 helpers
+	private static FsmEvent Yes()
+	{
+		return new FsmEvent("YES");
+	}
+
+	private static FsmEvent No()
+	{
+		return new FsmEvent("NO");
+	}
+
+	/// <summary>
+	/// A skill FSM as SkillController.InstantiateSkill leaves it (on an object named after the skill under the
+	/// controller, its "controller" variable set, registered for the player events it names), built by code.
+	/// </summary>
+	private static PlayMakerFSM SkillFsm(SkillController p_controller, HeroSkill p_skill, Action<Fsm> p_build)
+	{
+		GameObject l_object = new GameObject(p_skill.ToString());
+		l_object.transform.parent = p_controller.transform;
+		PlayMakerFSM l_fsm = l_object.AddComponent<PlayMakerFSM>();
+		p_build(l_fsm.Fsm);
+		l_fsm.FsmVariables.GetFsmGameObject("controller").Value = p_controller.gameObject;
+		p_controller.RegisterFsm(l_fsm);
+		return l_fsm;
+	}
+
+	/// <summary>
+	/// A skill FSM that runs the check when its player reloads and goes to the state named after the event the
+	/// check sent ("YES" to "Yes"); the function fires the reload and tells the state reached.
+	/// </summary>
+	private static Func<string> Checker(SkillController p_controller, HeroSkill p_skill, FsmStateAction p_check)
+	{
+		PlayMakerFSM l_fsm = SkillFsm(p_controller, p_skill, p_fsm =>
+		{
+			p_fsm.AddState("Idle");
+			p_fsm.AddState("Check", p_check);
+			foreach (string l_outcome in new[] { "Yes", "No", "Less", "Equal", "Greater" })
+			{
+				p_fsm.AddState(l_outcome);
+				p_fsm.AddTransition("Check", l_outcome.ToUpper(), l_outcome);
+			}
+			p_fsm.AddGlobalTransition("OnReload", "Check");
+		});
+		return () =>
+		{
+			p_controller.FireEvent(SkillEnums.PlayerEvent.OnReload);
+			return l_fsm.Fsm.ActiveStateName;
+		};
+	}
+
+	/// <summary>Another player in the match: a networked character of that team, standing there.</summary>
+	private static NetworkCharacter Bystander(string p_name, Team p_team, Vector3 p_position)
+	{
+		NetworkCharacter l_other = new GameObject(p_name).AddComponent<NetworkCharacter>();
+		l_other.team = p_team;
+		l_other.transform.position = p_position;
+		l_other.state.position = p_position;
+		// Standing still: its own updates (driven by its state packets) are left out.
+		l_other.enabled = false;
+		return l_other;
+	}
+
+	/// <summary>A weapon "&lt;model&gt;_root" of that class (the player's secondary weapon or not), initialized as the spawn does.</summary>
+	private static WeaponController Weapon(string p_model, WeaponCategory p_category, bool p_secondary)
+	{
+		GameObject l_object = new GameObject(p_model + "_root");
+		l_object.transform.parent = new GameObject("hands").transform;
+		l_object.AddComponent<Rigidbody>();
+		WeaponController l_weapon = l_object.AddComponent<WeaponController>();
+		l_weapon.generalWeaponData = ScriptableObject.CreateInstance<NewWeaponData>();
+		l_weapon.generalWeaponData.weaponCategory = p_category;
+		l_weapon.IsSecondaryWeapon = p_secondary;
+		l_object.AddComponent<ShootController>().shootData = ScriptableObject.CreateInstance<ShootData>();
+		l_object.BroadcastMessage("Initialize", SendMessageOptions.DontRequireReceiver);
+		return l_weapon;
+	}
+
+	/// <summary>A loadout as the game server sends it, with that skill: a Berserker with a rifle, a pistol and a knife.</summary>
+	private static GameLoadout Loadout(HeroSkill p_skill)
+	{
+		com.branevia.ballistic.model.item.game.hero.Hero l_hero = new com.branevia.ballistic.model.item.game.hero.Hero();
+		l_hero.ItemId = "hero-1";
+		l_hero.UniqueIdentifier = com.branevia.ballistic.model.item.game.hero.HeroClass.Berserker;
+		com.branevia.ballistic.model.item.game.hero.HeroSkin l_skin = new com.branevia.ballistic.model.item.game.hero.HeroSkin();
+		l_skin.ItemId = "skin-1";
+		l_skin.ItemModel = "berserker";
+		com.branevia.platform.GameItemContainer.Instance.AddGameItem(l_hero);
+		com.branevia.platform.GameItemContainer.Instance.AddGameItem(l_skin);
+		foreach (string l_weapon in new[] { "rifle", "pistol", "knife" })
+		{
+			Weapon l_item = new Weapon();
+			l_item.ItemId = l_weapon + "-1";
+			l_item.ItemModel = l_weapon;
+			com.branevia.platform.GameItemContainer.Instance.AddGameItem(l_item);
+		}
+		Electrotank.Electroserver5.Api.EsObject l_data = new Electrotank.Electroserver5.Api.EsObject();
+		l_data.setIntegerArray("d", new int[] { (int)p_skill });
+		l_data.setString("e", "rifle-1");
+		l_data.setString("f", "pistol-1");
+		l_data.setString("g", "knife-1");
+		l_data.setStringArray("h", new string[0]);
+		l_data.setString("j", "hero-1");
+		l_data.setString("k", "skin-1");
+		return new GameLoadout(l_data);
+	}
+	/// <summary>
+	/// The local player's skills as a spawn makes them: the character (left inactive: its Start runs the integrity
+	/// check), on team MFA, its hero properties and their SkillController (on an object of its own).
+	/// </summary>
+	private static SkillController LocalSkills(out LocalCharacter p_me)
+	{
+		GameObject l_object = new GameObject("me");
+		l_object.SetActive(false);
+		p_me = l_object.AddComponent<LocalCharacter>();
+		p_me.state = new PlayerState();
+		p_me.team = Team.MFA;
+		LocalCharacter.Instance = p_me;
+		HeroPropertyController l_skills = new HeroPropertyController(p_me, null, null, 1, 30);
+		p_me.Skills = l_skills;
+		SkillController l_controller = new GameObject("me_skills").AddComponent<SkillController>();
+		l_controller.fpsChar = p_me;
+		l_skills.SetController(l_controller);
+		return l_controller;
+	}
+
+	/// <summary>A skill FSM prefab named like its skill, in the SkillMap; under an inactive root, as an asset is out of the scene.</summary>
+	private static PlayMakerFSM SkillPrefab(HeroSkill p_skill)
+	{
+		GameObject l_assets = new GameObject("Assets");
+		l_assets.SetActive(false);
+		GameObject l_prefab = new GameObject(p_skill.ToString());
+		l_prefab.transform.parent = l_assets.transform;
+		SkillMap.Instance.HeroSkills.Add(l_prefab);
+		return l_prefab.AddComponent<PlayMakerFSM>();
+	}
+
+	/// <summary>The skill's FSM the controller instantiated.</summary>
+	private static PlayMakerFSM SkillFsmOf(SkillController p_controller, HeroSkill p_skill)
+	{
+		return p_controller.transform.Find(p_skill.ToString()).GetComponent<PlayMakerFSM>();
+	}
+	#endregion
+
+	#region L6 Combat and world visual effects
+	[Fact]
+	public void ABulletHitLeavesADecalOnTheSurfaceAndAHitParticleWhereItStruck()
+	{
+		Host.Reset();
+		Material l_mark = FxScene();
+		Collider l_wall = Wall("concrete", new Vector3(0f, 1f, 5f));
+		Vector3 l_point = new Vector3(0f, 1f, 4.5f);
+		Vector3 l_normal = new Vector3(0f, 0f, -1f);
+
+		// What the player's raycast weapon signals as its bullet strikes the wall.
+		Signal<OnBulletHitData>.Dispatch(new OnBulletHitData { HitCollider = l_wall, HitPoint = l_point, HitNormal = l_normal, IsFirstPerson = true, WeaponDecalSize = 0.3f });
+
+		BulletMark l_decal = Assert.Single(Marks());
+		Assert.Same(l_mark, l_decal.renderer.sharedMaterial);
+		Assert.True((l_decal.transform.position - (l_point + l_normal * 0.005f)).magnitude < 1e-4f);
+		Assert.True(Vector3.Angle(l_normal, l_decal.transform.forward) < 0.1f);
+		Assert.Equal(4, l_decal.GetComponent<MeshFilter>().mesh.vertices.Length);
+		Assert.Equal(0.3f, l_decal.GetComponent<MeshFilter>().mesh.vertices[3].x * 2f, 3);
+		ParticleSystem l_hit = Assert.Single(HitParticles());
+		Assert.True(l_hit.IsAlive());
+		Assert.Equal(l_point, l_hit.transform.position);
+
+		// The wall going away takes its decals with it.
+		UnityEngine.Object.Destroy(l_wall.gameObject);
+		Host.Step();
+		Assert.Empty(Marks());
+	}
+
+	[Fact]
+	public void OnlyTheShootersOwnHitsLeaveDecalsAndAnObjectMayRefuseThemOrHoldThemAndOldOnesFadeBeyondTheCap()
+	{
+		Host.Reset();
+		FxScene();
+		int l_cap = DecalSystem.maxDecalCount;
+		try
+		{
+			Collider l_wall = Wall("concrete", new Vector3(0f, 1f, 5f));
+			// Another player's bullet: a particle, no decal.
+			Signal<OnBulletHitData>.Dispatch(new OnBulletHitData { HitCollider = l_wall, HitPoint = new Vector3(0f, 1f, 4.5f), HitNormal = -Vector3.forward, IsFirstPerson = false, WeaponDecalSize = 0.2f });
+			Assert.Empty(Marks());
+			Assert.Single(HitParticles());
+
+			// A door whose designer refused decals, a crate that keeps them.
+			Collider l_door = Wall("concrete", new Vector3(3f, 1f, 5f));
+			l_door.gameObject.AddComponent<VisualEffectCustomizer>().Options = new[] { new VisualEffectCustomizer.EffectOptions { EffectType = FXSystem.EffectType.BulletMarks, DoNotCreate = true } };
+			Collider l_crate = Wall("concrete", new Vector3(-3f, 1f, 5f));
+			l_crate.gameObject.AddComponent<VisualEffectCustomizer>().Options = new[] { new VisualEffectCustomizer.EffectOptions { EffectType = FXSystem.EffectType.BulletMarks, ParentToObject = true, ParentTarget = l_crate.transform } };
+			Signal<OnBulletHitData>.Dispatch(new OnBulletHitData { HitCollider = l_door, HitPoint = new Vector3(3f, 1f, 4.5f), HitNormal = -Vector3.forward, IsFirstPerson = true, WeaponDecalSize = 0.2f });
+			Assert.Empty(Marks());
+			Signal<OnBulletHitData>.Dispatch(new OnBulletHitData { HitCollider = l_crate, HitPoint = new Vector3(-3f, 1f, 4.5f), HitNormal = -Vector3.forward, IsFirstPerson = true, WeaponDecalSize = 0.2f });
+			Assert.Same(l_crate.transform, Assert.Single(Marks()).transform.parent.parent);
+
+			// At most two decals: a third makes the oldest fade away.
+			DecalSystem.maxDecalCount = 2;
+			for (int i = 0; i < 2; i++)
+			{
+				Signal<OnBulletHitData>.Dispatch(new OnBulletHitData { HitCollider = l_wall, HitPoint = new Vector3(i, 1f, 4.5f), HitNormal = -Vector3.forward, IsFirstPerson = true, WeaponDecalSize = 0.2f });
+			}
+			Host.Step(30);
+			Assert.Equal(2, Marks().Count);
+			Assert.Null(l_crate.transform.Find("_decals").GetComponentInChildren<BulletMark>());
+		}
+		finally
+		{
+			DecalSystem.maxDecalCount = l_cap;
+		}
+	}
+
+	[Fact]
+	public void AShotFlashesTheMuzzleLightsStartsItsParticlesAndDrawsASmokeTrailThatGoes()
+	{
+		Host.Reset();
+		FXSystem l_fx = Host.Place<FXSystem>("FXSystem");
+		// The muzzle: a light of intensity 2 flashing for a tenth of a second.
+		GameObject l_muzzle = new GameObject("muzzle");
+		l_muzzle.SetActive(false);
+		GameObject l_lightObject = new GameObject("flash");
+		l_lightObject.transform.parent = l_muzzle.transform;
+		Light l_light = l_lightObject.AddComponent<Light>();
+		l_light.intensity = 2f;
+		MuzzleBlastLight l_blast = l_muzzle.AddComponent<MuzzleBlastLight>();
+		l_blast.IntensityAdjustmentCurve = AnimationCurve.Linear(0f, 1f, 0.1f, 1f);
+		l_muzzle.SetActive(true);
+		Host.Step();
+		Assert.False(l_light.enabled);
+		// Its particle effect, started at the muzzle.
+		ParticleEffect l_smoke = new ParticleEffect { effectPrefab = ParticlePrefab("muzzle_smoke"), instantiationPoint = l_muzzle.transform };
+		// The rifle's smoke trail.
+		ShootData l_shoot = ScriptableObject.CreateInstance<ShootData>();
+		l_shoot.SmokeTrailPrefab = SmokeTrailPrefab();
+		l_shoot.fireRate = 0.1f;
+		l_shoot.damagePerShot = 0.4f;
+
+		// What the shoot controller asks of the effects as a shot goes off forward.
+		l_fx.GenerateShotFX(true, Vector3.forward, new[] { l_smoke }, false, null, null, null, l_blast);
+		l_fx.GenerateSmokeTrails(Vector3.forward, new Vector3(0f, 1.5f, 0f), l_shoot, null);
+		Host.Step();
+
+		Assert.True(l_light.enabled);
+		Assert.Equal(2f, l_light.intensity, 3);
+		ParticleSystem l_started = Assert.Single(HitParticles());
+		Assert.Equal("muzzle_smoke(Clone)", l_started.name);
+		Assert.True(l_started.IsAlive());
+		Transform l_trail = l_fx.transform.Find("smoke_trail(Clone)");
+		Assert.Equal(8, l_trail.GetComponent<MeshFilter>().mesh.vertices.Length);
+
+		// A tenth of a second later the light is out; the trail is gone after its show and fade time (0.3 + 0.5 s).
+		Host.Step(4);
+		Assert.False(l_light.enabled);
+		Host.Step(25);
+		Assert.True(l_trail == null);
+	}
+
+	[Fact]
+	public void AThrownGrenadeExplodesAfterItsFuseWithItsSoundBlastGroundMarkAndScreenBlur()
+	{
+		using (Gameplay.MatchHarness l_match = new Gameplay.MatchHarness())
+		{
+			FXSystem l_fx = Host.Place<FXSystem>("FXSystem");
+			MasterAudio l_audio = Host.Place<MasterAudio>("MasterAudio");
+			new GameObject("grenade_projectile_explode").transform.parent = l_audio.transform;
+			Host.Place<Ballistic.Sound.MasterAudioSoundManager>("MasterAudio");
+			((BoxCollider)Wall("concrete", new Vector3(0f, -0.5f, 0f))).size = new Vector3(20f, 1f, 20f);
+			// The player's camera, 5 units from where the grenade lies, blurs the screen for nearby explosions.
+			GameObject l_cameraObject = new GameObject("camera");
+			l_cameraObject.SetActive(false);
+			l_cameraObject.transform.position = new Vector3(0f, 1f, -5f);
+			l_cameraObject.AddComponent<Camera>();
+			RadialBlur l_blur = l_cameraObject.AddComponent<RadialBlur>();
+			GrenadeExplosionEffect l_blast = l_cameraObject.AddComponent<GrenadeExplosionEffect>();
+			l_blast.MinDistance = 1f;
+			l_blast.MaxDistance = 10f;
+			l_blast.MaxBlurStrength = 1f;
+			l_blast.MaxBlurWidth = 1f;
+			l_blast.BlurStrengthCurve = AnimationCurve.Linear(0f, 1f, 0.5f, 1f);
+			l_blast.BlurWidthCurve = AnimationCurve.Linear(0f, 1f, 0.5f, 1f);
+			l_cameraObject.SetActive(true);
+
+			// The player's frag grenade, with its ground mark and explosion; a 1 s fuse, 5 units of range.
+			GameObject l_mark = ParticlePrefab("grenade_mark");
+			Decal l_decal = l_mark.AddComponent<Decal>();
+			l_decal.decalMaterial = new Material(Shader.Find("Unlit/Transparent Colored"));
+			GameObject l_grenadeObject = new GameObject("grenade");
+			l_grenadeObject.AddComponent<Rigidbody>();
+			WeaponProjectile l_grenade = l_grenadeObject.AddComponent<WeaponProjectile>();
+			l_grenade.projectileData = ScriptableObject.CreateInstance<ProjectileData>();
+			l_grenade.projectileData.explosionTime = 1f;
+			l_grenade.projectileData.grenadeType = GrenadeType.FRAG;
+			l_grenade.weaponModel = "grenade";
+			l_grenade.range = 5f;
+			l_grenade.ownerId = Gameplay.MatchHarness.ME;
+			l_grenade.grenadeMarks = new[] { l_mark };
+			l_grenade.explosionEffect = ParticlePrefab("explosion");
+			Host.Step();
+
+			// Thrown forward by the player.
+			l_grenade.Launch(Vector3.forward);
+			Host.Step(29);
+			Assert.True(l_grenade != null);
+			Assert.Empty(l_audio.Requests);
+			Assert.True(Host.StepUntil(() => l_grenade == null, 3));
+
+			MasterAudio.SoundRequest l_sound = Assert.Single(l_audio.Requests);
+			Assert.Equal("grenade_projectile_explode", l_sound.Name);
+			Assert.Equal(Vector3.zero, l_sound.Position);
+			Assert.True(GameObject.Find("explosion(Clone)") != null);
+			BulletMark l_groundMark = Assert.Single(Marks());
+			Assert.Equal(1.25f, l_groundMark.GetComponent<MeshFilter>().mesh.vertices[3].x, 3);
+			Host.Step();
+			Assert.True(l_blur.enabled);
+			Assert.True(l_blur.blurStrength > 0f);
+
+			// The blur fades with its curve.
+			Host.Step(30);
+			Assert.False(l_blur.enabled);
+		}
+	}
+
+	[Fact]
+	public void HitsBloodyAndGreyThePlayersViewAndItsEffectsFollowTheGraphicsOptions()
+	{
+		using (new PrefsFolder())
+		{
+			LocalCharacter l_me;
+			LocalSkills(out l_me);
+			l_me.MaxEnergy = 1f;
+			l_me.energy = 1f;
+			OptionController l_options = Host.Place<OptionController>("QCApplication");
+			// The player's camera effects, as the scene sets them: one blood splash, greying by damage.
+			GameObject l_cameraObject = new GameObject("fx camera");
+			l_cameraObject.SetActive(false);
+			l_cameraObject.AddComponent<Camera>();
+			PlayerFXCamera l_camera = Host.Place<PlayerFXCamera>("fx camera");
+			l_camera.BloodEffects = new[] { ParticlePrefab("blood_splash") };
+			l_camera.SpeedAppear = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+			l_camera.SpeedDisappar = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+			l_camera.IncreaseBloodSpeed = AnimationCurve.Linear(0f, 0f, 1f, 0.1f);
+			l_camera.PulsingSpeed = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+			l_camera.DesaturateDamageCurve = AnimationCurve.Linear(0f, 1f, 0.5f, 1f);
+			l_camera.DesaturateAmountByDamage = AnimationCurve.Linear(0f, 1f, 1f, 1f);
+			l_camera.BloodTimeToAppear = 0.2f;
+			l_camera.BloodTimeToDisappear = 0.5f;
+			l_camera.BlooRenderer.sharedMaterial = new Material(Shader.Find("Unlit/Transparent Colored"));
+			l_cameraObject.SetActive(true);
+			Host.Step();
+			Assert.Equal(0f, l_camera.Tonemapping.DamageFX);
+
+			// A hit from the front takes 0.4 of the life: the hit handler shows a splash toward the shooter.
+			l_me.energy = 0.6f;
+			l_camera.ShowBloodSplash();
+			l_camera.ShowBloodEffect(0f, new Vector3(0f, 0f, 1f));
+			Host.Step(2);
+			Assert.Single(l_camera.GetComponentsInChildren<ParticleSystem>());
+			Assert.Equal(0.4f, l_camera.Tonemapping.DamageFX, 3);
+			// The grey goes with its curve.
+			Host.Step(20);
+			Assert.Equal(0f, l_camera.Tonemapping.DamageFX);
+			// At most three splashes at once.
+			for (int i = 0; i < 4; i++)
+			{
+				l_camera.ShowBloodEffect(0f, new Vector3(1f, 0f, 0f));
+			}
+			Assert.Equal(3, l_camera.GetComponentsInChildren<ParticleSystem>().Length);
+
+			// The graphics options: high quality with vertical sync and antialiasing, then low without.
+			l_options.OnQualityLevelChangedByUser(OptionPresetLevel.High);
+			OptionController.VSync = true;
+			OptionController.AntiAliasing = true;
+			Host.Step();
+			Assert.True(l_camera.Tonemapping.enabled && l_camera.GlowEffect.enabled && l_camera.AntiAlias.enabled);
+			Assert.Equal(1, QualitySettings.vSyncCount);
+			l_options.OnQualityLevelChangedByUser(OptionPresetLevel.Low);
+			OptionController.VSync = false;
+			OptionController.AntiAliasing = false;
+			Host.Step();
+			Assert.False(l_camera.Tonemapping.enabled || l_camera.GlowEffect.enabled || l_camera.AntiAlias.enabled);
+			Assert.Equal(0, QualitySettings.vSyncCount);
+		}
+	}
+	#endregion
+
+	#region L6 helpers
+	/// <summary>
+	/// The effects of a match: the FX system, the bullet decals and hit particles for concrete (a decal of the
+	/// returned material; the particle prefab "hit_concrete").
+	/// </summary>
+	private static Material FxScene()
+	{
+		Host.Place<FXSystem>("FXSystem");
+		Material l_mark = new Material(Shader.Find("Unlit/Transparent Colored"));
+		BulletDecals l_decals = Host.Place<BulletDecals>("Effects");
+		l_decals.BulletDecalList = new[] { new DecalData { TagName = GameSystem.TagType.concrete, Info = new[] { new DecalInfo { DecalMaterial = l_mark, Tiling = Vector2.one, Size = new Vector2(0.2f, 0.2f) } } } };
+		BulletParticles l_particles = Host.Place<BulletParticles>("Effects");
+		l_particles.BulletParticlesList = new[] { new ParticleData { TagName = GameSystem.TagType.concrete, Particles = new[] { ParticlePrefab("hit_concrete") } } };
+		return l_mark;
+	}
+
+	/// <summary>A particle effect prefab, kept out of the scene under an inactive root.</summary>
+	private static GameObject ParticlePrefab(string p_name)
+	{
+		GameObject l_assets = new GameObject("Assets");
+		l_assets.SetActive(false);
+		GameObject l_prefab = new GameObject(p_name);
+		l_prefab.transform.parent = l_assets.transform;
+		l_prefab.AddComponent<ParticleSystem>();
+		return l_prefab;
+	}
+
+	/// <summary>A smoke trail prefab, kept out of the scene under an inactive root.</summary>
+	private static SmokeTrail SmokeTrailPrefab()
+	{
+		GameObject l_assets = new GameObject("Assets");
+		l_assets.SetActive(false);
+		GameObject l_prefab = new GameObject("smoke_trail");
+		l_prefab.transform.parent = l_assets.transform;
+		SmokeTrail l_trail = l_prefab.AddComponent<SmokeTrail>();
+		l_trail.TrailMaterial = new Material(Shader.Find("Unlit/Transparent Colored"));
+		return l_trail;
+	}
+
+	/// <summary>A wall (4 by 4 by 1) of that surface, centred there.</summary>
+	private static Collider Wall(string p_tag, Vector3 p_center)
+	{
+		GameObject l_wall = new GameObject("wall");
+		l_wall.tag = p_tag;
+		l_wall.transform.position = p_center;
+		BoxCollider l_box = l_wall.AddComponent<BoxCollider>();
+		l_box.size = new Vector3(4f, 4f, 1f);
+		return l_box;
+	}
+
+	private static List<BulletMark> Marks()
+	{
+		return new List<BulletMark>(UnityEngine.Object.FindObjectsOfType<BulletMark>());
+	}
+
+	private static List<ParticleSystem> HitParticles()
+	{
+		return new List<ParticleSystem>(ParticlesFactory.Instance.GetComponentsInChildren<ParticleSystem>());
+	}
+	#endregion
+
+	#region L7 Developer and test tools
+	[Fact]
+	public void TheDebugOverlayOpensOnKeypadZeroAndShowsTheChatStatusScreen()
+	{
+		Host.Reset();
+		Host.Place<XmppController>("Managers");
+		Host.Place<DebugManager>("Debug");
+		Host.Step();
+		Assert.Empty(Host.GuiControls);
+
+		Press(KeyCode.Keypad0);
+		Assert.Equal(new[] { "Box:", "Button:Xmpp" }, Host.GuiControls);
+
+		// The menu's one screen: the chat connection's status.
+		Host.ClickGuiButton("Xmpp");
+		Host.Step();
+		Assert.Equal(new[] { "Box:", "Button:Xmpp", "Label:Status: " + XmppController.Instance.MyStatus }, Host.GuiControls);
+
+		Press(KeyCode.Keypad0);
+		Assert.Empty(Host.GuiControls);
+	}
+
+	[Fact]
+	public void TheWeaponViewerReadsItsListLoadsTheSharedAssetsAndAsksForTheListedWeaponsModels()
+	{
+		Host.Reset();
+		GameObject l_viewerObject = new GameObject("Weapon viewer");
+		l_viewerObject.SetActive(false);
+		WeaponDebugLoader l_viewer = l_viewerObject.AddComponent<WeaponDebugLoader>();
+		// Its list of weapons and skins, a text asset of the editor.
+		l_viewer.WeaponsList = TextFile("weapons", "ar_standard,default\npistol_standard,default\nar_standard,default\n");
+		l_viewerObject.SetActive(true);
+
+		Host.Step();
+		Assert.Equal(new[] { "Label:Loading shared assets" }, Host.GuiControls);
+		// Once the shared bundle is in, the list's buttons are offered.
+		Assert.True(Host.StepUntil(() => Host.GuiControls.Contains("Button:AUTO LOAD NEXT"), 10));
+		Assert.Equal("TextField:carver18_ass", Host.GuiControls[1]);
+
+		Host.ClickGuiButton("AUTO LOAD NEXT");
+		Host.Step();
+		// The first weapon of the list: its models' bundles are asked for, the first-person one comes (the bundles here
+		// hold no model, so the viewer stays loading).
+		Assert.True(Host.StepUntil(() => Loaded("ar_standard_1st_prefab"), 10));
+		Assert.False(Loaded("pistol_standard_1st_prefab") || Loaded("carver18_ass_1st_prefab"));
+		Assert.Equal(new[] { "Label:Loading weapon" }, Host.GuiControls);
+	}
+
+	[Fact]
+	public void TheSkillDebugPanelsCycleOnLAndTheLeftOneListsThePlayersModifiersAndAbilities()
+	{
+		Host.Reset();
+		LocalCharacter l_me;
+		SkillController l_controller = LocalSkills(out l_me);
+		l_controller.AddModifier(SkillEnums.ModifierType.Damage, 0.25f);
+		l_controller.SetAbility(SkillEnums.PlayerAbility.CanLastStand);
+		SkillOnScreenDebug l_debug = Host.Place<SkillOnScreenDebug>("HUD/skill debug");
+		l_debug.DebugPanelLeft.gameObject.SetActive(false);
+		l_debug.DebugPanelRight.gameObject.SetActive(false);
+		Host.Step();
+
+		// Left panel: the modifiers and abilities.
+		Press(KeyCode.L);
+		Assert.True(l_debug.DebugPanelLeft.gameObject.activeSelf);
+		Assert.False(l_debug.DebugPanelRight.gameObject.activeSelf);
+		Assert.StartsWith("Modifiers:\nDamage: 0.25\n", l_debug.DebugLabelLeft.text);
+		Assert.Contains("Abilities:\n", l_debug.DebugLabelLeft.text);
+		Assert.Contains("CanLastStand", l_debug.DebugLabelLeft.text);
+
+		// Right panel: the totals (from the hero's data asset, not made here).
+		Press(KeyCode.L);
+		Assert.False(l_debug.DebugPanelLeft.gameObject.activeSelf);
+		Assert.True(l_debug.DebugPanelRight.gameObject.activeSelf);
+
+		Press(KeyCode.L);
+		Assert.True(l_debug.DebugPanelLeft.gameObject.activeSelf && l_debug.DebugPanelRight.gameObject.activeSelf);
+		Press(KeyCode.L);
+		Assert.False(l_debug.DebugPanelLeft.gameObject.activeSelf || l_debug.DebugPanelRight.gameObject.activeSelf);
+		Assert.False(l_debug.DebugOn);
+	}
+
+	[Fact]
+	public void InspectorTicksStartASkillOnThePlayerDropDummyHeatmapPointsAndSwapInATestWeapon()
+	{
+		Host.Reset();
+		LocalCharacter l_me;
+		SkillController l_controller = LocalSkills(out l_me);
+		PlayMakerFSM l_skill = SkillPrefab(HeroSkill.Bloodlust);
+		l_skill.Fsm.AddState("Idle");
+
+		// The skill instantiator on the player's skills, ticked in the inspector.
+		TestSkillInstantiator l_instantiator = l_controller.gameObject.AddComponent<TestSkillInstantiator>();
+		l_instantiator.skillToInstantiate = HeroSkill.Bloodlust;
+		l_instantiator.InstantiateNextFrame = true;
+		Host.Step(2);
+		Assert.NotNull(l_controller.transform.Find("Bloodlust"));
+		Assert.False(l_instantiator.InstantiateNextFrame);
+		Assert.Single(l_controller.GetComponentsInChildren<PlayMakerFSM>());
+
+		// The heat map manager with an on-death bit, asked for five dummy points.
+		GameObject l_bit = ParticlePrefab("death_bit");
+		l_bit.AddComponent<OnDieHeatmapBit>();
+		GameObject l_heatObject = new GameObject("Heatmap");
+		l_heatObject.SetActive(false);
+		HeatMapManager l_heat = l_heatObject.AddComponent<HeatMapManager>();
+		l_heat.HeatmapDefinitions = new List<HeatMapManager.HeatmapDefinition> { new HeatMapManager.HeatmapDefinition { Type = HeatMapManager.InformationType.OnDie, InfoBitPrefab = l_bit.GetComponent<OnDieHeatmapBit>() } };
+		l_heat.TestPointNumber = 5;
+		l_heatObject.SetActive(true);
+		l_heat.GeneratePoints = true;
+		Host.Step();
+		OnDieHeatmapBit[] l_points = GameObject.Find("OnDie-bits").GetComponentsInChildren<OnDieHeatmapBit>();
+		Assert.Equal(5, l_points.Length);
+		Assert.All(l_points, p_point =>
+		{
+			Assert.Equal(p_point.Position, p_point.transform.position);
+			Assert.InRange(p_point.Position.x, 0f, 100f);
+			Assert.Equal(0f, p_point.Position.y);
+		});
+
+		// The offline weapon tester replaces the character's weapon with the test weapon, minus its third-person model.
+		GameObject l_hands = new GameObject("hands");
+		GameObject l_weaponRoot = new GameObject("rifle_root");
+		l_weaponRoot.transform.parent = l_hands.transform;
+		GameObject l_testWeapon = ParticlePrefab("test_gun");
+		new GameObject("test_gun_3rd").transform.parent = l_testWeapon.transform;
+		new GameObject("test_gun").transform.parent = l_testWeapon.transform;
+		GameObject l_testerObject = new GameObject("tester");
+		l_testerObject.SetActive(false);
+		PlayerOfflineTesting l_tester = l_testerObject.AddComponent<PlayerOfflineTesting>();
+		l_tester.TestingWeapon = l_testWeapon;
+		l_tester.WeaponRoot = l_weaponRoot.transform;
+		l_testerObject.SetActive(true);
+		Host.Step();
+		Assert.True(l_weaponRoot == null);
+		Transform l_swapped = l_hands.transform.Find("test_gun_root");
+		Assert.NotNull(l_swapped.Find("test_gun"));
+		Assert.Null(l_swapped.Find("test_gun_3rd"));
+	}
+	#endregion
+
+	#region L7 helpers
+	/// <summary>Whether the bundle of that asset name has been loaded.</summary>
+	private static bool Loaded(string p_asset)
+	{
+		return Branevia.Asset.Utils.CacheLayer.Instance.IsBundleLoadedOrBeingLoadedAlready(Ballistic.Asset.Utils.AssetLoader.GetInnerPathToAsset(p_asset));
+	}
+
+	/// <summary>Presses and releases a key over one frame.</summary>
+	private static void Press(KeyCode p_key)
+	{
+		Host.PressKey(p_key);
+		Host.Step();
+		Host.ReleaseKey(p_key);
+	}
+
+	/// <summary>A text asset of that content, as the editor would import the file.</summary>
+	private static TextAsset TextFile(string p_name, string p_text)
+	{
+		string l_previous = Host.ResourcesFolder;
+		string l_folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "jobs-l-assets-" + Guid.NewGuid().ToString("N"));
+		System.IO.Directory.CreateDirectory(l_folder);
+		try
+		{
+			System.IO.File.WriteAllText(System.IO.Path.Combine(l_folder, p_name + ".txt"), p_text);
+			Host.ResourcesFolder = l_folder;
+			return (TextAsset)Resources.Load(p_name, typeof(TextAsset));
+		}
+		finally
+		{
+			Host.ResourcesFolder = l_previous;
+			System.IO.Directory.Delete(l_folder, true);
+		}
+	}
+	#endregion
+}
