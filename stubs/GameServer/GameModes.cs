@@ -63,6 +63,9 @@ namespace GameServer
 		private const string NOTICE_TYPE = "b";
 		private const byte EMPTY_GAME_DETECTED = 1;
 		private const byte EMPTY_GAME_REVOKED = 3;
+		private const byte SERVER_RESTART = 4;
+		/// <summary>The seconds of a timed notice (TimedCustomMessage).</summary>
+		private const string NOTICE_TIME = "c";
 
 		/// <summary>The empty game settings (type 12) and their keys.</summary>
 		private const byte EMPTY_GAME_SETTINGS = 12;
@@ -145,6 +148,19 @@ namespace GameServer
 			}
 			EndMatch(l_room, Leader(l_room));
 			return true;
+		}
+
+		/// <summary>Tells the players of every game room that the server restarts in p_seconds (the ServerRestart notice).</summary>
+		public void AnnounceRestart(int p_seconds)
+		{
+			foreach (Room l_room in new List<Room>(m_rooms))
+			{
+				EsObject l_notice = new EsObject();
+				l_notice.setByte(ACTION, SERVER_CUSTOM_MESSAGE);
+				l_notice.setByte(NOTICE_TYPE, SERVER_RESTART);
+				l_notice.setInteger(NOTICE_TIME, p_seconds);
+				SendToRoom(l_room, l_notice);
+			}
 		}
 
 		/// <summary>Ends the match of the only room running one (see EndGame(int)); false when there is not exactly one.</summary>

@@ -99,6 +99,8 @@ namespace GameServer
 			/// <summary>The counters of the end screen's player statistics (the byte slots PlayerStatistics reads).</summary>
 			public readonly byte[] Counters = new byte[29];
 			public long LongestLife;
+			/// <summary>Server time (ms) of the spawn wave the player waits for (0: none).</summary>
+			public long SpawnWave;
 		}
 
 		#region Host API
@@ -107,6 +109,12 @@ namespace GameServer
 
 		/// <summary>Milliseconds a resupply station waits, for that player, after a resupply.</summary>
 		public int ResupplyCooldown { get; set; } = 30000;
+
+		/// <summary>
+		/// Seconds between spawn waves, counted from the match's start (0: a ready player spawns at once). A player ready
+		/// before its wave is told the seconds it waits, and spawns when it asks again from the wave on.
+		/// </summary>
+		public int SpawnWaveSeconds { get; set; }
 		#endregion
 
 		/// <summary>
@@ -192,6 +200,7 @@ namespace GameServer
 			p_session.Streak = 0;
 			p_session.MultiKill = 0;
 			p_session.LongestLife = 0;
+			p_session.SpawnWave = 0;
 			p_session.Damagers.Clear();
 			p_session.StationCooldowns.Clear();
 			System.Array.Clear(p_session.Counters, 0, p_session.Counters.Length);
@@ -200,23 +209,19 @@ namespace GameServer
 		#region Spawn
 		/// <summary>
 		/// A player ready to spawn, with its loadout (a loadout item of its inventory) and its spawn points (the
-		/// safest first), spawns at once at the first point: every player of the room gets the spawn with the
-		/// loadout, the weapon drawn and the life and armor of the loadout's hero at its level. A player leaving
-		/// the spawn screen is told it is no longer waiting. A spawn is refused (nothing sent) after the match,
-		/// while spawned, or for a loadout the player does not have.
+		/// safest first), spawns at the first point, at once or, with spawn waves, at its wave (till then it is told
+		/// the seconds it waits): every player of the room gets the spawn with the loadout, the weapon drawn and the
+		/// life and armor of the loadout's hero at its level. A player leaving the spawn screen is told it is no
+		/// longer waiting. A spawn is refused (nothing sent) after the match, while spawned, or for a loadout the
+		/// player does not have.
 		/// </summary>
 		private void ReadyToSpawn(Session p_session, EsObject p_data)
 		{
 			Room l_room = p_session.Room;
 			if (!p_data.getBoolean(READY_TO_SPAWN_FLAG, false))
 			{
-				EsObject l_wait = new EsObject();
-				l_wait.setByte(ACTION, READY_TO_SPAWN);
-				l_wait.setInteger(SENDER, p_session.GameClientId);
-				l_wait.setBoolean(READY_TO_SPAWN_FLAG, false);
-				l_wait.setLong(NEXT_WAVE_DELAY, 0L);
-				l_wait.setString(SPAWN_POINT, string.Empty);
-				Send(p_session, l_room.PluginName, l_wait);
+				p_session.SpawnWave = 0;
+				SendSpawnWait(p_session, false, 0L);
 				return;
 			}
 			if (l_room.Ended || p_session.Spawned)
@@ -226,6 +231,11 @@ namespace GameServer
 			LoadoutItems l_items = FindLoadout(p_session, p_data.getString(LOADOUT, string.Empty));
 			if (l_items == null)
 			{
+				return;
+			}
+			if (!WaveCame(p_session, l_room))
+			{
+				SendSpawnWait(p_session, true, (p_session.SpawnWave - ServerTime + 999L) / 1000L);
 				return;
 			}
 
@@ -255,6 +265,42 @@ namespace GameServer
 			l_spawn.setFloat(ARMOR, p_session.MaxArmor);
 			l_spawn.setString(SPAWN_POINT, p_session.SpawnPoint);
 			SendToRoom(l_room, l_spawn);
+		}
+
+		/// <summary>
+		/// Whether the player's spawn wave came; with waves, its first ready request sets the next wave it waits for,
+		/// and its spawn clears it.
+		/// </summary>
+		private bool WaveCame(Session p_session, Room p_room)
+		{
+			if (SpawnWaveSeconds <= 0)
+			{
+				return true;
+			}
+			long l_now = ServerTime;
+			long l_period = SpawnWaveSeconds * 1000L;
+			if (p_session.SpawnWave == 0)
+			{
+				p_session.SpawnWave = p_room.StartTime + ((l_now - p_room.StartTime) / l_period + 1) * l_period;
+			}
+			if (l_now < p_session.SpawnWave)
+			{
+				return false;
+			}
+			p_session.SpawnWave = 0;
+			return true;
+		}
+
+		/// <summary>Tells the player it is waiting to spawn (or no longer), with the seconds to its wave.</summary>
+		private void SendSpawnWait(Session p_session, bool p_ready, long p_seconds)
+		{
+			EsObject l_wait = new EsObject();
+			l_wait.setByte(ACTION, READY_TO_SPAWN);
+			l_wait.setInteger(SENDER, p_session.GameClientId);
+			l_wait.setBoolean(READY_TO_SPAWN_FLAG, p_ready);
+			l_wait.setLong(NEXT_WAVE_DELAY, p_seconds);
+			l_wait.setString(SPAWN_POINT, string.Empty);
+			Send(p_session, p_session.Room.PluginName, l_wait);
 		}
 		#endregion
 

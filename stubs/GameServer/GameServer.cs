@@ -68,6 +68,18 @@ namespace GameServer
 			get { return m_pluginRequests; }
 		}
 
+		/// <summary>Sends a player logged in here a notice of the server: a private message with no sender.</summary>
+		public void SendServerMessage(string p_player, string p_message)
+		{
+			foreach (Session l_session in m_sessions.Values)
+			{
+				if (l_session.UserName == p_player)
+				{
+					l_session.Connection.Push(new PrivateMessageEvent { UserName = string.Empty, Message = p_message });
+				}
+			}
+		}
+
 		/// <summary>
 		/// Listens on p_host:p_port (a loopback address; port 0 picks a free one): answers socket policy requests
 		/// there and makes the address reachable for the client's engine.

@@ -52,6 +52,20 @@ namespace Platform
 		}
 
 		/// <summary>
+		/// The fields of every /rapiLog/noteLog call answered, oldest first.
+		/// </summary>
+		public List<Dictionary<string, string>> NotedLogs
+		{
+			get
+			{
+				lock (m_services)
+				{
+					return new List<Dictionary<string, string>>(m_services.NotedLogs);
+				}
+			}
+		}
+
+		/// <summary>
 		/// Starts answering on http://127.0.0.1:p_port/. The state the calls changed is kept across Stop and Start.
 		/// </summary>
 		public void Start(int p_port)

@@ -37,7 +37,7 @@ namespace Platform
 		private int m_friendshipCount;
 
 		public List<Dictionary<string, string>> NotedEvents = new List<Dictionary<string, string>>();
-		private List<Dictionary<string, string>> m_notedLogs = new List<Dictionary<string, string>>();
+		public List<Dictionary<string, string>> NotedLogs = new List<Dictionary<string, string>>();
 
 		public PlatformServices(PlatformData p_data)
 		{
@@ -66,7 +66,7 @@ namespace Platform
 			case "/rapiEvent/noteEvent":
 				return Note(NotedEvents, p_fields, "event");
 			case "/rapiLog/noteLog":
-				return Note(m_notedLogs, p_fields, "name");
+				return Note(NotedLogs, p_fields, "name");
 			}
 
 			if (parts.Length == 3 && parts[0] == "social" && parts[2] == "friends")

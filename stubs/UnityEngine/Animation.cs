@@ -234,6 +234,8 @@ namespace UnityEngine
 	{
 		[SerializeField]
 		private AnimationClip m_clip;
+		[SerializeField]
+		private bool m_playAutomatically = true;
 		private List<AnimationState> m_states = new List<AnimationState>();
 		/// <summary>The instance id of the Animation m_states belongs to: a clone made by Instantiate still points at its original's list until it copies it.</summary>
 		private int m_statesOwner;
@@ -262,6 +264,13 @@ namespace UnityEngine
 		{
 			get { return m_clip; }
 			set { m_clip = value; }
+		}
+
+		/// <summary>Whether the default clip plays when the object becomes active (as the scene's data sets it).</summary>
+		public bool playAutomatically
+		{
+			get { return m_playAutomatically; }
+			set { m_playAutomatically = value; }
 		}
 
 		/// <summary>The state of the clip added under that name, or null.</summary>
@@ -327,6 +336,15 @@ namespace UnityEngine
 		#endregion
 
 		#region Playing
+
+		/// <summary>The object became active: the default clip plays when it plays automatically.</summary>
+		internal void BecameActive()
+		{
+			if (m_playAutomatically && m_enabled)
+			{
+				Play();
+			}
+		}
 
 		/// <summary>Plays the default clip (false when there is none).</summary>
 		public bool Play()

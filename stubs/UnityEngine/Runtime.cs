@@ -419,13 +419,23 @@ namespace UnityEngine
 			HierarchyActivityChanged(p_object, l_wasActive);
 		}
 
-		/// <summary>After an object's activity may have changed: sends Awake/OnEnable or OnDisable through its subtree.</summary>
+		/// <summary>
+		/// After an object's activity may have changed: sends Awake/OnEnable or OnDisable through its subtree; the
+		/// Animations of a subtree become active play their default clip when they play automatically.
+		/// </summary>
 		private static void HierarchyActivityChanged(GameObject p_object, bool p_wasActive)
 		{
 			bool l_isActive = p_object.activeInHierarchy;
 			if (l_isActive == p_wasActive)
 			{
 				return;
+			}
+			if (l_isActive)
+			{
+				foreach (Animation l_animation in p_object.GetComponentsInChildren<Animation>())
+				{
+					l_animation.BecameActive();
+				}
 			}
 			List<MonoBehaviour> l_behaviours = new List<MonoBehaviour>();
 			CollectBehaviours(p_object, l_behaviours, !l_isActive);

@@ -295,6 +295,12 @@ namespace UnityEngine
 				}
 				l_parent = l_found;
 			}
+			if (typeof(T) == typeof(Transform))
+			{
+				// Every object has its transform already: the path itself is what was asked for.
+				EndBatch(l_order);
+				return (T)(Component)l_parent;
+			}
 			T l_component = (T)AddComponent(l_parent.m_gameObject, typeof(T));
 			foreach (Component l_required in l_parent.m_gameObject.m_components)
 			{

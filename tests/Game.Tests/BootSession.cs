@@ -33,9 +33,10 @@ internal sealed class BootSession : IDisposable
 		Host.Reset();
 		ServerRegistry.Clear();
 		SettingsContainer.Instance.ResetContainer();
-		// A page load starts without a game being left (another test may have left one), and with no profile made anew
-		// in its login yet.
+		// A page load starts without a game being left or a new player's first match asked for (another test may have
+		// left them), and with no profile made anew in its login yet.
 		MatchmakingController.LeavingGame = false;
+		MatchmakingController.m_onBoardingMatch = false;
 		UserProfile.FirstLogin = false;
 		// Nor does it hold what the game keeps for the process from an earlier page (another test's): the game items, the
 		// player's items, persistent prefs and onboarding data.
@@ -102,6 +103,7 @@ internal sealed class BootSession : IDisposable
 		ClientTechInfo.BrowserName = null;
 		ClientTechInfo.BrowserVersion = null;
 		MatchmakingController.LeavingGame = false;
+		MatchmakingController.m_onBoardingMatch = false;
 	}
 
 	/// <summary>Clears a static field the game keeps for the process, as a new page's process starts without it.</summary>

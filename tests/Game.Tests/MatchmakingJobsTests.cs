@@ -251,9 +251,9 @@ public class MatchmakingJobsTests
 			l_matchmaking.ProcessNextQueuedGame(0);
 			Assert.True(l_session.View<MatchmakingModal>(BallisticModal.ModalPath.MatchmakingView).IsVisible);
 
-			// The clock measures the ping on the wall clock, from a time request to its answer, which the client reads
-			// at its next dispatch (one per fixed step): frames 5 ms apart, with at most one fixed step each, give
-			// pings of 5 ms or more, over the limit of 1 ms.
+			// NetworkClock measures the ping on the wall clock (DateTime.UtcNow), from a time request to its answer,
+			// which the client reads at its next dispatch (one per fixed step): frames 5 ms apart, with at most one
+			// fixed step each, give pings of 5 ms or more whatever the machine's speed, over the limit of 1 ms.
 			Assert.True(Host.StepUntil(() =>
 			{
 				Thread.Sleep(5);
@@ -273,10 +273,6 @@ public class MatchmakingJobsTests
 	{
 		using (MenuSession l_session = MenuSession.LogIn())
 		{
-			// A page load starts afresh: no new player's first match left from another session of the process.
-			MatchmakingController.m_onBoardingMatch = false;
-			InviteFriendsModal l_lobby = MatchmakingScene.Lobby(l_session);
-			MatchmakingModal l_waiting = l_session.View<MatchmakingModal>(BallisticModal.ModalPath.MatchmakingView);
 			NetworkRoomController l_rooms = NetworkManager.networkManager.roomController;
 
 			QCApplication.Instance.Matchmaking.JoinEvent(1);
@@ -291,7 +287,6 @@ public class MatchmakingJobsTests
 
 		using (MenuSession l_session = MenuSession.LogIn())
 		{
-			MatchmakingController.m_onBoardingMatch = false;
 			InviteFriendsModal l_lobby = MatchmakingScene.Lobby(l_session);
 			MatchmakingModal l_waiting = l_session.View<MatchmakingModal>(BallisticModal.ModalPath.MatchmakingView);
 
@@ -314,12 +309,11 @@ public class MatchmakingJobsTests
 			try
 			{
 				QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
-				// A page load starts afresh: no party and no leaving game left from another session of the process.
+				// A page load starts afresh: no party left from another session of the process.
 				if (l_party.HasParty)
 				{
 					l_party.DroppedFromRoom();
 				}
-				MatchmakingController.LeavingGame = false;
 				MatchmakingScene.TierPicker(l_session);
 				InviteFriendsModal l_lobby = MatchmakingScene.Lobby(l_session);
 				MatchmakingModal l_waiting = l_session.View<MatchmakingModal>(BallisticModal.ModalPath.MatchmakingView);

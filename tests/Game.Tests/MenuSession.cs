@@ -42,6 +42,10 @@ internal sealed class MenuSession : IDisposable
 		Host.Reset();
 		ServerRegistry.Clear();
 		SettingsContainer.Instance.ResetContainer();
+		// A page load starts without a game being left or a new player's first match asked for (matchmaking's statics,
+		// which another test may have left set).
+		MatchmakingController.LeavingGame = false;
+		MatchmakingController.m_onBoardingMatch = false;
 		LaunchData = PlatformLaunch.Launch();
 		Server = new EsGameServer();
 		Server.Start(LaunchData.GameServer.GameServerHost, LaunchData.GameServer.GameServerPort);

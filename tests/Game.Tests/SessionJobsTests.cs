@@ -14,8 +14,9 @@ using Xunit;
 /// <summary>
 /// Area B, login and session: the menu's login (B1), the login steps and the data syncs (B2), the session start and
 /// the home screen (B3), the ban and suspension gate (B4), the clock and the ping (B5), the connection errors, the
-/// ping limit and a server switch (B6). The client runs from its first scene (BootSession, BootScenes) with the
-/// stand-in page, platform and game server.
+/// ping limit and a server switch (B6). The client runs from its first scene (BootSession, BootScenes), or from the
+/// menu (MenuSession), or as its network core alone (GameServerSession), with the stand-in page, platform and game
+/// server.
 /// </summary>
 public class SessionJobsTests
 {
@@ -144,30 +145,37 @@ public class SessionJobsTests
 	public void AReturningPlayersOnboardingStepIsLoadedFromTheServerPrefsAndThePageToldItIsNoFirstLogin()
 	{
 		EsGameServer l_server = new EsGameServer();
-		try
+		NewPage();
+		using (BootSession l_first = new BootSession(false))
 		{
-			NewPage();
-			using (BootSession l_first = new BootSession(false))
+			l_server.Start(l_first.LaunchData.GameServer.GameServerHost, l_first.LaunchData.GameServer.GameServerPort);
+			try
 			{
-				l_server.Start(l_first.LaunchData.GameServer.GameServerHost, l_first.LaunchData.GameServer.GameServerPort);
 				Assert.True(l_first.BootToHome());
 				QCApplication.Instance.OnBoarding.NotifyNicknameSet();
 			}
-			l_server.Stop();
-
-			// The page is loaded again: a new run of the client, whose player the server knows.
-			NewPage();
-			using (BootSession l_second = new BootSession(false))
+			finally
 			{
-				l_server.Start(l_second.LaunchData.GameServer.GameServerHost, l_second.LaunchData.GameServer.GameServerPort);
-				Assert.True(l_second.BootToHome());
-				Assert.True(QCApplication.Instance.OnBoarding.HasCompletedStep(OnBoardingStep.NicknameSet));
-				Assert.Equal(new[] { "false" }, PageCalls("gameSessionStarted").Last().Arguments);
+				l_server.Stop();
 			}
 		}
-		finally
+
+		// The page is loaded again: a new run of the client, whose player the server knows.
+		NewPage();
+		using (BootSession l_second = new BootSession(false))
 		{
-			l_server.Stop();
+			l_server.Start(l_second.LaunchData.GameServer.GameServerHost, l_second.LaunchData.GameServer.GameServerPort);
+			try
+			{
+				Assert.True(l_second.BootToHome());
+				Assert.True(QCApplication.Instance.OnBoarding.HasCompletedStep(OnBoardingStep.NicknameSet));
+				Assert.False(QCApplication.Instance.OnBoarding.HasCompletedStep(OnBoardingStep.CompletedFirstMatch));
+				Assert.Equal(new[] { "false" }, PageCalls("gameSessionStarted").Last().Arguments);
+			}
+			finally
+			{
+				l_server.Stop();
+			}
 		}
 	}
 

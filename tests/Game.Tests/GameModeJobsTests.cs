@@ -1,0 +1,730 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Threading;
+using com.branevia.ballistic.model.item.game.weapon;
+using com.branevia.ballistic.model.item.player;
+using com.branevia.platform;
+using Electrotank.Electroserver5.Api;
+using GameServer;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// The game modes (area G): the match bootstrap in the map scene (G1); the deathmatch family, team deathmatch "T",
+/// arena "A" and free for all "F" (G2); the capture-point modes, conquest "C" and king of the hill "P", and tug of war
+/// and attack and defend, which have no game plugin (G3); the objective modes sabotage and escort, which have none
+/// either (G4). The client is booted to its home screen (BootSession) and plays on the game server stand-in as
+/// matchmaking joins a game, on a map scene holding every mode (GameModeScene); other players are OtherPlayers.
+/// </summary>
+public class GameModeJobsTests
+{
+	/// <summary>The player's first loadout on a fresh profile.</summary>
+	private const string LOADOUT = "loadout-1";
+
+	#region G1 match bootstrap
+	[Fact]
+	public void TheMapsStartMakesTheGameControllerWhichTakesTheModeStartsTheAFKCheckAsksForThePlayersAndTracksThePerformance()
+	{
+		using (BootSession l_session = new BootSession())
+		{
+			try
+			{
+				GameModeScene.Register();
+				Assert.True(l_session.BootToHome());
+				RoomInfo l_room = l_session.JoinRoom();
+				int l_requestsBefore = l_session.Server.PluginRequests.Count;
+				GameController.gameModeType = l_room.RoomGameMode;
+				MapLoader.Instance.LoadMap(l_room.map);
+
+				// The map's Start makes the game controller from the game system's prefab, which stays as it is.
+				Assert.True(Host.StepUntil(() => GameController.gameController != null, 300), "no game controller");
+				float l_awake = Time.realtimeSinceStartup;
+				int l_loadTime = (int)(l_awake - MapLoader.Instance.MapStartLoadingTime);
+				GameController l_game = GameController.gameController;
+				Assert.Equal(BootSession.MAP, Application.loadedLevelName);
+				Assert.NotSame(GameSystem.Instance.GameControllerPrefab, l_game.gameObject);
+
+				// The team deathmatch mode takes itself to the controller with the room's players; the controller then
+				// starts the AFK check and the environment awareness and asks for the players once more.
+				Assert.True(Host.StepUntil(() => l_game.gameMode != null, 100), "no mode");
+				Host.Step(2);
+				Assert.Same(Object.FindObjectOfType<AnnihilationMode>(), l_game.gameMode);
+				Assert.Same(Map.Instance, l_game.currentMap);
+				Assert.NotNull(QCApplication.Instance.AFK);
+				Assert.NotNull(GameObject.Find("_EnvironmentAwarenessSystem"));
+				Assert.Equal(2, GameRequests(l_session.Server, NetworkGameAction.GET_GAME_USER_LIST, l_requestsBefore).Count);
+
+				// Another player's spawn has the spawn system load that player (its gear not counted in the loading).
+				OtherPlayer l_other = Join(l_session.Server, "p2", GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch);
+				Gameplay.MatchHarness.Spawn(l_other);
+				Assert.True(Host.StepUntil(() => Object.FindObjectOfType<PlayerSpawner>() != null, 30), "no spawner");
+				Assert.Equal("PlayerSpawner [Bravo]", Object.FindObjectOfType<PlayerSpawner>().name);
+				Assert.Equal(1f, SpawnSystem.Instance.AssetLoadPercentage);
+
+				// The map's performance goes with the end: the whole seconds from the map's load to the controller, and
+				// the seconds played.
+				Host.Step(100);
+				Assert.True(l_session.Server.EndGame(NetworkManager.networkManager.roomController.RoomId));
+				Assert.True(Host.StepUntil(() => BaseGameMode.GameEnd, 30), "no end");
+				EsObject l_performance = Assert.Single(GameRequests(l_session.Server, (NetworkGameAction)24, l_requestsBefore)).getEsObject("m");
+				Assert.Equal(l_loadTime, l_performance.getInteger("a"));
+				Assert.Equal((int)(Time.realtimeSinceStartup - l_awake), l_performance.getInteger("e"));
+				Assert.Equal(0, l_performance.getInteger("pl"));
+			}
+			finally
+			{
+				EndMatch();
+			}
+		}
+	}
+
+	[Fact]
+	public void APlayerSpawnedBeforeTheMapLoadsIsSpawnedFromTheFirstListAndTheCharacterOfAPlayerWhoLeavesGoes()
+	{
+		using (BootSession l_session = new BootSession())
+		{
+			try
+			{
+				OtherPlayer l_first = null;
+				Play(l_session, GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch, () =>
+				{
+					l_first = Join(l_session.Server, "p2", GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch);
+					Gameplay.MatchHarness.Spawn(l_first);
+				});
+				GameController l_game = GameController.gameController;
+				GameClient l_other = NetworkManager.networkManager.gameController.GetClientByGukey("p2");
+				Assert.True(l_other.spawned);
+
+				// The controller's first list brings the player in at the "default" spawn, its gear counted in the loading.
+				PlayerSpawner l_spawner = Object.FindObjectOfType<PlayerSpawner>();
+				Assert.NotNull(l_spawner);
+				Assert.Equal("PlayerSpawner [Bravo]", l_spawner.name);
+				Assert.Equal(0f, SpawnSystem.Instance.AssetLoadPercentage);
+
+				// The character a spawner makes goes into the controller's table (its gear is not to be had here: put
+				// there as the spawner does); when its player leaves the room, it goes.
+				GameObject l_characterObject = new GameObject("p2");
+				l_characterObject.SetActive(false);
+				NetworkCharacter l_character = l_characterObject.AddComponent<NetworkCharacter>();
+				l_character.ownerID = l_other.gameClientId;
+				l_game.IncludeOnActivePlayersTable(l_character);
+				EsObject l_leave = new EsObject();
+				l_leave.setByte("a", 2);
+				l_first.Send("BNC", l_leave);
+				Assert.True(Host.StepUntil(() => !l_game.activePlayers.ContainsKey(l_other.gameClientId), 30), "the character stayed");
+				Host.Step();
+				Assert.True(l_characterObject == null);
+				Assert.Null(NetworkManager.networkManager.gameController.GetClientByGukey("p2"));
+			}
+			finally
+			{
+				EndMatch();
+			}
+		}
+	}
+
+	[Fact]
+	public void FramesWithThePingOverTheLimitCountAsLaggedAndEachRunOfThemAsOneLag()
+	{
+		using (BootSession l_session = new BootSession())
+		{
+			try
+			{
+				// The general settings' ping limit: 50 ms.
+				l_session.Server.Settings.Find(p_setting => p_setting.getByte("a") == 2).setInteger("g", 50);
+				Play(l_session, GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch);
+				int l_requestsBefore = l_session.Server.PluginRequests.Count;
+				NetworkClock l_clock = NetworkManager.networkManager.serverController.Clock;
+				int l_lagged = 0;
+				Action<int> l_frames = p_count =>
+				{
+					for (int i = 0; i < p_count; i++)
+					{
+						Host.Step();
+						l_lagged += l_clock.Ping > 50f ? 1 : 0;
+					}
+				};
+				// The clock measures the ping anew (as matchmaking has it do; not while it is measuring) against a server
+				// answering that late.
+				Action<int> l_measure = p_latency =>
+				{
+					l_session.Server.ClockLatency = p_latency;
+					bool l_over = p_latency > 50;
+					for (int i = 0; i < 100 && (l_clock.Ping > 50f) != l_over; i++)
+					{
+						l_clock.ForceSync();
+						l_frames(1);
+					}
+					Assert.Equal(l_over, l_clock.Ping > 50f);
+				};
+
+				l_measure(80);
+				l_frames(10);
+				l_measure(1);
+				l_frames(5);
+				l_measure(80);
+				l_frames(10);
+				Assert.True(l_session.Server.EndGame());
+				Assert.True(Host.StepUntil(() => BaseGameMode.GameEnd, 30), "no end");
+				EsObject l_performance = Assert.Single(GameRequests(l_session.Server, (NetworkGameAction)24, l_requestsBefore)).getEsObject("m");
+				Assert.Equal(2, l_performance.getInteger("pl"));
+				Assert.Equal(l_lagged, l_performance.getInteger("pf"));
+				Assert.True(l_lagged >= 20);
+			}
+			finally
+			{
+				l_session.Server.ClockLatency = 0;
+				EndMatch();
+			}
+		}
+	}
+	#endregion
+
+	#region G2 deathmatch family
+	[Fact]
+	public void TheArenaModeOfTheMapTakesTheModeInfoWhileTheOtherModesGoAwayAndADeathCostsItsTeamATicket()
+	{
+		using (BootSession l_session = new BootSession())
+		{
+			try
+			{
+				l_session.Server.SpawnInvincibleTime = 0;
+				BaseGameMode l_mode = Play(l_session, GameMap.WONDERDOME, GameModeType.Arena);
+
+				// The arena game's plugin; of the map's modes only the arena mode is left.
+				Assert.Equal("A", ElectroServerConstants.GameControllerPluginName);
+				Assert.IsType<ArenaMode>(l_mode);
+				Assert.Single(Object.FindObjectsOfType<BaseGameMode>());
+
+				// The mode's info: no friendly fire, each team's tickets (a hundredfold), the match's start.
+				Assert.False(l_mode.friendlyFire);
+				Assert.Equal(2000, l_mode.mfaData.startTickets);
+				Assert.Equal(2000, l_mode.mfaData.remainingTickets);
+				Assert.Equal(2000, l_mode.smokesData.remainingTickets);
+				Assert.InRange(l_mode.startTime, 1L, NetworkManager.networkManager.clock.ServerTime);
+
+				// An enemy (the next player: the other team) and a teammate (the one after).
+				Spawn(l_mode);
+				OtherPlayer l_enemy = Join(l_session.Server, "p2", GameMap.WONDERDOME, GameModeType.Arena);
+				Gameplay.MatchHarness.Spawn(l_enemy);
+				Join(l_session.Server, "p3", GameMap.WONDERDOME, GameModeType.Arena);
+				NetworkGameController l_clients = NetworkManager.networkManager.gameController;
+				Assert.True(Host.StepUntil(() => l_clients.GetClientByGukey("p3") != null && l_clients.GetClientByGukey("p2").spawned, 30), "no other players");
+				GameClient l_me = UserProfile.LocalGameClient;
+				Assert.True(l_mode.IsEnemy(l_me, l_clients.GetClientByGukey("p2")));
+				Assert.False(l_mode.IsEnemy(l_me, l_clients.GetClientByGukey("p3")));
+				Assert.False(l_mode.IsEnemy(l_me, l_me));
+
+				// The enemy kills the player: the update takes a ticket from the player's team, gives the enemy's team a
+				// point, and sets the time left, which then runs down frame by frame.
+				List<GameModeUpdateEvent> l_updates = new List<GameModeUpdateEvent>();
+				float l_updateTime = 0f;
+				l_mode.onGameModeUpdate += p_update =>
+				{
+					l_updates.Add(p_update);
+					l_updateTime = Time.time;
+				};
+				l_enemy.SendToGame(Shot(l_me.gameClientId, 300f));
+				Assert.True(Host.StepUntil(() => l_updates.Exists(p_update => p_update.gameModeInfo.mfaData.remainingTickets < 2000), 30), "no update");
+				Assert.Equal(1900, l_mode.mfaData.remainingTickets);
+				Assert.Equal(19, l_mode.mfaData.HumanReadableTickets);
+				Assert.Equal(2000, l_mode.smokesData.remainingTickets);
+				Assert.Equal(1, l_mode.smokesData.points);
+				Assert.Equal(0, l_mode.mfaData.points);
+				Host.Step(15);
+				GameModeUpdateEvent l_last = l_updates[l_updates.Count - 1];
+				Assert.InRange(l_last.TimeLeft, 590f, 600f);
+				Assert.InRange(l_mode.TimeLeft, l_last.TimeLeft - (Time.time - l_updateTime) - 0.05f, l_last.TimeLeft - (Time.time - l_updateTime));
+			}
+			finally
+			{
+				EndMatch();
+			}
+		}
+	}
+
+	[Fact]
+	public void InFreeForAllEveryoneIsAnEnemySpawnsUseTheFirstTeamsPointsAndTheFirstToTheScoreLimitEndsTheMatch()
+	{
+		using (BootSession l_session = new BootSession())
+		{
+			try
+			{
+				l_session.Server.SpawnInvincibleTime = 0;
+				l_session.Server.ScoreLimit = 1;
+				// Another player makes the game: the player comes second, on the second team.
+				OtherPlayer l_first = null;
+				FreeForAllMode l_mode = (FreeForAllMode)Play(l_session, GameMap.SUNNSQUARE_MALL, GameModeType.FreeForAll, () =>
+				{
+					l_first = Join(l_session.Server, "p2", GameMap.SUNNSQUARE_MALL, GameModeType.FreeForAll);
+					Gameplay.MatchHarness.Spawn(l_first);
+				});
+				Assert.Equal("F", ElectroServerConstants.GameControllerPluginName);
+				GameClient l_me = UserProfile.LocalGameClient;
+				Assert.Equal(Team.SMOKE, l_me.team);
+				// The match's end time came with the mode's info.
+				Assert.Equal(l_mode.startTime + 600000L, l_mode.endGameTime);
+
+				// The spawn asks for the first team's points whatever the player's team.
+				int l_requestsBefore = l_session.Server.PluginRequests.Count;
+				Spawn(l_mode);
+				EsObject l_request = Assert.Single(GameRequests(l_session.Server, NetworkGameAction.READY_TO_SPAWN, l_requestsBefore));
+				Assert.Equal(new[] { "m-spawn0" }, l_request.getStringArray("s"));
+
+				// Two players of one team are enemies, and a kill between them counts: at the score limit the match ends.
+				OtherPlayer l_third = Join(l_session.Server, "p3", GameMap.SUNNSQUARE_MALL, GameModeType.FreeForAll);
+				Gameplay.MatchHarness.Spawn(l_third);
+				NetworkGameController l_clients = NetworkManager.networkManager.gameController;
+				Assert.True(Host.StepUntil(() => l_clients.GetClientByGukey("p3") != null && l_clients.GetClientByGukey("p3").spawned, 30), "no third player");
+				GameClient l_second = l_clients.GetClientByGukey("p2");
+				GameClient l_killer = l_clients.GetClientByGukey("p3");
+				Assert.Equal(l_second.team, l_killer.team);
+				Assert.True(l_mode.IsEnemy(l_second, l_killer));
+				Assert.False(l_mode.IsEnemy(l_me, l_me));
+
+				GameModeEndEvent l_end = null;
+				l_mode.onGameEnd += p_end => l_end = p_end;
+				l_third.SendToGame(Shot(l_second.gameClientId, 300f));
+				Assert.True(Host.StepUntil(() => l_end != null, 30), "no end");
+				Assert.Same(l_end, BaseGameMode.GameEndData);
+				Assert.Equal(l_killer.team, l_end.WinnerTeam);
+				Assert.False(l_me.spawned);
+				Assert.False(l_killer.spawned);
+				// The mode stops: its clock stands.
+				float l_timeLeft = l_mode.TimeLeft;
+				Host.Step(10);
+				Assert.Equal(l_timeLeft, l_mode.TimeLeft);
+			}
+			finally
+			{
+				EndMatch();
+			}
+		}
+	}
+
+	[Fact]
+	public void AReadyPlayerIsToldTheWaitForTheServersSpawnWaveWhichRunsDownUntilItSpawnsThere()
+	{
+		using (BootSession l_session = new BootSession())
+		{
+			try
+			{
+				l_session.Server.SpawnWaveSeconds = 1;
+				BaseGameMode l_mode = Play(l_session, GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch);
+				int l_requestsBefore = l_session.Server.PluginRequests.Count;
+
+				// The spawn screen hands over the loadout: the server answers with the seconds to the next wave.
+				l_mode.selectedLoadout = new PlayerLoadout();
+				l_mode.selectedLoadout.ItemId = LOADOUT;
+				l_mode.EnableSpawn();
+				Assert.True(Host.StepUntil(() => l_mode.WaveTimeLeft > 0f, 10), "no wait");
+				float l_wait = l_mode.WaveTimeLeft;
+				Assert.InRange(l_wait, 0.9f, 1f);
+				Host.Step(6);
+				Assert.Equal(l_wait - 6f / 30f, l_mode.WaveTimeLeft, 3);
+				Assert.False(UserProfile.LocalGameClient.spawned);
+
+				// The player keeps asking while it waits; once the wave came (on the server's clock), it spawns.
+				Assert.True(Host.StepUntil(() =>
+				{
+					Thread.Sleep(10);
+					return UserProfile.LocalGameClient.spawned;
+				}, 300), "no spawn");
+				Assert.True(GameRequests(l_session.Server, NetworkGameAction.READY_TO_SPAWN, l_requestsBefore).Count >= 2);
+			}
+			finally
+			{
+				EndMatch();
+			}
+		}
+	}
+
+	[Fact]
+	public void AnEmptyGameIsToldToTheModeAndTheServerEndsTheMatch()
+	{
+		using (BootSession l_session = new BootSession())
+		{
+			try
+			{
+				BaseGameMode l_mode = Play(l_session, GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch);
+
+				// The empty game settings (type 12): checked from now on, with no time given to fill up (two players at
+				// least); the match closes when it stays empty.
+				EsObject l_settings = l_session.Server.Settings.Find(p_setting => p_setting.getByte("a") == 12);
+				l_settings.setInteger("e", 0);
+				l_settings.setInteger("c", 0);
+				List<string> l_heard = new List<string>();
+				l_mode.onEmptyGame += () => l_heard.Add("empty");
+				l_mode.onGameEnd += p_end => l_heard.Add("end");
+
+				// The server's rules run on its requests: another player's client (in no game) asks for the time.
+				OtherPlayer l_clock = new OtherPlayer(l_session.Server, "p2");
+				Assert.True(Host.StepUntil(() =>
+				{
+					l_clock.Send("NT", new EsObject());
+					return l_heard.Contains("end");
+				}, 30), "no end");
+				Assert.Equal(new[] { "empty", "end" }, l_heard);
+				Assert.True(BaseGameMode.GameEnd);
+			}
+			finally
+			{
+				EndMatch();
+			}
+		}
+	}
+	#endregion
+
+	#region G3 capture-point modes
+	[Fact]
+	public void APlayerStayingOnAConquestPointTellsTheServerAndItsCaptureTurnsThePointToItsTeamOnTheMapAndInTheHud()
+	{
+		using (BootSession l_session = new BootSession())
+		{
+			try
+			{
+				l_session.Server.CaptureSeconds = 0.05f;
+				ConquestMode l_mode = (ConquestMode)Play(l_session, GameMap.MUSEUM, GameModeType.Conquest);
+				Assert.Equal("C", ElectroServerConstants.GameControllerPluginName);
+
+				// The mode took its zones; each zone's colliders became triggers on the capture point layer.
+				Assert.Equal(GameModeScene.Points, new List<string>(l_mode.availableZones.Keys).ToArray());
+				CaptureZone l_zone = l_mode.availableZones["A"];
+				Assert.Same(l_mode, l_zone.capturePointMode);
+				Collider l_trigger = l_zone.transform.Find("trigger").collider;
+				Assert.True(l_trigger.isTrigger);
+				Assert.Equal(LayerMask.NameToLayer("CapturePoint"), l_trigger.gameObject.layer);
+
+				// The player, spawned, stays on the point: the engine sends the trigger's object OnTriggerStay with the
+				// player's capturer collider every physics step (the engine stand-in sends no trigger messages: sent here).
+				Spawn(l_mode);
+				Collider l_capturer = LocalPlayer(Team.MFA);
+				int l_requestsBefore = l_session.Server.PluginRequests.Count;
+				l_trigger.SendMessage("OnTriggerStay", l_capturer);
+				Host.Step();
+				EsObject l_enter = Assert.Single(GameRequests(l_session.Server, NetworkGameAction.GAME_MODE_ACTION, l_requestsBefore));
+				Assert.Equal((byte)GameModeAction.StartPointCapture, l_enter.getByte("g"));
+				Assert.Equal("A", l_enter.getString("n"));
+				Assert.True(LocalCharacter.Instance.IsInsideCaptureZone);
+				Assert.Same(l_zone, LocalCharacter.Instance.CurrentCaptureZone);
+
+				// The capture takes the server's capture time (its rules run on its requests: another player's client,
+				// in no game, asks for the time); the point turns to the player's team.
+				OtherPlayer l_clock = new OtherPlayer(l_session.Server, "p2");
+				Assert.True(Host.StepUntil(() =>
+				{
+					l_trigger.SendMessage("OnTriggerStay", l_capturer);
+					Thread.Sleep(5);
+					l_clock.Send("NT", new EsObject());
+					return l_zone.owner == PointOwner.MFA;
+				}, 100), "no capture");
+				Assert.Single(GameRequests(l_session.Server, NetworkGameAction.GAME_MODE_ACTION, l_requestsBefore));
+
+				// The point's marks on the map show the owner's floor, wall and icon.
+				Transform l_marks = l_zone.EnvironmentIndication.transform;
+				Assert.Same(l_mode.MFAFloor, l_marks.Find("zone_floor").renderer.material.mainTexture);
+				Assert.Same(l_mode.MFAWall, l_marks.Find("zone_wall").renderer.material.mainTexture);
+				Assert.Same(l_marks.Find("icon").GetComponent<CapturePointIcon>().MfaTexture, l_marks.Find("icon").renderer.material.mainTexture);
+
+				// The other team pays a ticket per point the capturers own; the HUD calls the capture out and shows the
+				// point as the player's team's and the other team's tickets.
+				Assert.True(Host.StepUntil(() => l_mode.smokesData.remainingTickets == 1900, 30), "no update");
+				CPModeHUDView l_hud = GameModeScene.PointHud;
+				Host.Step(5);
+				CPModeHUDView.Feedbacks l_callouts = Field<CPModeHUDView.Feedbacks>(l_hud, "m_feedbacks");
+				Assert.Equal("A", l_callouts.BluePointLabel.text);
+				Assert.Equal("19", Field<CPModeHUDView.Bar>(l_hud, "m_redBar").Score.text);
+				Assert.Equal(PointOwner.MFA, EnvironmentAwarenessSystem.CapturePoints[0].Owner);
+				Assert.True(FindPoint(l_hud, "A").Find("fill_back").gameObject.activeSelf);
+
+				// Half a second with no stay: the player left the point, and the server is told.
+				Host.Step(20);
+				List<EsObject> l_actions = GameRequests(l_session.Server, NetworkGameAction.GAME_MODE_ACTION, l_requestsBefore);
+				Assert.Equal(2, l_actions.Count);
+				Assert.Equal((byte)GameModeAction.EndPointCapture, l_actions[1].getByte("g"));
+				Assert.Equal("A", l_actions[1].getString("n"));
+				Assert.False(LocalCharacter.Instance.IsInsideCaptureZone);
+			}
+			finally
+			{
+				EndMatch();
+			}
+		}
+	}
+
+	[Fact]
+	public void KingOfTheHillUpdatesCarryThePointsGaugePlayersAndRateAndOnlyThePlayersCapturerTakesPart()
+	{
+		using (BootSession l_session = new BootSession())
+		{
+			try
+			{
+				// A capture of 20 s: 5 of the gauge's 100 a second.
+				l_session.Server.CaptureSeconds = 20f;
+				KingOfTheHillMode l_mode = (KingOfTheHillMode)Play(l_session, GameMap.MUSEUM, GameModeType.KingOfTheHill);
+				Assert.Equal("P", ElectroServerConstants.GameControllerPluginName);
+				Spawn(l_mode);
+				Collider l_capturer = LocalPlayer(Team.MFA);
+				CaptureZone l_zone = l_mode.availableZones["A"];
+				GameObject l_trigger = l_zone.transform.Find("trigger").gameObject;
+				int l_requestsBefore = l_session.Server.PluginRequests.Count;
+
+				// Anything else staying in the trigger (a grenade) is no one capturing.
+				l_trigger.SendMessage("OnTriggerStay", new GameObject("grenade").AddComponent<SphereCollider>());
+				Host.Step();
+				Assert.Empty(GameRequests(l_session.Server, NetworkGameAction.GAME_MODE_ACTION, l_requestsBefore));
+				Assert.False(LocalCharacter.Instance.IsInsideCaptureZone);
+
+				// The player stays on the point; the server's updates (a second apart) carry the point's state.
+				List<float> l_updateTimes = new List<float>();
+				List<PointInfo> l_states = new List<PointInfo>();
+				l_mode.onGameModeUpdate += p_update =>
+				{
+					PointInfo l_state = p_update.gameModeInfo.points.Find(p_point => p_point.pointName == "A");
+					if (l_state != null && l_state.mfaConquerGauge > 0)
+					{
+						l_states.Add(l_state);
+						l_updateTimes.Add(Time.time);
+					}
+				};
+				OtherPlayer l_clock = new OtherPlayer(l_session.Server, "p2");
+				Assert.True(Host.StepUntil(() =>
+				{
+					l_trigger.SendMessage("OnTriggerStay", l_capturer);
+					Thread.Sleep(20);
+					l_clock.Send("NT", new EsObject());
+					return l_states.Count == 2;
+				}, 300), "no updates");
+				Assert.Single(GameRequests(l_session.Server, NetworkGameAction.GAME_MODE_ACTION, l_requestsBefore));
+
+				// The zone: still no one's, one player of the player's team on it, the gauge's share and its rate.
+				PointInfo l_last = l_states[1];
+				Assert.Equal(PointOwner.NEUTRAL, l_zone.owner);
+				Assert.Equal(1, l_zone.mfaPlayersOnPoint);
+				Assert.Equal(0, l_zone.smkPlayersOnPoint);
+				Assert.Equal(l_last.mfaConquerGauge / 100f, l_zone.mfaCapturePercentage, 4);
+				Assert.Equal((l_last.mfaConquerGauge - l_states[0].mfaConquerGauge) / (l_updateTimes[1] - l_updateTimes[0]), l_zone.MfaCaptureRate, 3);
+				Assert.True(l_zone.MfaCaptureRate > 0f);
+
+				// The HUD's point: the player's team contests it, its claim shown.
+				EnvironmentAwarenessSystem.CapturePointInfo l_point = EnvironmentAwarenessSystem.CapturePoints[0];
+				Assert.Equal(PointOwner.NEUTRAL, l_point.Owner);
+				Assert.Equal(PointOwner.MFA, l_point.Contestant);
+				Assert.Equal(l_zone.mfaCapturePercentage, l_point.ClaimAmount, 4);
+				Transform l_hudPoint = FindPoint(GameModeScene.PointHud, "A");
+				Assert.True(l_hudPoint.Find("fill_front").gameObject.activeSelf);
+				Assert.False(l_hudPoint.Find("fill_back").gameObject.activeSelf);
+			}
+			finally
+			{
+				EndMatch();
+			}
+		}
+	}
+
+	[Fact]
+	public void TugOfWarAndAttackDefendTakeTheirZonesAndWaitForAModeInfoNoGamePluginSends()
+	{
+		foreach (GameModeType l_type in new[] { GameModeType.TugOfWar, GameModeType.AttackDefend })
+		{
+			using (BootSession l_session = new BootSession())
+			{
+				try
+				{
+					CapturePointMode l_mode = (CapturePointMode)LoadWithoutGame(l_session, l_type);
+					Assert.Equal(l_type, l_mode.gameMode);
+					Assert.Equal(GameModeScene.Points, new List<string>(l_mode.availableZones.Keys).ToArray());
+					Assert.Same(l_mode, l_mode.availableZones["B"].capturePointMode);
+					Assert.True(l_mode.availableZones["B"].transform.Find("trigger").collider.isTrigger);
+					Assert.Equal(GameModeState.WaitingGameModeInfo, l_mode.state);
+					Assert.Null(GameController.gameController.gameMode);
+					Assert.Empty(GamePluginRequests(l_session.Server));
+				}
+				finally
+				{
+					EndMatch();
+				}
+			}
+		}
+	}
+	#endregion
+
+	#region G4 objective modes
+	[Fact]
+	public void SabotageTakesItsObjectivesAndEscortWaitsForAModeInfoNoGamePluginSends()
+	{
+		using (BootSession l_session = new BootSession())
+		{
+			try
+			{
+				SabotageMode l_sabotage = (SabotageMode)LoadWithoutGame(l_session, GameModeType.Sabotage);
+				// Its objective zones by name: the first of a repeated name; the root's other objects are left out.
+				Transform l_root = l_sabotage.transform.Find("ObjectiveZone");
+				Assert.Equal(new[] { "bomb_site_1", "bomb_site_2" }, new List<string>(l_sabotage.availableObjectives.Keys).ToArray());
+				Assert.Same(l_root.GetChild(1).GetComponent<ObjectiveZone>(), l_sabotage.availableObjectives["bomb_site_1"]);
+				Assert.Same(l_root.GetChild(2).GetComponent<ObjectiveZone>(), l_sabotage.availableObjectives["bomb_site_2"]);
+				Assert.Equal(GameModeState.WaitingGameModeInfo, l_sabotage.state);
+				Assert.Empty(GamePluginRequests(l_session.Server));
+			}
+			finally
+			{
+				EndMatch();
+			}
+		}
+		using (BootSession l_session = new BootSession())
+		{
+			try
+			{
+				BaseGameMode l_escort = LoadWithoutGame(l_session, GameModeType.Escort);
+				Assert.IsType<EscortMode>(l_escort);
+				Assert.Equal(GameModeState.WaitingGameModeInfo, l_escort.state);
+				Assert.Empty(GamePluginRequests(l_session.Server));
+			}
+			finally
+			{
+				EndMatch();
+			}
+		}
+	}
+	#endregion
+
+	#region Helpers
+	/// <summary>Another player asking for a game of that map and mode.</summary>
+	private static OtherPlayer Join(EsGameServer p_server, string p_name, GameMap p_map, GameModeType p_mode)
+	{
+		OtherPlayer l_player = new OtherPlayer(p_server, p_name);
+		l_player.RequestGame(p_map, p_mode);
+		return l_player;
+	}
+
+	/// <summary>
+	/// Boots to the home screen with GameModeScene's maps; after p_first (other players coming first), asks for a game of
+	/// that map and mode and, once in its room, loads its map as matchmaking does (the room's mode set first); steps until
+	/// the game controller took the mode, ready, and hooked it.
+	/// </summary>
+	private static BaseGameMode Play(BootSession p_session, GameMap p_map, GameModeType p_mode, Action p_first = null)
+	{
+		GameModeScene.Register();
+		Assert.True(p_session.BootToHome(), "no home screen");
+		if (p_first != null)
+		{
+			p_first();
+		}
+		NetworkRoomController l_rooms = NetworkManager.networkManager.roomController;
+		NetworkManager.networkManager.serverController.RequestGame(p_map, p_mode, 0);
+		Assert.True(Host.StepUntil(() => l_rooms.CurrentRoomInfo != null, 100), "no room");
+		GameController.gameModeType = l_rooms.CurrentRoomInfo.RoomGameMode;
+		MapLoader.Instance.LoadMap(l_rooms.CurrentRoomInfo.map);
+		Assert.True(Host.StepUntil(() => GameController.gameController != null && GameController.gameController.gameMode != null
+			&& GameController.gameController.gameMode.state == GameModeState.Ready, 300), "the mode did not get ready");
+		Host.Step(2);
+		return GameController.gameController.gameMode;
+	}
+
+	/// <summary>
+	/// Boots to the home screen with GameModeScene's maps and has the engine load the museum's map level for a mode no
+	/// game can be had of (SetGameMode has no game plugin for it: joining one throws, so no room leads the map loader
+	/// there); steps until the map's modes started and the others went away. Returns the mode left.
+	/// </summary>
+	private static BaseGameMode LoadWithoutGame(BootSession p_session, GameModeType p_mode)
+	{
+		GameModeScene.Register();
+		Assert.True(p_session.BootToHome(), "no home screen");
+		GameController.gameModeType = p_mode;
+		Application.LoadLevel(MapManager.Instance.GetMap(GameMap.MUSEUM).Scene);
+		Assert.True(Host.StepUntil(() => GameController.gameController != null && Object.FindObjectsOfType<BaseGameMode>().Length == 1, 300), "the modes did not start");
+		Host.Step(2);
+		return Object.FindObjectOfType<BaseGameMode>();
+	}
+
+	/// <summary>The requests to any game plugin the server got.</summary>
+	private static List<PluginRequest> GamePluginRequests(EsGameServer p_server)
+	{
+		return new List<PluginRequest>(p_server.PluginRequests).FindAll(p_request => Array.IndexOf(new[] { "T", "F", "A", "C", "P" }, p_request.PluginName) >= 0);
+	}
+
+	/// <summary>The player asks to spawn with its first loadout (as the spawn screen does); steps until spawned.</summary>
+	private static void Spawn(BaseGameMode p_mode)
+	{
+		p_mode.selectedLoadout = new PlayerLoadout();
+		p_mode.selectedLoadout.ItemId = LOADOUT;
+		p_mode.EnableSpawn();
+		Assert.True(Host.StepUntil(() => UserProfile.LocalGameClient.spawned, 30), "no spawn");
+	}
+
+	/// <summary>
+	/// The local player's soldier on that team (held before its Start, which runs the integrity check), as the spawn
+	/// makes it; returns its point capturer, the collider capture zones take.
+	/// </summary>
+	private static Collider LocalPlayer(Team p_team)
+	{
+		GameObject l_object = new GameObject("me");
+		l_object.SetActive(false);
+		LocalCharacter l_me = l_object.AddComponent<LocalCharacter>();
+		l_me.state = new PlayerState();
+		l_me.team = p_team;
+		LocalCharacter.Instance = l_me;
+		GameObject l_capturer = new GameObject("pointCapturer");
+		l_capturer.transform.parent = l_object.transform;
+		return l_capturer.AddComponent<CapsuleCollider>();
+	}
+
+	/// <summary>A point of the capture point HUD, by its letter.</summary>
+	private static Transform FindPoint(CPModeHUDView p_hud, string p_letter)
+	{
+		foreach (UILabel l_icon in p_hud.GetComponentsInChildren<UILabel>(true))
+		{
+			if (l_icon.name == "icon" && l_icon.text == p_letter && l_icon.transform.parent.gameObject.activeSelf)
+			{
+				return l_icon.transform.parent;
+			}
+		}
+		return null;
+	}
+
+	/// <summary>A private serialized field of a view (its parts as the scene sets them).</summary>
+	private static T Field<T>(Component p_component, string p_field)
+	{
+		return (T)p_component.GetType().GetField(p_field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(p_component);
+	}
+
+	/// <summary>A hit with an assault rifle on the player with that id, as the shooter's client sends it.</summary>
+	private static EsObject Shot(int p_victim, float p_damage)
+	{
+		UserHitEvent l_hit = new UserHitEvent();
+		l_hit.victimGameClientId = p_victim;
+		l_hit.bodyPartHit = 2;
+		l_hit.damage = p_damage;
+		l_hit.weaponCategory = WeaponCategory.AssaultRifle;
+		l_hit.weaponModel = "ar_standard";
+		l_hit.weaponId = "ar_standard";
+		return l_hit.ToEsObject();
+	}
+
+	/// <summary>The game plugin requests with that action the server got, from the p_from-th request on.</summary>
+	private static List<EsObject> GameRequests(EsGameServer p_server, NetworkGameAction p_action, int p_from = 0)
+	{
+		List<EsObject> l_found = new List<EsObject>();
+		List<PluginRequest> l_requests = new List<PluginRequest>(p_server.PluginRequests);
+		for (int i = p_from; i < l_requests.Count; i++)
+		{
+			if (l_requests[i].PluginName == ElectroServerConstants.GameControllerPluginName && l_requests[i].Parameters.getByte("a") == (byte)p_action)
+			{
+				l_found.Add(l_requests[i].Parameters);
+			}
+		}
+		return l_found;
+	}
+
+	/// <summary>What a match leaves for the process: the local player and the mode played.</summary>
+	private static void EndMatch()
+	{
+		LocalCharacter.Instance = null;
+		UserProfile.LocalGameClient = null;
+		GameController.localGameClient = null;
+		GameController.gameModeType = GameModeType.TeamDeathMatch;
+	}
+	#endregion
+}
