@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using Branevia.Ballistic.Party;
 using Branevia.Integration.Rumble.Data;
 using com.branevia.platform;
 using Electrotank.Electroserver5.Api;
@@ -44,6 +45,13 @@ internal sealed class BootSession : IDisposable
 		Unset(typeof(PlayerItemContainer), "m_Instance");
 		Unset(typeof(Singleton<PersistentPlayerPrefs>), "m_instance");
 		Unset(typeof(OnBoardingController), "m_onboardingData");
+		// Nor a party, an invitation or a party bracket.
+		if (PartyServices.Instance.HasParty)
+		{
+			PartyServices.Instance.DroppedFromRoom();
+		}
+		PartyServices.Instance.Invites.Clear();
+		PartyServices.Instance.Bracket = 0;
 		LaunchData = PlatformLaunch.Launch();
 		if (p_gameServer)
 		{

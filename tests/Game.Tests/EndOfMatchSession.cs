@@ -53,11 +53,6 @@ internal sealed class EndOfMatchSession : IDisposable
 	private EndOfMatchSession()
 	{
 		Boot = new BootSession();
-		if (PartyServices.Instance.HasParty)
-		{
-			PartyServices.Instance.DroppedFromRoom();
-		}
-		PartyServices.Instance.Invites.Clear();
 		// A page load starts the game afresh: no new player's match asked for yet.
 		MatchmakingController.m_onBoardingMatch = false;
 		Server.SpawnInvincibleTime = 0;

@@ -1,0 +1,812 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Electrotank.Electroserver5.Api;
+using UnityEngine;
+using Xunit;
+using com.branevia.ballistic.network.response;
+using com.branevia.platform;
+using com.branevia.ballistic.model.item.game.hero;
+using com.branevia.ballistic.model.item.game.hero.modifiers;
+using com.branevia.ballistic.model.item.game.hero.skill;
+using com.branevia.ballistic.model.item.game.weapon;
+
+/// <summary>
+/// Area H, jobs H9-H12 of the soldiers in a match: resupply, the heroes' skills through the characters, damage and
+/// death, and the other players' soldiers kept in step with their state packets. The local soldier is LocalSoldier's,
+/// held before its Start (LocalCharacter.Start and Spawn run the integrity check, which stays in force).
+/// </summary>
+public class InMatchCharacterJobsTests
+{
+	#region H9 Resupply
+	[Fact]
+	public void HoldingActionInAResupplyStationRefillsTheSoldierAndTheStationCoolsDown()
+	{
+		using (InMatch l_match = InMatch.Play())
+		{
+			l_match.Server.ResupplyCooldown = 5000;
+			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
+			LocalCharacter l_me = l_soldier.Character;
+			ResupplyStation l_station = Station("resupply_a");
+			OtherPlayer l_enemy = l_match.Join("enemy", true);
+			Host.Step(SPAWN_PROTECTION_FRAMES);
+
+			// Shot by the enemy, the rifle nearly spent, the grenade thrown.
+			l_enemy.SendToGame(Shot(l_me.ownerID, 60f));
+			Assert.True(Host.StepUntil(() => l_me.energy < 1f, 30));
+			WeaponController l_rifle = l_soldier.Weapon(LocalSoldier.RIFLE);
+			l_rifle.shootController.MagazineRemainingAmmo = 3;
+			l_rifle.shootController.TotalRemainingAmmo = 0;
+			WeaponController l_grenade = l_soldier.Weapon(LocalSoldier.GRENADE);
+			l_grenade.shootController.MagazineRemainingAmmo = 0;
+
+			// Standing in the station, holding the action key: the kits open, then the hold counts up for three seconds.
+			Host.PressKey(KeyCode.E);
+			List<ResupplyResponse> l_answers = Answers(l_match);
+			Stand(l_station, l_me, 60);
+			Assert.Empty(l_match.ReceivedOf(NetworkGameAction.RESUPPLY));
+			Assert.InRange(l_station.ReadyAmount, 0.2f, 0.6f);
+			Stand(l_station, l_me, 60);
+			EsObject l_request = Assert.Single(l_match.ReceivedOf(NetworkGameAction.RESUPPLY));
+			Assert.Equal("resupply_a", l_request.getString("l"));
+			Assert.True(Host.StepUntil(() => l_answers.Count == 1, 30));
+
+			// The server's answer refills life, ammunition and grenades.
+			Assert.True(l_answers[0].Success);
+			Assert.Equal(1f, l_me.energy);
+			Assert.Equal(1f, l_me.state.currentLife);
+			Assert.Equal(30, l_rifle.shootController.MagazineRemainingAmmo);
+			Assert.Equal(90, l_rifle.shootController.TotalRemainingAmmo);
+			Assert.Equal(1, l_grenade.shootController.MagazineRemainingAmmo);
+
+			// The station cools down for the five seconds the server gave, the key still held: no other request.
+			Stand(l_station, l_me, 60);
+			Assert.InRange(l_station.ReadyAmount, 0.1f, 0.5f);
+			Stand(l_station, l_me, 60);
+			Assert.Single(l_match.ReceivedOf(NetworkGameAction.RESUPPLY));
+			// Then it is ready again, and another hold asks again.
+			Stand(l_station, l_me, 180);
+			Assert.Equal(2, l_match.ReceivedOf(NetworkGameAction.RESUPPLY).Count);
+			Host.ReleaseKey(KeyCode.E);
+		}
+	}
+
+	[Fact]
+	public void AResupplyHoldStopsWhenTheKeyIsLetGoOrTheSoldierStepsOutAndAnotherPlayersResupplyChangesNothing()
+	{
+		using (InMatch l_match = InMatch.Play())
+		{
+			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
+			LocalCharacter l_me = l_soldier.Character;
+			ResupplyStation l_station = Station("resupply_a");
+			List<ResupplyResponse> l_answers = Answers(l_match);
+			OtherPlayer l_ally = l_match.Join("ally", true);
+
+			// Let go two seconds into the hold: nothing is asked, and the next hold starts from the beginning.
+			Host.PressKey(KeyCode.E);
+			Stand(l_station, l_me, 60);
+			Host.ReleaseKey(KeyCode.E);
+			Stand(l_station, l_me, 30);
+			Assert.Equal(1f, l_station.ReadyAmount);
+			// Stepping out two seconds into the hold (no trigger message comes any more) ends it too.
+			Host.PressKey(KeyCode.E);
+			Stand(l_station, l_me, 60);
+			Host.Step(30);
+			Assert.False(l_station.IsInsideArea);
+			Stand(l_station, l_me, 60);
+			Assert.Empty(l_match.ReceivedOf(NetworkGameAction.RESUPPLY));
+			Host.ReleaseKey(KeyCode.E);
+
+			// The ally resupplies at a station of that name: every client gets the answer, but it is not this soldier's.
+			WeaponController l_rifle = l_soldier.Weapon(LocalSoldier.RIFLE);
+			l_rifle.shootController.MagazineRemainingAmmo = 3;
+			l_ally.SendToGame(new com.branevia.ballistic.network.request.ResupplyRequest("resupply_a", true).ToEsObject());
+			Assert.True(Host.StepUntil(() => l_answers.Count == 1, 30));
+			Assert.True(l_answers[0].Success);
+			Assert.Equal(3, l_rifle.shootController.MagazineRemainingAmmo);
+			// Nor does this station cool down: a full hold asks at once.
+			Host.PressKey(KeyCode.E);
+			Stand(l_station, l_me, 120);
+			Assert.Single(l_match.ReceivedOf(NetworkGameAction.RESUPPLY));
+			Host.ReleaseKey(KeyCode.E);
+		}
+	}
+	#endregion
+
+	#region H10 Hero skills through the soldiers
+	[Fact]
+	public void AHitThatPutsTheSoldierInLastStandRunsItsSkillWhichShowsItsNoticeAndTheNextHitEndsIt()
+	{
+		using (InMatch l_match = InMatch.Play())
+		{
+			// The hero's Last Stand, as its FSM prefab holds it: armed from the start; in last stand the soldier takes
+			// half damage (its notice on the HUD); being hit again ends it.
+			PlayMakerFSM l_prefab = SkillPrefab(HeroSkill.LastStand);
+			l_prefab.Fsm.AddState("Armed", new AddAbility { ability = SkillEnums.PlayerAbility.CanLastStand });
+			l_prefab.Fsm.AddState("Standing",
+				new AddBonusValue { bonusType = SkillEnums.BonusType.DamageReduction, bonusValue = 0.5f },
+				new LaunchSkillNotification { actionType = LaunchSkillNotification.NotificationActionType.Launch, notificationType = SkillNotificationManager.NotificationType.Simple, useBonus = true, bonusType = SkillEnums.BonusType.DamageReduction, modifierValue = 0.5f, notificationDuration = 0f, newTime = 0f });
+			l_prefab.Fsm.AddState("Finish", new ExecuteAbilityAction { actionToExecute = SkillEnums.PlayerAbilityEvent.FinishLastStand });
+			l_prefab.Fsm.AddTransition("Armed", "OnEnterLastStand", "Standing");
+			l_prefab.Fsm.AddTransition("Standing", "OnBeingHit", "Finish");
+			ClassSkill(HeroClass.Vanguard, HeroSkill.LastStand);
+
+			// Spawned with its hero's (the first loadout's Vanguard's) class skills.
+			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
+			LocalCharacter l_me = l_soldier.Character;
+			OtherPlayer l_enemy = l_match.Join("enemy", true);
+			SkillNotificationsView l_notices = NoticePanel();
+			Host.Step(SPAWN_PROTECTION_FRAMES);
+			Assert.True(l_me.Skills.HasAbility(SkillEnums.PlayerAbility.CanLastStand));
+			Assert.Same(l_soldier.Weapon(LocalSoldier.RIFLE), l_me.currentWeapon);
+
+			// The server marks a hit as putting the soldier in last stand (the stand-in passes on the effect the hit
+			// carries): the skill runs, the soldier holds still with its secondary weapon.
+			EsObject l_lastStand = Shot(l_me.ownerID, 10f);
+			l_lastStand.setInteger("he", (int)HitEffect.LastStand);
+			l_enemy.SendToGame(l_lastStand);
+			Assert.True(Host.StepUntil(() => l_me.state.GetState(PlayerState.State.IsLastStanding), 30));
+			Host.Step(2);
+			Assert.Same(l_soldier.Weapon(LocalSoldier.PISTOL), l_me.currentWeapon);
+			Assert.Equal(1.5f, l_me.Skills.GetDamageReduction(), 3);
+			SkillNotificationComponent l_notice = Assert.Single(Notices(l_notices));
+			Assert.Equal("+0.5%", Label(l_notice, "m_bonusValueLabel"));
+
+			// The next hit ends it: the soldier reports its own death by last stand, and the server counts it.
+			Unhook(l_match, l_me);
+			List<DieEvent> l_deaths = new List<DieEvent>();
+			l_match.Network.gameController.onDie += l_deaths.Add;
+			l_enemy.SendToGame(Shot(l_me.ownerID, 1f));
+			Assert.True(Host.StepUntil(() => l_deaths.Count == 1, 30));
+			Assert.False(l_me.state.GetState(PlayerState.State.IsLastStanding));
+			EsObject l_end = l_match.ReceivedOf(NetworkGameAction.HIT).Last();
+			Assert.Equal(l_me.ownerID, l_end.getInteger("uh"));
+			Assert.Equal((byte)WeaponCategory.LastStand, l_end.getByte("w"));
+			Assert.Equal("last_stand", l_end.getString("m"));
+			Assert.True(l_deaths[0].Sender.isMe);
+		}
+	}
+
+	[Fact]
+	public void WithTheScavengerSkillTouchingADeadBodyRefillsAmmunitionAndGrenadesWithoutItTheBodyJustGoes()
+	{
+		using (InMatch l_match = InMatch.Play())
+		{
+			PlayMakerFSM l_prefab = SkillPrefab(HeroSkill.Scavenger);
+			l_prefab.Fsm.AddState("Armed", new AddAbility { ability = SkillEnums.PlayerAbility.Scavenger });
+			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
+			LocalCharacter l_me = l_soldier.Character;
+			WeaponController l_rifle = l_soldier.Weapon(LocalSoldier.RIFLE);
+			WeaponController l_pistol = l_soldier.Weapon(LocalSoldier.PISTOL);
+			WeaponController l_grenade = l_soldier.Weapon(LocalSoldier.GRENADE);
+			Host.Step();
+
+			// Without the skill, the body goes and nothing is refilled.
+			l_rifle.shootController.MagazineRemainingAmmo = 0;
+			l_rifle.shootController.TotalRemainingAmmo = 0;
+			Collider l_body = DeadBody();
+			Touch(l_me, l_body);
+			Assert.True(l_body == null);
+			Assert.Equal(0, l_rifle.shootController.TotalRemainingAmmo);
+
+			// The soldier gets the skill (as a spawn with a loadout that has it instantiates it).
+			l_me.Skills.InstantiateSkill(HeroSkill.Scavenger);
+			Host.Step();
+			Assert.True(l_me.Skills.HasAbility(SkillEnums.PlayerAbility.Scavenger));
+			l_pistol.shootController.MagazineRemainingAmmo = 5;
+			l_pistol.shootController.TotalRemainingAmmo = 30;
+			l_grenade.shootController.MagazineRemainingAmmo = 0;
+			l_body = DeadBody();
+			Touch(l_me, l_body);
+			Assert.True(l_body == null);
+			// A magazine more for each weapon, up to its total; the empty rifle in hand reloads; a grenade back.
+			Assert.Equal(LocalSoldier.PISTOL_RESERVE, l_pistol.shootController.TotalRemainingAmmo);
+			Assert.Equal(1, l_grenade.shootController.MagazineRemainingAmmo);
+			Assert.True(Host.StepUntil(() => l_rifle.shootController.MagazineRemainingAmmo == LocalSoldier.RIFLE_MAGAZINE, 60));
+			Assert.Equal(0, l_rifle.shootController.TotalRemainingAmmo);
+		}
+	}
+
+	[Fact]
+	public void AnEnemysSmartLinkSkillMarksTheSoldierItHitsUntilTheEnemyDies()
+	{
+		using (InMatch l_match = InMatch.Play())
+		{
+			// The hero's smart link, loaded on the other players' soldiers only: the soldier it hits is marked on screen
+			// and on the radar until it dies.
+			PlayMakerFSM l_prefab = SkillPrefab(HeroSkill.AimSmartLink);
+			l_prefab.gameObject.AddComponent<SkillLoadDefinition>().ShouldBeLoadedOn = SkillLoadDefinition.PlayerSkillDefinition.NetworkOnly;
+			l_prefab.Fsm.AddState("Idle");
+			l_prefab.Fsm.AddState("Mark", new ExecuteNetPlayerAbilityOnLocal { actionToExecute = SkillEnums.ForeignAbilityEvent.BecomeMarked });
+			l_prefab.Fsm.AddState("Unmark", new ExecuteNetPlayerAbilityOnLocal { actionToExecute = SkillEnums.ForeignAbilityEvent.StopBeingMarked });
+			l_prefab.Fsm.AddGlobalTransition("OnHitLocal", "Mark");
+			l_prefab.Fsm.AddGlobalTransition("OnDie", "Unmark");
+			ClassSkill(HeroClass.Vanguard, HeroSkill.AimSmartLink);
+
+			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
+			LocalCharacter l_me = l_soldier.Character;
+			OtherPlayer l_enemy = l_match.Join("enemy", true);
+			GameClient l_enemyClient = l_match.Network.gameController.GetClientByGukey("enemy");
+			NetworkCharacter l_enemySoldier = Soldier(l_enemyClient);
+			Assert.Null(l_me.Skills.GetSkillControllerObject().transform.Find(HeroSkill.AimSmartLink.ToString()));
+			Assert.NotNull(l_enemySoldier.Skills.GetSkillControllerObject().transform.Find(HeroSkill.AimSmartLink.ToString()));
+			Host.Step(SPAWN_PROTECTION_FRAMES);
+
+			l_enemy.SendToGame(Shot(l_me.ownerID, 10f));
+			Assert.True(Host.StepUntil(() => l_me.state.GetState(PlayerState.State.IsMarked), 30));
+			Assert.True(l_me.state.GetState(PlayerState.State.IsMarkedOnRadar));
+			Assert.NotNull(l_me.GetComponent<AimSmartLinkMarkComponent>());
+
+			// The soldier kills the enemy: a kill in a row, and the enemy's death ends its marks.
+			l_match.Network.gameController.RaiseNetworkEvent(new UserHitEvent(Shot(l_enemyClient.gameClientId, 500f)) { victimGameClientId = l_enemyClient.gameClientId });
+			Assert.True(Host.StepUntil(() => !l_me.state.GetState(PlayerState.State.IsMarked), 30));
+			Assert.False(l_me.state.GetState(PlayerState.State.IsMarkedOnRadar));
+			Assert.Equal(1, l_me.KillsInARow);
+			Host.Step();
+			Assert.Null(l_me.GetComponent<AimSmartLinkMarkComponent>());
+		}
+	}
+
+	[Fact]
+	public void InKamikazeTheSoldierDropsItsWeaponAndIgnoresTheKeysUntilItsSkillBlowsItUp()
+	{
+		using (InMatch l_match = InMatch.Play())
+		{
+			// The hero's Kamikaze, as its FSM prefab holds it: armed from the start; once started, the next hit blows the
+			// soldier up.
+			PlayMakerFSM l_prefab = SkillPrefab(HeroSkill.Kamikaze);
+			l_prefab.Fsm.AddState("Armed", new AddAbility { ability = SkillEnums.PlayerAbility.CanKamikaze });
+			l_prefab.Fsm.AddState("Primed");
+			l_prefab.Fsm.AddState("Blow", new ExecuteAbilityAction { actionToExecute = SkillEnums.PlayerAbilityEvent.KamikazeBlow });
+			l_prefab.Fsm.AddTransition("Armed", "OnKamikazeStart", "Primed");
+			l_prefab.Fsm.AddTransition("Primed", "OnBeingHit", "Blow");
+			ClassSkill(HeroClass.Vanguard, HeroSkill.Kamikaze);
+			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
+			LocalCharacter l_me = l_soldier.Character;
+			// The soldier's prefab holds its kamikaze grenade prefab: a grenade like the loadout's.
+			GameObject l_kamikazeGrenade = (GameObject)UnityEngine.Object.Instantiate(Ballistic.Asset.Utils.AssetLoader.Instance.LoadPreCachedAsset(LocalSoldier.GRENADE + "_1st"));
+			l_kamikazeGrenade.name = "kamikazeGrenade_prefab";
+			l_kamikazeGrenade.transform.parent = LocalSoldier.Asset("kamikaze").transform;
+			l_kamikazeGrenade.SetActive(true);
+			l_me.KamikazeGrenadePrefab = l_kamikazeGrenade;
+			OtherPlayer l_enemy = l_match.Join("enemy", true);
+			Host.Step(SPAWN_PROTECTION_FRAMES);
+
+			// The server marks a hit as starting the kamikaze (the stand-in passes on the effect the hit carries).
+			EsObject l_start = Shot(l_me.ownerID, 10f);
+			l_start.setInteger("he", (int)HitEffect.Kamikaze);
+			l_enemy.SendToGame(l_start);
+			Assert.True(Host.StepUntil(() => l_me.state.GetState(PlayerState.State.IsKamikazing), 30));
+			Host.Step(2);
+			Assert.False(l_soldier.Weapon(LocalSoldier.RIFLE).gameObject.activeSelf);
+			// The weapon keys do nothing.
+			Press(KeyCode.Alpha2);
+			Host.Step(15);
+			Assert.False(l_soldier.Weapon(LocalSoldier.PISTOL).gameObject.activeSelf);
+
+			// The next hit blows it up: it reports its own death by kamikaze, and its grenade goes off at its feet.
+			Unhook(l_match, l_me);
+			List<DieEvent> l_deaths = new List<DieEvent>();
+			l_match.Network.gameController.onDie += l_deaths.Add;
+			l_enemy.SendToGame(Shot(l_me.ownerID, 1f));
+			Assert.True(Host.StepUntil(() => l_deaths.Count == 1, 30));
+			Assert.False(l_me.state.GetState(PlayerState.State.IsKamikazing));
+			Assert.True(Host.StepUntil(() => l_match.ReceivedOf(NetworkGameAction.LAUNCH_GRENADE).Count == 1, 30));
+			EsObject l_end = l_match.ReceivedOf(NetworkGameAction.HIT).Last();
+			Assert.Equal((byte)WeaponCategory.Kamikaze, l_end.getByte("w"));
+			Assert.Equal("kamikaze", l_end.getString("m"));
+			Assert.True(l_deaths[0].Sender.isMe);
+		}
+	}
+	#endregion
+
+	#region H11 Damage, death, suicide
+	[Fact]
+	public void EnemyShotsHurtTheSoldierAndTheLastOneShowsItsKillerOnTheDeathCameraThenTheSpawnScreen()
+	{
+		using (InMatch l_match = InMatch.Play())
+		{
+			PlayerFXCamera l_fx = FxCamera();
+			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
+			LocalCharacter l_me = l_soldier.Character;
+			OtherPlayer l_enemy = l_match.Join("enemy", true);
+			GameClient l_enemyClient = l_match.Network.gameController.GetClientByGukey("enemy");
+			Soldier(l_enemyClient);
+			KillCamera();
+			KillCamView l_card = KillCard();
+			Host.Step(SPAWN_PROTECTION_FRAMES);
+			// The enemy's state packets tell its life: 80 of its 100.
+			l_enemy.SendToGame(StatePacket(l_enemyClient.gameClientId, 0.8f));
+
+			// A hit through all the armor and 40 life points: blood splashes toward the shooter and the view greys.
+			Assert.True(l_me.MaxArmor > 0f);
+			l_enemy.SendToGame(Shot(l_me.ownerID, l_me.MaxArmor * 100f + 40f));
+			Assert.True(Host.StepUntil(() => l_me.energy < l_me.MaxEnergy, 30));
+			Assert.Equal(0f, l_me.armor);
+			Assert.Equal(l_me.MaxEnergy - 0.4f, l_me.energy, 3);
+			Assert.Equal((l_me.MaxEnergy - 0.4f) / l_me.MaxEnergy, l_me.state.currentLife, 3);
+			Host.Step();
+			Assert.Single(l_fx.GetComponentsInChildren<ParticleSystem>());
+			Assert.True(l_fx.Tonemapping.DamageFX > 0f);
+
+			// The second hit kills: the server tells every client. The soldier's death handler runs the integrity check
+			// first (LocalCharacter.OnUserDie), so it is taken off; the test runs the death camera it starts after.
+			Unhook(l_match, l_me);
+			DieEvent l_death = null;
+			l_match.Network.gameController.onDie += p_death => l_death = p_death.Sender.isMe ? p_death : l_death;
+			string l_rifle = l_enemyClient.currentLoadout.mainWeapons[0];
+			l_enemy.SendToGame(Shot(l_me.ownerID, 100f * l_me.MaxEnergy, l_rifle));
+			Assert.True(Host.StepUntil(() => l_death != null, 30));
+			Assert.Same(l_enemyClient, l_death.killer);
+			Assert.Equal(l_rifle, l_death.weaponModel);
+			DeathCamera(l_me, l_death);
+			Host.Step(2);
+
+			// The kill cam follows the killer and its card shows who it is, with what and how much life it has left.
+			Assert.False(l_me.gameObject.activeSelf);
+			Assert.Equal(World.DEAD_POSITION, l_me.transform.position);
+			Assert.True(SingletonBehaviour<CameraSystem>.Instance.KillCam.gameObject.activeSelf);
+			Assert.True(l_card.gameObject.activeSelf);
+			Assert.Equal("enemy", CardLabel(l_card, "m_charNameLabels"));
+			Assert.Equal("Vanguard", CardLabel(l_card, "m_classLabels"));
+			Assert.Equal("Level 1", CardLabel(l_card, "m_levelLabels"));
+			Assert.Equal("STANDARD ASSAULT RIFLE", CardLabel(l_card, "m_weaponNameLabels"));
+			Assert.Equal("80", Label(l_card, "m_enemyHealth"));
+
+			// Five seconds on, the kill cam hands over to the spawn screen.
+			Host.Step(160);
+			Assert.False(SingletonBehaviour<CameraSystem>.Instance.KillCam.gameObject.activeSelf);
+			Assert.False(l_card.gameObject.activeSelf);
+			Assert.True(QCApplication.Instance.UI.Spawn.IsVisible || QCApplication.Instance.UI.Spawn.IsSimplifiedVisible);
+		}
+	}
+
+	[Fact]
+	public void TheSuicideKeyKillsTheSoldierByItsOwnHand()
+	{
+		using (InMatch l_match = InMatch.Play())
+		{
+			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
+			LocalCharacter l_me = l_soldier.Character;
+			List<DieEvent> l_deaths = new List<DieEvent>();
+			l_match.Network.gameController.onDie += l_deaths.Add;
+
+			// The suicide key: a hit of the soldier on itself, which kills it and counts no kill. (Its own death's
+			// handler runs the integrity check: it is taken off.)
+			// (The key does nothing for 15 frames after the input is enabled, at the map's start.)
+			Unhook(l_match, l_me);
+			Host.Step(16);
+			Press(KeyCode.K);
+			Assert.True(Host.StepUntil(() => l_deaths.Count == 1, 30));
+			EsObject l_suicide = l_match.ReceivedOf(NetworkGameAction.HIT).Last();
+			Assert.Equal(l_me.ownerID, l_suicide.getInteger("uh"));
+			Assert.Equal((byte)WeaponCategory.Suicide, l_suicide.getByte("w"));
+			Assert.Equal("suicide_action", l_suicide.getString("m"));
+			Assert.True(l_deaths[0].Sender.isMe && l_deaths[0].killer.isMe);
+			Assert.Equal(1, UserProfile.LocalGameClient.deaths);
+			Assert.Equal(0, UserProfile.LocalGameClient.kills);
+		}
+	}
+
+	[Fact]
+	public void AFallOutOfTheMapKillsTheSoldierByItsOwnHand()
+	{
+		using (InMatch l_match = InMatch.Play())
+		{
+			LocalCharacter l_me = LocalSoldier.Spawn(l_match).Character;
+			List<DieEvent> l_deaths = new List<DieEvent>();
+			l_match.Network.gameController.onDie += l_deaths.Add;
+			Unhook(l_match, l_me);
+			Host.Step(2);
+			Assert.Empty(l_deaths);
+			l_me.transform.position = new Vector3(0f, -30f, 0f);
+			Assert.True(Host.StepUntil(() => l_deaths.Count == 1, 30));
+			EsObject l_fall = l_match.ReceivedOf(NetworkGameAction.HIT).Last();
+			Assert.Equal((byte)WeaponCategory.OutOfBounds, l_fall.getByte("w"));
+			Assert.Equal("out_of_bounds", l_fall.getString("m"));
+		}
+	}
+
+	[Fact]
+	public void ADeathPitUnderTheSoldierDragsItDownhillWhileItStandsOnIt()
+	{
+		using (InMatch l_match = InMatch.Play())
+		{
+			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
+			LocalCharacter l_me = l_soldier.Character;
+			Host.Step(10);
+			Assert.True(l_soldier.Movement.isGrounded);
+			Vector3 l_start = l_me.transform.position;
+
+			// A pit sloping down toward +z under the soldier's feet (on a layer of its own), as the map places one.
+			GameObject l_pit = new GameObject("death_pit");
+			l_pit.layer = LayerMask.NameToLayer("Water");
+			l_pit.transform.position = l_start + new Vector3(0f, -1f, 0f);
+			l_pit.transform.rotation = Quaternion.Euler(20f, 0f, 0f);
+			l_pit.AddComponent<BoxCollider>().size = new Vector3(20f, 0.2f, 20f);
+			l_pit.AddComponent<DeathPit>();
+
+			LocalSoldier.RealTime(30);
+			Assert.Equal(1, l_soldier.Movement.DeathPitCount);
+			float l_dragged = l_me.transform.position.z;
+			Assert.True(l_dragged > l_start.z + 0.05f);
+			Assert.Equal(l_start.x, l_me.transform.position.x, 2);
+			LocalSoldier.RealTime(30);
+			Assert.True(l_me.transform.position.z > l_dragged);
+
+			// Off the pit, the count goes back and the drag stops.
+			l_pit.transform.position += new Vector3(100f, 0f, 0f);
+			Host.Step(2);
+			Assert.Equal(0, l_soldier.Movement.DeathPitCount);
+			l_dragged = l_me.transform.position.z;
+			LocalSoldier.RealTime(30);
+			Assert.Equal(l_dragged, l_me.transform.position.z, 2);
+		}
+	}
+	#endregion
+
+	#region H12 Other players' soldiers
+	[Fact]
+	public void AnEnemysStatePacketsMoveItsSoldierSmoothlyBetweenThem()
+	{
+		using (InMatch l_match = InMatch.Play())
+		{
+			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
+			OtherPlayer l_enemy = l_match.Join("enemy", true);
+			GameClient l_enemyClient = l_match.Network.gameController.GetClientByGukey("enemy");
+			NetworkCharacter l_other = Receiving(l_enemyClient, 30f);
+			Vector3 l_from = l_soldier.Character.transform.position + new Vector3(0f, 0f, 20f);
+
+			// Two packets a second before and a second after now: the soldier is shown where it was a tenth of a second
+			// ago, between them (0.45 of the way), with the nearer packet's crouch.
+			uint l_now = NetworkGameController.MatchTimestamp;
+			l_enemy.SendToGame(StatePacket(l_enemyClient.gameClientId, l_now - 1000, l_from, true, false));
+			l_enemy.SendToGame(StatePacket(l_enemyClient.gameClientId, l_now + 1000, l_from + new Vector3(0f, 0f, 20f), false, false));
+			Host.Step(3);
+			Assert.InRange(l_other.transform.position.z, l_from.z + 8.5f, l_from.z + 9.5f);
+			Assert.Equal(l_from.x, l_other.transform.position.x, 2);
+			Assert.True(Vector3.Distance(l_other.state.position, l_other.transform.position) < 0.1f);
+			Assert.True(l_other.state.GetState(PlayerState.State.IsCrouching));
+		}
+	}
+
+	[Fact]
+	public void AnEnemyCloseByIsCountedItsCamouflageShowsAndASkillOnTheCountRevealsItWhileInSight()
+	{
+		using (InMatch l_match = InMatch.Play())
+		{
+			// A skill of the soldier's hero: enemies coming near reveal those in sight; the last going away hides them.
+			PlayMakerFSM l_prefab = SkillPrefab(HeroSkill.SmartBullets);
+			l_prefab.Fsm.AddState("Idle");
+			l_prefab.Fsm.AddState("Reveal", new ExecuteAbilityAction { actionToExecute = SkillEnums.PlayerAbilityEvent.RevealEnemiesOnScreen });
+			l_prefab.Fsm.AddState("Hide", new ExecuteAbilityAction { actionToExecute = SkillEnums.PlayerAbilityEvent.StopRevealingEnemiesOnScreen });
+			l_prefab.Fsm.AddGlobalTransition("OnAliveEnemyNearbyIncrease", "Reveal");
+			l_prefab.Fsm.AddGlobalTransition("OnAliveEnemyNearbyDecrease", "Hide");
+			ClassSkill(HeroClass.Vanguard, HeroSkill.SmartBullets);
+			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
+			LocalCharacter l_me = l_soldier.Character;
+			Start(l_me);
+			OtherPlayer l_enemy = l_match.Join("enemy", true);
+			GameClient l_enemyClient = l_match.Network.gameController.GetClientByGukey("enemy");
+			NetworkCharacter l_other = Receiving(l_enemyClient, 1f);
+			Vector3 l_me0 = l_me.transform.position;
+			// The packets are a second old and newer each time: each one shows as it is (its soldier snapping to its place).
+			uint l_now = NetworkGameController.MatchTimestamp - 1000;
+
+			// Camouflaged a few steps away: shown camouflaged, not counted.
+			l_enemy.SendToGame(StatePacket(l_enemyClient.gameClientId, l_now, l_me0 + new Vector3(0f, 0f, 5f), false, true));
+			Assert.True(Host.StepUntil(() => l_other.isCamouflaged, 30));
+			Host.Step(40);
+			Assert.Equal(0, NetworkCharacterList.Instance.EnemyAliveNearby());
+
+			// Visible, right in front: counted at the list's next count (once a second), and the skill reveals it.
+			l_enemy.SendToGame(StatePacket(l_enemyClient.gameClientId, l_now + 100, l_me0 + new Vector3(0.3f, 0f, 1f), false, false));
+			Assert.True(Host.StepUntil(() => NetworkCharacterList.Instance.EnemyAliveNearby() == 1, 45));
+			Assert.False(l_other.isCamouflaged);
+			Assert.True(l_other.IsRevealed());
+			Assert.Equal(0, NetworkCharacterList.Instance.FriendlyAliveNearby());
+
+			// Gone away: no longer counted, no longer revealed.
+			l_enemy.SendToGame(StatePacket(l_enemyClient.gameClientId, l_now + 200, l_me0 + new Vector3(0f, 0f, 5f), false, false));
+			Assert.True(Host.StepUntil(() => NetworkCharacterList.Instance.EnemyAliveNearby() == 0, 45));
+			Assert.False(l_other.IsRevealed());
+
+			// Back close, but behind a wall: counted, not revealed.
+			GameObject l_wall = new GameObject("wall");
+			l_wall.transform.position = l_me0 + new Vector3(0.15f, 1.5f, 0.5f);
+			l_wall.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 0.1f);
+			l_enemy.SendToGame(StatePacket(l_enemyClient.gameClientId, l_now + 300, l_me0 + new Vector3(0.3f, 0f, 1f), false, false));
+			Assert.True(Host.StepUntil(() => NetworkCharacterList.Instance.EnemyAliveNearby() == 1, 45));
+			Assert.False(l_other.IsRevealed());
+		}
+	}
+	#endregion
+
+	#region Helpers
+	/// <summary>Frames (of 1/30 s) past the soldier's own spawn protection, in which it takes no hits.</summary>
+	private const int SPAWN_PROTECTION_FRAMES = (int)(World.INVINCIBLE_TIME * 30f) + 2;
+
+	/// <summary>
+	/// What LocalCharacter.Start does before the integrity check (LocalSoldier leaves Start out): the character list
+	/// starts counting the players around the soldier.
+	/// </summary>
+	private static void Start(LocalCharacter p_me)
+	{
+		NetworkCharacterList.Instance.Initiate(p_me);
+	}
+
+	/// <summary>A dead soldier's body trigger, as a death leaves one (on the dead body layer).</summary>
+	private static Collider DeadBody()
+	{
+		GameObject l_body = new GameObject("dead_body");
+		l_body.layer = LayerMask.NameToLayer("DeadBody");
+		SphereCollider l_trigger = l_body.AddComponent<SphereCollider>();
+		l_trigger.isTrigger = true;
+		return l_trigger;
+	}
+
+	/// <summary>
+	/// The soldier's capsule enters the trigger: the engine sends OnTriggerEnter (its stand-in sends no trigger messages,
+	/// so the test does), then the frame ends.
+	/// </summary>
+	private static void Touch(LocalCharacter p_me, Collider p_trigger)
+	{
+		p_me.SendMessage("OnTriggerEnter", p_trigger);
+		Host.Step();
+	}
+
+	/// <summary>A skill FSM prefab named like its skill, in the skill map; under an inactive root, as an asset is out of the scene.</summary>
+	private static PlayMakerFSM SkillPrefab(HeroSkill p_skill)
+	{
+		GameObject l_prefab = LocalSoldier.Asset(p_skill.ToString());
+		SkillMap.Instance.HeroSkills.Add(l_prefab);
+		return l_prefab.AddComponent<PlayMakerFSM>();
+	}
+
+	/// <summary>The hero presets give the class that skill (every hero of the class gets it at spawn).</summary>
+	private static void ClassSkill(HeroClass p_class, HeroSkill p_skill)
+	{
+		HeroPreset.ClassSkills l_class = new HeroPreset.ClassSkills();
+		l_class.HeroClass = p_class;
+		l_class.Skills.Add(p_skill);
+		HeroPreset.Instance.Presets.Add(l_class);
+	}
+
+	/// <summary>The match HUD's panel of skill notices, on as the HUD holds it (no code shows it).</summary>
+	private static SkillNotificationsView NoticePanel()
+	{
+		SkillNotificationsView l_view = GameObject.Find("UI_Game").transform.Find(BallisticUI.ViewPath.SkillNotificationsView).GetComponent<SkillNotificationsView>();
+		l_view.gameObject.SetActive(true);
+		return l_view;
+	}
+
+	/// <summary>The skill notices the panel shows.</summary>
+	private static List<SkillNotificationComponent> Notices(SkillNotificationsView p_panel)
+	{
+		return new List<SkillNotificationComponent>(Field<UITable>(p_panel, "m_notificationTable").GetComponentsInChildren<SkillNotificationComponent>());
+	}
+
+	/// <summary>
+	/// Another player's soldier as its spawner makes it (its gear is not to be had here, so it is not spawned: its object
+	/// stays inactive), with its state (as its Awake makes it) and hero, in the game controller's table and the character
+	/// list, where its Start puts it.
+	/// </summary>
+	private static NetworkCharacter Soldier(GameClient p_client)
+	{
+		GameObject l_object = new GameObject(p_client.nickname);
+		l_object.SetActive(false);
+		NetworkCharacter l_character = l_object.AddComponent<NetworkCharacter>();
+		l_character.state = new PlayerState();
+		l_character.ownerID = p_client.gameClientId;
+		l_character.gameClient = p_client;
+		l_character.team = p_client.team;
+		l_character.currentLoadout = p_client.currentLoadout;
+		l_character.Skills = HeroDataFactory.Instance.BuildPropertyController(l_character, p_client.currentLoadout.HeroClassSelected, p_client.currentLoadout.HeroLevel, 30);
+		l_character.CreateSkillController();
+		GameController.gameController.IncludeOnActivePlayersTable(l_character);
+		NetworkCharacterList.Instance.AddPlayer(l_character);
+		return l_character;
+	}
+
+	/// <summary>The player's camera effects, as the soldier's effects camera has them: one blood splash, greying by damage.</summary>
+	private static PlayerFXCamera FxCamera()
+	{
+		GameObject l_cameraObject = new GameObject("fx camera");
+		l_cameraObject.SetActive(false);
+		l_cameraObject.AddComponent<Camera>();
+		PlayerFXCamera l_camera = Host.Place<PlayerFXCamera>("fx camera");
+		GameObject l_splash = LocalSoldier.Asset("blood_splash");
+		l_splash.AddComponent<ParticleSystem>();
+		l_camera.BloodEffects = new[] { l_splash };
+		l_camera.SpeedAppear = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+		l_camera.SpeedDisappar = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+		l_camera.IncreaseBloodSpeed = AnimationCurve.Linear(0f, 0f, 1f, 0.1f);
+		l_camera.PulsingSpeed = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+		l_camera.DesaturateDamageCurve = AnimationCurve.Linear(0f, 1f, 0.5f, 1f);
+		l_camera.DesaturateAmountByDamage = AnimationCurve.Linear(0f, 1f, 1f, 1f);
+		l_camera.BloodTimeToAppear = 0.2f;
+		l_camera.BloodTimeToDisappear = 0.5f;
+		l_camera.BlooRenderer.sharedMaterial = new Material(Shader.Find("Unlit/Transparent Colored"));
+		l_cameraObject.SetActive(true);
+		return l_camera;
+	}
+
+	/// <summary>The camera system's kill cam, as the map holds it (off until a death).</summary>
+	private static void KillCamera()
+	{
+		KillCam l_camera = new GameObject("KillCam").AddComponent<KillCam>();
+		l_camera.gameObject.AddComponent<Camera>();
+		l_camera.gameObject.SetActive(false);
+		SingletonBehaviour<CameraSystem>.Instance.KillCam = l_camera;
+	}
+
+	/// <summary>The match UI's kill cam card as the scene has it: a label in each of its label lists, its glow's material.</summary>
+	private static KillCamView KillCard()
+	{
+		KillCamView l_card = GameObject.Find("UI_Game").transform.Find(BallisticUI.ViewPath.KillCam).GetComponent<KillCamView>();
+		Field<Renderer>(l_card, "m_glowPlane").sharedMaterial = new Material(Shader.Find("Unlit/Texture"));
+		foreach (string l_list in new[] { "m_charNameLabels", "m_levelLabels", "m_classLabels", "m_weaponNameLabels" })
+		{
+			GameObject l_label = new GameObject(l_list + "_0");
+			l_label.transform.parent = l_card.transform;
+			Field<List<UILabel>>(l_card, l_list).Add(l_label.AddComponent<UILabel>());
+		}
+		return l_card;
+	}
+
+	private static string CardLabel(KillCamView p_card, string p_list)
+	{
+		return Field<List<UILabel>>(p_card, p_list)[0].text;
+	}
+
+	private static string Label(Component p_owner, string p_field)
+	{
+		return Field<UILabel>(p_owner, p_field).text;
+	}
+
+	private static T Field<T>(object p_owner, string p_field)
+	{
+		return (T)p_owner.GetType().GetField(p_field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(p_owner);
+	}
+
+	/// <summary>
+	/// Another player's soldier as its spawner makes it and its spawn sets it up for its state (its gear is not to be had
+	/// here, so the rest of the spawn is not run): the character and its receiving state sync (the container's, snapping
+	/// to a packet p_snap units off), its player, team, loadout and hero, in the game controller's table; on, it starts
+	/// (the character list takes it); the spawn's pieces for the state: its transform and state sync kept, the Initialize
+	/// broadcast (the state sync listens to the player's packets).
+	/// </summary>
+	private static NetworkCharacter Receiving(GameClient p_client, float p_snap)
+	{
+		GameObject l_object = new GameObject(p_client.nickname);
+		l_object.SetActive(false);
+		NetworkCharacter l_character = l_object.AddComponent<NetworkCharacter>();
+		StateSync l_sync = l_object.AddComponent<StateSync>();
+		l_sync.DistanceForForcedUpdate = p_snap;
+		l_character.ownerID = p_client.gameClientId;
+		l_character.gameClient = p_client;
+		l_character.team = p_client.team;
+		l_character.currentLoadout = p_client.currentLoadout;
+		GameController.gameController.IncludeOnActivePlayersTable(l_character);
+		l_object.SetActive(true);
+		l_character.Skills = HeroDataFactory.Instance.BuildPropertyController(l_character, p_client.currentLoadout.HeroClassSelected, p_client.currentLoadout.HeroLevel, 30);
+		l_character.CreateSkillController();
+		l_character._thisTransform = l_object.transform;
+		typeof(NetworkCharacter).GetField("stateSync", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(l_character, l_sync);
+		l_object.BroadcastMessage("Initialize", SendMessageOptions.DontRequireReceiver);
+		Host.Step();
+		return l_character;
+	}
+
+	/// <summary>A state packet of the player with that id: its time, place, crouch and camouflage, as its client sends it.</summary>
+	private static EsObject StatePacket(int p_player, uint p_time, Vector3 p_position, bool p_crouching, bool p_invisible)
+	{
+		PlayerState l_state = new PlayerState();
+		l_state.gameClientId = p_player;
+		l_state.timeStamp = p_time;
+		l_state.position = p_position;
+		l_state.currentLife = 1f;
+		l_state.SetState(PlayerState.State.IsGrounded, true);
+		l_state.SetState(PlayerState.State.IsCrouching, p_crouching);
+		l_state.SetState(PlayerState.State.IsInvisible, p_invisible);
+		return Packet(l_state);
+	}
+
+	private static EsObject Packet(PlayerState p_state)
+	{
+		EsObject l_packet = new EsObject();
+		l_packet.setByte("a", (byte)NetworkGameAction.UPDATE_STATE);
+		l_packet.setByteArray(UserStateUpdateEvent.PLAYER_STATE_DATA, p_state.ToByteArray(GameController.gameController.currentMap.bounds));
+		return l_packet;
+	}
+
+	/// <summary>A state packet of the player with that id, at that life, as its client sends it.</summary>
+	private static EsObject StatePacket(int p_player, float p_life)
+	{
+		PlayerState l_state = new PlayerState();
+		l_state.gameClientId = p_player;
+		l_state.currentLife = p_life;
+		return Packet(l_state);
+	}
+
+	/// <summary>Takes the soldier's death handler (which runs the integrity check for its own death) off the game's deaths.</summary>
+	private static void Unhook(InMatch p_match, LocalCharacter p_me)
+	{
+		p_match.Network.gameController.onDie -= (OnDie)Delegate.CreateDelegate(typeof(OnDie), p_me, "OnUserDie");
+		// Left on, the check would never return: the test stops here instead.
+		Delegate l_deaths = (Delegate)typeof(NetworkGameController).GetField("onDie", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(p_match.Network.gameController);
+		Assert.True(l_deaths == null || Array.TrueForAll(l_deaths.GetInvocationList(), p_handler => p_handler.Target != (object)p_me));
+	}
+
+	/// <summary>What LocalCharacter.OnUserDie starts for the soldier's own death after the integrity check: its death camera.</summary>
+	private static void DeathCamera(LocalCharacter p_me, DieEvent p_death)
+	{
+		object l_routine = typeof(LocalCharacter).GetMethod("PlayDeathCamera", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(p_me, new object[] { p_death.killer, p_death.weaponModel });
+		p_me.StartCoroutine((System.Collections.IEnumerator)l_routine);
+	}
+
+	/// <summary>The resupply answers the client gets from now on.</summary>
+	private static List<ResupplyResponse> Answers(InMatch p_match)
+	{
+		List<ResupplyResponse> l_answers = new List<ResupplyResponse>();
+		p_match.Network.gameController.onResupplyResponse += l_answers.Add;
+		return l_answers;
+	}
+
+	/// <summary>
+	/// A resupply station as the map holds it: its trigger box, its counter and its two kits, the medkit (idle, open,
+	/// charge, close, exit, cooldown) and the ammo box (open, close), each animation half a second long.
+	/// </summary>
+	private static ResupplyStation Station(string p_name)
+	{
+		ResupplyStation l_station = Host.Place<ResupplyStation>(p_name);
+		l_station.gameObject.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f);
+		Kit(l_station, "medkit", "idle", "open", "charge", "close", "exit", "cooldown");
+		Kit(l_station, "ammo", "open", "close");
+		return l_station;
+	}
+
+	private static void Kit(ResupplyStation p_station, string p_name, params string[] p_clips)
+	{
+		GameObject l_kit = new GameObject(p_name);
+		l_kit.transform.parent = p_station.transform;
+		Animation l_animation = l_kit.AddComponent<Animation>();
+		foreach (string l_clip in p_clips)
+		{
+			l_animation.AddClip(LocalSoldier.Animation(l_clip, 0.5f).clip, l_clip);
+		}
+	}
+
+	/// <summary>p_frames frames with the soldier in the station's trigger.</summary>
+	private static void Stand(ResupplyStation p_station, LocalCharacter p_me, int p_frames)
+	{
+		for (int i = 0; i < p_frames; i++)
+		{
+			p_station.SendMessage("OnTriggerStay", p_me.GetComponent<Collider>());
+			Host.Step();
+		}
+	}
+
+	/// <summary>A key pressed and let go, a frame each.</summary>
+	private static void Press(KeyCode p_key)
+	{
+		Host.PressKey(p_key);
+		Host.Step();
+		Host.ReleaseKey(p_key);
+		Host.Step();
+	}
+
+	/// <summary>A hit with an assault rifle (of that model) on the player with that id, as the shooter's client sends it.</summary>
+	private static EsObject Shot(int p_victim, float p_damage, string p_weapon = "rifle")
+	{
+		UserHitEvent l_hit = new UserHitEvent();
+		l_hit.victimGameClientId = p_victim;
+		l_hit.bodyPartHit = (int)BodyElement.CHEST;
+		l_hit.damage = p_damage;
+		l_hit.weaponCategory = WeaponCategory.AssaultRifle;
+		l_hit.weaponModel = p_weapon;
+		l_hit.weaponId = p_weapon;
+		return l_hit.ToEsObject();
+	}
+	#endregion
+}

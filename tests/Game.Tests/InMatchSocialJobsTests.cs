@@ -1,0 +1,553 @@
+using System.Collections.Generic;
+using System.Linq;
+using Electrotank.Electroserver5.Api;
+using UnityEngine;
+using Xunit;
+using com.branevia.platform;
+using jabber;
+using jabber.connection;
+using jabber.client;
+using jabber.server;
+using StandIn.Chat;
+
+/// <summary>
+/// Area H, jobs H13-H16 of a match in progress, through the match UI: the briefing's team change, the match chat, the
+/// vote kick and leaving the match (quit, idle kick).
+/// </summary>
+public class InMatchSocialJobsTests
+{
+	#region H13 Briefing and team change
+	[Fact]
+	public void TheBriefingShowsTheMapAndTeamsAndItsTeamChangeMovesThePlayerToTheOtherTeam()
+	{
+		using (HudMatch l_match = HudMatch.Play())
+		{
+			BriefingView l_briefing = HudMatch.View<BriefingView>(BallisticUI.ViewPath.BriefingView);
+			QCApplication.Instance.UI.Briefing.Show();
+			Host.Step();
+			Assert.Equal("CORPORATE PARK", l_briefing.MapNameLabel.text);
+			Assert.Equal("TEAM DEATHMATCH", l_briefing.GameModeLabel.text);
+			Assert.True(l_briefing.ChangeToRedButton.activeSelf);
+			Assert.False(l_briefing.ChangeToBluButton.activeSelf);
+			Assert.Equal(new[] { "p1" }, Names(l_briefing, "m_leftGrid"));
+
+			l_briefing.ChangeTeams();
+			Assert.True(Host.StepUntil(() => UserProfile.LocalGameClient.team == Team.SMOKE, 30));
+			EsObject l_request = Assert.Single(GameRequests(l_match, NetworkGameAction.JOIN_TEAM));
+			Assert.False(l_request.getBoolean("t"));
+			Assert.False(l_briefing.ChangeToRedButton.activeSelf);
+			Assert.True(l_briefing.ChangeToBluButton.activeSelf);
+			Assert.Empty(Names(l_briefing, "m_leftGrid"));
+			Assert.Equal(new[] { "p1" }, Names(l_briefing, "m_rightGrid"));
+		}
+	}
+
+	[Fact]
+	public void ATeamChangeThatWouldUnbalanceTheTeamsIsRefused()
+	{
+		using (HudMatch l_match = HudMatch.Play())
+		{
+			BriefingView l_briefing = HudMatch.View<BriefingView>(BallisticUI.ViewPath.BriefingView);
+			QCApplication.Instance.UI.Briefing.Show();
+			l_match.Join("enemy");
+			Host.Step();
+			Assert.Equal(new[] { "enemy" }, Names(l_briefing, "m_rightGrid"));
+
+			// Two against none: the server keeps the player where it is and tells it alone.
+			l_briefing.ChangeTeams();
+			Assert.True(Host.StepUntil(() => GameRequests(l_match, NetworkGameAction.JOIN_TEAM).Count == 1, 30));
+			Host.Step(5);
+			Assert.Equal(Team.MFA, UserProfile.LocalGameClient.team);
+			Assert.True(l_briefing.ChangeToRedButton.activeSelf);
+			Assert.Equal(new[] { "p1" }, Names(l_briefing, "m_leftGrid"));
+			Assert.Equal(new[] { "enemy" }, Names(l_briefing, "m_rightGrid"));
+		}
+	}
+	#endregion
+
+	#region H14 In-match chat
+	[Fact]
+	public void OnTheSpawnScreenTheChatKeysOpenTheMatchChatWhoseLinesGoThroughTheGameRoomWithoutTheChatServer()
+	{
+		using (HudMatch l_match = HudMatch.Play())
+		{
+			ChatView l_chat = SpawnScreenChat();
+			UIInput l_all = HudMatch.Field<UIInput>(l_chat, "m_generalInput");
+			UIInput l_team = HudMatch.Field<UIInput>(l_chat, "m_secondaryInput");
+			Assert.True(QCApplication.Instance.UI.Spawn.IsVisible);
+			Assert.True(l_chat.IsVisible);
+			Assert.False(XmppConferenceManager.Instance.IsConnectedToInGameChat());
+
+			// The all-players key opens the input, the player types and sends with Return: the line goes to the game
+			// room, which sends it to every player, this one too.
+			Press(KeyCode.Y);
+			Assert.True(l_all.selected);
+			l_all.text = "  hello all ";
+			Press(KeyCode.Return);
+			Assert.False(l_all.selected);
+			Assert.True(Host.StepUntil(() => HudMatch.Field<UILabel>(l_chat, "m_generalText").text.Contains("hello all"), 30));
+			Assert.EndsWith("[p1][-] [FFFFFF]hello all[-]", HudMatch.Field<UILabel>(l_chat, "m_generalText").text);
+
+			// The team key sends to the team only.
+			Press(KeyCode.T);
+			Assert.True(l_team.selected);
+			l_team.text = "hello team";
+			Press(KeyCode.Return);
+			Assert.True(Host.StepUntil(() => HudMatch.Field<UILabel>(l_chat, "m_secondaryText").text.Contains("hello team"), 30));
+			Assert.EndsWith("[p1][-] [FFFFFF]hello team[-]", HudMatch.Field<UILabel>(l_chat, "m_secondaryText").text);
+		}
+	}
+
+	[Fact]
+	public void WithTheChatServerTheHudChatSpeaksInTheGamesChatRoom()
+	{
+		using (BootSession l_session = new BootSession())
+		{
+			ChatServers.Register(l_session.LaunchData.Chat.ChatResource, new ChatServer(l_session.LaunchData.Chat.ChatPassword));
+			try
+			{
+				// Signed in to the chat, the player enters the game's room and its chat room, and the map loads.
+				Assert.True(l_session.BootToHome());
+				Assert.True(Host.StepUntil(() => XmppController.Instance.IsOnline, 400));
+				RoomInfo l_room = l_session.JoinRoom();
+				GameController.gameModeType = l_room.RoomGameMode;
+				MapLoader.Instance.LoadMap(l_room.map);
+				Assert.True(Host.StepUntil(() => GameController.gameController != null && GameController.gameController.gameMode != null
+					&& GameController.gameController.gameMode.state == GameModeState.Ready, 600));
+				Assert.True(XmppConferenceManager.Instance.IsConnectedToInGameChat());
+				HudChatView l_chat = HudChat();
+				UIInput l_input = HudMatch.Field<UIInput>(l_chat, "m_inputField");
+
+				// The enemy plays and is in the game's chat room.
+				OtherPlayer l_enemy = new OtherPlayer(l_session.Server, "enemy");
+				l_enemy.RequestGame(GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch);
+				Assert.True(Host.StepUntil(() => NetworkManager.networkManager.gameController.GetClientByGukey("enemy") != null, 30));
+				JabberClient l_enemyChat = new JabberClient();
+				l_enemyChat.User = "enemy";
+				l_enemyChat.Server = l_session.LaunchData.Chat.ChatResource;
+				l_enemyChat.Password = l_session.LaunchData.Chat.ChatPassword;
+				l_enemyChat.Connect();
+				ConferenceManager l_rooms = new ConferenceManager();
+				l_rooms.Stream = l_enemyChat;
+				Room l_chatRoom = l_rooms.GetRoom(new JID(XmppConferenceManager.Instance.GetCurrentInGameChatRoom().JID.User, "conference." + l_session.LaunchData.Chat.ChatResource, "enemy"));
+				List<string> l_heard = new List<string>();
+				l_chatRoom.OnRoomMessage += (p_sender, p_message) => l_heard.Add(p_message.From.Resource + ": " + p_message.Body);
+				l_chatRoom.Join();
+
+				// The all-players key, a line, Return: the chat room gets it (its type first), the HUD shows it at once.
+				Press(KeyCode.Y);
+				Host.Step(5);
+				Assert.True(l_input.selected);
+				l_input.text = "hello";
+				Press(KeyCode.Return);
+				l_enemyChat.Poll();
+				Assert.Equal(new[] { "p1: 2hello" }, l_heard);
+				Assert.Equal(new[] { "p1 > General" }, Senders(l_chat));
+				Assert.EndsWith(" hello", ChatLines(l_chat)[0]);
+
+				// The enemy's line comes in from the chat room, with the enemy's name and team colour.
+				l_chatRoom.PublicMessage("2hi there");
+				Assert.True(Host.StepUntil(() => ChatLines(l_chat).Count == 2, 30));
+				Assert.EndsWith(" hi there", ChatLines(l_chat)[1]);
+				Assert.Equal(new[] { "p1 > General", "enemy > General" }, Senders(l_chat));
+				l_enemyChat.Close();
+			}
+			finally
+			{
+				ChatServers.Unregister(l_session.LaunchData.Chat.ChatResource);
+				LeaveMatch();
+			}
+		}
+	}
+
+	[Fact]
+	public void MatchChatLinesAreTrimmedAndFilteredBlankOnesStayAndTheGameRoomRefusesAFlood()
+	{
+		using (HudMatch l_match = HudMatch.Play())
+		{
+			l_match.Server.ChatFloodMessages = 2;
+			ChatView l_chat = SpawnScreenChat();
+			UILabel l_lines = HudMatch.Field<UILabel>(l_chat, "m_generalText");
+
+			// A word of the profanity list is masked, a line of blanks is not sent.
+			Say(l_chat, "what an ass");
+			Say(l_chat, "   ");
+			Host.Step(5);
+			Assert.Equal(1, Count(l_lines.text, "[p1]"));
+			Assert.Contains("what an ***", l_lines.text);
+
+			// Three lines within the flood time of a server that takes two: the third is refused, and the chat tells the player.
+			Say(l_chat, "two");
+			Say(l_chat, "three");
+			Host.Step(5);
+			Assert.Equal(2, Count(l_lines.text, "[p1]"));
+			string l_last = l_lines.text.Substring(l_lines.text.LastIndexOf('\n') + 1);
+			Assert.StartsWith("[FF0000]", l_last);
+			Assert.EndsWith("[FFFFFF]You are sending messages too fast.[-]", l_last);
+			Assert.DoesNotContain("three", l_lines.text);
+		}
+	}
+	#endregion
+
+	#region H15 Vote kick
+	[Fact]
+	public void APlayerKickedFromTheVoteKickScreenAndSecondedByAnotherLeavesTheGameAndTheHudSaysSo()
+	{
+		using (HudMatch l_match = HudMatch.Play())
+		{
+			OtherPlayer l_second = l_match.Join("second");
+			l_match.Join("third");
+			l_match.Join("cheater");
+			VoteKickHUDView l_hud = VoteKickHud();
+			VoteKickView l_screen = HudMatch.View<VoteKickView>(BallisticUI.ViewPath.VoteKick);
+			QCApplication.Instance.UI.VoteKick.Show();
+			Host.Step(3);
+			VoteKickPlayerEntry l_cheater = Row(l_screen, "cheater");
+			Assert.True(l_cheater.KickButtonGroup.activeSelf);
+			Assert.Equal(3, UserProfile.Instance.UserData.VoteKick.RemainingVoteStarts);
+
+			// The kick button of the cheater's row starts the vote: a vote start is spent, the HUD shows the vote.
+			l_screen.PlayerKick(l_cheater.KickButton.gameObject);
+			Assert.True(Host.StepUntil(() => NetworkManager.networkManager.gameController.LastVoteKick != null, 30));
+			EsObject l_request = Assert.Single(GameRequests(l_match, NetworkGameAction.VOTE_KICK));
+			Assert.Equal("cheater", l_request.getString("p"));
+			Assert.True(l_request.getBoolean("v"));
+			Assert.Equal(2, UserProfile.Instance.UserData.VoteKick.RemainingVoteStarts);
+			Host.Step(3);
+			Assert.True(l_hud.VotingGroup.activeSelf);
+			Assert.True(l_hud.HasVotedGroup.activeSelf);
+			Assert.Equal("p1", l_hud.VoteCallerNickname[0].text);
+			Assert.Equal("cheater", l_hud.VoteTargetNickname[0].text);
+			Assert.Equal("2 votes required", l_hud.VotesRequired.text);
+			Assert.Equal("1 / 0", l_hud.YesNoCount.text);
+
+			// Another player seconds it: two of the three voters, the cheater is out, and the HUD tells everyone.
+			l_second.SendToGame(new com.branevia.ballistic.network.request.VoteKickRequest("cheater", true, false).ToEsObject());
+			Assert.True(Host.StepUntil(() => NetworkManager.networkManager.gameController.GetClientByGukey("cheater") == null, 30));
+			Host.Step(30);
+			Assert.Equal("Server > cheater was kicked.", ServerNotice());
+			Assert.True(l_hud.SuccessGroup.activeSelf);
+			Assert.False(l_hud.VotingGroup.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void AnotherPlayersVoteIsAnsweredWithTheVoteKeysOnlyByThosePlayersWhoMayVoteAndFailsOnEnoughNoes()
+	{
+		using (HudMatch l_match = HudMatch.Play())
+		{
+			OtherPlayer l_second = l_match.Join("second");
+			l_match.Join("third");
+			OtherPlayer l_fourth = l_match.Join("fourth");
+			VoteKickHUDView l_hud = VoteKickHud();
+
+			// The second player calls a vote on the third: the HUD asks this player, who answers no with its key.
+			l_second.SendToGame(new com.branevia.ballistic.network.request.VoteKickRequest("third", true, false).ToEsObject());
+			Assert.True(Host.StepUntil(() => NetworkManager.networkManager.gameController.LastVoteKick != null, 30));
+			Host.Step(3);
+			Assert.True(l_hud.CanVoteGroup.activeSelf);
+			Assert.Equal("Press 0 to vote no", l_hud.PressForNo.text);
+			int l_before = GameRequests(l_match, NetworkGameAction.VOTE_KICK).Count;
+			Press(KeyCode.Alpha0);
+			Assert.True(Host.StepUntil(() => l_hud.HasVotedGroup.activeSelf, 30));
+			Assert.False(l_hud.CanVoteGroup.activeSelf);
+			List<EsObject> l_mine = GameRequests(l_match, NetworkGameAction.VOTE_KICK).Skip(l_before).ToList();
+			Assert.NotEmpty(l_mine);
+			Assert.All(l_mine, p_vote => Assert.Equal("third", p_vote.getString("p")));
+			Assert.All(l_mine, p_vote => Assert.False(p_vote.getBoolean("v")));
+			Assert.Equal(3, UserProfile.Instance.UserData.VoteKick.RemainingVoteStarts);
+
+			// A second no of the three voters: the vote fails, the third stays.
+			l_fourth.SendToGame(new com.branevia.ballistic.network.request.VoteKickRequest("third", false, false).ToEsObject());
+			Assert.True(Host.StepUntil(() => ServerNotice() == "Server > third stays.", 30));
+			Host.Step(30);
+			Assert.True(l_hud.FailGroup.activeSelf);
+			Assert.NotNull(NetworkManager.networkManager.gameController.GetClientByGukey("third"));
+
+			// A vote on this player: the HUD shows it without asking, and the yes key sends nothing.
+			l_second.SendToGame(new com.branevia.ballistic.network.request.VoteKickRequest("p1", true, false).ToEsObject());
+			Assert.True(Host.StepUntil(() => NetworkManager.networkManager.gameController.LastVoteKick.TargetNickname == "p1", 30));
+			Host.Step(30);
+			int l_votes = GameRequests(l_match, NetworkGameAction.VOTE_KICK).Count;
+			Assert.True(l_hud.VotingGroup.activeSelf);
+			Assert.False(l_hud.CanVoteGroup.activeSelf || l_hud.HasVotedGroup.activeSelf);
+			Press(KeyCode.Alpha9);
+			Host.Step(3);
+			Assert.Equal(l_votes, GameRequests(l_match, NetworkGameAction.VOTE_KICK).Count);
+		}
+	}
+
+	[Fact]
+	public void TheVoteKickScreensSidebarAnswersARunningVote()
+	{
+		using (HudMatch l_match = HudMatch.Play())
+		{
+			OtherPlayer l_second = l_match.Join("second");
+			l_match.Join("third");
+			l_match.Join("fourth");
+			VoteKickView l_screen = HudMatch.View<VoteKickView>(BallisticUI.ViewPath.VoteKick);
+			QCApplication.Instance.UI.VoteKick.Show();
+			l_second.SendToGame(new com.branevia.ballistic.network.request.VoteKickRequest("third", true, false).ToEsObject());
+			Assert.True(Host.StepUntil(() => l_screen.VotingGroup.activeSelf, 30));
+			Assert.True(l_screen.SidebarVoteButtons.activeSelf);
+			Assert.Equal("second calls a vote", l_screen.PlayerStartedVoteLong.text);
+			Assert.Equal("to kick third", l_screen.PlayerBeingVotedLong.text);
+
+			l_screen.VoteYes();
+			Assert.True(Host.StepUntil(() => l_screen.SuccessGroup.activeSelf, 30));
+			Assert.True(GameRequests(l_match, NetworkGameAction.VOTE_KICK).Last().getBoolean("v"));
+			Assert.Null(NetworkManager.networkManager.gameController.GetClientByGukey("third"));
+		}
+	}
+	#endregion
+
+	#region H16 Leaving the match
+	[Fact]
+	public void QuittingTheMatchLeavesTheGameRoomAndGoesBackToTheMenuWithTheProfileReloaded()
+	{
+		using (HudMatch l_match = HudMatch.Play())
+		{
+			OtherPlayer l_other = l_match.Join("other");
+			int l_profiles = l_match.Boot.ProfileRequests();
+			Assert.True(QCApplication.Instance.AFK != null);
+			QCApplication.Instance.UI.Modal.QuitGame.Show();
+			QuitGameModal l_quit = HudMatch.View<QuitGameModal>(BallisticModal.ModalPath.QuitGameModal);
+
+			// A second click while the first is under way changes nothing.
+			l_quit.QuitGame();
+			l_quit.QuitGame();
+			Host.Step();
+			Assert.True(QCApplication.Instance.AFK == null);
+			Assert.True(Host.StepUntil(() => !NetworkManager.networkManager.roomController.IsConnectedToRoom, 30));
+			Assert.True(Host.StepUntil(() => l_other.Of(l_other.GamePlugin, USER_LIST_CHANGED).Count(p_change => !p_change.getBoolean("ue")) == 1, 30));
+
+			Assert.True(Host.StepUntil(() => Application.loadedLevelName == "1_menu" && QCApplication.Instance.UI.MainMenu != null && QCApplication.Instance.UI.MainMenu.IsVisible, 600));
+			Assert.Equal(l_profiles + 1, l_match.Boot.ProfileRequests());
+		}
+	}
+
+	[Fact]
+	public void APlayerVotedOutOfTheGameIsTakenBackToTheMenu()
+	{
+		using (HudMatch l_match = HudMatch.Play())
+		{
+			OtherPlayer l_second = l_match.Join("second");
+			OtherPlayer l_third = l_match.Join("third");
+			l_match.Join("fourth");
+			l_second.SendToGame(new com.branevia.ballistic.network.request.VoteKickRequest("p1", true, false).ToEsObject());
+			l_third.SendToGame(new com.branevia.ballistic.network.request.VoteKickRequest("p1", true, false).ToEsObject());
+
+			Assert.True(Host.StepUntil(() => !NetworkManager.networkManager.roomController.IsConnectedToRoom, 30));
+			Assert.True(Host.StepUntil(() => Application.loadedLevelName == "1_menu" && QCApplication.Instance.UI.MainMenu != null && QCApplication.Instance.UI.MainMenu.IsVisible, 600));
+		}
+	}
+
+	[Fact]
+	public void AKeyPressKeepsThePlayerInTheGameTheIdleTimeLaterTheAfkCheckTakesItOutAndSaysWhy()
+	{
+		using (HudMatch l_match = HudMatch.Play())
+		{
+			ErrorHandlingModal l_popup = HudMatch.View<ErrorHandlingModal>(BallisticModal.ModalPath.InactiveUser);
+			// The general settings' AFK time is 120 s: at 100 s the player presses a key.
+			Host.Step(100, 1f);
+			Host.PressKey(KeyCode.W);
+			Host.Step(1, 1f);
+			Host.ReleaseKey(KeyCode.W);
+			float l_lastKey = Time.time;
+			Host.Step(100, 1f);
+			Assert.True(NetworkManager.networkManager.roomController.IsConnectedToRoom);
+			Assert.False(l_popup.IsVisible);
+
+			Assert.True(Host.StepUntil(() => l_popup.IsVisible, 30, 1f));
+			Assert.False(NetworkManager.networkManager.roomController.IsConnectedToRoom);
+			Assert.InRange(Time.time - l_lastKey, 119f, 121f);
+		}
+	}
+	#endregion
+
+	#region Helpers
+	/// <summary>The game plugin's action telling of a player joining or leaving the room (with "ue" true or false).</summary>
+	private const byte USER_LIST_CHANGED = 12;
+
+
+	/// <summary>
+	/// A chat view's call-in and call-out buttons as the scene wires them: beside the view under the root (the chat clicks
+	/// them while it is off), they play the view's animation, forward (turning the view on first) to show it, backward
+	/// (turning it off after) to hide it.
+	/// </summary>
+	private static void CallInOut(BallisticScreen p_chat)
+	{
+		UIButtonPlayAnimation l_in = HudMatch.Field<UIButtonPlayAnimation>(p_chat, "m_callInAnimation");
+		l_in.target.Add(p_chat.animation);
+		l_in.playDirection = AnimationOrTween.Direction.Forward;
+		l_in.ifDisabledOnPlay = AnimationOrTween.EnableCondition.EnableThenPlay;
+		l_in.disableWhenFinished = AnimationOrTween.DisableCondition.DoNotDisable;
+		l_in.transform.parent = p_chat.transform.parent;
+		UIButtonPlayAnimation l_out = HudMatch.Field<UIButtonPlayAnimation>(p_chat, "m_callOutAnimation");
+		l_out.target.Add(p_chat.animation);
+		l_out.playDirection = AnimationOrTween.Direction.Reverse;
+		l_out.ifDisabledOnPlay = AnimationOrTween.EnableCondition.DoNothing;
+		l_out.disableWhenFinished = AnimationOrTween.DisableCondition.DisableAfterReverse;
+		l_out.transform.parent = p_chat.transform.parent;
+	}
+
+	/// <summary>
+	/// The match chat of the spawn screen, its parts as the scene holds them (call-in and call-out, the fields' labels),
+	/// shown: the player went past the first match's intro to the spawn screen.
+	/// </summary>
+	private static ChatView SpawnScreenChat()
+	{
+		ChatView l_chat = HudMatch.View<ChatView>(BallisticUI.ViewPath.IngameChat);
+		CallInOut(l_chat);
+		InputLabel(HudMatch.Field<UIInput>(l_chat, "m_generalInput"));
+		InputLabel(HudMatch.Field<UIInput>(l_chat, "m_secondaryInput"));
+		ContinueFirstMatch();
+		Host.Step();
+		return l_chat;
+	}
+
+	/// <summary>The player opens the all-players chat with its key, types the line and sends it with Return.</summary>
+	private static void Say(ChatView p_chat, string p_line)
+	{
+		Press(KeyCode.Y);
+		HudMatch.Field<UIInput>(p_chat, "m_generalInput").text = p_line;
+		Press(KeyCode.Return);
+	}
+
+	private static int Count(string p_text, string p_part)
+	{
+		return (p_text.Length - p_text.Replace(p_part, string.Empty).Length) / p_part.Length;
+	}
+
+	/// <summary>The HUD's vote kick panel as the scene gives it: its show and hide animation, a caller and a target label.</summary>
+	private static VoteKickHUDView VoteKickHud()
+	{
+		VoteKickHUDView l_hud = HudMatch.View<VoteKickHUDView>(BallisticUI.ViewPath.VoteKickHUD);
+		l_hud.VoteCallerNickname.Add(HudLabel(l_hud.VotingGroup, "caller"));
+		l_hud.VoteTargetNickname.Add(HudLabel(l_hud.VotingGroup, "target"));
+		AnimationClip l_clip = new AnimationClip();
+		l_clip.name = "vote_kick_hud";
+		l_hud.animation.AddClip(l_clip, l_clip.name);
+		l_hud.animation.clip = l_clip;
+		return l_hud;
+	}
+
+	private static UILabel HudLabel(GameObject p_parent, string p_name)
+	{
+		GameObject l_label = new GameObject(p_name);
+		l_label.transform.parent = p_parent.transform;
+		return l_label.AddComponent<UILabel>();
+	}
+
+	/// <summary>The vote kick screen's row of that player.</summary>
+	private static VoteKickPlayerEntry Row(VoteKickView p_screen, string p_nickname)
+	{
+		return p_screen.PlayerTemplate.transform.parent.GetComponentsInChildren<VoteKickPlayerEntry>().Single(p_row => p_row.Nickname == p_nickname);
+	}
+
+	/// <summary>What the HUD's server notice says.</summary>
+	private static string ServerNotice()
+	{
+		return HudMatch.Field<UILabel>(HudMatch.View<ServerMessageHUDView>(BallisticUI.ViewPath.ServerMessageHUDView), "m_label").text;
+	}
+
+	/// <summary>A text field's label, as the scene gives each field one to show its text through.</summary>
+	private static void InputLabel(UIInput p_input)
+	{
+		GameObject l_label = new GameObject("label");
+		l_label.transform.parent = p_input.transform;
+		p_input.label = l_label.AddComponent<UILabel>();
+	}
+
+	/// <summary>A new player's first match opens on its intro: the player goes on to the spawn screen.</summary>
+	private static void ContinueFirstMatch()
+	{
+		FirstMatchView l_intro = HudMatch.View<FirstMatchView>(OnBoardingUI.ViewPath.FirstMatchView);
+		l_intro.Continue();
+		l_intro.Hide();
+	}
+
+	/// <summary>A key pressed and let go, a frame each.</summary>
+	private static void Press(KeyCode p_key)
+	{
+		Host.PressKey(p_key);
+		Host.Step();
+		Host.ReleaseKey(p_key);
+		Host.Step();
+	}
+
+	/// <summary>
+	/// The match HUD's chat, its parts as the scene holds them: the call-in and call-out, the input's label, and the
+	/// labels of its line template with their font.
+	/// </summary>
+	private static HudChatView HudChat()
+	{
+		HudChatView l_chat = HudMatch.View<HudChatView>(BallisticUI.ViewPath.HudChat);
+		CallInOut(l_chat);
+		InputLabel(HudMatch.Field<UIInput>(l_chat, "m_inputField"));
+		UIFont l_font = new GameObject("font").AddComponent<UIFont>();
+		ChatLineComponent l_line = HudMatch.Field<ChatLineComponent>(l_chat, "m_chatLine");
+		foreach (string l_label in new[] { "m_message", "m_redTeamPlayerNameBackground", "m_blueTeamPlayerNameBackground" })
+		{
+			HudMatch.Field<UILabel>(l_line, l_label).font = l_font;
+		}
+		return l_chat;
+	}
+
+	/// <summary>The messages of the chat lines the HUD chat shows, oldest first.</summary>
+	private static List<string> ChatLines(HudChatView p_chat)
+	{
+		return Lines(p_chat).Select(p_line => HudMatch.Field<UILabel>(p_line, "m_message").text).ToList();
+	}
+
+	/// <summary>The sender labels of the HUD chat's lines, oldest first: the one of the sender's team colour.</summary>
+	private static List<string> Senders(HudChatView p_chat)
+	{
+		return Lines(p_chat).Select(p_line =>
+		{
+			UILabel l_blue = HudMatch.Field<UILabel>(p_line, "m_blueTeamPlayerNameBackground");
+			return l_blue.gameObject.activeSelf ? l_blue.text : HudMatch.Field<UILabel>(p_line, "m_redTeamPlayerNameBackground").text;
+		}).ToList();
+	}
+
+	private static List<ChatLineComponent> Lines(HudChatView p_chat)
+	{
+		UITable l_output = HudMatch.Field<UITable>(p_chat, "m_outputPanel");
+		return l_output.GetComponentsInChildren<ChatLineComponent>().OrderByDescending(p_line => int.Parse(p_line.name)).ToList();
+	}
+
+	/// <summary>The names on the shown rows of a grid of the briefing's team table.</summary>
+	private static string[] Names(BriefingView p_briefing, string p_grid)
+	{
+		List<string> l_names = new List<string>();
+		foreach (ScoreTableCell l_row in p_briefing.TeamScoreTable.transform.Find(p_grid).GetComponentsInChildren<ScoreTableCell>())
+		{
+			l_names.Add(l_row.PlayerNameLabel.text);
+		}
+		return l_names.ToArray();
+	}
+
+	/// <summary>The game plugin requests with that action the server got.</summary>
+	private static List<EsObject> GameRequests(HudMatch p_match, NetworkGameAction p_action)
+	{
+		List<EsObject> l_found = new List<EsObject>();
+		foreach (PluginRequest l_request in new List<PluginRequest>(p_match.Server.PluginRequests))
+		{
+			if (l_request.PluginName == ElectroServerConstants.GameControllerPluginName && l_request.Parameters.getByte("a") == (byte)p_action)
+			{
+				l_found.Add(l_request.Parameters);
+			}
+		}
+		return l_found;
+	}
+
+	/// <summary>What a match leaves for the process (as HudMatch.Dispose takes it back).</summary>
+	private static void LeaveMatch()
+	{
+		LocalCharacter.Instance = null;
+		UserProfile.LocalGameClient = null;
+		GameController.localGameClient = null;
+		GameController.gameModeType = GameModeType.TeamDeathMatch;
+	}
+	#endregion
+}
