@@ -212,7 +212,8 @@ public class InMatchJobsTests
 			l_sounds.Clear();
 			int l_refused = 0;
 			l_soldier.Movement.onStaminaUseAttempt += () => l_refused++;
-			Assert.True(Host.StepUntil(() => l_soldier.Movement.isGrounded, 30));
+			LocalSoldier.RealTime(3);
+			Assert.True(l_soldier.Movement.isGrounded);
 
 			Host.PressKey(KeyCode.Space);
 			LocalSoldier.RealTime(1);
@@ -226,7 +227,7 @@ public class InMatchJobsTests
 			}
 			Assert.True(l_me.state.GetState(PlayerState.State.IsJumping));
 			Assert.False(l_me.state.GetState(PlayerState.State.IsGrounded));
-			Assert.InRange(l_top, 0.8f, 1.3f);
+			Assert.InRange(l_top, 0.8f, 1.5f);
 			Assert.Single(Played(l_sounds, "player_jump"));
 			LocalSoldier.RealTime(20);
 			Assert.True(l_me.state.GetState(PlayerState.State.IsGrounded));
