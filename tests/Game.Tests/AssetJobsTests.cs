@@ -163,7 +163,8 @@ public class AssetJobsTests
 		PlatformLaunch.Launch();
 		Dictionary<string, object> pictures = new Dictionary<string, object>();
 
-		// Pictures are kept by address for the process; the player's own is asked for by no other test.
+		// Pictures are kept by address for the process: a page load starts with none.
+		typeof(Singleton<FriendImageLoader>).GetField("m_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		Singleton<FriendImageLoader>.Instance.LoadImage(PlatformLaunch.PlayerGukey, (p_gukey, p_picture) => pictures[p_gukey] = p_picture);
 		Singleton<FriendImageLoader>.Instance.LoadImage("nobody", (p_gukey, p_picture) => pictures[p_gukey] = p_picture);
 
