@@ -40,17 +40,11 @@ internal sealed class BootSession : IDisposable
 		MatchmakingController.m_onBoardingMatch = false;
 		UserProfile.FirstLogin = false;
 		// Nor does it hold what the game keeps for the process from an earlier page (another test's): the game items, the
-		// player's items, persistent prefs (also those of the last profile), onboarding data and key bindings.
+		// player's items, persistent prefs and onboarding data.
 		GameItemContainer.Instance.ResetContainer();
 		Unset(typeof(PlayerItemContainer), "m_Instance");
 		Unset(typeof(Singleton<PersistentPlayerPrefs>), "m_instance");
 		Unset(typeof(OnBoardingController), "m_onboardingData");
-		Unset(typeof(OptionControls), "_currentControls");
-		UserProfile l_profile = (UserProfile)typeof(UserProfile).GetField("m_Instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-		if (l_profile != null && l_profile.UserData != null)
-		{
-			l_profile.UserData.Preferences.ClientPrefs = null;
-		}
 		// Nor a party, an invitation or a party bracket.
 		if (PartyServices.Instance.HasParty)
 		{

@@ -62,6 +62,8 @@ internal sealed class InMatch : IDisposable
 				p_adjust(l_match.Server);
 			}
 			Check(l_match.Boot.BootToHome(), "no home screen");
+			// The player plays with the default keys (the profile, kept for the process, may hold another test's).
+			OptionControls.SetDefaultSettings(OptionControls.currentControls);
 			RoomInfo l_room = l_match.Boot.JoinRoom();
 			Check(l_room != null, "no room");
 			GameController.gameModeType = l_room.RoomGameMode;
