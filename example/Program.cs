@@ -61,7 +61,7 @@ public static class Program
 		};
 		jabber.server.ChatServers.Register(l_launch.ChatResource, new StandIn.Chat.ChatServer(l_launch.ChatPassword));
 		new HostingPage(l_launch).Attach();
-		Scenes.Register(MapScenes(l_gameServer));
+		Scenes.Register(MapScenes(l_gameServer).ToArray());
 
 		try
 		{

@@ -9,7 +9,7 @@ using Xunit;
 /// <summary>
 /// Area A, boot and loading: the client's boot in 0_loading up to the menu load (A1), the scene flow between menu,
 /// match and end of match (A2), the loading and login progress screens (A5) and the match loading screen (A6), run
-/// from the first scene with the stand-in page, platform and game server (BootSession, BootScenes).
+/// from the first scene with the stand-in page, platform and game server (BootSession, Scenes).
 /// </summary>
 public class BootJobsTests
 {

@@ -13,7 +13,7 @@ using UnityEngine;
 /// <summary>
 /// The client run from its first scene, as a page starts it: the engine reset with PlayerPrefs in a folder of the
 /// session's own, the run's launch (PlatformLaunch), a game server stand-in with its data at the address the launch
-/// data names, and the scenes of BootScenes registered, each load of one recorded in Loaded.
+/// data names, and the scenes of Scenes registered, each load of one recorded in Loaded.
 /// </summary>
 internal sealed class BootSession : IDisposable
 {
@@ -120,10 +120,10 @@ internal sealed class BootSession : IDisposable
 		p_type.GetField(p_field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 	}
 
-	/// <summary>The scene's builder (as BootScenes registered it), recording the load first.</summary>
+	/// <summary>The scene's builder (as Scenes registered it), recording the load first.</summary>
 	private Action Recorded(string p_scene)
 	{
-		Action l_builder = BootScenes.Builder(p_scene);
+		Action l_builder = Scenes.Builder(p_scene);
 		return () =>
 		{
 			Loaded.Add(p_scene);

@@ -16,10 +16,9 @@ using UnityEngine;
 /// A match of the client on the game server stand-in, up to its end (area J): the client booted to the home screen
 /// (BootSession; no party or new player's match left from another test), playing as a player does (Play, a nickname,
 /// the game the matchmaking finds; or an event's game), on the map with the mode ready and, when asked, spawned with
-/// its first loadout. The scenes are BootScenes' with what the match end takes from them: the levels' map managers
-/// holding the game's maps; the maps' sound system and game controller prefab (its mode unset, as the scene saves
-/// it); the end scoreboard's and the rewards screen's call-in objects beside them (their Show clicks them); the
-/// post-match menu shown; the rewards screen's hero buttons; the card rewards' three cards, tween template and hero
+/// its first loadout. The scenes are Scenes' with what the match end takes from them: the levels' map managers
+/// holding the game's maps; the maps' game controller prefab (its mode unset, as the scene saves it); the card
+/// rewards' three cards, tween template and hero
 /// pictures; the lockbox card templates; the parts the end UI shares with the menu (MenuScreens.CompleteEndGame: the
 /// lockbox popup, the hero overview, the purchase modal, the shop); the skills preview's icon for the first skill;
 /// the text fields' labels. Dispose ends the BootSession.
@@ -62,9 +61,9 @@ internal sealed class EndOfMatchSession : IDisposable
 		{
 			Host.RegisterScene(l_map, KeepingMaps(Map));
 		}
-		Host.RegisterScene("1_menu", KeepingMaps(BootScenes.Menu));
-		Host.RegisterScene("3_end_game", KeepingMaps(BootScenes.EndGame));
-		Host.RegisterScene("UIWork_ingame", GameUI);
+		Host.RegisterScene("1_menu", KeepingMaps(Scenes.Menu));
+		Host.RegisterScene("3_end_game", KeepingMaps(Scenes.EndGame));
+		Host.RegisterScene("UIWork_ingame", Scenes.GameUI);
 		Host.RegisterScene("UIWork_endgame", EndGameUI);
 	}
 
@@ -240,14 +239,12 @@ internal sealed class EndOfMatchSession : IDisposable
 
 	#region Scenes
 	/// <summary>
-	/// The map as BootScenes builds it, with its sound system, and a game controller prefab whose mode is unset (the
+	/// The map as Scenes builds it, with a game controller prefab whose mode is unset (the
 	/// mode registers itself when the client list comes).
 	/// </summary>
 	private static void Map()
 	{
-		BootScenes.Map();
-		Host.Place<AudioSource>("SoundSystem");
-		Host.Place<SoundSystem>("SoundSystem");
+		Scenes.Map();
 		GameSystem l_system = UnityEngine.Object.FindObjectOfType<GameSystem>();
 		GameObject l_prefab = new GameObject("GameController");
 		l_prefab.transform.parent = l_system.GameControllerPrefab.transform.parent;
@@ -272,20 +269,11 @@ internal sealed class EndOfMatchSession : IDisposable
 		};
 	}
 
-	/// <summary>The match UI as BootScenes builds it, the end scoreboard's call-in object beside it.</summary>
-	private static void GameUI()
-	{
-		BootScenes.GameUI();
-		Beside(GameObject.Find("UI_Game").transform.Find(BallisticUI.ViewPath.EndBoardScoreboardView), "m_callViewIn");
-	}
-
-	/// <summary>The end UI as BootScenes builds it, with the parts EndOfMatchSession tells.</summary>
+	/// <summary>The end UI as Scenes builds it, with the parts EndOfMatchSession tells.</summary>
 	private static void EndGameUI()
 	{
-		BootScenes.EndGameUI();
+		Scenes.EndGameUI();
 		Transform l_root = GameObject.Find(END_ROOT).transform;
-		l_root.Find(BallisticUI.ViewPath.MenuMatchResults).gameObject.SetActive(true);
-		Rewards(l_root.Find(BallisticUI.ViewPath.EndGameRewardsView));
 		CardRewards(l_root.Find(BallisticUI.ViewPath.EndBoardRewards).GetComponent<EndBoardRewardsView>());
 		Lockboxes(l_root.Find(BallisticUI.ViewPath.EndLockboxesView).GetComponent<EndLockboxesView>());
 		MenuScreens.CompleteEndGame(l_root);
@@ -295,23 +283,6 @@ internal sealed class EndOfMatchSession : IDisposable
 			l_input.label = new GameObject("Label").AddComponent<UILabel>();
 			l_input.label.transform.parent = l_input.transform;
 		}
-	}
-
-	/// <summary>The rewards screen: a hero button per hero class, its own call-in object playing it beside it.</summary>
-	private static void Rewards(Transform p_view)
-	{
-		foreach (HeroClass l_hero in Enum.GetValues(typeof(HeroClass)))
-		{
-			if (l_hero != HeroClass.None)
-			{
-				Host.Place<SoldierButton>(END_ROOT + "/" + BallisticUI.ViewPath.EndGameRewardsView + "/soldiers/" + l_hero).HeroIdentifier = l_hero;
-			}
-		}
-		UIButtonPlayAnimation l_callIn = p_view.Find("m_callViewIn").gameObject.AddComponent<UIButtonPlayAnimation>();
-		l_callIn.target.Add(p_view.GetComponent<Animation>());
-		l_callIn.playDirection = Direction.Forward;
-		l_callIn.ifDisabledOnPlay = EnableCondition.EnableThenPlay;
-		Beside(p_view, "m_callViewIn");
 	}
 
 	/// <summary>
@@ -375,12 +346,6 @@ internal sealed class EndOfMatchSession : IDisposable
 		}
 		SceneField(p_view, "m_cardPositions", new[] { new Vector3(-200f, 0f, 0f), Vector3.zero, new Vector3(200f, 0f, 0f), new Vector3(400f, 0f, 0f) });
 		SceneField(p_view, "m_tweenTime", 0.25f);
-	}
-
-	/// <summary>A view's call object moved beside the view, so that it can be clicked while the view is hidden.</summary>
-	private static void Beside(Transform p_view, string p_callObject)
-	{
-		p_view.Find(p_callObject).parent = p_view.parent;
 	}
 
 	/// <summary>Sets a serialized field as the scene's data would (before the component wakes).</summary>

@@ -5,10 +5,10 @@ using UnityEngine;
 
 /// <summary>
 /// A map scene holding every game mode, as a map's scene holds an object per mode (each mode but the one played takes
-/// itself away): BootScenes' map (its team deathmatch mode included) with the sound system, the other modes with their
+/// itself away): Scenes' map (its team deathmatch mode and sound system included), the other modes with their
 /// spawn points, the capture modes with their capture zones (each with a trigger child and a floor, a wall and an icon
 /// showing its owner), the sabotage mode with its objective zones, and the minimap's capture points. Its match UI is
-/// BootScenes' with the capture point HUD and the kill feed made whole: their templates and callouts.
+/// Scenes' with the capture point HUD and the kill feed made whole: their templates and callouts.
 /// </summary>
 internal static class GameModeScene
 {
@@ -38,7 +38,7 @@ internal static class GameModeScene
 	}
 
 	/// <summary>
-	/// UIWork_ingame: BootScenes' match UI, with the capture point HUD's point template (a point with its first-time
+	/// UIWork_ingame: Scenes' match UI, with the capture point HUD's point template (a point with its first-time
 	/// scale tween, its call-in effects, its owner fill with the team colour tween, its claim fill with the contestant's
 	/// colour tween and its letter) and its capture callouts (each call-in playing its team's callout, the call-out
 	/// taking it back). In a capture mode's match the player HUD's call-in for the mode brings this HUD in with it once
@@ -48,7 +48,7 @@ internal static class GameModeScene
 	/// </summary>
 	public static void GameUI()
 	{
-		BootScenes.GameUI();
+		Scenes.GameUI();
 		KillFeed();
 		MinimapHUDView l_minimap = GameObject.Find("UI_Game").transform.Find(BallisticUI.ViewPath.MinimapHUDView).GetComponent<MinimapHUDView>();
 		UISprite l_pointIcon = Field<UISprite>(l_minimap, "m_pointIconTemplate");
@@ -82,12 +82,10 @@ internal static class GameModeScene
 		}
 	}
 
-	/// <summary>A map: BootScenes' map with the sound system and every other mode (see the class).</summary>
+	/// <summary>A map: Scenes' map with every other mode (see the class).</summary>
 	public static void Map()
 	{
-		BootScenes.Map();
-		Host.Place<AudioSource>("SoundSystem");
-		Host.Place<SoundSystem>("SoundSystem");
+		Scenes.Map();
 		Mode<ArenaMode>("Modes/Arena");
 		Mode<FreeForAllMode>("Modes/FreeForAll");
 		CaptureMode<ConquestMode>("Modes/Conquest", "modes/capture_point");

@@ -374,8 +374,8 @@ internal sealed class HudMatch : IDisposable
 	}
 
 	/// <summary>
-	/// UIWork_ingame: GameModeScene's match UI, with its UI camera, the spawn screens' call objects beside them (so that
-	/// they can be clicked while the screens are hidden), and the HUD's parts: the player HUD's call-in for
+	/// UIWork_ingame: GameModeScene's match UI, with its UI camera, the spawn screens' modal call-ins beside them (so
+	/// that they can be clicked while the screens are hidden), and the HUD's parts: the player HUD's call-in for
 	/// every mode bringing in the player HUD with its parts (the minimap, the world overlays, the crosshair, the action
 	/// feedback), its call-out taking them out; the player HUD's values, equipment slots and team tween; the crosshair's
 	/// shapes; the action feedback's notice template and callouts; the minimap's templates; the world overlays'
@@ -389,11 +389,7 @@ internal sealed class HudMatch : IDisposable
 		l_uiCamera.gameObject.AddComponent<UICamera>();
 		foreach (string l_spawn in new[] { BallisticUI.ViewPath.SpawnView, BallisticUI.ViewPath.SimplifiedSpawnView })
 		{
-			Transform l_view = l_root.Find(l_spawn);
-			foreach (string l_call in new[] { "m_callViewIn", "m_callViewOut", "m_modalCallIn" })
-			{
-				l_view.Find(l_call).parent = l_root;
-			}
+			l_root.Find(l_spawn + "/m_modalCallIn").parent = l_root;
 		}
 		PlayerHud(l_root);
 		Crosshair(l_root.Find(BallisticUI.ViewPath.CrosshairFeedback).GetComponent<HUDCrosshairView>());

@@ -379,7 +379,7 @@ public class MatchmakingJobsTests
 			jabber.server.ChatServers.Register(l_session.LaunchData.Chat.ChatResource, new StandIn.Chat.ChatServer(l_session.LaunchData.Chat.ChatPassword));
 			try
 			{
-				Host.RegisterScene("sunnsquare_mall", BootScenes.Builder("sunnsquare_mall"));
+				Host.RegisterScene("sunnsquare_mall", Scenes.Builder("sunnsquare_mall"));
 				Assert.True(l_session.BootToHome());
 				Assert.True(Host.StepUntil(() => XmppController.Instance.IsOnline, 400), "the chat did not sign in");
 

@@ -16,7 +16,7 @@ using Xunit;
 /// Area C, main menu and meta screens (C1-C9): the home screen and its daily bonus, the patch notes and the lockbox
 /// checks after them, the header with the wallet and the paywall, the army, the hero overview, skins and vanity
 /// items, the arsenal, loadouts and skills, and the shop. Each runs from the first scene (BootSession, with the
-/// menu's screens as BootScenes and MenuScreens place them) against the game server, platform and page stand-ins.
+/// menu's screens as Scenes and MenuScreens place them) against the game server, platform and page stand-ins.
 /// </summary>
 public class MenuJobsTests
 {

@@ -14,8 +14,7 @@ using UnityEngine;
 /// serialized fields): the lockbox popup's box configurations and screens, the army's hero entries and pages, the hero
 /// overview's description parts and weapon category icons, the unified purchase modal's item panels, the loadout and
 /// arsenal screens' loadout slots and the skill tree, the shop's panels and tabs. The menu UI levels' builders
-/// (BootScenes.MenuUI, MenuSession) call Complete once the views are placed under the UI root; the levels' managers hold
-/// the hero data of HeroData and the colors of Colors.
+/// (Scenes.MenuUI, MenuSession) call Complete once the views are placed under the UI root.
 /// </summary>
 internal static class MenuScreens
 {
@@ -213,67 +212,6 @@ internal static class MenuScreens
 		T l_panel = Host.Place<T>(PathOf(p_modal.transform) + "/left_" + p_type.ToString().ToLower());
 		l_panel.Type = p_type;
 		return l_panel;
-	}
-	#endregion
-
-	#region Hero data
-	/// <summary>
-	/// The level's hero data factory (on its own object under p_parent): a hero data asset per hero of the catalog
-	/// (named after its class) with the attribute values the hero overview shows, and the base data.
-	/// </summary>
-	public static void HeroData(Transform p_parent)
-	{
-		GameObject l_object = new GameObject("HeroDataFactory");
-		l_object.transform.parent = p_parent;
-		l_object.SetActive(false);
-		HeroDataFactory l_factory = l_object.AddComponent<HeroDataFactory>();
-		l_factory.BaseData = ScriptableObject.CreateInstance<BaseHeroData>();
-		l_factory.HeroDatas = new[]
-		{
-			Hero(HeroClass.Vanguard, 0.6f, 0.5f, 0.5f, 0.5f, 0.7f, 0.6f),
-			Hero(HeroClass.Marksman, 0.4f, 0.3f, 0.8f, 0.3f, 0.9f, 0.5f),
-			Hero(HeroClass.Tank, 0.9f, 0.9f, 0.4f, 0.6f, 0.4f, 0.3f)
-		};
-		l_object.SetActive(true);
-	}
-
-	private static HeroData Hero(HeroClass p_class, float p_health, float p_armor, float p_skill, float p_melee, float p_handling, float p_mobility)
-	{
-		HeroData l_data = ScriptableObject.CreateInstance<HeroData>();
-		l_data.name = p_class.ToString();
-		l_data.UIHealth = p_health;
-		l_data.UIArmor = p_armor;
-		l_data.UISkill = p_skill;
-		l_data.UIMelee = p_melee;
-		l_data.UIWeaponHandling = p_handling;
-		l_data.UIMobility = p_mobility;
-		return l_data;
-	}
-	#endregion
-
-	#region Colors
-	/// <summary>
-	/// The level's color mapper with its scene data: a color per item quality and per lockbox type, and each lockbox
-	/// type's default icons; the mapper's lookups are built from them again.
-	/// </summary>
-	public static void Colors(ColorMapper p_mapper)
-	{
-		List<ColorMapper.ItemQualityColorDefinition> l_qualities = new List<ColorMapper.ItemQualityColorDefinition>();
-		foreach (ItemQuality l_quality in Enum.GetValues(typeof(ItemQuality)))
-		{
-			l_qualities.Add(new ColorMapper.ItemQualityColorDefinition { Type = l_quality, QualityColor = Color.Lerp(Color.white, Color.red, (int)l_quality / 5f) });
-		}
-		List<ColorMapper.LockboxColorDefinition> l_lockboxes = new List<ColorMapper.LockboxColorDefinition>();
-		List<ColorMapper.LockboxIconDefinition> l_icons = new List<ColorMapper.LockboxIconDefinition>();
-		foreach (LockboxType l_type in Enum.GetValues(typeof(LockboxType)))
-		{
-			l_lockboxes.Add(new ColorMapper.LockboxColorDefinition { Type = l_type, ActiveColor = Color.yellow, InactiveColor = Color.gray });
-			l_icons.Add(new ColorMapper.LockboxIconDefinition { Type = l_type, Icon = new Texture2D(64, 64, TextureFormat.ARGB32, false), IconOpen = new Texture2D(64, 64, TextureFormat.ARGB32, false) });
-		}
-		SceneField(p_mapper, "m_itemQualityColors", l_qualities);
-		SceneField(p_mapper, "m_lockboxColors", l_lockboxes);
-		SceneField(p_mapper, "m_defaultLockboxIcons", l_icons);
-		p_mapper.RebuildAll();
 	}
 	#endregion
 
@@ -504,4 +442,13 @@ internal static class MenuScreens
 		throw new MissingFieldException(p_owner.GetType().Name, p_field);
 	}
 	#endregion
+}
+
+/// <summary>The menu UI level of Scenes completed with the menu screens' scene data.</summary>
+public static partial class Scenes
+{
+	static partial void CompleteMenu(Transform p_root)
+	{
+		MenuScreens.Complete(p_root);
+	}
 }

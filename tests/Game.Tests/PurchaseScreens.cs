@@ -10,7 +10,7 @@ using UnityEngine;
 
 /// <summary>
 /// What the menu scene holds for the purchase, lockbox, tournament, season event, XP transfer, career stats,
-/// leaderboard, special offers and banner screens beyond what BootScenes places (call after the login, before the screen
+/// leaderboard, special offers and banner screens beyond what Scenes places (call after the login, before the screen
 /// first shows; the special offers' level before it): cards, row templates, labels and buttons, each button sending its
 /// message as the scene's UIButtonMessage does or playing an animation as its UIButtonPlayAnimation does. Also the game
 /// server data those screens need (wallet, event tickets and sets, subscription, up-sell, featured items, banners), set
@@ -204,7 +204,7 @@ internal static class PurchaseScreens
 	}
 
 	/// <summary>
-	/// The menu UI level (UIWork, as BootScenes builds it) also holding the special offers (saved hidden, with call-in
+	/// The menu UI level (UIWork, as Scenes builds it) also holding the special offers (saved hidden, with call-in
 	/// and call-out objects playing its animation): four cards on top and two boosts below, of the items featured on the
 	/// home screen, a card template per offer type (weapon, lockbox, hero skin), each template's buy button sending its
 	/// click to the card. For BootSession's scenes, before BootToHome.
@@ -213,7 +213,7 @@ internal static class PurchaseScreens
 	{
 		Host.RegisterScene("UIWork", () =>
 		{
-			BootScenes.Builder("UIWork")();
+			Scenes.Builder("UIWork")();
 			string l_path = MenuSession.ROOT + "/" + BallisticUI.ViewPath.SpecialOffersView;
 			GameObject l_offers = new GameObject(BallisticUI.ViewPath.SpecialOffersView);
 			l_offers.transform.parent = GameObject.Find(MenuSession.ROOT).transform;

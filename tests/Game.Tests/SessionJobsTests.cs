@@ -14,7 +14,7 @@ using Xunit;
 /// <summary>
 /// Area B, login and session: the menu's login (B1), the login steps and the data syncs (B2), the session start and
 /// the home screen (B3), the ban and suspension gate (B4), the clock and the ping (B5), the connection errors, the
-/// ping limit and a server switch (B6). The client runs from its first scene (BootSession, BootScenes), or from the
+/// ping limit and a server switch (B6). The client runs from its first scene (BootSession, Scenes), or from the
 /// menu (MenuSession), or as its network core alone (GameServerSession), with the stand-in page, platform and game
 /// server.
 /// </summary>
