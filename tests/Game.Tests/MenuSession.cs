@@ -87,7 +87,7 @@ internal sealed class MenuSession : IDisposable
 	public void GoToEndOfMatch()
 	{
 		Host.RegisterScene("3_end_game", BuildEndGame);
-		Host.RegisterScene("UIWork_endgame", BuildEndGameUI);
+		Host.RegisterScene("UIWork_endgame", Scenes.EndGameUI);
 		Application.LoadLevel("3_end_game");
 		Host.Step();
 		Application.LoadLevelAdditive("UIWork_endgame");
@@ -203,134 +203,15 @@ internal sealed class MenuSession : IDisposable
 		Host.Place<SeasonManager>("Managers");
 	}
 
-	/// <summary>UIWork_endgame: the end UI root with the statistics, rewards, post-match menu, end modals and onboarding.</summary>
-	private static void BuildEndGameUI()
-	{
-		Root<BallisticUIEndGameContainer>(END_ROOT);
-		View<HudChatView>(BallisticUI.ViewPath.EndGameChat);
-		View<StatisticsView>(BallisticUI.ViewPath.StatisticsView);
-		View<MenuMatchResultsView>(BallisticUI.ViewPath.MenuMatchResults);
-		EndGameRewardsView l_rewards = View<EndGameRewardsView>(BallisticUI.ViewPath.EndGameRewardsView);
-		CallObject(l_rewards, "m_callViewIn", Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
-		// Its call-in object lies beside it, so that it can be clicked while the view is hidden.
-		l_rewards.transform.Find("m_callViewIn").parent = l_rewards.transform.parent;
-		View<EndBoardRewardsView>(BallisticUI.ViewPath.EndBoardRewards);
-		View<EndLockboxesView>(BallisticUI.ViewPath.EndLockboxesView);
-		View<ArmyScreenView>(BallisticUI.ViewPath.ArmyView);
-		View<ArsenalScreenView>(BallisticUI.ViewPath.ArsenalView);
-		View<OverviewScreenView>(BallisticUI.ViewPath.HeroOverviewView);
-		View<HeroOverviewMenu>(BallisticUI.ViewPath.HeroOverviewMenu);
-		View<Soldier3dView>(BallisticUI.ViewPath.Soldier3dView);
-		View<Weapon3dView>(BallisticUI.ViewPath.Weapon3dView);
-		View<SkillsPreviewScreen>(BallisticUI.ViewPath.SkillsPreviewScreen);
-		View<LoadoutScreenView>(BallisticUI.ViewPath.LoadoutsView);
-		View<WalletInformationBarView>(BallisticUI.ViewPath.TopBar);
-		View<UtilityBarView>(BallisticUI.ViewPath.UtilityBar, true);
-		View<RatingLeaderboardScreenView>(BallisticUI.ViewPath.RatingLeaderboardView);
-		View<ShopScreenView>(BallisticUI.ViewPath.ShopView);
-		View<DetailedWeaponView>(BallisticUI.ViewPath.DetailedWeaponView);
-		View<SkinScreenView>(BallisticUI.ViewPath.SkinView);
-		View<Branevia.Ballistic.Presentation.View.SpecialOffersView>(BallisticUI.ViewPath.EndgameSpecialOffersView);
-		View<PartyChatView>(BallisticUI.ViewPath.PartyChatView);
-		View<OnBoardingLockboxView>(OnBoardingUI.ViewPath.LockboxView);
-		View<OnBoardingSubscriptionView>(OnBoardingUI.ViewPath.SubscriptionView);
-		View<OnBoardingSubscriptionExpiredView>(OnBoardingUI.ViewPath.SubscriptionExpiredView);
-		View<FinishFirstMatchView>(OnBoardingUI.ViewPath.FinishFirstMatchView);
-		View<FirstClassLevelUpView>(OnBoardingUI.ViewPath.FirstClassLevelUpView);
-		View<ClassLevelUpView>(OnBoardingUI.ViewPath.ClassLevelUpView);
-		View<OnBoardingEventView>(OnBoardingUI.ViewPath.EventView);
-		View<QuitGameModal>(BallisticModal.ModalPath.QuitGameModal);
-		View<PatchNotesView>(BallisticModal.ModalPath.PatchNotesModal);
-		View<MatchmakingModal>(BallisticModal.ModalPath.MatchmakingView);
-		View<BuyProcessingModal>(BallisticModal.ModalPath.BuyProcessingModal);
-		View<DefaultKeysModal>(BallisticModal.ModalPath.DefaultKeysModal);
-		View<ErrorHandlingModal>(BallisticModal.ModalPath.ErrorHandling);
-		View<DisplaySettingsModal>(BallisticModal.ModalPath.DisplaySettingsModal);
-		View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
-		View<LockboxPopupView>(BallisticUI.ViewPath.LockboxPopupView);
-	}
-
 	/// <summary>UIWork: the menu UI root with the screens, modals and onboarding screens.</summary>
 	private static void BuildMenuUI()
 	{
-		Root<BallisticUIMenuContainer>(ROOT);
-		View<PlayerInformationScreenView>(BallisticUI.ViewPath.PlayerStats, true);
-		WalletInformationBarView l_wallet = View<WalletInformationBarView>(BallisticUI.ViewPath.TopBar);
-		View<UtilityBarView>(BallisticUI.ViewPath.UtilityBar, true);
-		MainMenuScreenView l_home = View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu);
-		// The home screen's call-in brings the header's wallet bar in with it (no code shows the bar).
-		l_home.transform.Find("m_callIn").GetComponent<UIButtonPlayAnimation>().target.Add(l_wallet.animation);
-		View<NotificationsView>(BallisticUI.ViewPath.NotificationsView);
-		View<DailyChallengesScreenView>(BallisticUI.ViewPath.DailyChallengesView);
-		View<FriendsScreenView>(BallisticUI.ViewPath.FriendsView);
-		View<NewsScreenView>(BallisticUI.ViewPath.NewsView);
-		View<ChatScreenView>(BallisticUI.ViewPath.ChatView);
-		View<RatingLeaderboardScreenView>(BallisticUI.ViewPath.RatingLeaderboardView);
-		View<LockboxScreenView>(BallisticUI.ViewPath.LockboxView);
-		View<DealsScreenView>(BallisticUI.ViewPath.DealOfTheWeekView);
-		View<CustomMapView>(BallisticUI.ViewPath.CustomMapView);
-		View<CustomMapQueueView>(BallisticUI.ViewPath.CustomMapQueueView);
-		View<CustomGameMenuView>(BallisticUI.ViewPath.CustomGameMenu);
-		View<LoadoutScreenView>(BallisticUI.ViewPath.LoadoutsView);
-		View<SkillsPreviewScreen>(BallisticUI.ViewPath.SkillsPreviewScreen);
-		View<ControlsView>(BallisticUI.ViewPath.KeyBindingsView);
-		View<SettingsView>(BallisticUI.ViewPath.SettingsView);
-		View<GraphicsView>(BallisticUI.ViewPath.GraphicsView);
-		View<ArmyScreenView>(BallisticUI.ViewPath.ArmyView);
-		View<ArsenalScreenView>(BallisticUI.ViewPath.ArsenalView);
-		View<OverviewScreenView>(BallisticUI.ViewPath.HeroOverviewView);
-		View<HeroOverviewMenu>(BallisticUI.ViewPath.HeroOverviewMenu);
-		View<Soldier3dView>(BallisticUI.ViewPath.Soldier3dView);
-		View<Weapon3dView>(BallisticUI.ViewPath.Weapon3dView);
-		View<CareerStatsView>(BallisticUI.ViewPath.CareerStatsView);
-		View<ClassStatsView>(BallisticUI.ViewPath.ClassStatsView);
-		View<ShopScreenView>(BallisticUI.ViewPath.ShopView);
-		View<DetailedWeaponView>(BallisticUI.ViewPath.DetailedWeaponView);
-		View<SkinScreenView>(BallisticUI.ViewPath.SkinView);
-		View<Branevia.Ballistic.Presentation.View.SpecialOffersView>(BallisticUI.ViewPath.EndgameSpecialOffersView);
-		View<PatchNotesView>(BallisticModal.ModalPath.PatchNotesModal);
-		View<MatchmakingModal>(BallisticModal.ModalPath.MatchmakingView);
-		View<BuySimpleModal>(BallisticModal.ModalPath.BuySimpleModal);
-		CallObject(View<BuyProcessingModal>(BallisticModal.ModalPath.BuyProcessingModal), "m_callModalOut", Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
-		View<BuyUpSellModal>(BallisticModal.ModalPath.BuyUpSellModal);
-		View<BuyConfirmationModal>(BallisticModal.ModalPath.BuyConfirmationModal);
-		View<RespecModal>(BallisticModal.ModalPath.RespecModal);
-		View<UnlockSkillModal>(BallisticModal.ModalPath.UnlockSkillModal);
-		View<BuyLoadoutModal>(BallisticModal.ModalPath.BuyLoadoutModal);
-		View<HeroUnlockModal>(BallisticModal.ModalPath.HeroUnlockModal);
-		View<SubscriptionConfirmationModal>(BallisticModal.ModalPath.SubscriptionConfirmationModal);
-		View<BuyWeaponModal>(BallisticModal.ModalPath.BuyWeaponModal);
-		View<ExpiredItemsModal>(BallisticModal.ModalPath.ExpiredModal);
-		View<DefaultKeysModal>(BallisticModal.ModalPath.DefaultKeysModal);
-		View<DailyBonusModal>(BallisticModal.ModalPath.DailyBonus);
-		View<EventSetModal>(BallisticModal.ModalPath.EventSet);
-		View<LevelSelectionModal>(BallisticModal.ModalPath.LevelSelection);
-		View<EventLevelSelectionModal>(BallisticModal.ModalPath.EventLevelSelection);
-		View<ErrorHandlingModal>(BallisticModal.ModalPath.ErrorHandling);
-		View<SuspensionModal>(BallisticModal.ModalPath.SuspensionModal);
-		View<ErrorHandlingModal>(BallisticModal.ModalPath.InactiveUser);
-		View<ErrorHandlingModal>(BallisticModal.ModalPath.PingTooHigh);
-		View<XPTransferModal>(BallisticModal.ModalPath.XPTransferModal);
-		View<DisplaySettingsModal>(BallisticModal.ModalPath.DisplaySettingsModal);
-		View<SpecialGearModal>(BallisticModal.ModalPath.SpecialGear);
-		View<TournamentModal>(BallisticModal.ModalPath.Tournament);
-		View<LockboxPopupView>(BallisticUI.ViewPath.LockboxPopupView);
-		View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
-		View<TooltipView>(BallisticModal.ModalPath.Tooltip);
-		View<AddFriendModal>(BallisticModal.ModalPath.AddFriend);
-		View<PartyInvitationModal>(BallisticModal.ModalPath.PartyInvitation);
-		View<InviteFriendsModal>(BallisticModal.ModalPath.InviteFriends);
-		View<InMatchModal>(BallisticModal.ModalPath.InMatch);
-		View<PartyChatView>(BallisticUI.ViewPath.PartyChatView);
-		PlayerAliasView l_alias = View<PlayerAliasView>(OnBoardingUI.ViewPath.AliasView);
-		CallObject(l_alias, "m_callViewIn", Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
-		CallObject(l_alias, "m_callViewOut", Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
+		Scenes.MenuUI();
+		m_root = ROOT;
+		CallObject(Find<BuyProcessingModal>(BallisticModal.ModalPath.BuyProcessingModal), "m_callModalOut", Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
+		PlayerAliasView l_alias = Find<PlayerAliasView>(OnBoardingUI.ViewPath.AliasView);
 		Message(Field<UIButtonMultiTarget>(l_alias, "m_continueButton"), l_alias, "AcceptNickname");
-		View<OnBoardingSubscriptionView>(OnBoardingUI.ViewPath.SubscriptionView);
-		View<OnBoardingSubscriptionExpiredView>(OnBoardingUI.ViewPath.SubscriptionExpiredView);
-		View<OnBoardingEventView>(OnBoardingUI.ViewPath.EventView);
 		WireOptions();
-		MenuScreens.Complete(GameObject.Find(m_root).transform);
 	}
 
 	/// <summary>
