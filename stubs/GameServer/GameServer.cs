@@ -213,9 +213,11 @@ namespace GameServer
 		#region Clock plugin
 		/// <summary>
 		/// Milliseconds the clock plugin takes to answer a time request, as a server far away would (0: at once). The
-		/// client measures its ping on its own clock around the request, so its ping is then at least this.
+		/// client measures its ping on its own clock around the request, so its ping is then at least this. It is 1 ms
+		/// at first, as no server answers at once: the client drops a round trip of 0 ms, and frames that come faster
+		/// than the engine's would otherwise leave its clock without samples.
 		/// </summary>
-		public int ClockLatency { get; set; }
+		public int ClockLatency { get; set; } = 1;
 
 		/// <summary>
 		/// A time request (no parameters) is answered, after ClockLatency, with the server time in milliseconds since

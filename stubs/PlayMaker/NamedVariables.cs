@@ -18,7 +18,10 @@ namespace HutongGames.PlayMaker
 		/// <summary>
 		/// A new variable of the same type holding the same value and IsNone (used when an FSM is copied).
 		/// </summary>
-		internal abstract NamedVariable Copy();
+		internal NamedVariable Copy()
+		{
+			return (NamedVariable)MemberwiseClone();
+		}
 	}
 
 	public class FsmFloat : NamedVariable
@@ -31,52 +34,20 @@ namespace HutongGames.PlayMaker
 			l_variable.Value = p_value;
 			return l_variable;
 		}
-
-		internal override NamedVariable Copy()
-		{
-			FsmFloat l_copy = new FsmFloat();
-			l_copy.Value = Value;
-			l_copy.IsNone = IsNone;
-			return l_copy;
-		}
 	}
 
 	public class FsmInt : NamedVariable
 	{
 		public int Value { get; set; }
-
-		internal override NamedVariable Copy()
-		{
-			FsmInt l_copy = new FsmInt();
-			l_copy.Value = Value;
-			l_copy.IsNone = IsNone;
-			return l_copy;
-		}
 	}
 
 	public class FsmBool : NamedVariable
 	{
 		public bool Value { get; set; }
-
-		internal override NamedVariable Copy()
-		{
-			FsmBool l_copy = new FsmBool();
-			l_copy.Value = Value;
-			l_copy.IsNone = IsNone;
-			return l_copy;
-		}
 	}
 
 	public class FsmGameObject : NamedVariable
 	{
 		public GameObject Value { get; set; }
-
-		internal override NamedVariable Copy()
-		{
-			FsmGameObject l_copy = new FsmGameObject();
-			l_copy.Value = Value;
-			l_copy.IsNone = IsNone;
-			return l_copy;
-		}
 	}
 }

@@ -81,7 +81,7 @@ public class ClientServicesJobsTests
 	public void EachRunOfFramesOverThePingLimitCountsOnceAndEveryLaggedFrameCounts()
 	{
 		const int c_pingLimit = 10;
-		using (GameServerSession l_session = GameServerSession.LogIn(p_server => { SetPingLimit(p_server, c_pingLimit); p_server.ClockLatency = 1; }))
+		using (GameServerSession l_session = GameServerSession.LogIn(p_server => SetPingLimit(p_server, c_pingLimit)))
 		{
 			Assert.True(JoinGame(l_session));
 			NetworkClock l_clock = l_session.Network.clock;

@@ -55,8 +55,6 @@ internal sealed class EndOfMatchSession : IDisposable
 		// A page load starts the game afresh: no new player's match asked for yet.
 		MatchmakingController.m_onBoardingMatch = false;
 		Server.SpawnInvincibleTime = 0;
-		// A millisecond to answer the clock, so that each of its samples counts (a zero round trip is dropped).
-		Server.ClockLatency = 1;
 		foreach (string l_map in new[] { BootSession.MAP, "sunnsquare_mall" })
 		{
 			Host.RegisterScene(l_map, KeepingMaps(Map));

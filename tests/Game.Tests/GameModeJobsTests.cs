@@ -175,7 +175,7 @@ public class GameModeJobsTests
 			}
 			finally
 			{
-				l_session.Server.ClockLatency = 0;
+				l_session.Server.ClockLatency = 1;
 				EndMatch();
 			}
 		}

@@ -41,9 +41,6 @@ public class NetworkCoreTests
 	public void AfterLoginTheClockLocksOnTheServerTime()
 	{
 		EsGameServer l_server = StartServer();
-		// The client measures each time request's round trip in whole milliseconds of the machine's clock and drops
-		// a round trip of 0 ms: answered 1 ms late, every answer counts, however fast the frames run.
-		l_server.ClockLatency = 1;
 		try
 		{
 			NetworkManager l_network = PlaceClient();
