@@ -188,6 +188,14 @@ public class UnifiedPurchaseModalController : BallisticScreenController
         PlatformManager.Instance.onPlayerProfileAndInventoryUpdate += HandleonProfileUpdated;
     }
 
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        PlatformManager.Instance.onItemPurchase -= this.HandlePurchase;
+        PlatformManager.Instance.onItemConsumed -= this.HandlePurchase;
+        PlatformManager.Instance.onPlayerProfileAndInventoryUpdate -= HandleonProfileUpdated;
+    }
+
     void HandleonProfileUpdated()
     {
         m_view.UpdateFunds();

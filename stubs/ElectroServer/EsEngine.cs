@@ -112,9 +112,16 @@ namespace Electrotank.Electroserver5.Core
 		#endregion
 
 		#region Delivery
-		/// <summary>Delivers the messages queued before this call, in order (messages queued meanwhile wait for the next call).</summary>
+		/// <summary>
+		/// Lets the server run its timers first, then delivers the messages queued before this call, in order (messages
+		/// queued meanwhile wait for the next call).
+		/// </summary>
 		public void Dispatch()
 		{
+			if (m_connection != null && m_connection.IsOpen)
+			{
+				m_connection.Server.OnDispatch(m_connection);
+			}
 			int l_count = m_queue.Count;
 			for (int i = 0; i < l_count && m_queue.Count > 0; i++)
 			{

@@ -11,13 +11,15 @@ namespace Electrotank.Electroserver5.StandIn
 	/// A server stand-in, as seen by the client engine. All calls come synchronously on the client's
 	/// thread: OnConnect inside EsEngine.Connect, OnRequest inside EsEngine.Send (with a copy of the
 	/// request), OnDisconnect inside EsEngine.Close (only when the client closes; not after
-	/// ClientConnection.Close).
+	/// ClientConnection.Close), OnDispatch inside EsEngine.Dispatch (the server's own timers run
+	/// there, as a server's time goes on whether its clients send anything or not).
 	/// </summary>
 	public interface IServerStandIn
 	{
 		void OnConnect(ClientConnection p_connection);
 		void OnRequest(ClientConnection p_connection, EsRequest p_request);
 		void OnDisconnect(ClientConnection p_connection);
+		void OnDispatch(ClientConnection p_connection);
 	}
 
 	/// <summary>Server stand-ins by "host:port" (host compared without case). EsEngine.Connect looks them up here.</summary>

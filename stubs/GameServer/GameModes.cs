@@ -199,8 +199,9 @@ namespace GameServer
 
 		#region Mode requests
 		/// <summary>
-		/// The mode's requests: its info (the client's mode start) is answered with the mode data, the time left
-		/// and the end time; capture modes take players entering and leaving their capture points.
+		/// The mode's requests: its info (the client's mode start: the player enters the match) is answered with the
+		/// mode data, the time left and the end time, and the room gets the mode's update; capture modes take players
+		/// entering and leaving their capture points.
 		/// </summary>
 		private void GameModeRequest(Session p_session, EsObject p_data)
 		{
@@ -211,6 +212,7 @@ namespace GameServer
 					EsObject l_info = ModeMessage(l_room, MODE_INFO);
 					l_info.setLong(END_TIME, l_room.EndTime);
 					Send(p_session, l_room.PluginName, l_info);
+					SendModeUpdate(l_room);
 					break;
 				case START_CAPTURE:
 					if (!IsCaptureMode(l_room) || l_room.Ended || !p_session.Spawned)
@@ -348,8 +350,9 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The rooms' timed rules, run after every request on the server's clock: captures progress, the match ends
-		/// when its time is up, an update goes out every second, and empty games are noticed.
+		/// The rooms' timed rules, run after every request and on every client's dispatch, on the server's clock:
+		/// captures progress, the match ends when its time is up, an update goes out every second, and empty games are
+		/// noticed.
 		/// </summary>
 		private void UpdateRooms()
 		{

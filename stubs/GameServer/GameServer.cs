@@ -128,8 +128,8 @@ namespace GameServer
 
 		/// <summary>
 		/// A login first; then plugin requests go to their plugin by name, and room requests (leave, chat) to the
-		/// rooms. Requests of a client not logged in are answered with nothing. After each request the rooms' timed
-		/// rules run (match time, captures, empty games, vote kicks), on the server's clock.
+		/// rooms. Requests of a client not logged in are answered with nothing. After each request (and on each dispatch
+		/// of a client) the rooms' timed rules run (match time, captures, empty games, vote kicks), on the server's clock.
 		/// </summary>
 		public void OnRequest(ClientConnection p_connection, EsRequest p_request)
 		{
@@ -165,6 +165,12 @@ namespace GameServer
 			{
 				RoutePluginRequest(l_session, (PluginRequest)p_request);
 			}
+			UpdateRooms();
+		}
+
+		/// <summary>A client polls its messages: the rooms' timed rules run, as the server's time goes on between requests.</summary>
+		public void OnDispatch(ClientConnection p_connection)
+		{
 			UpdateRooms();
 		}
 		#endregion

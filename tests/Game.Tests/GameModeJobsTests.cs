@@ -246,6 +246,35 @@ public class GameModeJobsTests
 	}
 
 	[Fact]
+	public void TheServerSendsTheModesUpdateWhenThePlayerEntersAndEverySecondWithoutARequest()
+	{
+		using (BootSession l_session = new BootSession())
+		{
+			try
+			{
+				BaseGameMode l_mode = Play(l_session, GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch);
+				Assert.InRange(l_mode.TimeLeft, 590f, 600f);
+
+				// Nothing sent (no clock, no other player): the updates still come as the match time goes.
+				int l_updates = 0;
+				l_mode.onGameModeUpdate += p_update => l_updates++;
+				int l_requestsBefore = l_session.Server.PluginRequests.Count;
+				Assert.True(Host.StepUntil(() =>
+				{
+					Thread.Sleep(20);
+					return l_updates == 2;
+				}, 200), "no updates");
+				Assert.Equal(l_requestsBefore, l_session.Server.PluginRequests.Count);
+				Assert.InRange(l_mode.TimeLeft, 590f, 600f);
+			}
+			finally
+			{
+				EndMatch();
+			}
+		}
+	}
+
+	[Fact]
 	public void InFreeForAllEveryoneIsAnEnemySpawnsUseTheFirstTeamsPointsAndTheFirstToTheScoreLimitEndsTheMatch()
 	{
 		using (BootSession l_session = new BootSession())

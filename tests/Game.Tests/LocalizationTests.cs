@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -30,6 +33,31 @@ public class LocalizationTests
 		Assert.Equal(string.Empty, NGUILocalization.Localize("no_such_key", true));
 		Assert.Equal("Buy", NGUILocalization.Localize("buy", true));
 		Assert.Equal("en-US", NGUILocalization.instance.GetCurrentCultureInfo().Name);
+	}
+
+	[Fact]
+	public void EveryKeyTheCodeLocalizesByItsLiteralHasAnEnglishText()
+	{
+		Host.Reset();
+		PlatformLaunch.Launch();
+		NGUILocalization.instance.LoadLanguageFromWWW(ENGLISH);
+		Assert.True(Host.StepUntil(() => NGUILocalization.instance.IsLanguageLoadedFromWWW(ENGLISH), 5));
+		NGUILocalization.instance.currentLanguage = ENGLISH;
+
+		// The whole keys given as literals to the localization or to a label's UILocalize, in every source file of the game.
+		Regex l_literal = new Regex("(?:Localize\\(|\\.key = )\\s*\"([^\"]+)\"\\s*[),;]");
+		SortedSet<string> l_missing = new SortedSet<string>();
+		foreach (string l_file in Directory.GetFiles(Path.GetDirectoryName(GameDataFolders.DataFolder), "*.cs", SearchOption.AllDirectories))
+		{
+			foreach (Match l_match in l_literal.Matches(File.ReadAllText(l_file)))
+			{
+				if (NGUILocalization.Localize(l_match.Groups[1].Value, true).Length == 0)
+				{
+					l_missing.Add(l_match.Groups[1].Value);
+				}
+			}
+		}
+		Assert.Empty(l_missing);
 	}
 
 	[Fact]
