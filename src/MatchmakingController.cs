@@ -78,6 +78,16 @@ public class MatchmakingController : MonoBehaviour
 		}
 	}
 	
+	private void OnDestroy()
+	{
+		// The network manager outlives the level: a destroyed controller must not join matchmaking again.
+		if(!LocalCharacter.OFFLINE_MODE && NetworkManager.networkManager != null)
+		{
+			PlatformManager.Instance.onPlayerProfileAndInventoryUpdate -= HandleProfileUpdated;
+			NetworkManager.networkManager.serverController.onJoinMatchmaking -= JoinMatchmaking;
+		}
+	}
+	
 	private void HandleProfileUpdated()
 	{
 		//  Nothing to do here...

@@ -274,7 +274,6 @@ internal sealed class EndOfMatchSession : IDisposable
 		Transform l_root = GameObject.Find(END_ROOT).transform;
 		CardRewards(l_root.Find(BallisticUI.ViewPath.EndBoardRewards).GetComponent<EndBoardRewardsView>());
 		Lockboxes(l_root.Find(BallisticUI.ViewPath.EndLockboxesView).GetComponent<EndLockboxesView>());
-		MenuScreens.CompleteEndGame(l_root);
 		l_root.Find(BallisticUI.ViewPath.SkillsPreviewScreen).GetComponent<SkillsPreviewScreen>().SkillIconList.Add(Host.Place<SkillButtonPreview>(END_ROOT + "/" + BallisticUI.ViewPath.SkillsPreviewScreen + "/skills/skill0"));
 		foreach (UIInput l_input in l_root.GetComponentsInChildren<UIInput>(true))
 		{

@@ -117,7 +117,7 @@ public class MatchmakingJobsTests
 			Mode(l_maps, GameModeType.TeamDeathMatch);
 			Mode(l_maps, GameModeType.FreeForAll);
 			l_maps.NextButton.SendMessage("OnClick");
-			Assert.Equal("map_name_sunnsquare_mall", l_maps.MapNameLabel.text);
+			Assert.Equal(NGUILocalization.Localize("map_name_sunnsquare_mall"), l_maps.MapNameLabel.text);
 			Mode(l_maps, GameModeType.FreeForAll);
 			Mode(l_maps, GameModeType.TeamDeathMatch);
 			l_maps.NextButton.SendMessage("OnClick");
@@ -125,14 +125,14 @@ public class MatchmakingJobsTests
 			Mode(l_maps, GameModeType.KingOfTheHill);
 			// A sixth pair does not fit.
 			Mode(l_maps, GameModeType.Conquest);
-			Assert.Equal(new[] { "corporate_park\nMODE_TEAMDEATHMATCH_NAME", "sunnsquare_mall\nMODE_FREEFORALL_NAME", "sunnsquare_mall\nMODE_TEAMDEATHMATCH_NAME", "museum\nMODE_CONQUEST_NAME", "museum\nMODE_KINGOFTHEHILL_NAME" }, Queue(l_session));
+			Assert.Equal(new[] { Slot("corporate_park", "teamdeathmatch"), Slot("sunnsquare_mall", "freeforall"), Slot("sunnsquare_mall", "teamdeathmatch"), Slot("museum", "conquest"), Slot("museum", "kingofthehill") }, MatchmakingScene.QueueShown(l_session));
 			CustomGameMenuView l_menu = l_session.View<CustomGameMenuView>(BallisticUI.ViewPath.CustomGameMenu);
 			Assert.True(l_menu.StartMatchButton.isEnabled);
 
 			// Closing the first slot moves the others up.
 			l_session.View<CustomMapQueueView>(BallisticUI.ViewPath.CustomMapQueueView).transform.Find("slot_0/close").SendMessage("OnClick");
-			Assert.Equal("sunnsquare_mall\nMODE_FREEFORALL_NAME", Queue(l_session)[0]);
-			Assert.Equal(4, Queue(l_session).Count);
+			Assert.Equal(Slot("sunnsquare_mall", "freeforall"), MatchmakingScene.QueueShown(l_session)[0]);
+			Assert.Equal(4, MatchmakingScene.QueueShown(l_session).Count);
 
 			// Start: the queue replaces matchmaking's and is routed as Play's (a tournament runs: the tier picker); the
 			// game asked for is the queue's first.
@@ -147,10 +147,10 @@ public class MatchmakingJobsTests
 		}
 	}
 
-	/// <summary>The custom game queue's shown slots (map name key without its "map_name_" prefix, and mode).</summary>
-	private static List<string> Queue(MenuSession p_session)
+	/// <summary>A custom game queue slot's text: the map's name, and the mode's in capitals.</summary>
+	private static string Slot(string p_map, string p_mode)
 	{
-		return MatchmakingScene.QueueShown(p_session).ConvertAll(p_text => p_text.Replace("map_name_", ""));
+		return NGUILocalization.Localize("map_name_" + p_map) + "\n" + NGUILocalization.Localize("mode_" + p_mode + "_name").ToUpper();
 	}
 
 	/// <summary>Clicks the custom game screen's button of that mode.</summary>
@@ -326,8 +326,8 @@ public class MatchmakingJobsTests
 				MapModeSelectionComponent l_picker = MatchmakingScene.HostPicker(l_lobby);
 				l_picker.SendMessage("OnMapRight");
 				l_picker.SendMessage("OnModeRight");
-				Assert.Equal("MAP_NAME_CORPORATE_PARK", MenuSession.Field<UILabel>(l_picker, "m_lblMap").text);
-				Assert.Equal("MODE_TEAMDEATHMATCH_NAME", MenuSession.Field<UILabel>(l_picker, "m_lblMode").text);
+				Assert.Equal(NGUILocalization.Localize("map_name_corporate_park").ToUpper(), MenuSession.Field<UILabel>(l_picker, "m_lblMap").text);
+				Assert.Equal(NGUILocalization.Localize("mode_teamdeathmatch_name").ToUpper(), MenuSession.Field<UILabel>(l_picker, "m_lblMode").text);
 
 				// A friend invited from the lobby (the party is made for it) accepts and gets ready.
 				l_lobby.Invite(l_friend.Name);

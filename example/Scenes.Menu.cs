@@ -1,4 +1,7 @@
+// The host program's scenes: what the menu screens hold beyond the views' placeholders (UIWork, and the screens
+// UIWork_endgame shares with it).
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using AnimationOrTween;
@@ -13,41 +16,27 @@ using UnityEngine;
 /// The parts of the menu screens that their scene holds beyond what Host.Place fills in (blank placeholders for the
 /// serialized fields): the lockbox popup's box configurations and screens, the army's hero entries and pages, the hero
 /// overview's description parts and weapon category icons, the unified purchase modal's item panels, the loadout and
-/// arsenal screens' loadout slots and the skill tree, the shop's panels and tabs. The menu UI levels' builders
-/// (Scenes.MenuUI, MenuSession) call Complete once the views are placed under the UI root.
+/// arsenal screens' loadout slots and the skill tree, the shop's panels and tabs, the skins' vanity button; the social
+/// screens' templates; the options screens' pickers and buttons.
 /// </summary>
-internal static class MenuScreens
+public static partial class Scenes
 {
-	/// <summary>Completes the menu screens placed under the UI root.</summary>
-	public static void Complete(Transform p_root)
+	#region Menu screens
+	/// <summary>Completes the menu screens placed under the current UI root (the menu's, or the end of a match's).</summary>
+	private static void MenuScreens()
 	{
-		LockboxPopup(p_root.Find(BallisticUI.ViewPath.LockboxPopupView).GetComponent<LockboxPopupView>());
-		OverviewScreenView l_overview = p_root.Find(BallisticUI.ViewPath.HeroOverviewView).GetComponent<OverviewScreenView>();
-		Army(p_root.Find(BallisticUI.ViewPath.ArmyView).GetComponent<ArmyScreenView>(), l_overview);
+		LockboxPopup(Find<LockboxPopupView>(BallisticUI.ViewPath.LockboxPopupView));
+		OverviewScreenView l_overview = Find<OverviewScreenView>(BallisticUI.ViewPath.HeroOverviewView);
+		Army(Find<ArmyScreenView>(BallisticUI.ViewPath.ArmyView), l_overview);
 		Overview(l_overview);
-		UnifiedPurchase(p_root.Find(BallisticModal.ModalPath.UnifiedPurchaseModal).GetComponent<UnifiedPurchaseModal>());
-		Loadout(p_root.Find(BallisticUI.ViewPath.LoadoutsView).GetComponent<LoadoutScreenView>());
-		Arsenal(p_root.Find(BallisticUI.ViewPath.ArsenalView).GetComponent<ArsenalScreenView>());
-		Shop(p_root.Find(BallisticUI.ViewPath.ShopView).GetComponent<ShopScreenView>());
-		SkillsPreview(p_root.Find(BallisticUI.ViewPath.SkillsPreviewScreen).GetComponent<SkillsPreviewScreen>());
-		Skins(p_root.Find(BallisticUI.ViewPath.SkinView).GetComponent<SkinScreenView>());
-		SocialScreens.Complete(p_root);
+		UnifiedPurchase(Find<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal));
+		Loadout(Find<LoadoutScreenView>(BallisticUI.ViewPath.LoadoutsView));
+		Arsenal(Find<ArsenalScreenView>(BallisticUI.ViewPath.ArsenalView));
+		Shop(Find<ShopScreenView>(BallisticUI.ViewPath.ShopView));
+		SkillsPreview(Find<SkillsPreviewScreen>(BallisticUI.ViewPath.SkillsPreviewScreen));
+		Skins(Find<SkinScreenView>(BallisticUI.ViewPath.SkinView));
 	}
-
-	/// <summary>Completes the screens the end-of-match UI shares with the menu (the social screens are not there).</summary>
-	public static void CompleteEndGame(Transform p_root)
-	{
-		LockboxPopup(p_root.Find(BallisticUI.ViewPath.LockboxPopupView).GetComponent<LockboxPopupView>());
-		OverviewScreenView l_overview = p_root.Find(BallisticUI.ViewPath.HeroOverviewView).GetComponent<OverviewScreenView>();
-		Army(p_root.Find(BallisticUI.ViewPath.ArmyView).GetComponent<ArmyScreenView>(), l_overview);
-		Overview(l_overview);
-		UnifiedPurchase(p_root.Find(BallisticModal.ModalPath.UnifiedPurchaseModal).GetComponent<UnifiedPurchaseModal>());
-		Loadout(p_root.Find(BallisticUI.ViewPath.LoadoutsView).GetComponent<LoadoutScreenView>());
-		Arsenal(p_root.Find(BallisticUI.ViewPath.ArsenalView).GetComponent<ArsenalScreenView>());
-		Shop(p_root.Find(BallisticUI.ViewPath.ShopView).GetComponent<ShopScreenView>());
-		SkillsPreview(p_root.Find(BallisticUI.ViewPath.SkillsPreviewScreen).GetComponent<SkillsPreviewScreen>());
-		Skins(p_root.Find(BallisticUI.ViewPath.SkinView).GetComponent<SkinScreenView>());
-	}
+	#endregion
 
 	#region Loadouts and arsenal
 	/// <summary>Loadout slots a hero's screens show.</summary>
@@ -105,7 +94,7 @@ internal static class MenuScreens
 	/// <summary>The arsenal: its loadout slot buttons; its window lists the weapons of a hero owned, the preview window of one not.</summary>
 	private static void Arsenal(ArsenalScreenView p_view)
 	{
-		SceneField(p_view, "m_loadoutButtonList", LoadoutButtons(p_view.transform));
+		SetField(p_view, "m_loadoutButtonList", LoadoutButtons(p_view.transform));
 		p_view.Window.isPreview = false;
 		p_view.PreviewWindow.isPreview = true;
 	}
@@ -128,7 +117,7 @@ internal static class MenuScreens
 			Message(l_button.Available, l_button, "HandleClick");
 			Message(l_button.Locked, l_button, "HandleClick");
 			l_button.InputField = Child(l_slot, "input").gameObject.AddComponent<UIInput>();
-			SceneField(l_button, "m_labels", new List<UILabel> { Child(l_slot, "name").gameObject.AddComponent<UILabel>() });
+			SetField(l_button, "m_labels", new List<UILabel> { Child(l_slot, "name").gameObject.AddComponent<UILabel>() });
 			l_buttons.Add(l_button);
 		}
 		return l_buttons;
@@ -151,7 +140,7 @@ internal static class MenuScreens
 			ShopPanel<ShopScreenComponent, ShopScreenLockboxCard>(p_view, ShopType.Lockboxes, "LockboxesClick"),
 			ShopPanel<ShopScreenSkinComponent, ShopScreenSkinCard>(p_view, ShopType.Skins, "SkinsClick")
 		};
-		SceneField(p_view, "m_list", l_list);
+		SetField(p_view, "m_list", l_list);
 		ShopScreenComponent l_weapons = l_list[1].Component;
 		List<ScrollablePanel> l_filters = new List<ScrollablePanel>();
 		// The class filter's entries: all, then each class; the quality filter's: all, then each quality.
@@ -160,10 +149,10 @@ internal static class MenuScreens
 		for (int i = 0; i < l_names.Length; i++)
 		{
 			ScrollablePanel l_filter = Host.Place<ScrollablePanel>(PathOf(l_weapons.transform) + "/" + l_names[i]);
-			SceneField(l_filter, "m_elementCount", l_entries[i]);
+			SetField(l_filter, "m_elementCount", l_entries[i]);
 			l_filters.Add(l_filter);
 		}
-		SceneField(l_weapons, "m_filters", l_filters);
+		SetField(l_weapons, "m_filters", l_filters);
 	}
 
 	private static ShopScreenView.ShopComponent ShopPanel<TPanel, TCard>(ShopScreenView p_view, ShopType p_type, string p_click) where TPanel : ShopScreenComponent where TCard : ShopScreenCard
@@ -173,15 +162,15 @@ internal static class MenuScreens
 		l_animation.gameObject.SetActive(false);
 		TPanel l_panel = Host.Place<TPanel>(l_path);
 		Transform l_reference = l_panel.transform.Find("m_reference");
-		SceneField(l_panel, "m_reference", Host.Place<TCard>(PathOf(l_panel.transform) + "/card"));
+		SetField(l_panel, "m_reference", Host.Place<TCard>(PathOf(l_panel.transform) + "/card"));
 		UnityEngine.Object.Destroy(l_reference.gameObject);
 		l_panel.transform.Find("m_callInOut").gameObject.AddComponent<UIButtonPlayAnimation>();
 
 		ShopScreenView.ShopComponent l_entry = new ShopScreenView.ShopComponent();
 		l_entry.Type = p_type;
 		l_entry.Component = l_panel;
-		l_entry.CallIn = Play(p_view.transform, "call_in_" + l_panel.name, l_animation, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
-		l_entry.CallOut = Play(p_view.transform, "call_out_" + l_panel.name, l_animation, Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
+		l_entry.CallIn = Play(Child(p_view.transform, "call_in_" + l_panel.name).gameObject, l_animation, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
+		l_entry.CallOut = Play(Child(p_view.transform, "call_out_" + l_panel.name).gameObject, l_animation, Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
 		Transform l_tabs = p_view.transform.Find("tabs") ?? Child(p_view.transform, "tabs");
 		l_entry.Button = Toggle(l_tabs, p_type.ToString().ToLower() + "_tab", l_tabs);
 		Message(l_entry.Button, p_view, p_click);
@@ -193,7 +182,7 @@ internal static class MenuScreens
 	/// <summary>The unified purchase modal's item panels: one per purchase type it sells, of the panel type for it.</summary>
 	private static void UnifiedPurchase(UnifiedPurchaseModal p_modal)
 	{
-		SceneField(p_modal, "m_leftComponentList", new List<UnifiedBuyItemComponent>
+		SetField(p_modal, "m_leftComponentList", new List<UnifiedBuyItemComponent>
 		{
 			BuyPanel<UnifiedBuyHeroComponent>(p_modal, PurchaseType.Hero),
 			BuyPanel<UnifiedBuyWeaponComponent>(p_modal, PurchaseType.Weapon),
@@ -248,9 +237,7 @@ internal static class MenuScreens
 			Child(l_edit, "free_for_premium");
 			GameObject l_button = Child(l_hero, "button").gameObject;
 			l_button.AddComponent<UIButtonMultiTarget>();
-			UIButtonPlayAnimation l_bringOverview = l_button.AddComponent<UIButtonPlayAnimation>();
-			l_bringOverview.target.Add(p_overview.animation);
-			l_bringOverview.ifDisabledOnPlay = EnableCondition.EnableThenPlay;
+			Play(l_button, p_overview.animation, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
 		}
 		int l_pages = (m_heroClasses.Length + ARMY_PAGE - 1) / ARMY_PAGE;
 		for (int i = 0; i < l_pages; i++)
@@ -260,7 +247,7 @@ internal static class MenuScreens
 			l_pageButton.Index = i;
 			p_view.PageButtons.Add(l_pageButton);
 		}
-		SceneField(p_view.transform.Find("m_scrollPanel").GetComponent<ScrollablePanel>(), "m_elementCount", l_pages);
+		SetField(p_view.transform.Find("m_scrollPanel").GetComponent<ScrollablePanel>(), "m_elementCount", l_pages);
 	}
 
 	/// <summary>
@@ -285,7 +272,7 @@ internal static class MenuScreens
 			l_entry.sprite = Child(l_icon, "sprite").gameObject.AddComponent<UISprite>();
 			l_icons.Add(l_entry);
 		}
-		SceneField(p_view, "ArsenalList", l_icons);
+		SetField(p_view, "ArsenalList", l_icons);
 	}
 	#endregion
 
@@ -314,38 +301,38 @@ internal static class MenuScreens
 			Transform l_glow = Child(l_box, "item_background");
 			Renderer(l_glow);
 			l_config.FinalPrizeGlow = l_glow.gameObject.AddComponent<AnimatedMaterialProperty>();
-			l_config.LockboxCallIn = Call(l_box, "call_in", l_animation);
-			l_config.LockboxCallOut = Call(l_box, "call_out", l_animation);
-			l_config.CallOpen = Call(l_box, "call_open", l_animation);
-			l_config.CallClose = Call(l_box, "call_close", l_animation);
-			l_config.CallLoading = Call(l_box, "call_loading", l_animation);
-			l_config.CallOpenAgain = Call(l_box, "call_open_again", l_animation);
-			l_config.CallHover = Call(l_box, "call_hover", l_animation);
+			l_config.LockboxCallIn = BoxCall(l_box, "call_in", l_animation);
+			l_config.LockboxCallOut = BoxCall(l_box, "call_out", l_animation);
+			l_config.CallOpen = BoxCall(l_box, "call_open", l_animation);
+			l_config.CallClose = BoxCall(l_box, "call_close", l_animation);
+			l_config.CallLoading = BoxCall(l_box, "call_loading", l_animation);
+			l_config.CallOpenAgain = BoxCall(l_box, "call_open_again", l_animation);
+			l_config.CallHover = BoxCall(l_box, "call_hover", l_animation);
 			l_config.LoadingClip = new AnimationClip();
 			l_configs.Add(l_config);
 		}
-		SceneField(p_view, "m_uiConfigs", l_configs.ToArray());
+		SetField(p_view, "m_uiConfigs", l_configs.ToArray());
 
-		PopupCall(p_view, "m_popupCallIn", Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
-		PopupCall(p_view, "m_popupCallOut", Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
+		Play(p_view.transform.Find("m_popupCallIn").gameObject, p_view.animation, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
+		Play(p_view.transform.Find("m_popupCallOut").gameObject, p_view.animation, Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
 
 		// The prize template lies in the prizes' grid, inside the prizes panel.
 		Transform l_grid = Child(Child(p_view.transform, "prizes"), "grid");
 		l_grid.gameObject.AddComponent<UIGridAlignByMiddle>();
 		p_view.transform.Find("m_prizeTemplate").parent = l_grid;
 
-		SceneField(p_view, "m_screenConfigurations", new List<LockboxPopupView.PopupScreenConfiguration>
+		SetField(p_view, "m_screenConfigurations", new List<LockboxPopupView.PopupScreenConfiguration>
 		{
-			Screen(LockboxPopupView.LockboxPopupScreen.Daily, p_view, "m_dailyLockboxComponents"),
-			Screen(LockboxPopupView.LockboxPopupScreen.Store, p_view, "m_defaultBuyButtons"),
-			Screen(LockboxPopupView.LockboxPopupScreen.OpenAgain, p_view, "m_openAgain"),
-			Screen(LockboxPopupView.LockboxPopupScreen.ClaimWeapon, p_view, "m_claimComponents", "m_prizeInfoComponents"),
-			Screen(LockboxPopupView.LockboxPopupScreen.ClaimOther, p_view, "m_claimComponents")
+			PopupScreen(LockboxPopupView.LockboxPopupScreen.Daily, p_view, "m_dailyLockboxComponents"),
+			PopupScreen(LockboxPopupView.LockboxPopupScreen.Store, p_view, "m_defaultBuyButtons"),
+			PopupScreen(LockboxPopupView.LockboxPopupScreen.OpenAgain, p_view, "m_openAgain"),
+			PopupScreen(LockboxPopupView.LockboxPopupScreen.ClaimWeapon, p_view, "m_claimComponents", "m_prizeInfoComponents"),
+			PopupScreen(LockboxPopupView.LockboxPopupScreen.ClaimOther, p_view, "m_claimComponents")
 		});
 	}
 
 	/// <summary>A popup screen that shows the view's objects held in the named fields.</summary>
-	private static LockboxPopupView.PopupScreenConfiguration Screen(LockboxPopupView.LockboxPopupScreen p_type, LockboxPopupView p_view, params string[] p_fields)
+	private static LockboxPopupView.PopupScreenConfiguration PopupScreen(LockboxPopupView.LockboxPopupScreen p_type, LockboxPopupView p_view, params string[] p_fields)
 	{
 		LockboxPopupView.PopupScreenConfiguration l_screen = new LockboxPopupView.PopupScreenConfiguration();
 		l_screen.Type = p_type;
@@ -357,16 +344,6 @@ internal static class MenuScreens
 		return l_screen;
 	}
 
-	/// <summary>The popup's call object in the named field plays the popup's animation (as the view's call-in/out).</summary>
-	private static void PopupCall(LockboxPopupView p_view, string p_field, Direction p_direction, EnableCondition p_enable, DisableCondition p_disable)
-	{
-		UIButtonPlayAnimation l_button = p_view.transform.Find(p_field).gameObject.AddComponent<UIButtonPlayAnimation>();
-		l_button.target.Add(p_view.animation);
-		l_button.playDirection = p_direction;
-		l_button.ifDisabledOnPlay = p_enable;
-		l_button.disableWhenFinished = p_disable;
-	}
-
 	/// <summary>A renderer with its material on the object.</summary>
 	private static MeshRenderer Renderer(Transform p_object)
 	{
@@ -375,36 +352,8 @@ internal static class MenuScreens
 		return l_renderer;
 	}
 
-	/// <summary>A toggle button of the group (the parent whose toggles take turns) under the parent.</summary>
-	private static UIButtonMultiTarget Toggle(Transform p_parent, string p_name, Transform p_group)
-	{
-		UIButtonMultiTarget l_button = Child(p_parent, p_name).gameObject.AddComponent<UIButtonMultiTarget>();
-		l_button.isToggle = true;
-		l_button.toggleGroup = p_group;
-		return l_button;
-	}
-
-	/// <summary>A click on the button sends the message to the target (the scene's UIButtonMessage).</summary>
-	private static void Message(Component p_button, Component p_target, string p_function)
-	{
-		UIButtonMessage l_message = p_button.gameObject.AddComponent<UIButtonMessage>();
-		l_message.target = p_target.gameObject;
-		l_message.functionName = p_function;
-	}
-
-	/// <summary>A call object under the parent that plays the animation.</summary>
-	private static GameObject Play(Transform p_parent, string p_name, Animation p_animation, Direction p_direction, EnableCondition p_enable, DisableCondition p_disable)
-	{
-		UIButtonPlayAnimation l_button = Child(p_parent, p_name).gameObject.AddComponent<UIButtonPlayAnimation>();
-		l_button.target.Add(p_animation);
-		l_button.playDirection = p_direction;
-		l_button.ifDisabledOnPlay = p_enable;
-		l_button.disableWhenFinished = p_disable;
-		return l_button.gameObject;
-	}
-
 	/// <summary>A call object under the box that plays the box's animation.</summary>
-	private static GameObject Call(Transform p_box, string p_name, Animation p_animation)
+	private static GameObject BoxCall(Transform p_box, string p_name, Animation p_animation)
 	{
 		UIButtonPlayAnimation l_button = Child(p_box, p_name).gameObject.AddComponent<UIButtonPlayAnimation>();
 		l_button.target.Add(p_animation);
@@ -412,43 +361,139 @@ internal static class MenuScreens
 	}
 	#endregion
 
-	#region Scene data
-	/// <summary>The '/'-separated path of the object from its root.</summary>
-	private static string PathOf(Transform p_object)
-	{
-		return p_object.parent == null ? p_object.name : PathOf(p_object.parent) + "/" + p_object.name;
-	}
+	#region Social screens
+	/// <summary>The states of a party member's row (PartyListComponentItem.State), in their order.</summary>
+	private static readonly string[] MemberStates = { "Host", "Myself", "Pending", "NotReady", "Ready" };
 
-	/// <summary>A new child object of the parent.</summary>
-	private static Transform Child(Transform p_parent, string p_name)
+	/// <summary>
+	/// The social screens (friends, chat, add friend, party lobby, party chat): the friend row template's collider (an
+	/// offline row turns it off); the chat's text field's collider and its unread counter saved hidden; the add friend
+	/// modal's panels other than the search saved hidden; the party lists' member row templates with their state
+	/// changers (one for each row state, in the order of the states: the ready marker shows on a ready member's row
+	/// only) and their ready button, a toggle that tells the row; the party chat saved shown within the lobby; the text
+	/// fields' labels.
+	/// </summary>
+	private static void SocialScreens()
 	{
-		GameObject l_child = new GameObject(p_name);
-		l_child.transform.parent = p_parent;
-		return l_child.transform;
-	}
-
-	/// <summary>Sets a serialized field as the scene data does.</summary>
-	private static void SceneField(object p_owner, string p_field, object p_value)
-	{
-		for (Type l_type = p_owner.GetType(); l_type != null; l_type = l_type.BaseType)
+		Find<Transform>(BallisticUI.ViewPath.FriendsView + "/m_friendReference").gameObject.AddComponent<BoxCollider>();
+		Find<Transform>(BallisticUI.ViewPath.ChatView + "/m_generalInput").gameObject.AddComponent<BoxCollider>();
+		Find<Transform>(BallisticUI.ViewPath.ChatView + "/m_counter").gameObject.SetActive(false);
+		Transform l_addFriend = Find<Transform>(BallisticModal.ModalPath.AddFriend);
+		l_addFriend.Find("m_goPlayerInvited").gameObject.SetActive(false);
+		l_addFriend.Find("m_goExcludeFriend").gameObject.SetActive(false);
+		InviteFriendsModal l_lobby = Find<InviteFriendsModal>(BallisticModal.ModalPath.InviteFriends);
+		foreach (string l_layout in new[] { "m_host", "m_guest" })
 		{
-			FieldInfo l_field = l_type.GetField(p_field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (l_field != null)
-			{
-				l_field.SetValue(p_owner, p_value);
-				return;
-			}
+			PartyListComponent l_list = ((InviteFriendsModal.Component)GetField(l_lobby, l_layout)).PartyList;
+			MemberRow((PartyListComponentItem)GetField(l_list, "m_reference"));
 		}
-		throw new MissingFieldException(p_owner.GetType().Name, p_field);
+		Find<Transform>(BallisticUI.ViewPath.PartyChatView).gameObject.SetActive(true);
+		foreach (string l_view in new[] { BallisticUI.ViewPath.ChatView, BallisticModal.ModalPath.AddFriend, BallisticUI.ViewPath.PartyChatView })
+		{
+			Labels(Find<Transform>(l_view));
+		}
+	}
+
+	/// <summary>
+	/// A party list's member row template: a state changer for each state (the ready marker on for Ready, off for the
+	/// others), and its ready button a toggle of its own whose click the row hears.
+	/// </summary>
+	private static void MemberRow(PartyListComponentItem p_row)
+	{
+		FieldInfo l_changersField = Field(p_row, "m_stateChangers");
+		Type l_changerType = l_changersField.FieldType.GetGenericArguments()[0];
+		Type l_stateType = l_changerType.GetField("Key").FieldType;
+		GameObject l_ready = p_row.transform.Find("m_goReady").gameObject;
+		IList l_changers = (IList)Activator.CreateInstance(l_changersField.FieldType);
+		foreach (string l_state in MemberStates)
+		{
+			object l_changer = Activator.CreateInstance(l_changerType, true);
+			List<GameObject> l_marker = new List<GameObject> { l_ready };
+			l_changerType.GetField("TurnOn").SetValue(l_changer, l_state == "Ready" ? l_marker : new List<GameObject>());
+			l_changerType.GetField("TurnOff").SetValue(l_changer, l_state == "Ready" ? new List<GameObject>() : l_marker);
+			l_changerType.GetField("Key").SetValue(l_changer, Enum.Parse(l_stateType, l_state));
+			l_changers.Add(l_changer);
+		}
+		l_changersField.SetValue(p_row, l_changers);
+
+		UIButtonMultiTarget l_button = p_row.transform.Find("m_btnReady").GetComponent<UIButtonMultiTarget>();
+		l_button.isToggle = true;
+		Message(l_button, p_row, "OnReadyToggleClick");
+	}
+
+	/// <summary>Each text field of the view shows through a label of its own.</summary>
+	private static void Labels(Transform p_view)
+	{
+		foreach (UIInput l_input in p_view.GetComponentsInChildren<UIInput>(true))
+		{
+			l_input.label = Child(l_input.transform, "Label").gameObject.AddComponent<UILabel>();
+		}
 	}
 	#endregion
-}
 
-/// <summary>The menu UI level of Scenes completed with the menu screens' scene data.</summary>
-public static partial class Scenes
-{
-	static partial void CompleteMenu(Transform p_root)
+	#region Options
+	/// <summary>
+	/// The options screens of the current UI root as the scene wires them: the pickers' templates are labels and their
+	/// arrows scroll them, the language picker reports to the settings screen, the key binding popup belongs to the
+	/// controls screen and a key binding button (Jump) opens it, the graphics pickers hold the quality levels, Apply
+	/// applies the resolution, the utility bar's full-screen button is a toggle of its own and its buttons send their
+	/// messages.
+	/// </summary>
+	private static void Options()
 	{
-		MenuScreens.Complete(p_root);
+		SettingsView l_settings = Find<SettingsView>(BallisticUI.ViewPath.SettingsView);
+		LanguageSelectionPanel l_languages = Placeholder<LanguageSelectionPanel>(l_settings, "m_languagePanel");
+		Reference(l_languages, "m_view", l_settings);
+		Picker(l_languages);
+		Picker(Placeholder<RegionSelectionPanel>(l_settings, "m_regionSelectionPanel"));
+		Switches(Placeholder<UIButtonMultiTarget>(l_settings, "m_ingameChatButton"));
+
+		ControlsView l_controls = Find<ControlsView>(BallisticUI.ViewPath.KeyBindingsView);
+		Reference(l_controls.KeyBindingPopupCtl, "View", l_controls);
+		Reference(l_controls.SensitivitySlider, "eventReceiver", l_controls.gameObject);
+		Switches(l_controls.InvertMouseButton, l_controls.keyBinding_toggle_aim, l_controls.keyBinding_toggle_crouch);
+		l_controls.KeyBindingPopupCtl.ChangeBindingButton.AddComponent<UIButtonMultiTarget>();
+		Transform l_jump = Child(l_controls.transform, "key_jump");
+		Child(l_jump, "label").gameObject.AddComponent<UILabel>().gameObject.AddComponent<UILocalize>();
+		KeyBindingButton l_jumpButton = l_jump.gameObject.AddComponent<KeyBindingButton>();
+		l_jumpButton.View = l_controls;
+		l_jumpButton.Type = KeyType.Jump;
+
+		GraphicsView l_graphics = Find<GraphicsView>(BallisticUI.ViewPath.GraphicsView);
+		Switches(l_graphics.VsyncButton, l_graphics.AntiAliasingButton, l_graphics.MotionBlurButton);
+		ScrollablePanel l_quality = Placeholder<ScrollablePanel>(l_graphics, "m_qualityPanel");
+		SetField(l_quality, "m_elementCount", Enum.GetValues(typeof(OptionPresetLevel)).Length);
+		Arrows(l_quality);
+		Arrows(Placeholder<ScrollablePanel>(l_graphics, "m_resolutionPanel"));
+		Message(Placeholder<UIButtonMultiTarget>(l_graphics, "m_applyResolutionButton"), l_graphics, "ApplyResolution");
+
+		UtilityBarView l_bar = Find<UtilityBarView>(BallisticUI.ViewPath.UtilityBar);
+		l_bar.FullscreenButton.isToggle = true;
+		Reference(l_bar.FullscreenButton, "toggleGroup", null);
+		Message(l_bar.FullscreenButton, l_bar, "HandleFullScreen");
+		Message(l_bar.SoundButton, l_bar, "HandleSound");
 	}
+
+	/// <summary>Option buttons that show their option as an on/off switch.</summary>
+	private static void Switches(params Component[] p_buttons)
+	{
+		foreach (Component l_button in p_buttons)
+		{
+			l_button.gameObject.AddComponent<UIOnOffButton>();
+		}
+	}
+
+	/// <summary>A picker whose entries are copies of a label template, scrolled by its arrows.</summary>
+	private static void Picker(ScrollablePanel p_panel)
+	{
+		p_panel.transform.Find("m_template").gameObject.AddComponent<UILabel>();
+		Arrows(p_panel);
+	}
+
+	private static void Arrows(ScrollablePanel p_panel)
+	{
+		Message(Placeholder<UIButtonMultiTarget>(p_panel, "m_leftButton"), p_panel, "MoveBackward");
+		Message(Placeholder<UIButtonMultiTarget>(p_panel, "m_rightButton"), p_panel, "MoveForward");
+	}
+	#endregion
 }
