@@ -228,7 +228,7 @@ public class MatchmakingJobsTests
 			Assert.True(l_purchase.IsVisible);
 			Transform l_card = l_purchase.transform.Find("level_up");
 			Assert.Equal("tank", MenuSession.Field<UISprite>(l_card.GetComponent<UnifiedBuyLevelComponent>(), "m_boostSprite").spriteName);
-			Assert.Equal("current_level: 7", MenuSession.Field<UILabel>(l_card.GetComponent<UnifiedBuyLevelComponent>(), "m_currentLevel").text);
+			Assert.Equal(NGUILocalization.Localize("current_level") + ": 7", MenuSession.Field<UILabel>(l_card.GetComponent<UnifiedBuyLevelComponent>(), "m_currentLevel").text);
 		}
 	}
 	#endregion

@@ -364,7 +364,7 @@ public class SocialJobsTests
 
 			// Heroes in the second bracket only, the lobby being the first's.
 			ShowPresence(l_session, "p2", PlayerStatus.Status.Online, 1, false);
-			Assert.True(Host.StepUntil(() => Label(l_row(), "m_lblBadStatus") == string.Format(NGUILocalization.Localize("play_with_friends_no_bracket"), 0, 4), 30));
+			Assert.True(Host.StepUntil(() => Label(l_row(), "m_lblBadStatus") == string.Format(NGUILocalization.Localize("play_with_friends_no_bracket"), 1, 5), 30));
 			Assert.True(l_row().Find("m_goCannotPlay").gameObject.activeSelf);
 
 			ShowPresence(l_session, "p2", PlayerStatus.Status.Ingame, 0, false);
