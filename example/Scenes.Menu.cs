@@ -362,16 +362,10 @@ public static partial class Scenes
 	#endregion
 
 	#region Social screens
-	/// <summary>The states of a party member's row (PartyListComponentItem.State), in their order.</summary>
-	private static readonly string[] MemberStates = { "Host", "Myself", "Pending", "NotReady", "Ready" };
-
 	/// <summary>
-	/// The social screens (friends, chat, add friend, party lobby, party chat): the friend row template's collider (an
-	/// offline row turns it off); the chat's text field's collider and its unread counter saved hidden; the add friend
-	/// modal's panels other than the search saved hidden; the party lists' member row templates with their state
-	/// changers (one for each row state, in the order of the states: the ready marker shows on a ready member's row
-	/// only) and their ready button, a toggle that tells the row; the party chat saved shown within the lobby; the text
-	/// fields' labels.
+	/// The social screens of the menu (friends, news, chat, add friend): the friend row template's collider (an offline
+	/// row turns it off); the chat's text field's collider and its unread counter saved hidden; the add friend modal's
+	/// panels other than the search saved hidden; the text fields' labels; the friend icons' textures.
 	/// </summary>
 	private static void SocialScreens()
 	{
@@ -381,44 +375,14 @@ public static partial class Scenes
 		Transform l_addFriend = Find<Transform>(BallisticModal.ModalPath.AddFriend);
 		l_addFriend.Find("m_goPlayerInvited").gameObject.SetActive(false);
 		l_addFriend.Find("m_goExcludeFriend").gameObject.SetActive(false);
-		InviteFriendsModal l_lobby = Find<InviteFriendsModal>(BallisticModal.ModalPath.InviteFriends);
-		foreach (string l_layout in new[] { "m_host", "m_guest" })
-		{
-			PartyListComponent l_list = ((InviteFriendsModal.Component)GetField(l_lobby, l_layout)).PartyList;
-			MemberRow((PartyListComponentItem)GetField(l_list, "m_reference"));
-		}
-		Find<Transform>(BallisticUI.ViewPath.PartyChatView).gameObject.SetActive(true);
-		foreach (string l_view in new[] { BallisticUI.ViewPath.ChatView, BallisticModal.ModalPath.AddFriend, BallisticUI.ViewPath.PartyChatView })
+		foreach (string l_view in new[] { BallisticUI.ViewPath.ChatView, BallisticModal.ModalPath.AddFriend })
 		{
 			Labels(Find<Transform>(l_view));
 		}
-	}
-
-	/// <summary>
-	/// A party list's member row template: a state changer for each state (the ready marker on for Ready, off for the
-	/// others), and its ready button a toggle of its own whose click the row hears.
-	/// </summary>
-	private static void MemberRow(PartyListComponentItem p_row)
-	{
-		FieldInfo l_changersField = Field(p_row, "m_stateChangers");
-		Type l_changerType = l_changersField.FieldType.GetGenericArguments()[0];
-		Type l_stateType = l_changerType.GetField("Key").FieldType;
-		GameObject l_ready = p_row.transform.Find("m_goReady").gameObject;
-		IList l_changers = (IList)Activator.CreateInstance(l_changersField.FieldType);
-		foreach (string l_state in MemberStates)
+		foreach (string l_view in new[] { BallisticUI.ViewPath.FriendsView, BallisticUI.ViewPath.NewsView, BallisticUI.ViewPath.ChatView, BallisticModal.ModalPath.AddFriend })
 		{
-			object l_changer = Activator.CreateInstance(l_changerType, true);
-			List<GameObject> l_marker = new List<GameObject> { l_ready };
-			l_changerType.GetField("TurnOn").SetValue(l_changer, l_state == "Ready" ? l_marker : new List<GameObject>());
-			l_changerType.GetField("TurnOff").SetValue(l_changer, l_state == "Ready" ? new List<GameObject>() : l_marker);
-			l_changerType.GetField("Key").SetValue(l_changer, Enum.Parse(l_stateType, l_state));
-			l_changers.Add(l_changer);
+			FriendIcons(Find<Transform>(l_view));
 		}
-		l_changersField.SetValue(p_row, l_changers);
-
-		UIButtonMultiTarget l_button = p_row.transform.Find("m_btnReady").GetComponent<UIButtonMultiTarget>();
-		l_button.isToggle = true;
-		Message(l_button, p_row, "OnReadyToggleClick");
 	}
 
 	/// <summary>Each text field of the view shows through a label of its own.</summary>
@@ -427,6 +391,15 @@ public static partial class Scenes
 		foreach (UIInput l_input in p_view.GetComponentsInChildren<UIInput>(true))
 		{
 			l_input.label = Child(l_input.transform, "Label").gameObject.AddComponent<UILabel>();
+		}
+	}
+
+	/// <summary>Each friend icon under the object shows the friend's picture on a texture of its own.</summary>
+	private static void FriendIcons(Transform p_object)
+	{
+		foreach (FriendIconComponent l_icon in p_object.GetComponentsInChildren<FriendIconComponent>(true))
+		{
+			SetField(l_icon, "m_textures", new List<UITexture> { Child(l_icon.transform, "picture").gameObject.AddComponent<UITexture>() });
 		}
 	}
 	#endregion

@@ -110,7 +110,8 @@ public class FriendsScreenController : BallisticScreenController
 			if(t_list != null) 
 			if(t_list.Count > 0)
 			{
-				foreach(RumAccount rc in t_list)
+				// A copy: a friend list refresh clears and refills the manager's list between the frames.
+				foreach(RumAccount rc in new List<RumAccount>(t_list))
 				{
 					m_view.AddFacebookUser (rc.Gukey, rc.ScreenName, rc.League);
 					

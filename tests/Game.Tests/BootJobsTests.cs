@@ -164,6 +164,7 @@ public class BootJobsTests
 			Assert.True(Host.StepUntil(() => login.gameObject.activeSelf, 60));
 			Assert.Equal(0.9f, loading.LoadingProgress, 3);
 			Assert.Equal(new[] { "login_step_connect", "login_step_sync" }, StepItems(login).Select(p_item => p_item.LocalizationLabel.key));
+			Assert.Equal(new[] { "Connecting", "Syncing your data" }, StepItems(login).Select(p_item => p_item.LocalizationLabel.GetComponent<UILabel>().text));
 
 			// The menu's loading screens take over and log in; each login step moves the bar and the step list.
 			Assert.True(Host.StepUntil(() => Application.loadedLevelName == "1_menu" && QCApplication.Instance.UI.GameLoading != null, 300));

@@ -101,8 +101,11 @@ public class GameServerJobsTests
 			Assert.Empty(l_session.Server.GameRooms);
 			Assert.False(NetworkManager.networkManager.roomController.IsConnectedToRoom);
 
-			l_session.View<MatchmakingModal>(BallisticModal.ModalPath.MatchmakingView).CancelMatchmaking();
+			MatchmakingModal l_modal = l_session.View<MatchmakingModal>(BallisticModal.ModalPath.MatchmakingView);
+			Assert.True(l_modal.IsVisible);
+			MenuSession.Field<UIButtonMultiTarget>(l_modal, "m_btnCancelMatchmaking").SendMessage("OnClick");
 			Assert.Equal(1, MatchmakingRequests(l_session.Server, 2));
+			Assert.True(Host.StepUntil(() => !l_modal.IsVisible, 30), "the modal stayed");
 
 			// Taken back: a second player's request for the same game does not make the game with the first.
 			EsObject l_asked = new List<PluginRequest>(l_session.Server.PluginRequests).Find(p_request => p_request.PluginName == "BNC").Parameters;

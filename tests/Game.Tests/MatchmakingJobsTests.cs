@@ -24,13 +24,17 @@ public class MatchmakingJobsTests
 		using (MenuSession l_session = MenuSession.LogIn(MatchmakingScene.ReturningPlayer(0)))
 		{
 			QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
-			LevelSelectionModal l_tiers = MatchmakingScene.TierPicker(l_session);
+			LevelSelectionModal l_tiers = Tiers(l_session);
 
-			l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu).PlayNow();
-			Host.Step(2);
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu).PlayNow();
+				Host.Step(2);
+				l_errors.AssertNone();
+			}
 
 			Assert.True(l_tiers.IsVisible);
-			Assert.False(l_session.View<InviteFriendsModal>(BallisticModal.ModalPath.InviteFriends).IsVisible);
+			Assert.False(Lobby(l_session).IsVisible);
 			Assert.Equal(0, GameRequests(l_session.Server).Count);
 		}
 	}
@@ -43,8 +47,8 @@ public class MatchmakingJobsTests
 		using (MenuSession l_session = MenuSession.LogIn(p_server => { MatchmakingScene.ReturningPlayer(0, 7)(p_server); MatchmakingScene.NoTournament(p_server); }))
 		{
 			QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
-			LevelSelectionModal l_tiers = MatchmakingScene.TierPicker(l_session);
-			InviteFriendsModal l_lobby = MatchmakingScene.Lobby(l_session);
+			LevelSelectionModal l_tiers = Tiers(l_session);
+			InviteFriendsModal l_lobby = Lobby(l_session);
 
 			l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu).PlayNow();
 			Host.Step(2);
@@ -59,8 +63,7 @@ public class MatchmakingJobsTests
 		using (MenuSession l_session = MenuSession.LogIn(p_server => { MatchmakingScene.ReturningPlayer(7)(p_server); MatchmakingScene.NoTournament(p_server); }))
 		{
 			QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
-			LevelSelectionModal l_tiers = MatchmakingScene.TierPicker(l_session);
-			MatchmakingScene.Lobby(l_session);
+			LevelSelectionModal l_tiers = Tiers(l_session);
 
 			l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu).PlayNow();
 			Host.Step(2);
@@ -75,8 +78,8 @@ public class MatchmakingJobsTests
 			QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
 			// The event's screens tell its dates in the player's language, which the boot loads.
 			LoadLanguage(l_session);
-			LevelSelectionModal l_tiers = MatchmakingScene.TierPicker(l_session);
-			LevelSelectionModal l_eventTiers = MatchmakingScene.TierPicker(l_session, BallisticModal.ModalPath.EventLevelSelection);
+			LevelSelectionModal l_tiers = Tiers(l_session);
+			LevelSelectionModal l_eventTiers = MatchmakingScene.EventTierPicker(l_session);
 			OnBoardingEventView l_intro = MatchmakingScene.EventIntro(l_session);
 			MainMenuScreenView l_menu = l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu);
 
@@ -107,43 +110,47 @@ public class MatchmakingJobsTests
 		using (MenuSession l_session = MenuSession.LogIn(MatchmakingScene.ReturningPlayer(0)))
 		{
 			QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
-			CustomMapView l_maps = MatchmakingScene.CustomGame(l_session);
-			LevelSelectionModal l_tiers = MatchmakingScene.TierPicker(l_session);
-			QCApplication.Instance.UI.CustomGame.Show();
-			Host.Step(2);
-			Assert.True(l_maps.IsVisible);
-
-			// Corporate park has team deathmatch only: free for all is off there.
-			Mode(l_maps, GameModeType.TeamDeathMatch);
-			Mode(l_maps, GameModeType.FreeForAll);
-			l_maps.NextButton.SendMessage("OnClick");
-			Assert.Equal(NGUILocalization.Localize("map_name_sunnsquare_mall"), l_maps.MapNameLabel.text);
-			Mode(l_maps, GameModeType.FreeForAll);
-			Mode(l_maps, GameModeType.TeamDeathMatch);
-			l_maps.NextButton.SendMessage("OnClick");
-			Mode(l_maps, GameModeType.Conquest);
-			Mode(l_maps, GameModeType.KingOfTheHill);
-			// A sixth pair does not fit.
-			Mode(l_maps, GameModeType.Conquest);
-			Assert.Equal(new[] { Slot("corporate_park", "teamdeathmatch"), Slot("sunnsquare_mall", "freeforall"), Slot("sunnsquare_mall", "teamdeathmatch"), Slot("museum", "conquest"), Slot("museum", "kingofthehill") }, MatchmakingScene.QueueShown(l_session));
+			CustomMapView l_maps = l_session.View<CustomMapView>(BallisticUI.ViewPath.CustomMapView);
 			CustomGameMenuView l_menu = l_session.View<CustomGameMenuView>(BallisticUI.ViewPath.CustomGameMenu);
-			Assert.True(l_menu.StartMatchButton.isEnabled);
+			LevelSelectionModal l_tiers = Tiers(l_session);
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				QCApplication.Instance.UI.CustomGame.Show();
+				Host.Step(2);
+				Assert.True(l_maps.IsVisible);
 
-			// Closing the first slot moves the others up.
-			l_session.View<CustomMapQueueView>(BallisticUI.ViewPath.CustomMapQueueView).transform.Find("slot_0/close").SendMessage("OnClick");
-			Assert.Equal(Slot("sunnsquare_mall", "freeforall"), MatchmakingScene.QueueShown(l_session)[0]);
-			Assert.Equal(4, MatchmakingScene.QueueShown(l_session).Count);
+				// Corporate park has team deathmatch only: free for all is off there.
+				Mode(l_maps, GameModeType.TeamDeathMatch);
+				Mode(l_maps, GameModeType.FreeForAll);
+				l_maps.NextButton.SendMessage("OnClick");
+				Assert.Equal(NGUILocalization.Localize("map_name_sunnsquare_mall"), l_maps.MapNameLabel.text);
+				Mode(l_maps, GameModeType.FreeForAll);
+				Mode(l_maps, GameModeType.TeamDeathMatch);
+				l_maps.NextButton.SendMessage("OnClick");
+				Mode(l_maps, GameModeType.Conquest);
+				Mode(l_maps, GameModeType.KingOfTheHill);
+				// A sixth pair does not fit.
+				Mode(l_maps, GameModeType.Conquest);
+				Assert.Equal(new[] { Slot("corporate_park", "teamdeathmatch"), Slot("sunnsquare_mall", "freeforall"), Slot("sunnsquare_mall", "teamdeathmatch"), Slot("museum", "conquest"), Slot("museum", "kingofthehill") }, MatchmakingScene.QueueShown(l_session));
+				Assert.True(l_menu.StartMatchButton.isEnabled);
 
-			// Start: the queue replaces matchmaking's and is routed as Play's (a tournament runs: the tier picker); the
-			// game asked for is the queue's first.
-			l_menu.StartCustomMatch();
-			Host.Step(2);
-			Assert.True(l_tiers.IsVisible);
-			Assert.Equal(0, GameRequests(l_session.Server).Count);
-			QCApplication.Instance.Matchmaking.ProcessNextQueuedGame(0);
-			Assert.True(Host.StepUntil(() => GameRequests(l_session.Server).Count == 1, 600), "no game request");
-			Assert.Equal((byte)GameMap.SUNNSQUARE_MALL, GameRequests(l_session.Server)[0].getByte("c"));
-			Assert.Equal((byte)GameModeType.FreeForAll, GameRequests(l_session.Server)[0].getByte("b"));
+				// Closing the first slot moves the others up.
+				l_session.View<CustomMapQueueView>(BallisticUI.ViewPath.CustomMapQueueView).transform.Find("slot_0/close").SendMessage("OnClick");
+				Assert.Equal(Slot("sunnsquare_mall", "freeforall"), MatchmakingScene.QueueShown(l_session)[0]);
+				Assert.Equal(4, MatchmakingScene.QueueShown(l_session).Count);
+
+				// Start: the queue replaces matchmaking's and is routed as Play's (a tournament runs: the tier picker); the
+				// game asked for is the queue's first.
+				l_menu.StartMatchButton.SendMessage("OnClick");
+				Host.Step(2);
+				Assert.True(l_tiers.IsVisible);
+				Assert.Equal(0, GameRequests(l_session.Server).Count);
+				QCApplication.Instance.Matchmaking.ProcessNextQueuedGame(0);
+				Assert.True(Host.StepUntil(() => GameRequests(l_session.Server).Count == 1, 600), "no game request");
+				Assert.Equal((byte)GameMap.SUNNSQUARE_MALL, GameRequests(l_session.Server)[0].getByte("c"));
+				Assert.Equal((byte)GameModeType.FreeForAll, GameRequests(l_session.Server)[0].getByte("b"));
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -169,8 +176,8 @@ public class MatchmakingJobsTests
 		{
 			QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
 			LoadLanguage(l_session);
-			LevelSelectionModal l_tiers = MatchmakingScene.TierPicker(l_session);
-			InviteFriendsModal l_lobby = MatchmakingScene.Lobby(l_session);
+			LevelSelectionModal l_tiers = Tiers(l_session);
+			InviteFriendsModal l_lobby = Lobby(l_session);
 			l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu).PlayNow();
 			Host.Step(2);
 
@@ -215,7 +222,7 @@ public class MatchmakingJobsTests
 		using (MenuSession l_session = MenuSession.LogIn(MatchmakingScene.ReturningPlayer(7)))
 		{
 			QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
-			LevelSelectionModal l_tiers = MatchmakingScene.TierPicker(l_session);
+			LevelSelectionModal l_tiers = Tiers(l_session);
 			UnifiedPurchaseModal l_purchase = MatchmakingScene.LevelUpPurchase(l_session);
 			l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu).PlayNow();
 			Host.Step(2);
@@ -240,7 +247,8 @@ public class MatchmakingJobsTests
 		using (MenuSession l_session = MenuSession.LogIn(MatchmakingScene.PingLimit(1)))
 		{
 			LoadLanguage(l_session);
-			ErrorHandlingModal l_error = MatchmakingScene.HighLatencyError(l_session);
+			ErrorHandlingModal l_error = l_session.View<ErrorHandlingModal>(BallisticModal.ModalPath.PingTooHigh);
+			MatchmakingModal l_waiting = l_session.View<MatchmakingModal>(BallisticModal.ModalPath.MatchmakingView);
 			MatchmakingController l_matchmaking = QCApplication.Instance.Matchmaking;
 			l_matchmaking.ClearQueue();
 			l_matchmaking.AddToQueue(GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch);
@@ -248,23 +256,31 @@ public class MatchmakingJobsTests
 			NetworkClock l_clock = NetworkManager.networkManager.serverController.Clock;
 			Assert.True(Host.StepUntil(() => l_clock.LockedInServerTime, 600));
 
-			l_matchmaking.ProcessNextQueuedGame(0);
-			Assert.True(l_session.View<MatchmakingModal>(BallisticModal.ModalPath.MatchmakingView).IsVisible);
-
-			// NetworkClock measures the ping on the wall clock (DateTime.UtcNow), from a time request to its answer,
-			// which the client reads at its next dispatch (one per fixed step): frames 5 ms apart, with at most one
-			// fixed step each, give pings of 5 ms or more whatever the machine's speed, over the limit of 1 ms.
-			Assert.True(Host.StepUntil(() =>
+			using (ErrorLog l_errors = new ErrorLog())
 			{
-				Thread.Sleep(5);
-				return l_error.IsVisible;
-			}, 300, Time.fixedDeltaTime * 0.75f), "no high latency error");
+				l_matchmaking.ProcessNextQueuedGame(0);
+				Assert.True(l_waiting.IsVisible);
 
-			Assert.True(l_clock.Ping >= 5f);
-			Assert.Equal(string.Format("Your ping of {0} ms is above the limit of {1} ms. Pick a region closer to you.", (int)l_clock.Ping, 1), MenuSession.Field<UILabel>(l_error, "m_description").text);
-			Assert.False(l_session.View<MatchmakingModal>(BallisticModal.ModalPath.MatchmakingView).IsVisible);
-			Assert.Equal(0, GameRequests(l_session.Server).Count);
-			Assert.Equal(1, Requests(l_session.Server, "BNC", 2).Count);
+				// NetworkClock measures the ping on the wall clock (DateTime.UtcNow), from a time request to its answer,
+				// which the client reads at its next dispatch (one per fixed step): frames 5 ms apart, with at most one
+				// fixed step each, give pings of 5 ms or more whatever the machine's speed, over the limit of 1 ms.
+				Assert.True(Host.StepUntil(() =>
+				{
+					Thread.Sleep(5);
+					return l_error.IsVisible;
+				}, 300, Time.fixedDeltaTime * 0.75f), "no high latency error");
+
+				Assert.True(l_clock.Ping >= 5f);
+				Assert.Equal(string.Format("Your ping of {0} ms is above the limit of {1} ms. Pick a region closer to you.", (int)l_clock.Ping, 1), MenuSession.Field<UILabel>(l_error, "m_description").text);
+				Assert.False(l_waiting.IsVisible);
+				Assert.Equal(0, GameRequests(l_session.Server).Count);
+				Assert.Equal(1, Requests(l_session.Server, "BNC", 2).Count);
+
+				// Play again: matchmaking takes the request (and checks the ping again).
+				l_matchmaking.ProcessNextQueuedGame(0);
+				Assert.True(l_waiting.IsVisible);
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -287,7 +303,7 @@ public class MatchmakingJobsTests
 
 		using (MenuSession l_session = MenuSession.LogIn())
 		{
-			InviteFriendsModal l_lobby = MatchmakingScene.Lobby(l_session);
+			InviteFriendsModal l_lobby = Lobby(l_session);
 			MatchmakingModal l_waiting = l_session.View<MatchmakingModal>(BallisticModal.ModalPath.MatchmakingView);
 
 			QCApplication.Instance.Matchmaking.JoinEvent(99);
@@ -303,21 +319,16 @@ public class MatchmakingJobsTests
 	public void APartyStartFromTheLobbyPutsItsMembersIntoMatchmakingAndIntoOneGameOfThePickedMapAndMode()
 	{
 		using (MatchmakingScene.OwnInventory())
-		using (MenuSession l_session = MenuSession.LogIn(p_server => { MatchmakingScene.ReturningPlayer(0)(p_server); MatchmakingScene.NoTournament(p_server); }))
+		using (SocialSession l_social = SocialSession.LogIn(p_server => { MatchmakingScene.ReturningPlayer(0)(p_server); MatchmakingScene.NoTournament(p_server); }))
 		{
+			MenuSession l_session = l_social.Menu;
 			PartyServices l_party = PartyServices.Instance;
-			try
+			QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
+			InviteFriendsModal l_lobby = Lobby(l_session);
+			MatchmakingModal l_waiting = l_session.View<MatchmakingModal>(BallisticModal.ModalPath.MatchmakingView);
+			OtherPlayer l_friend = new OtherPlayer(l_session.Server, "p2");
+			using (ErrorLog l_errors = new ErrorLog())
 			{
-				QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
-				// A page load starts afresh: no party left from another session of the process.
-				if (l_party.HasParty)
-				{
-					l_party.DroppedFromRoom();
-				}
-				MatchmakingScene.TierPicker(l_session);
-				InviteFriendsModal l_lobby = MatchmakingScene.Lobby(l_session);
-				MatchmakingModal l_waiting = l_session.View<MatchmakingModal>(BallisticModal.ModalPath.MatchmakingView);
-				OtherPlayer l_friend = new OtherPlayer(l_session.Server, "p2");
 				l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu).PlayNow();
 				Host.Step(2);
 				Assert.True(l_lobby.IsVisible);
@@ -356,15 +367,7 @@ public class MatchmakingJobsTests
 				Assert.Equal(0, GameRequests(l_session.Server).Count);
 				// Into matchmaking, the player is no longer ready in the party.
 				Assert.Single(Requests(l_session.Server, "PTC", (byte)PartyRequestType.NOT_READY));
-			}
-			finally
-			{
-				if (l_party.HasParty)
-				{
-					l_party.DroppedFromRoom();
-				}
-				l_party.Invites.Clear();
-				l_party.ResetListeners();
+				l_errors.AssertNone();
 			}
 		}
 	}
@@ -468,6 +471,18 @@ public class MatchmakingJobsTests
 	#endregion
 
 	#region Helpers
+	/// <summary>The menu's tier picker.</summary>
+	private static LevelSelectionModal Tiers(MenuSession p_session)
+	{
+		return p_session.View<LevelSelectionModal>(BallisticModal.ModalPath.LevelSelection);
+	}
+
+	/// <summary>The menu's party lobby.</summary>
+	private static InviteFriendsModal Lobby(MenuSession p_session)
+	{
+		return p_session.View<InviteFriendsModal>(BallisticModal.ModalPath.InviteFriends);
+	}
+
 	/// <summary>Loads the player's language as the boot does (the menu session starts without one).</summary>
 	private static void LoadLanguage(MenuSession p_session)
 	{

@@ -17,6 +17,7 @@ public class OptionsJobsTests
 	public void SettingsSwitchTheLanguageAndTheChatAndAnotherRegionReloadsThePageThere()
 	{
 		using (MenuSession l_session = MenuSession.LogIn())
+		using (ErrorLog l_errors = new ErrorLog())
 		{
 			PageReloaded();
 			try
@@ -46,21 +47,26 @@ public class OptionsJobsTests
 				Assert.Equal(1, l_session.PlatformRequestCount(PlatformManager.Action.ChangeRegion));
 				Assert.Equal(l_reloads, PageCalls("refreshBrowser"));
 
-				// Language: the picker's next entry is the language shown; closing the screen tells the page.
+				// Region: the next entry, Europe, is not the page's: on close the server takes it as the preferred region
+				// and the page is reloaded there.
+				QCApplication.Instance.UI.Settings.Show();
+				Host.Step();
+				MenuSession.Field<UIButtonMultiTarget>(l_regions, "m_rightButton").SendMessage("OnClick");
+				QCApplication.Instance.UI.Settings.Hide();
+				Assert.True(Host.StepUntil(() => PageCalls("refreshBrowser") == l_reloads + 1, 30));
+				Assert.Equal(new[] { "eu" }, LastPageCall("refreshBrowser").Arguments);
+				Assert.Equal("eu", l_session.ServerProfile.getString("p"));
+
+				// Language: the picker's next entry is the language shown; closing the screen tells the page. (The page
+				// offers German, whose file the game does not ship: its load, in the next frames, logs that it is missing.)
 				QCApplication.Instance.UI.Settings.Show();
 				Host.Step();
 				MenuSession.Field<UIButtonMultiTarget>(l_languages, "m_rightButton").SendMessage("OnClick");
 				Assert.Equal("de_DE", NGUILocalization.instance.currentLanguage);
-
-				// Region: the next entry, Europe, is not the page's: on close the server takes it as the preferred region
-				// and the page is reloaded there.
-				MenuSession.Field<UIButtonMultiTarget>(l_regions, "m_rightButton").SendMessage("OnClick");
 				QCApplication.Instance.UI.Settings.Hide();
-				Assert.True(Host.StepUntil(() => PageCalls("refreshBrowser") == l_reloads + 1, 30));
 				Assert.Equal(new[] { "de_DE" }, LastPageCall("RAPI.setLocale").Arguments);
 				Assert.Equal("de_DE", PlatformCanvas.Instance.RAPI.Localization.CurrentLocale);
-				Assert.Equal(new[] { "eu" }, LastPageCall("refreshBrowser").Arguments);
-				Assert.Equal("eu", l_session.ServerProfile.getString("p"));
+				l_errors.AssertNone();
 			}
 			finally
 			{
@@ -78,6 +84,7 @@ public class OptionsJobsTests
 	public void AKeyBindingButtonBindsTheNextKeyReleasedAndTheControlsAreSavedInTheServerPrefs()
 	{
 		using (MenuSession l_session = MenuSession.LogIn())
+		using (ErrorLog l_errors = new ErrorLog())
 		{
 			ControlsView l_view = OpenControls(l_session);
 
@@ -86,6 +93,7 @@ public class OptionsJobsTests
 			Assert.Equal(KeyCode.H, OptionControls.GetKeyCode(KeyType.Jump));
 			Assert.Equal(NGUILocalization.Localize("key_h"), l_view.keyBinding_jump.text);
 			Assert.Equal(KeyCode.H, SavedControls(l_session)[KeyType.Jump]);
+			l_errors.AssertNone();
 		}
 	}
 
@@ -93,6 +101,7 @@ public class OptionsJobsTests
 	public void AKeyBoundElsewhereMovesOnlyOnConfirmAndDefaultKeysPutEveryKeyBack()
 	{
 		using (MenuSession l_session = MenuSession.LogIn())
+		using (ErrorLog l_errors = new ErrorLog())
 		{
 			ControlsView l_view = OpenControls(l_session);
 			DefaultKeysModal l_defaults = l_session.View<DefaultKeysModal>(BallisticModal.ModalPath.DefaultKeysModal);
@@ -120,6 +129,7 @@ public class OptionsJobsTests
 			Assert.Equal(KeyCode.W, l_saved[KeyType.Forward]);
 			Assert.Equal(KeyCode.Space, l_saved[KeyType.Jump]);
 			Assert.Equal(NGUILocalization.Localize("key_w"), l_view.keyBinding_fwd.text);
+			l_errors.AssertNone();
 		}
 	}
 
@@ -168,6 +178,7 @@ public class OptionsJobsTests
 	public void GraphicsQualityAndSwitchesAreKeptInPlayerPrefsAndTheQualityReachesTheScene()
 	{
 		using (MenuSession l_session = MenuSession.LogIn())
+		using (ErrorLog l_errors = new ErrorLog())
 		{
 			GameObject l_highOnly = new GameObject("high_only");
 			l_highOnly.SetActive(false);
@@ -194,6 +205,7 @@ public class OptionsJobsTests
 			// A second click switches an option off again.
 			l_view.VsyncButton.SendMessage("OnClick");
 			Assert.False(OptionController.VSync);
+			l_errors.AssertNone();
 		}
 	}
 
@@ -256,6 +268,7 @@ public class OptionsJobsTests
 	public void TheUtilityBarMutesTheSoundAndItsButtonOrKeyTogglesFullScreenAtTheSavedResolution()
 	{
 		using (MenuSession l_session = MenuSession.LogIn())
+		using (ErrorLog l_errors = new ErrorLog())
 		{
 			UtilityBarView l_bar = l_session.View<UtilityBarView>(BallisticUI.ViewPath.UtilityBar);
 
@@ -285,6 +298,7 @@ public class OptionsJobsTests
 			Host.Step();
 			Assert.False(Screen.fullScreen);
 			Assert.False(l_bar.FullscreenButton.IsToggleActive);
+			l_errors.AssertNone();
 		}
 	}
 

@@ -425,8 +425,9 @@ public class SessionJobsTests
 		try
 		{
 			using (MenuSession l_session = MenuSession.LogIn(MatchmakingScene.PingLimit(20)))
+			using (ErrorLog l_errors = new ErrorLog())
 			{
-				ErrorHandlingModal l_popup = MatchmakingScene.HighLatencyError(l_session);
+				ErrorHandlingModal l_popup = l_session.View<ErrorHandlingModal>(BallisticModal.ModalPath.PingTooHigh);
 				RegionSelectionPanel l_regions = MenuSession.Field<RegionSelectionPanel>(l_popup, "m_regionSelectionPanel");
 				// The server answers time requests 30 ms late: the ping, measured around them, is over the limit.
 				l_session.Server.ClockLatency = 30;
@@ -441,11 +442,12 @@ public class SessionJobsTests
 				// The picker's next region, then Continue: the server keeps it as the preferred region and the page is
 				// loaded there.
 				int l_refreshes = PageCalls("refreshBrowser").Count;
-				l_regions.MoveForward();
+				MenuSession.Field<UIButtonMultiTarget>(l_regions, "m_rightButton").SendMessage("OnClick");
 				l_popup.SendMessage("OnContinueButtonOnClick");
 				Assert.True(Host.StepUntil(() => PageCalls("refreshBrowser").Count == l_refreshes + 1, 30));
 				Assert.Equal(new[] { "eu" }, PageCalls("refreshBrowser").Last().Arguments);
 				Assert.Equal("eu", l_session.ServerProfile.getString("p"));
+				l_errors.AssertNone();
 			}
 		}
 		finally

@@ -31,6 +31,7 @@ public class SocialJobsTests
 	public void TheFriendsScreenListsThePlatformsFriendsWithTheirChatPresence()
 	{
 		using (SocialSession l_session = SocialSession.LogIn("p2"))
+		using (ErrorLog l_errors = new ErrorLog())
 		{
 			FriendsScreenView l_view = l_session.Menu.View<FriendsScreenView>(BallisticUI.ViewPath.FriendsView);
 
@@ -41,6 +42,8 @@ public class SocialJobsTests
 			Assert.Equal(NGUILocalization.Localize("online"), Label(l_bravo, "m_status"));
 			Assert.Equal(NGUILocalization.Localize("league_name_1"), Label(l_bravo, "m_league"));
 			Assert.True(l_bravo.collider.enabled);
+			// The friend's picture from the platform shows on the row.
+			Assert.True(Host.StepUntil(() => Row(l_view, "m_friendPanel", "Bravo").Find("m_icon/picture").GetComponent<UITexture>().mainTexture != null, 30), "no picture");
 			// The social network friend linked to a player is suggested.
 			Assert.NotNull(Row(l_view, "m_suggestedFriendPanel", "Echo"));
 
@@ -48,6 +51,7 @@ public class SocialJobsTests
 			l_session.Player("p2").Close();
 			Assert.True(Host.StepUntil(() => Label(Row(l_view, "m_friendPanel", "Bravo"), "m_status") == NGUILocalization.Localize("offline"), 30));
 			Assert.False(Row(l_view, "m_friendPanel", "Bravo").collider.enabled);
+			l_errors.AssertNone();
 		}
 	}
 
@@ -76,6 +80,7 @@ public class SocialJobsTests
 	public void AddingAPlayerByScreenNameSendsThePlayerARequest()
 	{
 		using (SocialSession l_session = SocialSession.LogIn())
+		using (ErrorLog l_errors = new ErrorLog())
 		{
 			// Charlie's own request is declined first: the two have no open request then.
 			NewsRow(l_session, "Charlie").SendMessage("Decline");
@@ -92,6 +97,7 @@ public class SocialJobsTests
 			Assert.Equal(1, l_session.Menu.PlatformRequestCount(PlatformManager.Action.RumPlayerGukeySearch));
 			Assert.True(Host.StepUntil(() => Proposed().Contains("p3"), 30));
 			Assert.Contains("p1", PendingInvitesOf("p3"));
+			l_errors.AssertNone();
 		}
 	}
 
@@ -131,10 +137,12 @@ public class SocialJobsTests
 	public void AFriendsMessageOpensAnUnreadTabAndTheAnswerGoesBack()
 	{
 		using (SocialSession l_session = SocialSession.LogIn("p2"))
+		using (ErrorLog l_errors = new ErrorLog())
 		{
 			List<Message> l_received = Inbox(l_session.Player("p2"));
 			ChatScreenView l_chat = l_session.Menu.View<ChatScreenView>(BallisticUI.ViewPath.ChatView);
 			Transform l_counter = l_chat.transform.Find("m_counter");
+			Assert.False(l_counter.gameObject.activeSelf);
 
 			SendTo(l_session, "p2", "hi");
 			Assert.True(Host.StepUntil(() => l_counter.gameObject.activeSelf, 30));
@@ -152,6 +160,7 @@ public class SocialJobsTests
 			Assert.Equal("hello", Assert.Single(l_received).Body);
 			Assert.Equal(0, XmppController.Instance.GetUnreadMessageCount("p2"));
 			Assert.Empty(NotificationController.Instance.GetNotificationOfType<XmppChatMessageNotification>());
+			l_errors.AssertNone();
 		}
 	}
 
@@ -236,7 +245,7 @@ public class SocialJobsTests
 			l_stored = PlayerPrefs.GetString(NOTIFICATIONS);
 		}
 
-		using (SocialSession l_session = SocialSession.LogIn(() => PlayerPrefs.SetString(NOTIFICATIONS, l_stored)))
+		using (SocialSession l_session = SocialSession.LogIn(p_server => PlayerPrefs.SetString(NOTIFICATIONS, l_stored)))
 		{
 			List<Notification> l_loaded = NotificationController.Instance.ListAllNotifications();
 
@@ -259,6 +268,7 @@ public class SocialJobsTests
 	public void AnOnlineFriendInvitedFromTheLobbyJoinsThePartyAndItsReadinessAllowsTheStart()
 	{
 		using (SocialSession l_session = SocialSession.LogIn("p2"))
+		using (ErrorLog l_errors = new ErrorLog())
 		{
 			OtherPlayer l_friend = new OtherPlayer(l_session.Menu.Server, "p2");
 			InviteFriendsModal l_lobby = OpenLobby(l_session);
@@ -286,6 +296,7 @@ public class SocialJobsTests
 			GetReady(l_friend);
 			Assert.True(Host.StepUntil(() => l_start.isEnabled, 30), "no ready");
 			Assert.True(MemberRow(l_members, "Bravo").Find("m_goReady").gameObject.activeSelf);
+			l_errors.AssertNone();
 		}
 	}
 
@@ -324,7 +335,7 @@ public class SocialJobsTests
 		using (SocialSession l_session = SocialSession.LogIn("p2"))
 		{
 			OtherPlayer l_owner = new OtherPlayer(l_session.Menu.Server, "p2");
-			InviteFriendsModal l_lobby = MatchmakingScene.Lobby(l_session.Menu);
+			InviteFriendsModal l_lobby = l_session.Menu.View<InviteFriendsModal>(BallisticModal.ModalPath.InviteFriends);
 			AcceptInvitationOf(l_owner, GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch, 0);
 			Assert.True(Host.StepUntil(() => PartyServices.Instance.HasParty && l_lobby.IsVisible, 30), "not in the party");
 			PartyListComponent l_members = Layout(l_lobby, "m_guest").PartyList;
@@ -384,9 +395,10 @@ public class SocialJobsTests
 	public void AnInvitationAcceptedInItsPopupJoinsThePartyAndItsChatRoom()
 	{
 		using (SocialSession l_session = SocialSession.LogIn("p2"))
+		using (ErrorLog l_errors = new ErrorLog())
 		{
 			OtherPlayer l_owner = new OtherPlayer(l_session.Menu.Server, "p2");
-			InviteFriendsModal l_lobby = MatchmakingScene.Lobby(l_session.Menu);
+			InviteFriendsModal l_lobby = l_session.Menu.View<InviteFriendsModal>(BallisticModal.ModalPath.InviteFriends);
 			PartyInvitationModal l_popup = l_session.Menu.View<PartyInvitationModal>(BallisticModal.ModalPath.PartyInvitation);
 			InvitedBy(l_owner);
 			Assert.True(Host.StepUntil(() => l_popup.IsVisible, 30), "no invitation popup");
@@ -415,6 +427,7 @@ public class SocialJobsTests
 			string l_text = Label(l_chat.transform, "m_generalText");
 			Assert.Contains("ready?", l_text);
 			Assert.Contains("[Bravo][-] [FFFFFF]go", l_text);
+			l_errors.AssertNone();
 		}
 	}
 
@@ -450,7 +463,7 @@ public class SocialJobsTests
 		using (SocialSession l_session = SocialSession.LogIn("p2"))
 		{
 			OtherPlayer l_owner = new OtherPlayer(l_session.Menu.Server, "p2");
-			InviteFriendsModal l_lobby = MatchmakingScene.Lobby(l_session.Menu);
+			InviteFriendsModal l_lobby = l_session.Menu.View<InviteFriendsModal>(BallisticModal.ModalPath.InviteFriends);
 
 			// The player's only hero is in the first bracket; the party plays in the second.
 			AcceptInvitationOf(l_owner, GameMap.ANY, GameModeType.Any, 1);
@@ -487,7 +500,7 @@ public class SocialJobsTests
 	/// <summary>The player picks the first tier (as the tier picker does): the lobby opens for its bracket.</summary>
 	private static InviteFriendsModal OpenLobby(SocialSession p_session)
 	{
-		InviteFriendsModal l_lobby = MatchmakingScene.Lobby(p_session.Menu);
+		InviteFriendsModal l_lobby = p_session.Menu.View<InviteFriendsModal>(BallisticModal.ModalPath.InviteFriends);
 		QCApplication.Instance.UI.Modal.LevelSelect.SelectedLevel(0);
 		Host.Step(2);
 		Assert.True(l_lobby.IsVisible);

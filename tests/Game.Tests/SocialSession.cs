@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using Branevia.Ballistic.Party;
 using Branevia.Integration.Rumble.Data;
+using GameServer;
 using jabber.client;
 using jabber.protocol.client;
 using jabber.server;
@@ -13,8 +14,8 @@ using UnityEngine;
 /// The menu with the chat (area E): MenuSession's login with a chat server stand-in at the launch data's chat
 /// address, and players of the platform's seed data (p2 Bravo, p3 Charlie, p4 Delta, p5 Echo) signed in to it as
 /// plain jabber clients that show themselves online. As at a page load, the player is not logged in yet, the party
-/// services (one for the process) hold no party, member, invitation or listener of another test and the chat no
-/// message of another test. Dispose signs the players out and ends the menu session.
+/// services (one for the process) hold no party, member, invitation or listener of another test, the chat no
+/// message and the image loader no load of another test. Dispose signs the players out and ends the menu session.
 /// </summary>
 internal sealed class SocialSession : IDisposable
 {
@@ -34,18 +35,24 @@ internal sealed class SocialSession : IDisposable
 		return LogIn(null, p_online);
 	}
 
-	/// <summary>As LogIn(p_online), with p_device run on the fresh engine before the login (what the device holds).</summary>
-	public static SocialSession LogIn(Action p_device, params string[] p_online)
+	/// <summary>
+	/// As LogIn(p_online), with p_adjust run on the fresh engine before the login (what the device holds, the game server's
+	/// data).
+	/// </summary>
+	public static SocialSession LogIn(Action<EsGameServer> p_adjust, params string[] p_online)
 	{
 		SocialSession l_session = new SocialSession();
 		ResetParty();
+		// Nor an image load left running by another test's page (it would hold the address and a connection).
+		typeof(Singleton<BasicLoader>).GetField("m_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		typeof(BasicExecutor).GetField("cache", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		// A page load starts logged out (the application keeps the login for the process).
 		typeof(QCApplication).GetField("userLoggedIn", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		l_session.Menu = MenuSession.LogIn(p_server =>
 		{
-			if (p_device != null)
+			if (p_adjust != null)
 			{
-				p_device();
+				p_adjust(p_server);
 			}
 			ChatServers.Register(LaunchData.Chat.ChatResource, new ChatServer(LaunchData.Chat.ChatPassword));
 			foreach (string l_player in p_online)
