@@ -7,8 +7,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using Branevia.Integration.Rumble;
-using com.branevia.ballistic.model.settings;
-using Electrotank.Electroserver5.Api;
 using GameServer;
 using Platform;
 using UnityEngine;
@@ -61,7 +59,7 @@ public static class Program
 		};
 		jabber.server.ChatServers.Register(l_launch.ChatResource, new StandIn.Chat.ChatServer(l_launch.ChatPassword));
 		new HostingPage(l_launch).Attach();
-		Scenes.Register(MapScenes(l_gameServer).ToArray());
+		Scenes.Register(l_gameServer);
 
 		try
 		{
@@ -119,23 +117,6 @@ public static class Program
 		{
 			throw new TimeoutException("step \"" + p_name + "\" did not arrive within " + p_frames + " frames");
 		}
-	}
-
-	/// <summary>The map scenes of the game server's map configuration (setting type ServerMapInfo: map list "l", scene "b").</summary>
-	private static List<string> MapScenes(EsGameServer p_server)
-	{
-		List<string> l_scenes = new List<string>();
-		foreach (EsObject l_setting in p_server.Settings)
-		{
-			if (l_setting.getByte("a") == (byte)SettingType.ServerMapInfo)
-			{
-				foreach (EsObject l_map in l_setting.getEsObjectArray("l"))
-				{
-					l_scenes.Add(l_map.getString("b"));
-				}
-			}
-		}
-		return l_scenes;
 	}
 
 	/// <summary>The scene's active component of that type (a view the player sees, a controller of the screens).</summary>

@@ -13,7 +13,7 @@ using UnityEngine;
 /// <summary>
 /// The client run from its first scene, as a page starts it: the engine reset with PlayerPrefs in a folder of the
 /// session's own, the run's launch (PlatformLaunch), a game server stand-in with its data at the address the launch
-/// data names, and the scenes of Scenes registered, each load of one recorded in Loaded.
+/// data names, and the scenes of Scenes registered (with the game server's maps), each load of one recorded in Loaded.
 /// </summary>
 internal sealed class BootSession : IDisposable
 {
@@ -59,13 +59,14 @@ internal sealed class BootSession : IDisposable
 			Server.Start(LaunchData.GameServer.GameServerHost, LaunchData.GameServer.GameServerPort);
 		}
 		Loaded = new List<string>();
+		Scenes.Register(Server);
 		foreach (string l_scene in new[] { "0_loading", "2_map_loading", "1_menu", "UIWork", "GameplayAssets", "UIWork_ingame", MAP, "3_end_game", "UIWork_endgame" })
 		{
 			Host.RegisterScene(l_scene, Recorded(l_scene));
 		}
 	}
 
-	/// <summary>The map scene registered (the first map of the game server's configuration).</summary>
+	/// <summary>The map scene whose loads are recorded (the first map of the game server's configuration).</summary>
 	public const string MAP = "corporate_park";
 
 	/// <summary>Loads 0_loading and steps until the home screen shows after the login.</summary>

@@ -101,10 +101,7 @@ public class EndOfMatchJobsTests
 			Assert.Equal("1", EndOfMatchSession.Text(card, "m_previousLevelLabel"));
 			Assert.Equal("2", EndOfMatchSession.Text(card, "m_nextLevelLabel"));
 
-			// ... waits for the level-up animation, then fills level 2 to 250 of 1500.
-			Host.Step(30);
-			Assert.Equal(1f, bar.sliderValue);
-			card.RewardsAnimationFinished();
+			// ... plays the level-up animation, then fills level 2 to 250 of 1500.
 			Assert.True(Host.StepUntil(() => cards.ClickToContinue.activeSelf, 120));
 			Assert.Equal(250f / 1500f, bar.sliderValue, 3);
 			Assert.Equal("2", EndOfMatchSession.Text(card, "m_previousLevelLabel"));
@@ -153,6 +150,7 @@ public class EndOfMatchJobsTests
 		{
 			session.Fight(4);
 			session.EndMatch();
+			ErrorLog errors = new ErrorLog();
 			EndGameRewardsView rewards = ToRewards(session, true);
 			GameObject newSkillPoint = EndOfMatchSession.Part<Transform>(rewards, "m_newSkillPointContainer").gameObject;
 			Assert.True(newSkillPoint.activeSelf);
@@ -166,16 +164,29 @@ public class EndOfMatchJobsTests
 			Soldier(rewards, HeroClass.Vanguard).HandleClick();
 			Assert.Equal("Vanguard", rewards.ClassNameLabel.text);
 
-			// Its skills: the hero's overview; back on the rewards, the level-up no longer calls for the skill point.
-			rewards.CustomizeSkillsButtonClick();
-			Assert.Equal(HeroClass.Vanguard, QCApplication.Instance.UI.HeroOverview.GetCurrentHeroClass());
-			rewards.Hide();
+			// Its skills: the hero's skill tree; back on the rewards, the level-up no longer calls for the skill point.
+			rewards.transform.Find("skills").SendMessage("OnClick");
 			Host.Step(30);
+			Assert.Equal(HeroClass.Vanguard, QCApplication.Instance.UI.HeroOverview.GetCurrentHeroClass());
+			Assert.True(session.EndView<LoadoutScreenView>(BallisticUI.ViewPath.LoadoutsView).IsVisible);
+			Assert.False(rewards.IsVisible);
 			QCApplication.Instance.UI.EndGameRewards.Show();
 			Host.Step(30);
 			Assert.True(rewards.IsVisible);
 			Assert.True(rewards.LevelUpObject.activeSelf);
 			Assert.False(newSkillPoint.activeSelf);
+
+			// Customize and Arsenal: the hero's overview and its arsenal.
+			rewards.transform.Find("customize").SendMessage("OnClick");
+			Host.Step(30);
+			Assert.True(session.EndView<OverviewScreenView>(BallisticUI.ViewPath.HeroOverviewView).IsVisible);
+			QCApplication.Instance.UI.EndGameRewards.Show();
+			Host.Step(30);
+			rewards.transform.Find("arsenal").SendMessage("OnClick");
+			Host.Step(30);
+			Assert.True(session.EndView<ArsenalScreenView>(BallisticUI.ViewPath.ArsenalView).IsVisible);
+			errors.Dispose();
+			errors.AssertNone();
 		}
 	}
 
@@ -430,7 +441,7 @@ public class EndOfMatchJobsTests
 
 	/// <summary>
 	/// Clicks through the end screens to the card rewards (Continue on the scoreboard and on the first match's end);
-	/// with p_levelUp the card's bar waits for its level-up animation, which ends here as its animation event would.
+	/// with p_levelUp the card's bar fills through its level-up.
 	/// </summary>
 	private static EndBoardRewardsView ToCardRewards(EndOfMatchSession p_session, bool p_levelUp)
 	{
@@ -441,8 +452,6 @@ public class EndOfMatchJobsTests
 		{
 			UISlider l_bar = EndOfMatchSession.Part<UISlider>(l_cards.Cards[0], "m_newXPScroll");
 			Assert.True(Host.StepUntil(() => l_bar.sliderValue == 1f, 120));
-			Host.Step();
-			l_cards.Cards[0].RewardsAnimationFinished();
 		}
 		Assert.True(Host.StepUntil(() => l_cards.ClickToContinue.activeSelf, 120));
 		return l_cards;

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
-using AnimationOrTween;
 using Branevia.Ballistic.Party;
 using com.branevia.ballistic.model.item.game.hero;
 using com.branevia.ballistic.model.item.game.weapon;
@@ -16,12 +14,7 @@ using UnityEngine;
 /// A match of the client on the game server stand-in, up to its end (area J): the client booted to the home screen
 /// (BootSession; no party or new player's match left from another test), playing as a player does (Play, a nickname,
 /// the game the matchmaking finds; or an event's game), on the map with the mode ready and, when asked, spawned with
-/// its first loadout. The scenes are Scenes' with what the match end takes from them: the levels' map managers
-/// holding the game's maps; the maps' game controller prefab (its mode unset, as the scene saves it); the card
-/// rewards' three cards, tween template and hero
-/// pictures; the lockbox card templates; the parts the end UI shares with the menu (MenuScreens.CompleteEndGame: the
-/// lockbox popup, the hero overview, the purchase modal, the shop); the skills preview's icon for the first skill;
-/// the text fields' labels. Dispose ends the BootSession.
+/// its first loadout. Dispose ends the BootSession.
 /// </summary>
 internal sealed class EndOfMatchSession : IDisposable
 {
@@ -55,14 +48,6 @@ internal sealed class EndOfMatchSession : IDisposable
 		// A page load starts the game afresh: no new player's match asked for yet.
 		MatchmakingController.m_onBoardingMatch = false;
 		Server.SpawnInvincibleTime = 0;
-		foreach (string l_map in new[] { BootSession.MAP, "sunnsquare_mall" })
-		{
-			Host.RegisterScene(l_map, KeepingMaps(Map));
-		}
-		Host.RegisterScene("1_menu", KeepingMaps(Scenes.Menu));
-		Host.RegisterScene("3_end_game", KeepingMaps(Scenes.EndGame));
-		Host.RegisterScene("UIWork_ingame", Scenes.GameUI);
-		Host.RegisterScene("UIWork_endgame", EndGameUI);
 	}
 
 	/// <summary>
@@ -234,121 +219,4 @@ internal sealed class EndOfMatchSession : IDisposable
 			throw new TimeoutException(p_message);
 		}
 	}
-
-	#region Scenes
-	/// <summary>
-	/// The map as Scenes builds it, with a game controller prefab whose mode is unset (the
-	/// mode registers itself when the client list comes).
-	/// </summary>
-	private static void Map()
-	{
-		Scenes.Map();
-		GameSystem l_system = UnityEngine.Object.FindObjectOfType<GameSystem>();
-		GameObject l_prefab = new GameObject("GameController");
-		l_prefab.transform.parent = l_system.GameControllerPrefab.transform.parent;
-		l_prefab.AddComponent<GameController>();
-		l_system.GameControllerPrefab = l_prefab;
-	}
-
-	/// <summary>
-	/// A level whose map manager holds the game's maps as the scene's data does: the list the game server's map
-	/// configuration gave at the login (the map manager of the level before has it).
-	/// </summary>
-	private static Action KeepingMaps(Action p_builder)
-	{
-		return () =>
-		{
-			List<MapInfo> l_maps = MapManager.Instance == null ? null : MapManager.Instance.MapConfiguration;
-			p_builder();
-			if (l_maps != null)
-			{
-				MapManager.Instance.MapConfiguration = l_maps;
-			}
-		};
-	}
-
-	/// <summary>The end UI as Scenes builds it, with the parts EndOfMatchSession tells.</summary>
-	private static void EndGameUI()
-	{
-		Scenes.EndGameUI();
-		Transform l_root = GameObject.Find(END_ROOT).transform;
-		CardRewards(l_root.Find(BallisticUI.ViewPath.EndBoardRewards).GetComponent<EndBoardRewardsView>());
-		Lockboxes(l_root.Find(BallisticUI.ViewPath.EndLockboxesView).GetComponent<EndLockboxesView>());
-		l_root.Find(BallisticUI.ViewPath.SkillsPreviewScreen).GetComponent<SkillsPreviewScreen>().SkillIconList.Add(Host.Place<SkillButtonPreview>(END_ROOT + "/" + BallisticUI.ViewPath.SkillsPreviewScreen + "/skills/skill0"));
-		foreach (UIInput l_input in l_root.GetComponentsInChildren<UIInput>(true))
-		{
-			l_input.label = new GameObject("Label").AddComponent<UILabel>();
-			l_input.label.transform.parent = l_input.transform;
-		}
-	}
-
-	/// <summary>
-	/// The card rewards screen: its sound, three cards (each on a panel, reporting to the screen, its class icon with
-	/// a material) on their way through five midway points, the card tween template calling back TweenFinished, a
-	/// picture named after each hero class, the click to continue hidden.
-	/// </summary>
-	private static void CardRewards(EndBoardRewardsView p_view)
-	{
-		p_view.gameObject.AddComponent<AudioSource>();
-		for (int i = 0; i < 3; i++)
-		{
-			string l_path = END_ROOT + "/" + BallisticUI.ViewPath.EndBoardRewards + "/cards/card" + i;
-			Host.Place<UIPanel>(l_path);
-			RewardCardComponent l_card = Host.Place<RewardCardComponent>(l_path);
-			UnityEngine.Object.DestroyImmediate(l_card.transform.Find("m_view").gameObject);
-			SceneField(l_card, "m_view", p_view);
-			Part<Renderer>(l_card, "m_classIcon").sharedMaterial = new Material(Shader.Find("Unlit/Texture"));
-			p_view.Cards.Add(l_card);
-		}
-		for (int i = 0; i < 5; i++)
-		{
-			p_view.MidWayPoints.Add(new Vector3(i * 100f, 0f, 0f));
-		}
-		p_view.EndWaypoint = new Vector3(1000f, 0f, 0f);
-		p_view.DefaultTween.enabled = false;
-		p_view.DefaultTween.duration = 0.25f;
-		p_view.DefaultTween.eventReceiver = p_view.gameObject;
-		p_view.DefaultTween.callWhenFinished = "TweenFinished";
-		foreach (HeroClass l_hero in Enum.GetValues(typeof(HeroClass)))
-		{
-			if (l_hero != HeroClass.None)
-			{
-				p_view.HeroTextures.Add(new Texture2D(4, 4, TextureFormat.ARGB32, false) { name = l_hero.ToString().ToLower() });
-			}
-		}
-		p_view.ClickToContinue.SetActive(false);
-		p_view.ClickToContinueCollider.enabled = false;
-	}
-
-	/// <summary>
-	/// The lockbox screen: the card templates (one picture per lockbox type, counting 200 points a second, short
-	/// pauses) and the four places the cards stop at.
-	/// </summary>
-	private static void Lockboxes(EndLockboxesView p_view)
-	{
-		foreach (string l_template in new[] { "m_defaultCard", "m_eventCard" })
-		{
-			LockboxCardComponent l_card = Part<LockboxCardComponent>(p_view, l_template);
-			GameObject[] l_types = new GameObject[3];
-			for (int i = 0; i < l_types.Length; i++)
-			{
-				l_types[i] = new GameObject("type" + (i + 1));
-				l_types[i].transform.parent = l_card.transform;
-			}
-			SceneField(l_card, "m_lockboxTypes", l_types);
-			SceneField(l_card, "m_scoreCountSpeed", 200f);
-			SceneField(l_card, "m_pauseBeforeNextCard", 0.2f);
-			SceneField(l_card, "m_timeToWaitForUnlockAnimation", 0.2f);
-			l_card.gameObject.SetActive(false);
-		}
-		SceneField(p_view, "m_cardPositions", new[] { new Vector3(-200f, 0f, 0f), Vector3.zero, new Vector3(200f, 0f, 0f), new Vector3(400f, 0f, 0f) });
-		SceneField(p_view, "m_tweenTime", 0.25f);
-	}
-
-	/// <summary>Sets a serialized field as the scene's data would (before the component wakes).</summary>
-	private static void SceneField(Component p_owner, string p_field, object p_value)
-	{
-		p_owner.GetType().GetField(p_field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(p_owner, p_value);
-	}
-	#endregion
 }

@@ -20,7 +20,7 @@ internal sealed class ErrorLog : IDisposable
 	/// <summary>Fails with what was logged, if anything was.</summary>
 	public void AssertNone()
 	{
-		Assert.Equal(string.Empty, m_log.ToString());
+		Assert.True(m_log.ToString().Length == 0, m_log.ToString());
 	}
 
 	public void Dispose()

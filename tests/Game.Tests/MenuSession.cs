@@ -56,7 +56,7 @@ internal sealed class MenuSession : IDisposable
 		{
 			p_adjust(l_session.Server);
 		}
-		Scenes.Register();
+		Scenes.Register(l_session.Server);
 		Application.LoadLevel("0_loading");
 		if (!Host.StepUntil(() => Application.loadedLevelName == "1_menu" && QCApplication.Instance.UI.MainMenu != null && QCApplication.Instance.UI.MainMenu.IsVisible, 600))
 		{
