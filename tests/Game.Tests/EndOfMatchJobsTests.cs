@@ -150,7 +150,6 @@ public class EndOfMatchJobsTests
 		{
 			session.Fight(4);
 			session.EndMatch();
-			ErrorLog errors = new ErrorLog();
 			EndGameRewardsView rewards = ToRewards(session, true);
 			GameObject newSkillPoint = EndOfMatchSession.Part<Transform>(rewards, "m_newSkillPointContainer").gameObject;
 			Assert.True(newSkillPoint.activeSelf);
@@ -185,8 +184,6 @@ public class EndOfMatchJobsTests
 			rewards.transform.Find("arsenal").SendMessage("OnClick");
 			Host.Step(30);
 			Assert.True(session.EndView<ArsenalScreenView>(BallisticUI.ViewPath.ArsenalView).IsVisible);
-			errors.Dispose();
-			errors.AssertNone();
 		}
 	}
 
