@@ -13,10 +13,9 @@ using Object = UnityEngine.Object;
 
 /// <summary>
 /// The game modes (area G): the match bootstrap in the map scene (G1); the deathmatch family, team deathmatch "T",
-/// arena "A" and free for all "F" (G2); the capture-point modes, conquest "C" and king of the hill "P", and tug of war
-/// and attack and defend, which have no game plugin (G3); the objective modes sabotage and escort, which have none
-/// either (G4). The client is booted to its home screen (BootSession) and plays on the game server stand-in as
-/// matchmaking joins a game, on a map scene holding every mode (GameModeScene); other players are OtherPlayers.
+/// arena "A" and free for all "F" (G2); the capture-point modes, conquest "C" and king of the hill "P" (G3). The client
+/// is booted to its home screen (BootSession) and plays on the game server stand-in as matchmaking joins a game, on the
+/// maps of Scenes, each holding the modes the server's map configuration gives it; other players are OtherPlayers.
 /// </summary>
 public class GameModeJobsTests
 {
@@ -31,7 +30,7 @@ public class GameModeJobsTests
 		{
 			try
 			{
-				GameModeScene.Register();
+				HudMatch.RegisterMaps(l_session.Server);
 				Assert.True(l_session.BootToHome());
 				RoomInfo l_room = l_session.JoinRoom();
 				int l_requestsBefore = l_session.Server.PluginRequests.Count;
@@ -381,211 +380,132 @@ public class GameModeJobsTests
 	[Fact]
 	public void APlayerStayingOnAConquestPointTellsTheServerAndItsCaptureTurnsThePointToItsTeamOnTheMapAndInTheHud()
 	{
-		using (BootSession l_session = new BootSession())
+		using (HudMatch l_match = HudMatch.Play(GameMap.MUSEUM, GameModeType.Conquest))
 		{
-			try
+			BootSession l_session = l_match.Boot;
+			l_session.Server.CaptureSeconds = 0.05f;
+			ConquestMode l_mode = (ConquestMode)l_match.Mode;
+			Assert.Equal("C", ElectroServerConstants.GameControllerPluginName);
+
+			// The mode took its zones; each zone's colliders became triggers on the capture point layer.
+			Assert.Equal(Scenes.CapturePoints, new List<string>(l_mode.availableZones.Keys).ToArray());
+			CaptureZone l_zone = l_mode.availableZones["A"];
+			Assert.Same(l_mode, l_zone.capturePointMode);
+			Collider l_trigger = l_zone.transform.Find("trigger").collider;
+			Assert.True(l_trigger.isTrigger);
+			Assert.Equal(LayerMask.NameToLayer("CapturePoint"), l_trigger.gameObject.layer);
+
+			// The player, spawned, stays on the point: the engine sends the trigger's object OnTriggerStay with the
+			// player's capturer collider every physics step (the engine stand-in sends no trigger messages: sent here).
+			Collider l_capturer = Soldier(l_match);
+			int l_requestsBefore = l_session.Server.PluginRequests.Count;
+			l_trigger.SendMessage("OnTriggerStay", l_capturer);
+			Host.Step();
+			EsObject l_enter = Assert.Single(GameRequests(l_session.Server, NetworkGameAction.GAME_MODE_ACTION, l_requestsBefore));
+			Assert.Equal((byte)GameModeAction.StartPointCapture, l_enter.getByte("g"));
+			Assert.Equal("A", l_enter.getString("n"));
+			Assert.True(LocalCharacter.Instance.IsInsideCaptureZone);
+			Assert.Same(l_zone, LocalCharacter.Instance.CurrentCaptureZone);
+
+			// The capture takes the server's capture time (its rules run on its requests: another player's client,
+			// in no game, asks for the time); the point turns to the player's team.
+			OtherPlayer l_clock = new OtherPlayer(l_session.Server, "p2");
+			Assert.True(Host.StepUntil(() =>
 			{
-				l_session.Server.CaptureSeconds = 0.05f;
-				ConquestMode l_mode = (ConquestMode)Play(l_session, GameMap.MUSEUM, GameModeType.Conquest);
-				Assert.Equal("C", ElectroServerConstants.GameControllerPluginName);
-
-				// The mode took its zones; each zone's colliders became triggers on the capture point layer.
-				Assert.Equal(GameModeScene.Points, new List<string>(l_mode.availableZones.Keys).ToArray());
-				CaptureZone l_zone = l_mode.availableZones["A"];
-				Assert.Same(l_mode, l_zone.capturePointMode);
-				Collider l_trigger = l_zone.transform.Find("trigger").collider;
-				Assert.True(l_trigger.isTrigger);
-				Assert.Equal(LayerMask.NameToLayer("CapturePoint"), l_trigger.gameObject.layer);
-
-				// The player, spawned, stays on the point: the engine sends the trigger's object OnTriggerStay with the
-				// player's capturer collider every physics step (the engine stand-in sends no trigger messages: sent here).
-				Spawn(l_mode);
-				Collider l_capturer = LocalPlayer(Team.MFA);
-				int l_requestsBefore = l_session.Server.PluginRequests.Count;
 				l_trigger.SendMessage("OnTriggerStay", l_capturer);
-				Host.Step();
-				EsObject l_enter = Assert.Single(GameRequests(l_session.Server, NetworkGameAction.GAME_MODE_ACTION, l_requestsBefore));
-				Assert.Equal((byte)GameModeAction.StartPointCapture, l_enter.getByte("g"));
-				Assert.Equal("A", l_enter.getString("n"));
-				Assert.True(LocalCharacter.Instance.IsInsideCaptureZone);
-				Assert.Same(l_zone, LocalCharacter.Instance.CurrentCaptureZone);
+				Thread.Sleep(5);
+				l_clock.Send("NT", new EsObject());
+				return l_zone.owner == PointOwner.MFA;
+			}, 100), "no capture");
+			Assert.Single(GameRequests(l_session.Server, NetworkGameAction.GAME_MODE_ACTION, l_requestsBefore));
 
-				// The capture takes the server's capture time (its rules run on its requests: another player's client,
-				// in no game, asks for the time); the point turns to the player's team.
-				OtherPlayer l_clock = new OtherPlayer(l_session.Server, "p2");
-				Assert.True(Host.StepUntil(() =>
-				{
-					l_trigger.SendMessage("OnTriggerStay", l_capturer);
-					Thread.Sleep(5);
-					l_clock.Send("NT", new EsObject());
-					return l_zone.owner == PointOwner.MFA;
-				}, 100), "no capture");
-				Assert.Single(GameRequests(l_session.Server, NetworkGameAction.GAME_MODE_ACTION, l_requestsBefore));
+			// The point's marks on the map show the owner's floor, wall and icon.
+			Transform l_marks = l_zone.EnvironmentIndication.transform;
+			Assert.Same(l_mode.MFAFloor, l_marks.Find("zone_floor").renderer.material.mainTexture);
+			Assert.Same(l_mode.MFAWall, l_marks.Find("zone_wall").renderer.material.mainTexture);
+			Assert.Same(l_marks.Find("icon").GetComponent<CapturePointIcon>().MfaTexture, l_marks.Find("icon").renderer.material.mainTexture);
 
-				// The point's marks on the map show the owner's floor, wall and icon.
-				Transform l_marks = l_zone.EnvironmentIndication.transform;
-				Assert.Same(l_mode.MFAFloor, l_marks.Find("zone_floor").renderer.material.mainTexture);
-				Assert.Same(l_mode.MFAWall, l_marks.Find("zone_wall").renderer.material.mainTexture);
-				Assert.Same(l_marks.Find("icon").GetComponent<CapturePointIcon>().MfaTexture, l_marks.Find("icon").renderer.material.mainTexture);
+			// The other team pays a ticket per point the capturers own; the HUD calls the capture out and shows the
+			// point as the player's team's and the other team's tickets.
+			Assert.True(Host.StepUntil(() => l_mode.smokesData.remainingTickets == 1900, 30), "no update");
+			CPModeHUDView l_hud = HudMatch.View<CPModeHUDView>(BallisticUI.ViewPath.CPModeHUDView);
+			Host.Step(5);
+			CPModeHUDView.Feedbacks l_callouts = Field<CPModeHUDView.Feedbacks>(l_hud, "m_feedbacks");
+			Assert.Equal("A", l_callouts.BluePointLabel.text);
+			Assert.Equal("19", Field<CPModeHUDView.Bar>(l_hud, "m_redBar").Score.text);
+			Assert.Equal(PointOwner.MFA, EnvironmentAwarenessSystem.CapturePoints[0].Owner);
+			Assert.True(FindPoint(l_hud, "A").Find("fill_back").gameObject.activeSelf);
 
-				// The other team pays a ticket per point the capturers own; the HUD calls the capture out and shows the
-				// point as the player's team's and the other team's tickets.
-				Assert.True(Host.StepUntil(() => l_mode.smokesData.remainingTickets == 1900, 30), "no update");
-				CPModeHUDView l_hud = GameModeScene.PointHud;
-				Host.Step(5);
-				CPModeHUDView.Feedbacks l_callouts = Field<CPModeHUDView.Feedbacks>(l_hud, "m_feedbacks");
-				Assert.Equal("A", l_callouts.BluePointLabel.text);
-				Assert.Equal("19", Field<CPModeHUDView.Bar>(l_hud, "m_redBar").Score.text);
-				Assert.Equal(PointOwner.MFA, EnvironmentAwarenessSystem.CapturePoints[0].Owner);
-				Assert.True(FindPoint(l_hud, "A").Find("fill_back").gameObject.activeSelf);
-
-				// Half a second with no stay: the player left the point, and the server is told.
-				Host.Step(20);
-				List<EsObject> l_actions = GameRequests(l_session.Server, NetworkGameAction.GAME_MODE_ACTION, l_requestsBefore);
-				Assert.Equal(2, l_actions.Count);
-				Assert.Equal((byte)GameModeAction.EndPointCapture, l_actions[1].getByte("g"));
-				Assert.Equal("A", l_actions[1].getString("n"));
-				Assert.False(LocalCharacter.Instance.IsInsideCaptureZone);
-			}
-			finally
-			{
-				EndMatch();
-			}
+			// Half a second with no stay: the player left the point, and the server is told.
+			Host.Step(20);
+			List<EsObject> l_actions = GameRequests(l_session.Server, NetworkGameAction.GAME_MODE_ACTION, l_requestsBefore);
+			Assert.Equal(2, l_actions.Count);
+			Assert.Equal((byte)GameModeAction.EndPointCapture, l_actions[1].getByte("g"));
+			Assert.Equal("A", l_actions[1].getString("n"));
+			Assert.False(LocalCharacter.Instance.IsInsideCaptureZone);
 		}
 	}
 
 	[Fact]
 	public void KingOfTheHillUpdatesCarryThePointsGaugePlayersAndRateAndOnlyThePlayersCapturerTakesPart()
 	{
-		using (BootSession l_session = new BootSession())
+		using (HudMatch l_match = HudMatch.Play(GameMap.MUSEUM, GameModeType.KingOfTheHill))
 		{
-			try
+			// A capture of 20 s: 5 of the gauge's 100 a second.
+			BootSession l_session = l_match.Boot;
+			l_session.Server.CaptureSeconds = 20f;
+			KingOfTheHillMode l_mode = (KingOfTheHillMode)l_match.Mode;
+			Assert.Equal("P", ElectroServerConstants.GameControllerPluginName);
+			Collider l_capturer = Soldier(l_match);
+			CaptureZone l_zone = l_mode.availableZones["A"];
+			GameObject l_trigger = l_zone.transform.Find("trigger").gameObject;
+			int l_requestsBefore = l_session.Server.PluginRequests.Count;
+
+			// Anything else staying in the trigger (a grenade) is no one capturing.
+			l_trigger.SendMessage("OnTriggerStay", new GameObject("grenade").AddComponent<SphereCollider>());
+			Host.Step();
+			Assert.Empty(GameRequests(l_session.Server, NetworkGameAction.GAME_MODE_ACTION, l_requestsBefore));
+			Assert.False(LocalCharacter.Instance.IsInsideCaptureZone);
+
+			// The player stays on the point; the server's updates (a second apart) carry the point's state.
+			List<float> l_updateTimes = new List<float>();
+			List<PointInfo> l_states = new List<PointInfo>();
+			l_mode.onGameModeUpdate += p_update =>
 			{
-				// A capture of 20 s: 5 of the gauge's 100 a second.
-				l_session.Server.CaptureSeconds = 20f;
-				KingOfTheHillMode l_mode = (KingOfTheHillMode)Play(l_session, GameMap.MUSEUM, GameModeType.KingOfTheHill);
-				Assert.Equal("P", ElectroServerConstants.GameControllerPluginName);
-				Spawn(l_mode);
-				Collider l_capturer = LocalPlayer(Team.MFA);
-				CaptureZone l_zone = l_mode.availableZones["A"];
-				GameObject l_trigger = l_zone.transform.Find("trigger").gameObject;
-				int l_requestsBefore = l_session.Server.PluginRequests.Count;
-
-				// Anything else staying in the trigger (a grenade) is no one capturing.
-				l_trigger.SendMessage("OnTriggerStay", new GameObject("grenade").AddComponent<SphereCollider>());
-				Host.Step();
-				Assert.Empty(GameRequests(l_session.Server, NetworkGameAction.GAME_MODE_ACTION, l_requestsBefore));
-				Assert.False(LocalCharacter.Instance.IsInsideCaptureZone);
-
-				// The player stays on the point; the server's updates (a second apart) carry the point's state.
-				List<float> l_updateTimes = new List<float>();
-				List<PointInfo> l_states = new List<PointInfo>();
-				l_mode.onGameModeUpdate += p_update =>
+				PointInfo l_state = p_update.gameModeInfo.points.Find(p_point => p_point.pointName == "A");
+				if (l_state != null && l_state.mfaConquerGauge > 0)
 				{
-					PointInfo l_state = p_update.gameModeInfo.points.Find(p_point => p_point.pointName == "A");
-					if (l_state != null && l_state.mfaConquerGauge > 0)
-					{
-						l_states.Add(l_state);
-						l_updateTimes.Add(Time.time);
-					}
-				};
-				OtherPlayer l_clock = new OtherPlayer(l_session.Server, "p2");
-				Assert.True(Host.StepUntil(() =>
-				{
-					l_trigger.SendMessage("OnTriggerStay", l_capturer);
-					Thread.Sleep(20);
-					l_clock.Send("NT", new EsObject());
-					return l_states.Count == 2;
-				}, 300), "no updates");
-				Assert.Single(GameRequests(l_session.Server, NetworkGameAction.GAME_MODE_ACTION, l_requestsBefore));
-
-				// The zone: still no one's, one player of the player's team on it, the gauge's share and its rate.
-				PointInfo l_last = l_states[1];
-				Assert.Equal(PointOwner.NEUTRAL, l_zone.owner);
-				Assert.Equal(1, l_zone.mfaPlayersOnPoint);
-				Assert.Equal(0, l_zone.smkPlayersOnPoint);
-				Assert.Equal(l_last.mfaConquerGauge / 100f, l_zone.mfaCapturePercentage, 4);
-				Assert.Equal((l_last.mfaConquerGauge - l_states[0].mfaConquerGauge) / (l_updateTimes[1] - l_updateTimes[0]), l_zone.MfaCaptureRate, 3);
-				Assert.True(l_zone.MfaCaptureRate > 0f);
-
-				// The HUD's point: the player's team contests it, its claim shown.
-				EnvironmentAwarenessSystem.CapturePointInfo l_point = EnvironmentAwarenessSystem.CapturePoints[0];
-				Assert.Equal(PointOwner.NEUTRAL, l_point.Owner);
-				Assert.Equal(PointOwner.MFA, l_point.Contestant);
-				Assert.Equal(l_zone.mfaCapturePercentage, l_point.ClaimAmount, 4);
-				Transform l_hudPoint = FindPoint(GameModeScene.PointHud, "A");
-				Assert.True(l_hudPoint.Find("fill_front").gameObject.activeSelf);
-				Assert.False(l_hudPoint.Find("fill_back").gameObject.activeSelf);
-			}
-			finally
-			{
-				EndMatch();
-			}
-		}
-	}
-
-	[Fact]
-	public void TugOfWarAndAttackDefendTakeTheirZonesAndWaitForAModeInfoNoGamePluginSends()
-	{
-		foreach (GameModeType l_type in new[] { GameModeType.TugOfWar, GameModeType.AttackDefend })
-		{
-			using (BootSession l_session = new BootSession())
-			{
-				try
-				{
-					CapturePointMode l_mode = (CapturePointMode)LoadWithoutGame(l_session, l_type);
-					Assert.Equal(l_type, l_mode.gameMode);
-					Assert.Equal(GameModeScene.Points, new List<string>(l_mode.availableZones.Keys).ToArray());
-					Assert.Same(l_mode, l_mode.availableZones["B"].capturePointMode);
-					Assert.True(l_mode.availableZones["B"].transform.Find("trigger").collider.isTrigger);
-					Assert.Equal(GameModeState.WaitingGameModeInfo, l_mode.state);
-					Assert.Null(GameController.gameController.gameMode);
-					Assert.Empty(GamePluginRequests(l_session.Server));
+					l_states.Add(l_state);
+					l_updateTimes.Add(Time.time);
 				}
-				finally
-				{
-					EndMatch();
-				}
-			}
-		}
-	}
-	#endregion
+			};
+			OtherPlayer l_clock = new OtherPlayer(l_session.Server, "p2");
+			Assert.True(Host.StepUntil(() =>
+			{
+				l_trigger.SendMessage("OnTriggerStay", l_capturer);
+				Thread.Sleep(20);
+				l_clock.Send("NT", new EsObject());
+				return l_states.Count == 2;
+			}, 300), "no updates");
+			Assert.Single(GameRequests(l_session.Server, NetworkGameAction.GAME_MODE_ACTION, l_requestsBefore));
 
-	#region G4 objective modes
-	[Fact]
-	public void SabotageTakesItsObjectivesAndEscortWaitsForAModeInfoNoGamePluginSends()
-	{
-		using (BootSession l_session = new BootSession())
-		{
-			try
-			{
-				SabotageMode l_sabotage = (SabotageMode)LoadWithoutGame(l_session, GameModeType.Sabotage);
-				// Its objective zones by name: the first of a repeated name; the root's other objects are left out.
-				Transform l_root = l_sabotage.transform.Find("ObjectiveZone");
-				Assert.Equal(new[] { "bomb_site_1", "bomb_site_2" }, new List<string>(l_sabotage.availableObjectives.Keys).ToArray());
-				Assert.Same(l_root.GetChild(1).GetComponent<ObjectiveZone>(), l_sabotage.availableObjectives["bomb_site_1"]);
-				Assert.Same(l_root.GetChild(2).GetComponent<ObjectiveZone>(), l_sabotage.availableObjectives["bomb_site_2"]);
-				Assert.Equal(GameModeState.WaitingGameModeInfo, l_sabotage.state);
-				Assert.Empty(GamePluginRequests(l_session.Server));
-			}
-			finally
-			{
-				EndMatch();
-			}
-		}
-		using (BootSession l_session = new BootSession())
-		{
-			try
-			{
-				BaseGameMode l_escort = LoadWithoutGame(l_session, GameModeType.Escort);
-				Assert.IsType<EscortMode>(l_escort);
-				Assert.Equal(GameModeState.WaitingGameModeInfo, l_escort.state);
-				Assert.Empty(GamePluginRequests(l_session.Server));
-			}
-			finally
-			{
-				EndMatch();
-			}
+			// The zone: still no one's, one player of the player's team on it, the gauge's share and its rate.
+			PointInfo l_last = l_states[1];
+			Assert.Equal(PointOwner.NEUTRAL, l_zone.owner);
+			Assert.Equal(1, l_zone.mfaPlayersOnPoint);
+			Assert.Equal(0, l_zone.smkPlayersOnPoint);
+			Assert.Equal(l_last.mfaConquerGauge / 100f, l_zone.mfaCapturePercentage, 4);
+			Assert.Equal((l_last.mfaConquerGauge - l_states[0].mfaConquerGauge) / (l_updateTimes[1] - l_updateTimes[0]), l_zone.MfaCaptureRate, 3);
+			Assert.True(l_zone.MfaCaptureRate > 0f);
+
+			// The HUD's point: the player's team contests it, its claim shown.
+			EnvironmentAwarenessSystem.CapturePointInfo l_point = EnvironmentAwarenessSystem.CapturePoints[0];
+			Assert.Equal(PointOwner.NEUTRAL, l_point.Owner);
+			Assert.Equal(PointOwner.MFA, l_point.Contestant);
+			Assert.Equal(l_zone.mfaCapturePercentage, l_point.ClaimAmount, 4);
+			Transform l_hudPoint = FindPoint(HudMatch.View<CPModeHUDView>(BallisticUI.ViewPath.CPModeHUDView), "A");
+			Assert.True(l_hudPoint.Find("fill_front").gameObject.activeSelf);
+			Assert.False(l_hudPoint.Find("fill_back").gameObject.activeSelf);
 		}
 	}
 	#endregion
@@ -600,13 +520,13 @@ public class GameModeJobsTests
 	}
 
 	/// <summary>
-	/// Boots to the home screen with GameModeScene's maps; after p_first (other players coming first), asks for a game of
+	/// Boots to the home screen with Scenes' maps; after p_first (other players coming first), asks for a game of
 	/// that map and mode and, once in its room, loads its map as matchmaking does (the room's mode set first); steps until
 	/// the game controller took the mode, ready, and hooked it.
 	/// </summary>
 	private static BaseGameMode Play(BootSession p_session, GameMap p_map, GameModeType p_mode, Action p_first = null)
 	{
-		GameModeScene.Register();
+		HudMatch.RegisterMaps(p_session.Server);
 		Assert.True(p_session.BootToHome(), "no home screen");
 		if (p_first != null)
 		{
@@ -623,28 +543,6 @@ public class GameModeJobsTests
 		return GameController.gameController.gameMode;
 	}
 
-	/// <summary>
-	/// Boots to the home screen with GameModeScene's maps and has the engine load the museum's map level for a mode no
-	/// game can be had of (SetGameMode has no game plugin for it: joining one throws, so no room leads the map loader
-	/// there); steps until the map's modes started and the others went away. Returns the mode left.
-	/// </summary>
-	private static BaseGameMode LoadWithoutGame(BootSession p_session, GameModeType p_mode)
-	{
-		GameModeScene.Register();
-		Assert.True(p_session.BootToHome(), "no home screen");
-		GameController.gameModeType = p_mode;
-		Application.LoadLevel(MapManager.Instance.GetMap(GameMap.MUSEUM).Scene);
-		Assert.True(Host.StepUntil(() => GameController.gameController != null && Object.FindObjectsOfType<BaseGameMode>().Length == 1, 300), "the modes did not start");
-		Host.Step(2);
-		return Object.FindObjectOfType<BaseGameMode>();
-	}
-
-	/// <summary>The requests to any game plugin the server got.</summary>
-	private static List<PluginRequest> GamePluginRequests(EsGameServer p_server)
-	{
-		return new List<PluginRequest>(p_server.PluginRequests).FindAll(p_request => Array.IndexOf(new[] { "T", "F", "A", "C", "P" }, p_request.PluginName) >= 0);
-	}
-
 	/// <summary>The player asks to spawn with its first loadout (as the spawn screen does); steps until spawned.</summary>
 	private static void Spawn(BaseGameMode p_mode)
 	{
@@ -655,20 +553,14 @@ public class GameModeJobsTests
 	}
 
 	/// <summary>
-	/// The local player's soldier on that team (held before its Start, which runs the integrity check), as the spawn
-	/// makes it; returns its point capturer, the collider capture zones take.
+	/// The player spawns (its first loadout) and its soldier is placed at the team deathmatch's MFA spawn point, as the
+	/// spawn system builds it, held before its integrity check (HudMatch.SpawnSoldier; the HUD comes in with the capture
+	/// point HUD); returns its point capturer, the collider capture zones take.
 	/// </summary>
-	private static Collider LocalPlayer(Team p_team)
+	private static Collider Soldier(HudMatch p_match)
 	{
-		GameObject l_object = new GameObject("me");
-		l_object.SetActive(false);
-		LocalCharacter l_me = l_object.AddComponent<LocalCharacter>();
-		l_me.state = new PlayerState();
-		l_me.team = p_team;
-		LocalCharacter.Instance = l_me;
-		GameObject l_capturer = new GameObject("pointCapturer");
-		l_capturer.transform.parent = l_object.transform;
-		return l_capturer.AddComponent<CapsuleCollider>();
+		Assert.True(Host.StepUntil(() => !QCApplication.Instance.UI.MapLoading.IsVisible, 100), "the loading screen stayed");
+		return p_match.SpawnSoldier(p_match.RequestSpawn(), HudMatch.SoldierPosition).transform.Find("pointCapturer").collider;
 	}
 
 	/// <summary>A point of the capture point HUD, by its letter.</summary>

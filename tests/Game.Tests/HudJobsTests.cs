@@ -150,7 +150,7 @@ public class HudJobsTests
 			Assert.Equal("30", Value(l_hud, "Ammo").Value.text);
 			Assert.Equal("90", Value(l_hud, "Clip").Value.text);
 			Assert.Equal(Team.MFA, UserProfile.LocalGameClient.team);
-			Assert.Equal(HudMatch.Blue, l_hud.transform.Find("team").GetComponent<UISprite>().color);
+			Assert.Equal(Scenes.Blue, l_hud.transform.Find("team").GetComponent<UISprite>().color);
 			Assert.False(l_hud.transform.Find("equipment0").gameObject.activeSelf);
 
 			// A hit of 70 from the enemy, 50 of it on the hero's armor: at the end of the frame the HUD shows the 80
@@ -240,7 +240,7 @@ public class HudJobsTests
 			UILabel l_notice = Notices(l_view);
 			Assert.NotNull(l_notice);
 			Assert.Equal("Kill +5 XP", l_notice.text);
-			Assert.Equal(HudMatch.Blue, l_notice.color);
+			Assert.Equal(Scenes.Blue, l_notice.color);
 
 			// Six rounds left of 30: low ammo, with the reload key; none at all: no ammo.
 			ShootController l_gun = l_soldier.currentWeapon.shootController;
@@ -474,7 +474,7 @@ public class HudJobsTests
 			// The player takes point A: its icon, named after its letter, shows blue (the MFA's) towards where the point
 			// lies (650 units east), held at the minimap's edge (its right clamp).
 			Capture(l_match, l_clock, l_soldier, "A");
-			Assert.True(Tick(l_clock, () => MinimapPoint(l_minimap, "A") != null && Tint(MinimapPoint(l_minimap, "A")) == HudMatch.Blue), "point A did not show");
+			Assert.True(Tick(l_clock, () => MinimapPoint(l_minimap, "A") != null && Tint(MinimapPoint(l_minimap, "A")) == Scenes.Blue), "point A did not show");
 			Assert.Equal(650f, EnvironmentAwarenessSystem.CapturePoints[0].Position.x);
 			Transform l_edge = HudMatch.Field<Transform>(l_minimap, "m_clampTopRight");
 			Assert.Equal(l_edge.localPosition.x, MinimapPoint(l_minimap, "A").localPosition.x, 2);
@@ -988,12 +988,11 @@ public class HudJobsTests
 		return HudMatch.Field<PlayerHUDView.HUDValue>(p_hud, p_value);
 	}
 
-	/// <summary>The first match intro's Continue button: it completes the intro and its call-out takes the intro out.</summary>
+	/// <summary>Once the first match's intro shows, the player presses its Continue button: it completes the intro and its call-out takes the intro out.</summary>
 	private static void ContinueFirstMatch()
 	{
-		FirstMatchView l_intro = HudMatch.View<FirstMatchView>(OnBoardingUI.ViewPath.FirstMatchView);
-		l_intro.Continue();
-		l_intro.Hide();
+		Assert.True(Host.StepUntil(() => QCApplication.Instance.UI.OnBoarding.FirstMatch.IsVisible, 100), "no intro");
+		HudMatch.View<Transform>(OnBoardingUI.ViewPath.FirstMatchView + "/continue").SendMessage("OnClick");
 	}
 
 	/// <summary>A key pressed for a frame, then let go.</summary>

@@ -4,15 +4,13 @@ using Electrotank.Electroserver5.Api;
 using GameServer;
 using UnityEngine;
 using com.branevia.platform;
-using com.branevia.ballistic.model.item.game.hero;
 
 /// <summary>
 /// The client in a team deathmatch on the game server stand-in, for the in-match actions (area H): booted to its home
 /// screen (BootSession), in the room of the game it asked for, the map loaded as matchmaking loads it and the mode
-/// ready. The map and the match UI are the HUD's (HudMatch's scene builders: GameModeScene's map with the HUD's parts,
-/// the mode's spawn point of team MFA at (-50, 0, 0); the match UI made whole where the HUD reads it), the spawn screens
-/// made whole here. The player is on team MFA; other players join as OtherPlayers (Join), the first on SMOKE, the next
-/// on MFA. Spawn protection is off on the server.
+/// ready. The map and the match UI are Scenes' (the mode's spawn point of team MFA at (-50, 0, 0)). The player is on
+/// team MFA; other players join as OtherPlayers (Join), the first on SMOKE, the next on MFA. Spawn protection is off on
+/// the server.
 /// </summary>
 internal sealed class InMatch : IDisposable
 {
@@ -44,8 +42,6 @@ internal sealed class InMatch : IDisposable
 		Boot.Server.SpawnInvincibleTime = 0;
 		// A page load starts the game afresh: no new player's match asked for yet.
 		MatchmakingController.m_onBoardingMatch = false;
-		Host.RegisterScene(BootSession.MAP, () => Hud("Map"));
-		Host.RegisterScene("UIWork_ingame", GameUI);
 	}
 
 	/// <summary>
@@ -129,67 +125,6 @@ internal sealed class InMatch : IDisposable
 	public static T View<T>(string p_path) where T : Component
 	{
 		return GameObject.Find(ROOT).transform.Find(p_path).GetComponent<T>();
-	}
-
-	/// <summary>
-	/// UIWork_ingame: the HUD's match UI (HudMatch's, made whole where the HUD reads it), with the spawn screens made
-	/// whole: the spawn views' spawning modal call-in, a card per hero class (its button sends the card its click), the
-	/// loadout scroller's label template and its next button (moving it on); the spawning modal's countdown label, team
-	/// name label and call-out.
-	/// </summary>
-	private static void GameUI()
-	{
-		Hud("GameUI");
-		Transform l_root = GameObject.Find(ROOT).transform;
-		SpawningModal l_modal = l_root.Find(BallisticModal.ModalPath.SpawningModal).GetComponent<SpawningModal>();
-		foreach (string l_spawn in new[] { BallisticUI.ViewPath.SpawnView, BallisticUI.ViewPath.SimplifiedSpawnView })
-		{
-			SpawnView l_view = l_root.Find(l_spawn).GetComponent<SpawnView>();
-			Call(Field<GameObject>(l_view, "m_modalCallIn"), l_modal.animation, AnimationOrTween.Direction.Forward);
-			Transform l_heroes = Field<SpawnHeroesPanel>(l_view, "m_heroes").transform;
-			foreach (HeroClass l_class in Enum.GetValues(typeof(HeroClass)))
-			{
-				GameObject l_card = new GameObject(l_class.ToString());
-				l_card.transform.parent = l_heroes;
-				SoldierButton l_button = l_card.AddComponent<SoldierButton>();
-				l_button.HeroIdentifier = l_class;
-				GameObject l_unlocked = new GameObject("unlocked");
-				l_unlocked.transform.parent = l_card.transform;
-				l_button.Unlocked = l_unlocked.AddComponent<UIButtonMultiTarget>();
-				UIButtonMessage l_click = l_unlocked.AddComponent<UIButtonMessage>();
-				l_click.target = l_card;
-				l_click.functionName = "HandleClick";
-				l_button.Locked = new GameObject("locked");
-				l_button.Locked.transform.parent = l_card.transform;
-			}
-			SpawnLoadoutSelectionPanel l_loadouts = Field<SpawnLoadoutSelectionPanel>(l_view, "m_loadouts");
-			Field<UILabel>(l_loadouts, "m_lblTemplate").transform.parent = l_loadouts.transform;
-			ScrollablePanel l_scroller = Field<ScrollablePanel>(l_loadouts, "m_panel");
-			UIButtonMessage l_next = Field<UIButtonMultiTarget>(l_scroller, "m_rightButton").gameObject.AddComponent<UIButtonMessage>();
-			l_next.target = l_scroller.gameObject;
-			l_next.functionName = "MoveForward";
-		}
-		l_modal.TeamNameTween.gameObject.AddComponent<UILabel>();
-		UILabel l_countdown = new GameObject("countdown").AddComponent<UILabel>();
-		l_countdown.transform.parent = l_modal.transform;
-		l_modal.SpawnCountdownLabel.Add(l_countdown);
-		Call(Field<GameObject>(l_modal, "m_callViewOut"), l_modal.animation, AnimationOrTween.Direction.Reverse);
-	}
-
-	/// <summary>One of HudMatch's scene builders (its map, its match UI).</summary>
-	private static void Hud(string p_builder)
-	{
-		typeof(HudMatch).GetMethod(p_builder, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, null);
-	}
-
-	/// <summary>A call object: clicked, it plays the animation forward (showing its object first) or backward (then hiding it).</summary>
-	private static void Call(GameObject p_object, Animation p_target, AnimationOrTween.Direction p_direction)
-	{
-		UIButtonPlayAnimation l_play = p_object.AddComponent<UIButtonPlayAnimation>();
-		l_play.target.Add(p_target);
-		l_play.playDirection = p_direction;
-		l_play.ifDisabledOnPlay = p_direction == AnimationOrTween.Direction.Forward ? AnimationOrTween.EnableCondition.EnableThenPlay : AnimationOrTween.EnableCondition.DoNothing;
-		l_play.disableWhenFinished = p_direction == AnimationOrTween.Direction.Forward ? AnimationOrTween.DisableCondition.DoNotDisable : AnimationOrTween.DisableCondition.DisableAfterReverse;
 	}
 
 	/// <summary>A private field of a component (its parts as the scene sets them).</summary>

@@ -115,7 +115,7 @@ public class InMatchSocialJobsTests
 				Assert.True(Host.StepUntil(() => GameController.gameController != null && GameController.gameController.gameMode != null
 					&& GameController.gameController.gameMode.state == GameModeState.Ready, 600));
 				Assert.True(XmppConferenceManager.Instance.IsConnectedToInGameChat());
-				HudChatView l_chat = HudChat();
+				HudChatView l_chat = HudMatch.View<HudChatView>(BallisticUI.ViewPath.HudChat);
 				UIInput l_input = HudMatch.Field<UIInput>(l_chat, "m_inputField");
 
 				// The enemy plays and is in the game's chat room.
@@ -370,37 +370,10 @@ public class InMatchSocialJobsTests
 	private const byte USER_LIST_CHANGED = 12;
 
 
-	/// <summary>
-	/// A chat view's call-in and call-out buttons as the scene wires them: beside the view under the root (the chat clicks
-	/// them while it is off), they play the view's animation, forward (turning the view on first) to show it, backward
-	/// (turning it off after) to hide it.
-	/// </summary>
-	private static void CallInOut(BallisticScreen p_chat)
-	{
-		UIButtonPlayAnimation l_in = HudMatch.Field<UIButtonPlayAnimation>(p_chat, "m_callInAnimation");
-		l_in.target.Add(p_chat.animation);
-		l_in.playDirection = AnimationOrTween.Direction.Forward;
-		l_in.ifDisabledOnPlay = AnimationOrTween.EnableCondition.EnableThenPlay;
-		l_in.disableWhenFinished = AnimationOrTween.DisableCondition.DoNotDisable;
-		l_in.transform.parent = p_chat.transform.parent;
-		UIButtonPlayAnimation l_out = HudMatch.Field<UIButtonPlayAnimation>(p_chat, "m_callOutAnimation");
-		l_out.target.Add(p_chat.animation);
-		l_out.playDirection = AnimationOrTween.Direction.Reverse;
-		l_out.ifDisabledOnPlay = AnimationOrTween.EnableCondition.DoNothing;
-		l_out.disableWhenFinished = AnimationOrTween.DisableCondition.DisableAfterReverse;
-		l_out.transform.parent = p_chat.transform.parent;
-	}
-
-	/// <summary>
-	/// The match chat of the spawn screen, its parts as the scene holds them (call-in and call-out, the fields' labels),
-	/// shown: the player went past the first match's intro to the spawn screen.
-	/// </summary>
+	/// <summary>The match chat of the spawn screen, shown: the player went past the first match's intro to the spawn screen.</summary>
 	private static ChatView SpawnScreenChat()
 	{
 		ChatView l_chat = HudMatch.View<ChatView>(BallisticUI.ViewPath.IngameChat);
-		CallInOut(l_chat);
-		InputLabel(HudMatch.Field<UIInput>(l_chat, "m_generalInput"));
-		InputLabel(HudMatch.Field<UIInput>(l_chat, "m_secondaryInput"));
 		ContinueFirstMatch();
 		Host.Step();
 		return l_chat;
@@ -419,24 +392,10 @@ public class InMatchSocialJobsTests
 		return (p_text.Length - p_text.Replace(p_part, string.Empty).Length) / p_part.Length;
 	}
 
-	/// <summary>The HUD's vote kick panel as the scene gives it: its show and hide animation, a caller and a target label.</summary>
+	/// <summary>The HUD's vote kick panel.</summary>
 	private static VoteKickHUDView VoteKickHud()
 	{
-		VoteKickHUDView l_hud = HudMatch.View<VoteKickHUDView>(BallisticUI.ViewPath.VoteKickHUD);
-		l_hud.VoteCallerNickname.Add(HudLabel(l_hud.VotingGroup, "caller"));
-		l_hud.VoteTargetNickname.Add(HudLabel(l_hud.VotingGroup, "target"));
-		AnimationClip l_clip = new AnimationClip();
-		l_clip.name = "vote_kick_hud";
-		l_hud.animation.AddClip(l_clip, l_clip.name);
-		l_hud.animation.clip = l_clip;
-		return l_hud;
-	}
-
-	private static UILabel HudLabel(GameObject p_parent, string p_name)
-	{
-		GameObject l_label = new GameObject(p_name);
-		l_label.transform.parent = p_parent.transform;
-		return l_label.AddComponent<UILabel>();
+		return HudMatch.View<VoteKickHUDView>(BallisticUI.ViewPath.VoteKickHUD);
 	}
 
 	/// <summary>The vote kick screen's row of that player.</summary>
@@ -451,20 +410,11 @@ public class InMatchSocialJobsTests
 		return HudMatch.Field<UILabel>(HudMatch.View<ServerMessageHUDView>(BallisticUI.ViewPath.ServerMessageHUDView), "m_label").text;
 	}
 
-	/// <summary>A text field's label, as the scene gives each field one to show its text through.</summary>
-	private static void InputLabel(UIInput p_input)
-	{
-		GameObject l_label = new GameObject("label");
-		l_label.transform.parent = p_input.transform;
-		p_input.label = l_label.AddComponent<UILabel>();
-	}
-
-	/// <summary>A new player's first match opens on its intro: the player goes on to the spawn screen.</summary>
+	/// <summary>A new player's first match opens on its intro: once it shows, the player presses its Continue button, on to the spawn screen.</summary>
 	private static void ContinueFirstMatch()
 	{
-		FirstMatchView l_intro = HudMatch.View<FirstMatchView>(OnBoardingUI.ViewPath.FirstMatchView);
-		l_intro.Continue();
-		l_intro.Hide();
+		Assert.True(Host.StepUntil(() => QCApplication.Instance.UI.OnBoarding.FirstMatch.IsVisible, 100), "no intro");
+		HudMatch.View<Transform>(OnBoardingUI.ViewPath.FirstMatchView + "/continue").SendMessage("OnClick");
 	}
 
 	/// <summary>A key pressed and let go, a frame each.</summary>
@@ -476,23 +426,6 @@ public class InMatchSocialJobsTests
 		Host.Step();
 	}
 
-	/// <summary>
-	/// The match HUD's chat, its parts as the scene holds them: the call-in and call-out, the input's label, and the
-	/// labels of its line template with their font.
-	/// </summary>
-	private static HudChatView HudChat()
-	{
-		HudChatView l_chat = HudMatch.View<HudChatView>(BallisticUI.ViewPath.HudChat);
-		CallInOut(l_chat);
-		InputLabel(HudMatch.Field<UIInput>(l_chat, "m_inputField"));
-		UIFont l_font = new GameObject("font").AddComponent<UIFont>();
-		ChatLineComponent l_line = HudMatch.Field<ChatLineComponent>(l_chat, "m_chatLine");
-		foreach (string l_label in new[] { "m_message", "m_redTeamPlayerNameBackground", "m_blueTeamPlayerNameBackground" })
-		{
-			HudMatch.Field<UILabel>(l_line, l_label).font = l_font;
-		}
-		return l_chat;
-	}
 
 	/// <summary>The messages of the chat lines the HUD chat shows, oldest first.</summary>
 	private static List<string> ChatLines(HudChatView p_chat)
