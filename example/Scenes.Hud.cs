@@ -39,7 +39,10 @@ public static partial class Scenes
 		PointHud(Find<CPModeHUDView>(BallisticUI.ViewPath.CPModeHUDView));
 		Scoreboard(Find<ScoreboardScreen>(BallisticUI.ViewPath.ScoreboardView));
 		VoteKickHud(Find<VoteKickHUDView>(BallisticUI.ViewPath.VoteKickHUD));
-		Find<BriefingView>(BallisticUI.ViewPath.BriefingView).MapImage.sharedMaterial = new Material(Shader.Find("Unlit/Texture"));
+		// The briefing's map picture shows the map's texture on its material; its team change buttons play their arrow.
+		BriefingView l_briefing = Find<BriefingView>(BallisticUI.ViewPath.BriefingView);
+		l_briefing.MapImage.sharedMaterial = new Material(Shader.Find("Unlit/Texture"));
+		l_briefing.ChangeTeamButtonsParent.AddComponent<Animation>();
 		// The intro's Continue button completes the intro, then its call-out takes the intro out.
 		FirstMatchView l_intro = Find<FirstMatchView>(OnBoardingUI.ViewPath.FirstMatchView);
 		Transform l_continue = Child(l_intro.transform, "continue");
@@ -50,7 +53,8 @@ public static partial class Scenes
 	/// <summary>
 	/// The spawn screens: each with its spawning modal call-in beside it under the root (clicked while the screen is
 	/// hidden), a card per hero class (its unlocked button sends the card its click), the loadout scroller's label
-	/// template and its next button (moving it on); the spawning modal's team label, countdown label and call-out.
+	/// template and its next button (moving it on), its Spawn button; the spawning modal's team label, countdown label
+	/// and call-out.
 	/// </summary>
 	private static void SpawnScreens(Transform p_root)
 	{
@@ -72,6 +76,7 @@ public static partial class Scenes
 			((UILabel)GetField(l_loadouts, "m_lblTemplate")).transform.parent = l_loadouts.transform;
 			ScrollablePanel l_scroller = (ScrollablePanel)GetField(l_loadouts, "m_panel");
 			Message((UIButtonMultiTarget)GetField(l_scroller, "m_rightButton"), l_scroller, "MoveForward");
+			Message((UIButtonMultiTarget)GetField(l_view, "m_respawnButton"), l_view, "Spawn");
 		}
 		l_modal.TeamNameTween.gameObject.AddComponent<UILabel>();
 		l_modal.SpawnCountdownLabel.Add(Child(l_modal.transform, "countdown").gameObject.AddComponent<UILabel>());
@@ -433,9 +438,15 @@ public static partial class Scenes
 		}
 	}
 
-	/// <summary>The vote kick HUD: a caller and a target label in its voting group, its show and hide animation.</summary>
+	/// <summary>
+	/// The vote kick HUD: a caller and a target label in its voting group, its show and hide animation with its call-in
+	/// and call-out playing it (beside it under the root: clicked while it is hidden).
+	/// </summary>
 	private static void VoteKickHud(VoteKickHUDView p_hud)
 	{
+		CallObject(p_hud, "CallIn", Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
+		CallObject(p_hud, "CallOut", Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
+		Beside(p_hud, "CallIn", "CallOut");
 		p_hud.VoteCallerNickname.Add(Child(p_hud.VotingGroup.transform, "caller").gameObject.AddComponent<UILabel>());
 		p_hud.VoteTargetNickname.Add(Child(p_hud.VotingGroup.transform, "target").gameObject.AddComponent<UILabel>());
 		AnimationClip l_clip = HudClip("vote_kick_hud", 0f);

@@ -16,10 +16,10 @@ public class GameWorldHUDController : BallisticScreenController
 {
 	private List<UnityEngine.GameObject> m_characters;
 	/// <summary>
-	/// Stays null until the local player's first spawn is handled, so Update and key-binding
-	/// handling assume a spawn happened first.
+	/// Empty until the local player's first spawn is handled: Update runs once the local character
+	/// is there, before the spawn's routine has looked the stations up.
 	/// </summary>
-	private List<ResupplyStation> m_stations;
+	private List<ResupplyStation> m_stations = new List<ResupplyStation>();
 
     protected override string Path
     {

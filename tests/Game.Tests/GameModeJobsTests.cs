@@ -381,6 +381,7 @@ public class GameModeJobsTests
 	public void APlayerStayingOnAConquestPointTellsTheServerAndItsCaptureTurnsThePointToItsTeamOnTheMapAndInTheHud()
 	{
 		using (HudMatch l_match = HudMatch.Play(GameMap.MUSEUM, GameModeType.Conquest))
+		using (ErrorLog l_errors = new ErrorLog())
 		{
 			BootSession l_session = l_match.Boot;
 			l_session.Server.CaptureSeconds = 0.05f;
@@ -443,6 +444,7 @@ public class GameModeJobsTests
 			Assert.Equal((byte)GameModeAction.EndPointCapture, l_actions[1].getByte("g"));
 			Assert.Equal("A", l_actions[1].getString("n"));
 			Assert.False(LocalCharacter.Instance.IsInsideCaptureZone);
+			l_errors.AssertNone();
 		}
 	}
 
@@ -450,6 +452,7 @@ public class GameModeJobsTests
 	public void KingOfTheHillUpdatesCarryThePointsGaugePlayersAndRateAndOnlyThePlayersCapturerTakesPart()
 	{
 		using (HudMatch l_match = HudMatch.Play(GameMap.MUSEUM, GameModeType.KingOfTheHill))
+		using (ErrorLog l_errors = new ErrorLog())
 		{
 			// A capture of 20 s: 5 of the gauge's 100 a second.
 			BootSession l_session = l_match.Boot;
@@ -506,6 +509,7 @@ public class GameModeJobsTests
 			Transform l_hudPoint = FindPoint(HudMatch.View<CPModeHUDView>(BallisticUI.ViewPath.CPModeHUDView), "A");
 			Assert.True(l_hudPoint.Find("fill_front").gameObject.activeSelf);
 			Assert.False(l_hudPoint.Find("fill_back").gameObject.activeSelf);
+			l_errors.AssertNone();
 		}
 	}
 	#endregion
@@ -554,13 +558,13 @@ public class GameModeJobsTests
 
 	/// <summary>
 	/// The player spawns (its first loadout) and its soldier is placed at the team deathmatch's MFA spawn point, as the
-	/// spawn system builds it, held before its integrity check (HudMatch.SpawnSoldier; the HUD comes in with the capture
-	/// point HUD); returns its point capturer, the collider capture zones take.
+	/// spawn system builds it holding a gun, held before its integrity check (HudMatch.SpawnSoldier; the HUD comes in
+	/// with the capture point HUD); returns its point capturer, the collider capture zones take.
 	/// </summary>
 	private static Collider Soldier(HudMatch p_match)
 	{
 		Assert.True(Host.StepUntil(() => !QCApplication.Instance.UI.MapLoading.IsVisible, 100), "the loading screen stayed");
-		return p_match.SpawnSoldier(p_match.RequestSpawn(), HudMatch.SoldierPosition).transform.Find("pointCapturer").collider;
+		return p_match.SpawnSoldier(p_match.RequestSpawn(), HudMatch.SoldierPosition, HudMatch.Gun()).transform.Find("pointCapturer").collider;
 	}
 
 	/// <summary>A point of the capture point HUD, by its letter.</summary>

@@ -20,6 +20,7 @@ public class HudJobsTests
 	public void TheScoresKeyHoldsTheScoreboardUpTheMenuKeyOpensTheSpawnScreenAndReturnGivesTheHudBackWithTheCursorLocked()
 	{
 		using (HudMatch l_match = HudMatch.Play())
+		using (ErrorLog l_errors = new ErrorLog())
 		{
 			BallisticUI l_ui = QCApplication.Instance.UI;
 			// The map's textures made, the loading screen goes and the first match's intro shows; its Continue button
@@ -32,9 +33,19 @@ public class HudJobsTests
 			Assert.False(l_ui.PlayerHUD.IsVisible);
 			Assert.False(Screen.lockCursor);
 
-			// The spawn: the server's spawn closes the spawn screen; the soldier placed, the HUD comes with its parts and
-			// the cursor is locked.
-			SpawnEvent l_spawn = l_match.RequestSpawn();
+			// The spawn: the player picks the Vanguard's card and presses Spawn, asking for the hero's first loadout; the
+			// server's spawn closes the spawn screen; the soldier placed, the HUD comes with its parts and the cursor is
+			// locked.
+			SpawnView l_view = HudMatch.View<SpawnView>(BallisticUI.ViewPath.SpawnView);
+			SpawnEvent l_spawn = l_match.RequestSpawn(() =>
+			{
+				l_view.transform.Find("m_heroes/Vanguard/unlocked").SendMessage("OnClick");
+				Host.Step();
+				l_view.transform.Find("m_respawnButton").SendMessage("OnClick");
+			});
+			PluginRequest l_ready = new List<PluginRequest>(l_match.Server.PluginRequests).FindLast(p_request =>
+				p_request.PluginName == ElectroServerConstants.GameControllerPluginName && p_request.Parameters.getByte("a") == (byte)NetworkGameAction.READY_TO_SPAWN);
+			Assert.Equal(HudMatch.LOADOUT, l_ready.Parameters.getString("l"));
 			Host.Step();
 			Assert.False(l_ui.Spawn.IsVisible);
 			l_match.SpawnSoldier(l_spawn, HudMatch.SoldierPosition, HudMatch.Gun());
@@ -63,6 +74,7 @@ public class HudJobsTests
 			Assert.False(l_ui.Spawn.IsVisible);
 			Assert.True(l_ui.PlayerHUD.IsVisible);
 			Assert.True(Screen.lockCursor);
+			l_errors.AssertNone();
 		}
 	}
 
@@ -278,6 +290,7 @@ public class HudJobsTests
 	public void TheKillFeedTellsWhoKilledWhomAndWhoCameAndWentAndThePlayersKillScoresItsBonusWithItsSound()
 	{
 		using (HudMatch l_match = HudMatch.Play())
+		using (ErrorLog l_errors = new ErrorLog())
 		{
 			NotificationsHUDView l_feed = HudMatch.View<NotificationsHUDView>(BallisticUI.ViewPath.NotificationsHUDView);
 			List<OnPlayerScoredData> l_scores = Listen();
@@ -330,6 +343,7 @@ public class HudJobsTests
 			{
 				Unlisten(l_scores);
 			}
+			l_errors.AssertNone();
 		}
 	}
 
@@ -460,6 +474,7 @@ public class HudJobsTests
 	public void TheMinimapMarksACapturePointWhereItLiesOnItsCapturersTeamOnceTheServerKnowsIt()
 	{
 		using (HudMatch l_match = HudMatch.Play(GameMap.MUSEUM, GameModeType.Conquest))
+		using (ErrorLog l_errors = new ErrorLog())
 		{
 			l_match.Server.CaptureSeconds = 0.05f;
 			MinimapHUDView l_minimap = HudMatch.View<MinimapHUDView>(BallisticUI.ViewPath.MinimapHUDView);
@@ -480,6 +495,7 @@ public class HudJobsTests
 			Assert.Equal(l_edge.localPosition.x, MinimapPoint(l_minimap, "A").localPosition.x, 2);
 			Assert.Equal(0f, MinimapPoint(l_minimap, "A").localPosition.y, 2);
 			Assert.Null(MinimapPoint(l_minimap, "B"));
+			l_errors.AssertNone();
 		}
 	}
 	#endregion
@@ -680,6 +696,7 @@ public class HudJobsTests
 	public void TheFreeForAllScoreboardRanksEveryoneOnOneTableAndShowsThePlayersPlace()
 	{
 		using (HudMatch l_match = HudMatch.Play(GameMap.SUNNSQUARE_MALL, GameModeType.FreeForAll))
+		using (ErrorLog l_errors = new ErrorLog())
 		{
 			ScoreboardScreen l_board = HudMatch.View<ScoreboardScreen>(BallisticUI.ViewPath.ScoreboardView);
 			Spawn(l_match);
@@ -706,6 +723,7 @@ public class HudJobsTests
 			Assert.Equal("2", Label(l_board, "m_yourPosition"));
 			Assert.Equal("1", Row(l_board, "m_leftCells", 0, "m_FFAScoreBoard").NumberLabel.text);
 			Host.ReleaseKey(KeyCode.Tab);
+			l_errors.AssertNone();
 		}
 	}
 

@@ -99,10 +99,10 @@ internal sealed class HudMatch : IDisposable
 
 	#region Players
 	/// <summary>
-	/// The player asks to spawn with its first loadout, as the spawn screen does; steps until the server spawned it.
-	/// Returns the server's spawn.
+	/// The player asks to spawn: with p_ask as it does it (clicks on the spawn screen), else with its first loadout as the
+	/// spawn screen does; steps until the server spawned it. Returns the server's spawn.
 	/// </summary>
-	public SpawnEvent RequestSpawn()
+	public SpawnEvent RequestSpawn(Action p_ask = null)
 	{
 		SpawnEvent l_spawn = null;
 		Clients.onSpawn += p_spawn =>
@@ -112,9 +112,16 @@ internal sealed class HudMatch : IDisposable
 				l_spawn = p_spawn;
 			}
 		};
-		Mode.selectedLoadout = new PlayerLoadout();
-		Mode.selectedLoadout.ItemId = LOADOUT;
-		Mode.EnableSpawn();
+		if (p_ask != null)
+		{
+			p_ask();
+		}
+		else
+		{
+			Mode.selectedLoadout = new PlayerLoadout();
+			Mode.selectedLoadout.ItemId = LOADOUT;
+			Mode.EnableSpawn();
+		}
 		Check(Host.StepUntil(() => l_spawn != null, 30), "the player did not spawn");
 		return l_spawn;
 	}
@@ -188,7 +195,8 @@ internal sealed class HudMatch : IDisposable
 
 	/// <summary>
 	/// A gun (an assault rifle, or with p_melee a knife) as a weapon prefab holds it, for SpawnSoldier: its data, its
-	/// sounds (none), its shooting data (a magazine of 30, 90 in reserve) and its aiming data (precision 80 from the hip).
+	/// sounds and animations (none), its shooting data (a magazine of 30, 90 in reserve) and its aiming data (precision
+	/// 80 from the hip).
 	/// </summary>
 	public static WeaponController Gun(bool p_melee = false)
 	{
@@ -199,6 +207,7 @@ internal sealed class HudMatch : IDisposable
 		l_controller.generalWeaponData.weaponType = p_melee ? WeaponType.MeleeWeapon : WeaponType.PrimaryWeapon;
 		l_controller.generalWeaponData.weaponCategory = p_melee ? WeaponCategory.Melee : WeaponCategory.AssaultRifle;
 		l_controller.weaponId = p_melee ? "knife_standard" : "ar_standard";
+		l_controller.animationData = ScriptableObject.CreateInstance<AnimationData>();
 		l_weapon.AddComponent<WeaponSounds>();
 		ShootController l_shoot = l_weapon.AddComponent<ShootController>();
 		l_shoot.shootData = ScriptableObject.CreateInstance<ShootData>();

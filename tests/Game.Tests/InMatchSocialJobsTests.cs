@@ -70,6 +70,7 @@ public class InMatchSocialJobsTests
 	public void OnTheSpawnScreenTheChatKeysOpenTheMatchChatWhoseLinesGoThroughTheGameRoomWithoutTheChatServer()
 	{
 		using (HudMatch l_match = HudMatch.Play())
+		using (ErrorLog l_errors = new ErrorLog())
 		{
 			ChatView l_chat = SpawnScreenChat();
 			UIInput l_all = HudMatch.Field<UIInput>(l_chat, "m_generalInput");
@@ -95,6 +96,7 @@ public class InMatchSocialJobsTests
 			Press(KeyCode.Return);
 			Assert.True(Host.StepUntil(() => HudMatch.Field<UILabel>(l_chat, "m_secondaryText").text.Contains("hello team"), 30));
 			Assert.EndsWith("[p1][-] [FFFFFF]hello team[-]", HudMatch.Field<UILabel>(l_chat, "m_secondaryText").text);
+			l_errors.AssertNone();
 		}
 	}
 
@@ -115,42 +117,46 @@ public class InMatchSocialJobsTests
 				Assert.True(Host.StepUntil(() => GameController.gameController != null && GameController.gameController.gameMode != null
 					&& GameController.gameController.gameMode.state == GameModeState.Ready, 600));
 				Assert.True(XmppConferenceManager.Instance.IsConnectedToInGameChat());
-				HudChatView l_chat = HudMatch.View<HudChatView>(BallisticUI.ViewPath.HudChat);
-				UIInput l_input = HudMatch.Field<UIInput>(l_chat, "m_inputField");
+				using (ErrorLog l_errors = new ErrorLog())
+				{
+					HudChatView l_chat = HudMatch.View<HudChatView>(BallisticUI.ViewPath.HudChat);
+					UIInput l_input = HudMatch.Field<UIInput>(l_chat, "m_inputField");
 
-				// The enemy plays and is in the game's chat room.
-				OtherPlayer l_enemy = new OtherPlayer(l_session.Server, "enemy");
-				l_enemy.RequestGame(GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch);
-				Assert.True(Host.StepUntil(() => NetworkManager.networkManager.gameController.GetClientByGukey("enemy") != null, 30));
-				JabberClient l_enemyChat = new JabberClient();
-				l_enemyChat.User = "enemy";
-				l_enemyChat.Server = l_session.LaunchData.Chat.ChatResource;
-				l_enemyChat.Password = l_session.LaunchData.Chat.ChatPassword;
-				l_enemyChat.Connect();
-				ConferenceManager l_rooms = new ConferenceManager();
-				l_rooms.Stream = l_enemyChat;
-				Room l_chatRoom = l_rooms.GetRoom(new JID(XmppConferenceManager.Instance.GetCurrentInGameChatRoom().JID.User, "conference." + l_session.LaunchData.Chat.ChatResource, "enemy"));
-				List<string> l_heard = new List<string>();
-				l_chatRoom.OnRoomMessage += (p_sender, p_message) => l_heard.Add(p_message.From.Resource + ": " + p_message.Body);
-				l_chatRoom.Join();
+					// The enemy plays and is in the game's chat room.
+					OtherPlayer l_enemy = new OtherPlayer(l_session.Server, "enemy");
+					l_enemy.RequestGame(GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch);
+					Assert.True(Host.StepUntil(() => NetworkManager.networkManager.gameController.GetClientByGukey("enemy") != null, 30));
+					JabberClient l_enemyChat = new JabberClient();
+					l_enemyChat.User = "enemy";
+					l_enemyChat.Server = l_session.LaunchData.Chat.ChatResource;
+					l_enemyChat.Password = l_session.LaunchData.Chat.ChatPassword;
+					l_enemyChat.Connect();
+					ConferenceManager l_rooms = new ConferenceManager();
+					l_rooms.Stream = l_enemyChat;
+					Room l_chatRoom = l_rooms.GetRoom(new JID(XmppConferenceManager.Instance.GetCurrentInGameChatRoom().JID.User, "conference." + l_session.LaunchData.Chat.ChatResource, "enemy"));
+					List<string> l_heard = new List<string>();
+					l_chatRoom.OnRoomMessage += (p_sender, p_message) => l_heard.Add(p_message.From.Resource + ": " + p_message.Body);
+					l_chatRoom.Join();
 
-				// The all-players key, a line, Return: the chat room gets it (its type first), the HUD shows it at once.
-				Press(KeyCode.Y);
-				Host.Step(5);
-				Assert.True(l_input.selected);
-				l_input.text = "hello";
-				Press(KeyCode.Return);
-				l_enemyChat.Poll();
-				Assert.Equal(new[] { "p1: 2hello" }, l_heard);
-				Assert.Equal(new[] { "p1 > General" }, Senders(l_chat));
-				Assert.EndsWith(" hello", ChatLines(l_chat)[0]);
+					// The all-players key, a line, Return: the chat room gets it (its type first), the HUD shows it at once.
+					Press(KeyCode.Y);
+					Host.Step(5);
+					Assert.True(l_input.selected);
+					l_input.text = "hello";
+					Press(KeyCode.Return);
+					l_enemyChat.Poll();
+					Assert.Equal(new[] { "p1: 2hello" }, l_heard);
+					Assert.Equal(new[] { "p1 > General" }, Senders(l_chat));
+					Assert.EndsWith(" hello", ChatLines(l_chat)[0]);
 
-				// The enemy's line comes in from the chat room, with the enemy's name and team colour.
-				l_chatRoom.PublicMessage("2hi there");
-				Assert.True(Host.StepUntil(() => ChatLines(l_chat).Count == 2, 30));
-				Assert.EndsWith(" hi there", ChatLines(l_chat)[1]);
-				Assert.Equal(new[] { "p1 > General", "enemy > General" }, Senders(l_chat));
-				l_enemyChat.Close();
+					// The enemy's line comes in from the chat room, with the enemy's name and team colour.
+					l_chatRoom.PublicMessage("2hi there");
+					Assert.True(Host.StepUntil(() => ChatLines(l_chat).Count == 2, 30));
+					Assert.EndsWith(" hi there", ChatLines(l_chat)[1]);
+					Assert.Equal(new[] { "p1 > General", "enemy > General" }, Senders(l_chat));
+					l_enemyChat.Close();
+					l_errors.AssertNone();
+				}
 			}
 			finally
 			{
