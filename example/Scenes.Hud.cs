@@ -1,4 +1,5 @@
-// The host program's match UI (UIWork_ingame) made whole where the match's screens read it: the spawn screens, the chats, the HUD's parts, the scoreboard, the vote kick HUD, the briefing and the first match's intro.
+// The host program's match UI (UIWork_ingame) made whole where the match's screens read it: the spawn screens, the
+// chats, the HUD's parts, the scoreboard, the vote kick HUD, the briefing and the first match's intro.
 using System;
 using System.Collections.Generic;
 using AnimationOrTween;
@@ -62,7 +63,9 @@ public static partial class Scenes
 		foreach (string l_spawn in new[] { BallisticUI.ViewPath.SpawnView, BallisticUI.ViewPath.SimplifiedSpawnView })
 		{
 			SpawnView l_view = Find<SpawnView>(l_spawn);
-			Play(((GameObject)GetField(l_view, "m_modalCallIn")), l_modal.animation, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable).transform.parent = p_root;
+			GameObject l_modalCallIn = (GameObject)GetField(l_view, "m_modalCallIn");
+			Play(l_modalCallIn, l_modal.animation, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
+			l_modalCallIn.transform.parent = p_root;
 			Transform l_heroes = ((SpawnHeroesPanel)GetField(l_view, "m_heroes")).transform;
 			foreach (HeroClass l_class in Enum.GetValues(typeof(HeroClass)))
 			{
@@ -80,7 +83,7 @@ public static partial class Scenes
 		}
 		l_modal.TeamNameTween.gameObject.AddComponent<UILabel>();
 		l_modal.SpawnCountdownLabel.Add(Child(l_modal.transform, "countdown").gameObject.AddComponent<UILabel>());
-		Play((GameObject)GetField(l_modal, "m_callViewOut"), l_modal.animation, Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
+		CallObject(l_modal, "m_callViewOut", Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
 	}
 
 	/// <summary>
@@ -122,7 +125,8 @@ public static partial class Scenes
 		PlayerHUDView l_hud = Find<PlayerHUDView>(BallisticUI.ViewPath.PlayerHUDView);
 		l_hud.gameObject.AddComponent<UIPanel>();
 		List<Animation> l_parts = new List<Animation>();
-		foreach (string l_part in new[] { BallisticUI.ViewPath.MinimapHUDView, BallisticUI.ViewPath.GameWorldHUDView, BallisticUI.ViewPath.CrosshairFeedback, BallisticUI.ViewPath.ActionFeedbackHUDView })
+		string[] l_partPaths = { BallisticUI.ViewPath.MinimapHUDView, BallisticUI.ViewPath.GameWorldHUDView, BallisticUI.ViewPath.CrosshairFeedback, BallisticUI.ViewPath.ActionFeedbackHUDView };
+		foreach (string l_part in l_partPaths)
 		{
 			l_parts.Add(Find<Animation>(l_part));
 		}
@@ -157,9 +161,11 @@ public static partial class Scenes
 	}
 
 	/// <summary>A call-in of the player HUD for those modes, under the root: it brings in the HUD and the parts.</summary>
-	private static PlayerHUDView.CallInPairing HudCallIn(Transform p_root, string p_name, PlayerHUDView p_hud, List<Animation> p_parts, List<GameModeType> p_modes)
+	private static PlayerHUDView.CallInPairing HudCallIn(Transform p_root, string p_name, PlayerHUDView p_hud, List<Animation> p_parts,
+		List<GameModeType> p_modes)
 	{
-		GameObject l_callIn = Play(Child(p_root, p_name).gameObject, p_hud.animation, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
+		GameObject l_callIn = Child(p_root, p_name).gameObject;
+		Play(l_callIn, p_hud.animation, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
 		l_callIn.GetComponent<UIButtonPlayAnimation>().target.AddRange(p_parts);
 		return new PlayerHUDView.CallInPairing { CallIn = l_callIn, GameModes = p_modes };
 	}
@@ -331,10 +337,10 @@ public static partial class Scenes
 		l_blockers.EndShrinkScale = 0.5f;
 		l_blockers.StartFadeDistance = 40f;
 		l_blockers.EndFadeDistance = 80f;
-		foreach (GameObject l_template in new[] { l_blockers.TemplateSafeBlue, l_blockers.TemplateBlockerBlue, l_blockers.TemplateSafeRed, l_blockers.TemplateBlockerRed })
-		{
-			l_template.AddComponent<UIPanel>();
-		}
+		l_blockers.TemplateSafeBlue.AddComponent<UIPanel>();
+		l_blockers.TemplateBlockerBlue.AddComponent<UIPanel>();
+		l_blockers.TemplateSafeRed.AddComponent<UIPanel>();
+		l_blockers.TemplateBlockerRed.AddComponent<UIPanel>();
 		GameWorldHUDView.ResupplyStations l_stations = (GameWorldHUDView.ResupplyStations)GetField(p_view, "m_resupplyStations");
 		l_stations.OverlayHeight = 1.5f;
 		l_stations.StartShrinkDistance = 10f;

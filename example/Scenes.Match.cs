@@ -1,4 +1,5 @@
-// The host program's maps, their match content: the modes of each map with their spawn points and capture zones, the score system, the resupply station, the spawn blockers, the minimap's floors and the sound objects.
+// The host program's maps, their match content: the modes with their spawn points and zones, the score system, the
+// resupply station, the spawn blockers, the minimap's floors and the sound objects.
 using System.Collections.Generic;
 using Ballistic.Sound;
 using UnityEngine;
@@ -16,10 +17,13 @@ public static partial class Scenes
 	public static readonly string[] CapturePoints = { "A", "B" };
 
 	/// <summary>The heights of the map's floors (a minimap tile each, in the map's _minimap object).</summary>
-	public static readonly float[] Floors = { 0f, 10f };
+	private static readonly float[] Floors = { 0f, 10f };
 
 	#region Map
-	/// <summary>The map's match content (after the _minimap object is made): its modes, the score system, the floors, the spawn blockers, the resupply station and the sounds.</summary>
+	/// <summary>
+	/// The map's match content (after the _minimap object is made): its modes, the score system, the floors, the spawn
+	/// blockers, the resupply station and the sounds.
+	/// </summary>
 	private static void MapMatch()
 	{
 		// The map loading is the game room's map: the modes the configuration gives it.
@@ -91,7 +95,10 @@ public static partial class Scenes
 		l_mode.NeutralWall = ModeTexture("neutral_wall");
 	}
 
-	/// <summary>The minimap's floor tiles: a 200 by 200 tile at each floor's height, its texture (art missing: a blank one) named "floor" and its index.</summary>
+	/// <summary>
+	/// The minimap's floor tiles: a 200 by 200 tile at each floor's height, its texture (art missing: a blank one) named
+	/// "floor" and its index.
+	/// </summary>
 	private static void MinimapFloors()
 	{
 		Mesh l_tile = new Mesh();
