@@ -20,6 +20,7 @@ public class HudJobsTests
 	public void TheScoresKeyHoldsTheScoreboardUpTheMenuKeyOpensTheSpawnScreenAndReturnGivesTheHudBackWithTheCursorLocked()
 	{
 		using (HudMatch l_match = HudMatch.Play())
+		using (ErrorLog l_errors = new ErrorLog())
 		{
 			BallisticUI l_ui = QCApplication.Instance.UI;
 			// The map's textures made, the loading screen goes and the first match's intro shows; its Continue button
@@ -32,9 +33,19 @@ public class HudJobsTests
 			Assert.False(l_ui.PlayerHUD.IsVisible);
 			Assert.False(Screen.lockCursor);
 
-			// The spawn: the server's spawn closes the spawn screen; the soldier placed, the HUD comes with its parts and
-			// the cursor is locked.
-			SpawnEvent l_spawn = l_match.RequestSpawn();
+			// The spawn: the player picks the Vanguard's card and presses Spawn, asking for the hero's first loadout; the
+			// server's spawn closes the spawn screen; the soldier placed, the HUD comes with its parts and the cursor is
+			// locked.
+			SpawnView l_view = HudMatch.View<SpawnView>(BallisticUI.ViewPath.SpawnView);
+			SpawnEvent l_spawn = l_match.RequestSpawn(() =>
+			{
+				l_view.transform.Find("m_heroes/Vanguard/unlocked").SendMessage("OnClick");
+				Host.Step();
+				l_view.transform.Find("m_respawnButton").SendMessage("OnClick");
+			});
+			PluginRequest l_ready = new List<PluginRequest>(l_match.Server.PluginRequests).FindLast(p_request =>
+				p_request.PluginName == ElectroServerConstants.GameControllerPluginName && p_request.Parameters.getByte("a") == (byte)NetworkGameAction.READY_TO_SPAWN);
+			Assert.Equal(HudMatch.LOADOUT, l_ready.Parameters.getString("l"));
 			Host.Step();
 			Assert.False(l_ui.Spawn.IsVisible);
 			l_match.SpawnSoldier(l_spawn, HudMatch.SoldierPosition, HudMatch.Gun());
@@ -63,6 +74,7 @@ public class HudJobsTests
 			Assert.False(l_ui.Spawn.IsVisible);
 			Assert.True(l_ui.PlayerHUD.IsVisible);
 			Assert.True(Screen.lockCursor);
+			l_errors.AssertNone();
 		}
 	}
 
@@ -150,7 +162,7 @@ public class HudJobsTests
 			Assert.Equal("30", Value(l_hud, "Ammo").Value.text);
 			Assert.Equal("90", Value(l_hud, "Clip").Value.text);
 			Assert.Equal(Team.MFA, UserProfile.LocalGameClient.team);
-			Assert.Equal(HudMatch.Blue, l_hud.transform.Find("team").GetComponent<UISprite>().color);
+			Assert.Equal(Scenes.Blue, l_hud.transform.Find("team").GetComponent<UISprite>().color);
 			Assert.False(l_hud.transform.Find("equipment0").gameObject.activeSelf);
 
 			// A hit of 70 from the enemy, 50 of it on the hero's armor: at the end of the frame the HUD shows the 80
@@ -240,7 +252,7 @@ public class HudJobsTests
 			UILabel l_notice = Notices(l_view);
 			Assert.NotNull(l_notice);
 			Assert.Equal("Kill +5 XP", l_notice.text);
-			Assert.Equal(HudMatch.Blue, l_notice.color);
+			Assert.Equal(Scenes.Blue, l_notice.color);
 
 			// Six rounds left of 30: low ammo, with the reload key; none at all: no ammo.
 			ShootController l_gun = l_soldier.currentWeapon.shootController;
@@ -278,6 +290,7 @@ public class HudJobsTests
 	public void TheKillFeedTellsWhoKilledWhomAndWhoCameAndWentAndThePlayersKillScoresItsBonusWithItsSound()
 	{
 		using (HudMatch l_match = HudMatch.Play())
+		using (ErrorLog l_errors = new ErrorLog())
 		{
 			NotificationsHUDView l_feed = HudMatch.View<NotificationsHUDView>(BallisticUI.ViewPath.NotificationsHUDView);
 			List<OnPlayerScoredData> l_scores = Listen();
@@ -330,6 +343,7 @@ public class HudJobsTests
 			{
 				Unlisten(l_scores);
 			}
+			l_errors.AssertNone();
 		}
 	}
 
@@ -460,6 +474,7 @@ public class HudJobsTests
 	public void TheMinimapMarksACapturePointWhereItLiesOnItsCapturersTeamOnceTheServerKnowsIt()
 	{
 		using (HudMatch l_match = HudMatch.Play(GameMap.MUSEUM, GameModeType.Conquest))
+		using (ErrorLog l_errors = new ErrorLog())
 		{
 			l_match.Server.CaptureSeconds = 0.05f;
 			MinimapHUDView l_minimap = HudMatch.View<MinimapHUDView>(BallisticUI.ViewPath.MinimapHUDView);
@@ -474,12 +489,13 @@ public class HudJobsTests
 			// The player takes point A: its icon, named after its letter, shows blue (the MFA's) towards where the point
 			// lies (650 units east), held at the minimap's edge (its right clamp).
 			Capture(l_match, l_clock, l_soldier, "A");
-			Assert.True(Tick(l_clock, () => MinimapPoint(l_minimap, "A") != null && Tint(MinimapPoint(l_minimap, "A")) == HudMatch.Blue), "point A did not show");
+			Assert.True(Tick(l_clock, () => MinimapPoint(l_minimap, "A") != null && Tint(MinimapPoint(l_minimap, "A")) == Scenes.Blue), "point A did not show");
 			Assert.Equal(650f, EnvironmentAwarenessSystem.CapturePoints[0].Position.x);
 			Transform l_edge = HudMatch.Field<Transform>(l_minimap, "m_clampTopRight");
 			Assert.Equal(l_edge.localPosition.x, MinimapPoint(l_minimap, "A").localPosition.x, 2);
 			Assert.Equal(0f, MinimapPoint(l_minimap, "A").localPosition.y, 2);
 			Assert.Null(MinimapPoint(l_minimap, "B"));
+			l_errors.AssertNone();
 		}
 	}
 	#endregion
@@ -680,6 +696,7 @@ public class HudJobsTests
 	public void TheFreeForAllScoreboardRanksEveryoneOnOneTableAndShowsThePlayersPlace()
 	{
 		using (HudMatch l_match = HudMatch.Play(GameMap.SUNNSQUARE_MALL, GameModeType.FreeForAll))
+		using (ErrorLog l_errors = new ErrorLog())
 		{
 			ScoreboardScreen l_board = HudMatch.View<ScoreboardScreen>(BallisticUI.ViewPath.ScoreboardView);
 			Spawn(l_match);
@@ -706,6 +723,7 @@ public class HudJobsTests
 			Assert.Equal("2", Label(l_board, "m_yourPosition"));
 			Assert.Equal("1", Row(l_board, "m_leftCells", 0, "m_FFAScoreBoard").NumberLabel.text);
 			Host.ReleaseKey(KeyCode.Tab);
+			l_errors.AssertNone();
 		}
 	}
 
@@ -988,12 +1006,11 @@ public class HudJobsTests
 		return HudMatch.Field<PlayerHUDView.HUDValue>(p_hud, p_value);
 	}
 
-	/// <summary>The first match intro's Continue button: it completes the intro and its call-out takes the intro out.</summary>
+	/// <summary>Once the first match's intro shows, the player presses its Continue button: it completes the intro and its call-out takes the intro out.</summary>
 	private static void ContinueFirstMatch()
 	{
-		FirstMatchView l_intro = HudMatch.View<FirstMatchView>(OnBoardingUI.ViewPath.FirstMatchView);
-		l_intro.Continue();
-		l_intro.Hide();
+		Assert.True(Host.StepUntil(() => QCApplication.Instance.UI.OnBoarding.FirstMatch.IsVisible, 100), "no intro");
+		HudMatch.View<Transform>(OnBoardingUI.ViewPath.FirstMatchView + "/continue").SendMessage("OnClick");
 	}
 
 	/// <summary>A key pressed for a frame, then let go.</summary>
