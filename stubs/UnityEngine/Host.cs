@@ -6,7 +6,7 @@ using System.IO;
 namespace UnityEngine
 {
 	/// <summary>
-	/// The engine's part, for the host program and the tests: plays frames, registers scenes, places scene
+	/// The engine's part, for the host program and the tests: plays frames, registers scenes and prefabs, places scene
 	/// objects, feeds input, answers the hosting page's calls, sets the folders and resets everything.
 	/// </summary>
 	public static class Host
@@ -58,6 +58,16 @@ namespace UnityEngine
 		public static T Place<T>(string p_path) where T : Component
 		{
 			return Runtime.Place<T>(p_path);
+		}
+
+		/// <summary>
+		/// Makes the prefab of that asset name loadable from its asset bundle (the bundle file named after the MD5 of the
+		/// name, as the game's are): asking the bundle for it runs the builder, which makes the prefab out of the scene
+		/// (under an inactive object kept across level loads, as an asset is).
+		/// </summary>
+		public static void RegisterPrefab(string p_assetName, Func<GameObject> p_builder)
+		{
+			AssetBundle.Register(p_assetName, p_builder);
 		}
 
 		#endregion
@@ -151,7 +161,7 @@ namespace UnityEngine
 		#region Reset
 
 		/// <summary>
-		/// Destroys every object (DontDestroyOnLoad ones too) without running a frame, clears scenes, input, the page
+		/// Destroys every object (DontDestroyOnLoad ones too) without running a frame, clears scenes, prefabs, input, the page
 		/// handlers, pending loads/invokes/coroutines/destroys, resets Time and the device settings (Screen, QualitySettings,
 		/// AudioListener), empties the download cache and reloads PlayerPrefs from its folder.
 		/// </summary>
@@ -162,6 +172,7 @@ namespace UnityEngine
 			ExternalEval = null;
 			PlayerPrefs.ResetForHost();
 			Caching.ResetForHost();
+			AssetBundle.ResetForHost();
 			DeviceSettings.Reset();
 		}
 

@@ -11,7 +11,8 @@ using Xunit;
 /// Area A, assets: asset bundles from the player's metadata/ folder through the versioned cache (A3), remote
 /// textures and images (A4), in-match asset streaming and the end of the loading screen (A7). The bundles are the
 /// blank placeholder files shipped in src/Data/player/metadata (named by the MD5 of the asset name, listed in its
-/// version.txt); the engine stand-in's bundle holds no prefab, so what needs one stops where it is asked for.
+/// version.txt); the engine stand-in's bundle of an asset name hands over the prefab example's Scenes registered
+/// under that name.
 /// </summary>
 public class AssetJobsTests
 {
@@ -57,7 +58,7 @@ public class AssetJobsTests
 		Assert.Equal(new[] { shared, park, museum }, loaded);
 		Assert.Equal(frames[0], frames[1]);
 		Assert.True(frames[2] > frames[0]);
-		Assert.Equal(14, CacheLayer.Instance.AssetVersioning.Bundles.Count);
+		Assert.Equal(25, CacheLayer.Instance.AssetVersioning.Bundles.Count);
 
 		CacheLayer.Instance.LoadBundle(park, AssetLoader.MapLoadQueue, record);
 		Assert.Equal(4, loaded.Count);
@@ -71,20 +72,26 @@ public class AssetJobsTests
 	}
 
 	[Fact]
-	public void GearComesFromTheBundleOfItsPrefabNameWhichHoldsNoPrefabHereSoNoInstanceIsCached()
+	public void GearComesFromTheBundleOfItsPrefabNameAndOneInactiveInstanceAnswersEveryRequest()
 	{
 		Host.Reset();
-		int delivered = 0;
+		Scenes.RegisterPrefabs();
+		List<Object> delivered = new List<Object>();
 
-		AssetLoader.Instance.LoadAsset(new[] { "ar_standard_1st", "pistol_standard_1st" }, AssetType.WEAPON, p_asset => delivered++);
-		AssetLoader.Instance.LoadAsset("ar_standard_1st", AssetType.WEAPON, p_asset => delivered++);
+		AssetLoader.Instance.LoadAsset(new[] { "ar_standard_1st", "pistol_standard_1st" }, AssetType.WEAPON, delivered.Add);
+		AssetLoader.Instance.LoadAsset("ar_standard_1st", AssetType.WEAPON, delivered.Add);
 
-		Assert.True(Host.StepUntil(() => CacheLayer.Instance.IsBundleLoadedOrBeingLoadedAlready(AssetLoader.GetInnerPathToAsset("pistol_standard_1st_prefab")), 10));
-		Assert.True(CacheLayer.Instance.IsBundleLoadedOrBeingLoadedAlready(AssetLoader.GetInnerPathToAsset("ar_standard_1st_prefab")));
-		Host.Step(3);
-		// The engine stand-in's bundle holds a text asset of the file, not the prefab: the load stops here.
-		Assert.Null(AssetLoader.Instance.LoadPreCachedAsset("ar_standard_1st"));
-		Assert.Equal(0, delivered);
+		Assert.True(Host.StepUntil(() => delivered.Count == 3, 20));
+		GameObject rifle = AssetLoader.Instance.LoadPreCachedAsset("ar_standard_1st");
+		Assert.Equal("ar_standard_1st", rifle.name);
+		Assert.False(rifle.activeSelf);
+		Assert.Equal(Scenes.SoldierGear.RIFLE_MAGAZINE, rifle.GetComponent<ShootController>().shootData.magazineSize);
+		Assert.Equal(2, delivered.FindAll(p_asset => p_asset == rifle).Count);
+		Assert.Equal("pistol_standard_1st", AssetLoader.Instance.LoadPreCachedAsset("pistol_standard_1st").name);
+
+		// Asked again, the cached instance answers at once.
+		AssetLoader.Instance.LoadAsset("ar_standard_1st", AssetType.WEAPON, delivered.Add);
+		Assert.Same(rifle, delivered[3]);
 	}
 
 	#endregion
@@ -197,26 +204,31 @@ public class AssetJobsTests
 			Assert.True(QCApplication.Instance.UI.OnBoarding.FirstMatch.IsVisible);
 			Assert.Equal(1f, SpawnSystem.Instance.AssetLoadPercentage);
 
-			// The player spawns with the loadout of the profile: its arms and gear are streamed from their bundles.
-			BaseGameMode mode = Object.FindObjectOfType<BaseGameMode>();
-			mode.selectedLoadout = new com.branevia.ballistic.model.item.player.PlayerLoadout();
-			mode.selectedLoadout.ItemId = "loadout-1";
-			mode.EnableSpawn();
-			Assert.True(Host.StepUntil(() => Object.FindObjectOfType<PlayerSpawner>() != null, 30));
-			PlayerSpawner spawner = Object.FindObjectOfType<PlayerSpawner>();
-			string[] gear =
+			// The player spawns with the loadout of the profile: its arms and gear are streamed from their bundles, the
+			// share loaded going up to all of it.
+			using (ErrorLog errors = new ErrorLog())
 			{
-				"vanguard_default_arms", "ar_standard_1st", "ar_standard_skin_default_1st", "pistol_standard_1st", "pistol_standard_skin_default_1st",
-				"knife_standard_1st", "knife_standard_skin_default_1st", "grenade_standard_1st", "grenade_standard_skin_default_1st"
-			};
-			Assert.Equal(gear, spawner.AssetsToLoad);
-			Assert.True(Host.StepUntil(() => gear.All(p_asset => CacheLayer.Instance.IsBundleLoadedOrBeingLoadedAlready(AssetLoader.GetInnerPathToAsset(p_asset + "_prefab"))), 60));
-			Assert.True(CacheLayer.Instance.IsBundleLoadedOrBeingLoadedAlready(AssetLoader.GetInnerPathToAsset("Shared_prefab")));
-			// None of them holds its prefab here, so none is cached: the share stays 0 and the player is not placed.
-			Host.Step(10);
-			Assert.Equal(0f, SpawnSystem.Instance.AssetLoadPercentage);
-			Assert.True(spawner != null);
-			Assert.Null(Object.FindObjectOfType<LocalCharacter>());
+				BaseGameMode mode = Object.FindObjectOfType<BaseGameMode>();
+				mode.selectedLoadout = new com.branevia.ballistic.model.item.player.PlayerLoadout();
+				mode.selectedLoadout.ItemId = "loadout-1";
+				mode.EnableSpawn();
+				Assert.True(Host.StepUntil(() => Object.FindObjectOfType<PlayerSpawner>() != null, 30));
+				PlayerSpawner spawner = Object.FindObjectOfType<PlayerSpawner>();
+				string[] gear =
+				{
+					"vanguard_default_arms", "ar_standard_1st", "ar_standard_skin_default_1st", "pistol_standard_1st", "pistol_standard_skin_default_1st",
+					"knife_standard_1st", "knife_standard_skin_default_1st", "grenade_standard_1st", "grenade_standard_skin_default_1st"
+				};
+				Assert.Equal(gear, spawner.AssetsToLoad);
+				Assert.True(Host.StepUntil(() => SpawnSystem.Instance.AssetLoadPercentage < 1f, 10));
+				Assert.True(Host.StepUntil(() => gear.All(p_asset => AssetLoader.Instance.LoadPreCachedAsset(p_asset) != null), 60));
+				Host.Step();
+				Assert.Equal(1f, SpawnSystem.Instance.AssetLoadPercentage);
+				Assert.True(CacheLayer.Instance.IsBundleLoadedOrBeingLoadedAlready(AssetLoader.GetInnerPathToAsset("Shared_prefab")));
+				// The spawner (held here: the soldier's spawn runs the integrity check) would now place the soldier.
+				Assert.Null(Object.FindObjectOfType<LocalCharacter>());
+				errors.AssertNone();
+			}
 		}
 	}
 

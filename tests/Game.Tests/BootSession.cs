@@ -13,7 +13,8 @@ using UnityEngine;
 /// <summary>
 /// The client run from its first scene, as a page starts it: the engine reset with PlayerPrefs in a folder of the
 /// session's own, the run's launch (PlatformLaunch), a game server stand-in with its data at the address the launch
-/// data names, and the scenes of Scenes registered, each load of one recorded in Loaded.
+/// data names, and the scenes and prefabs of Scenes registered, each load of a scene recorded in Loaded; the local
+/// player's spawners are held before they place the soldier, whose spawn runs the integrity check (LocalSoldier.Hold).
 /// </summary>
 internal sealed class BootSession : IDisposable
 {
@@ -63,6 +64,8 @@ internal sealed class BootSession : IDisposable
 		{
 			Host.RegisterScene(l_scene, Recorded(l_scene));
 		}
+		Scenes.RegisterPrefabs();
+		LocalSoldier.Hold();
 	}
 
 	/// <summary>The map scene registered (the first map of the game server's configuration).</summary>

@@ -14,7 +14,8 @@ using com.branevia.ballistic.model.item.game.weapon;
 /// <summary>
 /// Area H, jobs H9-H12 of the soldiers in a match: resupply, the heroes' skills through the characters, damage and
 /// death, and the other players' soldiers kept in step with their state packets. The local soldier is LocalSoldier's,
-/// held before its Start (LocalCharacter.Start and Spawn run the integrity check, which stays in force).
+/// held before its Start (LocalCharacter.Start and Spawn run the integrity check, which stays in force); the other
+/// players' soldiers are the spawn system's (RemoteSoldier); the skills' FSMs are the map's.
 /// </summary>
 public class InMatchCharacterJobsTests
 {
@@ -117,21 +118,10 @@ public class InMatchCharacterJobsTests
 	[Fact]
 	public void AHitThatPutsTheSoldierInLastStandRunsItsSkillWhichShowsItsNoticeAndTheNextHitEndsIt()
 	{
-		using (InMatch l_match = InMatch.Play())
+		// The loadout's Last Stand (its FSM the map's): armed from the start; in last stand the soldier takes half damage
+		// (its notice on the HUD); being hit again ends it.
+		using (InMatch l_match = InMatch.Play(Skills(HeroSkill.LastStand)))
 		{
-			// The hero's Last Stand, as its FSM prefab holds it: armed from the start; in last stand the soldier takes
-			// half damage (its notice on the HUD); being hit again ends it.
-			PlayMakerFSM l_prefab = SkillPrefab(HeroSkill.LastStand);
-			l_prefab.Fsm.AddState("Armed", new AddAbility { ability = SkillEnums.PlayerAbility.CanLastStand });
-			l_prefab.Fsm.AddState("Standing",
-				new AddBonusValue { bonusType = SkillEnums.BonusType.DamageReduction, bonusValue = 0.5f },
-				new LaunchSkillNotification { actionType = LaunchSkillNotification.NotificationActionType.Launch, notificationType = SkillNotificationManager.NotificationType.Simple, useBonus = true, bonusType = SkillEnums.BonusType.DamageReduction, modifierValue = 0.5f, notificationDuration = 0f, newTime = 0f });
-			l_prefab.Fsm.AddState("Finish", new ExecuteAbilityAction { actionToExecute = SkillEnums.PlayerAbilityEvent.FinishLastStand });
-			l_prefab.Fsm.AddTransition("Armed", "OnEnterLastStand", "Standing");
-			l_prefab.Fsm.AddTransition("Standing", "OnBeingHit", "Finish");
-			ClassSkill(HeroClass.Vanguard, HeroSkill.LastStand);
-
-			// Spawned with its hero's (the first loadout's Vanguard's) class skills.
 			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
 			LocalCharacter l_me = l_soldier.Character;
 			OtherPlayer l_enemy = l_match.Join("enemy", true);
@@ -172,8 +162,6 @@ public class InMatchCharacterJobsTests
 	{
 		using (InMatch l_match = InMatch.Play())
 		{
-			PlayMakerFSM l_prefab = SkillPrefab(HeroSkill.Scavenger);
-			l_prefab.Fsm.AddState("Armed", new AddAbility { ability = SkillEnums.PlayerAbility.Scavenger });
 			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
 			LocalCharacter l_me = l_soldier.Character;
 			WeaponController l_rifle = l_soldier.Weapon(LocalSoldier.RIFLE);
@@ -210,24 +198,15 @@ public class InMatchCharacterJobsTests
 	[Fact]
 	public void AnEnemysSmartLinkSkillMarksTheSoldierItHitsUntilTheEnemyDies()
 	{
-		using (InMatch l_match = InMatch.Play())
+		// The loadout's smart link (its FSM the map's), loaded on the other players' soldiers only: the soldier it hits is
+		// marked on screen and on the radar until it dies.
+		using (InMatch l_match = InMatch.Play(Skills(HeroSkill.AimSmartLink)))
 		{
-			// The hero's smart link, loaded on the other players' soldiers only: the soldier it hits is marked on screen
-			// and on the radar until it dies.
-			PlayMakerFSM l_prefab = SkillPrefab(HeroSkill.AimSmartLink);
-			l_prefab.gameObject.AddComponent<SkillLoadDefinition>().ShouldBeLoadedOn = SkillLoadDefinition.PlayerSkillDefinition.NetworkOnly;
-			l_prefab.Fsm.AddState("Idle");
-			l_prefab.Fsm.AddState("Mark", new ExecuteNetPlayerAbilityOnLocal { actionToExecute = SkillEnums.ForeignAbilityEvent.BecomeMarked });
-			l_prefab.Fsm.AddState("Unmark", new ExecuteNetPlayerAbilityOnLocal { actionToExecute = SkillEnums.ForeignAbilityEvent.StopBeingMarked });
-			l_prefab.Fsm.AddGlobalTransition("OnHitLocal", "Mark");
-			l_prefab.Fsm.AddGlobalTransition("OnDie", "Unmark");
-			ClassSkill(HeroClass.Vanguard, HeroSkill.AimSmartLink);
-
 			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
 			LocalCharacter l_me = l_soldier.Character;
-			OtherPlayer l_enemy = l_match.Join("enemy", true);
-			GameClient l_enemyClient = l_match.Network.gameController.GetClientByGukey("enemy");
-			NetworkCharacter l_enemySoldier = Soldier(l_enemyClient);
+			OtherPlayer l_enemy;
+			NetworkCharacter l_enemySoldier = RemoteSoldier.Join(l_match, "enemy", out l_enemy);
+			GameClient l_enemyClient = l_enemySoldier.gameClient;
 			Assert.Null(l_me.Skills.GetSkillControllerObject().transform.Find(HeroSkill.AimSmartLink.ToString()));
 			Assert.NotNull(l_enemySoldier.Skills.GetSkillControllerObject().transform.Find(HeroSkill.AimSmartLink.ToString()));
 			Host.Step(SPAWN_PROTECTION_FRAMES);
@@ -250,25 +229,12 @@ public class InMatchCharacterJobsTests
 	[Fact]
 	public void InKamikazeTheSoldierDropsItsWeaponAndIgnoresTheKeysUntilItsSkillBlowsItUp()
 	{
-		using (InMatch l_match = InMatch.Play())
+		// The loadout's Kamikaze (its FSM the map's): armed from the start; once started, the next hit blows the soldier
+		// up with the grenade its container holds.
+		using (InMatch l_match = InMatch.Play(Skills(HeroSkill.Kamikaze)))
 		{
-			// The hero's Kamikaze, as its FSM prefab holds it: armed from the start; once started, the next hit blows the
-			// soldier up.
-			PlayMakerFSM l_prefab = SkillPrefab(HeroSkill.Kamikaze);
-			l_prefab.Fsm.AddState("Armed", new AddAbility { ability = SkillEnums.PlayerAbility.CanKamikaze });
-			l_prefab.Fsm.AddState("Primed");
-			l_prefab.Fsm.AddState("Blow", new ExecuteAbilityAction { actionToExecute = SkillEnums.PlayerAbilityEvent.KamikazeBlow });
-			l_prefab.Fsm.AddTransition("Armed", "OnKamikazeStart", "Primed");
-			l_prefab.Fsm.AddTransition("Primed", "OnBeingHit", "Blow");
-			ClassSkill(HeroClass.Vanguard, HeroSkill.Kamikaze);
 			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
 			LocalCharacter l_me = l_soldier.Character;
-			// The soldier's prefab holds its kamikaze grenade prefab: a grenade like the loadout's.
-			GameObject l_kamikazeGrenade = (GameObject)UnityEngine.Object.Instantiate(Ballistic.Asset.Utils.AssetLoader.Instance.LoadPreCachedAsset(LocalSoldier.GRENADE + "_1st"));
-			l_kamikazeGrenade.name = "kamikazeGrenade_prefab";
-			l_kamikazeGrenade.transform.parent = LocalSoldier.Asset("kamikaze").transform;
-			l_kamikazeGrenade.SetActive(true);
-			l_me.KamikazeGrenadePrefab = l_kamikazeGrenade;
 			OtherPlayer l_enemy = l_match.Join("enemy", true);
 			Host.Step(SPAWN_PROTECTION_FRAMES);
 
@@ -306,12 +272,11 @@ public class InMatchCharacterJobsTests
 	{
 		using (InMatch l_match = InMatch.Play())
 		{
-			PlayerFXCamera l_fx = FxCamera();
 			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
 			LocalCharacter l_me = l_soldier.Character;
-			OtherPlayer l_enemy = l_match.Join("enemy", true);
-			GameClient l_enemyClient = l_match.Network.gameController.GetClientByGukey("enemy");
-			Soldier(l_enemyClient);
+			PlayerFXCamera l_fx = l_me.FXCamera.GetComponent<PlayerFXCamera>();
+			OtherPlayer l_enemy;
+			GameClient l_enemyClient = RemoteSoldier.Join(l_match, "enemy", out l_enemy).gameClient;
 			KillCamera();
 			KillCamView l_card = KillCard();
 			Host.Step(SPAWN_PROTECTION_FRAMES);
@@ -447,50 +412,54 @@ public class InMatchCharacterJobsTests
 
 	#region H12 Other players' soldiers
 	[Fact]
-	public void AnEnemysStatePacketsMoveItsSoldierSmoothlyBetweenThem()
+	public void AnotherPlayerWhoSpawnsShowsAsASoldierOfItsGearAndItsStatePacketsMoveItSmoothly()
 	{
 		using (InMatch l_match = InMatch.Play())
 		{
-			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
-			OtherPlayer l_enemy = l_match.Join("enemy", true);
-			GameClient l_enemyClient = l_match.Network.gameController.GetClientByGukey("enemy");
-			NetworkCharacter l_other = Receiving(l_enemyClient, 30f);
-			Vector3 l_from = l_soldier.Character.transform.position + new Vector3(0f, 0f, 20f);
+			// The player still on the spawn screen, an enemy joins and spawns: the spawn system makes its soldier out of
+			// the map's enemy container and the gear of its loadout, from the asset bundles.
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				OtherPlayer l_enemy;
+				NetworkCharacter l_other = RemoteSoldier.Join(l_match, "enemy", out l_enemy);
+				GameClient l_enemyClient = l_other.gameClient;
+				Assert.True(l_other.gameObject.activeInHierarchy);
+				Assert.Equal(BodyElement.CHEST, l_other.GetComponentInChildren<HitBox>().bodyElement);
+				Assert.Equal(WeaponCategory.AssaultRifle, l_other.networkWeaponController.generalData.weaponCategory);
+				Vector3 l_from = new Vector3(-50f, 0f, 20f);
 
-			// Two packets a second before and a second after now: the soldier is shown where it was a tenth of a second
-			// ago, between them (0.45 of the way), with the nearer packet's crouch.
-			uint l_now = NetworkGameController.MatchTimestamp;
-			l_enemy.SendToGame(StatePacket(l_enemyClient.gameClientId, l_now - 1000, l_from, true, false));
-			l_enemy.SendToGame(StatePacket(l_enemyClient.gameClientId, l_now + 1000, l_from + new Vector3(0f, 0f, 20f), false, false));
-			Host.Step(3);
-			Assert.InRange(l_other.transform.position.z, l_from.z + 8.5f, l_from.z + 9.5f);
-			Assert.Equal(l_from.x, l_other.transform.position.x, 2);
-			Assert.True(Vector3.Distance(l_other.state.position, l_other.transform.position) < 0.1f);
-			Assert.True(l_other.state.GetState(PlayerState.State.IsCrouching));
+				// Two packets, a second before and a second after now, two units apart: the soldier (out of sight until
+				// then) is shown where it was a tenth of a second ago, between them (0.45 of the way), with the nearer
+				// packet's crouch.
+				uint l_now = NetworkGameController.MatchTimestamp;
+				l_enemy.SendToGame(StatePacket(l_enemyClient.gameClientId, l_now - 1000, l_from, true, false));
+				l_enemy.SendToGame(StatePacket(l_enemyClient.gameClientId, l_now + 1000, l_from + new Vector3(0f, 0f, 2f), false, false));
+				Host.Step(3);
+				Assert.InRange(l_other.transform.position.z, l_from.z + 0.85f, l_from.z + 0.95f);
+				Assert.Equal(l_from.x, l_other.transform.position.x, 2);
+				Assert.True(Vector3.Distance(l_other.state.position, l_other.transform.position) < 0.1f);
+				Assert.True(l_other.state.GetState(PlayerState.State.IsCrouching));
+				l_errors.AssertNone();
+			}
 		}
 	}
 
 	[Fact]
 	public void AnEnemyCloseByIsCountedItsCamouflageShowsAndASkillOnTheCountRevealsItWhileInSight()
 	{
-		using (InMatch l_match = InMatch.Play())
+		// A skill of the loadout (its FSM the map's): enemies coming near reveal those in sight; the last going away hides
+		// them.
+		using (InMatch l_match = InMatch.Play(Skills(HeroSkill.SmartBullets)))
 		{
-			// A skill of the soldier's hero: enemies coming near reveal those in sight; the last going away hides them.
-			PlayMakerFSM l_prefab = SkillPrefab(HeroSkill.SmartBullets);
-			l_prefab.Fsm.AddState("Idle");
-			l_prefab.Fsm.AddState("Reveal", new ExecuteAbilityAction { actionToExecute = SkillEnums.PlayerAbilityEvent.RevealEnemiesOnScreen });
-			l_prefab.Fsm.AddState("Hide", new ExecuteAbilityAction { actionToExecute = SkillEnums.PlayerAbilityEvent.StopRevealingEnemiesOnScreen });
-			l_prefab.Fsm.AddGlobalTransition("OnAliveEnemyNearbyIncrease", "Reveal");
-			l_prefab.Fsm.AddGlobalTransition("OnAliveEnemyNearbyDecrease", "Hide");
-			ClassSkill(HeroClass.Vanguard, HeroSkill.SmartBullets);
 			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
 			LocalCharacter l_me = l_soldier.Character;
 			Start(l_me);
-			OtherPlayer l_enemy = l_match.Join("enemy", true);
-			GameClient l_enemyClient = l_match.Network.gameController.GetClientByGukey("enemy");
-			NetworkCharacter l_other = Receiving(l_enemyClient, 1f);
+			OtherPlayer l_enemy;
+			NetworkCharacter l_other = RemoteSoldier.Join(l_match, "enemy", out l_enemy);
+			GameClient l_enemyClient = l_other.gameClient;
 			Vector3 l_me0 = l_me.transform.position;
-			// The packets are a second old and newer each time: each one shows as it is (its soldier snapping to its place).
+			// The packets are a second old and newer each time, each more than the soldier's snapping distance from the
+			// last: each one shows as it is (its soldier snapping to its place).
 			uint l_now = NetworkGameController.MatchTimestamp - 1000;
 
 			// Camouflaged a few steps away: shown camouflaged, not counted.
@@ -555,21 +524,10 @@ public class InMatchCharacterJobsTests
 		Host.Step();
 	}
 
-	/// <summary>A skill FSM prefab named like its skill, in the skill map; under an inactive root, as an asset is out of the scene.</summary>
-	private static PlayMakerFSM SkillPrefab(HeroSkill p_skill)
+	/// <summary>The players' first loadout (the server's loadout-1 of every new player) with those skills.</summary>
+	private static Action<GameServer.EsGameServer> Skills(params HeroSkill[] p_skills)
 	{
-		GameObject l_prefab = LocalSoldier.Asset(p_skill.ToString());
-		SkillMap.Instance.HeroSkills.Add(l_prefab);
-		return l_prefab.AddComponent<PlayMakerFSM>();
-	}
-
-	/// <summary>The hero presets give the class that skill (every hero of the class gets it at spawn).</summary>
-	private static void ClassSkill(HeroClass p_class, HeroSkill p_skill)
-	{
-		HeroPreset.ClassSkills l_class = new HeroPreset.ClassSkills();
-		l_class.HeroClass = p_class;
-		l_class.Skills.Add(p_skill);
-		HeroPreset.Instance.Presets.Add(l_class);
+		return p_server => p_server.NewPlayerItems.Find(p_item => p_item.getString("b") == "loadout-1").setIntegerArray("m", Array.ConvertAll(p_skills, p_skill => (int)p_skill));
 	}
 
 	/// <summary>The match HUD's panel of skill notices, on as the HUD holds it (no code shows it).</summary>
@@ -584,51 +542,6 @@ public class InMatchCharacterJobsTests
 	private static List<SkillNotificationComponent> Notices(SkillNotificationsView p_panel)
 	{
 		return new List<SkillNotificationComponent>(Field<UITable>(p_panel, "m_notificationTable").GetComponentsInChildren<SkillNotificationComponent>());
-	}
-
-	/// <summary>
-	/// Another player's soldier as its spawner makes it (its gear is not to be had here, so it is not spawned: its object
-	/// stays inactive), with its state (as its Awake makes it) and hero, in the game controller's table and the character
-	/// list, where its Start puts it.
-	/// </summary>
-	private static NetworkCharacter Soldier(GameClient p_client)
-	{
-		GameObject l_object = new GameObject(p_client.nickname);
-		l_object.SetActive(false);
-		NetworkCharacter l_character = l_object.AddComponent<NetworkCharacter>();
-		l_character.state = new PlayerState();
-		l_character.ownerID = p_client.gameClientId;
-		l_character.gameClient = p_client;
-		l_character.team = p_client.team;
-		l_character.currentLoadout = p_client.currentLoadout;
-		l_character.Skills = HeroDataFactory.Instance.BuildPropertyController(l_character, p_client.currentLoadout.HeroClassSelected, p_client.currentLoadout.HeroLevel, 30);
-		l_character.CreateSkillController();
-		GameController.gameController.IncludeOnActivePlayersTable(l_character);
-		NetworkCharacterList.Instance.AddPlayer(l_character);
-		return l_character;
-	}
-
-	/// <summary>The player's camera effects, as the soldier's effects camera has them: one blood splash, greying by damage.</summary>
-	private static PlayerFXCamera FxCamera()
-	{
-		GameObject l_cameraObject = new GameObject("fx camera");
-		l_cameraObject.SetActive(false);
-		l_cameraObject.AddComponent<Camera>();
-		PlayerFXCamera l_camera = Host.Place<PlayerFXCamera>("fx camera");
-		GameObject l_splash = LocalSoldier.Asset("blood_splash");
-		l_splash.AddComponent<ParticleSystem>();
-		l_camera.BloodEffects = new[] { l_splash };
-		l_camera.SpeedAppear = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-		l_camera.SpeedDisappar = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-		l_camera.IncreaseBloodSpeed = AnimationCurve.Linear(0f, 0f, 1f, 0.1f);
-		l_camera.PulsingSpeed = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-		l_camera.DesaturateDamageCurve = AnimationCurve.Linear(0f, 1f, 0.5f, 1f);
-		l_camera.DesaturateAmountByDamage = AnimationCurve.Linear(0f, 1f, 1f, 1f);
-		l_camera.BloodTimeToAppear = 0.2f;
-		l_camera.BloodTimeToDisappear = 0.5f;
-		l_camera.BlooRenderer.sharedMaterial = new Material(Shader.Find("Unlit/Transparent Colored"));
-		l_cameraObject.SetActive(true);
-		return l_camera;
 	}
 
 	/// <summary>The camera system's kill cam, as the map holds it (off until a death).</summary>
@@ -667,35 +580,6 @@ public class InMatchCharacterJobsTests
 	private static T Field<T>(object p_owner, string p_field)
 	{
 		return (T)p_owner.GetType().GetField(p_field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(p_owner);
-	}
-
-	/// <summary>
-	/// Another player's soldier as its spawner makes it and its spawn sets it up for its state (its gear is not to be had
-	/// here, so the rest of the spawn is not run): the character and its receiving state sync (the container's, snapping
-	/// to a packet p_snap units off), its player, team, loadout and hero, in the game controller's table; on, it starts
-	/// (the character list takes it); the spawn's pieces for the state: its transform and state sync kept, the Initialize
-	/// broadcast (the state sync listens to the player's packets).
-	/// </summary>
-	private static NetworkCharacter Receiving(GameClient p_client, float p_snap)
-	{
-		GameObject l_object = new GameObject(p_client.nickname);
-		l_object.SetActive(false);
-		NetworkCharacter l_character = l_object.AddComponent<NetworkCharacter>();
-		StateSync l_sync = l_object.AddComponent<StateSync>();
-		l_sync.DistanceForForcedUpdate = p_snap;
-		l_character.ownerID = p_client.gameClientId;
-		l_character.gameClient = p_client;
-		l_character.team = p_client.team;
-		l_character.currentLoadout = p_client.currentLoadout;
-		GameController.gameController.IncludeOnActivePlayersTable(l_character);
-		l_object.SetActive(true);
-		l_character.Skills = HeroDataFactory.Instance.BuildPropertyController(l_character, p_client.currentLoadout.HeroClassSelected, p_client.currentLoadout.HeroLevel, 30);
-		l_character.CreateSkillController();
-		l_character._thisTransform = l_object.transform;
-		typeof(NetworkCharacter).GetField("stateSync", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(l_character, l_sync);
-		l_object.BroadcastMessage("Initialize", SendMessageOptions.DontRequireReceiver);
-		Host.Step();
-		return l_character;
 	}
 
 	/// <summary>A state packet of the player with that id: its time, place, crouch and camouflage, as its client sends it.</summary>
@@ -773,7 +657,10 @@ public class InMatchCharacterJobsTests
 		Animation l_animation = l_kit.AddComponent<Animation>();
 		foreach (string l_clip in p_clips)
 		{
-			l_animation.AddClip(LocalSoldier.Animation(l_clip, 0.5f).clip, l_clip);
+			AnimationClip l_half = new AnimationClip();
+			l_half.name = l_clip;
+			typeof(AnimationClip).GetField("m_length", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(l_half, 0.5f);
+			l_animation.AddClip(l_half, l_clip);
 		}
 	}
 

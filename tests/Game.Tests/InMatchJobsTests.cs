@@ -10,9 +10,9 @@ using Object = UnityEngine.Object;
 /// Area H, jobs H1-H8 of the player's own soldier in a match (InMatch, on the game server stand-in): spawning from the
 /// spawn screen, moving and looking, aiming, shooting, reloading, switching weapons, throwing the grenade and striking
 /// with the knife, from the keys and mouse of the engine stand-in. The soldier is LocalSoldier's, held before its
-/// Start: LocalCharacter.Start and Spawn run the integrity check, which stays in force; its gear is built as its
-/// prefabs hold it (the stand-in's asset bundles hold no prefab). Other players are OtherPlayers; their soldiers are
-/// reduced to what the player's weapons reach (Soldier).
+/// Start: LocalCharacter.Start and Spawn run the integrity check, which stays in force; its gear comes from the asset
+/// bundles. Other players are OtherPlayers; their soldiers are the spawn system's (RemoteSoldier), put where the
+/// player's weapons reach them.
 /// </summary>
 public class InMatchJobsTests
 {
@@ -22,7 +22,6 @@ public class InMatchJobsTests
 	{
 		using (InMatch l_match = InMatch.Play(SecondHeroAndLoadout))
 		{
-			LocalSoldier.Map();
 			SpawnView l_view = ToSpawnScreen();
 			List<SpawnEvent> l_spawns = Spawns(l_match);
 
@@ -79,7 +78,6 @@ public class InMatchJobsTests
 	{
 		using (InMatch l_match = InMatch.Play())
 		{
-			LocalSoldier.Map();
 			SpawnView l_view = ToSpawnScreen();
 			List<SpawnEvent> l_spawns = Spawns(l_match);
 			SpawningModal l_modal = InMatch.View<SpawningModal>(BallisticModal.ModalPath.SpawningModal);
@@ -434,8 +432,7 @@ public class InMatchJobsTests
 
 			// The enemy in between: the trigger held for half a second, every round hits his chest and goes to the server,
 			// which takes it from his armor and life.
-			OtherPlayer l_enemyPlayer = l_match.Join("enemy", true);
-			NetworkCharacter l_enemy = Soldier(l_match, "enemy", l_me.transform.position + new Vector3(0f, 0f, 10f), 180f);
+			NetworkCharacter l_enemy = RemoteSoldier.JoinAt(l_match, "enemy", l_me.transform.position + new Vector3(0f, 0f, 10f), 180f);
 			List<UserHitEvent> l_hits = Hits(l_match);
 			List<DieEvent> l_deaths = new List<DieEvent>();
 			l_match.Network.gameController.onDie += l_deaths.Add;
@@ -518,8 +515,7 @@ public class InMatchJobsTests
 			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
 			LocalCharacter l_me = l_soldier.Character;
 			l_match.Join("enemy", false);
-			l_match.Join("ally", true);
-			NetworkCharacter l_ally = Soldier(l_match, "ally", l_me.transform.position + new Vector3(0f, 0f, 10f), 180f);
+			NetworkCharacter l_ally = RemoteSoldier.JoinAt(l_match, "ally", l_me.transform.position + new Vector3(0f, 0f, 10f), 180f);
 			Assert.Equal(l_me.team, l_ally.team);
 			Assert.False(l_match.Mode.friendlyFire);
 
@@ -700,8 +696,7 @@ public class InMatchJobsTests
 		{
 			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
 			LocalCharacter l_me = l_soldier.Character;
-			OtherPlayer l_enemyPlayer = l_match.Join("enemy", true);
-			NetworkCharacter l_enemy = Soldier(l_match, "enemy", l_me.transform.position + new Vector3(0f, 0f, 3f), 180f);
+			NetworkCharacter l_enemy = RemoteSoldier.JoinAt(l_match, "enemy", l_me.transform.position + new Vector3(0f, 0f, 3f), 180f);
 			WeaponController l_grenade = l_soldier.Weapon(LocalSoldier.GRENADE);
 			Host.Step(SPAWN_PROTECTION);
 
@@ -745,9 +740,8 @@ public class InMatchJobsTests
 		{
 			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
 			LocalCharacter l_me = l_soldier.Character;
-			l_match.Join("enemy", true);
 			Vector3 l_at = l_me.transform.position;
-			NetworkCharacter l_enemy = Soldier(l_match, "enemy", l_at + new Vector3(0f, 0f, 3f), 180f);
+			NetworkCharacter l_enemy = RemoteSoldier.JoinAt(l_match, "enemy", l_at + new Vector3(0f, 0f, 3f), 180f);
 			GameObject l_wall = Wall("wall", l_at + new Vector3(0f, 2f, 1.5f), new Vector3(4f, 4f, 0.2f));
 			WeaponController l_grenade = l_soldier.Weapon(LocalSoldier.GRENADE);
 			Host.Step(SPAWN_PROTECTION);
@@ -806,8 +800,7 @@ public class InMatchJobsTests
 		{
 			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
 			LocalCharacter l_me = l_soldier.Character;
-			l_match.Join("enemy", true);
-			NetworkCharacter l_enemy = Soldier(l_match, "enemy", l_me.transform.position + new Vector3(0f, 0f, 1.2f), 180f);
+			NetworkCharacter l_enemy = RemoteSoldier.JoinAt(l_match, "enemy", l_me.transform.position + new Vector3(0f, 0f, 1.2f), 180f);
 			Host.Step(MELEE_INTERVAL);
 
 			Press(KeyCode.F);
@@ -832,9 +825,8 @@ public class InMatchJobsTests
 		{
 			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
 			LocalCharacter l_me = l_soldier.Character;
-			l_match.Join("enemy", true);
 			Vector3 l_at = l_me.transform.position;
-			NetworkCharacter l_enemy = Soldier(l_match, "enemy", l_at + new Vector3(0f, 0f, -1.2f), 0f);
+			NetworkCharacter l_enemy = RemoteSoldier.JoinAt(l_match, "enemy", l_at + new Vector3(0f, 0f, -1.2f), 0f);
 			WeaponController l_knife = l_soldier.Weapon(LocalSoldier.KNIFE);
 			Host.Step(MELEE_INTERVAL);
 
@@ -953,43 +945,6 @@ public class InMatchJobsTests
 
 	/// <summary>Frames (of 1/30 s) of the soldier's spawn protection, in which its client ignores hits on it.</summary>
 	private const int SPAWN_PROTECTION = (int)(World.INVINCIBLE_TIME * 30f) + 2;
-
-	/// <summary>
-	/// Another player's soldier as the spawner places it (its gear is not to be had here), reduced to what the local
-	/// soldier's shots, blasts and strikes reach: the character (held: its frames follow its state packets), its hero, its
-	/// spine bone with a hit box for the chest (as the body's hit boxes are), in the game controller's table.
-	/// </summary>
-	private static NetworkCharacter Soldier(InMatch p_match, string p_gukey, Vector3 p_position, float p_yaw)
-	{
-		GameClient l_client = p_match.Network.gameController.GetClientByGukey(p_gukey);
-		GameObject l_object = new GameObject(p_gukey);
-		l_object.SetActive(false);
-		l_object.transform.position = p_position;
-		l_object.transform.rotation = Quaternion.Euler(0f, p_yaw, 0f);
-		NetworkCharacter l_character = l_object.AddComponent<NetworkCharacter>();
-		l_character.enabled = false;
-		l_character.ownerID = l_client.gameClientId;
-		l_character.gameClient = l_client;
-		l_character.team = l_client.team;
-		l_character.currentLoadout = l_client.currentLoadout;
-		GameObject l_spine = new GameObject("Bip001 Spine");
-		l_spine.transform.parent = l_object.transform;
-		l_spine.transform.localPosition = new Vector3(0f, 1f, 0f);
-		l_spine.transform.localRotation = Quaternion.identity;
-		l_spine.AddComponent<Rigidbody>().isKinematic = true;
-		GameObject l_chest = new GameObject("chest_hitbox");
-		l_chest.transform.parent = l_spine.transform;
-		l_chest.transform.localPosition = new Vector3(0f, 0.3f, 0f);
-		l_chest.transform.localRotation = Quaternion.identity;
-		l_chest.AddComponent<BoxCollider>().size = new Vector3(0.8f, 1.6f, 0.5f);
-		l_chest.AddComponent<HitBox>().bodyElement = BodyElement.CHEST;
-		l_object.SetActive(true);
-		l_character.Skills = HeroDataFactory.Instance.BuildPropertyController(l_character, l_client.currentLoadout.HeroClassSelected, l_client.currentLoadout.HeroLevel, 30);
-		l_character.CreateSkillController();
-		GameController.gameController.IncludeOnActivePlayersTable(l_character);
-		Host.Step();
-		return l_character;
-	}
 
 	/// <summary>Frames (of 1/30 s) past the hero's melee interval, and past the knife's strike.</summary>
 	private const int MELEE_INTERVAL = (int)(LocalSoldier.MELEE_INTERVAL * 30f) + 1;

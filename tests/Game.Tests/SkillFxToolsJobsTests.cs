@@ -22,17 +22,8 @@ public class SkillFxToolsJobsTests
 		Host.Reset();
 		LocalCharacter l_me;
 		SkillController l_controller = LocalSkills(out l_me);
-		// The skill: under enemy fire, crouching braces (a damage reduction bonus of 0.2, kept while braced).
-		CheckState l_crouched = new CheckState { playerState = PlayerState.State.IsCrouching, isTrue = new FsmEvent("BRACE"), isFalse = new FsmEvent("STAND") };
-		AddBonusValue l_brace = new AddBonusValue { bonusType = SkillEnums.BonusType.DamageReduction, bonusValue = 0.2f, restoreOnExit = true };
-		PlayMakerFSM l_prefab = SkillPrefab(HeroSkill.Sturdy);
-		l_prefab.Fsm.AddState("Idle");
-		l_prefab.Fsm.AddState("Check", l_crouched);
-		l_prefab.Fsm.AddState("Braced", l_brace);
-		l_prefab.Fsm.AddTransition("Idle", "OnTakingFire", "Check");
-		l_prefab.Fsm.AddTransition("Check", "BRACE", "Braced");
-		l_prefab.Fsm.AddTransition("Check", "STAND", "Idle");
-		l_prefab.Fsm.AddGlobalTransition("OnDie", "Idle");
+		// The map's Sturdy: under enemy fire, crouching braces (a damage reduction bonus of 0.2, kept while braced).
+		Scenes.HeroSkills();
 		l_me.Skills.InstantiateSkill(HeroSkill.Sturdy);
 		Host.Step();
 
@@ -454,17 +445,6 @@ public class SkillFxToolsJobsTests
 		return l_controller;
 	}
 
-	/// <summary>A skill FSM prefab named like its skill, in the SkillMap; under an inactive root, as an asset is out of the scene.</summary>
-	private static PlayMakerFSM SkillPrefab(HeroSkill p_skill)
-	{
-		GameObject l_assets = new GameObject("Assets");
-		l_assets.SetActive(false);
-		GameObject l_prefab = new GameObject(p_skill.ToString());
-		l_prefab.transform.parent = l_assets.transform;
-		SkillMap.Instance.HeroSkills.Add(l_prefab);
-		return l_prefab.AddComponent<PlayMakerFSM>();
-	}
-
 	/// <summary>The skill's FSM the controller instantiated.</summary>
 	private static PlayMakerFSM SkillFsmOf(SkillController p_controller, HeroSkill p_skill)
 	{
@@ -862,8 +842,7 @@ public class SkillFxToolsJobsTests
 		Host.Reset();
 		LocalCharacter l_me;
 		SkillController l_controller = LocalSkills(out l_me);
-		PlayMakerFSM l_skill = SkillPrefab(HeroSkill.Bloodlust);
-		l_skill.Fsm.AddState("Idle");
+		Scenes.HeroSkills();
 
 		// The skill instantiator on the player's skills, ticked in the inspector.
 		TestSkillInstantiator l_instantiator = l_controller.gameObject.AddComponent<TestSkillInstantiator>();

@@ -6,8 +6,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// H10 hero skills: a player event runs the skill's FSM (the project's own actions), which changes the
-/// hero's stats and raises a HUD notice; then the rules of modifiers, bonuses, abilities and notices.
+/// H10 hero skills: a player event runs the skill's FSM (the map's, of example's Scenes; the project's own actions),
+/// which changes the hero's stats and raises a HUD notice; then the rules of modifiers, bonuses, abilities and notices.
 /// </summary>
 public class SkillTests
 {
@@ -32,20 +32,6 @@ public class SkillTests
 		return l_skills;
 	}
 
-	/// <summary>
-	/// A skill FSM prefab named like its skill, put in the SkillMap; kept under an inactive root, as an
-	/// asset is out of the scene.
-	/// </summary>
-	private static PlayMakerFSM MakeSkillPrefab(HeroSkill p_skill)
-	{
-		GameObject l_assets = new GameObject("Assets");
-		l_assets.SetActive(false);
-		GameObject l_prefab = new GameObject(p_skill.ToString());
-		l_prefab.transform.parent = l_assets.transform;
-		SkillMap.Instance.HeroSkills.Add(l_prefab);
-		return l_prefab.AddComponent<PlayMakerFSM>();
-	}
-
 	private static SkillController ControllerOf(HeroPropertyController p_skills)
 	{
 		return p_skills.GetSkillControllerObject().GetComponent<SkillController>();
@@ -56,20 +42,8 @@ public class SkillTests
 	public void KillEventRunsTheClassSkillFsmWhichRaisesDamageAndNotifies()
 	{
 		UnityEngine.Host.Reset();
-		AddModifier l_addDamage = new AddModifier();
-		l_addDamage.modifierType = SkillEnums.ModifierType.Damage;
-		l_addDamage.modifierValue = 0.25f;
-		l_addDamage.notification = SkillNotificationManager.NotificationType.Timer;
-		l_addDamage.notificationDuration = 5f;
-		PlayMakerFSM l_prefab = MakeSkillPrefab(HeroSkill.Bloodlust);
-		l_prefab.Fsm.AddState("Idle");
-		l_prefab.Fsm.AddState("Bloodlust", l_addDamage);
-		l_prefab.Fsm.AddTransition("Idle", "OnKill", "Bloodlust");
-		l_prefab.Fsm.AddTransition("Bloodlust", "FINISHED", "Idle");
-		HeroPreset.ClassSkills l_berserker = new HeroPreset.ClassSkills();
-		l_berserker.HeroClass = HeroClass.Berserker;
-		l_berserker.Skills.Add(HeroSkill.Bloodlust);
-		HeroPreset.Instance.Presets.Add(l_berserker);
+		// The map's skills and hero presets: every Berserker has Bloodlust.
+		Scenes.HeroSkills();
 		List<SkillNotification> l_created = new List<SkillNotification>();
 		SkillNotificationManager.Instance.onSkillNotificationCreate += l_created.Add;
 
@@ -91,23 +65,15 @@ public class SkillTests
 	public void SkillFsmSwitchesAnAbilityOnAndOffOnItsEvents()
 	{
 		UnityEngine.Host.Reset();
-		AddAbility l_add = new AddAbility();
-		l_add.ability = SkillEnums.PlayerAbility.CanLastStand;
-		RemoveAbility l_remove = new RemoveAbility();
-		l_remove.ability = SkillEnums.PlayerAbility.CanLastStand;
-		PlayMakerFSM l_prefab = MakeSkillPrefab(HeroSkill.LastStand);
-		l_prefab.Fsm.AddState("Idle");
-		l_prefab.Fsm.AddState("Armed", l_add);
-		l_prefab.Fsm.AddState("Spent", l_remove);
-		l_prefab.Fsm.AddTransition("Idle", "OnEnterLastStand", "Armed");
-		l_prefab.Fsm.AddGlobalTransition("OnDie", "Spent");
+		Scenes.HeroSkills();
 		HeroPropertyController l_skills = MakeLocalPlayer();
 		l_skills.InstantiateSkill(HeroSkill.LastStand);
 		UnityEngine.Host.Step();
 
-		Assert.False(l_skills.HasAbility(SkillEnums.PlayerAbility.CanLastStand));
-		l_skills.FireEvent(SkillEnums.PlayerEvent.OnEnterLastStand);
+		// Last Stand is armed from the start; in last stand it halves the damage; a death disarms it.
 		Assert.True(l_skills.HasAbility(SkillEnums.PlayerAbility.CanLastStand));
+		l_skills.FireEvent(SkillEnums.PlayerEvent.OnEnterLastStand);
+		Assert.Equal(1.5f, l_skills.GetDamageReduction(), 3);
 		l_skills.FireEvent(SkillEnums.PlayerEvent.OnDie);
 		Assert.False(l_skills.HasAbility(SkillEnums.PlayerAbility.CanLastStand));
 	}
