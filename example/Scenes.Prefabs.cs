@@ -427,9 +427,9 @@ public static partial class Scenes
 	#region Map
 	/// <summary>
 	/// What a map holds for the soldiers: a floor (concrete) at height 0, the movement sounds' groups on the Master Audio
-	/// object and the footsteps' intervals, the bullet decal and hit particle of concrete, the heroes' movement data, the
-	/// spawn system with the local and enemy character containers, and the skill map with the skills' FSMs and the hero
-	/// presets.
+	/// object and the footsteps' intervals, the bullet decal and hit particle of concrete, the camera system with the kill
+	/// cam a death shows the killer with, the heroes' movement data, the spawn system with the local and enemy character
+	/// containers, and the skill map with the skills' FSMs and the hero presets.
 	/// </summary>
 	private static void Soldiers()
 	{
@@ -453,6 +453,9 @@ public static partial class Scenes
 		GameObject l_spark = MapPrefab("concrete_hit");
 		l_spark.AddComponent<ParticleSystem>();
 		l_particles.BulletParticlesList = new[] { new ParticleData { TagName = global::GameSystem.TagType.concrete, Particles = new[] { l_spark } } };
+		KillCam l_killCam = Host.Place<KillCam>("CameraSystem/KillCam");
+		l_killCam.gameObject.AddComponent<Camera>();
+		Host.Place<CameraSystem>("CameraSystem").KillCam = l_killCam;
 		HeroMovement(HeroDataFactory.Instance);
 		SpawnSystem l_spawns = Host.Place<SpawnSystem>("SpawnSystem");
 		l_spawns.LocalCharacterContainer = LocalCharacterContainer();

@@ -167,12 +167,14 @@ public class InMatchCharacterJobsTests
 			WeaponController l_rifle = l_soldier.Weapon(LocalSoldier.RIFLE);
 			WeaponController l_pistol = l_soldier.Weapon(LocalSoldier.PISTOL);
 			WeaponController l_grenade = l_soldier.Weapon(LocalSoldier.GRENADE);
+			OtherPlayer l_enemy;
+			NetworkCharacter l_enemySoldier = RemoteSoldier.Join(l_match, "enemy", out l_enemy);
 			Host.Step();
 
 			// Without the skill, the body goes and nothing is refilled.
 			l_rifle.shootController.MagazineRemainingAmmo = 0;
 			l_rifle.shootController.TotalRemainingAmmo = 0;
-			Collider l_body = DeadBody();
+			Collider l_body = DeadBody(l_match, l_enemy, l_enemySoldier);
 			Touch(l_me, l_body);
 			Assert.True(l_body == null);
 			Assert.Equal(0, l_rifle.shootController.TotalRemainingAmmo);
@@ -184,7 +186,7 @@ public class InMatchCharacterJobsTests
 			l_pistol.shootController.MagazineRemainingAmmo = 5;
 			l_pistol.shootController.TotalRemainingAmmo = 30;
 			l_grenade.shootController.MagazineRemainingAmmo = 0;
-			l_body = DeadBody();
+			l_body = DeadBody(l_match, l_enemy, l_enemySoldier);
 			Touch(l_me, l_body);
 			Assert.True(l_body == null);
 			// A magazine more for each weapon, up to its total; the empty rifle in hand reloads; a grenade back.
@@ -277,7 +279,6 @@ public class InMatchCharacterJobsTests
 			PlayerFXCamera l_fx = l_me.FXCamera.GetComponent<PlayerFXCamera>();
 			OtherPlayer l_enemy;
 			GameClient l_enemyClient = RemoteSoldier.Join(l_match, "enemy", out l_enemy).gameClient;
-			KillCamera();
 			KillCamView l_card = KillCard();
 			Host.Step(SPAWN_PROTECTION_FRAMES);
 			// The enemy's state packets tell its life: 80 of its 100.
@@ -504,14 +505,21 @@ public class InMatchCharacterJobsTests
 		NetworkCharacterList.Instance.Initiate(p_me);
 	}
 
-	/// <summary>A dead soldier's body trigger, as a death leaves one (on the dead body layer).</summary>
-	private static Collider DeadBody()
+	/// <summary>
+	/// The enemy's soldier killed by the player (a hit its client reports), and the trigger its death leaves for its dead
+	/// body (on the dead body layer); a dead enemy spawns again first.
+	/// </summary>
+	private static Collider DeadBody(InMatch p_match, OtherPlayer p_enemy, NetworkCharacter p_soldier)
 	{
-		GameObject l_body = new GameObject("dead_body");
-		l_body.layer = LayerMask.NameToLayer("DeadBody");
-		SphereCollider l_trigger = l_body.AddComponent<SphereCollider>();
-		l_trigger.isTrigger = true;
-		return l_trigger;
+		if (p_soldier.isDead)
+		{
+			Gameplay.MatchHarness.Spawn(p_enemy);
+			Assert.True(Host.StepUntil(() => !p_soldier.isDead, 60));
+		}
+		int l_id = p_soldier.ownerID;
+		p_match.Network.gameController.RaiseNetworkEvent(new UserHitEvent(Shot(l_id, 500f)) { victimGameClientId = l_id });
+		Assert.True(Host.StepUntil(() => p_soldier.isDead, 30));
+		return p_soldier.transform.Find("dead_body(Clone)").GetComponent<Collider>();
 	}
 
 	/// <summary>
@@ -542,15 +550,6 @@ public class InMatchCharacterJobsTests
 	private static List<SkillNotificationComponent> Notices(SkillNotificationsView p_panel)
 	{
 		return new List<SkillNotificationComponent>(Field<UITable>(p_panel, "m_notificationTable").GetComponentsInChildren<SkillNotificationComponent>());
-	}
-
-	/// <summary>The camera system's kill cam, as the map holds it (off until a death).</summary>
-	private static void KillCamera()
-	{
-		KillCam l_camera = new GameObject("KillCam").AddComponent<KillCam>();
-		l_camera.gameObject.AddComponent<Camera>();
-		l_camera.gameObject.SetActive(false);
-		SingletonBehaviour<CameraSystem>.Instance.KillCam = l_camera;
 	}
 
 	/// <summary>The match UI's kill cam card as the scene has it: a label in each of its label lists, its glow's material.</summary>

@@ -468,6 +468,8 @@ public class InMatchJobsTests
 			Assert.Equal(0f, l_hits[l_shots - 1].VictimRemainingLife);
 			Assert.Same(l_match.Me, l_deaths[0].killer);
 			Assert.Equal(LocalSoldier.RIFLE, l_deaths[0].weaponModel);
+			Assert.Equal(1, l_match.Me.kills);
+			Assert.Equal(1, l_deaths[0].Sender.deaths);
 		}
 	}
 
