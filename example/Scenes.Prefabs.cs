@@ -14,8 +14,8 @@ using UnityEngine;
 /// The soldiers' prefabs, as the asset bundles and the maps would hold them: the gear of the players' first loadout (the
 /// Vanguard's arms and body, the standard rifle, pistol, grenade and knife seen in first and third person, their default
 /// skins, the kamikaze grenade), registered by asset name so that the bundle of that name hands it over; and a map's
-/// part for the soldiers (its floor, the movement sounds, the bullet effects, the heroes' movement data, the spawn
-/// system's character containers, the skill map with the skills' FSMs and the hero presets).
+/// part for the soldiers (its floor, the movement sounds, the bullet effects, the kill cam, the heroes' movement data,
+/// the spawn system's character containers, the skill map with the skills' FSMs and the hero presets).
 /// </summary>
 public static partial class Scenes
 {
@@ -84,7 +84,8 @@ public static partial class Scenes
 		public const float ARMS_AIM_FOV = 45f;
 	}
 
-	/// <summary>The inactive object the map's prefabs are kept under (out of the scene), made with the first of them.</summary>
+	/// <summary>The inactive objects the bundles' assets and the map's prefabs are kept under (out of the scene), made with the first of them.</summary>
+	private static Transform m_bundleAssets;
 	private static Transform m_mapPrefabs;
 
 	#region Bundles
@@ -406,11 +407,15 @@ public static partial class Scenes
 	/// <summary>A bundle's asset: an object out of the scene (under an inactive root kept across level loads).</summary>
 	private static GameObject SoldierAsset(string p_name)
 	{
-		GameObject l_assets = new GameObject("Assets");
-		l_assets.SetActive(false);
-		Object.DontDestroyOnLoad(l_assets);
+		if (m_bundleAssets == null)
+		{
+			GameObject l_root = new GameObject("BundleAssets");
+			l_root.SetActive(false);
+			Object.DontDestroyOnLoad(l_root);
+			m_bundleAssets = l_root.transform;
+		}
 		GameObject l_asset = new GameObject(p_name);
-		l_asset.transform.parent = l_assets.transform;
+		l_asset.transform.parent = m_bundleAssets;
 		return l_asset;
 	}
 
