@@ -33,8 +33,10 @@ public static partial class Scenes
 		Loadout(Find<LoadoutScreenView>(BallisticUI.ViewPath.LoadoutsView));
 		Arsenal(Find<ArsenalScreenView>(BallisticUI.ViewPath.ArsenalView));
 		Shop(Find<ShopScreenView>(BallisticUI.ViewPath.ShopView));
+		DetailedWeapon(Find<DetailedWeaponView>(BallisticUI.ViewPath.DetailedWeaponView), Find<Weapon3dView>(BallisticUI.ViewPath.Weapon3dView));
 		SkillsPreview(Find<SkillsPreviewScreen>(BallisticUI.ViewPath.SkillsPreviewScreen));
 		Skins(Find<SkinScreenView>(BallisticUI.ViewPath.SkinView));
+		PurchaseScreens();
 	}
 	#endregion
 
@@ -47,7 +49,7 @@ public static partial class Scenes
 
 	/// <summary>
 	/// The loadout screen: its loadout slot buttons, the skill tree's buttons (a selected and a locked/available button
-	/// each, the latter with its lock mark), and its description animation.
+	/// each, the latter with its lock mark), its description animation, and its arsenal button bringing the arsenal in.
 	/// </summary>
 	private static void Loadout(LoadoutScreenView p_view)
 	{
@@ -65,14 +67,19 @@ public static partial class Scenes
 			p_view.SkillIconList.Add(l_skill);
 		}
 		p_view.DescriptionAnimationClip = new AnimationClip();
+		Play(p_view.CallArsenalButton.gameObject, Find<ArsenalScreenView>(BallisticUI.ViewPath.ArsenalView).animation, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
 	}
 
 	/// <summary>Skill buttons of the skills preview (the first nodes of a tree: every hero's tree has them).</summary>
 	private const int PREVIEW_SKILLS = 2;
 
-	/// <summary>The skills preview (of a hero not owned): its skill buttons, each a toggle of the preview's group.</summary>
+	/// <summary>
+	/// The skills preview (of a hero not owned): its skill buttons, each a toggle of the preview's group; its call-out
+	/// (once the hero is bought).
+	/// </summary>
 	private static void SkillsPreview(SkillsPreviewScreen p_view)
 	{
+		CallObject(p_view, "m_callViewOut", Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
 		Transform l_tree = Child(p_view.transform, "skill_tree");
 		for (int i = 0; i < PREVIEW_SKILLS; i++)
 		{
@@ -85,10 +92,39 @@ public static partial class Scenes
 		}
 	}
 
-	/// <summary>The skins screen: its vanity item button template shows the item's icon.</summary>
+	/// <summary>
+	/// The skins screen: its skins and vanity tabs (toggles of one group telling the view); its skin and vanity item
+	/// button templates, the latter showing the item's icon.
+	/// </summary>
 	private static void Skins(SkinScreenView p_view)
 	{
-		p_view.transform.Find("m_vanityReference").gameObject.AddComponent<Branevia.Ballistic.Presentation.View.DynamicIconComponent>();
+		UIButtonMultiTarget l_skins = Placeholder<UIButtonMultiTarget>(p_view, "m_btnSkins");
+		UIButtonMultiTarget l_vanity = Placeholder<UIButtonMultiTarget>(p_view, "m_btnVanity");
+		foreach (UIButtonMultiTarget l_tab in new[] { l_skins, l_vanity })
+		{
+			l_tab.isToggle = true;
+			Reference(l_tab, "toggleGroup", p_view.transform);
+		}
+		Message(l_skins, p_view, "OnSkinsClick");
+		Message(l_vanity, p_view, "OnVanityClick");
+		SkinButton(Placeholder<SkinScreenButton>(p_view, "m_reference"));
+		VanityItemSkinScreenButton l_vanityItem = Placeholder<VanityItemSkinScreenButton>(p_view, "m_vanityReference");
+		SkinButton(l_vanityItem);
+		Message(l_vanityItem.transform.Find("m_goUnequip").gameObject.AddComponent<UIButtonMultiTarget>(), l_vanityItem, "UnequipClick");
+		Host.Place<Branevia.Ballistic.Presentation.View.DynamicIconComponent>(PathOf(l_vanityItem.transform));
+	}
+
+	/// <summary>
+	/// A skins screen button template: its select button tells it, its equip part (a button telling it) and its
+	/// equipped mark each come in and go out with their own animation, played by their call objects.
+	/// </summary>
+	private static void SkinButton(SkinScreenButton p_button)
+	{
+		Message(Placeholder<UIButtonMultiTarget>(p_button, "m_btnSelected"), p_button, "SelectedClick");
+		Transform l_equip = p_button.transform.Find("m_goEquip");
+		Message(l_equip.gameObject.AddComponent<UIButtonMultiTarget>(), p_button, "EquipClick");
+		PartCalls(p_button.transform, "m_goEquip", "m_goCallInEquip", "m_goCallOutEquip");
+		PartCalls(p_button.transform, "m_goEquipped", "m_goCallInEquipped", "m_goCallOutEquipped");
 	}
 
 	/// <summary>The arsenal: its loadout slot buttons; its window lists the weapons of a hero owned, the preview window of one not.</summary>
@@ -128,7 +164,8 @@ public static partial class Scenes
 	/// <summary>
 	/// The shop's panels, one per tab: heroes, weapons (with its class and quality filters), boosts, lockboxes and
 	/// skins, each with the card type it lists, its call-in and call-out (playing the panel's animation, the panel
-	/// saved hidden) and its tab, a toggle of the tab group whose click the view receives.
+	/// saved hidden) and its tab, a toggle of the tab group whose click the view receives; the shop's calls to the
+	/// screens it goes on to (those its UI root holds) and its back buttons.
 	/// </summary>
 	private static void Shop(ShopScreenView p_view)
 	{
@@ -153,6 +190,32 @@ public static partial class Scenes
 			l_filters.Add(l_filter);
 		}
 		SetField(l_weapons, "m_filters", l_filters);
+		// The weapons' filter menu comes and goes with an animation of its own; the shop's calls bring the screens it
+		// goes on to in; its back buttons tell the shop.
+		Buttons(PathOf(p_view.transform).Substring(m_root.Length + 1), "m_callInWeaponsMenu", "m_callOutWeaponsMenu");
+		string[] l_calls = { "m_callInArsenal", "m_callInSkins", "m_callInOverview", "m_callInMainMenu" };
+		string[] l_screens = { BallisticUI.ViewPath.ArsenalView, BallisticUI.ViewPath.SkinView, BallisticUI.ViewPath.HeroOverviewView, BallisticUI.ViewPath.MainMenu };
+		for (int i = 0; i < l_calls.Length; i++)
+		{
+			Transform l_screen = GameObject.Find(m_root).transform.Find(l_screens[i]);
+			if (l_screen != null)
+			{
+				Play(p_view.transform.Find(l_calls[i]).gameObject, l_screen.animation, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
+			}
+		}
+		Message(Child(p_view.transform, "back").gameObject.AddComponent<UIButtonMultiTarget>(), p_view, "BackButtonClick");
+		Message(Child(l_weapons.transform, "back").gameObject.AddComponent<UIButtonMultiTarget>(), p_view, "WeaponBackButtonClick");
+		// The skins panel's details (of the skin whose info was asked), saved hidden, come in with a card's info button
+		// and go out with their cancel button; their buy button tells the panel.
+		Transform l_skins = l_list[4].Component.transform;
+		Transform l_details = l_skins.Find("m_goSkinDetails");
+		Animation l_detailsAnimation = l_details.gameObject.AddComponent<Animation>();
+		l_details.gameObject.SetActive(false);
+		Transform l_cancel = l_skins.Find("m_detailCancelButton");
+		l_cancel.parent = l_details;
+		Play(l_cancel.gameObject, l_detailsAnimation, Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
+		Play(l_skins.Find("card/m_goInfo").gameObject, l_detailsAnimation, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
+		Message(Child(l_details, "buy").gameObject.AddComponent<UIButtonMultiTarget>(), l_list[4].Component, "OnBuyClick");
 	}
 
 	private static ShopScreenView.ShopComponent ShopPanel<TPanel, TCard>(ShopScreenView p_view, ShopType p_type, string p_click) where TPanel : ShopScreenComponent where TCard : ShopScreenCard
@@ -162,7 +225,7 @@ public static partial class Scenes
 		l_animation.gameObject.SetActive(false);
 		TPanel l_panel = Host.Place<TPanel>(l_path);
 		Transform l_reference = l_panel.transform.Find("m_reference");
-		SetField(l_panel, "m_reference", Host.Place<TCard>(PathOf(l_panel.transform) + "/card"));
+		SetField(l_panel, "m_reference", CardButtons(Host.Place<TCard>(PathOf(l_panel.transform) + "/card")));
 		UnityEngine.Object.Destroy(l_reference.gameObject);
 		l_panel.transform.Find("m_callInOut").gameObject.AddComponent<UIButtonPlayAnimation>();
 
@@ -176,12 +239,61 @@ public static partial class Scenes
 		Message(l_entry.Button, p_view, p_click);
 		return l_entry;
 	}
+
+	/// <summary>
+	/// A weapon's details (the shop's info): its weapon panel template coming in and going out (also from and to
+	/// either side) with its animation, played by its call objects; its 2d preview's loading mark and picture each
+	/// coming and going with their own; the glows of its 3d view, of its 2d preview and of the menu's 3d weapon view,
+	/// drawn by a renderer each.
+	/// </summary>
+	private static void DetailedWeapon(DetailedWeaponView p_view, Weapon3dView p_weapon3d)
+	{
+		DetailedWeaponComponent l_weapon = Placeholder<DetailedWeaponComponent>(p_view, "m_reference");
+		Animation l_animation = l_weapon.gameObject.AddComponent<Animation>();
+		foreach (string l_side in new[] { "", "Right", "Left" })
+		{
+			Play(l_weapon.transform.Find("m_callIn" + l_side).gameObject, l_animation, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
+			Play(l_weapon.transform.Find("m_callOut" + l_side).gameObject, l_animation, Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
+		}
+		Weapon2dPreviewComponent l_preview = Placeholder<Weapon2dPreviewComponent>(p_view, "m_2dView");
+		PartCalls(l_preview.transform, "m_loading", "m_loadingCallIn", "m_loadingCallOut");
+		PartCalls(l_preview.transform, "m_container", "m_imgCallIn", "m_imgCallOut");
+		foreach (Transform l_glow in new[] { l_preview.transform.Find("m_bgGlow"), p_view.transform.Find("m_3dView/m_glow"), p_weapon3d.transform.Find("m_glow") })
+		{
+			Reference(l_glow.GetComponent<AnimatedMaterialProperty>(), "TargetRenderer", Renderer(l_glow));
+		}
+	}
+
+	/// <summary>A part of a view that comes in and goes out with an animation of its own, played by the call objects.</summary>
+	private static void PartCalls(Transform p_owner, string p_part, string p_callIn, string p_callOut)
+	{
+		Animation l_animation = p_owner.Find(p_part).gameObject.AddComponent<Animation>();
+		Play(p_owner.Find(p_callIn).gameObject, l_animation, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
+		Play(p_owner.Find(p_callOut).gameObject, l_animation, Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
+	}
+
+	/// <summary>A shop card's buy button and its info object, each telling the card.</summary>
+	private static T CardButtons<T>(T p_card) where T : ShopScreenCard
+	{
+		Message(Child(p_card.transform, "buy").gameObject.AddComponent<UIButtonMultiTarget>(), p_card, "OnBuyButtonClick");
+		Message(p_card.transform.Find("m_goInfo").gameObject.AddComponent<UIButtonMultiTarget>(), p_card, "OnInfoButtonClick");
+		return p_card;
+	}
 	#endregion
 
 	#region Unified purchase modal
-	/// <summary>The unified purchase modal's item panels: one per purchase type it sells, of the panel type for it.</summary>
+	/// <summary>
+	/// The unified purchase modal's item panels: one per purchase type it sells, of the panel type for it; its price
+	/// row template's button tells the row; its cancel button, its confirmation's continue and its error's try again
+	/// tell the modal.
+	/// </summary>
 	private static void UnifiedPurchase(UnifiedPurchaseModal p_modal)
 	{
+		UnifiedPurchaseListComponent l_row = Placeholder<UnifiedPurchaseListComponent>(p_modal, "m_reference");
+		Message(Placeholder<UIButtonMultiTarget>(l_row, "m_genericButton"), l_row, "Buy");
+		Message(p_modal.transform.Find("m_goCancelButton").gameObject.AddComponent<UIButtonMultiTarget>(), p_modal, "OnCancelClick");
+		Message(Child(p_modal.transform.Find("m_confirmation"), "continue").gameObject.AddComponent<UIButtonMultiTarget>(), p_modal, "OnContinueClick");
+		Message(Child(p_modal.transform.Find("m_goError"), "try_again").gameObject.AddComponent<UIButtonMultiTarget>(), p_modal, "OnTryAgainClick");
 		SetField(p_modal, "m_leftComponentList", new List<UnifiedBuyItemComponent>
 		{
 			BuyPanel<UnifiedBuyHeroComponent>(p_modal, PurchaseType.Hero),
@@ -251,8 +363,8 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// The hero overview: its class description with the buy and edit parts, and four weapon category icons (button,
-	/// description, sprite).
+	/// The hero overview: its class description with the buy and edit parts, four weapon category icons (button,
+	/// description, sprite), and the owned class's button (playing an animation of its parts).
 	/// </summary>
 	private static void Overview(OverviewScreenView p_view)
 	{
@@ -273,6 +385,7 @@ public static partial class Scenes
 			l_icons.Add(l_entry);
 		}
 		SetField(p_view, "ArsenalList", l_icons);
+		Buttons(PathOf(p_view.transform).Substring(m_root.Length + 1), "m_classPurchasedButton");
 	}
 	#endregion
 
@@ -320,6 +433,26 @@ public static partial class Scenes
 		Transform l_grid = Child(Child(p_view.transform, "prizes"), "grid");
 		l_grid.gameObject.AddComponent<UIGridAlignByMiddle>();
 		p_view.transform.Find("m_prizeTemplate").parent = l_grid;
+
+		// The store's price label, its credit button (BuyByCredits) and platinum button (Buy), and the texture shown
+		// for a prize whose picture cannot be had.
+		Transform l_store = p_view.transform.Find("m_defaultBuyButtons");
+		SetField(p_view, "m_priceLabels", new[] { Child(l_store, "price").gameObject.AddComponent<UILabel>() });
+		UIButtonMultiTarget l_credits = Child(l_store, "credits").gameObject.AddComponent<UIButtonMultiTarget>();
+		Message(l_credits, p_view, "BuyByCredits");
+		UIButtonMultiTarget l_platinum = Child(l_store, "platinum").gameObject.AddComponent<UIButtonMultiTarget>();
+		Message(l_platinum, p_view, "Buy");
+		SetField(p_view, "m_creditButtons", new[] { l_credits.gameObject });
+		SetField(p_view, "m_bpButtons", new[] { l_platinum.gameObject });
+		SetField(p_view, "m_dummyPrizeTexture", new Texture2D(64, 32, TextureFormat.ARGB32, false));
+		// The home screen's store button, which opens the shop when the popup closes on its way there (none at the end of a match).
+		Transform l_home = GameObject.Find(m_root).transform.Find(BallisticUI.ViewPath.MainMenu);
+		Transform l_storeButton = l_home == null ? null : Child(l_home, "store_button");
+		if (l_storeButton != null)
+		{
+			Message(l_storeButton.gameObject.AddComponent<UIButtonMultiTarget>(), l_home.GetComponent<MainMenuScreenView>(), "OnShopClick");
+		}
+		Reference(p_view, "m_mainMenuStoreButton", l_storeButton == null ? null : l_storeButton.gameObject);
 
 		SetField(p_view, "m_screenConfigurations", new List<LockboxPopupView.PopupScreenConfiguration>
 		{

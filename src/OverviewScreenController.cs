@@ -74,7 +74,8 @@ public class OverviewScreenController : BallisticScreenController
     // of unawarded player items
     private void Update()
     { 
-        if(m_profileWasUpdated && !QCApplication.Instance.UI.LockboxPopup.IsVisible)
+        // Nothing to refresh before a hero was shown (the default class may not be in the catalog).
+        if(m_profileWasUpdated && m_currentHero != null && !QCApplication.Instance.UI.LockboxPopup.IsVisible)
         {
             m_profileWasUpdated = false;
             UpdateView();

@@ -188,6 +188,15 @@ public class UnifiedPurchaseModalController : BallisticScreenController
         PlatformManager.Instance.onPlayerProfileAndInventoryUpdate += HandleonProfileUpdated;
     }
 
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        // The platform manager outlives the level: a destroyed controller must not hear its events.
+        PlatformManager.Instance.onItemPurchase -= this.HandlePurchase;
+        PlatformManager.Instance.onItemConsumed -= this.HandlePurchase;
+        PlatformManager.Instance.onPlayerProfileAndInventoryUpdate -= HandleonProfileUpdated;
+    }
+
     void HandleonProfileUpdated()
     {
         m_view.UpdateFunds();

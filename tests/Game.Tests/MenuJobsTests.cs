@@ -1,3 +1,4 @@
+// Job tests of the main menu's screens, run from the program's first scene.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,8 +16,8 @@ using Xunit;
 /// <summary>
 /// Area C, main menu and meta screens (C1-C9): the home screen and its daily bonus, the patch notes and the lockbox
 /// checks after them, the header with the wallet and the paywall, the army, the hero overview, skins and vanity
-/// items, the arsenal, loadouts and skills, and the shop. Each runs from the first scene (BootSession, with the
-/// menu's screens as Scenes and MenuScreens place them) against the game server, platform and page stand-ins.
+/// items, the arsenal, loadouts and skills, and the shop. Each runs from the first scene (BootSession, the scenes as
+/// Scenes builds them) against the game server, platform and page stand-ins, with no error logged.
 /// </summary>
 public class MenuJobsTests
 {
@@ -28,25 +29,29 @@ public class MenuJobsTests
 		using (BootSession l_session = new BootSession())
 		{
 			Assert.True(l_session.BootToHome());
-			MainMenuScreenView l_home = View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu);
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				MainMenuScreenView l_home = View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu);
 
-			Assert.Equal("Build 1.0.0", Label(l_home, "m_lblBuildName"));
-			Assert.True(Child(l_home, "m_releaseNotesNotification").activeSelf);
-			// The first login of a player brings no daily bonus.
-			Assert.False(QCApplication.Instance.UI.Modal.DailyBonus.IsVisible);
+				Assert.Equal("Build 1.0.0", Label(l_home, "m_lblBuildName"));
+				Assert.True(Child(l_home, "m_releaseNotesNotification").activeSelf);
+				// The first login of a player brings no daily bonus.
+				Assert.False(QCApplication.Instance.UI.Modal.DailyBonus.IsVisible);
 
-			l_home.SendMessage("OnShopClick");
-			Assert.True(QCApplication.Instance.UI.Shop.IsVisible);
-			QCApplication.Instance.UI.Shop.Hide();
+				l_home.SendMessage("OnShopClick");
+				Assert.True(QCApplication.Instance.UI.Shop.IsVisible);
+				QCApplication.Instance.UI.Shop.Hide();
 
-			l_home.SendMessage("Tournament");
-			Assert.True(QCApplication.Instance.UI.Modal.Tournament.IsVisible);
-			QCApplication.Instance.UI.Modal.Tournament.Hide();
-			Host.Step();
+				l_home.SendMessage("Tournament");
+				Assert.True(QCApplication.Instance.UI.Modal.Tournament.IsVisible);
+				QCApplication.Instance.UI.Modal.Tournament.Hide();
+				Host.Step();
 
-			// A player without a nickname is asked for one first.
-			l_home.PlayNow();
-			Assert.True(QCApplication.Instance.UI.OnBoarding.Alias.IsVisible);
+				// A player without a nickname is asked for one first.
+				l_home.PlayNow();
+				Assert.True(QCApplication.Instance.UI.OnBoarding.Alias.IsVisible);
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -72,14 +77,18 @@ public class MenuJobsTests
 		using (BootSession l_session = new BootSession())
 		{
 			Assert.True(l_session.BootToHome());
-			QCApplication.Instance.OnBoarding.NotifyNicknameSet();
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				QCApplication.Instance.OnBoarding.NotifyNicknameSet();
 
-			View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu).PlayNow();
+				View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu).PlayNow();
 
-			Assert.False(QCApplication.Instance.UI.OnBoarding.Alias.IsVisible);
-			Assert.True(Host.StepUntil(() => QCApplication.Instance.UI.Modal.Matchmaking.IsVisible, 30));
-			// The request goes out once the clock is in step with the server again.
-			Assert.True(Host.StepUntil(() => GameRequests(l_session.Server) == 1, 300));
+				Assert.False(QCApplication.Instance.UI.OnBoarding.Alias.IsVisible);
+				Assert.True(Host.StepUntil(() => QCApplication.Instance.UI.Modal.Matchmaking.IsVisible, 30));
+				// The request goes out once the clock is in step with the server again.
+				Assert.True(Host.StepUntil(() => GameRequests(l_session.Server) == 1, 300));
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -89,23 +98,27 @@ public class MenuJobsTests
 		using (BootSession l_session = new BootSession())
 		{
 			Assert.True(l_session.BootToHome());
-			DailyBonusModalController l_daily = QCApplication.Instance.UI.Modal.DailyBonus;
-			DailyBonusModal l_popup = View<DailyBonusModal>(BallisticModal.ModalPath.DailyBonus);
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				DailyBonusModalController l_daily = QCApplication.Instance.UI.Modal.DailyBonus;
+				DailyBonusModal l_popup = View<DailyBonusModal>(BallisticModal.ModalPath.DailyBonus);
 
-			// Event tickets while no event runs, and platinum, have no text: only the credits show.
-			l_daily.SetDailyPrize(new Dictionary<InGameCurrency, int> { { InGameCurrency.EventToken, 5 }, { InGameCurrency.Credits, 100 }, { InGameCurrency.Platinum, 7 } });
-			l_daily.Show();
-			Assert.True(l_popup.IsVisible);
-			Assert.Equal(new[] { "100 Credits" }, Prizes(l_popup));
-			l_daily.Hide();
-			Host.Step();
+				// Event tickets while no event runs, and platinum, have no text: only the credits show.
+				l_daily.SetDailyPrize(new Dictionary<InGameCurrency, int> { { InGameCurrency.EventToken, 5 }, { InGameCurrency.Credits, 100 }, { InGameCurrency.Platinum, 7 } });
+				l_daily.Show();
+				Assert.True(l_popup.IsVisible);
+				Assert.Equal(new[] { "100 Credits" }, Prizes(l_popup));
+				l_daily.Hide();
+				Host.Step();
 
-			l_daily.SetDailyPrize(new Dictionary<InGameCurrency, int> { { InGameCurrency.EventToken, 5 } });
-			l_daily.Show();
-			Assert.False(l_popup.IsVisible);
-			l_daily.SetDailyPrize(new Dictionary<InGameCurrency, int>());
-			l_daily.Show();
-			Assert.False(l_popup.IsVisible);
+				l_daily.SetDailyPrize(new Dictionary<InGameCurrency, int> { { InGameCurrency.EventToken, 5 } });
+				l_daily.Show();
+				Assert.False(l_popup.IsVisible);
+				l_daily.SetDailyPrize(new Dictionary<InGameCurrency, int>());
+				l_daily.Show();
+				Assert.False(l_popup.IsVisible);
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -164,14 +177,19 @@ public class MenuJobsTests
 			l_session.Server.NewPlayerItems.Add(PlayerLockbox("lockbox-1", "advanced"));
 
 			Assert.True(l_session.BootToHome());
-
-			LockboxPopupView l_popup = View<LockboxPopupView>(BallisticUI.ViewPath.LockboxPopupView);
-			Assert.True(l_popup.IsVisible);
-			Assert.False(Child(l_popup, "m_dailyLockboxComponents").activeSelf);
-			// Once the box has come in (its animation's event), it is opened without a click.
-			l_popup.SendMessage("AnimationFinished");
-			Assert.True(Host.StepUntil(() => ServerItem(l_session.Server, "lockbox-1") == null, 30));
-			Assert.Equal(1, PlatformRequests(l_session.Server, PlatformManager.Action.OpenLockbox));
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				LockboxPopupView l_popup = View<LockboxPopupView>(BallisticUI.ViewPath.LockboxPopupView);
+				Assert.True(l_popup.IsVisible);
+				Assert.False(Child(l_popup, "m_dailyLockboxComponents").activeSelf);
+				// Once the box has come in (its animation's event), it is opened without a click.
+				l_popup.SendMessage("AnimationFinished");
+				Assert.True(Host.StepUntil(() => ServerItem(l_session.Server, "lockbox-1") == null, 30));
+				Assert.Equal(1, PlatformRequests(l_session.Server, PlatformManager.Action.OpenLockbox));
+				// Its prize shows on the box.
+				Assert.True(Host.StepUntil(() => Label(l_popup, "m_weaponPrizeNameLabel") != string.Empty || Label(l_popup, "m_genericPrizeLabel") != string.Empty, 60));
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -196,16 +214,20 @@ public class MenuJobsTests
 			l_session.Server.NewPlayerItems.Add(PlayerLockbox("lockbox-1", "daily"));
 
 			Assert.True(l_session.BootToHome());
-			LockboxPopupView l_popup = View<LockboxPopupView>(BallisticUI.ViewPath.LockboxPopupView);
-			Assert.True(l_popup.IsVisible);
-			Assert.True(Child(l_popup, "m_dailyLockboxComponents").activeSelf);
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				LockboxPopupView l_popup = View<LockboxPopupView>(BallisticUI.ViewPath.LockboxPopupView);
+				Assert.True(l_popup.IsVisible);
+				Assert.True(Child(l_popup, "m_dailyLockboxComponents").activeSelf);
 
-			QCApplication.Instance.UI.LockboxPopup.ForceClose();
-			Host.Step();
-			Assert.False(l_popup.IsVisible);
-			// The checks again, after the patch notes: the daily box is not offered twice.
-			View<PatchNotesView>(BallisticModal.ModalPath.PatchNotesModal).Continue();
-			Assert.False(l_popup.IsVisible);
+				QCApplication.Instance.UI.LockboxPopup.ForceClose();
+				Host.Step();
+				Assert.False(l_popup.IsVisible);
+				// The checks again, after the patch notes: the daily box is not offered twice.
+				View<PatchNotesView>(BallisticModal.ModalPath.PatchNotesModal).Continue();
+				Assert.False(l_popup.IsVisible);
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -219,33 +241,37 @@ public class MenuJobsTests
 		using (BootSession l_session = new BootSession())
 		{
 			Assert.True(l_session.BootToHome());
-			PlayerInformationScreenView l_player = View<PlayerInformationScreenView>(BallisticUI.ViewPath.PlayerStats);
-			WalletInformationBarView l_wallet = View<WalletInformationBarView>(BallisticUI.ViewPath.TopBar);
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				PlayerInformationScreenView l_player = View<PlayerInformationScreenView>(BallisticUI.ViewPath.PlayerStats);
+				WalletInformationBarView l_wallet = View<WalletInformationBarView>(BallisticUI.ViewPath.TopBar);
 
-			Assert.True(Host.StepUntil(() => Label(l_player, "PlayerRatingLabel") == "1000", 5));
-			Assert.Equal("New player", Label(l_player, "PlayerNameLabel"));
-			Assert.Equal("Unranked", Label(l_player, "PlayerLeagueNameLabel"));
-			Assert.True(l_wallet.IsVisible);
-			Assert.Equal("1,000", Label(l_wallet, "m_lblCredits"));
-			Assert.Equal("50", Label(l_wallet, "m_lblPlatinum"));
-			Assert.Equal("0", Label(l_wallet, "m_lblTickets"));
-			Assert.True(Child(l_wallet, "m_goPlatinumPurchase").activeSelf);
-			Assert.False(Child(l_wallet, "m_goTicketPurchase").activeSelf);
+				Assert.True(Host.StepUntil(() => Label(l_player, "PlayerRatingLabel") == "1000", 5));
+				Assert.Equal("New player", Label(l_player, "PlayerNameLabel"));
+				Assert.Equal("Unranked", Label(l_player, "PlayerLeagueNameLabel"));
+				Assert.True(l_wallet.IsVisible);
+				Assert.Equal("1,000", Label(l_wallet, "m_lblCredits"));
+				Assert.Equal("50", Label(l_wallet, "m_lblPlatinum"));
+				Assert.Equal("0", Label(l_wallet, "m_lblTickets"));
+				Assert.True(Child(l_wallet, "m_goPlatinumPurchase").activeSelf);
+				Assert.False(Child(l_wallet, "m_goTicketPurchase").activeSelf);
 
-			// A nickname given (as the alias screen gives it) and credits spent: the header follows the server.
-			QCApplication.Instance.OnBoarding.NotifyNicknameSet();
-			PlatformManager.Instance.ChangeNickname("Rookie_1");
-			Assert.True(Host.StepUntil(() => Label(l_player, "PlayerNameLabel") == "Rookie_1", 30));
-			PlatformManager.Instance.PurchaseItem("vanguard_urban", InGameCurrency.Credits);
-			Assert.True(Host.StepUntil(() => Label(l_wallet, "m_lblCredits") == "700", 30));
+				// A nickname given (as the alias screen gives it) and credits spent: the header follows the server.
+				QCApplication.Instance.OnBoarding.NotifyNicknameSet();
+				PlatformManager.Instance.ChangeNickname("Rookie_1");
+				Assert.True(Host.StepUntil(() => Label(l_player, "PlayerNameLabel") == "Rookie_1", 30));
+				PlatformManager.Instance.PurchaseItem("vanguard_urban", InGameCurrency.Credits);
+				Assert.True(Host.StepUntil(() => Label(l_wallet, "m_lblCredits") == "700", 30));
 
-			int l_calls = PlatformLaunch.Page.Calls.Count;
-			l_wallet.OpenPayWall();
-			Host.Step(5);
+				int l_calls = PlatformLaunch.Page.Calls.Count;
+				l_wallet.OpenPayWall();
+				Host.Step(5);
 
-			Assert.Equal("RG.openPaywall", PlatformLaunch.Page.Calls[l_calls].Function);
-			Assert.Equal(1, PlatformRequests(l_session.Server, PlatformManager.Action.OpenPaywallTelemetry));
-			Assert.Equal("50", Label(l_wallet, "m_lblPlatinum"));
+				Assert.Equal("RG.openPaywall", PlatformLaunch.Page.Calls[l_calls].Function);
+				Assert.Equal(1, PlatformRequests(l_session.Server, PlatformManager.Action.OpenPaywallTelemetry));
+				Assert.Equal("50", Label(l_wallet, "m_lblPlatinum"));
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -259,27 +285,31 @@ public class MenuJobsTests
 		using (BootSession l_session = new BootSession())
 		{
 			Assert.True(l_session.BootToHome());
+			using (ErrorLog l_errors = new ErrorLog())
+			{
 
-			QCApplication.Instance.UI.Army.Show();
-			Host.Step();
+				QCApplication.Instance.UI.Army.Show();
+				Host.Step();
 
-			Transform l_vanguard = ArmyEntry(HeroClass.Vanguard);
-			Assert.True(Child(l_vanguard, "_edit_class").activeSelf);
-			Assert.False(Child(l_vanguard, "_buy_class").activeSelf);
-			Assert.Equal("1", Label(l_vanguard, "_edit_class/level"));
-			Transform l_marksman = ArmyEntry(HeroClass.Marksman);
-			Assert.True(Child(l_marksman, "_buy_class").activeSelf);
-			Assert.False(Child(l_marksman, "_edit_class").activeSelf);
-			Assert.Equal("200", Label(l_marksman, "_buy_class/platinum_price"));
-			Assert.Equal("2,000", Label(l_marksman, "_buy_class/credit_price"));
-			Assert.Equal("5,000", Label(ArmyEntry(HeroClass.Tank), "_buy_class/credit_price"));
+				Transform l_vanguard = ArmyEntry(HeroClass.Vanguard);
+				Assert.True(Child(l_vanguard, "_edit_class").activeSelf);
+				Assert.False(Child(l_vanguard, "_buy_class").activeSelf);
+				Assert.Equal("1", Label(l_vanguard, "_edit_class/level"));
+				Transform l_marksman = ArmyEntry(HeroClass.Marksman);
+				Assert.True(Child(l_marksman, "_buy_class").activeSelf);
+				Assert.False(Child(l_marksman, "_edit_class").activeSelf);
+				Assert.Equal("200", Label(l_marksman, "_buy_class/platinum_price"));
+				Assert.Equal("2,000", Label(l_marksman, "_buy_class/credit_price"));
+				Assert.Equal("5,000", Label(ArmyEntry(HeroClass.Tank), "_buy_class/credit_price"));
 
-			l_marksman.Find("button").SendMessage("OnClick");
-			Host.Step();
+				l_marksman.Find("button").SendMessage("OnClick");
+				Host.Step();
 
-			Assert.True(QCApplication.Instance.UI.HeroOverview.IsVisible);
-			Assert.Equal(HeroClass.Marksman, QCApplication.Instance.UI.HeroOverview.GetCurrentHeroClass());
-			Assert.Equal("Marksman", Label(View<HeroOverviewMenu>(BallisticUI.ViewPath.HeroOverviewMenu), "m_title"));
+				Assert.True(QCApplication.Instance.UI.HeroOverview.IsVisible);
+				Assert.Equal(HeroClass.Marksman, QCApplication.Instance.UI.HeroOverview.GetCurrentHeroClass());
+				Assert.Equal("Marksman", Label(View<HeroOverviewMenu>(BallisticUI.ViewPath.HeroOverviewMenu), "m_title"));
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -290,22 +320,26 @@ public class MenuJobsTests
 		{
 			l_session.Server.NewPlayerProfile.setLongArray("u", new long[] { 5000, 500, 40 });
 			Assert.True(l_session.BootToHome());
-			ArmyScreenView l_army = View<ArmyScreenView>(BallisticUI.ViewPath.ArmyView);
-			ScrollablePanel l_pages = l_army.transform.Find("m_scrollPanel").GetComponent<ScrollablePanel>();
-			QCApplication.Instance.UI.Army.Show();
-			Host.Step();
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				ArmyScreenView l_army = View<ArmyScreenView>(BallisticUI.ViewPath.ArmyView);
+				ScrollablePanel l_pages = l_army.transform.Find("m_scrollPanel").GetComponent<ScrollablePanel>();
+				QCApplication.Instance.UI.Army.Show();
+				Host.Step();
 
-			l_army.PageButtons[1].SendMessage("OnClick");
-			Assert.Equal(1, l_pages.GetCurrentOffset());
-			l_pages.JumpTo(0);
-			Assert.True(l_army.PageButtons[0].GetComponent<UIButtonMultiTarget>().IsToggleActive);
+				l_army.PageButtons[1].SendMessage("OnClick");
+				Assert.Equal(1, l_pages.GetCurrentOffset());
+				l_pages.JumpTo(0);
+				Assert.True(l_army.PageButtons[0].GetComponent<UIButtonMultiTarget>().IsToggleActive);
 
-			PlatformManager.Instance.PurchaseItem("marksman", InGameCurrency.Credits);
+				PlatformManager.Instance.PurchaseItem("marksman", InGameCurrency.Credits);
 
-			Transform l_marksman = ArmyEntry(HeroClass.Marksman);
-			Assert.True(Host.StepUntil(() => Child(l_marksman, "_edit_class").activeSelf, 30));
-			Assert.False(Child(l_marksman, "_buy_class").activeSelf);
-			Assert.Equal("1", Label(l_marksman, "_edit_class/level"));
+				Transform l_marksman = ArmyEntry(HeroClass.Marksman);
+				Assert.True(Host.StepUntil(() => Child(l_marksman, "_edit_class").activeSelf, 30));
+				Assert.False(Child(l_marksman, "_buy_class").activeSelf);
+				Assert.Equal("1", Label(l_marksman, "_edit_class/level"));
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -319,35 +353,39 @@ public class MenuJobsTests
 		using (BootSession l_session = new BootSession())
 		{
 			Assert.True(l_session.BootToHome());
-			OverviewScreenView l_overview = View<OverviewScreenView>(BallisticUI.ViewPath.HeroOverviewView);
-			UnifiedPurchaseModal l_purchase = View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				OverviewScreenView l_overview = View<OverviewScreenView>(BallisticUI.ViewPath.HeroOverviewView);
+				UnifiedPurchaseModal l_purchase = View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
 
-			OpenOverview(HeroClass.Vanguard);
+				OpenOverview(HeroClass.Vanguard);
 
-			Assert.Equal("6/10", Label(l_overview, "lblHealth"));
-			Assert.Equal("5/10", Label(l_overview, "lblArmor"));
-			Assert.Equal("6/10", Label(l_overview, "lblMobility"));
-			Assert.True(Child(l_overview, "overview/class_description/_edit_class_description").activeSelf);
-			Assert.Equal("1", Label(l_overview, "m_heroLevelContainer/m_lblLevel"));
-			Assert.Equal("1000", Label(l_overview, "m_heroLevelContainer/m_lblNextLevelXP"));
-			// No hero at the top level can give it XP.
-			Assert.False(Child(l_overview, "m_xptransferButton").GetComponent<UIButtonMultiTarget>().isEnabled);
+				Assert.Equal("6/10", Label(l_overview, "lblHealth"));
+				Assert.Equal("5/10", Label(l_overview, "lblArmor"));
+				Assert.Equal("6/10", Label(l_overview, "lblMobility"));
+				Assert.True(Child(l_overview, "overview/class_description/_edit_class_description").activeSelf);
+				Assert.Equal("1", Label(l_overview, "m_heroLevelContainer/m_lblLevel"));
+				Assert.Equal("1000", Label(l_overview, "m_heroLevelContainer/m_lblNextLevelXP"));
+				// No hero at the top level can give it XP.
+				Assert.False(Child(l_overview, "m_xptransferButton").GetComponent<UIButtonMultiTarget>().isEnabled);
 
-			l_overview.BuyLevel();
-			Assert.True(l_purchase.IsVisible);
-			Assert.True(Child(l_purchase, "left_levelup/m_holder").activeSelf);
-			QCApplication.Instance.UI.Modal.UnifiedPurchase.Hide();
-			Host.Step();
+				l_overview.BuyLevel();
+				Assert.True(l_purchase.IsVisible);
+				Assert.True(Child(l_purchase, "left_levelup/m_holder").activeSelf);
+				QCApplication.Instance.UI.Modal.UnifiedPurchase.Hide();
+				Host.Step();
 
-			OpenOverview(HeroClass.Marksman);
+				OpenOverview(HeroClass.Marksman);
 
-			Assert.True(Child(l_overview, "overview/class_description/_buy_class_description").activeSelf);
-			Assert.Equal("2,000", Label(l_overview, "m_lblCreditPrice"));
-			Assert.Equal("200", Label(l_overview, "m_lblPlatinumPrice"));
-			Assert.Equal("4/10", Label(l_overview, "lblHealth"));
-			l_overview.BuyHero();
-			Assert.True(l_purchase.IsVisible);
-			Assert.True(Child(l_purchase, "left_hero/m_holder").activeSelf);
+				Assert.True(Child(l_overview, "overview/class_description/_buy_class_description").activeSelf);
+				Assert.Equal("2,000", Label(l_overview, "m_lblCreditPrice"));
+				Assert.Equal("200", Label(l_overview, "m_lblPlatinumPrice"));
+				Assert.Equal("4/10", Label(l_overview, "lblHealth"));
+				l_overview.BuyHero();
+				Assert.True(l_purchase.IsVisible);
+				Assert.True(Child(l_purchase, "left_hero/m_holder").activeSelf);
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -363,29 +401,38 @@ public class MenuJobsTests
 			l_session.Server.NewPlayerItems.Add(PlayerItem(2, "skin-2", "vanguard_urban"));
 			l_session.Server.NewPlayerItems.Add(PlayerItem(8, "vanity-1", "vanguard_helmet"));
 			Assert.True(l_session.BootToHome());
-			SkinScreenView l_skins = View<SkinScreenView>(BallisticUI.ViewPath.SkinView);
-			OpenOverview(HeroClass.Vanguard);
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				SkinScreenView l_skins = View<SkinScreenView>(BallisticUI.ViewPath.SkinView);
+				OpenOverview(HeroClass.Vanguard);
 
-			QCApplication.Instance.UI.SkinScreen.Show();
-			Host.Step();
+				QCApplication.Instance.UI.SkinScreen.Show();
+				Host.Step();
 
-			Assert.Equal(new[] { "VANGUARD", "URBAN VANGUARD" }, Buttons(l_skins, p_button => Label(p_button, "m_name")));
-			Assert.Equal(new[] { SkinScreenButton.SkinButtonState.Equipped, SkinScreenButton.SkinButtonState.None }, Buttons(l_skins, p_button => p_button.GetState()));
-			Button(l_skins, "vanguard_urban").SendMessage("EquipClick");
-			Assert.True(Host.StepUntil(() => PlayerItemUtils.GetPlayerHero(HeroClass.Vanguard).EquippedSkinId == "skin-2", 30));
-			Assert.Equal("skin-2", ServerItem(l_session.Server, "hero-1").getString("n"));
-			Assert.Equal(new[] { SkinScreenButton.SkinButtonState.None, SkinScreenButton.SkinButtonState.Equipped }, Buttons(l_skins, p_button => p_button.GetState()));
+				Assert.Equal(new[] { "VANGUARD", "URBAN VANGUARD" }, Buttons(l_skins, p_button => Label(p_button, "m_name")));
+				Assert.Equal(new[] { SkinScreenButton.SkinButtonState.Equipped, SkinScreenButton.SkinButtonState.None }, Buttons(l_skins, p_button => p_button.GetState()));
+				// Picked, then worn with its equip button.
+				Click(Button(l_skins, "vanguard_urban"), "m_btnSelected");
+				Assert.Equal(SkinScreenButton.SkinButtonState.WillEquip, Button(l_skins, "vanguard_urban").GetState());
+				Click(Button(l_skins, "vanguard_urban"), "m_goEquip");
+				Assert.True(Host.StepUntil(() => PlayerItemUtils.GetPlayerHero(HeroClass.Vanguard).EquippedSkinId == "skin-2", 30));
+				Assert.Equal("skin-2", ServerItem(l_session.Server, "hero-1").getString("n"));
+				Assert.Equal(new[] { SkinScreenButton.SkinButtonState.None, SkinScreenButton.SkinButtonState.Equipped }, Buttons(l_skins, p_button => p_button.GetState()));
 
-			l_skins.SendMessage("OnVanityClick");
-			Host.Step();
-			Assert.Equal(new[] { "VANGUARD HELMET" }, Buttons(l_skins, p_button => Label(p_button, "m_name")));
-			Button(l_skins, "vanguard_helmet").SendMessage("EquipClick");
-			Assert.True(Host.StepUntil(() => PlayerItemUtils.GetPlayerHero(HeroClass.Vanguard).EquippedVanityItems.ContainsValue("vanity-1"), 30));
-			Assert.Equal(new[] { "vanity-1" }, ServerItem(l_session.Server, "hero-1").getStringArray("q"));
+				Click(l_skins, "m_btnVanity");
+				Host.Step();
+				Assert.Equal(new[] { "VANGUARD HELMET" }, Buttons(l_skins, p_button => Label(p_button, "m_name")));
+				Click(Button(l_skins, "vanguard_helmet"), "m_btnSelected");
+				Click(Button(l_skins, "vanguard_helmet"), "m_goEquip");
+				Assert.True(Host.StepUntil(() => PlayerItemUtils.GetPlayerHero(HeroClass.Vanguard).EquippedVanityItems.ContainsValue("vanity-1"), 30));
+				Assert.Equal(new[] { "vanity-1" }, ServerItem(l_session.Server, "hero-1").getStringArray("q"));
 
-			Button(l_skins, "vanguard_helmet").SendMessage("UnequipClick");
-			Assert.True(Host.StepUntil(() => PlayerItemUtils.GetPlayerHero(HeroClass.Vanguard).EquippedVanityItems.Count == 0, 30));
-			Assert.Empty(ServerItem(l_session.Server, "hero-1").getStringArray("q"));
+				Assert.True(Child(Button(l_skins, "vanguard_helmet"), "m_goEquipped").activeSelf);
+				Click(Button(l_skins, "vanguard_helmet"), "m_goUnequip");
+				Assert.True(Host.StepUntil(() => PlayerItemUtils.GetPlayerHero(HeroClass.Vanguard).EquippedVanityItems.Count == 0, 30));
+				Assert.Empty(ServerItem(l_session.Server, "hero-1").getStringArray("q"));
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -395,14 +442,18 @@ public class MenuJobsTests
 		using (BootSession l_session = new BootSession())
 		{
 			Assert.True(l_session.BootToHome());
-			SkinScreenView l_skins = View<SkinScreenView>(BallisticUI.ViewPath.SkinView);
-			OpenOverview(HeroClass.Marksman);
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				SkinScreenView l_skins = View<SkinScreenView>(BallisticUI.ViewPath.SkinView);
+				OpenOverview(HeroClass.Marksman);
 
-			QCApplication.Instance.UI.SkinScreen.Show();
-			Host.Step();
+				QCApplication.Instance.UI.SkinScreen.Show();
+				Host.Step();
 
-			Assert.Equal(new[] { SkinScreenButton.SkinButtonState.Selected }, Buttons(l_skins, p_button => p_button.GetState()));
-			Assert.False(Child(l_skins, "m_goGetMoreSkins").activeSelf);
+				Assert.Equal(new[] { SkinScreenButton.SkinButtonState.Selected }, Buttons(l_skins, p_button => p_button.GetState()));
+				Assert.False(Child(l_skins, "m_goGetMoreSkins").activeSelf);
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -417,35 +468,45 @@ public class MenuJobsTests
 		{
 			l_session.Server.NewPlayerItems.Add(PlayerItem(4, "weapon-5", "ar_elite"));
 			Assert.True(l_session.BootToHome());
-			ArsenalScreenView l_arsenal = View<ArsenalScreenView>(BallisticUI.ViewPath.ArsenalView);
-			OpenOverview(HeroClass.Vanguard);
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				ArsenalScreenView l_arsenal = View<ArsenalScreenView>(BallisticUI.ViewPath.ArsenalView);
+				OpenOverview(HeroClass.Vanguard);
 
-			QCApplication.Instance.UI.Arsenal.Show();
-			Host.Step();
-			// The arsenal tab brings the hero's weapon window in.
-			l_arsenal.Window.gameObject.SetActive(true);
-			Host.Step();
+				QCApplication.Instance.UI.Arsenal.Show();
+				Host.Step();
+				// The arsenal tab brings the hero's weapon window in.
+				l_arsenal.Window.gameObject.SetActive(true);
+				Host.Step();
 
-			Assert.Equal(new[] { "ar_elite", "ar_standard" }, Weapons(l_arsenal, p_button => p_button.weapon.weapon.ItemName));
-			Assert.Equal(new[] { false, true }, Weapons(l_arsenal, p_button => p_button.goEquipped.activeSelf));
-			Assert.Equal("LOADOUT 1", Label(l_arsenal, "loadouts/loadout_0/name").ToUpper());
+				Assert.Equal(new[] { "ar_elite", "ar_standard" }, Weapons(l_arsenal, p_button => p_button.weapon.weapon.ItemName));
+				Assert.Equal(new[] { false, true }, Weapons(l_arsenal, p_button => p_button.goEquipped.activeSelf));
+				Assert.Equal("LOADOUT 1", Label(l_arsenal, "loadouts/loadout_0/name").ToUpper());
 
-			WeaponButton(l_arsenal, "ar_elite").EquipButton.SendMessage("OnClick");
-			Assert.True(Host.StepUntil(() => ServerItem(l_session.Server, "loadout-1").getString("n") == "weapon-5", 30));
-			Assert.Equal(new[] { true, false }, Weapons(l_arsenal, p_button => p_button.goEquipped.activeSelf));
+				WeaponButton(l_arsenal, "ar_elite").EquipButton.SendMessage("OnClick");
+				Assert.True(Host.StepUntil(() => ServerItem(l_session.Server, "loadout-1").getString("n") == "weapon-5", 30));
+				Assert.Equal(new[] { true, false }, Weapons(l_arsenal, p_button => p_button.goEquipped.activeSelf));
 
-			l_arsenal.OnLoadoutRename("Rush");
-			Assert.True(Host.StepUntil(() => ServerItem(l_session.Server, "loadout-1").getString("j") == "Rush", 30));
+				// The slot's name typed in its field and entered.
+				UIInput l_name = l_arsenal.transform.Find("loadouts/loadout_0/input").GetComponent<UIInput>();
+				l_name.selected = true;
+				l_name.text = "Rush";
+				Host.PressKey(KeyCode.Return);
+				Host.Step();
+				Host.ReleaseKey(KeyCode.Return);
+				Assert.True(Host.StepUntil(() => ServerItem(l_session.Server, "loadout-1").getString("j") == "Rush", 30));
 
-			// A locked slot offers a loadout, the weapons' buy goes to the purchase, more weapons to the shop.
-			l_arsenal.transform.Find("loadouts/loadout_1/locked").SendMessage("OnClick");
-			Assert.True(Child(View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal), "left_loadout/m_holder").activeSelf);
-			QCApplication.Instance.UI.Modal.UnifiedPurchase.Hide();
-			l_arsenal.OnWeaponBuyClick(l_arsenal.Window.GetCurrentWeaponItem());
-			Assert.True(Child(View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal), "left_weapon/m_holder").activeSelf);
-			QCApplication.Instance.UI.Modal.UnifiedPurchase.Hide();
-			l_arsenal.HandleGetMoreWeaponsOnClick();
-			Assert.True(QCApplication.Instance.UI.Shop.IsVisible);
+				// A locked slot offers a loadout, the weapons' buy goes to the purchase, more weapons to the shop.
+				l_arsenal.transform.Find("loadouts/loadout_1/locked").SendMessage("OnClick");
+				Assert.True(Child(View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal), "left_loadout/m_holder").activeSelf);
+				QCApplication.Instance.UI.Modal.UnifiedPurchase.Hide();
+				l_arsenal.OnWeaponBuyClick(l_arsenal.Window.GetCurrentWeaponItem());
+				Assert.True(Child(View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal), "left_weapon/m_holder").activeSelf);
+				QCApplication.Instance.UI.Modal.UnifiedPurchase.Hide();
+				l_arsenal.HandleGetMoreWeaponsOnClick();
+				Assert.True(QCApplication.Instance.UI.Shop.IsVisible);
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -454,37 +515,50 @@ public class MenuJobsTests
 	#region C8 Loadout and skill tree
 
 	[Fact]
-	public void TheLoadoutScreenUnlocksASkillWithItsPointsAndSendsRespecLevelAndLoadoutBuysOn()
+	public void TheLoadoutScreenUnlocksASkillWithItsPointsRespecsAndSendsLevelAndLoadoutBuysOn()
 	{
 		using (BootSession l_session = new BootSession())
 		{
 			Assert.True(l_session.BootToHome());
-			LoadoutScreenView l_loadout = View<LoadoutScreenView>(BallisticUI.ViewPath.LoadoutsView);
-			OpenOverview(HeroClass.Vanguard);
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				LoadoutScreenView l_loadout = View<LoadoutScreenView>(BallisticUI.ViewPath.LoadoutsView);
+				OpenOverview(HeroClass.Vanguard);
 
-			QCApplication.Instance.UI.Loadout.Show();
-			Assert.True(Host.StepUntil(() => l_loadout.AvailablePoints.text == "1", 10));
+				QCApplication.Instance.UI.Loadout.Show();
+				Assert.True(Host.StepUntil(() => l_loadout.AvailablePoints.text == "1", 10));
 
-			Assert.Equal("Standard assault rifle\n\r", l_loadout.PrimaryWeaponName.text);
-			Assert.Equal(new[] { LoadoutSkillButton.State.Available, LoadoutSkillButton.State.Available, LoadoutSkillButton.State.Locked, LoadoutSkillButton.State.Locked }, l_loadout.SkillIconList.ConvertAll(p_skill => p_skill.GetStatus()));
+				Assert.Equal("Standard assault rifle\n\r", l_loadout.PrimaryWeaponName.text);
+				Assert.Equal(new[] { LoadoutSkillButton.State.Available, LoadoutSkillButton.State.Available, LoadoutSkillButton.State.Locked, LoadoutSkillButton.State.Locked }, l_loadout.SkillIconList.ConvertAll(p_skill => p_skill.GetStatus()));
 
-			// The first skill (Fast hands) picked and unlocked with the hero's point.
-			l_loadout.SkillIconList[0].Locked.SendMessage("OnClick");
-			Host.Step(2);
-			Assert.True(l_loadout.UnlockSkillButton.gameObject.activeSelf);
-			l_loadout.UnlockSkillButton.SendMessage("OnClick");
-			Assert.True(Host.StepUntil(() => l_loadout.AvailablePoints.text == "0", 30));
-			Assert.Equal(new[] { (int)HeroSkill.FastHands }, ServerItem(l_session.Server, "loadout-1").getIntegerArray("m"));
-			Assert.Equal(LoadoutSkillButton.State.Selected, l_loadout.SkillIconList[0].GetStatus());
-			Assert.Equal(LoadoutSkillButton.State.Available, l_loadout.SkillIconList[2].GetStatus());
+				// The first skill (Fast hands) picked and unlocked with the hero's point.
+				l_loadout.SkillIconList[0].Locked.SendMessage("OnClick");
+				Host.Step(2);
+				Assert.True(l_loadout.UnlockSkillButton.gameObject.activeSelf);
+				l_loadout.UnlockSkillButton.SendMessage("OnClick");
+				Assert.True(Host.StepUntil(() => l_loadout.AvailablePoints.text == "0", 30));
+				Assert.Equal(new[] { (int)HeroSkill.FastHands }, ServerItem(l_session.Server, "loadout-1").getIntegerArray("m"));
+				Assert.Equal(LoadoutSkillButton.State.Selected, l_loadout.SkillIconList[0].GetStatus());
+				Assert.Equal(LoadoutSkillButton.State.Available, l_loadout.SkillIconList[2].GetStatus());
 
-			UnifiedPurchaseModal l_purchase = View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
-			l_loadout.RespecButton.SendMessage("OnClick");
-			Assert.True(Child(l_purchase, "left_respec/m_holder").activeSelf);
-			l_loadout.BuyLevelButton.SendMessage("OnClick");
-			Assert.True(Child(l_purchase, "left_levelup/m_holder").activeSelf);
-			l_loadout.transform.Find("loadouts/loadout_1/locked").SendMessage("OnClick");
-			Assert.True(Child(l_purchase, "left_loadout/m_holder").activeSelf);
+				// The respec, bought from its button: the loadout's skills are cleared, the point is back.
+				UnifiedPurchaseModal l_purchase = View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
+				l_loadout.RespecButton.SendMessage("OnClick");
+				Assert.True(Child(l_purchase, "left_respec/m_holder").activeSelf);
+				Assert.Equal(new[] { "credits 100" }, PurchaseScreens.Rows(l_purchase).ConvertAll(PurchaseScreens.Price));
+				PurchaseScreens.Click(PurchaseScreens.Rows(l_purchase)[0]);
+				Assert.True(Host.StepUntil(() => ServerItem(l_session.Server, "loadout-1").getIntegerArray("m").Length == 0, 60));
+				Assert.True(Host.StepUntil(() => l_loadout.AvailablePoints.text == "1", 30));
+				Assert.Equal(900L, l_session.Server.PlayerProfile(PlatformLaunch.PlayerGukey).getLongArray("u")[0]);
+				Click(l_purchase, "m_confirmation/continue");
+				Host.Step(30);
+
+				l_loadout.BuyLevelButton.SendMessage("OnClick");
+				Assert.True(Child(l_purchase, "left_levelup/m_holder").activeSelf);
+				l_loadout.transform.Find("loadouts/loadout_1/locked").SendMessage("OnClick");
+				Assert.True(Child(l_purchase, "left_loadout/m_holder").activeSelf);
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -495,24 +569,28 @@ public class MenuJobsTests
 		{
 			l_session.Server.NewPlayerItems.Add(PlayerItem(4, "weapon-5", "ar_elite"));
 			Assert.True(l_session.BootToHome());
-			// The onboarding's scene data: the Fast hands skill comes with the elite assault rifle.
-			OnBoardingParameters.Instance.FreeWeaponsOnSkillPurchase.Add(new OnBoardingParameters.FreeWeaponForSkill { Skill = HeroSkill.FastHands, WeaponName = "ar_elite" });
-			LoadoutScreenView l_loadout = View<LoadoutScreenView>(BallisticUI.ViewPath.LoadoutsView);
-			OpenOverview(HeroClass.Vanguard);
-			QCApplication.Instance.UI.Loadout.Show();
-			Assert.True(Host.StepUntil(() => l_loadout.AvailablePoints.text == "1", 10));
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				// The onboarding's scene data: the Fast hands skill comes with the elite assault rifle.
+				OnBoardingParameters.Instance.FreeWeaponsOnSkillPurchase.Add(new OnBoardingParameters.FreeWeaponForSkill { Skill = HeroSkill.FastHands, WeaponName = "ar_elite" });
+				LoadoutScreenView l_loadout = View<LoadoutScreenView>(BallisticUI.ViewPath.LoadoutsView);
+				OpenOverview(HeroClass.Vanguard);
+				QCApplication.Instance.UI.Loadout.Show();
+				Assert.True(Host.StepUntil(() => l_loadout.AvailablePoints.text == "1", 10));
 
-			l_loadout.SkillIconList[0].Locked.SendMessage("OnClick");
-			Host.Step(2);
-			l_loadout.UnlockSkillButton.SendMessage("OnClick");
+				l_loadout.SkillIconList[0].Locked.SendMessage("OnClick");
+				Host.Step(2);
+				l_loadout.UnlockSkillButton.SendMessage("OnClick");
 
-			BuyConfirmationModal l_confirmation = View<BuyConfirmationModal>(BallisticModal.ModalPath.BuyConfirmationModal);
-			Assert.True(Host.StepUntil(() => QCApplication.Instance.OnBoarding.HasCompletedCustomStep("s_" + (int)HeroSkill.FastHands), 90));
-			l_confirmation.EquipItem();
-			Assert.True(Host.StepUntil(() => ServerItem(l_session.Server, "loadout-1").getString("n") == "weapon-5", 30));
+				BuyConfirmationModal l_confirmation = View<BuyConfirmationModal>(BallisticModal.ModalPath.BuyConfirmationModal);
+				Assert.True(Host.StepUntil(() => QCApplication.Instance.OnBoarding.HasCompletedCustomStep("s_" + (int)HeroSkill.FastHands), 90));
+				l_confirmation.EquipItem();
+				Assert.True(Host.StepUntil(() => ServerItem(l_session.Server, "loadout-1").getString("n") == "weapon-5", 30));
 
-			// The step is done: another unlock of the skill gives nothing more.
-			Assert.True(QCApplication.Instance.OnBoarding.HasCompletedCustomStep("s_" + (int)HeroSkill.FastHands));
+				// The step is done: another unlock of the skill gives nothing more.
+				Assert.True(QCApplication.Instance.OnBoarding.HasCompletedCustomStep("s_" + (int)HeroSkill.FastHands));
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -522,15 +600,19 @@ public class MenuJobsTests
 		using (BootSession l_session = new BootSession())
 		{
 			Assert.True(l_session.BootToHome());
-			SkillsPreviewScreen l_preview = View<SkillsPreviewScreen>(BallisticUI.ViewPath.SkillsPreviewScreen);
-			OpenOverview(HeroClass.Marksman);
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				SkillsPreviewScreen l_preview = View<SkillsPreviewScreen>(BallisticUI.ViewPath.SkillsPreviewScreen);
+				OpenOverview(HeroClass.Marksman);
 
-			QCApplication.Instance.UI.SkillsPreview.Show();
-			Host.Step();
+				QCApplication.Instance.UI.SkillsPreview.Show();
+				Host.Step();
 
-			Assert.Equal("HOLD BREATH", l_preview.DescriptionSkillName.text);
-			Assert.Equal("2,000", l_preview.CreditLabel.text);
-			Assert.Equal("200", l_preview.PlatinumLabel.text);
+				Assert.Equal("HOLD BREATH", l_preview.DescriptionSkillName.text);
+				Assert.Equal("2,000", l_preview.CreditLabel.text);
+				Assert.Equal("200", l_preview.PlatinumLabel.text);
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -544,39 +626,49 @@ public class MenuJobsTests
 		using (BootSession l_session = new BootSession())
 		{
 			Assert.True(l_session.BootToHome());
-			ShopScreenView l_shop = View<ShopScreenView>(BallisticUI.ViewPath.ShopView);
-			UnifiedPurchaseModal l_purchase = View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				ShopScreenView l_shop = View<ShopScreenView>(BallisticUI.ViewPath.ShopView);
+				UnifiedPurchaseModal l_purchase = View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
 
-			// From the menu the shop opens on its lockboxes.
-			QCApplication.Instance.UI.Shop.OpenShop();
-			Assert.True(l_shop.IsVisible);
-			Assert.Equal(new[] { "ADVANCED LOCKBOX" }, Cards(l_shop, "lockboxes", "m_title"));
-			Assert.Equal(new[] { "500" }, Cards(l_shop, "lockboxes", "m_credits"));
-			Card(l_shop, "lockboxes", 0).SendMessage("OnBuyButtonClick");
-			Assert.True(QCApplication.Instance.UI.LockboxPopup.IsVisible);
-			QCApplication.Instance.UI.LockboxPopup.ForceClose();
-			Host.Step();
+				// From the menu the shop opens on its lockboxes.
+				QCApplication.Instance.UI.Shop.OpenShop();
+				Assert.True(l_shop.IsVisible);
+				Assert.Equal(new[] { "ADVANCED LOCKBOX" }, Cards(l_shop, "lockboxes", "m_title"));
+				Assert.Equal(new[] { "500" }, Cards(l_shop, "lockboxes", "m_credits"));
+				Click(Card(l_shop, "lockboxes", 0), "buy");
+				Assert.True(QCApplication.Instance.UI.LockboxPopup.IsVisible);
+				QCApplication.Instance.UI.LockboxPopup.ForceClose();
+				Host.Step();
 
-			Tab(l_shop, ShopType.Heroes);
-			Assert.Equal(new[] { "MARKSMAN", "TANK" }, Cards(l_shop, "heroes", "m_title"));
-			Card(l_shop, "heroes", 0).SendMessage("OnInfoButtonClick");
-			Assert.Equal(HeroClass.Marksman, QCApplication.Instance.UI.HeroOverview.GetCurrentHeroClass());
-			Card(l_shop, "heroes", 1).SendMessage("OnBuyButtonClick");
-			Assert.True(Child(l_purchase, "left_hero/m_holder").activeSelf);
-			QCApplication.Instance.UI.Modal.UnifiedPurchase.Hide();
+				Tab(l_shop, ShopType.Heroes);
+				Assert.Equal(new[] { "MARKSMAN", "TANK" }, Cards(l_shop, "heroes", "m_title"));
+				Click(Card(l_shop, "heroes", 0), "m_goInfo");
+				Assert.Equal(HeroClass.Marksman, QCApplication.Instance.UI.HeroOverview.GetCurrentHeroClass());
+				Click(Card(l_shop, "heroes", 1), "buy");
+				Assert.True(Child(l_purchase, "left_hero/m_holder").activeSelf);
+				QCApplication.Instance.UI.Modal.UnifiedPurchase.Hide();
 
-			Tab(l_shop, ShopType.Boosts);
-			Assert.Equal(new[] { "XP BOOST" }, Cards(l_shop, "boosts", "m_title"));
-			Card(l_shop, "boosts", 0).SendMessage("OnBuyButtonClick");
-			Assert.True(Child(l_purchase, "left_boost/m_holder").activeSelf);
-			QCApplication.Instance.UI.Modal.UnifiedPurchase.Hide();
+				Tab(l_shop, ShopType.Boosts);
+				Assert.Equal(new[] { "XP BOOST" }, Cards(l_shop, "boosts", "m_title"));
+				Click(Card(l_shop, "boosts", 0), "buy");
+				Assert.True(Child(l_purchase, "left_boost/m_holder").activeSelf);
+				QCApplication.Instance.UI.Modal.UnifiedPurchase.Hide();
 
-			Tab(l_shop, ShopType.Skins);
-			Assert.Equal(new[] { "URBAN VANGUARD" }, Cards(l_shop, "skins", "m_title"));
-			Card(l_shop, "skins", 0).SendMessage("OnBuyButtonClick");
-			Assert.True(Child(l_purchase, "left_skin/m_holder").activeSelf);
-			QCApplication.Instance.UI.Modal.UnifiedPurchase.Hide();
-			Host.Step();
+				Tab(l_shop, ShopType.Skins);
+				Assert.Equal(new[] { "URBAN VANGUARD" }, Cards(l_shop, "skins", "m_title"));
+				Click(Card(l_shop, "skins", 0), "buy");
+				Assert.True(Child(l_purchase, "left_skin/m_holder").activeSelf);
+				Click(l_purchase, "m_goCancelButton");
+				Host.Step(30);
+
+				// Back: the shop closes and the home screen comes in.
+				Click(l_shop, "back");
+				Host.Step(30);
+				Assert.False(l_shop.IsVisible);
+				Assert.True(QCApplication.Instance.UI.MainMenu.IsVisible);
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -586,19 +678,23 @@ public class MenuJobsTests
 		using (BootSession l_session = new BootSession())
 		{
 			Assert.True(l_session.BootToHome());
-			ShopScreenView l_shop = View<ShopScreenView>(BallisticUI.ViewPath.ShopView);
-			ScrollablePanel l_quality = Child(l_shop, "weapons/quality_filter").GetComponent<ScrollablePanel>();
-			QCApplication.Instance.UI.Shop.OpenShop(null, ShopType.Weapons);
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				ShopScreenView l_shop = View<ShopScreenView>(BallisticUI.ViewPath.ShopView);
+				ScrollablePanel l_quality = Child(l_shop, "weapons/quality_filter").GetComponent<ScrollablePanel>();
+				QCApplication.Instance.UI.Shop.OpenShop(null, ShopType.Weapons);
 
-			// The lowest quality listed first (the elite rifle is not among it), then the quality picked on the filter.
-			Assert.Empty(Cards(l_shop, "weapons", "m_title"));
-			l_quality.JumpTo((int)ItemQuality.Elite + 1);
-			Assert.Equal(new[] { "ELITE ASSAULT RIFLE" }, Cards(l_shop, "weapons", "m_title"));
+				// The lowest quality listed first (the elite rifle is not among it), then the quality picked on the filter.
+				Assert.Empty(Cards(l_shop, "weapons", "m_title"));
+				l_quality.JumpTo((int)ItemQuality.Elite + 1);
+				Assert.Equal(new[] { "ELITE ASSAULT RIFLE" }, Cards(l_shop, "weapons", "m_title"));
 
-			Card(l_shop, "weapons", 0).SendMessage("OnInfoButtonClick");
-			Assert.True(QCApplication.Instance.UI.DetailedWeapon.IsVisible);
-			Card(l_shop, "weapons", 0).SendMessage("OnBuyButtonClick");
-			Assert.True(Child(View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal), "left_weapon/m_holder").activeSelf);
+				Click(Card(l_shop, "weapons", 0), "m_goInfo");
+				Assert.True(QCApplication.Instance.UI.DetailedWeapon.IsVisible);
+				Click(Card(l_shop, "weapons", 0), "buy");
+				Assert.True(Child(View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal), "left_weapon/m_holder").activeSelf);
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -631,7 +727,11 @@ public class MenuJobsTests
 			try
 			{
 				Assert.True(l_session.BootToHome());
-				p_atHome();
+				using (ErrorLog l_errors = new ErrorLog())
+				{
+					p_atHome();
+					l_errors.AssertNone();
+				}
 			}
 			finally
 			{
@@ -693,6 +793,12 @@ public class MenuJobsTests
 	private static string Label(Component p_owner, string p_path)
 	{
 		return p_owner.transform.Find(p_path).GetComponent<UILabel>().text;
+	}
+
+	/// <summary>A click on the button the scene holds under the component at the path.</summary>
+	private static void Click(Component p_owner, string p_path)
+	{
+		p_owner.transform.Find(p_path).SendMessage("OnClick");
 	}
 
 	/// <summary>The army's entry of the hero class.</summary>

@@ -1,3 +1,4 @@
+// Job tests of the purchase-side menu screens, run from the program's first scene.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,40 +14,50 @@ using Xunit;
 /// <summary>
 /// Area C, main menu and meta screens (C10-C18): the purchase modals, lockboxes, special offers and banners, the
 /// tournament, the season event, the XP transfer, career stats and the rating leaderboard, rental expiry and the
-/// subscription. Each runs in the menu reached from the first scene (BootSession, with the screens' scene parts from
-/// PurchaseScreens) against the game server, platform and page stand-ins; purchases the wallet cannot pay go to the
-/// page's paywall, unpaid.
+/// subscription. Each runs in the menu reached from the first scene (BootSession, the scenes as Scenes builds them)
+/// against the game server, platform and page stand-ins, with no error logged; purchases the wallet cannot pay go to
+/// the page's paywall, unpaid.
 /// </summary>
 public class PurchaseJobsTests
 {
 	#region C10 Purchase modals
 
 	[Fact]
-	public void AWeaponBoughtInThePurchaseModalIsChargedByTheServerAndConfirmed()
+	public void AHeroBoughtFromItsOverviewIsChargedByTheServerAndConfirmed()
 	{
 		using (MatchmakingScene.OwnInventory())
 		using (BootSession l_session = new BootSession())
 		{
-			PurchaseScreens.Wallet(l_session.Server, 1000, 200);
+			PurchaseScreens.Wallet(l_session.Server, 1000, 300);
 			Assert.True(l_session.BootToHome());
-			UnifiedPurchaseModal l_modal = PurchaseScreens.UnifiedPurchase();
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				UnifiedPurchaseModal l_modal = PurchaseScreens.View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
+				OverviewScreenView l_overview = Overview(HeroClass.Marksman);
 
-			QCApplication.Instance.UI.Modal.Purchase.DisplayWeapon((Weapon)GameItemContainer.Instance.GetGameItem("ar_elite"), 1, true);
+				l_overview.BuyHero();
 
-			Assert.True(l_modal.IsVisible);
-			Assert.True(l_modal.transform.Find("Weapon/m_holder").gameObject.activeSelf);
-			Assert.Equal("200", Label(l_modal, "m_fundsBpLabel"));
-			List<UnifiedPurchaseListComponent> l_rows = PurchaseScreens.Rows(l_modal);
-			// Platinum first, then credits by price: for good, and for a day.
-			Assert.Equal(new[] { "bp 80", "credits 100", "credits 800" }, l_rows.Select(PurchaseScreens.Price).ToArray());
+				Assert.True(l_modal.IsVisible);
+				Assert.True(l_modal.transform.Find("left_hero/m_holder").gameObject.activeSelf);
+				Assert.Equal("300", Label(l_modal, "m_fundsBpLabel"));
+				List<UnifiedPurchaseListComponent> l_rows = PurchaseScreens.Rows(l_modal);
+				// Platinum first, then credits.
+				Assert.Equal(new[] { "bp 200", "credits 2,000" }, l_rows.Select(PurchaseScreens.Price).ToArray());
 
-			PurchaseScreens.Click(l_rows[0]);
+				PurchaseScreens.Click(l_rows[0]);
 
-			Assert.True(Host.StepUntil(() => PurchaseScreens.Field<UnifiedConfirmationComponent>(l_modal, "m_confirmation").gameObject.activeSelf, 60));
-			Assert.False(l_modal.transform.Find("m_goError").gameObject.activeSelf);
-			Assert.Equal(120L, Profile(l_session).getLongArray("u")[1]);
-			Assert.True(Host.StepUntil(() => Label(l_modal, "m_fundsBpLabel") == "120", 60));
-			Assert.True(PlayerItemUtils.IsItemOwned(PlayerItemContainer.Instance.GetPlayerItemByTypeId<PlayerWeapon>("ar_elite")[0]));
+				Assert.True(Host.StepUntil(() => PurchaseScreens.Field<UnifiedConfirmationComponent>(l_modal, "m_confirmation").gameObject.activeSelf, 60));
+				Assert.False(l_modal.transform.Find("m_goError").gameObject.activeSelf);
+				Assert.Equal(100L, Profile(l_session).getLongArray("u")[1]);
+				Assert.True(Host.StepUntil(() => Label(l_modal, "m_fundsBpLabel") == "100", 60));
+				Assert.True(Host.StepUntil(() => PlayerItemUtils.HasHero(HeroClass.Marksman), 60));
+				// Continue closes the purchase; the overview shows the hero owned.
+				l_modal.transform.Find("m_confirmation/continue").SendMessage("OnClick");
+				Host.Step(30);
+				Assert.False(l_modal.IsVisible);
+				Assert.True(Host.StepUntil(() => Child(l_overview, "overview/class_description/_edit_class_description").activeSelf, 60));
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -57,60 +68,57 @@ public class PurchaseJobsTests
 		using (BootSession l_session = new BootSession())
 		{
 			Assert.True(l_session.BootToHome());
-			UnifiedPurchaseModal l_modal = PurchaseScreens.UnifiedPurchase();
-			QCApplication.Instance.UI.Modal.Purchase.DisplayWeapon((Weapon)GameItemContainer.Instance.GetGameItem("ar_elite"), 1, true);
-			List<UnifiedPurchaseListComponent> l_rows = PurchaseScreens.Rows(l_modal);
-			int l_calls = PlatformLaunch.Page.Calls.Count;
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				UnifiedPurchaseModal l_modal = PurchaseScreens.View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
+				QCApplication.Instance.UI.Modal.Purchase.DisplayWeapon((Weapon)GameItemContainer.Instance.GetGameItem("ar_elite"), 1, true);
+				List<UnifiedPurchaseListComponent> l_rows = PurchaseScreens.Rows(l_modal);
+				int l_calls = PlatformLaunch.Page.Calls.Count;
 
-			// 80 platinum against 50.
-			PurchaseScreens.Click(l_rows[0]);
-			Host.Step(5);
+				// 80 platinum against 50.
+				PurchaseScreens.Click(l_rows[0]);
+				Host.Step(5);
 
-			Assert.Equal("RG.openPaywall", PlatformLaunch.Page.Calls[l_calls].Function);
-			Assert.True(l_modal.transform.Find("m_goError").gameObject.activeSelf);
-			Assert.Equal(0, Requests(l_session, PlatformManager.Action.ItemPurchase));
-			Assert.Equal(50L, Profile(l_session).getLongArray("u")[1]);
+				Assert.Equal("RG.openPaywall", PlatformLaunch.Page.Calls[l_calls].Function);
+				Assert.True(l_modal.transform.Find("m_goError").gameObject.activeSelf);
+				Assert.Equal(0, Requests(l_session, PlatformManager.Action.ItemPurchase));
+				Assert.Equal(50L, Profile(l_session).getLongArray("u")[1]);
+				l_errors.AssertNone();
+			}
 		}
 	}
 
 	[Fact]
-	public void ALevelUpIsPricedByTheHerosLevelAndContinueOffersTheNextAndARespecClearsTheLoadoutsSkills()
+	public void ALevelUpBoughtFromTheOverviewIsPricedByTheHerosLevelAndContinueOffersTheNext()
 	{
 		using (MatchmakingScene.OwnInventory())
 		using (BootSession l_session = new BootSession())
 		{
 			PurchaseScreens.Wallet(l_session.Server, 1000, 200);
-			EsObject l_loadout = l_session.Server.NewPlayerItems.Find(p_item => p_item.getString("b") == "loadout-1");
-			l_loadout.setIntegerArray("m", new[] { 17 });
-			l_loadout.setInteger("k", 1);
 			Assert.True(l_session.BootToHome());
-			UnifiedPurchaseModal l_modal = PurchaseScreens.UnifiedPurchase();
-			PlayerHero l_hero = (PlayerHero)PlayerItemContainer.Instance.GetPlayerItem("hero-1");
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				UnifiedPurchaseModal l_modal = PurchaseScreens.View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
 
-			QCApplication.Instance.UI.Modal.Purchase.DisplayLevelUp(l_hero);
+				Overview(HeroClass.Vanguard).BuyLevel();
 
-			Assert.True(l_modal.transform.Find("LevelUp/m_holder").gameObject.activeSelf);
-			Assert.Equal(new[] { "bp 5" }, PurchaseScreens.Rows(l_modal).Select(PurchaseScreens.Price).ToArray());
-			PurchaseScreens.Click(PurchaseScreens.Rows(l_modal)[0]);
-			Assert.True(Host.StepUntil(() => PurchaseScreens.Field<UnifiedConfirmationComponent>(l_modal, "m_confirmation").gameObject.activeSelf, 60));
-			Assert.True(Host.StepUntil(() => ((PlayerHero)PlayerItemContainer.Instance.GetPlayerItem("hero-1")).Level == 2, 60));
-			Assert.Equal(195L, Profile(l_session).getLongArray("u")[1]);
+				Assert.True(l_modal.transform.Find("left_levelup/m_holder").gameObject.activeSelf);
+				Assert.Equal(new[] { "bp 5" }, PurchaseScreens.Rows(l_modal).Select(PurchaseScreens.Price).ToArray());
+				PurchaseScreens.Click(PurchaseScreens.Rows(l_modal)[0]);
+				Assert.True(Host.StepUntil(() => PurchaseScreens.Field<UnifiedConfirmationComponent>(l_modal, "m_confirmation").gameObject.activeSelf, 60));
+				Assert.True(Host.StepUntil(() => ((PlayerHero)PlayerItemContainer.Instance.GetPlayerItem("hero-1")).Level == 2, 60));
+				Assert.Equal(195L, Profile(l_session).getLongArray("u")[1]);
 
-			// Continue offers the next level, at its price.
-			l_modal.SendMessage("OnContinueClick");
-			Host.Step();
-			Assert.True(l_modal.IsVisible);
-			Assert.Equal(new[] { "bp 10" }, PurchaseScreens.Rows(l_modal).Select(PurchaseScreens.Price).ToArray());
-			l_modal.SendMessage("OnCancelClick");
-			Host.Step(30);
-
-			QCApplication.Instance.UI.Modal.Purchase.DisplayRespec((PlayerLoadout)PlayerItemContainer.Instance.GetPlayerItem("loadout-1"));
-
-			Assert.True(l_modal.transform.Find("Respec/m_holder").gameObject.activeSelf);
-			Assert.Equal(new[] { "credits 100" }, PurchaseScreens.Rows(l_modal).Select(PurchaseScreens.Price).ToArray());
-			PurchaseScreens.Click(PurchaseScreens.Rows(l_modal)[0]);
-			Assert.True(Host.StepUntil(() => ((PlayerLoadout)PlayerItemContainer.Instance.GetPlayerItem("loadout-1")).Skills.Count == 0, 60));
-			Assert.Equal(900L, Profile(l_session).getLongArray("u")[0]);
+				// Continue offers the next level, at its price; cancel closes the purchase.
+				l_modal.transform.Find("m_confirmation/continue").SendMessage("OnClick");
+				Host.Step();
+				Assert.True(l_modal.IsVisible);
+				Assert.Equal(new[] { "bp 10" }, PurchaseScreens.Rows(l_modal).Select(PurchaseScreens.Price).ToArray());
+				l_modal.transform.Find("m_goCancelButton").SendMessage("OnClick");
+				Host.Step(30);
+				Assert.False(l_modal.IsVisible);
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -125,40 +133,44 @@ public class PurchaseJobsTests
 		using (BootSession l_session = new BootSession())
 		{
 			Assert.True(l_session.BootToHome());
-			LockboxPopupView l_popup = PurchaseScreens.LockboxPopup();
-			string[] l_drops = { "ar_elite", "vanguard_urban", "vanguard_helmet", "xpboost" };
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				LockboxPopupView l_popup = PurchaseScreens.View<LockboxPopupView>(BallisticUI.ViewPath.LockboxPopupView);
+				string[] l_drops = { "ar_elite", "vanguard_urban", "vanguard_helmet", "xpboost" };
 
-			QCApplication.Instance.UI.LockboxPopup.Buy((LockboxGameItem)GameItemContainer.Instance.GetGameItem("advanced"));
-			Host.Step();
+				QCApplication.Instance.UI.LockboxPopup.Buy((LockboxGameItem)GameItemContainer.Instance.GetGameItem("advanced"));
+				Host.Step();
 
-			// The store screen: the box sells for credits.
-			Assert.True(l_popup.IsVisible);
-			Assert.True(Child(l_popup, "m_defaultBuyButtons").activeSelf);
-			Assert.Equal("500", Label(l_popup, "m_defaultBuyButtons/price"));
-			Assert.False(Child(l_popup, "m_defaultBuyButtons/platinum").activeSelf);
-			Child(l_popup, "m_defaultBuyButtons/credits").SendMessage("OnClick");
+				// The store screen: the box sells for credits.
+				Assert.True(l_popup.IsVisible);
+				Assert.True(Child(l_popup, "m_defaultBuyButtons").activeSelf);
+				Assert.Equal("500", Label(l_popup, "m_defaultBuyButtons/price"));
+				Assert.False(Child(l_popup, "m_defaultBuyButtons/platinum").activeSelf);
+				Child(l_popup, "m_defaultBuyButtons/credits").SendMessage("OnClick");
 
-			// Bought, then opened as soon as the item sync brings it; the prize shows on the box.
-			Assert.True(Host.StepUntil(() => Requests(l_session, PlatformManager.Action.OpenLockbox) == 1, 60));
-			Assert.True(Host.StepUntil(() => l_drops.Any(p_drop => PlayerItemContainer.Instance.GetPlayerItemByTypeId<PlayerItem>(p_drop).Count > 0), 60));
-			Assert.Equal(500L, Profile(l_session).getLongArray("u")[0]);
-			string l_prize = l_drops.Single(p_drop => PlayerItemContainer.Instance.GetPlayerItemByTypeId<PlayerItem>(p_drop).Count > 0);
-			Assert.True(Host.StepUntil(() => Label(l_popup, "m_weaponPrizeNameLabel") != string.Empty || Label(l_popup, "m_genericPrizeLabel") != string.Empty, 60));
-			Assert.Empty(l_session.Server.PlayerItems(PlatformLaunch.PlayerGukey).FindAll(p_item => p_item.getByte("a") == 6));
+				// Bought, then opened as soon as the item sync brings it; the prize shows on the box.
+				Assert.True(Host.StepUntil(() => Requests(l_session, PlatformManager.Action.OpenLockbox) == 1, 60));
+				Assert.True(Host.StepUntil(() => l_drops.Any(p_drop => PlayerItemContainer.Instance.GetPlayerItemByTypeId<PlayerItem>(p_drop).Count > 0), 60));
+				Assert.Equal(500L, Profile(l_session).getLongArray("u")[0]);
+				string l_prize = l_drops.Single(p_drop => PlayerItemContainer.Instance.GetPlayerItemByTypeId<PlayerItem>(p_drop).Count > 0);
+				Assert.True(Host.StepUntil(() => Label(l_popup, "m_weaponPrizeNameLabel") != string.Empty || Label(l_popup, "m_genericPrizeLabel") != string.Empty, 60));
+				Assert.Empty(l_session.Server.PlayerItems(PlatformLaunch.PlayerGukey).FindAll(p_item => p_item.getByte("a") == 6));
 
-			// The box's animation ends: the claim screen; the claim: the open-again offer; closing it: the popup goes.
-			l_popup.SendMessage("AnimationFinished");
-			Host.Step();
-			Assert.True(Child(l_popup, "m_claimComponents").activeSelf);
-			l_popup.Claim();
-			l_popup.SendMessage("AnimationFinished");
-			Host.Step();
-			Assert.True(Child(l_popup, "m_openAgain").activeSelf);
-			l_popup.CloseOpenAgain();
-			l_popup.SendMessage("AnimationFinished");
-			Host.Step(30);
-			Assert.False(l_popup.IsVisible);
-			Assert.Contains(l_prize, l_drops);
+				// The box's animation ends: the claim screen; the claim: the open-again offer; closing it: the popup goes.
+				l_popup.SendMessage("AnimationFinished");
+				Host.Step();
+				Assert.True(Child(l_popup, "m_claimComponents").activeSelf);
+				l_popup.Claim();
+				l_popup.SendMessage("AnimationFinished");
+				Host.Step();
+				Assert.True(Child(l_popup, "m_openAgain").activeSelf);
+				l_popup.CloseOpenAgain();
+				l_popup.SendMessage("AnimationFinished");
+				Host.Step(30);
+				Assert.False(l_popup.IsVisible);
+				Assert.Contains(l_prize, l_drops);
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -169,35 +181,39 @@ public class PurchaseJobsTests
 		using (BootSession l_session = new BootSession())
 		{
 			Assert.True(l_session.BootToHome());
-			LockboxPopupView l_popup = PurchaseScreens.LockboxPopup();
-			LockboxScreenView l_list = PurchaseScreens.LockboxList();
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				LockboxPopupView l_popup = PurchaseScreens.View<LockboxPopupView>(BallisticUI.ViewPath.LockboxPopupView);
+				LockboxScreenView l_list = PurchaseScreens.View<LockboxScreenView>(BallisticUI.ViewPath.LockboxView);
 
-			// The lockboxes' tab of the notifications panel.
-			QCApplication.Instance.UI.Notifications.Show();
-			QCApplication.Instance.UI.LockboxView.Show();
-			Host.Step(2);
+				// The lockboxes' tab of the notifications panel.
+				QCApplication.Instance.UI.Notifications.Show();
+				QCApplication.Instance.UI.LockboxView.Show();
+				Host.Step(2);
 
-			// One card: 40 of the 100 lockbox points held, so 60% of the 500 credits early.
-			List<LockboxListItemTemplate> l_cards = Cards(l_list);
-			Assert.Single(l_cards);
-			Assert.Equal("40", Label(l_cards[0], "m_currentPoints"));
-			Assert.Equal("100", Label(l_cards[0], "m_targetPoints"));
-			Assert.Equal("300", Label(l_cards[0], "m_bpPointsPrice"));
+				// One card: 40 of the 100 lockbox points held, so 60% of the 500 credits early.
+				List<LockboxListItemTemplate> l_cards = Cards(l_list);
+				Assert.Single(l_cards);
+				Assert.Equal("40", Label(l_cards[0], "m_currentPoints"));
+				Assert.Equal("100", Label(l_cards[0], "m_targetPoints"));
+				Assert.Equal("300", Label(l_cards[0], "m_bpPointsPrice"));
 
-			l_cards[0].transform.Find("m_buyPanel").SendMessage("OnClick");
-			Host.Step();
-			Assert.True(l_popup.IsVisible);
-			Assert.Equal("300", Label(l_popup, "m_defaultBuyButtons/price"));
-			Assert.True(Child(l_popup, "m_defaultBuyButtons/platinum").activeSelf);
+				l_cards[0].transform.Find("m_buyPanel").SendMessage("OnClick");
+				Host.Step();
+				Assert.True(l_popup.IsVisible);
+				Assert.Equal("300", Label(l_popup, "m_defaultBuyButtons/price"));
+				Assert.True(Child(l_popup, "m_defaultBuyButtons/platinum").activeSelf);
 
-			// The early purchase asks the server (no wallet check), which has no platinum price for the box.
-			Child(l_popup, "m_defaultBuyButtons/platinum").SendMessage("OnClick");
-			Assert.True(Host.StepUntil(() => !l_popup.IsVisible, 60));
-			EsObject l_request = l_session.Server.PluginRequests.Single(p_request => p_request.PluginName == "U" && p_request.Parameters.getByte("a") == (byte)PlatformManager.Action.EarlyLockboxPurchase).Parameters;
-			Assert.Equal("advanced", l_request.getString("i"));
-			Assert.Equal((byte)InGameCurrency.LockboxCurrency1, l_request.getByte("lc"));
-			Assert.Equal((byte)InGameCurrency.Platinum, l_request.getByte("c"));
-			Assert.Equal(40L, Profile(l_session).getLongArray("u")[2]);
+				// The early purchase asks the server (no wallet check), which has no platinum price for the box.
+				Child(l_popup, "m_defaultBuyButtons/platinum").SendMessage("OnClick");
+				Assert.True(Host.StepUntil(() => !l_popup.IsVisible, 60));
+				EsObject l_request = l_session.Server.PluginRequests.Single(p_request => p_request.PluginName == "U" && p_request.Parameters.getByte("a") == (byte)PlatformManager.Action.EarlyLockboxPurchase).Parameters;
+				Assert.Equal("advanced", l_request.getString("i"));
+				Assert.Equal((byte)InGameCurrency.LockboxCurrency1, l_request.getByte("lc"));
+				Assert.Equal((byte)InGameCurrency.Platinum, l_request.getByte("c"));
+				Assert.Equal(40L, Profile(l_session).getLongArray("u")[2]);
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -214,42 +230,45 @@ public class PurchaseJobsTests
 			PurchaseScreens.Wallet(l_session.Server, 1000, 200);
 			// Featured: a weapon, a lockbox, a skin the player lacks, and the standard rifle the player has.
 			PurchaseScreens.FeaturedOnHomeScreen(l_session.Server, "ar_elite", "advanced", "vanguard_urban", "ar_standard");
-			PurchaseScreens.MenuWithSpecialOffers();
 			Assert.True(l_session.BootToHome());
-			UnifiedPurchaseModal l_purchase = PurchaseScreens.UnifiedPurchase();
-			LockboxPopupView l_popup = PurchaseScreens.LockboxPopup();
-			Branevia.Ballistic.Presentation.View.SpecialOffersView l_offers = PurchaseScreens.View<Branevia.Ballistic.Presentation.View.SpecialOffersView>(BallisticUI.ViewPath.SpecialOffersView);
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				UnifiedPurchaseModal l_purchase = PurchaseScreens.View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
+				LockboxPopupView l_popup = PurchaseScreens.View<LockboxPopupView>(BallisticUI.ViewPath.LockboxPopupView);
+				Branevia.Ballistic.Presentation.View.SpecialOffersView l_offers = PurchaseScreens.View<Branevia.Ballistic.Presentation.View.SpecialOffersView>(BallisticUI.ViewPath.SpecialOffersView);
 
-			QCApplication.Instance.UI.SpecialOffers.Show();
+				QCApplication.Instance.UI.SpecialOffers.Show();
 
-			// The elite rifle, the urban skin, and the advanced lockbox, whose rare prize (the elite rifle) makes it a
-			// weapon's card without the buy or rent line.
-			Assert.True(Host.StepUntil(() => Offers(l_offers).Count == 3, 60));
-			Assert.Equal(new[] { "ShopScreenSkinCard", "ShopScreenWeaponCard", "ShopScreenWeaponCard" }, Offers(l_offers).Select(p_card => p_card.GetType().Name).OrderBy(p_name => p_name).ToArray());
-			ShopScreenCard l_lockbox = Offers(l_offers).Single(p_card => p_card is ShopScreenWeaponCard && !Child(p_card, "m_lblBuyOrRent").activeSelf);
-			ShopScreenCard l_weapon = Offers(l_offers).Single(p_card => p_card is ShopScreenWeaponCard && p_card != l_lockbox);
-			// The boosts below, whatever their feature.
-			Assert.Single(Copies<BoostComponentItem>(PurchaseScreens.Field<UIGrid>(l_offers, "m_bottomArea").transform));
+				// The elite rifle, the urban skin, and the advanced lockbox, whose rare prize (the elite rifle) makes it a
+				// weapon's card without the buy or rent line.
+				Assert.True(Host.StepUntil(() => Offers(l_offers).Count == 3, 60));
+				Assert.Equal(new[] { "ShopScreenSkinCard", "ShopScreenWeaponCard", "ShopScreenWeaponCard" }, Offers(l_offers).Select(p_card => p_card.GetType().Name).OrderBy(p_name => p_name).ToArray());
+				ShopScreenCard l_lockbox = Offers(l_offers).Single(p_card => p_card is ShopScreenWeaponCard && !Child(p_card, "m_lblBuyOrRent").activeSelf);
+				ShopScreenCard l_weapon = Offers(l_offers).Single(p_card => p_card is ShopScreenWeaponCard && p_card != l_lockbox);
+				// The boosts below, whatever their feature.
+				Assert.Single(Copies<BoostComponentItem>(PurchaseScreens.Field<UIGrid>(l_offers, "m_bottomArea").transform));
 
-			// The lockbox's buy: the lockbox popup's store.
-			l_lockbox.transform.Find("buy").SendMessage("OnClick");
-			Host.Step();
-			Assert.True(l_popup.IsVisible);
-			Assert.True(Child(l_popup, "m_defaultBuyButtons").activeSelf);
-			QCApplication.Instance.UI.LockboxPopup.ForceClose();
-			Host.Step(30);
+				// The lockbox's buy: the lockbox popup's store.
+				l_lockbox.transform.Find("buy").SendMessage("OnClick");
+				Host.Step();
+				Assert.True(l_popup.IsVisible);
+				Assert.True(Child(l_popup, "m_defaultBuyButtons").activeSelf);
+				QCApplication.Instance.UI.LockboxPopup.ForceClose();
+				Host.Step(30);
 
-			// The weapon's buy: its purchase; bought, neither it nor the lockbox for it is offered any more.
-			l_weapon.transform.Find("buy").SendMessage("OnClick");
-			Assert.True(l_purchase.IsVisible);
-			Assert.True(l_purchase.transform.Find("Weapon/m_holder").gameObject.activeSelf);
-			PurchaseScreens.Click(PurchaseScreens.Rows(l_purchase)[0]);
-			Assert.True(Host.StepUntil(() => Offers(l_offers).Count == 1, 60));
-			Assert.IsType<ShopScreenSkinCard>(Offers(l_offers)[0]);
+				// The weapon's buy: its purchase; bought, neither it nor the lockbox for it is offered any more.
+				l_weapon.transform.Find("buy").SendMessage("OnClick");
+				Assert.True(l_purchase.IsVisible);
+				Assert.True(l_purchase.transform.Find("left_weapon/m_holder").gameObject.activeSelf);
+				PurchaseScreens.Click(PurchaseScreens.Rows(l_purchase)[0]);
+				Assert.True(Host.StepUntil(() => Offers(l_offers).Count == 1, 60));
+				Assert.IsType<ShopScreenSkinCard>(Offers(l_offers)[0]);
 
-			int l_calls = PlatformLaunch.Page.Calls.Count;
-			l_offers.SendMessage("InviteFriendsBannerClicked");
-			Assert.Equal("RG.social.openInviteFriends", PlatformLaunch.Page.Calls[l_calls].Function);
+				int l_calls = PlatformLaunch.Page.Calls.Count;
+				l_offers.SendMessage("InviteFriendsBannerClicked");
+				Assert.Equal("RG.social.openInviteFriends", PlatformLaunch.Page.Calls[l_calls].Function);
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -261,16 +280,20 @@ public class PurchaseJobsTests
 		{
 			PurchaseScreens.HomeScreenBanner(l_session.Server);
 			Assert.True(l_session.BootToHome());
-			Branevia.Ballistic.Presentation.Marketing.Component.BannerComponent l_banner = PurchaseScreens.HomeBanner();
+			Branevia.Ballistic.Presentation.Marketing.Component.BannerComponent l_banner = PurchaseScreens.View<Branevia.Ballistic.Presentation.Marketing.Component.BannerComponent>(BallisticUI.ViewPath.MainMenu + "/top_banner");
 			UITexture l_texture = l_banner.GetComponent<UITexture>();
 
 			// The player's language's banner (dynamic_banner/en_us/game_loading.jpg): the frame instead of the art.
-			Assert.True(Host.StepUntil(() => l_texture.enabled, 60));
-			Assert.NotNull(l_texture.mainTexture);
-			Assert.True(Child(l_banner, "frame").activeSelf);
-			Assert.False(Child(l_banner, "art").activeSelf);
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				Assert.True(Host.StepUntil(() => l_texture.enabled, 60));
+				Assert.NotNull(l_texture.mainTexture);
+				Assert.True(Child(l_banner, "frame").activeSelf);
+				Assert.False(Child(l_banner, "art").activeSelf);
+				l_errors.AssertNone();
+			}
 
-			// German has no banner: the English one is downloaded again for it.
+			// German has no banner (nor a language file): the English one is downloaded again for it.
 			NGUILocalization.instance.currentLanguage = "de_DE";
 			l_texture.mainTexture = null;
 			Assert.True(Host.StepUntil(() => l_texture.mainTexture != null, 60));
@@ -289,31 +312,35 @@ public class PurchaseJobsTests
 		using (BootSession l_session = new BootSession())
 		{
 			Assert.True(l_session.BootToHome());
-			TournamentModal l_modal = PurchaseScreens.Tournament();
-			// The schedule is read on the server's clock.
-			Assert.True(StepForRealTime(() => NetworkManager.networkManager.clock.LockedInServerTime, 5000));
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				TournamentModal l_modal = PurchaseScreens.View<TournamentModal>(BallisticModal.ModalPath.Tournament);
+				// The schedule is read on the server's clock.
+				Assert.True(StepForRealTime(() => NetworkManager.networkManager.clock.LockedInServerTime, 5000));
 
-			PurchaseScreens.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu).SendMessage("Tournament");
-			Host.Step(2);
+				PurchaseScreens.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu).SendMessage("Tournament");
+				Host.Step(2);
 
-			Assert.True(l_modal.IsVisible);
-			Assert.True(Child(l_modal, "m_goEventHappening").activeSelf);
-			Assert.False(Child(l_modal, "m_goNoEventsNow").activeSelf);
-			// The running time slot of the player's region, ending in 2100: its countdown runs.
-			List<TournamentHeaderComponent> l_headers = Copies<TournamentHeaderComponent>(PurchaseScreens.Field<UIGrid>(l_modal, "m_grid").transform);
-			Assert.Single(l_headers);
-			Assert.Matches("^\\d+ : \\d\\d : \\d\\d$", Label(l_headers[0], "m_time"));
-			// The level range and the rating range are listed; the player's vanguard (level 1) qualifies.
-			Assert.Equal(2, Label(l_modal, "m_requirements").Split('\n').Length);
-			BracketListComponent l_heroes = PurchaseScreens.Field<BracketListComponent>(l_modal, "m_levelComponent");
-			Assert.Equal(new[] { "1_vanguard" }, l_heroes.ListOfHeroes.Select(p_row => p_row.name).ToArray());
-			UIButtonMultiTarget l_join = PurchaseScreens.Field<UIButtonMultiTarget>(l_modal, "m_button");
-			Assert.True(l_join.isEnabled);
+				Assert.True(l_modal.IsVisible);
+				Assert.True(Child(l_modal, "m_goEventHappening").activeSelf);
+				Assert.False(Child(l_modal, "m_goNoEventsNow").activeSelf);
+				// The running time slot of the player's region, ending in 2100: its countdown runs.
+				List<TournamentHeaderComponent> l_headers = Copies<TournamentHeaderComponent>(PurchaseScreens.Field<UIGrid>(l_modal, "m_grid").transform);
+				Assert.Single(l_headers);
+				Assert.Matches("^\\d+ : \\d\\d : \\d\\d$", Label(l_headers[0], "m_time"));
+				// The level range and the rating range are listed; the player's vanguard (level 1) qualifies.
+				Assert.Equal(2, Label(l_modal, "m_requirements").Split('\n').Length);
+				BracketListComponent l_heroes = PurchaseScreens.Field<BracketListComponent>(l_modal, "m_levelComponent");
+				Assert.Equal(new[] { "1_vanguard" }, l_heroes.ListOfHeroes.Select(p_row => p_row.name).ToArray());
+				UIButtonMultiTarget l_join = PurchaseScreens.Field<UIButtonMultiTarget>(l_modal, "m_button");
+				Assert.True(l_join.isEnabled);
 
-			l_join.SendMessage("OnClick");
+				l_join.SendMessage("OnClick");
 
-			Assert.True(Host.StepUntil(() => l_session.Server.PluginRequests.Any(p_request => p_request.PluginName == "BNC" && p_request.Parameters.getByte("a") == 1), 120));
-			Assert.Equal(1, l_session.Server.PluginRequests.Last(p_request => p_request.PluginName == "BNC" && p_request.Parameters.getByte("a") == 1).Parameters.getInteger("e"));
+				Assert.True(Host.StepUntil(() => l_session.Server.PluginRequests.Any(p_request => p_request.PluginName == "BNC" && p_request.Parameters.getByte("a") == 1), 120));
+				Assert.Equal(1, l_session.Server.PluginRequests.Last(p_request => p_request.PluginName == "BNC" && p_request.Parameters.getByte("a") == 1).Parameters.getInteger("e"));
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -326,9 +353,13 @@ public class PurchaseJobsTests
 		{
 			PurchaseScreens.Tournament(l_session.Server).getEsObjectArray("f")[0].setInteger("b", 999);
 			Assert.True(l_session.BootToHome());
-			TournamentModal l_modal = ShowTournament();
-			Assert.True(Child(l_modal, "m_goEventHappening").activeSelf);
-			Assert.False(PurchaseScreens.Field<UIButtonMultiTarget>(l_modal, "m_button").isEnabled);
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				TournamentModal l_modal = ShowTournament();
+				Assert.True(Child(l_modal, "m_goEventHappening").activeSelf);
+				Assert.False(PurchaseScreens.Field<UIButtonMultiTarget>(l_modal, "m_button").isEnabled);
+				l_errors.AssertNone();
+			}
 		}
 
 		// Levels 2 to 10 only: the level 1 vanguard's row offers its level up (the tier picker comes back on cancel).
@@ -337,15 +368,19 @@ public class PurchaseJobsTests
 		{
 			PurchaseScreens.Tournament(l_session.Server).getEsObjectArray("e")[0].setInteger("a", 2);
 			Assert.True(l_session.BootToHome());
-			TournamentModal l_modal = ShowTournament();
-			UnifiedPurchaseModal l_purchase = PurchaseScreens.UnifiedPurchase();
-			Assert.False(PurchaseScreens.Field<UIButtonMultiTarget>(l_modal, "m_button").isEnabled);
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				TournamentModal l_modal = ShowTournament();
+				UnifiedPurchaseModal l_purchase = PurchaseScreens.View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
+				Assert.False(PurchaseScreens.Field<UIButtonMultiTarget>(l_modal, "m_button").isEnabled);
 
-			BracketClassComponent l_vanguard = PurchaseScreens.Field<BracketListComponent>(l_modal, "m_levelComponent").ListOfHeroes[0];
-			l_vanguard.transform.Find("m_button").SendMessage("OnClick");
-			Host.Step();
-			Assert.True(l_purchase.IsVisible);
-			Assert.True(l_purchase.transform.Find("LevelUp/m_holder").gameObject.activeSelf);
+				BracketClassComponent l_vanguard = PurchaseScreens.Field<BracketListComponent>(l_modal, "m_levelComponent").ListOfHeroes[0];
+				l_vanguard.transform.Find("m_button").SendMessage("OnClick");
+				Host.Step();
+				Assert.True(l_purchase.IsVisible);
+				Assert.True(l_purchase.transform.Find("left_levelup/m_holder").gameObject.activeSelf);
+				l_errors.AssertNone();
+			}
 		}
 
 		// The region's slot starts in two hours: shown as coming, with the countdown to its start.
@@ -356,10 +391,14 @@ public class PurchaseJobsTests
 			l_slot.setLong("b", PurchaseScreens.Now() + 2 * 3600000L + 60000L);
 			l_slot.setLong("c", PurchaseScreens.Now() + 4 * 3600000L);
 			Assert.True(l_session.BootToHome());
-			TournamentModal l_modal = ShowTournament();
-			Assert.False(PurchaseScreens.Field<UIButtonMultiTarget>(l_modal, "m_button").isEnabled);
-			Assert.True(Child(l_modal, "m_goTournamentBegins").activeSelf);
-			Assert.Equal("02 : 01", Label(l_modal, "m_lblTournamentBeginsTime"));
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				TournamentModal l_modal = ShowTournament();
+				Assert.False(PurchaseScreens.Field<UIButtonMultiTarget>(l_modal, "m_button").isEnabled);
+				Assert.True(Child(l_modal, "m_goTournamentBegins").activeSelf);
+				Assert.Equal("02 : 01", Label(l_modal, "m_lblTournamentBeginsTime"));
+				l_errors.AssertNone();
+			}
 		}
 
 		// No slot in the player's region: no event now, and the wait for the next one.
@@ -368,9 +407,13 @@ public class PurchaseJobsTests
 		{
 			PurchaseScreens.Tournament(l_session.Server).getEsObjectArray("b")[0].setString("a", "eu");
 			Assert.True(l_session.BootToHome());
-			TournamentModal l_modal = ShowTournament();
-			Assert.True(Child(l_modal, "m_goNoEventsNow").activeSelf);
-			Assert.Empty(Copies<TournamentHeaderComponent>(PurchaseScreens.Field<UIGrid>(l_modal, "m_grid").transform));
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				TournamentModal l_modal = ShowTournament();
+				Assert.True(Child(l_modal, "m_goNoEventsNow").activeSelf);
+				Assert.Empty(Copies<TournamentHeaderComponent>(PurchaseScreens.Field<UIGrid>(l_modal, "m_grid").transform));
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -386,40 +429,46 @@ public class PurchaseJobsTests
 		{
 			PurchaseScreens.SeasonEvent(l_session.Server);
 			Assert.True(l_session.BootToHome());
-			EventLevelSelectionModal l_picker = PurchaseScreens.EventScreens();
-			UnifiedPurchaseModal l_purchase = PurchaseScreens.UnifiedPurchase();
-			OnBoardingEventView l_intro = PurchaseScreens.View<OnBoardingEventView>(OnBoardingUI.ViewPath.EventView);
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				EventLevelSelectionModal l_picker = PurchaseScreens.View<EventLevelSelectionModal>(BallisticModal.ModalPath.EventLevelSelection);
+				UnifiedPurchaseModal l_purchase = PurchaseScreens.View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
+				OnBoardingEventView l_intro = PurchaseScreens.View<OnBoardingEventView>(OnBoardingUI.ViewPath.EventView);
 
-			// The home screen's tournament button, while the event runs: the event's intro, then its tier picker.
-			PurchaseScreens.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu).SendMessage("Tournament");
-			Host.Step(2);
-			Assert.True(l_intro.IsVisible);
-			Assert.Equal(3, SeasonManager.Instance.GetDailyTickets());
-			Assert.Equal(2, SeasonManager.Instance.GetMatchEventEnterCost());
-			l_intro.SendMessage("OnContinueClick");
-			Host.Step(2);
-			Assert.True(l_picker.IsVisible);
-			Assert.Equal("0", Label(l_picker, "m_lblTicketAmount"));
-			Assert.False(PurchaseScreens.Field<UIButtonMultiTarget>(l_picker, "bracket_button_0").isEnabled);
+				// The home screen's tournament button, while the event runs: the event's intro, then its tier picker.
+				PurchaseScreens.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu).SendMessage("Tournament");
+				Host.Step(2);
+				Assert.True(l_intro.IsVisible);
+				Assert.Equal(3, SeasonManager.Instance.GetDailyTickets());
+				Assert.Equal(2, SeasonManager.Instance.GetMatchEventEnterCost());
+				// Back to the picker it was asked for on the way.
+				Assert.True(Child(l_intro, "m_btnBack").activeSelf);
+				l_intro.transform.Find("m_btnBack").SendMessage("OnClick");
+				Host.Step(2);
+				Assert.True(l_picker.IsVisible);
+				Assert.Equal("0", Label(l_picker, "m_lblTicketAmount"));
+				Assert.False(PurchaseScreens.Field<UIButtonMultiTarget>(l_picker, "bracket_button_0").isEnabled);
 
-			// More tickets: the ticket purchase list's offer.
-			l_picker.SendMessage("OnGetMoreTicketsClick");
-			Host.Step();
-			Assert.False(l_picker.IsVisible);
-			Assert.True(l_purchase.transform.Find("SeasonEventToken/m_holder").gameObject.activeSelf);
-			Assert.Equal(new[] { "bp 10" }, PurchaseScreens.Rows(l_purchase).Select(PurchaseScreens.Price).ToArray());
-			PurchaseScreens.Click(PurchaseScreens.Rows(l_purchase)[0]);
-			Assert.True(Host.StepUntil(() => UserProfile.Instance.UserData.Wallet.GetCurrency(InGameCurrency.EventToken) == 5, 60));
-			Assert.Equal(40L, Profile(l_session).getLongArray("u")[1]);
+				// More tickets: the ticket purchase list's offer.
+				l_picker.SendMessage("OnGetMoreTicketsClick");
+				Host.Step();
+				Assert.False(l_picker.IsVisible);
+				Assert.True(l_purchase.transform.Find("left_seasoneventtoken/m_holder").gameObject.activeSelf);
+				Assert.Equal(new[] { "bp 10" }, PurchaseScreens.Rows(l_purchase).Select(PurchaseScreens.Price).ToArray());
+				PurchaseScreens.Click(PurchaseScreens.Rows(l_purchase)[0]);
+				Assert.True(Host.StepUntil(() => UserProfile.Instance.UserData.Wallet.GetCurrency(InGameCurrency.EventToken) == 5, 60));
+				Assert.Equal(40L, Profile(l_session).getLongArray("u")[1]);
 
-			// Continue closes the purchase and brings the tier picker back: 5 tickets, the vanguard's bracket open.
-			Assert.True(Host.StepUntil(() => PurchaseScreens.Field<UnifiedConfirmationComponent>(l_purchase, "m_confirmation").gameObject.activeSelf, 60));
-			l_purchase.SendMessage("OnContinueClick");
-			Host.Step(30);
-			Assert.False(l_purchase.IsVisible);
-			Assert.True(l_picker.IsVisible);
-			Assert.Equal("5", Label(l_picker, "m_lblTicketAmount"));
-			Assert.True(PurchaseScreens.Field<UIButtonMultiTarget>(l_picker, "bracket_button_0").isEnabled);
+				// Continue closes the purchase and brings the tier picker back: 5 tickets, the vanguard's bracket open.
+				Assert.True(Host.StepUntil(() => PurchaseScreens.Field<UnifiedConfirmationComponent>(l_purchase, "m_confirmation").gameObject.activeSelf, 60));
+				l_purchase.transform.Find("m_confirmation/continue").SendMessage("OnClick");
+				Host.Step(30);
+				Assert.False(l_purchase.IsVisible);
+				Assert.True(l_picker.IsVisible);
+				Assert.Equal("5", Label(l_picker, "m_lblTicketAmount"));
+				Assert.True(PurchaseScreens.Field<UIButtonMultiTarget>(l_picker, "bracket_button_0").isEnabled);
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -433,22 +482,26 @@ public class PurchaseJobsTests
 			PurchaseScreens.SeasonEvent(l_session.Server);
 			l_session.Server.NewPlayerItems.Add(OwnedItem(2, "skin-2", "vanguard_urban"));
 			Assert.True(l_session.BootToHome());
-			EventLevelSelectionModal l_picker = PurchaseScreens.EventScreens();
-			EventSetModal l_sets = PurchaseScreens.View<EventSetModal>(BallisticModal.ModalPath.EventSet);
-			QCApplication.Instance.UI.Modal.EventLevelSelect.Show();
-			Host.Step();
-			Assert.False(Child(l_picker, "completed").activeSelf);
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				EventLevelSelectionModal l_picker = PurchaseScreens.View<EventLevelSelectionModal>(BallisticModal.ModalPath.EventLevelSelection);
+				EventSetModal l_sets = PurchaseScreens.View<EventSetModal>(BallisticModal.ModalPath.EventSet);
+				QCApplication.Instance.UI.Modal.EventLevelSelect.Show();
+				Host.Step();
+				Assert.False(Child(l_picker, "completed").activeSelf);
 
-			l_picker.SendMessage("OnCheckProgressClick");
-			Host.Step(2);
+				l_picker.SendMessage("OnCheckProgressClick");
+				Host.Step(2);
 
-			Assert.True(l_sets.IsVisible);
-			Assert.Equal(new[] { "0_season_1_set" }, Copies<EventSetButton>(PurchaseScreens.Field<UIGrid>(l_sets, "m_gridSets").transform).Select(p_set => p_set.name).ToArray());
-			List<EventSetCard> l_cards = Copies<EventSetCard>(PurchaseScreens.Field<UIGrid>(l_sets, "m_gridCards").transform);
-			// Named in their sorted order.
-			Assert.Equal(new[] { "00_vanguard_helmet", "01_vanguard_urban" }, l_cards.Select(p_card => p_card.name).OrderBy(p_name => p_name).ToArray());
-			Assert.True(Child(l_cards.Single(p_card => p_card.name.EndsWith("vanguard_urban")), "m_goCollected").activeSelf);
-			Assert.False(Child(l_cards.Single(p_card => p_card.name.EndsWith("vanguard_helmet")), "m_goCollected").activeSelf);
+				Assert.True(l_sets.IsVisible);
+				Assert.Equal(new[] { "0_season_1_set" }, Copies<EventSetButton>(PurchaseScreens.Field<UIGrid>(l_sets, "m_gridSets").transform).Select(p_set => p_set.name).ToArray());
+				List<EventSetCard> l_cards = Copies<EventSetCard>(PurchaseScreens.Field<UIGrid>(l_sets, "m_gridCards").transform);
+				// Named in their sorted order.
+				Assert.Equal(new[] { "00_vanguard_helmet", "01_vanguard_urban" }, l_cards.Select(p_card => p_card.name).OrderBy(p_name => p_name).ToArray());
+				Assert.True(Child(l_cards.Single(p_card => p_card.name.EndsWith("vanguard_urban")), "m_goCollected").activeSelf);
+				Assert.False(Child(l_cards.Single(p_card => p_card.name.EndsWith("vanguard_helmet")), "m_goCollected").activeSelf);
+				l_errors.AssertNone();
+			}
 		}
 
 		// Both owned, and tickets enough: the collection is complete, the brackets stay closed.
@@ -461,14 +514,18 @@ public class PurchaseJobsTests
 			l_session.Server.NewPlayerProfile.setByteArray("t", new byte[] { 0, 1, 2, (byte)InGameCurrency.EventToken });
 			l_session.Server.NewPlayerProfile.setLongArray("u", new long[] { 1000, 50, 40, 10 });
 			Assert.True(l_session.BootToHome());
-			EventLevelSelectionModal l_picker = PurchaseScreens.EventScreens();
-			QCApplication.Instance.UI.Modal.EventLevelSelect.Show();
-			Host.Step();
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				EventLevelSelectionModal l_picker = PurchaseScreens.View<EventLevelSelectionModal>(BallisticModal.ModalPath.EventLevelSelection);
+				QCApplication.Instance.UI.Modal.EventLevelSelect.Show();
+				Host.Step();
 
-			Assert.Equal("10", Label(l_picker, "m_lblTicketAmount"));
-			Assert.True(Child(l_picker, "completed").activeSelf);
-			Assert.False(Child(l_picker, "not_completed").activeSelf);
-			Assert.False(PurchaseScreens.Field<UIButtonMultiTarget>(l_picker, "bracket_button_0").isEnabled);
+				Assert.Equal("10", Label(l_picker, "m_lblTicketAmount"));
+				Assert.True(Child(l_picker, "completed").activeSelf);
+				Assert.False(Child(l_picker, "not_completed").activeSelf);
+				Assert.False(PurchaseScreens.Field<UIButtonMultiTarget>(l_picker, "bracket_button_0").isEnabled);
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -489,47 +546,51 @@ public class PurchaseJobsTests
 			l_vanguard.setInteger("j", 30);
 			l_vanguard.setInteger("k", 2000);
 			Assert.True(l_session.BootToHome());
-			XPTransferModal l_modal = PurchaseScreens.XPTransfer();
-			BuyConfirmationModal l_confirmation = PurchaseScreens.Confirmation();
-			OverviewScreenView l_overview = PurchaseScreens.View<OverviewScreenView>(BallisticUI.ViewPath.HeroOverviewView);
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				XPTransferModal l_modal = PurchaseScreens.View<XPTransferModal>(BallisticModal.ModalPath.XPTransferModal);
+				BuyConfirmationModal l_confirmation = PurchaseScreens.View<BuyConfirmationModal>(BallisticModal.ModalPath.BuyConfirmationModal);
+				OverviewScreenView l_overview = PurchaseScreens.View<OverviewScreenView>(BallisticUI.ViewPath.HeroOverviewView);
 
-			// The army's vanguard: its overview.
-			QCApplication.Instance.UI.HeroOverview.Show();
-			QCApplication.Instance.UI.Army.SelectHero(HeroClass.Vanguard);
-			Host.Step();
-			UIButtonMultiTarget l_open = PurchaseScreens.Field<UIButtonMultiTarget>(l_overview, "m_xptransferButton");
-			Assert.True(l_open.isEnabled);
-			l_open.SendMessage("OnClick");
-			Host.Step();
+				// The army's vanguard: its overview.
+				QCApplication.Instance.UI.HeroOverview.Show();
+				QCApplication.Instance.UI.Army.SelectHero(HeroClass.Vanguard);
+				Host.Step();
+				UIButtonMultiTarget l_open = PurchaseScreens.Field<UIButtonMultiTarget>(l_overview, "m_xptransferButton");
+				Assert.True(l_open.isEnabled);
+				l_open.SendMessage("OnClick");
+				Host.Step();
 
-			// The vanguard donates (500 XP a charge, a platinum each) to the tank.
-			Assert.True(l_modal.IsVisible);
-			List<XPTransferHeroButton> l_donors = Copies<XPTransferHeroButton>(PurchaseScreens.Field<UIGrid>(l_modal, "m_grid").transform);
-			Assert.Equal(new[] { "0_vanguard" }, l_donors.Select(p_row => p_row.name).ToArray());
-			Assert.Equal("Tank", Label(l_modal, "m_lblHero"));
-			Assert.Equal("5", Label(l_modal, "m_lblLevel"));
-			Assert.False(PurchaseScreens.Field<UIButtonMultiTarget>(l_modal, "m_buyButton").isEnabled);
+				// The vanguard donates (500 XP a charge, a platinum each) to the tank.
+				Assert.True(l_modal.IsVisible);
+				List<XPTransferHeroButton> l_donors = Copies<XPTransferHeroButton>(PurchaseScreens.Field<UIGrid>(l_modal, "m_grid").transform);
+				Assert.Equal(new[] { "0_vanguard" }, l_donors.Select(p_row => p_row.name).ToArray());
+				Assert.Equal("Tank", Label(l_modal, "m_lblHero"));
+				Assert.Equal("5", Label(l_modal, "m_lblLevel"));
+				Assert.False(PurchaseScreens.Field<UIButtonMultiTarget>(l_modal, "m_buyButton").isEnabled);
 
-			// Two charges: 1000 XP for 2 platinum, the tank shown at its next level.
-			l_donors[0].transform.Find("m_plus").SendMessage("OnClick");
-			l_donors[0].transform.Find("m_plus").SendMessage("OnClick");
-			Assert.Equal("1000", Label(l_modal, "m_lblReceivedXP"));
-			Assert.Equal("2", Label(l_modal, "m_lblPrice"));
-			Assert.Equal("6", Label(l_modal, "m_lblLevel"));
-			UIButtonMultiTarget l_buy = PurchaseScreens.Field<UIButtonMultiTarget>(l_modal, "m_buyButton");
-			Assert.True(l_buy.isEnabled);
+				// Two charges: 1000 XP for 2 platinum, the tank shown at its next level.
+				l_donors[0].transform.Find("m_plus").SendMessage("OnClick");
+				l_donors[0].transform.Find("m_plus").SendMessage("OnClick");
+				Assert.Equal("1000", Label(l_modal, "m_lblReceivedXP"));
+				Assert.Equal("2", Label(l_modal, "m_lblPrice"));
+				Assert.Equal("6", Label(l_modal, "m_lblLevel"));
+				UIButtonMultiTarget l_buy = PurchaseScreens.Field<UIButtonMultiTarget>(l_modal, "m_buyButton");
+				Assert.True(l_buy.isEnabled);
 
-			l_buy.SendMessage("OnClick");
+				l_buy.SendMessage("OnClick");
 
-			Assert.True(Host.StepUntil(() => l_confirmation.IsVisible, 120));
-			Assert.Equal("1000", Label(l_confirmation, "xp_transfer/m_label"));
-			EsObject l_request = l_session.Server.PluginRequests.Single(p_request => p_request.PluginName == "U" && p_request.Parameters.getByte("a") == (byte)PlatformManager.Action.ConsumableTransfer).Parameters;
-			Assert.Equal(new[] { "hero-1" }, l_request.getStringArray("f"));
-			Assert.Equal(new[] { 2 }, l_request.getIntegerArray("q"));
-			Assert.Equal("hero-2", l_request.getString("t"));
-			Assert.Equal(48L, Profile(l_session).getLongArray("u")[1]);
-			Assert.True(Host.StepUntil(() => ((PlayerHero)PlayerItemContainer.Instance.GetPlayerItem("hero-2")).Level == 6, 60));
-			Assert.Equal(1000, ((PlayerHero)PlayerItemContainer.Instance.GetPlayerItem("hero-1")).XP);
+				Assert.True(Host.StepUntil(() => l_confirmation.IsVisible, 120));
+				Assert.Equal("1000", Label(l_confirmation, "m_xpTransferContainer/m_label"));
+				EsObject l_request = l_session.Server.PluginRequests.Single(p_request => p_request.PluginName == "U" && p_request.Parameters.getByte("a") == (byte)PlatformManager.Action.ConsumableTransfer).Parameters;
+				Assert.Equal(new[] { "hero-1" }, l_request.getStringArray("f"));
+				Assert.Equal(new[] { 2 }, l_request.getIntegerArray("q"));
+				Assert.Equal("hero-2", l_request.getString("t"));
+				Assert.Equal(48L, Profile(l_session).getLongArray("u")[1]);
+				Assert.True(Host.StepUntil(() => ((PlayerHero)PlayerItemContainer.Instance.GetPlayerItem("hero-2")).Level == 6, 60));
+				Assert.Equal(1000, ((PlayerHero)PlayerItemContainer.Instance.GetPlayerItem("hero-1")).XP);
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -547,19 +608,23 @@ public class PurchaseJobsTests
 			l_session.Server.NewPlayerProfile.setDoubleArray("b", new[] { 0.4, 0.5 });
 			l_session.Server.NewPlayerProfile.setIntegerArray("s", new[] { 100, 300 });
 			Assert.True(l_session.BootToHome());
-			CareerStatsView l_career = PurchaseScreens.CareerStats();
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				CareerStatsView l_career = PurchaseScreens.View<CareerStatsView>(BallisticUI.ViewPath.CareerStatsView);
 
-			PurchaseScreens.View<PlayerInformationScreenView>(BallisticUI.ViewPath.PlayerStats).OnStatsClick();
-			Host.Step();
+				PurchaseScreens.View<PlayerInformationScreenView>(BallisticUI.ViewPath.PlayerStats).OnStatsClick();
+				Host.Step();
 
-			Assert.True(l_career.IsVisible);
-			Assert.Equal(UserProfile.Instance.ScreenName, Label(l_career, "m_playerName"));
-			Assert.Equal("1000", Label(l_career, "m_maxLevel"));
-			// Third of the five players the server ranks (1800, 1400, 1000, 900, 600).
-			Assert.Equal("3", Label(l_career, "m_rank"));
-			Assert.Equal("1125", Label(l_career, "m_avgRating"));
-			Assert.Equal("200", Label(l_career, "m_avgScore"));
-			Assert.Equal("0.0", Label(l_career, "m_killDeathRatio"));
+				Assert.True(l_career.IsVisible);
+				Assert.Equal(UserProfile.Instance.ScreenName, Label(l_career, "m_playerName"));
+				Assert.Equal("1000", Label(l_career, "m_maxLevel"));
+				// Third of the five players the server ranks (1800, 1400, 1000, 900, 600).
+				Assert.Equal("3", Label(l_career, "m_rank"));
+				Assert.Equal("1125", Label(l_career, "m_avgRating"));
+				Assert.Equal("200", Label(l_career, "m_avgScore"));
+				Assert.Equal("0.0", Label(l_career, "m_killDeathRatio"));
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -570,28 +635,32 @@ public class PurchaseJobsTests
 		using (BootSession l_session = new BootSession())
 		{
 			Assert.True(l_session.BootToHome());
-			RatingLeaderboardScreenView l_board = PurchaseScreens.Leaderboard();
-			string l_me = UserProfile.Instance.ScreenName;
-			string[] l_ranking = { "1 Bravo 1800", "2 Charlie 1400", "3 " + l_me + " 1000", "4 Delta 900", "5 Echo 600" };
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				RatingLeaderboardScreenView l_board = PurchaseScreens.View<RatingLeaderboardScreenView>(BallisticUI.ViewPath.RatingLeaderboardView);
+				string l_me = UserProfile.Instance.ScreenName;
+				string[] l_ranking = { "1 Bravo 1800", "2 Charlie 1400", "3 " + l_me + " 1000", "4 Delta 900", "5 Echo 600" };
 
-			// The leaderboards' tab of the notifications panel.
-			QCApplication.Instance.UI.Notifications.Show();
-			QCApplication.Instance.UI.RatingLeaderboard.Show();
-			Assert.True(Host.StepUntil(() => Rows(l_board).Count == 5, 60));
-			Assert.Equal(l_ranking, Rows(l_board).Select(RowText).ToArray());
-			Assert.Equal(new[] { false, false, true, false, false }, Rows(l_board).Select(p_row => Child(p_row, "m_highlight").activeSelf).ToArray());
+				// The leaderboards' tab of the notifications panel.
+				QCApplication.Instance.UI.Notifications.Show();
+				QCApplication.Instance.UI.RatingLeaderboard.Show();
+				Assert.True(Host.StepUntil(() => Rows(l_board).Count == 5, 60));
+				Assert.Equal(l_ranking, Rows(l_board).Select(RowText).ToArray());
+				Assert.Equal(new[] { false, false, true, false, false }, Rows(l_board).Select(p_row => Child(p_row, "m_highlight").activeSelf).ToArray());
 
-			// The next page (from rank 11) is empty: the rows stay.
-			l_board.ArrowNext();
-			Assert.True(Host.StepUntil(() => Requests(l_session, PlatformManager.Action.GetTopRankings) == 1, 60));
-			Assert.True(Host.StepUntil(() => Rows(l_board).Count == 5, 60));
-			Assert.Equal(10, l_session.Server.PluginRequests.Last(p_request => p_request.PluginName == "U" && p_request.Parameters.getByte("a") == (byte)PlatformManager.Action.GetTopRankings).Parameters.getInteger("ro"));
-			Assert.Equal(l_ranking, Rows(l_board).Select(RowText).ToArray());
+				// The next page (from rank 11) is empty: the rows stay.
+				l_board.ArrowNext();
+				Assert.True(Host.StepUntil(() => Requests(l_session, PlatformManager.Action.GetTopRankings) == 1, 60));
+				Assert.True(Host.StepUntil(() => Rows(l_board).Count == 5, 60));
+				Assert.Equal(10, l_session.Server.PluginRequests.Last(p_request => p_request.PluginName == "U" && p_request.Parameters.getByte("a") == (byte)PlatformManager.Action.GetTopRankings).Parameters.getInteger("ro"));
+				Assert.Equal(l_ranking, Rows(l_board).Select(RowText).ToArray());
 
-			l_board.GoToFirst();
-			Assert.True(Host.StepUntil(() => Requests(l_session, PlatformManager.Action.GetTopRankings) == 2, 60));
-			Assert.True(Host.StepUntil(() => Rows(l_board).Count == 5, 60));
-			Assert.Equal(l_ranking, Rows(l_board).Select(RowText).ToArray());
+				l_board.GoToFirst();
+				Assert.True(Host.StepUntil(() => Requests(l_session, PlatformManager.Action.GetTopRankings) == 2, 60));
+				Assert.True(Host.StepUntil(() => Rows(l_board).Count == 5, 60));
+				Assert.Equal(l_ranking, Rows(l_board).Select(RowText).ToArray());
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -613,35 +682,39 @@ public class PurchaseJobsTests
 			l_rental.setLong("h", PurchaseScreens.Now() + 4000L);
 			l_session.Server.NewPlayerItems.Add(l_rental);
 			Assert.True(l_session.BootToHome());
-			UnifiedPurchaseModal l_purchase = PurchaseScreens.UnifiedPurchase();
-			ExpiredItemsModal l_expired = PurchaseScreens.View<ExpiredItemsModal>(BallisticModal.ModalPath.ExpiredModal);
-			int l_userInfos = Requests(l_session, PlatformManager.Action.UpdateUserInfo);
-			Assert.False(l_expired.IsVisible);
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				UnifiedPurchaseModal l_purchase = PurchaseScreens.View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
+				ExpiredItemsModal l_expired = PurchaseScreens.View<ExpiredItemsModal>(BallisticModal.ModalPath.ExpiredModal);
+				int l_userInfos = Requests(l_session, PlatformManager.Action.UpdateUserInfo);
+				Assert.False(l_expired.IsVisible);
 
-			Assert.True(StepForRealTime(() => l_expired.IsVisible, 10000));
+				Assert.True(StepForRealTime(() => l_expired.IsVisible, 10000));
 
-			Assert.Equal(l_userInfos + 1, Requests(l_session, PlatformManager.Action.UpdateUserInfo));
-			List<ExpiredWeaponComponent> l_rows = Copies<ExpiredWeaponComponent>(PurchaseScreens.Field<UIGrid>(l_expired, "m_grid").transform);
-			Assert.Equal(new[] { "0_ar_elite" }, l_rows.Select(p_row => p_row.name).ToArray());
+				Assert.Equal(l_userInfos + 1, Requests(l_session, PlatformManager.Action.UpdateUserInfo));
+				List<ExpiredWeaponComponent> l_rows = Copies<ExpiredWeaponComponent>(PurchaseScreens.Field<UIGrid>(l_expired, "m_grid").transform);
+				Assert.Equal(new[] { "0_ar_elite" }, l_rows.Select(p_row => p_row.name).ToArray());
 
-			// Its row offers it again; cancelling comes back to the list.
-			l_rows[0].SendMessage("OnButtonClick");
-			Host.Step();
-			Assert.True(l_purchase.IsVisible);
-			Assert.True(l_purchase.transform.Find("Weapon/m_holder").gameObject.activeSelf);
-			l_purchase.SendMessage("OnCancelClick");
-			Host.Step(30);
-			Assert.True(l_expired.IsVisible);
+				// Its row offers it again; cancelling comes back to the list.
+				l_rows[0].transform.Find("button").SendMessage("OnClick");
+				Host.Step();
+				Assert.True(l_purchase.IsVisible);
+				Assert.True(l_purchase.transform.Find("left_weapon/m_holder").gameObject.activeSelf);
+				l_purchase.transform.Find("m_goCancelButton").SendMessage("OnClick");
+				Host.Step(30);
+				Assert.True(l_expired.IsVisible);
 
-			// Bought for good: the list has nothing left and closes after the purchase.
-			Copies<ExpiredWeaponComponent>(PurchaseScreens.Field<UIGrid>(l_expired, "m_grid").transform)[0].SendMessage("OnButtonClick");
-			Host.Step();
-			PurchaseScreens.Click(PurchaseScreens.Rows(l_purchase)[0]);
-			Assert.True(Host.StepUntil(() => PurchaseScreens.Field<UnifiedConfirmationComponent>(l_purchase, "m_confirmation").gameObject.activeSelf, 60));
-			l_purchase.SendMessage("OnContinueClick");
-			Host.Step(30);
-			Assert.False(l_expired.IsVisible);
-			Assert.True(Host.StepUntil(() => PlayerItemUtils.IsItemOwned(PlayerItemContainer.Instance.GetPlayerItemByTypeId<PlayerWeapon>("ar_elite")[0]), 60));
+				// Bought for good: the list has nothing left and closes after the purchase.
+				Copies<ExpiredWeaponComponent>(PurchaseScreens.Field<UIGrid>(l_expired, "m_grid").transform)[0].transform.Find("button").SendMessage("OnClick");
+				Host.Step();
+				PurchaseScreens.Click(PurchaseScreens.Rows(l_purchase)[0]);
+				Assert.True(Host.StepUntil(() => PurchaseScreens.Field<UnifiedConfirmationComponent>(l_purchase, "m_confirmation").gameObject.activeSelf, 60));
+				l_purchase.transform.Find("m_confirmation/continue").SendMessage("OnClick");
+				Host.Step(30);
+				Assert.False(l_expired.IsVisible);
+				Assert.True(Host.StepUntil(() => PlayerItemUtils.IsItemOwned(PlayerItemContainer.Instance.GetPlayerItemByTypeId<PlayerWeapon>("ar_elite")[0]), 60));
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -657,18 +730,21 @@ public class PurchaseJobsTests
 			l_rental.setLong("h", PurchaseScreens.Now() - 3600000L);
 			l_session.Server.NewPlayerItems.Add(l_rental);
 			Assert.True(l_session.BootToHome());
-			ExpiredItemsModal l_expired = PurchaseScreens.View<ExpiredItemsModal>(BallisticModal.ModalPath.ExpiredModal);
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				ExpiredItemsModal l_expired = PurchaseScreens.View<ExpiredItemsModal>(BallisticModal.ModalPath.ExpiredModal);
 
-			// Looked at once the client's clock has the server's time.
-			Assert.True(StepForRealTime(() => l_expired.IsVisible, 5000));
-			Assert.Single(Copies<ExpiredWeaponComponent>(PurchaseScreens.Field<UIGrid>(l_expired, "m_grid").transform));
-			Assert.False(PlayerItemUtils.IsItemOwned(PlayerItemContainer.Instance.GetPlayerItemByTypeId<PlayerWeapon>("ar_elite")[0]));
+				// Looked at once the client's clock has the server's time.
+				Assert.True(StepForRealTime(() => l_expired.IsVisible, 5000));
+				Assert.Single(Copies<ExpiredWeaponComponent>(PurchaseScreens.Field<UIGrid>(l_expired, "m_grid").transform));
+				Assert.False(PlayerItemUtils.IsItemOwned(PlayerItemContainer.Instance.GetPlayerItemByTypeId<PlayerWeapon>("ar_elite")[0]));
 
-			// Continue empties the list; the popup is the scene's to close.
-			l_expired.SendMessage("OnContinueClick");
-			l_expired.Hide();
-			Host.Step(30);
-			Assert.False(l_expired.IsVisible);
+				// Continue empties the list and closes the popup.
+				l_expired.transform.Find("continue").SendMessage("OnClick");
+				Host.Step(30);
+				Assert.False(l_expired.IsVisible);
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -685,26 +761,30 @@ public class PurchaseJobsTests
 			PurchaseScreens.Wallet(l_session.Server, 1000, 200);
 			PurchaseScreens.ExpiredSubscription(l_session.Server);
 			Assert.True(l_session.BootToHome());
-			SubscriptionConfirmationModal l_offer = PurchaseScreens.View<SubscriptionConfirmationModal>(BallisticModal.ModalPath.SubscriptionConfirmationModal);
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				SubscriptionConfirmationModal l_offer = PurchaseScreens.View<SubscriptionConfirmationModal>(BallisticModal.ModalPath.SubscriptionConfirmationModal);
 
-			// The profile's subscription ran out yesterday: the expired subscription is noted.
-			Assert.False(UserProfile.Instance.UserData.SubscriptionInformation.IsSubscribed);
-			QCApplication.Instance.UI.OnBoarding.Subscription.StartCheckingSubscriptionStatus();
-			Assert.True(QCApplication.Instance.OnBoarding.HasCompletedCustomStep("exp_subscription"));
+				// The profile's subscription ran out yesterday: the expired subscription is noted.
+				Assert.False(UserProfile.Instance.UserData.SubscriptionInformation.IsSubscribed);
+				QCApplication.Instance.UI.OnBoarding.Subscription.StartCheckingSubscriptionStatus();
+				Assert.True(QCApplication.Instance.OnBoarding.HasCompletedCustomStep("exp_subscription"));
 
-			// The month's subscription offered at its price, and bought.
-			com.branevia.ballistic.model.item.game.consumable.Subscription l_month = (com.branevia.ballistic.model.item.game.consumable.Subscription)GameItemContainer.Instance.GetGameItem("subscription_month");
-			QCApplication.Instance.UI.Modal.Purchase.DisplaySubscription(l_month, 100);
-			l_offer.Show();
-			Host.Step();
-			Assert.Equal("100", Label(l_offer, "m_price"));
-			l_offer.SendMessage("HandleClick");
+				// The month's subscription offered at its price, and bought.
+				com.branevia.ballistic.model.item.game.consumable.Subscription l_month = (com.branevia.ballistic.model.item.game.consumable.Subscription)GameItemContainer.Instance.GetGameItem("subscription_month");
+				QCApplication.Instance.UI.Modal.Purchase.DisplaySubscription(l_month, 100);
+				l_offer.Show();
+				Host.Step();
+				Assert.Equal("100", Label(l_offer, "m_price"));
+				l_offer.SendMessage("HandleClick");
 
-			Assert.True(Host.StepUntil(() => UserProfile.Instance.UserData.SubscriptionInformation.IsSubscribed, 60));
-			Assert.Equal(100L, Profile(l_session).getLongArray("u")[1]);
-			Assert.True(UserProfile.Instance.UserData.SubscriptionInformation.ExpireDate > PurchaseScreens.Now() + 29 * 86400000L);
-			Assert.Equal(l_month, UserProfile.Instance.UserData.SubscriptionInformation.LastSubscriptionBought);
-			Assert.False(QCApplication.Instance.OnBoarding.HasCompletedCustomStep("exp_subscription"));
+				Assert.True(Host.StepUntil(() => UserProfile.Instance.UserData.SubscriptionInformation.IsSubscribed, 60));
+				Assert.Equal(100L, Profile(l_session).getLongArray("u")[1]);
+				Assert.True(UserProfile.Instance.UserData.SubscriptionInformation.ExpireDate > PurchaseScreens.Now() + 29 * 86400000L);
+				Assert.Equal(l_month, UserProfile.Instance.UserData.SubscriptionInformation.LastSubscriptionBought);
+				Assert.False(QCApplication.Instance.OnBoarding.HasCompletedCustomStep("exp_subscription"));
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -715,19 +795,23 @@ public class PurchaseJobsTests
 		using (BootSession l_session = new BootSession())
 		{
 			Assert.True(l_session.BootToHome());
-			SubscriptionConfirmationModal l_offer = PurchaseScreens.View<SubscriptionConfirmationModal>(BallisticModal.ModalPath.SubscriptionConfirmationModal);
-			QCApplication.Instance.UI.Modal.Purchase.DisplaySubscription((com.branevia.ballistic.model.item.game.consumable.Subscription)GameItemContainer.Instance.GetGameItem("subscription_month"), 100);
-			l_offer.Show();
-			Host.Step();
-			int l_calls = PlatformLaunch.Page.Calls.Count;
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				SubscriptionConfirmationModal l_offer = PurchaseScreens.View<SubscriptionConfirmationModal>(BallisticModal.ModalPath.SubscriptionConfirmationModal);
+				QCApplication.Instance.UI.Modal.Purchase.DisplaySubscription((com.branevia.ballistic.model.item.game.consumable.Subscription)GameItemContainer.Instance.GetGameItem("subscription_month"), 100);
+				l_offer.Show();
+				Host.Step();
+				int l_calls = PlatformLaunch.Page.Calls.Count;
 
-			// 100 platinum against 50.
-			l_offer.SendMessage("HandleClick");
-			Host.Step(5);
+				// 100 platinum against 50.
+				l_offer.SendMessage("HandleClick");
+				Host.Step(5);
 
-			Assert.Equal("RG.openPaywall", PlatformLaunch.Page.Calls[l_calls].Function);
-			Assert.Equal(0, Requests(l_session, PlatformManager.Action.ConsumeItem));
-			Assert.False(Profile(l_session).variableExists("o"));
+				Assert.Equal("RG.openPaywall", PlatformLaunch.Page.Calls[l_calls].Function);
+				Assert.Equal(0, Requests(l_session, PlatformManager.Action.ConsumeItem));
+				Assert.False(Profile(l_session).variableExists("o"));
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -740,25 +824,29 @@ public class PurchaseJobsTests
 			PurchaseScreens.Wallet(l_session.Server, 1000, 500);
 			PurchaseScreens.HeroUpSell(l_session.Server);
 			Assert.True(l_session.BootToHome());
-			BuyConfirmationModal l_confirmation = PurchaseScreens.Confirmation();
-			BuyUpSellModal l_upSell = PurchaseScreens.View<BuyUpSellModal>(BallisticModal.ModalPath.BuyUpSellModal);
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				BuyConfirmationModal l_confirmation = PurchaseScreens.View<BuyConfirmationModal>(BallisticModal.ModalPath.BuyConfirmationModal);
+				BuyUpSellModal l_upSell = PurchaseScreens.View<BuyUpSellModal>(BallisticModal.ModalPath.BuyUpSellModal);
 
-			QCApplication.Instance.UI.Modal.Purchase.DisplayUpSell();
-			Host.Step();
+				QCApplication.Instance.UI.Modal.Purchase.DisplayUpSell();
+				Host.Step();
 
-			// 450 platinum for heroes worth 600 (200 and 400).
-			Assert.True(l_upSell.IsVisible);
-			Assert.Equal("450", Label(l_upSell, "m_label"));
-			Assert.Equal("600", Label(l_upSell, "m_lblFullPrice"));
+				// 450 platinum for heroes worth 600 (200 and 400).
+				Assert.True(l_upSell.IsVisible);
+				Assert.Equal("450", Label(l_upSell, "m_label"));
+				Assert.Equal("600", Label(l_upSell, "m_lblFullPrice"));
 
-			l_upSell.SendMessage("Buy");
+				l_upSell.SendMessage("Buy");
 
-			Assert.True(PurchaseScreens.View<BuyProcessingModal>(BallisticModal.ModalPath.BuyProcessingModal).IsVisible);
-			Assert.True(Host.StepUntil(() => l_confirmation.IsVisible, 120));
-			Assert.Equal(50L, Profile(l_session).getLongArray("u")[1]);
-			Assert.True(Host.StepUntil(() => PlayerItemUtils.HasHero(HeroClass.Tank) && PlayerItemUtils.HasHero(HeroClass.Marksman), 60));
-			// Bought: the expired subscription's onboarding step is done.
-			Assert.True(QCApplication.Instance.OnBoarding.HasCompletedCustomStep("exp_subscription"));
+				Assert.True(PurchaseScreens.View<BuyProcessingModal>(BallisticModal.ModalPath.BuyProcessingModal).IsVisible);
+				Assert.True(Host.StepUntil(() => l_confirmation.IsVisible, 120));
+				Assert.Equal(50L, Profile(l_session).getLongArray("u")[1]);
+				Assert.True(Host.StepUntil(() => PlayerItemUtils.HasHero(HeroClass.Tank) && PlayerItemUtils.HasHero(HeroClass.Marksman), 60));
+				// Bought: the expired subscription's onboarding step is done.
+				Assert.True(QCApplication.Instance.OnBoarding.HasCompletedCustomStep("exp_subscription"));
+				l_errors.AssertNone();
+			}
 		}
 	}
 
@@ -829,12 +917,28 @@ public class PurchaseJobsTests
 	/// <summary>The home screen's tournament button: the tournament modal, after its view's refresh.</summary>
 	private static TournamentModal ShowTournament()
 	{
-		TournamentModal l_modal = PurchaseScreens.Tournament();
+		TournamentModal l_modal = PurchaseScreens.View<TournamentModal>(BallisticModal.ModalPath.Tournament);
 		Assert.True(StepForRealTime(() => NetworkManager.networkManager.clock.LockedInServerTime, 5000));
 		PurchaseScreens.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu).SendMessage("Tournament");
 		Host.Step(2);
 		Assert.True(l_modal.IsVisible);
 		return l_modal;
+	}
+
+	/// <summary>The hero's overview, as a click on its army entry opens it.</summary>
+	private static OverviewScreenView Overview(HeroClass p_class)
+	{
+		QCApplication.Instance.UI.Army.Show();
+		Host.Step();
+		foreach (ArmyViewHero l_entry in PurchaseScreens.View<ArmyScreenView>(BallisticUI.ViewPath.ArmyView).GetComponentsInChildren<ArmyViewHero>(true))
+		{
+			if (l_entry.Hero == p_class)
+			{
+				l_entry.transform.Find("button").SendMessage("OnClick");
+			}
+		}
+		Host.Step();
+		return PurchaseScreens.View<OverviewScreenView>(BallisticUI.ViewPath.HeroOverviewView);
 	}
 
 	/// <summary>The active copies of a template under the parent (the template itself hidden).</summary>

@@ -1,5 +1,5 @@
+// Tests of the shop: its heroes tab in the booted program, and the store views (adapters) of what it sells.
 using System.Collections.Generic;
-using System.Reflection;
 using Branevia.Ballistic.Presentation.Adapter;
 using com.branevia.ballistic.model.item.game;
 using com.branevia.ballistic.model.item.game.boost;
@@ -9,53 +9,63 @@ using com.branevia.ballistic.model.item.game.weapon;
 using com.branevia.ballistic.model.settings;
 using com.branevia.ballistic.model.settings.pricemodel;
 using com.branevia.platform;
+using Electrotank.Electroserver5.Api;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The shop screen opened through its controller (ShopScreenController.OpenShop, as the menus open it) with the
-/// game item catalog: the cards of the item list show the names localized from the shipped English file, the
-/// prices and the pages; the store views (adapters) of the items under them.
+/// The shop screen of the booted program (BootSession) opened through its controller (ShopScreenController.OpenShop,
+/// as the menus open it) with the game server's catalog: the cards of the item list show the names localized from the
+/// shipped English file, the prices and the pages; the store views (adapters) of the items under them.
 /// </summary>
 public class ShopScreenTests
 {
-	private const string ENGLISH = "en_US";
 	private const int HERO_PRICE = 15000;
-	private static readonly string[] HEROES = { "berserker", "grenadier", "marksman", "shadow", "tank", "vanguard", "wraith", "medic", "engineer" };
 
 	#region Job
 
 	[Fact]
 	public void TheHeroShopListsTheCatalogHeroesWithLocalizedNamesPricesAndPages()
 	{
-		Host.Reset();
-		PlatformLaunch.Launch();
-		ShowEnglish();
-		SetPriceModels();
-		GameItemContainer.Instance.ResetContainer();
-		for (int i = 0; i < HEROES.Length; i++)
+		using (BootSession l_session = new BootSession())
 		{
-			GameItemContainer.Instance.AddGameItem(ShopHero("ui-test-hero-" + i, HEROES[i]));
+			// Six more heroes for sale, on the marksman's model: with the marksman and the tank, eight the player lacks.
+			EsObject l_marksman = PurchaseScreens.GameItem(l_session.Server, "marksman");
+			foreach (HeroClass l_class in new[] { HeroClass.Berserker, HeroClass.Grenadier, HeroClass.Shadow, HeroClass.Wraith, HeroClass.Medic, HeroClass.Engineer })
+			{
+				EsObject l_hero = new EsObject();
+				l_hero.addAll(l_marksman);
+				string l_name = l_class.ToString().ToLower();
+				l_hero.setString("b", l_name);
+				l_hero.setString("c", l_name);
+				l_hero.setString("d", l_name);
+				l_hero.setInteger("n", (int)l_class);
+				l_session.Server.GameItems.Add(l_hero);
+			}
+			Assert.True(l_session.BootToHome());
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				ShopScreenView l_shop = PurchaseScreens.View<ShopScreenView>(BallisticUI.ViewPath.ShopView);
+				ShopScreenComponent l_heroes = PurchaseScreens.Field<ShopScreenComponent>(l_shop, "heroes");
+				UIButtonMultiTarget l_tab = l_shop.transform.Find("tabs/heroes_tab").GetComponent<UIButtonMultiTarget>();
+
+				QCApplication.Instance.UI.Shop.OpenShop(null, ShopType.Heroes);
+
+				Assert.True(l_tab.IsToggleActive);
+				Assert.Equal(new[] { "MARKSMAN", "TANK", "BERSERKER", "GRENADIER", "SHADOW", "WRAITH" }, CardTexts(l_heroes, "m_title"));
+				Assert.Equal("2,000", CardTexts(l_heroes, "m_credits")[0]);
+				Assert.Equal("8", PurchaseScreens.Field<UILabel>(l_heroes, "m_lblNumberOfItems").text);
+				Assert.Equal("1/2", PurchaseScreens.Field<UILabel>(l_heroes, "m_lblPageNumber").text);
+
+				UIButtonMultiTarget l_next = PurchaseScreens.Field<UIButtonMultiTarget>(l_heroes, "m_nextButton");
+				l_next.SendMessage("OnClick");
+
+				Assert.Equal(new[] { "MEDIC", "ENGINEER" }, CardTexts(l_heroes, "m_title"));
+				Assert.Equal("2/2", PurchaseScreens.Field<UILabel>(l_heroes, "m_lblPageNumber").text);
+				Assert.False(l_next.isEnabled);
+				l_errors.AssertNone();
+			}
 		}
-		UIButtonMultiTarget tab;
-		ShopScreenComponent heroes = PlaceShop(out tab);
-		ShopScreenController shop = ComponentFactory<ShopScreenController>.Get(BallisticScreenController.Root.transform);
-		Host.Step(15);
-
-		shop.OpenShop(null, ShopType.Heroes);
-
-		Assert.True(tab.IsToggleActive);
-		Assert.Equal(new[] { "BERSERKER", "GRENADIER", "MARKSMAN", "SHADOW", "TANK", "VANGUARD" }, CardTexts(heroes, "m_title"));
-		Assert.Equal(HERO_PRICE.ToString("N0"), CardTexts(heroes, "m_credits")[0]);
-		Assert.Equal("9", Child<UILabel>(heroes, "m_lblNumberOfItems").text);
-		Assert.Equal("1/2", Child<UILabel>(heroes, "m_lblPageNumber").text);
-
-		UIButtonMultiTarget next = Child<UIButtonMultiTarget>(heroes, "m_nextButton");
-		next.SendMessage("OnClick");
-
-		Assert.Equal(new[] { "WRAITH", "MEDIC", "ENGINEER" }, CardTexts(heroes, "m_title"));
-		Assert.Equal("2/2", Child<UILabel>(heroes, "m_lblPageNumber").text);
-		Assert.False(next.isEnabled);
 	}
 
 	#endregion
@@ -95,15 +105,7 @@ public class ShopScreenTests
 
 	#endregion
 
-	#region Scene and catalog
-
-	/// <summary>The English file loaded and shown, as LoadingController does at start.</summary>
-	private static void ShowEnglish()
-	{
-		NGUILocalization.instance.LoadLanguageFromWWW(ENGLISH);
-		Assert.True(Host.StepUntil(() => NGUILocalization.instance.IsLanguageLoadedFromWWW(ENGLISH), 5));
-		NGUILocalization.instance.currentLanguage = ENGLISH;
-	}
+	#region Price models and cards
 
 	/// <summary>Price model 1: bought for good for HERO_PRICE credits. Price model 2: 300 platinum, or rented a day for 500 credits.</summary>
 	private static void SetPriceModels()
@@ -123,50 +125,11 @@ public class ShopScreenTests
 		SettingsContainer.Instance.AddSettings(settings);
 	}
 
-	private static Hero ShopHero(string p_id, string p_name)
-	{
-		Hero hero = new Hero();
-		hero.ItemId = p_id;
-		hero.ItemName = p_name;
-		hero.PriceModelId = 1;
-		hero.UIState = new Branevia.Utils.BigBitMask();
-		hero.UIState.Set((int)UIState.DisplayOnHeroStore);
-		return hero;
-	}
-
-	/// <summary>
-	/// The shop as the menu scene holds it: its view under the UI root at the controller's path, the heroes panel
-	/// registered for its tab, the tab a toggle of the shop's tab group whose click the view receives, and the
-	/// panels' call-in/out animation triggers.
-	/// </summary>
-	private static ShopScreenComponent PlaceShop(out UIButtonMultiTarget p_tab)
-	{
-		Host.Place<UIRoot>("UI Root").gameObject.AddComponent<BallisticUIContainer>();
-		ShopScreenView view = Host.Place<ShopScreenView>("UI Root/shop");
-		ShopScreenComponent heroes = Host.Place<ShopScreenComponent>("UI Root/shop/heroes");
-		p_tab = Host.Place<UIButtonMultiTarget>("UI Root/shop/tabs/heroes_tab");
-		p_tab.isToggle = true;
-		p_tab.toggleGroup = p_tab.transform.parent;
-		UIButtonMessage message = p_tab.gameObject.AddComponent<UIButtonMessage>();
-		message.target = view.gameObject;
-		message.functionName = "HeroesClick";
-
-		ShopScreenView.ShopComponent entry = new ShopScreenView.ShopComponent();
-		entry.Type = ShopType.Heroes;
-		entry.Component = heroes;
-		entry.CallIn = Host.Place<UIButtonPlayAnimation>("UI Root/call_in_heroes").gameObject;
-		entry.CallOut = Host.Place<UIButtonPlayAnimation>("UI Root/call_out_heroes").gameObject;
-		entry.Button = p_tab;
-		SetSceneField(view, "m_list", new List<ShopScreenView.ShopComponent> { entry });
-		Child<GameObject>(heroes, "m_callInOut").AddComponent<UIButtonPlayAnimation>();
-		return heroes;
-	}
-
 	/// <summary>The text of the named label of each card shown, in the grid's order.</summary>
 	private static List<string> CardTexts(ShopScreenComponent p_panel, string p_label)
 	{
 		List<string> texts = new List<string>();
-		foreach (Transform card in Child<UIGrid>(p_panel, "m_grid").transform)
+		foreach (Transform card in PurchaseScreens.Field<UIGrid>(p_panel, "m_grid").transform)
 		{
 			if (card.gameObject.activeSelf)
 			{
@@ -174,19 +137,6 @@ public class ShopScreenTests
 			}
 		}
 		return texts;
-	}
-
-	/// <summary>The object the scene holds in a serialized field of the component (named after the field).</summary>
-	private static T Child<T>(Component p_owner, string p_field) where T : Object
-	{
-		Transform child = p_owner.transform.Find(p_field);
-		return typeof(T) == typeof(GameObject) ? (T)(Object)child.gameObject : (T)(Object)child.GetComponent(typeof(T));
-	}
-
-	/// <summary>Sets a serialized field as the scene data would.</summary>
-	private static void SetSceneField(object p_owner, string p_field, object p_value)
-	{
-		p_owner.GetType().GetField(p_field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(p_owner, p_value);
 	}
 
 	#endregion
