@@ -29,6 +29,7 @@ public static partial class Scenes
 		OverviewScreenView l_overview = Find<OverviewScreenView>(BallisticUI.ViewPath.HeroOverviewView);
 		Army(Find<ArmyScreenView>(BallisticUI.ViewPath.ArmyView), l_overview);
 		Overview(l_overview);
+		HeroTabs(l_overview, Find<HeroOverviewMenu>(BallisticUI.ViewPath.HeroOverviewMenu), Find<ArsenalScreenView>(BallisticUI.ViewPath.ArsenalView));
 		UnifiedPurchase(Find<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal));
 		Loadout(Find<LoadoutScreenView>(BallisticUI.ViewPath.LoadoutsView));
 		Arsenal(Find<ArsenalScreenView>(BallisticUI.ViewPath.ArsenalView));
@@ -386,6 +387,62 @@ public static partial class Scenes
 		}
 		SetField(p_view, "ArsenalList", l_icons);
 		Buttons(PathOf(p_view.transform).Substring(m_root.Length + 1), "m_classPurchasedButton");
+	}
+
+	/// <summary>
+	/// The hero overview's tabs (overview, arsenal, skills): an owned hero's in the overview's edit part (the menu's
+	/// edit class tabs), the skills' bringing the loadout screen; a hero not owned's in its buy part, the skills'
+	/// bringing the skills preview. Each is a toggle of its set that brings its screen in and takes the set's other
+	/// screens out. Beside the arsenal, a watcher of each part brings the part's weapon window (the hero's weapons,
+	/// or the preview) in once the arsenal shows with the part, and takes it out when not.
+	/// </summary>
+	private static void HeroTabs(OverviewScreenView p_overview, HeroOverviewMenu p_menu, ArsenalScreenView p_arsenal)
+	{
+		Transform l_description = p_overview.transform.Find("overview/class_description");
+		Transform l_edit = l_description.Find("_edit_class_description");
+		Transform l_buy = l_description.Find("_buy_class_description");
+		Placeholder<DefaultIndexComponent>(p_menu, "m_editClassButton").ListOfButtons.AddRange(Tabs(l_edit, p_arsenal.animation, Find<LoadoutScreenView>(BallisticUI.ViewPath.LoadoutsView).animation));
+		Tabs(l_buy, p_arsenal.animation, Find<SkillsPreviewScreen>(BallisticUI.ViewPath.SkillsPreviewScreen).animation);
+		WindowWatcher(p_arsenal.Window, p_arsenal.gameObject, l_edit.gameObject);
+		WindowWatcher(p_arsenal.PreviewWindow, p_arsenal.gameObject, l_buy.gameObject);
+	}
+
+	/// <summary>
+	/// A watcher beside the arsenal that, from the frame after the watched objects are all active, brings the window in
+	/// with its animation, and takes it out once they are not.
+	/// </summary>
+	private static void WindowWatcher(ArsenalWeaponWindow p_window, params GameObject[] p_watched)
+	{
+		Animation l_animation = p_window.gameObject.AddComponent<Animation>();
+		NGUIListBasedAnimation l_watcher = Host.Place<NGUIListBasedAnimation>(PathOf(p_watched[0].transform) + "_" + p_window.name);
+		SetField(l_watcher, "m_objectsToWatch", new List<GameObject>(p_watched));
+		Reference(l_watcher, "m_objectToCallWhenEnabling", Play(Child(l_watcher.transform, "call_in").gameObject, l_animation, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable));
+		Reference(l_watcher, "m_objectToCallWhenDisabling", Play(Child(l_watcher.transform, "call_out").gameObject, l_animation, Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse));
+	}
+
+	/// <summary>A set of overview, arsenal and skills tabs under the parent.</summary>
+	private static List<UIButtonColorMultiTarget> Tabs(Transform p_parent, Animation p_arsenal, Animation p_skills)
+	{
+		string[] l_names = { "overview_tab", "arsenal_tab", "skills_tab" };
+		Animation[] l_screens = { null, p_arsenal, p_skills };
+		List<UIButtonColorMultiTarget> l_tabs = new List<UIButtonColorMultiTarget>();
+		for (int i = 0; i < l_names.Length; i++)
+		{
+			GameObject l_tab = Toggle(p_parent, l_names[i], p_parent).gameObject;
+			for (int j = 1; j < l_screens.Length; j++)
+			{
+				if (j == i)
+				{
+					Play(l_tab, l_screens[j], Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
+				}
+				else
+				{
+					Play(l_tab, l_screens[j], Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
+				}
+			}
+			l_tabs.Add(l_tab.GetComponent<UIButtonMultiTarget>());
+		}
+		return l_tabs;
 	}
 	#endregion
 

@@ -7,6 +7,7 @@ using Branevia.Ballistic.Presentation.Marketing.Component;
 using Branevia.Ballistic.Presentation.View;
 using com.branevia.ballistic.model.item.game;
 using com.branevia.ballistic.model.item.game.hero;
+using com.branevia.ballistic.model.item.game.hero.skill;
 using com.branevia.ballistic.model.settings.marketing;
 using UnityEngine;
 
@@ -189,6 +190,12 @@ public static partial class Scenes
 			new SpecialOffersView.SpecialOfferGroup { Type = ItemType.Lockbox, Template = CardButtons(Host.Place<ShopScreenLockboxCard>(l_path + "lockbox_card")) },
 			new SpecialOffersView.SpecialOfferGroup { Type = ItemType.HeroSkin, Template = CardButtons(Host.Place<ShopScreenSkinCard>(l_path + "skin_card")) }
 		});
+	}
+
+	/// <summary>The onboarding's data: the skill whose first unlock gives a free weapon (Fast hands: the elite assault rifle).</summary>
+	private static void FreeWeapons(OnBoardingParameters p_parameters)
+	{
+		p_parameters.FreeWeaponsOnSkillPurchase.Add(new OnBoardingParameters.FreeWeaponForSkill { Skill = HeroSkill.FastHands, WeaponName = "ar_elite" });
 	}
 	#endregion
 

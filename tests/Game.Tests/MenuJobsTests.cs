@@ -473,11 +473,10 @@ public class MenuJobsTests
 				ArsenalScreenView l_arsenal = View<ArsenalScreenView>(BallisticUI.ViewPath.ArsenalView);
 				OpenOverview(HeroClass.Vanguard);
 
-				QCApplication.Instance.UI.Arsenal.Show();
-				Host.Step();
-				// The arsenal tab brings the hero's weapon window in.
-				l_arsenal.Window.gameObject.SetActive(true);
-				Host.Step();
+				// The owned hero's arsenal tab: the arsenal with the hero's weapon window.
+				HeroTab("_edit_class_description", "arsenal_tab");
+				Assert.True(l_arsenal.IsVisible);
+				Assert.True(l_arsenal.Window.gameObject.activeSelf);
 
 				Assert.Equal(new[] { "ar_elite", "ar_standard" }, Weapons(l_arsenal, p_button => p_button.weapon.weapon.ItemName));
 				Assert.Equal(new[] { false, true }, Weapons(l_arsenal, p_button => p_button.goEquipped.activeSelf));
@@ -525,7 +524,7 @@ public class MenuJobsTests
 				LoadoutScreenView l_loadout = View<LoadoutScreenView>(BallisticUI.ViewPath.LoadoutsView);
 				OpenOverview(HeroClass.Vanguard);
 
-				QCApplication.Instance.UI.Loadout.Show();
+				HeroTab("_edit_class_description", "skills_tab");
 				Assert.True(Host.StepUntil(() => l_loadout.AvailablePoints.text == "1", 10));
 
 				Assert.Equal("Standard assault rifle\n\r", l_loadout.PrimaryWeaponName.text);
@@ -571,11 +570,10 @@ public class MenuJobsTests
 			Assert.True(l_session.BootToHome());
 			using (ErrorLog l_errors = new ErrorLog())
 			{
-				// The onboarding's scene data: the Fast hands skill comes with the elite assault rifle.
-				OnBoardingParameters.Instance.FreeWeaponsOnSkillPurchase.Add(new OnBoardingParameters.FreeWeaponForSkill { Skill = HeroSkill.FastHands, WeaponName = "ar_elite" });
+				// The onboarding's data (the scene's): the Fast hands skill comes with the elite assault rifle.
 				LoadoutScreenView l_loadout = View<LoadoutScreenView>(BallisticUI.ViewPath.LoadoutsView);
 				OpenOverview(HeroClass.Vanguard);
-				QCApplication.Instance.UI.Loadout.Show();
+				HeroTab("_edit_class_description", "skills_tab");
 				Assert.True(Host.StepUntil(() => l_loadout.AvailablePoints.text == "1", 10));
 
 				l_loadout.SkillIconList[0].Locked.SendMessage("OnClick");
@@ -605,8 +603,7 @@ public class MenuJobsTests
 				SkillsPreviewScreen l_preview = View<SkillsPreviewScreen>(BallisticUI.ViewPath.SkillsPreviewScreen);
 				OpenOverview(HeroClass.Marksman);
 
-				QCApplication.Instance.UI.SkillsPreview.Show();
-				Host.Step();
+				HeroTab("_buy_class_description", "skills_tab");
 
 				Assert.Equal("HOLD BREATH", l_preview.DescriptionSkillName.text);
 				Assert.Equal("2,000", l_preview.CreditLabel.text);
@@ -820,6 +817,13 @@ public class MenuJobsTests
 		QCApplication.Instance.UI.Army.Show();
 		Host.Step();
 		ArmyEntry(p_class).Find("button").SendMessage("OnClick");
+		Host.Step();
+	}
+
+	/// <summary>A click on a tab of the overview's part (the owned hero's edit part or the buy part of one not owned).</summary>
+	private static void HeroTab(string p_part, string p_tab)
+	{
+		Child(View<OverviewScreenView>(BallisticUI.ViewPath.HeroOverviewView), "overview/class_description/" + p_part + "/" + p_tab).SendMessage("OnClick");
 		Host.Step();
 	}
 
