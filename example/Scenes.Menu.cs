@@ -69,6 +69,7 @@ public static partial class Scenes
 		}
 		p_view.DescriptionAnimationClip = new AnimationClip();
 		Play(p_view.CallArsenalButton.gameObject, Find<ArsenalScreenView>(BallisticUI.ViewPath.ArsenalView).animation, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
+		Play(p_view.UnlockSkillButton.gameObject, Find<BuyProcessingModal>(BallisticModal.ModalPath.BuyProcessingModal).animation, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
 	}
 
 	/// <summary>Skill buttons of the skills preview (the first nodes of a tree: every hero's tree has them).</summary>

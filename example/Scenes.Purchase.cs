@@ -13,9 +13,10 @@ using UnityEngine;
 
 /// <summary>
 /// The parts of the purchase-side screens that their scene holds beyond what Host.Place fills in: the purchase
-/// confirmation's call, the XP transfer's buttons, the leaderboard's row template and loading calls, the tournament's
-/// and the season event's templates and buttons, the special offers' cards; on the home screen, the career stats,
-/// the lockbox list's card and the top banner.
+/// confirmation's calls and buttons, the expired items' buttons, the XP transfer's buttons and pictures, the
+/// leaderboard's row template and loading calls, the tournament's and the season event's templates and buttons, the
+/// special offers' cards, the onboarding's free weapon for a skill; on the home screen, the career stats, the lockbox
+/// list's card and the top banner.
 /// </summary>
 public static partial class Scenes
 {
@@ -40,17 +41,23 @@ public static partial class Scenes
 
 	/// <summary>
 	/// The processing modal's single confirmation call brings the purchase confirmation in and the processing modal out;
-	/// the confirmation's continue button tells it and takes it out; its calls to what follows a level up or an expired
-	/// weapon's purchase play an animation of their own.
+	/// the confirmation's continue button and its equip button (of a weapon) each tell it and take it out; its calls to
+	/// what follows a level up or an expired weapon's purchase play an animation of their own.
 	/// </summary>
 	private static void Confirmation(BuyProcessingModal p_processing, BuyConfirmationModal p_confirmation)
 	{
 		GameObject l_call = p_processing.transform.Find("m_callBuyConfirmationSingle").gameObject;
 		Play(l_call, p_confirmation.animation, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
 		Play(l_call, p_processing.animation, Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
-		GameObject l_continue = Child(p_confirmation.transform.Find("m_btnContinueContainer"), "continue").gameObject;
-		Message(l_continue.AddComponent<UIButtonMultiTarget>(), p_confirmation, "HandleContinueButtonOnClick");
-		Play(l_continue, p_confirmation.animation, Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
+		string[] l_buttons = { "m_btnContinueContainer/continue", "m_btnContinueEquipContainer/equip" };
+		string[] l_clicks = { "HandleContinueButtonOnClick", "EquipItem" };
+		for (int i = 0; i < l_buttons.Length; i++)
+		{
+			string[] l_path = l_buttons[i].Split('/');
+			GameObject l_button = Child(p_confirmation.transform.Find(l_path[0]), l_path[1]).gameObject;
+			Message(l_button.AddComponent<UIButtonMultiTarget>(), p_confirmation, l_clicks[i]);
+			Play(l_button, p_confirmation.animation, Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
+		}
 		Buttons(BallisticModal.ModalPath.BuyConfirmationModal, "m_callInLevelUp", "m_callInWeaponExpired");
 	}
 
