@@ -150,6 +150,7 @@ public class EndOfMatchJobsTests
 		{
 			session.Fight(4);
 			session.EndMatch();
+			ErrorLog errors = new ErrorLog();
 			EndGameRewardsView rewards = ToRewards(session, true);
 			GameObject newSkillPoint = EndOfMatchSession.Part<Transform>(rewards, "m_newSkillPointContainer").gameObject;
 			Assert.True(newSkillPoint.activeSelf);
@@ -184,6 +185,8 @@ public class EndOfMatchJobsTests
 			rewards.transform.Find("arsenal").SendMessage("OnClick");
 			Host.Step(30);
 			Assert.True(session.EndView<ArsenalScreenView>(BallisticUI.ViewPath.ArsenalView).IsVisible);
+			errors.Dispose();
+			errors.AssertNone();
 		}
 	}
 

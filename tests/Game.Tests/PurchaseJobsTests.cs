@@ -191,9 +191,10 @@ public class PurchaseJobsTests
 				QCApplication.Instance.UI.LockboxView.Show();
 				Host.Step(2);
 
-				// One card: 40 of the 100 lockbox points held, so 60% of the 500 credits early.
+				// A card per lockbox; the advanced one's: 40 of the 100 lockbox points held, so 60% of the 500 credits early.
 				List<LockboxListItemTemplate> l_cards = Cards(l_list);
-				Assert.Single(l_cards);
+				Assert.Equal(3, l_cards.Count);
+				l_cards = l_cards.FindAll(p_card => Label(p_card, "m_name") == NGUILocalization.Localize("lockbox_type_advanced"));
 				Assert.Equal("40", Label(l_cards[0], "m_currentPoints"));
 				Assert.Equal("100", Label(l_cards[0], "m_targetPoints"));
 				Assert.Equal("300", Label(l_cards[0], "m_bpPointsPrice"));
