@@ -38,7 +38,7 @@ public static partial class Scenes
 	/// A tier picker's two bracket lists; each list's hero row template is hidden (rows are copies of it) and its level-up
 	/// button sends HandleBuyLevelClick to the row.
 	/// </summary>
-	internal static void TierPicker(LevelSelectionModal p_modal)
+	private static void TierPicker(LevelSelectionModal p_modal)
 	{
 		List<BracketListComponent> l_lists = new List<BracketListComponent>();
 		for (int i = 0; i < 2; i++)

@@ -305,12 +305,12 @@ public class BootJobsTests
 	[Fact]
 	public void EverySixSecondsAnotherTipShowsAndEachComesOnceBeforeAnyComesAgain()
 	{
-		using (new BootSession())
+		using (BootSession l_session = new BootSession())
 		{
-			NGUILocalization.instance.currentLanguage = "en_US";
+			// The match loading screen as the menu's Play brings it (the loader kept from the first scene).
+			Assert.True(l_session.BootToHome());
 			Application.LoadLevel("2_map_loading");
-			Host.Place<MapLoader>("Loader");
-			Assert.True(Host.StepUntil(() => NGUILocalization.Localize("loading_tip_1") != "loading_tip_1", 5));
+			Host.Step();
 			QCApplication.Instance.InitializeMapLoadingScreen();
 			QCApplication.Instance.UI.MapLoading.Show();
 			Transform view = GameObject.Find("UI_MapLoading").transform.Find(BallisticUI.ViewPath.MapLoadingView);

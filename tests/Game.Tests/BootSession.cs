@@ -37,10 +37,11 @@ internal sealed class BootSession : IDisposable
 		ServerRegistry.Clear();
 		SettingsContainer.Instance.ResetContainer();
 		// A page load starts without a game being left or a new player's first match asked for (another test may have
-		// left them), and with no profile made anew in its login yet.
+		// left them), with no profile made anew in its login yet, and logged out.
 		MatchmakingController.LeavingGame = false;
 		MatchmakingController.m_onBoardingMatch = false;
 		UserProfile.FirstLogin = false;
+		typeof(QCApplication).GetField("userLoggedIn", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		// Nor does it hold what the game keeps for the process from an earlier page (another test's): the game items, the
 		// player's items, persistent prefs and onboarding data.
 		GameItemContainer.Instance.ResetContainer();

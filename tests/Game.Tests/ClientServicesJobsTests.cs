@@ -133,14 +133,14 @@ public class ClientServicesJobsTests
 	[Fact]
 	public void TheLoginCarriesTheBootFiguresAndTheClientsTechnicalDetails()
 	{
-		// The session's menu logs in with its boot figures: 1 s from start to the menu, no page time, no memory measured.
+		// The menu logs in with its boot figures: the time from start to the menu, no page time, the top memory measured so far.
 		using (GameServerSession l_session = GameServerSession.LogIn())
 		{
 			EsObject l_login = RequestsOf(l_session.Server, "LoginPlugin", null)[0].Parameters;
 			EsObject l_boot = l_login.getEsObject("m");
-			Assert.Equal(1, l_boot.getInteger("a"));
+			Assert.InRange(l_boot.getInteger("a"), 0, 60);
 			Assert.Equal(-1, l_boot.getInteger("b"));
-			Assert.Equal(0, l_boot.getInteger("c"));
+			Assert.InRange(l_boot.getInteger("c"), 1, LoadingController.MaxMemory);
 			EsObject l_tech = l_login.getEsObject("n");
 			Assert.Equal(SingletonBehaviour<GameSystem>.Instance.Version.GetClientVersion(), l_tech.getString("a"));
 			Assert.Equal(Application.unityVersion, l_tech.getString("i"));
@@ -216,10 +216,11 @@ public class ClientServicesJobsTests
 			{
 				// The controls screen rebinds jump and saves.
 				OptionControls.currentControls[KeyType.Jump] = KeyCode.L;
+				int l_saves = RequestsOf(l_session.Server, "U", 11).Count;
 				OptionControls.Save();
-				Assert.True(l_session.Await(() => RequestsOf(l_session.Server, "U", 11).Count == 1));
+				Assert.True(l_session.Await(() => RequestsOf(l_session.Server, "U", 11).Count == l_saves + 1));
 
-				string l_prefs = RequestsOf(l_session.Server, "U", 11)[0].Parameters.getString("pp");
+				string l_prefs = RequestsOf(l_session.Server, "U", 11)[l_saves].Parameters.getString("pp");
 				Assert.Equal(l_prefs, UserProfile.Instance.UserData.Preferences.ClientPrefs);
 				Assert.Equal(l_prefs, l_session.ServerProfile.getEsObject("l").getString("a"));
 				// The prefs: a count, then key and value strings; the controls are the base64 of their serialized form.

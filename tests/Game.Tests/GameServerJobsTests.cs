@@ -134,42 +134,22 @@ public class GameServerJobsTests
 	[Fact]
 	public void AnotherPlayersHitsReachTheClientAsHitsAndADeathAndTheEndReachesTheMode()
 	{
-		GameServerSession l_session = GameServerSession.LogIn(p_server => p_server.SpawnInvincibleTime = 0);
-		try
+		// The player in its first match, spawned.
+		using (EndOfMatchSession l_session = EndOfMatchSession.InMatch(true))
 		{
 			EsGameServer l_server = l_session.Server;
-			NetworkManager l_network = l_session.Network;
-			Assert.True(JoinGame(l_network, GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch));
-
-			// The match scene's controller, sound system and team deathmatch mode (which asks for the mode's info and spawns).
-			Host.Place<AudioSource>("SoundSystem");
-			Host.Place<SoundSystem>("SoundSystem");
-			GameController l_game = new GameObject("GameController").AddComponent<GameController>();
-			l_game.enabled = false;
-			GameController.gameModeType = GameModeType.TeamDeathMatch;
-			AnnihilationMode l_mode = Host.Place<AnnihilationMode>("Mode");
-			GameObject l_points = new GameObject("SpawnPoints");
-			l_points.transform.parent = l_mode.transform;
-			foreach (Team l_team in new Team[] { Team.MFA, Team.SMOKE })
-			{
-				GameObject l_teamPoints = new GameObject(l_team.ToString());
-				l_teamPoints.transform.parent = l_points.transform;
-				new GameObject(l_team + "-1").transform.parent = l_teamPoints.transform;
-			}
-			Assert.True(Host.StepUntil(() => l_mode.startTime > 0 && l_mode.state == GameModeState.Ready, 30), "the mode did not get ready");
+			NetworkManager l_network = NetworkManager.networkManager;
+			BaseGameMode l_mode = l_session.Mode;
+			GameClient l_me = UserProfile.LocalGameClient;
 
 			OtherPlayer l_other = new OtherPlayer(l_server, "p2");
-			l_other.RequestGame(GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch);
+			l_other.RequestGame(l_network.roomController.CurrentRoomInfo.map.Map, GameModeType.TeamDeathMatch);
 			EsObject l_ready = new EsObject();
 			l_ready.setByte("a", (byte)NetworkGameAction.READY_TO_SPAWN);
 			l_ready.setBoolean("rts", true);
 			l_ready.setString("l", "loadout-1");
 			l_other.SendToGame(l_ready);
-			l_mode.selectedLoadout = new PlayerLoadout();
-			l_mode.selectedLoadout.ItemId = "loadout-1";
-			l_mode.EnableSpawn();
-			GameClient l_me = UserProfile.LocalGameClient;
-			Assert.True(Host.StepUntil(() => l_me.spawned && l_network.gameController.GetClientByGukey("p2") != null && l_network.gameController.GetClientByGukey("p2").spawned, 30), "no spawns");
+			Assert.True(Host.StepUntil(() => l_network.gameController.GetClientByGukey("p2") != null && l_network.gameController.GetClientByGukey("p2").spawned, 30), "no spawn");
 			GameClient l_shooter = l_network.gameController.GetClientByGukey("p2");
 
 			List<UserHitEvent> l_hits = new List<UserHitEvent>();
@@ -202,12 +182,6 @@ public class GameServerJobsTests
 			Assert.Same(l_end, BaseGameMode.GameEndData);
 			Assert.Equal(Team.SMOKE, l_end.WinnerTeam);
 			Assert.Equal(1, l_end.playerStatistics.Deaths);
-		}
-		finally
-		{
-			l_session.Dispose();
-			UserProfile.LocalGameClient = null;
-			GameController.localGameClient = null;
 		}
 	}
 

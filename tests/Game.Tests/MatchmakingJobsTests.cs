@@ -79,8 +79,8 @@ public class MatchmakingJobsTests
 			// The event's screens tell its dates in the player's language, which the boot loads.
 			LoadLanguage(l_session);
 			LevelSelectionModal l_tiers = Tiers(l_session);
-			LevelSelectionModal l_eventTiers = MatchmakingScene.EventTierPicker(l_session);
-			OnBoardingEventView l_intro = MatchmakingScene.EventIntro(l_session);
+			LevelSelectionModal l_eventTiers = l_session.View<LevelSelectionModal>(BallisticModal.ModalPath.EventLevelSelection);
+			OnBoardingEventView l_intro = l_session.View<OnBoardingEventView>(OnBoardingUI.ViewPath.EventView);
 			MainMenuScreenView l_menu = l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu);
 
 			l_menu.PlayNow();
@@ -223,7 +223,7 @@ public class MatchmakingJobsTests
 		{
 			QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
 			LevelSelectionModal l_tiers = Tiers(l_session);
-			UnifiedPurchaseModal l_purchase = MatchmakingScene.LevelUpPurchase(l_session);
+			UnifiedPurchaseModal l_purchase = l_session.View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
 			l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu).PlayNow();
 			Host.Step(2);
 
@@ -233,7 +233,7 @@ public class MatchmakingJobsTests
 
 			Assert.False(l_tiers.IsVisible);
 			Assert.True(l_purchase.IsVisible);
-			Transform l_card = l_purchase.transform.Find("level_up");
+			Transform l_card = l_purchase.transform.Find("left_levelup");
 			Assert.Equal("tank", MenuSession.Field<UISprite>(l_card.GetComponent<UnifiedBuyLevelComponent>(), "m_boostSprite").spriteName);
 			Assert.Equal(NGUILocalization.Localize("current_level") + ": 7", MenuSession.Field<UILabel>(l_card.GetComponent<UnifiedBuyLevelComponent>(), "m_currentLevel").text);
 		}
@@ -382,7 +382,6 @@ public class MatchmakingJobsTests
 			jabber.server.ChatServers.Register(l_session.LaunchData.Chat.ChatResource, new StandIn.Chat.ChatServer(l_session.LaunchData.Chat.ChatPassword));
 			try
 			{
-				Host.RegisterScene("sunnsquare_mall", Scenes.Builder("sunnsquare_mall"));
 				Assert.True(l_session.BootToHome());
 				Assert.True(Host.StepUntil(() => XmppController.Instance.IsOnline, 400), "the chat did not sign in");
 

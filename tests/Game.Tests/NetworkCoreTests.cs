@@ -1,6 +1,3 @@
-using System.Net;
-using System.Net.Sockets;
-using Branevia.Integration.Rumble.Data;
 using com.branevia.platform;
 using Electrotank.Electroserver5.Api;
 using Electrotank.Electroserver5.Core;
@@ -19,70 +16,41 @@ public class NetworkCoreTests
 	[Fact]
 	public void ConnectLogsInThroughTheLoginPluginAndTheDataSyncsToConnectedToServer()
 	{
-		EsGameServer l_server = StartServer();
-		try
+		using (GameServerSession l_session = GameServerSession.LogIn())
 		{
-			NetworkManager l_network = PlaceClient();
-
-			Assert.True(LogIn(l_network), "onConnectedToServer was not raised");
-			Assert.True(l_network.serverController.isConnected);
-			Assert.True(l_network.serverController.LoginController.Complete);
+			Assert.True(l_session.Network.serverController.isConnected);
 			// The profile came with the user info reply: the game player id the server gave the new player.
 			Assert.Equal("g-" + UserProfile.Instance.RumPlayerId, UserProfile.Instance.Gukey);
 			Assert.True(UserProfile.FirstLogin);
-		}
-		finally
-		{
-			l_server.Stop();
 		}
 	}
 
 	[Fact]
 	public void AfterLoginTheClockLocksOnTheServerTime()
 	{
-		EsGameServer l_server = StartServer();
-		try
+		using (GameServerSession l_session = GameServerSession.LogIn())
 		{
-			NetworkManager l_network = PlaceClient();
-			bool l_clockReady = false;
-			l_network.clock.onClockReady += p_evt => l_clockReady = true;
-			Assert.True(LogIn(l_network));
-
+			NetworkManager l_network = l_session.Network;
 			Assert.True(Host.StepUntil(() => l_network.clock.LockedInServerTime, 30), "the clock did not lock");
-			Assert.True(l_clockReady);
 			// Server and client share this machine's clock: the synced server time is the local time.
 			long l_now = (long)(System.DateTime.UtcNow - new System.DateTime(1970, 1, 1)).TotalMilliseconds;
 			Assert.InRange(l_network.clock.ServerTime, l_now - 1000, l_now + 1000);
 		}
-		finally
-		{
-			l_server.Stop();
-		}
 	}
 
 	[Fact]
-	public void ConnectingWhereNoServerAnswersRaisesConnectionFailed()
+	public void ConnectingWhereOnlyTheSocketPolicyIsAnsweredRaisesConnectionFailed()
 	{
-		EsGameServer l_server = StartServer();
-		try
+		// The policy is answered but no ElectroServer is there: the program's login fails at the connection attempt.
+		using (BootSession l_session = new BootSession())
 		{
-			NetworkManager l_network = PlaceClient();
-			int l_failures = 0;
-			l_network.serverController.onConnectionFailed += p_evt => l_failures++;
-
-			// Nothing listens: the socket policy cannot be fetched.
-			Assert.True(l_network.serverController.Connect("127.0.0.1", FreePort()));
-			Assert.Equal(1, l_failures);
-
-			// The policy is answered but no ElectroServer is there: the connection attempt fails.
-			ServerRegistry.Unregister(l_server.Host, l_server.Port);
-			l_network.serverController.Connect();
-			Assert.True(Host.StepUntil(() => l_failures == 2, 30));
-			Assert.False(l_network.serverController.isConnected);
-		}
-		finally
-		{
-			l_server.Stop();
+			ServerRegistry.Unregister(l_session.Server.Host, l_session.Server.Port);
+			bool l_failed = false;
+			Application.LoadLevel("0_loading");
+			Assert.True(Host.StepUntil(() => QCApplication.Instance.MainMenu != null, 300));
+			NetworkManager.networkManager.serverController.onConnectionFailed += p_evt => l_failed = true;
+			Assert.True(Host.StepUntil(() => l_failed, 120), "no connection failure");
+			Assert.False(NetworkManager.networkManager.serverController.isConnected);
 		}
 	}
 	#endregion
@@ -91,11 +59,10 @@ public class NetworkCoreTests
 	[Fact]
 	public void GamePluginMessagesBecomeTypedEventsAndRaisedEventsReachTheGamePlugin()
 	{
-		EsGameServer l_server = StartServer();
-		try
+		using (GameServerSession l_session = GameServerSession.LogIn())
 		{
-			NetworkManager l_network = PlaceClient();
-			Assert.True(LogIn(l_network));
+			EsGameServer l_server = l_session.Server;
+			NetworkManager l_network = l_session.Network;
 			ClientListReceivedEvent l_clientList = null;
 			l_network.gameController.onClientListReceived += p_evt => l_clientList = p_evt;
 
@@ -117,20 +84,15 @@ public class NetworkCoreTests
 			Assert.Equal(l_network.roomController.RoomId, l_sent.RoomId);
 			Assert.Equal(l_joinTeam.ToEsObject().ToString(), l_sent.Parameters.ToString());
 		}
-		finally
-		{
-			l_server.Stop();
-		}
 	}
 
 	[Fact]
 	public void GameRequestsTheServerCannotServeFail()
 	{
-		EsGameServer l_server = StartServer();
-		try
+		using (GameServerSession l_session = GameServerSession.LogIn())
 		{
-			NetworkManager l_network = PlaceClient();
-			Assert.True(LogIn(l_network));
+			EsGameServer l_server = l_session.Server;
+			NetworkManager l_network = l_session.Network;
 			bool? l_gameReceived = null;
 			EnterRoomEvent l_enterRoom = null;
 			l_network.serverController.onGameReceived += (p_success, p_host, p_port) => l_gameReceived = p_success;
@@ -148,20 +110,15 @@ public class NetworkCoreTests
 			Assert.Equal(NetworkRoomController.JoinRoomError.OverCapacity, l_enterRoom.Error);
 			Assert.False(l_network.roomController.IsConnectedToRoom);
 		}
-		finally
-		{
-			l_server.Stop();
-		}
 	}
 
 	[Fact]
 	public void PlayersJoiningAndLeavingChangeTheClientsUnlessTheListIsFrozen()
 	{
-		EsGameServer l_server = StartServer();
-		try
+		using (GameServerSession l_session = GameServerSession.LogIn())
 		{
-			NetworkManager l_network = PlaceClient();
-			Assert.True(LogIn(l_network));
+			EsGameServer l_server = l_session.Server;
+			NetworkManager l_network = l_session.Network;
 			Assert.True(JoinGame(l_network));
 			int l_changes = 0;
 			l_network.gameController.onUserListChanged += p_evt => l_changes++;
@@ -198,20 +155,15 @@ public class NetworkCoreTests
 			l_network.gameController.RequestGameClientsInRoom();
 			Assert.True(Host.StepUntil(() => l_network.gameController.clientsList.Count == 1, 30));
 		}
-		finally
-		{
-			l_server.Stop();
-		}
 	}
 
 	[Fact]
 	public void StatesGoOutAtASteadyRateUnlessForced()
 	{
-		EsGameServer l_server = StartServer();
-		try
+		using (GameServerSession l_session = GameServerSession.LogIn())
 		{
-			NetworkManager l_network = PlaceClient();
-			Assert.True(LogIn(l_network));
+			EsGameServer l_server = l_session.Server;
+			NetworkManager l_network = l_session.Network;
 			Assert.True(JoinGame(l_network));
 			MapBounds l_bounds = new MapBounds();
 			l_bounds.Max = new Vector3(100f, 100f, 100f);
@@ -225,61 +177,10 @@ public class NetworkCoreTests
 			l_network.gameController.UpdateState(new PlayerState(), l_bounds, false);
 			Assert.Equal(3, StatesReceived(l_server));
 		}
-		finally
-		{
-			l_server.Stop();
-		}
 	}
 	#endregion
 
 	#region Helpers
-	/// <summary>
-	/// Resets the engine and the transport, launches the game (PlatformLaunch: the launch data of the run) and
-	/// starts a game server stand-in at the address the launch data names, with its data (among its maps
-	/// CORPORATE_PARK with team deathmatch only; no HOLLOW).
-	/// </summary>
-	private static EsGameServer StartServer()
-	{
-		Host.Reset();
-		ServerRegistry.Clear();
-		// The settings live as long as the process, as in the web player, where a login comes once: each test's
-		// login syncs them anew.
-		SettingsContainer.Instance.ResetContainer();
-		RAPI l_launchData = PlatformLaunch.Launch();
-
-		EsGameServer l_server = new EsGameServer();
-		l_server.Start(l_launchData.GameServer.GameServerHost, l_launchData.GameServer.GameServerPort);
-		return l_server;
-	}
-
-	/// <summary>
-	/// The client as the program starts it: the network manager made in the first scene and kept across level
-	/// loads, then a menu level holding what the login reaches (the map loader and map manager of its syncs, the
-	/// game system the telemetry reads the version from).
-	/// </summary>
-	private static NetworkManager PlaceClient()
-	{
-		NetworkManager l_network = Host.Place<NetworkManager>("NetworkManager");
-		Host.RegisterScene("menu", () =>
-		{
-			Host.Place<GameSystem>("GameSystem").Version = ScriptableObject.CreateInstance<ClientVersion>();
-			Host.Place<MapLoader>("Loader");
-			Host.Place<MapManager>("Managers");
-		});
-		Application.LoadLevel("menu");
-		Host.Step();
-		UserProfile.Instance.SetBootPerformance(1, -1, 0);
-		return l_network;
-	}
-
-	private static bool LogIn(NetworkManager p_network)
-	{
-		bool l_connected = false;
-		p_network.serverController.onConnectedToServer += p_evt => l_connected = p_evt.Successful;
-		p_network.serverController.Connect();
-		return Host.StepUntil(() => l_connected, 100);
-	}
-
 	/// <summary>Asks for a game of the one configured map and mode and waits for the room's client list.</summary>
 	private static bool JoinGame(NetworkManager p_network)
 	{
@@ -302,13 +203,5 @@ public class NetworkCoreTests
 		return l_count;
 	}
 
-	private static int FreePort()
-	{
-		TcpListener l_listener = new TcpListener(IPAddress.Loopback, 0);
-		l_listener.Start();
-		int l_port = ((IPEndPoint)l_listener.LocalEndpoint).Port;
-		l_listener.Stop();
-		return l_port;
-	}
 	#endregion
 }

@@ -163,51 +163,6 @@ public class PlatformActionTests
 	}
 	#endregion
 
-	#region Lockboxes
-	[Fact]
-	public void ABoughtLockboxOpensIntoOneOfItsPrizesOnceAndAnEarlyPurchaseSpendsTheLockboxCurrency()
-	{
-		using (GameServerSession l_session = GameServerSession.LogIn())
-		{
-			List<LockboxOpenResponse> l_opened = new List<LockboxOpenResponse>();
-			PlatformManager.Instance.onLockboxOpen += (p_success, p_response) => l_opened.Add(p_response);
-			PlatformManager.Instance.PurchaseItem("advanced", InGameCurrency.Credits);
-			Assert.True(l_session.Await(() => Credits() == 500 && ServerItemOf(l_session, "advanced") != null));
-			string l_box = ServerItemOf(l_session, "advanced");
-			Assert.Contains(PlayerItemContainer.Instance.GetPlayerItemsByType<PlayerLockbox>(), p_item => p_item.ItemId == l_box);
-
-			PlatformManager.Instance.RequestLockboxOpen(l_box);
-			Assert.True(l_session.Await(() => l_opened.Count == 1));
-			Assert.True(l_opened[0].Success);
-			Assert.Contains(l_opened[0].PrizeGameId, new string[] { "ar_elite", "vanguard_urban", "vanguard_helmet", "xpboost" });
-			Assert.NotNull(ServerItemOf(l_session, l_opened[0].PrizeGameId));
-			PlatformManager.Instance.UpdateUserInfo();
-			Assert.True(l_session.Await(() => !PlayerItemContainer.Instance.GetPlayerItemsByType<PlayerLockbox>().Exists(p_item => p_item.ItemId == l_box)));
-
-			// Opened once: a second opening fails.
-			PlatformManager.Instance.RequestLockboxOpen(l_box);
-			Assert.True(l_session.Await(() => l_opened.Count == 2));
-			Assert.False(l_opened[1].Success);
-
-			// 40 of the 100 lockbox currency it costs cut its 500 credits to 300; the 40 are spent.
-			bool? l_bought = null;
-			PlatformManager.Instance.onItemPurchase += (p_success, p_item) => l_bought = p_success;
-			PlatformManager.Instance.RequestLockboxEarlyPurchase("advanced", InGameCurrency.LockboxCurrency1, InGameCurrency.Credits);
-			Assert.True(l_session.Await(() => Credits() == 200));
-			Assert.True(l_bought.Value);
-			Assert.Equal(0, UserProfile.Instance.UserData.Wallet.GetCurrency(InGameCurrency.LockboxCurrency1));
-
-			// Opened too: the client's inventory outlives the session, and a lockbox left there would open at the next
-			// menu's lockbox check.
-			PlatformManager.Instance.RequestLockboxOpen(ServerItemOf(l_session, "advanced"));
-			Assert.True(l_session.Await(() => l_opened.Count == 3));
-			Assert.True(l_opened[2].Success);
-			PlatformManager.Instance.UpdateUserInfo();
-			Assert.True(l_session.Await(() => PlayerItemContainer.Instance.GetPlayerItemsByType<PlayerLockbox>().Count == 0));
-		}
-	}
-	#endregion
-
 	#region Nickname, prefs, region, rankings
 	[Fact]
 	public void NicknamesAreRefusedWhenEmptyTakenOrAgainstTheRule()

@@ -461,12 +461,12 @@ public class ProtocolJobsTests
 	[Fact]
 	public void InAGameTheChatShowsThePlayerInGameAndCarriesTheGameRoomsMessagesBothWays()
 	{
-		using (GameServerSession l_session = GameServerSession.LogIn())
+		using (GameServerSession l_session = GameServerSession.LogIn(ChatServer))
 		{
 			JabberClient l_friend = null;
 			try
 			{
-				XmppController l_chat = SignInToChat(l_session);
+				XmppController l_chat = SignInToChat();
 				List<RumAccount> l_friendChanges = new List<RumAccount>();
 				l_chat.onFriendStateChanged += l_friendChanges.Add;
 				List<Presence> l_presences = new List<Presence>();
@@ -517,12 +517,12 @@ public class ProtocolJobsTests
 	[Fact]
 	public void ADroppedChatConnectionLeavesTheGameRoomsChatAndTheReconnectJoinsItAgain()
 	{
-		using (GameServerSession l_session = GameServerSession.LogIn())
+		using (GameServerSession l_session = GameServerSession.LogIn(ChatServer))
 		{
 			JabberClient l_intruder = null;
 			try
 			{
-				XmppController l_chat = SignInToChat(l_session);
+				XmppController l_chat = SignInToChat();
 				Assert.True(JoinGame(l_session));
 				Room l_gameRoom = XmppConferenceManager.Instance.GetCurrentInGameChatRoom();
 				Assert.NotNull(l_gameRoom);
@@ -550,22 +550,18 @@ public class ProtocolJobsTests
 		}
 	}
 
-	/// <summary>
-	/// The chat's managers as the loading scene holds them, started and with their listeners attached as the menu does,
-	/// signed in to a chat server stand-in at the launch data's chat address; steps until the chat is online and has
-	/// the platform's friend list.
-	/// </summary>
-	private static XmppController SignInToChat(GameServerSession p_session)
+	/// <summary>A chat server stand-in at the launch data's chat address, for the program's chat to sign in to.</summary>
+	private static void ChatServer(EsGameServer p_server)
 	{
 		ChatServers.Register(LaunchChat().ChatResource, new ChatServer(LaunchChat().ChatPassword));
-		GameObject l_managers = new GameObject("ChatManagers");
-		l_managers.AddComponent<RelationshipManager>().Initialize();
-		XmppController l_chat = l_managers.AddComponent<XmppController>();
-		l_managers.AddComponent<XmppConferenceManager>();
-		l_chat.ClearMessages();
-		l_chat.ReattachListeners();
-		l_chat.Initialize();
+	}
+
+	/// <summary>Steps until the program's chat (the loading scene's managers) is online and has the platform's friend list.</summary>
+	private static XmppController SignInToChat()
+	{
+		XmppController l_chat = XmppController.Instance;
 		Assert.True(Host.StepUntil(() => l_chat.IsOnline && l_chat.GetFriends().Count > 0, 400), "the chat did not sign in");
+		l_chat.ClearMessages();
 		Host.Step(2);
 		return l_chat;
 	}
@@ -635,21 +631,23 @@ public class ProtocolJobsTests
 	[Fact]
 	public void AKnownGameErrorIsNotedByTheLogServiceAndAnUnknownOneSendsNothing()
 	{
-		Host.Reset();
-		PlatformLaunch.Launch();
-		GameSystem l_system = Host.Place<GameSystem>("GameSystem");
-		l_system.Version = ScriptableObject.CreateInstance<ClientVersion>();
+		using (GameServerSession l_session = GameServerSession.LogIn())
+		{
+			GameSystem l_system = SingletonBehaviour<GameSystem>.Instance;
+			int l_noted = PlatformLaunch.Server.NotedLogs.Count;
 
-		Singleton<RapiLog>.Instance.Log(999, l_system);
-		Singleton<RapiLog>.Instance.Log(1000, l_system);
-		Assert.True(Host.StepUntil(() => PlatformLaunch.Server.NotedLogs.Count > 0, 30), "nothing noted");
-		Host.Step(5);
+			Singleton<RapiLog>.Instance.Log(999, l_system);
+			Singleton<RapiLog>.Instance.Log(1000, l_system);
+			Assert.True(Host.StepUntil(() => PlatformLaunch.Server.NotedLogs.Count > l_noted, 30), "nothing noted");
+			Host.Step(5);
 
-		Dictionary<string, string> l_noted = Assert.Single(PlatformLaunch.Server.NotedLogs);
-		Assert.Equal("ServerNotFound", l_noted["name"]);
-		Assert.Equal("ERROR", l_noted["level"]);
-		Assert.Equal(l_system.Version.GetClientVersion(), l_noted["gameVersion"]);
-		Assert.Equal("{\"sender\":\"GameSystem\"}", Encoding.ASCII.GetString(Convert.FromBase64String(l_noted["data"])));
+			Assert.Equal(l_noted + 1, PlatformLaunch.Server.NotedLogs.Count);
+			Dictionary<string, string> l_log = PlatformLaunch.Server.NotedLogs[l_noted];
+			Assert.Equal("ServerNotFound", l_log["name"]);
+			Assert.Equal("ERROR", l_log["level"]);
+			Assert.Equal(l_system.Version.GetClientVersion(), l_log["gameVersion"]);
+			Assert.Equal("{\"sender\":\"GameSystem\"}", Encoding.ASCII.GetString(Convert.FromBase64String(l_log["data"])));
+		}
 	}
 	#endregion
 
