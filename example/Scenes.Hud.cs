@@ -1,5 +1,5 @@
 // The host program's match UI (UIWork_ingame) made whole where the match's screens read it: the spawn screens, the
-// chats, the HUD's parts, the scoreboard, the vote kick HUD, the briefing and the first match's intro.
+// chats, the HUD's parts, the scoreboard, the vote kick HUD, the kill cam's card, the briefing and the first match's intro.
 using System;
 using System.Collections.Generic;
 using AnimationOrTween;
@@ -11,7 +11,8 @@ using UnityEngine;
 /// click, the labels they fill, the animations they play. The spawn screens' hero cards and loadout scroller and the
 /// spawning modal; the match chat and the HUD chat; the player HUD's call-ins for the modes and its values; the
 /// crosshair, the action feedback, the minimap, the world overlays, the kill feed, the capture point HUD, the scoreboard
-/// and the vote kick HUD; the briefing's map picture; the first match's intro's Continue button.
+/// and the vote kick HUD; the kill cam's card; the skill notices shown; the briefing's map picture; the first match's
+/// intro's Continue button.
 /// </summary>
 public static partial class Scenes
 {
@@ -40,6 +41,9 @@ public static partial class Scenes
 		PointHud(Find<CPModeHUDView>(BallisticUI.ViewPath.CPModeHUDView));
 		Scoreboard(Find<ScoreboardScreen>(BallisticUI.ViewPath.ScoreboardView));
 		VoteKickHud(Find<VoteKickHUDView>(BallisticUI.ViewPath.VoteKickHUD));
+		KillCard(Find<KillCamView>(BallisticUI.ViewPath.KillCam));
+		// The skill notices' panel is saved shown (no code shows it): its notices come as the skills raise them.
+		Find<Transform>(BallisticUI.ViewPath.SkillNotificationsView).gameObject.SetActive(true);
 		// The briefing's map picture shows the map's texture on its material; its team change buttons play their arrow.
 		BriefingView l_briefing = Find<BriefingView>(BallisticUI.ViewPath.BriefingView);
 		l_briefing.MapImage.sharedMaterial = new Material(Shader.Find("Unlit/Texture"));
@@ -269,6 +273,8 @@ public static partial class Scenes
 		GameObject l_pointTemplate = (GameObject)GetField(p_view, "m_pointTemplate");
 		l_pointTemplate.transform.parent = l_info;
 		UISprite l_pointIcon = (UISprite)GetField(p_view, "m_pointIconTemplate");
+		// Named as the players' icons' sprite is: a dead player's mark is looked up at the point icon's path.
+		l_pointIcon.name = "icon";
 		l_pointIcon.transform.parent = l_pointTemplate.transform;
 		l_pointIcon.spriteName = "capture_point_A";
 		TeamTween(l_pointIcon.gameObject);
@@ -458,6 +464,16 @@ public static partial class Scenes
 		AnimationClip l_clip = HudClip("vote_kick_hud", 0f);
 		p_hud.animation.AddClip(l_clip, l_clip.name);
 		p_hud.animation.clip = l_clip;
+	}
+
+	/// <summary>The kill cam's card: a label in each of its label lists (the killer's name, level, class and weapon), its glow's material.</summary>
+	private static void KillCard(KillCamView p_card)
+	{
+		Placeholder<Renderer>(p_card, "m_glowPlane").sharedMaterial = new Material(Shader.Find("Unlit/Texture"));
+		foreach (string l_list in new[] { "m_charNameLabels", "m_levelLabels", "m_classLabels", "m_weaponNameLabels" })
+		{
+			((List<UILabel>)GetField(p_card, l_list)).Add(Child(p_card.transform, l_list + "_0").gameObject.AddComponent<UILabel>());
+		}
 	}
 
 	/// <summary>

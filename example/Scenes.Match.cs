@@ -46,9 +46,31 @@ public static partial class Scenes
 		SpawnBlocker l_red = Host.Place<SpawnBlocker>("SpawnBlockers/SMOKE");
 		l_red.Team = Team.SMOKE;
 		l_red.HUDPivot.position = new Vector3(-50f, 2f, -20f);
-		Host.Place<BoxCollider>("ResupplyStation").size = new Vector3(4f, 4f, 4f);
-		Host.Place<ResupplyStation>("ResupplyStation").transform.position = new Vector3(-45f, 0f, 10f);
+		Station();
 		ScoreSounds();
+	}
+
+	/// <summary>
+	/// The resupply station (its trigger box, its counter and its two kits: the medkit with its idle, open, charge, close,
+	/// exit and cooldown animations, the ammo box with its open and close, each half a second long).
+	/// </summary>
+	private static void Station()
+	{
+		Host.Place<BoxCollider>("ResupplyStation").size = new Vector3(4f, 4f, 4f);
+		ResupplyStation l_station = Host.Place<ResupplyStation>("ResupplyStation");
+		l_station.transform.position = new Vector3(-45f, 0f, 10f);
+		Kit(l_station.transform, "medkit", "idle", "open", "charge", "close", "exit", "cooldown");
+		Kit(l_station.transform, "ammo", "open", "close");
+	}
+
+	/// <summary>A kit of the resupply station: its animation with those clips.</summary>
+	private static void Kit(Transform p_station, string p_name, params string[] p_clips)
+	{
+		Animation l_animation = Child(p_station, p_name).gameObject.AddComponent<Animation>();
+		foreach (string l_clip in p_clips)
+		{
+			l_animation.AddClip(HudClip(l_clip, 0.5f), l_clip);
+		}
 	}
 
 	/// <summary>A mode at that path, with a spawn point for each team (the MFA's west, the SMOKE's east).</summary>

@@ -522,9 +522,9 @@ public static partial class Scenes
 
 	/// <summary>
 	/// The local character container (SpawnSystem.LocalCharacterContainer): the character (its kamikaze grenade), its
-	/// capsule and movement with the platform compensation collider, the sender StateSync, an audio source and the
-	/// character sounds; the view's pivot (mouseMovementReference) the arms hang from; the player's cameras (stage, arms
-	/// and effects camera) under their parent.
+	/// capsule and movement with the platform compensation collider, the point capturer, the sender StateSync, an audio
+	/// source and the character sounds; the view's pivot (mouseMovementReference) the arms hang from; the player's cameras
+	/// (stage, arms and effects camera) under their parent.
 	/// </summary>
 	private static GameObject LocalCharacterContainer()
 	{
@@ -538,6 +538,10 @@ public static partial class Scenes
 		SoldierChild(l_root, "mouseMovementReference", new Vector3(0f, 1.6f, 0f)).tag = "mouseMovementReference";
 		CapsuleCollider l_compensation = SoldierChild(l_root, "platformCompensation", Vector3.zero).AddComponent<CapsuleCollider>();
 		l_compensation.isTrigger = true;
+		// The collider the capture zones take for the soldier's (out of the raycasts' way).
+		GameObject l_capturer = SoldierChild(l_root, "pointCapturer", Vector3.zero);
+		l_capturer.layer = LayerMask.NameToLayer("Ignore Raycast");
+		l_capturer.AddComponent<CapsuleCollider>().isTrigger = true;
 		LocalCharacterMovement l_movement = l_root.AddComponent<LocalCharacterMovement>();
 		l_movement.gravity = -20f;
 		l_movement.JumpInertiaFactor = 1f;

@@ -1,3 +1,4 @@
+// The tests of the game modes' jobs in a match.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -30,7 +31,6 @@ public class GameModeJobsTests
 		{
 			try
 			{
-				HudMatch.RegisterMaps(l_session.Server);
 				Assert.True(l_session.BootToHome());
 				RoomInfo l_room = l_session.JoinRoom();
 				int l_requestsBefore = l_session.Server.PluginRequests.Count;
@@ -57,7 +57,7 @@ public class GameModeJobsTests
 
 				// Another player's spawn has the spawn system load that player (its gear not counted in the loading).
 				OtherPlayer l_other = Join(l_session.Server, "p2", GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch);
-				Gameplay.MatchHarness.Spawn(l_other);
+				l_other.Spawn();
 				Assert.True(Host.StepUntil(() => Object.FindObjectOfType<PlayerSpawner>() != null, 30), "no spawner");
 				Assert.Equal("PlayerSpawner [Bravo]", Object.FindObjectOfType<PlayerSpawner>().name);
 				Assert.Equal(1f, SpawnSystem.Instance.AssetLoadPercentage);
@@ -90,7 +90,7 @@ public class GameModeJobsTests
 				Play(l_session, GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch, () =>
 				{
 					l_first = Join(l_session.Server, "p2", GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch);
-					Gameplay.MatchHarness.Spawn(l_first);
+					l_first.Spawn();
 				});
 				GameController l_game = GameController.gameController;
 				GameClient l_other = NetworkManager.networkManager.gameController.GetClientByGukey("p2");
@@ -102,13 +102,9 @@ public class GameModeJobsTests
 				Assert.Equal("PlayerSpawner [Bravo]", l_spawner.name);
 				Assert.Equal(0f, SpawnSystem.Instance.AssetLoadPercentage);
 
-				// The character a spawner makes goes into the controller's table (its gear is not to be had here: put
-				// there as the spawner does); when its player leaves the room, it goes.
-				GameObject l_characterObject = new GameObject("p2");
-				l_characterObject.SetActive(false);
-				NetworkCharacter l_character = l_characterObject.AddComponent<NetworkCharacter>();
-				l_character.ownerID = l_other.gameClientId;
-				l_game.IncludeOnActivePlayersTable(l_character);
+				// The character the spawner makes (from the player's gear in the asset bundles) goes into the controller's
+				// table; when its player leaves the room, it goes.
+				GameObject l_characterObject = RemoteSoldier.Of(l_other).gameObject;
 				EsObject l_leave = new EsObject();
 				l_leave.setByte("a", 2);
 				l_first.Send("BNC", l_leave);
@@ -207,7 +203,7 @@ public class GameModeJobsTests
 				// An enemy (the next player: the other team) and a teammate (the one after).
 				Spawn(l_mode);
 				OtherPlayer l_enemy = Join(l_session.Server, "p2", GameMap.WONDERDOME, GameModeType.Arena);
-				Gameplay.MatchHarness.Spawn(l_enemy);
+				l_enemy.Spawn();
 				Join(l_session.Server, "p3", GameMap.WONDERDOME, GameModeType.Arena);
 				NetworkGameController l_clients = NetworkManager.networkManager.gameController;
 				Assert.True(Host.StepUntil(() => l_clients.GetClientByGukey("p3") != null && l_clients.GetClientByGukey("p2").spawned, 30), "no other players");
@@ -287,7 +283,7 @@ public class GameModeJobsTests
 				FreeForAllMode l_mode = (FreeForAllMode)Play(l_session, GameMap.SUNNSQUARE_MALL, GameModeType.FreeForAll, () =>
 				{
 					l_first = Join(l_session.Server, "p2", GameMap.SUNNSQUARE_MALL, GameModeType.FreeForAll);
-					Gameplay.MatchHarness.Spawn(l_first);
+					l_first.Spawn();
 				});
 				Assert.Equal("F", ElectroServerConstants.GameControllerPluginName);
 				GameClient l_me = UserProfile.LocalGameClient;
@@ -303,7 +299,7 @@ public class GameModeJobsTests
 
 				// Two players of one team are enemies, and a kill between them counts: at the score limit the match ends.
 				OtherPlayer l_third = Join(l_session.Server, "p3", GameMap.SUNNSQUARE_MALL, GameModeType.FreeForAll);
-				Gameplay.MatchHarness.Spawn(l_third);
+				l_third.Spawn();
 				NetworkGameController l_clients = NetworkManager.networkManager.gameController;
 				Assert.True(Host.StepUntil(() => l_clients.GetClientByGukey("p3") != null && l_clients.GetClientByGukey("p3").spawned, 30), "no third player");
 				GameClient l_second = l_clients.GetClientByGukey("p2");
@@ -409,7 +405,7 @@ public class GameModeJobsTests
 	[Fact]
 	public void APlayerStayingOnAConquestPointTellsTheServerAndItsCaptureTurnsThePointToItsTeamOnTheMapAndInTheHud()
 	{
-		using (HudMatch l_match = HudMatch.Play(GameMap.MUSEUM, GameModeType.Conquest))
+		using (InMatch l_match = InMatch.Play(null, GameMap.MUSEUM, GameModeType.Conquest))
 		using (ErrorLog l_errors = new ErrorLog())
 		{
 			BootSession l_session = l_match.Boot;
@@ -458,7 +454,7 @@ public class GameModeJobsTests
 			// The other team pays a ticket per point the capturers own; the HUD calls the capture out and shows the
 			// point as the player's team's and the other team's tickets.
 			Assert.True(Host.StepUntil(() => l_mode.smokesData.remainingTickets == 1900, 30), "no update");
-			CPModeHUDView l_hud = HudMatch.View<CPModeHUDView>(BallisticUI.ViewPath.CPModeHUDView);
+			CPModeHUDView l_hud = InMatch.View<CPModeHUDView>(BallisticUI.ViewPath.CPModeHUDView);
 			Host.Step(5);
 			CPModeHUDView.Feedbacks l_callouts = Field<CPModeHUDView.Feedbacks>(l_hud, "m_feedbacks");
 			Assert.Equal("A", l_callouts.BluePointLabel.text);
@@ -480,7 +476,7 @@ public class GameModeJobsTests
 	[Fact]
 	public void KingOfTheHillUpdatesCarryThePointsGaugePlayersAndRateAndOnlyThePlayersCapturerTakesPart()
 	{
-		using (HudMatch l_match = HudMatch.Play(GameMap.MUSEUM, GameModeType.KingOfTheHill))
+		using (InMatch l_match = InMatch.Play(null, GameMap.MUSEUM, GameModeType.KingOfTheHill))
 		using (ErrorLog l_errors = new ErrorLog())
 		{
 			// A capture of 20 s: 5 of the gauge's 100 a second.
@@ -493,8 +489,11 @@ public class GameModeJobsTests
 			GameObject l_trigger = l_zone.transform.Find("trigger").gameObject;
 			int l_requestsBefore = l_session.Server.PluginRequests.Count;
 
-			// Anything else staying in the trigger (a grenade) is no one capturing.
-			l_trigger.SendMessage("OnTriggerStay", new GameObject("grenade").AddComponent<SphereCollider>());
+			// Anything else staying in the trigger (a grenade the soldier threw) is no one capturing.
+			Press(KeyCode.G);
+			string l_projectile = LocalSoldier.GRENADE + LocalSoldier.FIRST_PERSON + "_projectile(Clone)";
+			Assert.True(Host.StepUntil(() => GameObject.Find(l_projectile) != null, 30), "no grenade");
+			l_trigger.SendMessage("OnTriggerStay", GameObject.Find(l_projectile).collider);
 			Host.Step();
 			Assert.Empty(GameRequests(l_session.Server, NetworkGameAction.GAME_MODE_ACTION, l_requestsBefore));
 			Assert.False(LocalCharacter.Instance.IsInsideCaptureZone);
@@ -535,7 +534,7 @@ public class GameModeJobsTests
 			Assert.Equal(PointOwner.NEUTRAL, l_point.Owner);
 			Assert.Equal(PointOwner.MFA, l_point.Contestant);
 			Assert.Equal(l_zone.mfaCapturePercentage, l_point.ClaimAmount, 4);
-			Transform l_hudPoint = FindPoint(HudMatch.View<CPModeHUDView>(BallisticUI.ViewPath.CPModeHUDView), "A");
+			Transform l_hudPoint = FindPoint(InMatch.View<CPModeHUDView>(BallisticUI.ViewPath.CPModeHUDView), "A");
 			Assert.True(l_hudPoint.Find("fill_front").gameObject.activeSelf);
 			Assert.False(l_hudPoint.Find("fill_back").gameObject.activeSelf);
 			l_errors.AssertNone();
@@ -559,7 +558,6 @@ public class GameModeJobsTests
 	/// </summary>
 	private static BaseGameMode Play(BootSession p_session, GameMap p_map, GameModeType p_mode, Action p_first = null)
 	{
-		HudMatch.RegisterMaps(p_session.Server);
 		Assert.True(p_session.BootToHome(), "no home screen");
 		if (p_first != null)
 		{
@@ -586,14 +584,23 @@ public class GameModeJobsTests
 	}
 
 	/// <summary>
-	/// The player spawns (its first loadout) and its soldier is placed at the team deathmatch's MFA spawn point, as the
-	/// spawn system builds it holding a gun, held before its integrity check (HudMatch.SpawnSoldier; the HUD comes in
-	/// with the capture point HUD); returns its point capturer, the collider capture zones take.
+	/// The player spawns (its first loadout) and its soldier is made from the asset bundles, held behind its integrity
+	/// check (LocalSoldier; the HUD comes in with the capture point HUD); returns its point capturer, the collider
+	/// capture zones take.
 	/// </summary>
-	private static Collider Soldier(HudMatch p_match)
+	private static Collider Soldier(InMatch p_match)
 	{
 		Assert.True(Host.StepUntil(() => !QCApplication.Instance.UI.MapLoading.IsVisible, 100), "the loading screen stayed");
-		return p_match.SpawnSoldier(p_match.RequestSpawn(), HudMatch.SoldierPosition, HudMatch.Gun()).transform.Find("pointCapturer").collider;
+		return LocalSoldier.Spawn(p_match).Character.transform.Find("pointCapturer").collider;
+	}
+
+	/// <summary>A key pressed for a frame, then let go.</summary>
+	private static void Press(KeyCode p_key)
+	{
+		Host.PressKey(p_key);
+		Host.Step();
+		Host.ReleaseKey(p_key);
+		Host.Step();
 	}
 
 	/// <summary>A point of the capture point HUD, by its letter.</summary>

@@ -287,7 +287,7 @@ namespace Gameplay
 				Assert.True(Host.StepUntil(() => l_deaths.Count == 1, 30));
 
 				// Back in the match, the enemy kills itself.
-				MatchHarness.Spawn(l_enemyPlayer);
+				l_enemyPlayer.Spawn();
 				Assert.True(Host.StepUntil(() => l_enemy.spawned, 30));
 				UserHitEvent l_suicide = Hit(l_enemy.gameClientId, 100f, false, Vector3.zero);
 				l_suicide.weaponCategory = WeaponCategory.Suicide;

@@ -1,3 +1,4 @@
+// The tests of the HUD's jobs in a match.
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -10,8 +11,9 @@ using Xunit;
 /// <summary>
 /// The HUD (area I): the in-match screen switching (I1); the player HUD, crosshair and action feedback (I2); the kill
 /// feed and the score system (I3); the minimap (I4); the world overlays (I5); the scoreboard and the server's notices
-/// (I6). The client plays a match on the game server stand-in as matchmaking loads it (HudMatch): the map loader built
-/// the match screens; other players are OtherPlayers.
+/// (I6). The client plays a match on the game server stand-in as matchmaking loads it (InMatch): the map loader built
+/// the match screens; the player's soldier is made from the asset bundles and held behind its integrity check
+/// (LocalSoldier); other players are OtherPlayers, their soldiers the spawn system's (RemoteSoldier).
 /// </summary>
 public class HudJobsTests
 {
@@ -19,7 +21,7 @@ public class HudJobsTests
 	[Fact]
 	public void TheScoresKeyHoldsTheScoreboardUpTheMenuKeyOpensTheSpawnScreenAndReturnGivesTheHudBackWithTheCursorLocked()
 	{
-		using (HudMatch l_match = HudMatch.Play())
+		using (InMatch l_match = InMatch.Play())
 		using (ErrorLog l_errors = new ErrorLog())
 		{
 			BallisticUI l_ui = QCApplication.Instance.UI;
@@ -36,8 +38,8 @@ public class HudJobsTests
 			// The spawn: the player picks the Vanguard's card and presses Spawn, asking for the hero's first loadout; the
 			// server's spawn closes the spawn screen; the soldier placed, the HUD comes with its parts and the cursor is
 			// locked.
-			SpawnView l_view = HudMatch.View<SpawnView>(BallisticUI.ViewPath.SpawnView);
-			SpawnEvent l_spawn = l_match.RequestSpawn(() =>
+			SpawnView l_view = InMatch.View<SpawnView>(BallisticUI.ViewPath.SpawnView);
+			SpawnEvent l_spawn = LocalSoldier.SpawnOnServer(l_match, () =>
 			{
 				l_view.transform.Find("m_heroes/Vanguard/unlocked").SendMessage("OnClick");
 				Host.Step();
@@ -45,10 +47,10 @@ public class HudJobsTests
 			});
 			PluginRequest l_ready = new List<PluginRequest>(l_match.Server.PluginRequests).FindLast(p_request =>
 				p_request.PluginName == ElectroServerConstants.GameControllerPluginName && p_request.Parameters.getByte("a") == (byte)NetworkGameAction.READY_TO_SPAWN);
-			Assert.Equal(HudMatch.LOADOUT, l_ready.Parameters.getString("l"));
+			Assert.Equal(LocalSoldier.LOADOUT, l_ready.Parameters.getString("l"));
 			Host.Step();
 			Assert.False(l_ui.Spawn.IsVisible);
-			l_match.SpawnSoldier(l_spawn, HudMatch.SoldierPosition, HudMatch.Gun());
+			LocalSoldier.Make(l_spawn);
 			Host.Step(2);
 			Assert.True(l_ui.PlayerHUD.IsVisible);
 			Assert.True(l_ui.MinimapHUD.IsVisible && l_ui.GameWorldHUD.IsVisible && l_ui.Crosshair.IsVisible && l_ui.ActionFeedbackHUD.IsVisible);
@@ -81,7 +83,7 @@ public class HudJobsTests
 	[Fact]
 	public void TheLoaderBarShowsWhileTheSoldiersGearStreamsTheSpawnScreenKeepsTheScoreboardAwayAndADeathOrTheEndTakesTheScreensDown()
 	{
-		using (HudMatch l_match = HudMatch.Play())
+		using (InMatch l_match = InMatch.Play())
 		{
 			BallisticUI l_ui = QCApplication.Instance.UI;
 			Assert.True(Host.StepUntil(() => !l_ui.MapLoading.IsVisible, 100), "the loading screen stayed");
@@ -95,36 +97,41 @@ public class HudJobsTests
 			Assert.False(l_ui.Scores.IsVisible);
 			Host.ReleaseKey(KeyCode.Tab);
 
-			// Spawned but not yet placed: the soldier's gear streams (none of it comes here), and the loader bar shows
+			// Spawned but not yet placed: the soldier's gear streams from the asset bundles, and the loader bar shows
 			// its share, over the Scores key.
-			SpawnEvent l_spawn = l_match.RequestSpawn();
+			SpawnEvent l_spawn = LocalSoldier.SpawnOnServer(l_match);
 			Host.Step(2);
 			Assert.Equal(0f, SpawnSystem.Instance.AssetLoadPercentage);
 			Assert.True(l_ui.StreamingAssets.IsVisible);
-			LoadingBarComponent l_bar = HudMatch.Field<LoadingBarComponent>(HudMatch.View<StreamingAssetsView>(BallisticUI.ViewPath.StreamingAssetsView), "m_progressBar");
+			LoadingBarComponent l_bar = InMatch.Field<LoadingBarComponent>(InMatch.View<StreamingAssetsView>(BallisticUI.ViewPath.StreamingAssetsView), "m_progressBar");
 			Assert.True(l_bar.gameObject.activeSelf);
 			Host.PressKey(KeyCode.Tab);
 			Host.Step(2);
 			Assert.False(l_ui.Scores.IsVisible);
 
 			// Placed, the loader goes and the HUD comes; the scoreboard is held up.
-			l_match.SpawnSoldier(l_spawn, HudMatch.SoldierPosition, HudMatch.Gun());
+			LocalSoldier l_soldier = LocalSoldier.Make(l_spawn);
 			Host.Step(2);
 			Assert.False(l_ui.StreamingAssets.IsVisible);
 			Assert.True(l_ui.PlayerHUD.IsVisible);
 			Assert.True(l_ui.Scores.IsVisible);
 
-			// The player's death takes the HUD and the scoreboard down.
+			// The player's death takes the HUD down; dead, with the gear loaded, the scoreboard is up while the Scores key
+			// is held.
+			l_soldier.Unhook();
 			OtherPlayer l_enemy = l_match.Join("enemy");
-			l_enemy.SendToGame(HudMatch.Hit(UserProfile.LocalGameClient.gameClientId, 300f).ToEsObject());
+			Host.Step(SPAWN_PROTECTION);
+			l_enemy.SendToGame(InMatch.Hit(UserProfile.LocalGameClient.gameClientId, 300f).ToEsObject());
 			Assert.True(Host.StepUntil(() => !UserProfile.LocalGameClient.spawned, 30), "the player did not die");
 			Host.Step();
 			Assert.False(l_ui.PlayerHUD.IsVisible);
-			Assert.False(l_ui.Scores.IsVisible);
+			Assert.True(l_ui.Scores.IsVisible);
 			Host.ReleaseKey(KeyCode.Tab);
+			Host.Step(2);
+			Assert.False(l_ui.Scores.IsVisible);
 
-			// The death's spawn screen, the simplified one, as the soldier's death handler asks for it (LocalCharacter.
-			// OnUserDie, hooked by its spawn).
+			// The death's spawn screen, the simplified one, as the soldier's death handler asks for it after the integrity
+			// check (LocalCharacter.OnUserDie, taken off).
 			QCApplication.Instance.GameScreens.DisplaySpawnScreen(false);
 			Host.Step(2);
 			Assert.True(l_ui.Spawn.IsSimplifiedVisible);
@@ -147,9 +154,9 @@ public class HudJobsTests
 	[Fact]
 	public void TheHudShowsTheSoldiersLifeArmorAmmoAndTeamAndTheLifeAHitLeaves()
 	{
-		using (HudMatch l_match = HudMatch.Play())
+		using (InMatch l_match = InMatch.Play())
 		{
-			PlayerHUDView l_hud = HudMatch.View<PlayerHUDView>(BallisticUI.ViewPath.PlayerHUDView);
+			PlayerHUDView l_hud = InMatch.View<PlayerHUDView>(BallisticUI.ViewPath.PlayerHUDView);
 			Spawn(l_match);
 			Host.Step(5);
 
@@ -170,60 +177,66 @@ public class HudJobsTests
 			// under the critical mark.
 			Assert.Equal(0.5f, LocalCharacter.Instance.MaxArmor);
 			OtherPlayer l_enemy = l_match.Join("enemy");
+			Host.Step(SPAWN_PROTECTION);
 			int l_me = UserProfile.LocalGameClient.gameClientId;
-			l_enemy.SendToGame(HudMatch.Hit(l_me, 70f).ToEsObject());
+			l_enemy.SendToGame(InMatch.Hit(l_me, 70f).ToEsObject());
 			Assert.True(Host.StepUntil(() => Value(l_hud, "Health").Value.text == "80", 30), "the hit was not shown");
 			Assert.Equal("0", Value(l_hud, "Health").Shadow.text);
 			Assert.Equal(0.8f, Value(l_hud, "Health").Bar.localScale.x, 3);
 			Near(Color.Lerp(Color.green, Color.red, 0.2f), Value(l_hud, "Health").Bar.GetComponent<UISprite>().color);
 			Assert.Equal("0", Value(l_hud, "Armor").Value.text);
 			Assert.False(Value(l_hud, "Health").CriticalWarning.activeSelf);
-			l_enemy.SendToGame(HudMatch.Hit(l_me, 70f).ToEsObject());
+			l_enemy.SendToGame(InMatch.Hit(l_me, 70f).ToEsObject());
 			Assert.True(Host.StepUntil(() => Value(l_hud, "Health").Value.text == "10", 30), "the second hit was not shown");
 			Assert.True(Value(l_hud, "Health").CriticalWarning.activeSelf);
 
-			// Shots fired: the magazine shown follows.
-			LocalCharacter.Instance.currentWeapon.shootController.MagazineRemainingAmmo = 12;
+			// A shot fired: the magazine shown follows.
+			Host.PressMouseButton(0);
 			Host.Step();
-			Assert.Equal("12", Value(l_hud, "Ammo").Value.text);
+			Host.ReleaseMouseButton(0);
+			Host.Step(2);
+			Assert.Equal((LocalSoldier.RIFLE_MAGAZINE - 1).ToString(), Value(l_hud, "Ammo").Value.text);
 		}
 	}
 
 	[Fact]
 	public void TheCrosshairSpreadsWithTheWeaponsPrecisionAndMovementAndFlashesOnlyOnTheEnemiesThePlayerHitsOrKills()
 	{
-		using (HudMatch l_match = HudMatch.Play())
+		using (InMatch l_match = InMatch.Play())
 		{
-			HUDCrosshairView l_view = HudMatch.View<HUDCrosshairView>(BallisticUI.ViewPath.CrosshairFeedback);
+			HUDCrosshairView l_view = InMatch.View<HUDCrosshairView>(BallisticUI.ViewPath.CrosshairFeedback);
 			Spawn(l_match);
-			Host.Step(5);
 
-			// The gun's precision of 80 from the hip spreads the default crosshair's parts 0.2 of its 50 units; the still
-			// spread puts the moving part at 5, moving at 10.
+			// The default crosshair's parts spread with what the rifle's precision lacks (of its 50 units): at its full
+			// precision from the hip, none; they close to the crosshair's least spread of 2.
 			Transform l_crosshair = l_view.transform.Find("default");
 			Assert.True(l_crosshair.gameObject.activeSelf);
-			Assert.Equal(80f, LocalCharacter.Instance.currentWeapon.aimController.CurrentPrecision, 2);
-			Near(new Vector3(0f, 10f, 0f), l_crosshair.Find("top").localPosition);
-			Near(new Vector3(-10f, 0f, 0f), l_crosshair.Find("left").localPosition);
+			Host.Step(5);
+			Assert.Equal(100f, LocalCharacter.Instance.currentWeapon.aimController.CurrentPrecision, 2);
+			Near(new Vector3(0f, 2f, 0f), l_crosshair.Find("top").localPosition);
+			Near(new Vector3(-2f, 0f, 0f), l_crosshair.Find("left").localPosition);
+			// The still spread puts the moving part at 5; crouching (the crouch key held) at 3.
 			Near(new Vector3(0f, 5f, 0f), l_crosshair.Find("ring").localPosition);
-			LocalCharacter.Instance.state.SetState(PlayerState.State.IsMoving, true);
+			Host.PressKey(KeyCode.LeftControl);
 			Host.Step(2);
-			Near(new Vector3(0f, 10f, 0f), l_crosshair.Find("ring").localPosition);
+			Near(new Vector3(0f, 3f, 0f), l_crosshair.Find("ring").localPosition);
+			Host.ReleaseKey(KeyCode.LeftControl);
 
 			// The enemy's hit on the player does not flash; the player's hit on the enemy does, then fades.
-			UIPanel l_flash = HudMatch.Field<UIPanel>(l_view, "m_pnlHitFeedbackDefault");
+			UIPanel l_flash = InMatch.Field<UIPanel>(l_view, "m_pnlHitFeedbackDefault");
 			OtherPlayer l_enemy = l_match.Join("enemy");
 			GameClient l_enemyClient = l_match.Clients.GetClientByGukey("enemy");
-			l_enemy.SendToGame(HudMatch.Hit(UserProfile.LocalGameClient.gameClientId, 10f).ToEsObject());
+			Host.Step(SPAWN_PROTECTION);
+			l_enemy.SendToGame(InMatch.Hit(UserProfile.LocalGameClient.gameClientId, 10f).ToEsObject());
 			Host.Step(10);
 			Assert.Equal(0f, l_flash.alpha);
-			l_match.Clients.RaiseNetworkEvent(HudMatch.Hit(l_enemyClient.gameClientId, 10f));
+			l_match.Clients.RaiseNetworkEvent(InMatch.Hit(l_enemyClient.gameClientId, 10f));
 			Assert.True(Host.StepUntil(() => l_flash.alpha == 1f, 30), "no hit flash");
 			Assert.True(Host.StepUntil(() => l_flash.alpha == 0f, 30), "the flash stayed");
 			Assert.False(l_flash.animation.isPlaying);
 
 			// The kill plays the kill flash.
-			l_match.Clients.RaiseNetworkEvent(HudMatch.Hit(l_enemyClient.gameClientId, 300f));
+			l_match.Clients.RaiseNetworkEvent(InMatch.Hit(l_enemyClient.gameClientId, 300f));
 			Assert.True(Host.StepUntil(() => !l_enemyClient.spawned, 30), "the enemy did not die");
 			Assert.True(l_flash.animation["kill_flash"].enabled);
 			Host.Step(3);
@@ -234,19 +247,22 @@ public class HudJobsTests
 	[Fact]
 	public void AKillPopsUpItsScoreAndTheLowOrEmptyMagazineAndTheSpawnProtectionAreCalledOut()
 	{
-		using (HudMatch l_match = HudMatch.Play())
+		using (InMatch l_match = InMatch.Play())
 		{
-			ActionFeedbackHUDView l_view = HudMatch.View<ActionFeedbackHUDView>(BallisticUI.ViewPath.ActionFeedbackHUDView);
-			LocalCharacter l_soldier = Spawn(l_match);
+			ActionFeedbackHUDView l_view = InMatch.View<ActionFeedbackHUDView>(BallisticUI.ViewPath.ActionFeedbackHUDView);
+			LocalCharacter l_soldier = Spawn(l_match).Character;
 			Host.Step(2);
+			// The spawn protection's time is called out while it runs.
+			Assert.True(Sign(l_view, "invincible"));
+			Host.Step(SPAWN_PROTECTION);
 			Assert.False(Sign(l_view, "low_ammo") || Sign(l_view, "no_ammo") || Sign(l_view, "invincible"));
 
 			// The player kills the enemy (its soldier in the match's table): the score system's kill bonus pops up on
 			// the player's team colour, in a notice of its own.
 			l_match.Join("enemy");
 			GameClient l_enemy = l_match.Clients.GetClientByGukey("enemy");
-			l_match.PlaceCharacter(l_enemy);
-			l_match.Clients.RaiseNetworkEvent(HudMatch.Hit(l_enemy.gameClientId, 300f));
+			RemoteSoldier.Of(l_enemy);
+			l_match.Clients.RaiseNetworkEvent(InMatch.Hit(l_enemy.gameClientId, 300f));
 			Assert.True(Host.StepUntil(() => !l_enemy.spawned, 30), "the enemy did not die");
 			Host.Step(10);
 			UILabel l_notice = Notices(l_view);
@@ -254,7 +270,7 @@ public class HudJobsTests
 			Assert.Equal("Kill +5 XP", l_notice.text);
 			Assert.Equal(Scenes.Blue, l_notice.color);
 
-			// Six rounds left of 30: low ammo, with the reload key; none at all: no ammo.
+			// Six rounds left of the rifle's 30: low ammo, with the reload key; none at all: no ammo.
 			ShootController l_gun = l_soldier.currentWeapon.shootController;
 			l_gun.MagazineRemainingAmmo = 6;
 			Host.Step(2);
@@ -266,21 +282,10 @@ public class HudJobsTests
 			Assert.True(Sign(l_view, "no_ammo"));
 			Assert.False(Sign(l_view, "low_ammo"));
 
-			// A melee weapon has no ammo to call out.
-			WeaponController l_knife = HudMatch.Gun(true);
-			l_knife.transform.parent = l_soldier.transform;
-			l_knife.gameObject.BroadcastMessage("Initialize", SendMessageOptions.DontRequireReceiver);
-			l_soldier.currentWeapon = l_knife;
-			Host.Step(2);
+			// The knife (drawn for a strike) has no ammo to call out.
+			Press(KeyCode.F);
+			Assert.Equal(com.branevia.ballistic.model.item.game.WeaponType.MeleeWeapon, l_soldier.currentWeapon.generalWeaponData.weaponType);
 			Assert.False(Sign(l_view, "no_ammo") || Sign(l_view, "low_ammo"));
-
-			// The spawn protection's time is called out while it runs.
-			l_soldier.invincibleTimer = 2f;
-			Host.Step(2);
-			Assert.True(Sign(l_view, "invincible"));
-			l_soldier.invincibleTimer = 0f;
-			Host.Step(2);
-			Assert.False(Sign(l_view, "invincible"));
 		}
 	}
 	#endregion
@@ -289,10 +294,10 @@ public class HudJobsTests
 	[Fact]
 	public void TheKillFeedTellsWhoKilledWhomAndWhoCameAndWentAndThePlayersKillScoresItsBonusWithItsSound()
 	{
-		using (HudMatch l_match = HudMatch.Play())
+		using (InMatch l_match = InMatch.Play())
 		using (ErrorLog l_errors = new ErrorLog())
 		{
-			NotificationsHUDView l_feed = HudMatch.View<NotificationsHUDView>(BallisticUI.ViewPath.NotificationsHUDView);
+			NotificationsHUDView l_feed = InMatch.View<NotificationsHUDView>(BallisticUI.ViewPath.NotificationsHUDView);
 			List<OnPlayerScoredData> l_scores = Listen();
 			try
 			{
@@ -312,8 +317,8 @@ public class HudJobsTests
 
 				// The player kills it: the feed names the killer, the weapon's kind and the victim; the score system
 				// scores the kill, and its sound plays at the player's ears.
-				l_match.PlaceCharacter(l_enemyClient);
-				l_match.Clients.RaiseNetworkEvent(HudMatch.Hit(l_enemyClient.gameClientId, 300f));
+				RemoteSoldier.Of(l_enemyClient);
+				l_match.Clients.RaiseNetworkEvent(InMatch.Hit(l_enemyClient.gameClientId, 300f));
 				Assert.True(Host.StepUntil(() => !l_enemyClient.spawned, 30), "the enemy did not die");
 				Host.Step();
 				l_notice = Newest(l_feed);
@@ -327,7 +332,7 @@ public class HudJobsTests
 				OnPlayerScoredData l_kill = Assert.Single(l_scores);
 				Assert.Equal(ScoreSystem.Event.Kill, l_kill.Event);
 				Assert.Equal(ScoreSystem.Kill, l_kill.Points);
-				MasterAudio.SoundRequest l_sound = Assert.Single(UnityEngine.Object.FindObjectOfType<MasterAudio>().Requests);
+				MasterAudio.SoundRequest l_sound = Assert.Single(UnityEngine.Object.FindObjectOfType<MasterAudio>().Requests.FindAll(p_sound => p_sound.Name.StartsWith("score_")));
 				Assert.Equal("score_notification_kill", l_sound.Name);
 				Assert.Same(LocalCharacter.Instance.localCharacterMovement.mouseMovementReference, l_sound.Transform);
 
@@ -350,30 +355,30 @@ public class HudJobsTests
 	[Fact]
 	public void ThePlayersMultiKillsStreakHeadshotsAndAssistsScoreButNotItsDeathOrOthersKillsAndTheFeedNamesHeadshotsAndSuicides()
 	{
-		using (HudMatch l_match = HudMatch.Play())
+		using (InMatch l_match = InMatch.Play())
 		{
-			NotificationsHUDView l_feed = HudMatch.View<NotificationsHUDView>(BallisticUI.ViewPath.NotificationsHUDView);
+			NotificationsHUDView l_feed = InMatch.View<NotificationsHUDView>(BallisticUI.ViewPath.NotificationsHUDView);
 			List<OnPlayerScoredData> l_scores = Listen();
 			try
 			{
-				Spawn(l_match);
+				LocalSoldier l_soldier = Spawn(l_match);
 				OtherPlayer l_enemy = l_match.Join("enemy");
 				OtherPlayer l_ally = l_match.Join("ally");
 				GameClient l_enemyClient = l_match.Clients.GetClientByGukey("enemy");
 				GameClient l_allyClient = l_match.Clients.GetClientByGukey("ally");
 				Assert.Equal(Team.MFA, l_allyClient.team);
-				l_match.PlaceCharacter(l_enemyClient);
-				l_match.PlaceCharacter(l_allyClient);
+				RemoteSoldier.Of(l_enemyClient);
+				RemoteSoldier.Of(l_allyClient);
 
 				// Kills moments apart: a kill, then a double kill.
-				Kill(l_match, l_enemy, HudMatch.Hit(l_enemyClient.gameClientId, 300f));
-				Kill(l_match, l_enemy, HudMatch.Hit(l_enemyClient.gameClientId, 300f));
+				Kill(l_match, l_enemy, InMatch.Hit(l_enemyClient.gameClientId, 300f));
+				Kill(l_match, l_enemy, InMatch.Hit(l_enemyClient.gameClientId, 300f));
 				Assert.Equal(new[] { ScoreSystem.Event.Kill, ScoreSystem.Event.DoubleKill }, Events(l_scores));
 				Assert.Equal(ScoreSystem.DoubleKill, l_scores[1].Points);
 
 				// A headshot kill scores its bonus and shows the headshot icon; from afar it is the marksman's longshot.
 				l_scores.Clear();
-				UserHitEvent l_headshot = HudMatch.Hit(l_enemyClient.gameClientId, 300f);
+				UserHitEvent l_headshot = InMatch.Hit(l_enemyClient.gameClientId, 300f);
 				l_headshot.headshot = true;
 				Kill(l_match, l_enemy, l_headshot);
 				Assert.Equal(ScoreSystem.Event.HeadShot, l_scores[l_scores.Count - 1].Event);
@@ -388,33 +393,34 @@ public class HudJobsTests
 
 				// The fifth kill in a row is a streak of five.
 				l_scores.Clear();
-				Kill(l_match, l_enemy, HudMatch.Hit(l_enemyClient.gameClientId, 300f));
+				Kill(l_match, l_enemy, InMatch.Hit(l_enemyClient.gameClientId, 300f));
 				OnPlayerScoredData l_streak = l_scores.Find(p_score => p_score.Event == ScoreSystem.Event.KillStreak5);
 				Assert.Equal(ScoreSystem.KillStreak5, l_streak.Points);
 				Assert.Equal(5, l_streak.KillStreakAmount);
 
 				// The ally's kill of an enemy the player hurt: an assist for the player, critical from 50 damage.
 				l_scores.Clear();
-				l_match.Clients.RaiseNetworkEvent(HudMatch.Hit(l_enemyClient.gameClientId, 20f));
+				l_match.Clients.RaiseNetworkEvent(InMatch.Hit(l_enemyClient.gameClientId, 20f));
 				Host.Step(3);
-				Kill(l_match, l_enemy, HudMatch.Hit(l_enemyClient.gameClientId, 300f), l_ally);
+				Kill(l_match, l_enemy, InMatch.Hit(l_enemyClient.gameClientId, 300f), l_ally);
 				Assert.Equal(new[] { ScoreSystem.Event.KillAssist }, Events(l_scores));
 				l_scores.Clear();
-				l_match.Clients.RaiseNetworkEvent(HudMatch.Hit(l_enemyClient.gameClientId, 60f));
+				l_match.Clients.RaiseNetworkEvent(InMatch.Hit(l_enemyClient.gameClientId, 60f));
 				Host.Step(3);
-				Kill(l_match, l_enemy, HudMatch.Hit(l_enemyClient.gameClientId, 300f), l_ally);
+				Kill(l_match, l_enemy, InMatch.Hit(l_enemyClient.gameClientId, 300f), l_ally);
 				Assert.Equal(new[] { ScoreSystem.Event.CriticalKillAssist }, Events(l_scores));
 
 				// The ally's kill without the player's help, and the player's own death, score nothing.
 				l_scores.Clear();
-				Kill(l_match, l_enemy, HudMatch.Hit(l_enemyClient.gameClientId, 300f), l_ally);
-				l_enemy.SendToGame(HudMatch.Hit(UserProfile.LocalGameClient.gameClientId, 300f).ToEsObject());
+				Kill(l_match, l_enemy, InMatch.Hit(l_enemyClient.gameClientId, 300f), l_ally);
+				l_soldier.Unhook();
+				l_enemy.SendToGame(InMatch.Hit(UserProfile.LocalGameClient.gameClientId, 300f).ToEsObject());
 				Assert.True(Host.StepUntil(() => !UserProfile.LocalGameClient.spawned, 30), "the player did not die");
 				Host.Step();
 				Assert.Empty(l_scores);
 
 				// The enemy's own grenade: the feed tells its suicide.
-				UserHitEvent l_suicide = HudMatch.Hit(l_enemyClient.gameClientId, 300f);
+				UserHitEvent l_suicide = InMatch.Hit(l_enemyClient.gameClientId, 300f);
 				l_suicide.weaponCategory = (com.branevia.ballistic.model.item.game.weapon.WeaponCategory)NotificationsHUDController.DeathCategory.Suicide;
 				l_enemy.SendToGame(l_suicide.ToEsObject());
 				Assert.True(Host.StepUntil(() => !l_enemyClient.spawned, 30), "the enemy did not die");
@@ -436,9 +442,9 @@ public class HudJobsTests
 	[Fact]
 	public void TheMinimapDrawsTheMapsFloorsAndFollowsThePlayerAcrossThemNamingItsTeamAndClass()
 	{
-		using (HudMatch l_match = HudMatch.Play())
+		using (InMatch l_match = InMatch.Play())
 		{
-			MinimapHUDView l_minimap = HudMatch.View<MinimapHUDView>(BallisticUI.ViewPath.MinimapHUDView);
+			MinimapHUDView l_minimap = InMatch.View<MinimapHUDView>(BallisticUI.ViewPath.MinimapHUDView);
 			// The map's floor tiles make the minimap's floors, each the size its tile covers, at the tile's place.
 			Transform l_floors = l_minimap.transform.Find("map_root");
 			UITexture l_ground = l_floors.Find("lv0").GetComponent<UITexture>();
@@ -448,50 +454,51 @@ public class HudJobsTests
 			Assert.Equal(new Vector3(200f, 200f, 1f), l_minimap.MapSizeInWorld[0]);
 			Assert.Equal(new Vector3(0f, 10f, 0f), l_minimap.WorldOrigin[1]);
 
-			LocalCharacter l_soldier = Spawn(l_match);
+			LocalSoldier l_soldier = Spawn(l_match);
 			Host.Step(2);
 
 			// The map moves under the player: the soldier at x -50 puts it 500 minimap units to the right.
-			Near(new Vector3(500f, 0f, 0f), HudMatch.Field<Transform>(l_minimap, "m_positionPivot").localPosition);
-			Assert.Equal("Blue team - Vanguard", HudMatch.Field<List<UILabel>>(l_minimap, "m_teamName")[0].text);
+			Near(new Vector3(500f, 0f, 0f), InMatch.Field<Transform>(l_minimap, "m_positionPivot").localPosition);
+			Assert.Equal("Blue team - Vanguard", InMatch.Field<List<UILabel>>(l_minimap, "m_teamName")[0].text);
 
-			// On the ground floor, half way up, and upstairs.
+			// On the ground floor, half way up, and upstairs (the soldier put there, its movement held: it would fall).
 			Assert.Equal(1f, l_ground.alpha);
 			Assert.Equal(0f, l_upstairs.alpha);
-			l_soldier.transform.position = new Vector3(-50f, 5f, 0f);
+			l_soldier.Movement.enabled = false;
+			l_soldier.Character.transform.position = new Vector3(-50f, 5f, 0f);
 			Host.Step();
 			Assert.Equal(Mathf.Pow(0.5f, 0.7f), l_ground.alpha, 3);
 			Assert.Equal(Mathf.Pow(0.5f, 0.7f), l_upstairs.alpha, 3);
-			l_soldier.transform.position = new Vector3(-30f, 10f, 20f);
+			l_soldier.Character.transform.position = new Vector3(-30f, 10f, 20f);
 			Host.Step();
 			Assert.Equal(0f, l_ground.alpha);
 			Assert.Equal(1f, l_upstairs.alpha);
-			Near(new Vector3(300f, -200f, 0f), HudMatch.Field<Transform>(l_minimap, "m_positionPivot").localPosition);
+			Near(new Vector3(300f, -200f, 0f), InMatch.Field<Transform>(l_minimap, "m_positionPivot").localPosition);
 		}
 	}
 
 	[Fact]
 	public void TheMinimapMarksACapturePointWhereItLiesOnItsCapturersTeamOnceTheServerKnowsIt()
 	{
-		using (HudMatch l_match = HudMatch.Play(GameMap.MUSEUM, GameModeType.Conquest))
+		using (InMatch l_match = InMatch.Play(null, GameMap.MUSEUM, GameModeType.Conquest))
 		using (ErrorLog l_errors = new ErrorLog())
 		{
 			l_match.Server.CaptureSeconds = 0.05f;
-			MinimapHUDView l_minimap = HudMatch.View<MinimapHUDView>(BallisticUI.ViewPath.MinimapHUDView);
-			LocalCharacter l_soldier = Spawn(l_match);
+			MinimapHUDView l_minimap = InMatch.View<MinimapHUDView>(BallisticUI.ViewPath.MinimapHUDView);
+			LocalCharacter l_soldier = Spawn(l_match).Character;
 
 			// The mode's updates bring the points the server knows, from the first player who entered each: none yet.
 			OtherPlayer l_clock = new OtherPlayer(l_match.Server, "clock");
 			Tick(l_clock, () => false);
 			Assert.Null(MinimapPoint(l_minimap, "A"));
-			Assert.Equal(GameModeType.Conquest, HudMatch.Field<GameModeType>(l_minimap, "m_gameMode"));
+			Assert.Equal(GameModeType.Conquest, InMatch.Field<GameModeType>(l_minimap, "m_gameMode"));
 
 			// The player takes point A: its icon, named after its letter, shows blue (the MFA's) towards where the point
 			// lies (650 units east), held at the minimap's edge (its right clamp).
 			Capture(l_match, l_clock, l_soldier, "A");
 			Assert.True(Tick(l_clock, () => MinimapPoint(l_minimap, "A") != null && Tint(MinimapPoint(l_minimap, "A")) == Scenes.Blue), "point A did not show");
 			Assert.Equal(650f, EnvironmentAwarenessSystem.CapturePoints[0].Position.x);
-			Transform l_edge = HudMatch.Field<Transform>(l_minimap, "m_clampTopRight");
+			Transform l_edge = InMatch.Field<Transform>(l_minimap, "m_clampTopRight");
 			Assert.Equal(l_edge.localPosition.x, MinimapPoint(l_minimap, "A").localPosition.x, 2);
 			Assert.Equal(0f, MinimapPoint(l_minimap, "A").localPosition.y, 2);
 			Assert.Null(MinimapPoint(l_minimap, "B"));
@@ -504,16 +511,16 @@ public class HudJobsTests
 	[Fact]
 	public void TheWorldOverlaysMarkTheSpawnBlockersAndTheResupplyStationAtTheSpawnAndTheDamageArrowPointsToTheShooter()
 	{
-		using (HudMatch l_match = HudMatch.Play())
+		using (InMatch l_match = InMatch.Play())
 		{
-			GameWorldHUDView l_world = HudMatch.View<GameWorldHUDView>(BallisticUI.ViewPath.GameWorldHUDView);
-			LocalCharacter l_soldier = Spawn(l_match);
+			GameWorldHUDView l_world = InMatch.View<GameWorldHUDView>(BallisticUI.ViewPath.GameWorldHUDView);
+			LocalCharacter l_soldier = Spawn(l_match).Character;
 			Host.Step(3);
 			Assert.Same(l_soldier.StageCamera, l_world.GameWorldCamera);
 
 			// The spawn blockers: the player's team's as a safe area, the other's as a blocker; the blocker behind the
 			// player is not shown.
-			GameWorldHUDView.BlockerOverlays l_blockers = HudMatch.Field<GameWorldHUDView.BlockerOverlays>(l_world, "m_blockerOverlays");
+			GameWorldHUDView.BlockerOverlays l_blockers = InMatch.Field<GameWorldHUDView.BlockerOverlays>(l_world, "m_blockerOverlays");
 			Transform l_safe = Clone(l_blockers.TemplateSafeBlue);
 			Transform l_blocker = Clone(l_blockers.TemplateBlockerRed);
 			Assert.NotNull(l_safe);
@@ -523,7 +530,7 @@ public class HudJobsTests
 			Assert.False(l_blocker.gameObject.activeSelf);
 
 			// The resupply station, ready, with the Action key to hold.
-			GameWorldHUDView.ResupplyStations l_stations = HudMatch.Field<GameWorldHUDView.ResupplyStations>(l_world, "m_resupplyStations");
+			GameWorldHUDView.ResupplyStations l_stations = InMatch.Field<GameWorldHUDView.ResupplyStations>(l_world, "m_resupplyStations");
 			Transform l_near = Clone(l_stations.TemplateNear);
 			Assert.NotNull(l_near);
 			Assert.NotNull(Clone(l_stations.TemplateFar));
@@ -533,15 +540,15 @@ public class HudJobsTests
 			// right (270). The arrows go with their animation.
 			OtherPlayer l_enemy = l_match.Join("enemy");
 			int l_me = UserProfile.LocalGameClient.gameClientId;
-			UserHitEvent l_shot = HudMatch.Hit(l_me, 10f);
-			l_shot.shooterPosition = HudMatch.SoldierPosition + new Vector3(0f, 0f, -30f);
+			UserHitEvent l_shot = InMatch.Hit(l_me, 10f);
+			l_shot.shooterPosition = l_soldier.transform.position + new Vector3(0f, 0f, -30f);
 			l_enemy.SendToGame(l_shot.ToEsObject());
-			GameWorldHUDView.DamageFeedbacks l_damage = HudMatch.Field<GameWorldHUDView.DamageFeedbacks>(l_world, "m_damageFeedbacks");
+			GameWorldHUDView.DamageFeedbacks l_damage = InMatch.Field<GameWorldHUDView.DamageFeedbacks>(l_world, "m_damageFeedbacks");
 			Assert.True(Host.StepUntil(() => Clone(l_damage.TemplateRoot) != null, 30), "no damage arrow");
 			Host.Step();
 			Assert.Equal(180f, Clone(l_damage.TemplateRoot).localEulerAngles.z, 1);
 			Assert.True(Host.StepUntil(() => Clone(l_damage.TemplateRoot) == null, 60), "the arrow stayed");
-			l_shot.shooterPosition = HudMatch.SoldierPosition + new Vector3(30f, 0f, 0f);
+			l_shot.shooterPosition = l_soldier.transform.position + new Vector3(30f, 0f, 0f);
 			l_enemy.SendToGame(l_shot.ToEsObject());
 			Assert.True(Host.StepUntil(() => Clone(l_damage.TemplateRoot) != null, 30), "no damage arrow");
 			Host.Step();
@@ -552,12 +559,13 @@ public class HudJobsTests
 	[Fact]
 	public void TheWorldOverlaysFollowTheCapturePointsShowTheDamageDoneToAnEnemyAndTheGrenadesCloseByButNoArrowForTheKillingShot()
 	{
-		using (HudMatch l_match = HudMatch.Play(GameMap.MUSEUM, GameModeType.Conquest))
+		using (InMatch l_match = InMatch.Play(null, GameMap.MUSEUM, GameModeType.Conquest))
 		{
 			l_match.Server.CaptureSeconds = 0.05f;
-			GameWorldHUDView l_world = HudMatch.View<GameWorldHUDView>(BallisticUI.ViewPath.GameWorldHUDView);
-			LocalCharacter l_soldier = Spawn(l_match);
-			GameWorldHUDView.CapturePoints l_points = HudMatch.Field<GameWorldHUDView.CapturePoints>(l_world, "m_capturePoints");
+			GameWorldHUDView l_world = InMatch.View<GameWorldHUDView>(BallisticUI.ViewPath.GameWorldHUDView);
+			LocalSoldier l_local = Spawn(l_match);
+			LocalCharacter l_soldier = l_local.Character;
+			GameWorldHUDView.CapturePoints l_points = InMatch.Field<GameWorldHUDView.CapturePoints>(l_world, "m_capturePoints");
 
 			// The player's capture of point A brings its marker, filled with the MFA's owner fill.
 			OtherPlayer l_clock = new OtherPlayer(l_match.Server, "clock");
@@ -571,9 +579,9 @@ public class HudJobsTests
 			// The player's hit on the enemy: its armor and life damage rise over it.
 			OtherPlayer l_enemy = l_match.Join("enemy");
 			GameClient l_enemyClient = l_match.Clients.GetClientByGukey("enemy");
-			NetworkCharacter l_enemySoldier = l_match.PlaceCharacter(l_enemyClient);
-			l_match.Clients.RaiseNetworkEvent(HudMatch.Hit(l_enemyClient.gameClientId, 70f));
-			GameWorldHUDView.HitParticles l_hits = HudMatch.Field<GameWorldHUDView.HitParticles>(l_world, "m_hitParticles");
+			RemoteSoldier.Of(l_enemyClient);
+			l_match.Clients.RaiseNetworkEvent(InMatch.Hit(l_enemyClient.gameClientId, 70f));
+			GameWorldHUDView.HitParticles l_hits = InMatch.Field<GameWorldHUDView.HitParticles>(l_world, "m_hitParticles");
 			Assert.True(Host.StepUntil(() => Clone(l_hits.TemplateList) != null, 30), "no damage shown");
 			List<string> l_numbers = new List<string>();
 			foreach (UILabel l_number in Clone(l_hits.TemplateList).GetComponentsInChildren<UILabel>())
@@ -582,20 +590,20 @@ public class HudJobsTests
 			}
 			Assert.Equal(new[] { "ValueArmor 50", "ValueHealth 20" }, l_numbers.ToArray());
 
-			// An enemy's grenade coming close shows its icon, until it is gone.
-			GameWorldHUDView.GrenadeIcons l_grenades = HudMatch.Field<GameWorldHUDView.GrenadeIcons>(l_world, "m_grenadeIcons");
-			GameObject l_grenade = new GameObject("grenade");
-			l_grenade.transform.position = l_soldier.transform.position + new Vector3(0f, 0f, 5f);
-			WeaponProjectile l_projectile = l_grenade.AddComponent<WeaponProjectile>();
-			l_projectile.range = 5f;
-			l_projectile.ownerId = l_enemyClient.gameClientId;
-			Assert.True(Host.StepUntil(() => Clone(l_grenades.TemplateRoot) != null, 10), "no grenade icon");
-			UnityEngine.Object.Destroy(l_grenade);
-			Assert.True(Host.StepUntil(() => Clone(l_grenades.TemplateRoot) == null, 10), "the icon stayed");
+			// An enemy's grenade thrown close by (his soldier here throws its copy) shows its icon, until it blows up.
+			GameWorldHUDView.GrenadeIcons l_grenades = InMatch.Field<GameWorldHUDView.GrenadeIcons>(l_world, "m_grenadeIcons");
+			GrenadeLaunchEvent l_throw = new GrenadeLaunchEvent();
+			l_throw.startPosition = l_soldier.transform.position + new Vector3(0f, 1f, 3f);
+			l_throw.startVelocity = Vector3.zero;
+			l_throw.grenadeName = LocalSoldier.GRENADE;
+			l_enemy.SendToGame(l_throw.ToEsObject());
+			Assert.True(Host.StepUntil(() => Clone(l_grenades.TemplateRoot) != null, 30), "no grenade icon");
+			Assert.True(Host.StepUntil(() => Clone(l_grenades.TemplateRoot) == null, (int)(LocalSoldier.FUSE * 30f) + 10), "the icon stayed");
 
 			// The enemy's killing shot on the player shows no damage arrow.
-			GameWorldHUDView.DamageFeedbacks l_damage = HudMatch.Field<GameWorldHUDView.DamageFeedbacks>(l_world, "m_damageFeedbacks");
-			UserHitEvent l_shot = HudMatch.Hit(UserProfile.LocalGameClient.gameClientId, 300f);
+			l_local.Unhook();
+			GameWorldHUDView.DamageFeedbacks l_damage = InMatch.Field<GameWorldHUDView.DamageFeedbacks>(l_world, "m_damageFeedbacks");
+			UserHitEvent l_shot = InMatch.Hit(UserProfile.LocalGameClient.gameClientId, 300f);
 			l_shot.shooterPosition = l_soldier.transform.position + new Vector3(0f, 0f, -30f);
 			l_enemy.SendToGame(l_shot.ToEsObject());
 			Assert.True(Host.StepUntil(() => !UserProfile.LocalGameClient.spawned, 30), "the player did not die");
@@ -608,16 +616,16 @@ public class HudJobsTests
 	[Fact]
 	public void TheScoreboardListsEachTeamByScoreWithTheTimeLeftAndTheTeamsScoresAndFollowsAKill()
 	{
-		using (HudMatch l_match = HudMatch.Play())
+		using (InMatch l_match = InMatch.Play())
 		{
-			ScoreboardScreen l_board = HudMatch.View<ScoreboardScreen>(BallisticUI.ViewPath.ScoreboardView);
+			ScoreboardScreen l_board = InMatch.View<ScoreboardScreen>(BallisticUI.ViewPath.ScoreboardView);
 			Spawn(l_match);
 			OtherPlayer l_enemyPlayer = l_match.Join("enemy");
 			l_match.Join("ally");
 			GameClient l_me = UserProfile.LocalGameClient;
 			GameClient l_enemy = l_match.Clients.GetClientByGukey("enemy");
 			GameClient l_ally = l_match.Clients.GetClientByGukey("ally");
-			l_match.PlaceCharacter(l_enemy);
+			RemoteSoldier.Of(l_enemy);
 
 			// Tab held: the mode's name, the shortcuts, the blue team (the player highlighted, then the ally) on the left
 			// and the red team on the right, each row with the hero's level, name, kills, deaths, score and class; the
@@ -634,7 +642,7 @@ public class HudJobsTests
 			Assert.Equal(l_me.currentLoadout.HeroLevel.ToString(), l_myRow.NumberLabel.text);
 			Assert.Equal("0", l_myRow.KillsLabel.text);
 			Assert.Equal("vanguard", l_myRow.PlayerIcon.spriteName);
-			TeamScoreBoardComponent l_table = HudMatch.Field<TeamScoreBoardComponent>(l_board, "m_teamScoreBoard");
+			TeamScoreBoardComponent l_table = InMatch.Field<TeamScoreBoardComponent>(l_board, "m_teamScoreBoard");
 			Assert.Equal(l_table.HighlightedColor, l_myRow.PlayerNameLabel.color);
 			Assert.Equal(l_table.NormalColor, Row(l_board, "m_leftCells", 1).PlayerNameLabel.color);
 			Assert.True(Tick(new OtherPlayer(l_match.Server, "clock"), () => Label(l_board, "m_timeRemainingLabel") != "00:00"), "no time left");
@@ -645,7 +653,7 @@ public class HudJobsTests
 
 			// The player's kill of the enemy: the player's row shows its kill and score, the enemy's its death; the blue
 			// team wins 20 to 19.
-			Kill(l_match, l_enemyPlayer, HudMatch.Hit(l_enemy.gameClientId, 300f));
+			Kill(l_match, l_enemyPlayer, InMatch.Hit(l_enemy.gameClientId, 300f));
 			Host.Step(2);
 			Assert.Equal(new[] { l_me.nickname, l_ally.nickname }, Names(l_board, "m_leftCells"));
 			Assert.Equal("1", l_myRow.KillsLabel.text);
@@ -660,9 +668,9 @@ public class HudJobsTests
 	[Fact]
 	public void TheScoreboardMovesAPlayerWhoChangesTeamsAndDropsOneWhoLeaves()
 	{
-		using (HudMatch l_match = HudMatch.Play())
+		using (InMatch l_match = InMatch.Play())
 		{
-			ScoreboardScreen l_board = HudMatch.View<ScoreboardScreen>(BallisticUI.ViewPath.ScoreboardView);
+			ScoreboardScreen l_board = InMatch.View<ScoreboardScreen>(BallisticUI.ViewPath.ScoreboardView);
 			Spawn(l_match);
 			OtherPlayer l_enemy = l_match.Join("enemy");
 			OtherPlayer l_ally = l_match.Join("ally");
@@ -695,26 +703,26 @@ public class HudJobsTests
 	[Fact]
 	public void TheFreeForAllScoreboardRanksEveryoneOnOneTableAndShowsThePlayersPlace()
 	{
-		using (HudMatch l_match = HudMatch.Play(GameMap.SUNNSQUARE_MALL, GameModeType.FreeForAll))
+		using (InMatch l_match = InMatch.Play(null, GameMap.SUNNSQUARE_MALL, GameModeType.FreeForAll))
 		using (ErrorLog l_errors = new ErrorLog())
 		{
-			ScoreboardScreen l_board = HudMatch.View<ScoreboardScreen>(BallisticUI.ViewPath.ScoreboardView);
+			ScoreboardScreen l_board = InMatch.View<ScoreboardScreen>(BallisticUI.ViewPath.ScoreboardView);
 			Spawn(l_match);
 			OtherPlayer l_first = l_match.Join("first");
 			l_match.Join("second");
 			GameClient l_me = UserProfile.LocalGameClient;
 			GameClient l_firstClient = l_match.Clients.GetClientByGukey("first");
-			l_match.PlaceCharacter(l_match.Clients.GetClientByGukey("second"));
+			RemoteSoldier.Of(l_match.Clients.GetClientByGukey("second"));
 
 			// The free for all table only, the mode's name; the player's place.
 			Host.PressKey(KeyCode.Tab);
 			Host.Step(2);
-			Assert.True(HudMatch.Field<FFAScoreBoardComponent>(l_board, "m_FFAScoreBoard").gameObject.activeSelf);
-			Assert.False(HudMatch.Field<TeamScoreBoardComponent>(l_board, "m_teamScoreBoard").gameObject.activeSelf);
+			Assert.True(InMatch.Field<FFAScoreBoardComponent>(l_board, "m_FFAScoreBoard").gameObject.activeSelf);
+			Assert.False(InMatch.Field<TeamScoreBoardComponent>(l_board, "m_teamScoreBoard").gameObject.activeSelf);
 			Assert.Equal(3, Names(l_board, "m_leftCells", "m_FFAScoreBoard").Length);
 
 			// The first player kills the second: it leads, the others follow, and the player is second.
-			l_first.SendToGame(HudMatch.Hit(l_match.Clients.GetClientByGukey("second").gameClientId, 300f).ToEsObject());
+			l_first.SendToGame(InMatch.Hit(l_match.Clients.GetClientByGukey("second").gameClientId, 300f).ToEsObject());
 			Assert.True(Host.StepUntil(() => l_firstClient.score > 0, 30), "no kill");
 			Host.Step(2);
 			string[] l_ranking = Names(l_board, "m_leftCells", "m_FFAScoreBoard");
@@ -730,10 +738,10 @@ public class HudJobsTests
 	[Fact]
 	public void TheServersNoticesTellOfTooFewPlayersAndOfTheirReturnOfARestartAndOfAVoteKickAndAnEmptyGameEndsInAnError()
 	{
-		using (HudMatch l_match = HudMatch.Play())
+		using (InMatch l_match = InMatch.Play())
 		{
-			ServerMessageHUDView l_notice = HudMatch.View<ServerMessageHUDView>(BallisticUI.ViewPath.ServerMessageHUDView);
-			UILabel l_text = HudMatch.Field<UILabel>(l_notice, "m_label");
+			ServerMessageHUDView l_notice = InMatch.View<ServerMessageHUDView>(BallisticUI.ViewPath.ServerMessageHUDView);
+			UILabel l_text = InMatch.Field<UILabel>(l_notice, "m_label");
 			Spawn(l_match);
 			Assert.False(l_notice.IsVisible);
 
@@ -783,9 +791,9 @@ public class HudJobsTests
 	[Fact]
 	public void AFriendsInviteOverTheChatShowsOnTheHudWithTheFriendsName()
 	{
-		using (HudMatch l_match = HudMatch.Play(p_chat: true))
+		using (InMatch l_match = InMatch.Play(p_chat: true))
 		{
-			ServerMessageHUDView l_notice = HudMatch.View<ServerMessageHUDView>(BallisticUI.ViewPath.ServerMessageHUDView);
+			ServerMessageHUDView l_notice = InMatch.View<ServerMessageHUDView>(BallisticUI.ViewPath.ServerMessageHUDView);
 			Spawn(l_match);
 
 			// Bravo, in the menu, invites the player from its in-match popup: the chat carries the invite (event 1).
@@ -793,7 +801,7 @@ public class HudJobsTests
 			Host.Step(5);
 			l_bravo.Message(PlatformLaunch.PlayerGukey + "@" + l_match.Boot.LaunchData.Chat.ChatResource, new XmppCustomMessage(new XmppCustomEventData(1)).JSONString());
 			Assert.True(Host.StepUntil(() => l_notice.IsVisible, 60), "no invite notice");
-			Assert.Equal("Server > Bravo invited you to a party.", HudMatch.Field<UILabel>(l_notice, "m_label").text);
+			Assert.Equal("Server > Bravo invited you to a party.", InMatch.Field<UILabel>(l_notice, "m_label").text);
 		}
 	}
 	#endregion
@@ -801,13 +809,13 @@ public class HudJobsTests
 	#region Helpers
 	private static string Label(Component p_view, string p_field)
 	{
-		return HudMatch.Field<UILabel>(p_view, p_field).text;
+		return InMatch.Field<UILabel>(p_view, p_field).text;
 	}
 
 	/// <summary>A row of a side of the scoreboard's team table (its left or right cells), by its place.</summary>
 	private static ScoreTableCell Row(ScoreboardScreen p_board, string p_side, int p_place, string p_table = "m_teamScoreBoard")
 	{
-		return HudMatch.Field<List<ScoreTableCell>>(HudMatch.Field<ScoreBoardComponent>(p_board, p_table), p_side)[p_place];
+		return InMatch.Field<List<ScoreTableCell>>(InMatch.Field<ScoreBoardComponent>(p_board, p_table), p_side)[p_place];
 	}
 
 	/// <summary>The names on the rows shown of a side of a table of the scoreboard, in order.</summary>
@@ -845,7 +853,7 @@ public class HudJobsTests
 	/// sends the point's trigger OnTriggerStay with the soldier's capturer collider every physics step (the engine
 	/// stand-in sends no trigger messages: sent here).
 	/// </summary>
-	private static void Capture(HudMatch p_match, OtherPlayer p_clock, LocalCharacter p_soldier, string p_point)
+	private static void Capture(InMatch p_match, OtherPlayer p_clock, LocalCharacter p_soldier, string p_point)
 	{
 		CaptureZone l_zone = ((CapturePointMode)p_match.Mode).availableZones[p_point];
 		Collider l_trigger = l_zone.transform.Find("trigger").collider;
@@ -860,8 +868,8 @@ public class HudJobsTests
 	/// <summary>The minimap's icon of the capture point of that letter, or null.</summary>
 	private static Transform MinimapPoint(MinimapHUDView p_minimap, string p_point)
 	{
-		GameObject l_template = HudMatch.Field<GameObject>(p_minimap, "m_pointTemplate");
-		UISprite l_icon = HudMatch.Field<UISprite>(p_minimap, "m_pointIconTemplate");
+		GameObject l_template = InMatch.Field<GameObject>(p_minimap, "m_pointTemplate");
+		UISprite l_icon = InMatch.Field<UISprite>(p_minimap, "m_pointIconTemplate");
 		Transform l_found = null;
 		foreach (Transform l_child in l_template.transform.parent)
 		{
@@ -882,7 +890,7 @@ public class HudJobsTests
 	/// <summary>The world overlays' marker of the capture point of that letter, or null.</summary>
 	private static Transform WorldPoint(GameWorldHUDView p_world, string p_point)
 	{
-		GameWorldHUDView.CapturePoints l_points = HudMatch.Field<GameWorldHUDView.CapturePoints>(p_world, "m_capturePoints");
+		GameWorldHUDView.CapturePoints l_points = InMatch.Field<GameWorldHUDView.CapturePoints>(p_world, "m_capturePoints");
 		foreach (Transform l_child in l_points.TemplateRoot.transform.parent)
 		{
 			if (l_child != l_points.TemplateRoot.transform && l_child.name.StartsWith(l_points.TemplateRoot.name) && l_child.Find(l_points.NameLabel.name).GetComponent<UILabel>().text == p_point)
@@ -931,7 +939,7 @@ public class HudJobsTests
 	/// The hit kills its victim (the player's own, or p_shooter's when given); steps until the victim died, then the
 	/// victim (p_victim's player) spawns again.
 	/// </summary>
-	private static void Kill(HudMatch p_match, OtherPlayer p_victim, UserHitEvent p_hit, OtherPlayer p_shooter = null)
+	private static void Kill(InMatch p_match, OtherPlayer p_victim, UserHitEvent p_hit, OtherPlayer p_shooter = null)
 	{
 		GameClient l_victim = p_match.Clients.GetClient(p_hit.victimGameClientId);
 		if (p_shooter == null)
@@ -944,9 +952,12 @@ public class HudJobsTests
 		}
 		Assert.True(Host.StepUntil(() => !l_victim.spawned, 30), "the victim did not die");
 		Host.Step();
-		Gameplay.MatchHarness.Spawn(p_victim);
+		p_victim.Spawn();
 		Assert.True(Host.StepUntil(() => l_victim.spawned, 30), "the victim did not spawn again");
 	}
+
+	/// <summary>Frames (of 1/30 s) past the soldier's own spawn protection, in which it takes no hits.</summary>
+	private const int SPAWN_PROTECTION = (int)(World.INVINCIBLE_TIME * 30f) + 2;
 
 	/// <summary>The kill feed's newest notice.</summary>
 	private static Transform Newest(NotificationsHUDView p_feed)
@@ -956,18 +967,14 @@ public class HudJobsTests
 	}
 	/// <summary>
 	/// The player's spawn as the match plays it: the first match's intro continued, the spawn asked for and made by the
-	/// server, the soldier placed holding p_weapon (a gun when none is given).
+	/// server, the soldier made from the asset bundles' gear (held behind its integrity check: LocalSoldier).
 	/// </summary>
-	private static LocalCharacter Spawn(HudMatch p_match, WeaponController p_weapon = null)
+	private static LocalSoldier Spawn(InMatch p_match)
 	{
-		if (p_weapon == null)
-		{
-			p_weapon = HudMatch.Gun();
-		}
 		Assert.True(Host.StepUntil(() => !QCApplication.Instance.UI.MapLoading.IsVisible, 100), "the loading screen stayed");
 		ContinueFirstMatch();
 		Host.Step(2);
-		return p_match.SpawnSoldier(p_match.RequestSpawn(), HudMatch.SoldierPosition, p_weapon);
+		return LocalSoldier.Spawn(p_match);
 	}
 
 	private static void Near(Vector3 p_expected, Vector3 p_actual)
@@ -1003,14 +1010,14 @@ public class HudJobsTests
 	/// <summary>A value of the player HUD (its label, shadow, bar and warning as the scene sets them).</summary>
 	private static PlayerHUDView.HUDValue Value(PlayerHUDView p_hud, string p_value)
 	{
-		return HudMatch.Field<PlayerHUDView.HUDValue>(p_hud, p_value);
+		return InMatch.Field<PlayerHUDView.HUDValue>(p_hud, p_value);
 	}
 
 	/// <summary>Once the first match's intro shows, the player presses its Continue button: it completes the intro and its call-out takes the intro out.</summary>
 	private static void ContinueFirstMatch()
 	{
 		Assert.True(Host.StepUntil(() => QCApplication.Instance.UI.OnBoarding.FirstMatch.IsVisible, 100), "no intro");
-		HudMatch.View<Transform>(OnBoardingUI.ViewPath.FirstMatchView + "/continue").SendMessage("OnClick");
+		InMatch.View<Transform>(OnBoardingUI.ViewPath.FirstMatchView + "/continue").SendMessage("OnClick");
 	}
 
 	/// <summary>A key pressed for a frame, then let go.</summary>

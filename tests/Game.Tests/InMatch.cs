@@ -1,16 +1,24 @@
+// The tests' match session: the client booted, in a game of a map and mode as matchmaking loads it, the mode ready.
 using System;
 using System.Collections.Generic;
+using com.branevia.ballistic.model.item.game.weapon;
+using com.branevia.platform;
 using Electrotank.Electroserver5.Api;
 using GameServer;
+using jabber.client;
+using jabber.protocol.client;
+using jabber.server;
+using StandIn.Chat;
 using UnityEngine;
-using com.branevia.platform;
 
 /// <summary>
-/// The client in a team deathmatch on the game server stand-in, for the in-match actions (area H): booted to its home
-/// screen (BootSession), in the room of the game it asked for, the map loaded as matchmaking loads it and the mode
-/// ready. The map and the match UI are Scenes' (the mode's spawn point of team MFA at (-50, 0, 0)). The player is on
-/// team MFA; other players join as OtherPlayers (Join), the first on SMOKE, the next on MFA. Spawn protection is off on
-/// the server.
+/// The client in a match on the game server stand-in, for the in-match actions (area H) and the HUD (area I): booted to
+/// its home screen (BootSession), in the room of the game of the map and mode it asked for (a team deathmatch on the
+/// first map unless told), the map loaded as matchmaking loads it (so the map loader built the match screens) and the
+/// mode ready. The maps and the match UI are Scenes' (the team deathmatch's spawn point of team MFA at (-50, 0, 0)). The
+/// player is on team MFA; other players join as OtherPlayers (Join), the first on SMOKE, the next on MFA; the player's
+/// soldier is LocalSoldier's, the others' RemoteSoldier's. Spawn protection is off on the server. With a chat server
+/// stand-in, players sign in to it (Chat).
 /// </summary>
 internal sealed class InMatch : IDisposable
 {
@@ -28,6 +36,11 @@ internal sealed class InMatch : IDisposable
 		get { return NetworkManager.networkManager; }
 	}
 
+	public NetworkGameController Clients
+	{
+		get { return NetworkManager.networkManager.gameController; }
+	}
+
 	/// <summary>The player's game client.</summary>
 	public GameClient Me
 	{
@@ -35,6 +48,10 @@ internal sealed class InMatch : IDisposable
 	}
 
 	private int m_requestsBefore;
+
+	/// <summary>The address of the chat server stand-in of the match (null when it has none), and the players signed in to it.</summary>
+	private string m_chat;
+	private readonly List<JabberClient> m_chatClients = new List<JabberClient>();
 
 	private InMatch()
 	{
@@ -45,10 +62,11 @@ internal sealed class InMatch : IDisposable
 	}
 
 	/// <summary>
-	/// Boots, joins a team deathmatch and loads its map; steps until the mode is ready and hooked. The game server's data
-	/// may be changed in p_adjust before the login.
+	/// Boots, asks for a game of that map and mode and, once in its room, loads its map as matchmaking does; steps until
+	/// the mode is ready and hooked. The game server's data may be changed in p_adjust before the login. With p_chat a chat
+	/// server stand-in answers at the launch data's chat address (see Chat).
 	/// </summary>
-	public static InMatch Play(Action<EsGameServer> p_adjust = null)
+	public static InMatch Play(Action<EsGameServer> p_adjust = null, GameMap p_map = GameMap.CORPORATE_PARK, GameModeType p_mode = GameModeType.TeamDeathMatch, bool p_chat = false)
 	{
 		InMatch l_match = new InMatch();
 		try
@@ -57,13 +75,20 @@ internal sealed class InMatch : IDisposable
 			{
 				p_adjust(l_match.Server);
 			}
+			if (p_chat)
+			{
+				l_match.m_chat = l_match.Boot.LaunchData.Chat.ChatResource;
+				ChatServers.Register(l_match.m_chat, new ChatServer(l_match.Boot.LaunchData.Chat.ChatPassword));
+			}
 			Check(l_match.Boot.BootToHome(), "no home screen");
+			Check(!p_chat || Host.StepUntil(() => XmppController.Instance.IsOnline, 400), "the chat did not sign in");
 			// The player plays with the default keys (the profile, kept for the process, may hold another test's).
 			OptionControls.SetDefaultSettings(OptionControls.currentControls);
-			RoomInfo l_room = l_match.Boot.JoinRoom();
-			Check(l_room != null, "no room");
-			GameController.gameModeType = l_room.RoomGameMode;
-			MapLoader.Instance.LoadMap(l_room.map);
+			NetworkRoomController l_rooms = NetworkManager.networkManager.roomController;
+			NetworkManager.networkManager.serverController.RequestGame(p_map, p_mode, 0);
+			Check(Host.StepUntil(() => l_rooms.CurrentRoomInfo != null, 100), "no room");
+			GameController.gameModeType = l_rooms.CurrentRoomInfo.RoomGameMode;
+			MapLoader.Instance.LoadMap(l_rooms.CurrentRoomInfo.map);
 			Check(Host.StepUntil(() => GameController.gameController != null && GameController.gameController.gameMode != null
 				&& GameController.gameController.gameMode.state == GameModeState.Ready && GameController.gameController.gameMode.localClient != null, 600), "the mode did not get ready");
 			// The game controller hooks the mode's events the frame after the mode registered itself.
@@ -79,19 +104,48 @@ internal sealed class InMatch : IDisposable
 		}
 	}
 
+	#region Players
 	/// <summary>Another player joining the game; with p_spawn it spawns with its first loadout at once.</summary>
-	public OtherPlayer Join(string p_name, bool p_spawn)
+	public OtherPlayer Join(string p_name, bool p_spawn = true)
 	{
 		OtherPlayer l_player = new OtherPlayer(Server, p_name);
-		l_player.RequestGame(GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch);
-		Check(Host.StepUntil(() => l_player.RoomId >= 0 && Network.gameController.GetClientByGukey(p_name) != null, 30), p_name + " did not join");
+		l_player.RequestGame(Network.roomController.CurrentRoomInfo.map.Map, GameController.gameModeType);
+		Check(Host.StepUntil(() => l_player.RoomId >= 0 && Clients.GetClientByGukey(p_name) != null, 30), p_name + " did not join");
 		if (p_spawn)
 		{
-			Gameplay.MatchHarness.Spawn(l_player);
-			Check(Host.StepUntil(() => Network.gameController.GetClientByGukey(p_name).spawned, 30), p_name + " did not spawn");
+			l_player.Spawn();
+			Check(Host.StepUntil(() => Clients.GetClientByGukey(p_name).spawned, 30), p_name + " did not spawn");
 		}
 		return l_player;
 	}
+
+	/// <summary>A player of the platform's seed data signed in to the match's chat (see Play), shown online.</summary>
+	public JabberClient Chat(string p_player, string p_screenName)
+	{
+		JabberClient l_client = new JabberClient { User = p_player, Server = m_chat, Password = Boot.LaunchData.Chat.ChatPassword };
+		l_client.Connect();
+		l_client.Presence(PresenceType.available, new XmppCustomPresence(PlayerStatus.Status.Online, 1000, 1, 0, "", p_screenName, new byte[] { 0 }, false).JSONString());
+		m_chatClients.Add(l_client);
+		return l_client;
+	}
+
+	/// <summary>
+	/// A hit of p_damage (life points) with the standard assault rifle on the player with that id, in the body, as a
+	/// shooter's weapon reports it (the player's own through NetworkGameController.RaiseNetworkEvent, another player's
+	/// client sends its ToEsObject).
+	/// </summary>
+	public static UserHitEvent Hit(int p_victim, float p_damage)
+	{
+		UserHitEvent l_hit = new UserHitEvent();
+		l_hit.victimGameClientId = p_victim;
+		l_hit.bodyPartHit = 2;
+		l_hit.damage = p_damage;
+		l_hit.weaponCategory = WeaponCategory.AssaultRifle;
+		l_hit.weaponModel = LocalSoldier.RIFLE;
+		l_hit.weaponId = LocalSoldier.RIFLE;
+		return l_hit;
+	}
+	#endregion
 
 	/// <summary>The game plugin requests with that action the server received since the mode got ready.</summary>
 	public List<EsObject> ReceivedOf(NetworkGameAction p_action)
@@ -110,8 +164,17 @@ internal sealed class InMatch : IDisposable
 
 	public void Dispose()
 	{
+		foreach (JabberClient l_client in m_chatClients)
+		{
+			l_client.Close();
+		}
+		if (m_chat != null)
+		{
+			ChatServers.Unregister(m_chat);
+		}
 		Boot.Dispose();
 		LocalCharacter.Instance = null;
+		LocalCharacter.showArms = false;
 		UserProfile.LocalGameClient = null;
 		GameController.localGameClient = null;
 		GameController.gameModeType = GameModeType.TeamDeathMatch;

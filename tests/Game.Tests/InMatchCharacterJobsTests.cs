@@ -1,9 +1,11 @@
+// The tests of the soldiers' jobs in a match: resupply, skills, damage and death, the other players' soldiers.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Electrotank.Electroserver5.Api;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 using com.branevia.ballistic.network.response;
 using com.branevia.platform;
 using com.branevia.ballistic.model.item.game.hero;
@@ -28,7 +30,7 @@ public class InMatchCharacterJobsTests
 			l_match.Server.ResupplyCooldown = 5000;
 			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
 			LocalCharacter l_me = l_soldier.Character;
-			ResupplyStation l_station = Station("resupply_a");
+			ResupplyStation l_station = Object.FindObjectOfType<ResupplyStation>();
 			OtherPlayer l_enemy = l_match.Join("enemy", true);
 			Host.Step(SPAWN_PROTECTION_FRAMES);
 
@@ -49,7 +51,7 @@ public class InMatchCharacterJobsTests
 			Assert.InRange(l_station.ReadyAmount, 0.2f, 0.6f);
 			Stand(l_station, l_me, 60);
 			EsObject l_request = Assert.Single(l_match.ReceivedOf(NetworkGameAction.RESUPPLY));
-			Assert.Equal("resupply_a", l_request.getString("l"));
+			Assert.Equal(l_station.name, l_request.getString("l"));
 			Assert.True(Host.StepUntil(() => l_answers.Count == 1, 30));
 
 			// The server's answer refills life, ammunition and grenades.
@@ -79,7 +81,7 @@ public class InMatchCharacterJobsTests
 		{
 			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
 			LocalCharacter l_me = l_soldier.Character;
-			ResupplyStation l_station = Station("resupply_a");
+			ResupplyStation l_station = Object.FindObjectOfType<ResupplyStation>();
 			List<ResupplyResponse> l_answers = Answers(l_match);
 			OtherPlayer l_ally = l_match.Join("ally", true);
 
@@ -101,7 +103,7 @@ public class InMatchCharacterJobsTests
 			// The ally resupplies at a station of that name: every client gets the answer, but it is not this soldier's.
 			WeaponController l_rifle = l_soldier.Weapon(LocalSoldier.RIFLE);
 			l_rifle.shootController.MagazineRemainingAmmo = 3;
-			l_ally.SendToGame(new com.branevia.ballistic.network.request.ResupplyRequest("resupply_a", true).ToEsObject());
+			l_ally.SendToGame(new com.branevia.ballistic.network.request.ResupplyRequest(l_station.name, true).ToEsObject());
 			Assert.True(Host.StepUntil(() => l_answers.Count == 1, 30));
 			Assert.True(l_answers[0].Success);
 			Assert.Equal(3, l_rifle.shootController.MagazineRemainingAmmo);
@@ -125,7 +127,7 @@ public class InMatchCharacterJobsTests
 			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
 			LocalCharacter l_me = l_soldier.Character;
 			OtherPlayer l_enemy = l_match.Join("enemy", true);
-			SkillNotificationsView l_notices = NoticePanel();
+			SkillNotificationsView l_notices = InMatch.View<SkillNotificationsView>(BallisticUI.ViewPath.SkillNotificationsView);
 			Host.Step(SPAWN_PROTECTION_FRAMES);
 			Assert.True(l_me.Skills.HasAbility(SkillEnums.PlayerAbility.CanLastStand));
 			Assert.Same(l_soldier.Weapon(LocalSoldier.RIFLE), l_me.currentWeapon);
@@ -143,7 +145,7 @@ public class InMatchCharacterJobsTests
 			Assert.Equal("+0.5%", Label(l_notice, "m_bonusValueLabel"));
 
 			// The next hit ends it: the soldier reports its own death by last stand, and the server counts it.
-			Unhook(l_match, l_me);
+			l_soldier.Unhook();
 			List<DieEvent> l_deaths = new List<DieEvent>();
 			l_match.Network.gameController.onDie += l_deaths.Add;
 			l_enemy.SendToGame(Shot(l_me.ownerID, 1f));
@@ -253,7 +255,7 @@ public class InMatchCharacterJobsTests
 			Assert.False(l_soldier.Weapon(LocalSoldier.PISTOL).gameObject.activeSelf);
 
 			// The next hit blows it up: it reports its own death by kamikaze, and its grenade goes off at its feet.
-			Unhook(l_match, l_me);
+			l_soldier.Unhook();
 			List<DieEvent> l_deaths = new List<DieEvent>();
 			l_match.Network.gameController.onDie += l_deaths.Add;
 			l_enemy.SendToGame(Shot(l_me.ownerID, 1f));
@@ -279,7 +281,7 @@ public class InMatchCharacterJobsTests
 			PlayerFXCamera l_fx = l_me.FXCamera.GetComponent<PlayerFXCamera>();
 			OtherPlayer l_enemy;
 			GameClient l_enemyClient = RemoteSoldier.Join(l_match, "enemy", out l_enemy).gameClient;
-			KillCamView l_card = KillCard();
+			KillCamView l_card = InMatch.View<KillCamView>(BallisticUI.ViewPath.KillCam);
 			Host.Step(SPAWN_PROTECTION_FRAMES);
 			// The enemy's state packets tell its life: 80 of its 100.
 			l_enemy.SendToGame(StatePacket(l_enemyClient.gameClientId, 0.8f));
@@ -297,7 +299,7 @@ public class InMatchCharacterJobsTests
 
 			// The second hit kills: the server tells every client. The soldier's death handler runs the integrity check
 			// first (LocalCharacter.OnUserDie), so it is taken off; the test runs the death camera it starts after.
-			Unhook(l_match, l_me);
+			l_soldier.Unhook();
 			DieEvent l_death = null;
 			l_match.Network.gameController.onDie += p_death => l_death = p_death.Sender.isMe ? p_death : l_death;
 			string l_rifle = l_enemyClient.currentLoadout.mainWeapons[0];
@@ -340,7 +342,7 @@ public class InMatchCharacterJobsTests
 			// The suicide key: a hit of the soldier on itself, which kills it and counts no kill. (Its own death's
 			// handler runs the integrity check: it is taken off.)
 			// (The key does nothing for 15 frames after the input is enabled, at the map's start.)
-			Unhook(l_match, l_me);
+			l_soldier.Unhook();
 			Host.Step(16);
 			Press(KeyCode.K);
 			Assert.True(Host.StepUntil(() => l_deaths.Count == 1, 30));
@@ -359,10 +361,11 @@ public class InMatchCharacterJobsTests
 	{
 		using (InMatch l_match = InMatch.Play())
 		{
-			LocalCharacter l_me = LocalSoldier.Spawn(l_match).Character;
+			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
+			LocalCharacter l_me = l_soldier.Character;
 			List<DieEvent> l_deaths = new List<DieEvent>();
 			l_match.Network.gameController.onDie += l_deaths.Add;
-			Unhook(l_match, l_me);
+			l_soldier.Unhook();
 			Host.Step(2);
 			Assert.Empty(l_deaths);
 			l_me.transform.position = new Vector3(0f, -30f, 0f);
@@ -513,7 +516,7 @@ public class InMatchCharacterJobsTests
 	{
 		if (p_soldier.isDead)
 		{
-			Gameplay.MatchHarness.Spawn(p_enemy);
+			p_enemy.Spawn();
 			Assert.True(Host.StepUntil(() => !p_soldier.isDead, 60));
 		}
 		int l_id = p_soldier.ownerID;
@@ -538,32 +541,10 @@ public class InMatchCharacterJobsTests
 		return p_server => p_server.NewPlayerItems.Find(p_item => p_item.getString("b") == "loadout-1").setIntegerArray("m", Array.ConvertAll(p_skills, p_skill => (int)p_skill));
 	}
 
-	/// <summary>The match HUD's panel of skill notices, on as the HUD holds it (no code shows it).</summary>
-	private static SkillNotificationsView NoticePanel()
-	{
-		SkillNotificationsView l_view = GameObject.Find("UI_Game").transform.Find(BallisticUI.ViewPath.SkillNotificationsView).GetComponent<SkillNotificationsView>();
-		l_view.gameObject.SetActive(true);
-		return l_view;
-	}
-
 	/// <summary>The skill notices the panel shows.</summary>
 	private static List<SkillNotificationComponent> Notices(SkillNotificationsView p_panel)
 	{
 		return new List<SkillNotificationComponent>(Field<UITable>(p_panel, "m_notificationTable").GetComponentsInChildren<SkillNotificationComponent>());
-	}
-
-	/// <summary>The match UI's kill cam card as the scene has it: a label in each of its label lists, its glow's material.</summary>
-	private static KillCamView KillCard()
-	{
-		KillCamView l_card = GameObject.Find("UI_Game").transform.Find(BallisticUI.ViewPath.KillCam).GetComponent<KillCamView>();
-		Field<Renderer>(l_card, "m_glowPlane").sharedMaterial = new Material(Shader.Find("Unlit/Texture"));
-		foreach (string l_list in new[] { "m_charNameLabels", "m_levelLabels", "m_classLabels", "m_weaponNameLabels" })
-		{
-			GameObject l_label = new GameObject(l_list + "_0");
-			l_label.transform.parent = l_card.transform;
-			Field<List<UILabel>>(l_card, l_list).Add(l_label.AddComponent<UILabel>());
-		}
-		return l_card;
 	}
 
 	private static string CardLabel(KillCamView p_card, string p_list)
@@ -612,15 +593,6 @@ public class InMatchCharacterJobsTests
 		return Packet(l_state);
 	}
 
-	/// <summary>Takes the soldier's death handler (which runs the integrity check for its own death) off the game's deaths.</summary>
-	private static void Unhook(InMatch p_match, LocalCharacter p_me)
-	{
-		p_match.Network.gameController.onDie -= (OnDie)Delegate.CreateDelegate(typeof(OnDie), p_me, "OnUserDie");
-		// Left on, the check would never return: the test stops here instead.
-		Delegate l_deaths = (Delegate)typeof(NetworkGameController).GetField("onDie", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(p_match.Network.gameController);
-		Assert.True(l_deaths == null || Array.TrueForAll(l_deaths.GetInvocationList(), p_handler => p_handler.Target != (object)p_me));
-	}
-
 	/// <summary>What LocalCharacter.OnUserDie starts for the soldier's own death after the integrity check: its death camera.</summary>
 	private static void DeathCamera(LocalCharacter p_me, DieEvent p_death)
 	{
@@ -634,33 +606,6 @@ public class InMatchCharacterJobsTests
 		List<ResupplyResponse> l_answers = new List<ResupplyResponse>();
 		p_match.Network.gameController.onResupplyResponse += l_answers.Add;
 		return l_answers;
-	}
-
-	/// <summary>
-	/// A resupply station as the map holds it: its trigger box, its counter and its two kits, the medkit (idle, open,
-	/// charge, close, exit, cooldown) and the ammo box (open, close), each animation half a second long.
-	/// </summary>
-	private static ResupplyStation Station(string p_name)
-	{
-		ResupplyStation l_station = Host.Place<ResupplyStation>(p_name);
-		l_station.gameObject.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f);
-		Kit(l_station, "medkit", "idle", "open", "charge", "close", "exit", "cooldown");
-		Kit(l_station, "ammo", "open", "close");
-		return l_station;
-	}
-
-	private static void Kit(ResupplyStation p_station, string p_name, params string[] p_clips)
-	{
-		GameObject l_kit = new GameObject(p_name);
-		l_kit.transform.parent = p_station.transform;
-		Animation l_animation = l_kit.AddComponent<Animation>();
-		foreach (string l_clip in p_clips)
-		{
-			AnimationClip l_half = new AnimationClip();
-			l_half.name = l_clip;
-			typeof(AnimationClip).GetField("m_length", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(l_half, 0.5f);
-			l_animation.AddClip(l_half, l_clip);
-		}
 	}
 
 	/// <summary>p_frames frames with the soldier in the station's trigger.</summary>

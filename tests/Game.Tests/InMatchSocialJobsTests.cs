@@ -20,9 +20,9 @@ public class InMatchSocialJobsTests
 	[Fact]
 	public void TheBriefingShowsTheMapAndTeamsAndItsTeamChangeMovesThePlayerToTheOtherTeam()
 	{
-		using (HudMatch l_match = HudMatch.Play())
+		using (InMatch l_match = InMatch.Play())
 		{
-			BriefingView l_briefing = HudMatch.View<BriefingView>(BallisticUI.ViewPath.BriefingView);
+			BriefingView l_briefing = InMatch.View<BriefingView>(BallisticUI.ViewPath.BriefingView);
 			QCApplication.Instance.UI.Briefing.Show();
 			Host.Step();
 			Assert.Equal("CORPORATE PARK", l_briefing.MapNameLabel.text);
@@ -45,9 +45,9 @@ public class InMatchSocialJobsTests
 	[Fact]
 	public void ATeamChangeThatWouldUnbalanceTheTeamsIsRefused()
 	{
-		using (HudMatch l_match = HudMatch.Play())
+		using (InMatch l_match = InMatch.Play())
 		{
-			BriefingView l_briefing = HudMatch.View<BriefingView>(BallisticUI.ViewPath.BriefingView);
+			BriefingView l_briefing = InMatch.View<BriefingView>(BallisticUI.ViewPath.BriefingView);
 			QCApplication.Instance.UI.Briefing.Show();
 			l_match.Join("enemy");
 			Host.Step();
@@ -69,12 +69,12 @@ public class InMatchSocialJobsTests
 	[Fact]
 	public void OnTheSpawnScreenTheChatKeysOpenTheMatchChatWhoseLinesGoThroughTheGameRoomWithoutTheChatServer()
 	{
-		using (HudMatch l_match = HudMatch.Play())
+		using (InMatch l_match = InMatch.Play())
 		using (ErrorLog l_errors = new ErrorLog())
 		{
 			ChatView l_chat = SpawnScreenChat();
-			UIInput l_all = HudMatch.Field<UIInput>(l_chat, "m_generalInput");
-			UIInput l_team = HudMatch.Field<UIInput>(l_chat, "m_secondaryInput");
+			UIInput l_all = InMatch.Field<UIInput>(l_chat, "m_generalInput");
+			UIInput l_team = InMatch.Field<UIInput>(l_chat, "m_secondaryInput");
 			Assert.True(QCApplication.Instance.UI.Spawn.IsVisible);
 			Assert.True(l_chat.IsVisible);
 			Assert.False(XmppConferenceManager.Instance.IsConnectedToInGameChat());
@@ -86,16 +86,16 @@ public class InMatchSocialJobsTests
 			l_all.text = "  hello all ";
 			Press(KeyCode.Return);
 			Assert.False(l_all.selected);
-			Assert.True(Host.StepUntil(() => HudMatch.Field<UILabel>(l_chat, "m_generalText").text.Contains("hello all"), 30));
-			Assert.EndsWith("[p1][-] [FFFFFF]hello all[-]", HudMatch.Field<UILabel>(l_chat, "m_generalText").text);
+			Assert.True(Host.StepUntil(() => InMatch.Field<UILabel>(l_chat, "m_generalText").text.Contains("hello all"), 30));
+			Assert.EndsWith("[p1][-] [FFFFFF]hello all[-]", InMatch.Field<UILabel>(l_chat, "m_generalText").text);
 
 			// The team key sends to the team only.
 			Press(KeyCode.T);
 			Assert.True(l_team.selected);
 			l_team.text = "hello team";
 			Press(KeyCode.Return);
-			Assert.True(Host.StepUntil(() => HudMatch.Field<UILabel>(l_chat, "m_secondaryText").text.Contains("hello team"), 30));
-			Assert.EndsWith("[p1][-] [FFFFFF]hello team[-]", HudMatch.Field<UILabel>(l_chat, "m_secondaryText").text);
+			Assert.True(Host.StepUntil(() => InMatch.Field<UILabel>(l_chat, "m_secondaryText").text.Contains("hello team"), 30));
+			Assert.EndsWith("[p1][-] [FFFFFF]hello team[-]", InMatch.Field<UILabel>(l_chat, "m_secondaryText").text);
 			l_errors.AssertNone();
 		}
 	}
@@ -119,8 +119,8 @@ public class InMatchSocialJobsTests
 				Assert.True(XmppConferenceManager.Instance.IsConnectedToInGameChat());
 				using (ErrorLog l_errors = new ErrorLog())
 				{
-					HudChatView l_chat = HudMatch.View<HudChatView>(BallisticUI.ViewPath.HudChat);
-					UIInput l_input = HudMatch.Field<UIInput>(l_chat, "m_inputField");
+					HudChatView l_chat = InMatch.View<HudChatView>(BallisticUI.ViewPath.HudChat);
+					UIInput l_input = InMatch.Field<UIInput>(l_chat, "m_inputField");
 
 					// The enemy plays and is in the game's chat room.
 					OtherPlayer l_enemy = new OtherPlayer(l_session.Server, "enemy");
@@ -169,11 +169,11 @@ public class InMatchSocialJobsTests
 	[Fact]
 	public void MatchChatLinesAreTrimmedAndFilteredBlankOnesStayAndTheGameRoomRefusesAFlood()
 	{
-		using (HudMatch l_match = HudMatch.Play())
+		using (InMatch l_match = InMatch.Play())
 		{
 			l_match.Server.ChatFloodMessages = 2;
 			ChatView l_chat = SpawnScreenChat();
-			UILabel l_lines = HudMatch.Field<UILabel>(l_chat, "m_generalText");
+			UILabel l_lines = InMatch.Field<UILabel>(l_chat, "m_generalText");
 
 			// A word of the profanity list is masked, a line of blanks is not sent.
 			Say(l_chat, "what an ass");
@@ -199,13 +199,13 @@ public class InMatchSocialJobsTests
 	[Fact]
 	public void APlayerKickedFromTheVoteKickScreenAndSecondedByAnotherLeavesTheGameAndTheHudSaysSo()
 	{
-		using (HudMatch l_match = HudMatch.Play())
+		using (InMatch l_match = InMatch.Play())
 		{
 			OtherPlayer l_second = l_match.Join("second");
 			l_match.Join("third");
 			l_match.Join("cheater");
 			VoteKickHUDView l_hud = VoteKickHud();
-			VoteKickView l_screen = HudMatch.View<VoteKickView>(BallisticUI.ViewPath.VoteKick);
+			VoteKickView l_screen = InMatch.View<VoteKickView>(BallisticUI.ViewPath.VoteKick);
 			QCApplication.Instance.UI.VoteKick.Show();
 			Host.Step(3);
 			VoteKickPlayerEntry l_cheater = Row(l_screen, "cheater");
@@ -240,7 +240,7 @@ public class InMatchSocialJobsTests
 	[Fact]
 	public void AnotherPlayersVoteIsAnsweredWithTheVoteKeysOnlyByThosePlayersWhoMayVoteAndFailsOnEnoughNoes()
 	{
-		using (HudMatch l_match = HudMatch.Play())
+		using (InMatch l_match = InMatch.Play())
 		{
 			OtherPlayer l_second = l_match.Join("second");
 			l_match.Join("third");
@@ -286,12 +286,12 @@ public class InMatchSocialJobsTests
 	[Fact]
 	public void TheVoteKickScreensSidebarAnswersARunningVote()
 	{
-		using (HudMatch l_match = HudMatch.Play())
+		using (InMatch l_match = InMatch.Play())
 		{
 			OtherPlayer l_second = l_match.Join("second");
 			l_match.Join("third");
 			l_match.Join("fourth");
-			VoteKickView l_screen = HudMatch.View<VoteKickView>(BallisticUI.ViewPath.VoteKick);
+			VoteKickView l_screen = InMatch.View<VoteKickView>(BallisticUI.ViewPath.VoteKick);
 			QCApplication.Instance.UI.VoteKick.Show();
 			l_second.SendToGame(new com.branevia.ballistic.network.request.VoteKickRequest("third", true, false).ToEsObject());
 			Assert.True(Host.StepUntil(() => l_screen.VotingGroup.activeSelf, 30));
@@ -311,13 +311,13 @@ public class InMatchSocialJobsTests
 	[Fact]
 	public void QuittingTheMatchLeavesTheGameRoomAndGoesBackToTheMenuWithTheProfileReloaded()
 	{
-		using (HudMatch l_match = HudMatch.Play())
+		using (InMatch l_match = InMatch.Play())
 		{
 			OtherPlayer l_other = l_match.Join("other");
 			int l_profiles = l_match.Boot.ProfileRequests();
 			Assert.True(QCApplication.Instance.AFK != null);
 			QCApplication.Instance.UI.Modal.QuitGame.Show();
-			QuitGameModal l_quit = HudMatch.View<QuitGameModal>(BallisticModal.ModalPath.QuitGameModal);
+			QuitGameModal l_quit = InMatch.View<QuitGameModal>(BallisticModal.ModalPath.QuitGameModal);
 
 			// A second click while the first is under way changes nothing.
 			l_quit.QuitGame();
@@ -335,7 +335,7 @@ public class InMatchSocialJobsTests
 	[Fact]
 	public void APlayerVotedOutOfTheGameIsTakenBackToTheMenu()
 	{
-		using (HudMatch l_match = HudMatch.Play())
+		using (InMatch l_match = InMatch.Play())
 		{
 			OtherPlayer l_second = l_match.Join("second");
 			OtherPlayer l_third = l_match.Join("third");
@@ -351,9 +351,9 @@ public class InMatchSocialJobsTests
 	[Fact]
 	public void AKeyPressKeepsThePlayerInTheGameTheIdleTimeLaterTheAfkCheckTakesItOutAndSaysWhy()
 	{
-		using (HudMatch l_match = HudMatch.Play())
+		using (InMatch l_match = InMatch.Play())
 		{
-			ErrorHandlingModal l_popup = HudMatch.View<ErrorHandlingModal>(BallisticModal.ModalPath.InactiveUser);
+			ErrorHandlingModal l_popup = InMatch.View<ErrorHandlingModal>(BallisticModal.ModalPath.InactiveUser);
 			// The general settings' AFK time is 120 s: at 100 s the player presses a key.
 			Host.Step(100, 1f);
 			Host.PressKey(KeyCode.W);
@@ -379,7 +379,7 @@ public class InMatchSocialJobsTests
 	/// <summary>The match chat of the spawn screen, shown: the player went past the first match's intro to the spawn screen.</summary>
 	private static ChatView SpawnScreenChat()
 	{
-		ChatView l_chat = HudMatch.View<ChatView>(BallisticUI.ViewPath.IngameChat);
+		ChatView l_chat = InMatch.View<ChatView>(BallisticUI.ViewPath.IngameChat);
 		ContinueFirstMatch();
 		Host.Step();
 		return l_chat;
@@ -389,7 +389,7 @@ public class InMatchSocialJobsTests
 	private static void Say(ChatView p_chat, string p_line)
 	{
 		Press(KeyCode.Y);
-		HudMatch.Field<UIInput>(p_chat, "m_generalInput").text = p_line;
+		InMatch.Field<UIInput>(p_chat, "m_generalInput").text = p_line;
 		Press(KeyCode.Return);
 	}
 
@@ -401,7 +401,7 @@ public class InMatchSocialJobsTests
 	/// <summary>The HUD's vote kick panel.</summary>
 	private static VoteKickHUDView VoteKickHud()
 	{
-		return HudMatch.View<VoteKickHUDView>(BallisticUI.ViewPath.VoteKickHUD);
+		return InMatch.View<VoteKickHUDView>(BallisticUI.ViewPath.VoteKickHUD);
 	}
 
 	/// <summary>The vote kick screen's row of that player.</summary>
@@ -413,14 +413,14 @@ public class InMatchSocialJobsTests
 	/// <summary>What the HUD's server notice says.</summary>
 	private static string ServerNotice()
 	{
-		return HudMatch.Field<UILabel>(HudMatch.View<ServerMessageHUDView>(BallisticUI.ViewPath.ServerMessageHUDView), "m_label").text;
+		return InMatch.Field<UILabel>(InMatch.View<ServerMessageHUDView>(BallisticUI.ViewPath.ServerMessageHUDView), "m_label").text;
 	}
 
 	/// <summary>A new player's first match opens on its intro: once it shows, the player presses its Continue button, on to the spawn screen.</summary>
 	private static void ContinueFirstMatch()
 	{
 		Assert.True(Host.StepUntil(() => QCApplication.Instance.UI.OnBoarding.FirstMatch.IsVisible, 100), "no intro");
-		HudMatch.View<Transform>(OnBoardingUI.ViewPath.FirstMatchView + "/continue").SendMessage("OnClick");
+		InMatch.View<Transform>(OnBoardingUI.ViewPath.FirstMatchView + "/continue").SendMessage("OnClick");
 	}
 
 	/// <summary>A key pressed and let go, a frame each.</summary>
@@ -436,7 +436,7 @@ public class InMatchSocialJobsTests
 	/// <summary>The messages of the chat lines the HUD chat shows, oldest first.</summary>
 	private static List<string> ChatLines(HudChatView p_chat)
 	{
-		return Lines(p_chat).Select(p_line => HudMatch.Field<UILabel>(p_line, "m_message").text).ToList();
+		return Lines(p_chat).Select(p_line => InMatch.Field<UILabel>(p_line, "m_message").text).ToList();
 	}
 
 	/// <summary>The sender labels of the HUD chat's lines, oldest first: the one of the sender's team colour.</summary>
@@ -444,14 +444,14 @@ public class InMatchSocialJobsTests
 	{
 		return Lines(p_chat).Select(p_line =>
 		{
-			UILabel l_blue = HudMatch.Field<UILabel>(p_line, "m_blueTeamPlayerNameBackground");
-			return l_blue.gameObject.activeSelf ? l_blue.text : HudMatch.Field<UILabel>(p_line, "m_redTeamPlayerNameBackground").text;
+			UILabel l_blue = InMatch.Field<UILabel>(p_line, "m_blueTeamPlayerNameBackground");
+			return l_blue.gameObject.activeSelf ? l_blue.text : InMatch.Field<UILabel>(p_line, "m_redTeamPlayerNameBackground").text;
 		}).ToList();
 	}
 
 	private static List<ChatLineComponent> Lines(HudChatView p_chat)
 	{
-		UITable l_output = HudMatch.Field<UITable>(p_chat, "m_outputPanel");
+		UITable l_output = InMatch.Field<UITable>(p_chat, "m_outputPanel");
 		return l_output.GetComponentsInChildren<ChatLineComponent>().OrderByDescending(p_line => int.Parse(p_line.name)).ToList();
 	}
 
@@ -467,7 +467,7 @@ public class InMatchSocialJobsTests
 	}
 
 	/// <summary>The game plugin requests with that action the server got.</summary>
-	private static List<EsObject> GameRequests(HudMatch p_match, NetworkGameAction p_action)
+	private static List<EsObject> GameRequests(InMatch p_match, NetworkGameAction p_action)
 	{
 		List<EsObject> l_found = new List<EsObject>();
 		foreach (PluginRequest l_request in new List<PluginRequest>(p_match.Server.PluginRequests))
@@ -480,7 +480,7 @@ public class InMatchSocialJobsTests
 		return l_found;
 	}
 
-	/// <summary>What a match leaves for the process (as HudMatch.Dispose takes it back).</summary>
+	/// <summary>What a match leaves for the process (as InMatch.Dispose takes it back).</summary>
 	private static void LeaveMatch()
 	{
 		LocalCharacter.Instance = null;

@@ -25,7 +25,8 @@ internal sealed class LocalSoldier
 	public const string FIRST_PERSON = Gear.FIRST_PERSON;
 	public const string THIRD_PERSON = Gear.THIRD_PERSON;
 
-	/// <summary>The first loadout's gear (the server's loadout-1: a Vanguard).</summary>
+	/// <summary>The player's first loadout on a fresh profile, and its gear (the server's loadout-1: a Vanguard).</summary>
+	public const string LOADOUT = "loadout-1";
 	public const string ARMS = Gear.ARMS;
 	public const string BODY = Gear.BODY;
 	public const string RIFLE = Gear.RIFLE;
@@ -109,10 +110,11 @@ internal sealed class LocalSoldier
 	}
 
 	/// <summary>
-	/// The player asks the server to spawn with the first loadout at its mode's safest spawn point (as the mode asks
-	/// once the spawn screen enabled the spawn), and the server's spawn comes back.
+	/// The player asks the server to spawn: with p_ask as it does it (clicks on the spawn screen), else with the first
+	/// loadout at its mode's safest spawn point (as the mode asks once the spawn screen enabled the spawn); the server's
+	/// spawn comes back.
 	/// </summary>
-	public static SpawnEvent SpawnOnServer(InMatch p_match)
+	public static SpawnEvent SpawnOnServer(InMatch p_match, Action p_ask = null)
 	{
 		SpawnEvent l_spawn = null;
 		OnSpawn l_listener = p_evt =>
@@ -123,9 +125,16 @@ internal sealed class LocalSoldier
 			}
 		};
 		p_match.Network.gameController.onSpawn += l_listener;
-		p_match.Mode.selectedLoadout = new PlayerLoadout();
-		p_match.Mode.selectedLoadout.ItemId = "loadout-1";
-		p_match.Mode.EnableSpawn();
+		if (p_ask != null)
+		{
+			p_ask();
+		}
+		else
+		{
+			p_match.Mode.selectedLoadout = new PlayerLoadout();
+			p_match.Mode.selectedLoadout.ItemId = LOADOUT;
+			p_match.Mode.EnableSpawn();
+		}
 		bool l_spawned = Host.StepUntil(() => l_spawn != null, 30);
 		p_match.Network.gameController.onSpawn -= l_listener;
 		if (!l_spawned)
@@ -257,6 +266,23 @@ internal sealed class LocalSoldier
 		p_character.state.currentArmor = p_character.GetArmorRatio();
 		p_character.Skills = HeroDataFactory.Instance.BuildPropertyController(p_character, p_character.currentLoadout.HeroClassSelected, p_character.currentLoadout.HeroLevel, 30);
 		p_character.CreateSkillController();
+	}
+
+	/// <summary>
+	/// Takes the soldier's death handler off the game's deaths, and its end of the match (which runs the handler) off the
+	/// mode's end: for the soldier's own death LocalCharacter.OnUserDie runs the integrity check, which would never return
+	/// here (the test stops at the death instead, or runs what the handler starts after it).
+	/// </summary>
+	public void Unhook()
+	{
+		NetworkGameController l_network = NetworkManager.networkManager.gameController;
+		l_network.onDie -= (OnDie)Delegate.CreateDelegate(typeof(OnDie), Character, "OnUserDie");
+		GameController.gameController.gameMode.onGameEnd -= (OnGameModeEnd)Delegate.CreateDelegate(typeof(OnGameModeEnd), Character, "EndGame");
+		Delegate l_deaths = (Delegate)typeof(NetworkGameController).GetField("onDie", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(l_network);
+		if (l_deaths != null && Array.Exists(l_deaths.GetInvocationList(), p_handler => p_handler.Target == (object)Character))
+		{
+			throw new InvalidOperationException("the soldier's death handler is still hooked");
+		}
 	}
 	#endregion
 

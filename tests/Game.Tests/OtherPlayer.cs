@@ -1,3 +1,4 @@
+// The tests' other players: clients of the game server stand-in of their own.
 using System.Collections.Generic;
 using Electrotank.Electroserver5.Api;
 using Electrotank.Electroserver5.Core;
@@ -66,6 +67,16 @@ public sealed class OtherPlayer
 	public void SendToGame(EsObject p_data)
 	{
 		Send(GamePlugin, p_data, RoomId);
+	}
+
+	/// <summary>Asks to spawn with its first loadout (READY_TO_SPAWN), as its spawn screen does.</summary>
+	public void Spawn()
+	{
+		EsObject l_ready = new EsObject();
+		l_ready.setByte("a", (byte)NetworkGameAction.READY_TO_SPAWN);
+		l_ready.setBoolean("rts", true);
+		l_ready.setString("l", "loadout-1");
+		SendToGame(l_ready);
 	}
 
 	/// <summary>Asks the node controller for a game of that map, mode and level bracket.</summary>

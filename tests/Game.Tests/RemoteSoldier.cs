@@ -13,12 +13,17 @@ internal static class RemoteSoldier
 	public static NetworkCharacter Join(InMatch p_match, string p_gukey, out OtherPlayer p_player)
 	{
 		p_player = p_match.Join(p_gukey, true);
-		int l_id = p_match.Network.gameController.GetClientByGukey(p_gukey).gameClientId;
-		if (!Host.StepUntil(() => GameController.gameController.activePlayers.ContainsKey(l_id), 90))
+		return Of(p_match.Clients.GetClientByGukey(p_gukey));
+	}
+
+	/// <summary>The soldier of another player who spawned, once the spawn system made it.</summary>
+	public static NetworkCharacter Of(GameClient p_client)
+	{
+		if (!Host.StepUntil(() => GameController.gameController.activePlayers.ContainsKey(p_client.gameClientId), 90))
 		{
-			throw new System.TimeoutException("no soldier for " + p_gukey);
+			throw new System.TimeoutException("no soldier for " + p_client.nickname);
 		}
-		return (NetworkCharacter)GameController.gameController.activePlayers[l_id];
+		return (NetworkCharacter)GameController.gameController.activePlayers[p_client.gameClientId];
 	}
 
 	/// <summary>

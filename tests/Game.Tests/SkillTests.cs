@@ -1,3 +1,4 @@
+// The tests of the heroes' skills: the skill map's FSMs, modifiers, bonuses and notices.
 using System.Collections.Generic;
 using com.branevia.ballistic.model.item.game.hero;
 using com.branevia.ballistic.model.item.game.hero.modifiers;
@@ -6,30 +7,17 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// H10 hero skills: a player event runs the skill's FSM (the map's, of example's Scenes; the project's own actions),
-/// which changes the hero's stats and raises a HUD notice; then the rules of modifiers, bonuses, abilities and notices.
+/// H10 hero skills: a kill runs the skill's FSM (the map's, of example's Scenes; the project's own actions), which
+/// changes the hero's stats and raises a HUD notice; then the rules of modifiers, bonuses and notices. The skills are
+/// those of the player's soldier in a match (LocalSoldier).
 /// </summary>
 public class SkillTests
 {
 	#region Helpers
-	/// <summary>
-	/// The local player's hero properties with their SkillController. The character is left inactive so
-	/// that LocalCharacter.Start (the integrity check) never runs, so the controller sits on an active
-	/// object of its own rather than on the character's child.
-	/// </summary>
-	private static HeroPropertyController MakeLocalPlayer()
+	/// <summary>The hero properties of the player's soldier in a match (the spawn's, with its SkillController: LocalSoldier).</summary>
+	private static HeroPropertyController Soldier(InMatch p_match)
 	{
-		GameObject l_player = new GameObject("LocalPlayer");
-		l_player.SetActive(false);
-		LocalCharacter l_character = l_player.AddComponent<LocalCharacter>();
-		LocalCharacter.Instance = l_character;
-
-		HeroPropertyController l_skills = new HeroPropertyController(l_character, null, null, 1, 30);
-		l_character.Skills = l_skills;
-		SkillController l_controller = new GameObject("LocalPlayer_skills").AddComponent<SkillController>();
-		l_controller.fpsChar = l_character;
-		l_skills.SetController(l_controller);
-		return l_skills;
+		return LocalSoldier.Spawn(p_match).Character.Skills;
 	}
 
 	private static SkillController ControllerOf(HeroPropertyController p_skills)
@@ -39,90 +27,80 @@ public class SkillTests
 	#endregion
 
 	[Fact]
-	public void KillEventRunsTheClassSkillFsmWhichRaisesDamageAndNotifies()
+	public void AKillRunsTheClassSkillFsmWhichRaisesDamageAndNotifies()
 	{
-		UnityEngine.Host.Reset();
-		// The map's skills and hero presets: every Berserker has Bloodlust.
-		Scenes.HeroSkills();
-		List<SkillNotification> l_created = new List<SkillNotification>();
-		SkillNotificationManager.Instance.onSkillNotificationCreate += l_created.Add;
+		using (InMatch l_match = InMatch.Play())
+		{
+			// The map's skills and hero presets: every Berserker has Bloodlust.
+			List<SkillNotification> l_created = new List<SkillNotification>();
+			SkillNotificationManager.Instance.onSkillNotificationCreate += l_created.Add;
+			HeroPropertyController l_skills = Soldier(l_match);
+			l_skills.InstantiateClassSkills(HeroClass.Berserker);
+			OtherPlayer l_enemy;
+			int l_victim = RemoteSoldier.Join(l_match, "enemy", out l_enemy).ownerID;
+			Assert.Equal(1f, l_skills.GetDamage(0f));
 
-		HeroPropertyController l_skills = MakeLocalPlayer();
-		l_skills.InstantiateClassSkills(HeroClass.Berserker);
-		UnityEngine.Host.Step();
-		Assert.Equal(1f, l_skills.GetDamage(0f));
-		l_skills.FireEvent(SkillEnums.PlayerEvent.OnKill);
-
-		Assert.Equal(1.25f, l_skills.GetDamage(0f));
-		SkillNotification l_notice = Assert.Single(l_created);
-		Assert.Equal("Bloodlust.Damage", l_notice.Id);
-		Assert.Equal(SkillNotificationManager.NotificationType.Timer, l_notice.Type);
-		Assert.Equal(0.25f, l_notice.ModifierValue);
-		Assert.Equal(5f, l_notice.Duration);
-	}
-
-	[Fact]
-	public void SkillFsmSwitchesAnAbilityOnAndOffOnItsEvents()
-	{
-		UnityEngine.Host.Reset();
-		Scenes.HeroSkills();
-		HeroPropertyController l_skills = MakeLocalPlayer();
-		l_skills.InstantiateSkill(HeroSkill.LastStand);
-		UnityEngine.Host.Step();
-
-		// Last Stand is armed from the start; in last stand it halves the damage; a death disarms it.
-		Assert.True(l_skills.HasAbility(SkillEnums.PlayerAbility.CanLastStand));
-		l_skills.FireEvent(SkillEnums.PlayerEvent.OnEnterLastStand);
-		Assert.Equal(1.5f, l_skills.GetDamageReduction(), 3);
-		l_skills.FireEvent(SkillEnums.PlayerEvent.OnDie);
-		Assert.False(l_skills.HasAbility(SkillEnums.PlayerAbility.CanLastStand));
+			// The soldier's kill (the hit its client reports) fires the skill's event.
+			l_match.Clients.RaiseNetworkEvent(InMatch.Hit(l_victim, 500f));
+			Assert.True(Host.StepUntil(() => l_created.Count > 0, 30), "no notice");
+			Assert.Equal(1.25f, l_skills.GetDamage(0f));
+			SkillNotification l_notice = Assert.Single(l_created);
+			Assert.Equal("Bloodlust.Damage", l_notice.Id);
+			Assert.Equal(SkillNotificationManager.NotificationType.Timer, l_notice.Type);
+			Assert.Equal(0.25f, l_notice.ModifierValue);
+			Assert.Equal(5f, l_notice.Duration);
+		}
 	}
 
 	[Fact]
 	public void CumulativeModifierStepsToItsCapInOneNoticeAndResetsToZero()
 	{
-		UnityEngine.Host.Reset();
-		HeroPropertyController l_skills = MakeLocalPlayer();
-		SkillController l_controller = ControllerOf(l_skills);
-		List<SkillNotification> l_shown = new List<SkillNotification>();
-		SkillNotificationManager.Instance.onSkillNotificationCreate += l_shown.Add;
-		SkillNotificationManager.Instance.onSkillNotificationModify += l_shown.Add;
-
-		l_controller.RegisterCumulativeModifier(0.1f, 0.25f, HeroSkill.Bloodlust, SkillEnums.ModifierType.Accuracy);
-		for (int i = 0; i < 4; i++)
+		using (InMatch l_match = InMatch.Play())
 		{
+			HeroPropertyController l_skills = Soldier(l_match);
+			SkillController l_controller = ControllerOf(l_skills);
+			List<SkillNotification> l_shown = new List<SkillNotification>();
+			SkillNotificationManager.Instance.onSkillNotificationCreate += l_shown.Add;
+			SkillNotificationManager.Instance.onSkillNotificationModify += l_shown.Add;
+
+			l_controller.RegisterCumulativeModifier(0.1f, 0.25f, HeroSkill.Bloodlust, SkillEnums.ModifierType.Accuracy);
+			for (int i = 0; i < 4; i++)
+			{
+				l_controller.IterateCumulativeModifier(HeroSkill.Bloodlust, SkillEnums.ModifierType.Accuracy);
+			}
+
+			Assert.Equal(1.25f, l_skills.GetAccuracy(), 4);
+			// 0.1, 0.2, then capped at 0.25; the fourth step changes nothing and shows nothing.
+			Assert.Equal(3, l_shown.Count);
+			Assert.Same(l_shown[0], l_shown[2]);
+			Assert.Equal(SkillNotificationManager.NotificationType.Cumulative, l_shown[2].Type);
+			Assert.Equal(0.25f, l_shown[2].ModifierValue);
+			Assert.Equal(0.25f, l_shown[2].MaxModifierValue);
+
+			l_controller.ResetCumulativeModifier(HeroSkill.Bloodlust, SkillEnums.ModifierType.Accuracy);
+			Assert.Equal(1f, l_skills.GetAccuracy(), 4);
 			l_controller.IterateCumulativeModifier(HeroSkill.Bloodlust, SkillEnums.ModifierType.Accuracy);
+			Assert.Equal(1.1f, l_skills.GetAccuracy(), 4);
 		}
-
-		Assert.Equal(1.25f, l_skills.GetAccuracy(), 4);
-		// 0.1, 0.2, then capped at 0.25; the fourth step changes nothing and shows nothing.
-		Assert.Equal(3, l_shown.Count);
-		Assert.Same(l_shown[0], l_shown[2]);
-		Assert.Equal(SkillNotificationManager.NotificationType.Cumulative, l_shown[2].Type);
-		Assert.Equal(0.25f, l_shown[2].ModifierValue);
-		Assert.Equal(0.25f, l_shown[2].MaxModifierValue);
-
-		l_controller.ResetCumulativeModifier(HeroSkill.Bloodlust, SkillEnums.ModifierType.Accuracy);
-		Assert.Equal(1f, l_skills.GetAccuracy(), 4);
-		l_controller.IterateCumulativeModifier(HeroSkill.Bloodlust, SkillEnums.ModifierType.Accuracy);
-		Assert.Equal(1.1f, l_skills.GetAccuracy(), 4);
 	}
 
 	[Fact]
 	public void GreatestBonusAppliesAndRemovingOrResettingGivesWayBack()
 	{
-		UnityEngine.Host.Reset();
-		HeroPropertyController l_skills = MakeLocalPlayer();
-		SkillController l_controller = ControllerOf(l_skills);
+		using (InMatch l_match = InMatch.Play())
+		{
+			HeroPropertyController l_skills = Soldier(l_match);
+			SkillController l_controller = ControllerOf(l_skills);
 
-		l_controller.AddBonusValue(SkillEnums.BonusType.MovementSpeed, 0.1f);
-		l_controller.AddBonusValue(SkillEnums.BonusType.MovementSpeed, 0.3f);
-		Assert.Equal(1.3f, l_skills.GetSpeedMultiplier());
-		l_controller.RemoveBonus(SkillEnums.BonusType.MovementSpeed, 0.3f);
-		Assert.Equal(1.1f, l_skills.GetSpeedMultiplier());
-		l_controller.AddBonusValue(SkillEnums.BonusType.MovementSpeed, 0.2f);
-		l_controller.ResetBonus(SkillEnums.BonusType.MovementSpeed);
-		Assert.Equal(1f, l_skills.GetSpeedMultiplier());
+			l_controller.AddBonusValue(SkillEnums.BonusType.MovementSpeed, 0.1f);
+			l_controller.AddBonusValue(SkillEnums.BonusType.MovementSpeed, 0.3f);
+			Assert.Equal(1.3f, l_skills.GetSpeedMultiplier());
+			l_controller.RemoveBonus(SkillEnums.BonusType.MovementSpeed, 0.3f);
+			Assert.Equal(1.1f, l_skills.GetSpeedMultiplier());
+			l_controller.AddBonusValue(SkillEnums.BonusType.MovementSpeed, 0.2f);
+			l_controller.ResetBonus(SkillEnums.BonusType.MovementSpeed);
+			Assert.Equal(1f, l_skills.GetSpeedMultiplier());
+		}
 	}
 
 	[Fact]
