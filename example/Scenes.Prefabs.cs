@@ -269,7 +269,7 @@ public static partial class Scenes
 	/// <summary>
 	/// A grenade on the root p_root: the weapon (one grenade, thrown by the GRENADE_MELEE shoot mode on the grenade key,
 	/// with its throw animation), its launcher (thrown from its launch point along the view) and the projectile it throws
-	/// (a frag with its fuse, range, damage curve and explosion effect).
+	/// (a frag with its fuse, range, damage curve, explosion effect and ground mark).
 	/// </summary>
 	private static GameObject GearGrenade(string p_name, string p_view, GameObject p_root)
 	{
@@ -285,6 +285,8 @@ public static partial class Scenes
 		l_shoot.shootData.shootSteps = new[] { new ShootStep() };
 
 		GameObject l_projectile = SoldierAsset(p_name + p_view + "_projectile");
+		// Out of the shots' and the blast's rays (on the weapons' layer).
+		l_projectile.layer = LayerMask.NameToLayer("Weapons");
 		l_projectile.AddComponent<Rigidbody>();
 		l_projectile.AddComponent<SphereCollider>().radius = 0.05f;
 		WeaponProjectile l_frag = l_projectile.AddComponent<WeaponProjectile>();
@@ -295,6 +297,9 @@ public static partial class Scenes
 		l_frag.projectileData.damageCurve = AnimationCurve.Linear(0f, SoldierGear.BLAST_DAMAGE, SoldierGear.BLAST_RANGE, 0f);
 		l_frag.range = SoldierGear.BLAST_RANGE;
 		l_frag.explosionEffect = SoldierAsset(p_name + p_view + "_explosion");
+		GameObject l_mark = SoldierAsset(p_name + p_view + "_mark");
+		l_mark.AddComponent<Decal>().decalMaterial = new Material(Shader.Find("Unlit/Transparent Colored"));
+		l_frag.grenadeMarks = new[] { l_mark };
 
 		ProjectileWeapon l_launcher = l_grenade.AddComponent<ProjectileWeapon>();
 		l_launcher.projectilePrefab = l_projectile;
@@ -431,8 +436,8 @@ public static partial class Scenes
 
 	#region Map
 	/// <summary>
-	/// What a map holds for the soldiers: a floor (concrete) at height 0, the movement sounds' groups on the Master Audio
-	/// object and the footsteps' intervals, the bullet decal and hit particle of concrete, the camera system with the kill
+	/// What a map holds for the soldiers: a floor (concrete) at height 0, the movement, hit and blast sounds' groups on the
+	/// Master Audio object and the footsteps' intervals, the bullet decal and hit particle of concrete, the camera system with the kill
 	/// cam a death shows the killer with, the heroes' movement data, the spawn system with the local and enemy character
 	/// containers, and the skill map with the skills' FSMs and the hero presets.
 	/// </summary>
@@ -444,7 +449,9 @@ public static partial class Scenes
 		l_floor.AddComponent<BoxCollider>().size = new Vector3(400f, 1f, 400f);
 		// The groups go on the map's Master Audio object (its MasterAudio and sound manager are the match's).
 		Transform l_audio = Host.Place<Transform>("MasterAudio");
-		foreach (string l_group in new[] { "footstep_concrete", "footstep_sprint_concrete", "player_jump", "player_land_concrete", "player_crouch" })
+		foreach (string l_group in new[] { "footstep_concrete", "footstep_sprint_concrete", "player_jump", "player_land_concrete", "player_crouch",
+			"player_hitVocal", "player_lowHealth", "player_goBallistic", "player_hitImpact_auto", "player_hitConfirmation", "player_death",
+			SoldierGear.GRENADE + "_projectile_explode" })
 		{
 			new GameObject(l_group).transform.parent = l_audio;
 		}
@@ -529,6 +536,8 @@ public static partial class Scenes
 	private static GameObject LocalCharacterContainer()
 	{
 		GameObject l_root = MapPrefab("LocalCharacterContainer");
+		// The local player's body is on the player layer (only the replays of the other players' shots hit it).
+		l_root.layer = LayerMask.NameToLayer("Player");
 		CharacterController l_capsule = l_root.AddComponent<CharacterController>();
 		l_capsule.height = 1.8f;
 		l_capsule.radius = 0.4f;
@@ -538,6 +547,7 @@ public static partial class Scenes
 		SoldierChild(l_root, "mouseMovementReference", new Vector3(0f, 1.6f, 0f)).tag = "mouseMovementReference";
 		CapsuleCollider l_compensation = SoldierChild(l_root, "platformCompensation", Vector3.zero).AddComponent<CapsuleCollider>();
 		l_compensation.isTrigger = true;
+		l_compensation.gameObject.layer = l_root.layer;
 		// The collider the capture zones take for the soldier's (out of the raycasts' way).
 		GameObject l_capturer = SoldierChild(l_root, "pointCapturer", Vector3.zero);
 		l_capturer.layer = LayerMask.NameToLayer("Ignore Raycast");
@@ -549,7 +559,8 @@ public static partial class Scenes
 		l_movement.FallInertiaFactor = 1f;
 		l_movement.FallAirControlFactor = 0.2f;
 		l_movement.PlatformCompensationCollider = l_compensation;
-		l_root.AddComponent<FPSCharacterSounds>();
+		// The low life warning under three tenths of the life.
+		l_root.AddComponent<FPSCharacterSounds>().MinLifeToPlayAlert = 0.3f;
 
 		LocalCharacter l_character = l_root.AddComponent<LocalCharacter>();
 		l_character.DeathAnimations = new[] { new AnimationInfo() };
@@ -560,11 +571,28 @@ public static partial class Scenes
 		l_cameras.tag = "camerasParent";
 		l_character.StageCamera = SoldierChild(l_cameras, "stage_camera", Vector3.zero).AddComponent<Camera>();
 		l_character.StageCamera.gameObject.tag = "stageCamera";
+		GrenadeBlur(l_character.StageCamera.gameObject);
 		l_character.FpsCamera = SoldierChild(l_cameras, "fps_camera", Vector3.zero).AddComponent<Camera>();
 		l_character.FpsCamera.gameObject.tag = "fpsCamera";
 		l_character.FXCamera = SoldierChild(l_cameras, "fx_camera", Vector3.zero).AddComponent<Camera>();
 		PlayerEffects(l_character.FXCamera.gameObject);
 		return l_root;
+	}
+
+	/// <summary>
+	/// The stage camera's blur of nearby explosions (RadialBlur): from full strength and width 1 unit away to none 10 units
+	/// away.
+	/// </summary>
+	private static void GrenadeBlur(GameObject p_camera)
+	{
+		p_camera.AddComponent<RadialBlur>();
+		GrenadeExplosionEffect l_blast = p_camera.AddComponent<GrenadeExplosionEffect>();
+		l_blast.MinDistance = 1f;
+		l_blast.MaxDistance = 10f;
+		l_blast.MaxBlurStrength = 1f;
+		l_blast.MaxBlurWidth = 1f;
+		l_blast.BlurStrengthCurve = AnimationCurve.Linear(0f, 1f, 0.5f, 1f);
+		l_blast.BlurWidthCurve = AnimationCurve.Linear(0f, 1f, 0.5f, 1f);
 	}
 
 	/// <summary>

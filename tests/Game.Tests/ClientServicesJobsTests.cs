@@ -386,114 +386,46 @@ public class ClientServicesJobsTests
 	[Fact]
 	public void HitsOnTheLocalPlayerPlayItsVoiceWarningAndImpactAndItsDeathPlaysTheDeathSound()
 	{
-		using (Gameplay.MatchHarness l_match = new Gameplay.MatchHarness())
+		using (InMatch l_match = InMatch.Play())
 		{
-			MasterAudio l_audio = Host.Place<MasterAudio>("MasterAudio");
-			foreach (string l_group in new[] { "player_hitVocal", "player_lowHealth", "player_goBallistic", "player_hitImpact_auto", "player_hitConfirmation", "player_death" })
-			{
-				new GameObject(l_group).transform.parent = l_audio.transform;
-			}
-			Host.Place<MasterAudioSoundManager>("MasterAudio");
-			LocalCharacter l_me = PlaceLocalPlayer();
-			l_me.ownerID = Gameplay.MatchHarness.ME;
-			l_me.gameClient = l_match.Me;
-			l_me.MaxEnergy = 1f;
-			// The player spawns.
-			l_match.Network.gameController.RaiseNetworkEvent(new ReadyToSpawnRequestEvent { readyToSpawn = true, loadout = new com.branevia.ballistic.model.item.player.PlayerLoadout { ItemId = "loadout-1" }, PreferredSpawnPoints = new List<string>() });
-			Assert.True(Host.StepUntil(() => l_match.Me.spawned, 30));
-			FPSCharacterSounds l_sounds = l_me.gameObject.AddComponent<FPSCharacterSounds>();
-			l_sounds.MinLifeToPlayAlert = 0.3f;
-			l_me.transform.position = new Vector3(5f, 0f, 5f);
-			l_me.gameObject.SetActive(true);
-			// The character's own Start and Update (the integrity check) are left out; the spawn's Initialize broadcast starts the sounds.
-			l_me.enabled = false;
-			l_me.localCharacterMovement.enabled = false;
-			l_me.gameObject.BroadcastMessage("Initialize", SendMessageOptions.DontRequireReceiver);
+			// The player's soldier (its sounds the map's container's) and an enemy.
+			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
+			LocalCharacter l_me = l_soldier.Character;
+			OtherPlayer l_enemy;
+			int l_enemyId = RemoteSoldier.Join(l_match, "enemy", out l_enemy).ownerID;
+			Host.Step((int)(World.INVINCIBLE_TIME * 30f) + 2);
+			List<MasterAudio.SoundRequest> l_audio = MasterAudio.Instance.Requests;
+			l_audio.Clear();
+			Func<string[]> l_played = () => Names(l_audio.FindAll(p_request => p_request.Name.StartsWith("player_")));
 
-			// An enemy's rifle takes the player to a quarter of its life (the character's own hit handler takes the life).
-			l_me.energy = 0.25f;
-			l_match.EnemyPlayer.SendToGame(Hit(Gameplay.MatchHarness.ME, 10f).ToEsObject());
-			Assert.True(Host.StepUntil(() => l_audio.Requests.Count == 3, 30));
-			Assert.Equal(new[] { "player_hitVocal", "player_lowHealth", "player_hitImpact_auto" }, Names(l_audio.Requests));
-			Assert.Equal(l_me.transform.position, l_audio.Requests[2].Position);
+			// The enemy's rifle takes the player through its armor to a quarter of its life.
+			l_enemy.SendToGame(Hit(l_me.ownerID, l_me.MaxArmor * 100f + 75f).ToEsObject());
+			Assert.True(Host.StepUntil(() => l_played().Length == 3, 30));
+			Assert.Equal(new[] { "player_hitVocal", "player_lowHealth", "player_hitImpact_auto" }, l_played());
+			Assert.Equal(l_me.transform.position, l_audio.FindLast(p_request => p_request.Name == "player_hitImpact_auto").Position);
 
 			// A second hit within the voice's delay: only the impact; the warning waits until the life is over the alert again.
-			l_match.EnemyPlayer.SendToGame(Hit(Gameplay.MatchHarness.ME, 10f).ToEsObject());
-			Assert.True(Host.StepUntil(() => l_audio.Requests.Count == 4, 30));
-			Assert.Equal(new[] { "player_hitVocal", "player_lowHealth", "player_hitImpact_auto", "player_hitImpact_auto" }, Names(l_audio.Requests));
+			l_enemy.SendToGame(Hit(l_me.ownerID, 10f).ToEsObject());
+			Assert.True(Host.StepUntil(() => l_played().Length == 4, 30));
+			Assert.Equal("player_hitImpact_auto", l_played()[3]);
 
 			// The player's own hit on the enemy is confirmed.
-			l_match.Network.gameController.RaiseNetworkEvent(Hit(Gameplay.MatchHarness.ENEMY, 10f));
-			Assert.True(Host.StepUntil(() => l_audio.Requests.Count == 5, 30));
-			Assert.Equal("player_hitConfirmation", l_audio.Requests[4].Name);
+			l_match.Clients.RaiseNetworkEvent(Hit(l_enemyId, 10f));
+			Assert.True(Host.StepUntil(() => l_played().Length == 5, 30));
+			Assert.Equal("player_hitConfirmation", l_played()[4]);
 
-			// Killed by the enemy: the last impact, then the death.
-			l_match.EnemyPlayer.SendToGame(Hit(Gameplay.MatchHarness.ME, 500f).ToEsObject());
-			Assert.True(Host.StepUntil(() => l_audio.Requests.Count == 7, 30));
-			Assert.Equal("player_hitImpact_auto", l_audio.Requests[5].Name);
-			Assert.Equal("player_death", l_audio.Requests[6].Name);
+			// Killed by the enemy: the last impact, then the death. (The soldier's death handler, which runs the
+			// integrity check, is taken off.)
+			l_soldier.Unhook();
+			l_enemy.SendToGame(Hit(l_me.ownerID, 500f).ToEsObject());
+			Assert.True(Host.StepUntil(() => l_played().Length == 7, 30));
+			Assert.Equal(new[] { "player_hitImpact_auto", "player_death" }, new[] { l_played()[5], l_played()[6] });
 
-			// The character going away stops the warning.
+			// The soldier going away (as its death camera takes it) stops the warning.
 			l_me.gameObject.SetActive(false);
-			Assert.Equal("StopAllOfSound", l_audio.Requests[7].Call);
-			Assert.Equal("player_lowHealth", l_audio.Requests[7].Name);
-		}
-	}
-
-	[Fact]
-	public void FootstepsSoundByGroundAndGaitAtTheirIntervalAndJumpsCrouchesAndLandingsOnTheirStart()
-	{
-		using (Gameplay.MatchHarness l_match = new Gameplay.MatchHarness())
-		{
-			MasterAudio l_audio = Host.Place<MasterAudio>("MasterAudio");
-			foreach (string l_group in new[] { "footstep_concrete", "footstep_sprint_concrete", "player_jump", "player_land_concrete", "player_crouch" })
-			{
-				new GameObject(l_group).transform.parent = l_audio.transform;
-			}
-			Host.Place<MasterAudioSoundManager>("MasterAudio");
-			PlayerSounds l_intervals = Host.Place<PlayerSounds>("PlayerSounds");
-			l_intervals.NormalStepInterval = 0.5f;
-			l_intervals.SprintStepInterval = 0.3f;
-			// Concrete underfoot.
-			GameObject l_ground = new GameObject("floor");
-			l_ground.tag = "concrete";
-			l_ground.transform.position = new Vector3(0f, -0.5f, 0f);
-			l_ground.AddComponent<BoxCollider>().size = new Vector3(50f, 1f, 50f);
-
-			LocalCharacter l_me = PlaceLocalPlayer();
-			l_me.ownerID = Gameplay.MatchHarness.ME;
-			l_me.gameClient = l_match.Me;
-			l_match.GiveHero(l_me);
-			// A quieter step from a skill: half the volume.
-			l_me.Skills.GetSkillControllerObject().GetComponent<SkillController>().AddModifier(SkillEnums.ModifierType.FootstepSound, -0.5f);
-			l_me.gameObject.AddComponent<FPSCharacterSounds>();
-			l_me.gameObject.SetActive(true);
-			l_me.enabled = false;
-			l_me.localCharacterMovement.enabled = false;
-			l_me.gameObject.BroadcastMessage("Initialize", SendMessageOptions.DontRequireReceiver);
-
-			// Walking on landing: a step and the landing at once, then a step each half second.
-			l_me.state.SetState(PlayerState.State.IsGrounded, true);
-			l_me.state.SetState(PlayerState.State.IsMoving, true);
-			Host.Step();
-			Assert.Equal(new[] { "footstep_concrete", "player_land_concrete" }, Names(l_audio.Requests));
-			Assert.Equal(0.5f, l_audio.Requests[0].Volume, 3);
-			Assert.InRange(FramesUntil(() => l_audio.Requests.Count == 3), 15, 17);
-			Assert.Equal("footstep_concrete", l_audio.Requests[2].Name);
-
-			// Sprinting steps sound as sprints, every 0.3 s.
-			l_me.state.SetState(PlayerState.State.IsSprinting, true);
-			Assert.True(FramesUntil(() => l_audio.Requests.Count == 4) <= 17);
-			Assert.Equal("footstep_sprint_concrete", l_audio.Requests[3].Name);
-			Assert.InRange(FramesUntil(() => l_audio.Requests.Count == 5), 9, 11);
-
-			// Standing still: no steps. A jump and a crouch sound once, as they start.
-			l_me.state.SetState(PlayerState.State.IsMoving, false);
-			l_me.state.SetState(PlayerState.State.IsJumping, true);
-			l_me.state.SetState(PlayerState.State.IsCrouching, true);
-			Host.Step(30);
-			Assert.Equal(new[] { "player_crouch", "player_jump" }, Names(l_audio.Requests.GetRange(5, l_audio.Requests.Count - 5)));
-			Assert.Equal("PlaySound3DFollowTransformAndForget", l_audio.Requests[5].Call);
+			MasterAudio.SoundRequest l_stop = l_audio[l_audio.Count - 1];
+			Assert.Equal("StopAllOfSound", l_stop.Call);
+			Assert.Equal("player_lowHealth", l_stop.Name);
 		}
 	}
 	#endregion
@@ -613,18 +545,6 @@ public class ClientServicesJobsTests
 		l_hit.weaponModel = "rifle";
 		l_hit.weaponId = "rifle-id";
 		return l_hit;
-	}
-
-	/// <summary>The frames played (at most 60) until the condition holds.</summary>
-	private static int FramesUntil(Func<bool> p_condition)
-	{
-		int l_frames = 0;
-		while (!p_condition() && l_frames < 60)
-		{
-			Host.Step();
-			l_frames++;
-		}
-		return l_frames;
 	}
 
 	private static string[] Names(List<MasterAudio.SoundRequest> p_requests)

@@ -1,9 +1,9 @@
+// The tests' game plugin session: the client in a game room with two other players, no map loaded.
 using System;
 using System.Collections.Generic;
 using Electrotank.Electroserver5.Api;
 using GameServer;
 using UnityEngine;
-using com.branevia.ballistic.model.item.game.hero;
 using com.branevia.platform;
 
 namespace Gameplay
@@ -12,8 +12,8 @@ namespace Gameplay
 	/// A match in progress on the game server stand-in: the client logged in (GameServerSession) and in a team
 	/// deathmatch room with two other players, each on an engine of its own (OtherPlayer): the local player (ME, MFA),
 	/// the enemy (SMOKE) and the ally (MFA), in that order, the enemy and the ally spawned. The heroes have no armor and
-	/// no spawn protection, so a hit's damage goes to life at once. The client also has a game controller with a map,
-	/// and the heroes' data (a Berserker).
+	/// no spawn protection, so a hit's damage goes to life at once. (No map is loaded: the jobs of a match in its map
+	/// play in InMatch.)
 	/// </summary>
 	public class MatchHarness : IDisposable
 	{
@@ -23,13 +23,9 @@ namespace Gameplay
 		public const int ALLY = 2;
 
 		private readonly GameServerSession m_session;
-		private readonly int m_requestsBefore;
 		public readonly OtherPlayer EnemyPlayer;
 		public readonly OtherPlayer AllyPlayer;
 		public NetworkManager Network;
-		public GameController Game;
-		public Map Map;
-		public HeroDataFactory Heroes;
 
 		public MatchHarness()
 		{
@@ -56,29 +52,6 @@ namespace Gameplay
 				throw new TimeoutException("the match did not start");
 			}
 
-			Map = new GameObject("Map").AddComponent<Map>();
-			Map.enabled = false;
-			Map.bounds = new MapBounds { MinX = -100f, MaxX = 100f, MinY = -20f, MaxY = 60f, MinZ = -100f, MaxZ = 100f };
-
-			Game = new GameObject("GameController").AddComponent<GameController>();
-			Game.enabled = false;
-			Game.activePlayers = new Dictionary<int, FPSCharacter>();
-			Game.currentMap = Map;
-
-			BaseHeroData l_base = ScriptableObject.CreateInstance<BaseHeroData>();
-			l_base.WeaponDamage = 1f;
-			l_base.SprintMoveSpeed = 6f;
-			HeroData l_hero = ScriptableObject.CreateInstance<HeroData>();
-			l_hero.name = HeroClass.Berserker.ToString();
-			l_hero.WeaponDamageMultiplier = new LevelBasedProperty { MaxValue = 1f, MinValue = 1f };
-			l_hero.SprintSpeedMultiplier = new LevelBasedProperty { MaxValue = 1f, MinValue = 1f };
-			GameObject l_heroes = new GameObject("HeroDataFactory");
-			l_heroes.SetActive(false);
-			Heroes = l_heroes.AddComponent<HeroDataFactory>();
-			Heroes.BaseData = l_base;
-			Heroes.HeroDatas = new HeroData[] { l_hero };
-			l_heroes.SetActive(true);
-			m_requestsBefore = Server.PluginRequests.Count;
 		}
 
 		public EsGameServer Server
@@ -106,42 +79,8 @@ namespace Gameplay
 		{
 			OtherPlayer l_player = new OtherPlayer(Server, p_name);
 			l_player.RequestGame(GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch);
-			Spawn(l_player);
+			l_player.Spawn();
 			return l_player;
-		}
-
-		/// <summary>The player asks to spawn with its first loadout; the server spawns it at once.</summary>
-		public static void Spawn(OtherPlayer p_player)
-		{
-			EsObject l_ready = new EsObject();
-			l_ready.setByte("a", (byte)NetworkGameAction.READY_TO_SPAWN);
-			l_ready.setBoolean("rts", true);
-			l_ready.setString("l", "loadout-1");
-			p_player.SendToGame(l_ready);
-		}
-
-		/// <summary>The game plugin requests with that action the server received since the match was set up.</summary>
-		public List<EsObject> ReceivedOf(NetworkGameAction p_action)
-		{
-			List<EsObject> l_found = new List<EsObject>();
-			for (int i = m_requestsBefore; i < Server.PluginRequests.Count; i++)
-			{
-				PluginRequest l_request = Server.PluginRequests[i];
-				if (l_request.PluginName == ElectroServerConstants.GameControllerPluginName && l_request.Parameters.getByte("a") == (byte)p_action)
-				{
-					l_found.Add(l_request.Parameters);
-				}
-			}
-			return l_found;
-		}
-
-		/// <summary>
-		/// Gives the character its hero (a Berserker) and the skill controller, as a spawn does.
-		/// </summary>
-		public void GiveHero(FPSCharacter p_character)
-		{
-			p_character.Skills = Heroes.BuildPropertyController(p_character, HeroClass.Berserker, 1, 30);
-			p_character.CreateSkillController();
 		}
 
 		public void Dispose()

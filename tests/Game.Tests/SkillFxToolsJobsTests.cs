@@ -569,58 +569,31 @@ public class SkillFxToolsJobsTests
 	[Fact]
 	public void AThrownGrenadeExplodesAfterItsFuseWithItsSoundBlastGroundMarkAndScreenBlur()
 	{
-		using (Gameplay.MatchHarness l_match = new Gameplay.MatchHarness())
+		using (InMatch l_match = InMatch.Play())
 		{
-			FXSystem l_fx = Host.Place<FXSystem>("FXSystem");
-			MasterAudio l_audio = Host.Place<MasterAudio>("MasterAudio");
-			new GameObject("grenade_projectile_explode").transform.parent = l_audio.transform;
-			Host.Place<Ballistic.Sound.MasterAudioSoundManager>("MasterAudio");
-			((BoxCollider)Wall("concrete", new Vector3(0f, -0.5f, 0f))).size = new Vector3(20f, 1f, 20f);
-			// The player's camera, 5 units from where the grenade lies, blurs the screen for nearby explosions.
-			GameObject l_cameraObject = new GameObject("camera");
-			l_cameraObject.SetActive(false);
-			l_cameraObject.transform.position = new Vector3(0f, 1f, -5f);
-			l_cameraObject.AddComponent<Camera>();
-			RadialBlur l_blur = l_cameraObject.AddComponent<RadialBlur>();
-			GrenadeExplosionEffect l_blast = l_cameraObject.AddComponent<GrenadeExplosionEffect>();
-			l_blast.MinDistance = 1f;
-			l_blast.MaxDistance = 10f;
-			l_blast.MaxBlurStrength = 1f;
-			l_blast.MaxBlurWidth = 1f;
-			l_blast.BlurStrengthCurve = AnimationCurve.Linear(0f, 1f, 0.5f, 1f);
-			l_blast.BlurWidthCurve = AnimationCurve.Linear(0f, 1f, 0.5f, 1f);
-			l_cameraObject.SetActive(true);
+			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
+			RadialBlur l_blur = l_soldier.Character.StageCamera.GetComponent<RadialBlur>();
+			List<MasterAudio.SoundRequest> l_audio = MasterAudio.Instance.Requests;
 
-			// The player's frag grenade, with its ground mark and explosion; a 1 s fuse, 5 units of range.
-			GameObject l_mark = ParticlePrefab("grenade_mark");
-			Decal l_decal = l_mark.AddComponent<Decal>();
-			l_decal.decalMaterial = new Material(Shader.Find("Unlit/Transparent Colored"));
-			GameObject l_grenadeObject = new GameObject("grenade");
-			l_grenadeObject.AddComponent<Rigidbody>();
-			WeaponProjectile l_grenade = l_grenadeObject.AddComponent<WeaponProjectile>();
-			l_grenade.projectileData = ScriptableObject.CreateInstance<ProjectileData>();
-			l_grenade.projectileData.explosionTime = 1f;
-			l_grenade.projectileData.grenadeType = GrenadeType.FRAG;
-			l_grenade.weaponModel = "grenade";
-			l_grenade.range = 5f;
-			l_grenade.ownerId = Gameplay.MatchHarness.ME;
-			l_grenade.grenadeMarks = new[] { l_mark };
-			l_grenade.explosionEffect = ParticlePrefab("explosion");
+			// The player throws the grenade (the G key); it lies where it left the hand (the stand-in flies no rigidbody).
+			Host.PressKey(KeyCode.G);
 			Host.Step();
+			Host.ReleaseKey(KeyCode.G);
+			string l_name = LocalSoldier.GRENADE + LocalSoldier.FIRST_PERSON + "_projectile(Clone)";
+			Assert.True(Host.StepUntil(() => GameObject.Find(l_name) != null, 30), "no grenade");
+			GameObject l_grenade = GameObject.Find(l_name);
+			Vector3 l_at = l_grenade.transform.position;
+			l_audio.Clear();
 
-			// Thrown forward by the player.
-			l_grenade.Launch(Vector3.forward);
-			Host.Step(29);
-			Assert.True(l_grenade != null);
-			Assert.Empty(l_audio.Requests);
-			Assert.True(Host.StepUntil(() => l_grenade == null, 3));
-
-			MasterAudio.SoundRequest l_sound = Assert.Single(l_audio.Requests);
-			Assert.Equal("grenade_projectile_explode", l_sound.Name);
-			Assert.Equal(Vector3.zero, l_sound.Position);
-			Assert.True(GameObject.Find("explosion(Clone)") != null);
+			// Its fuse burnt, it blows up with its sound where it lies, its explosion, its mark on the floor under it, and the
+			// blur of the player's view close by.
+			Assert.True(Host.StepUntil(() => l_grenade == null, (int)(LocalSoldier.FUSE * 30f) + 5), "no blast");
+			MasterAudio.SoundRequest l_sound = Assert.Single(l_audio.FindAll(p_sound => p_sound.Name.EndsWith("_projectile_explode")));
+			Assert.Equal(LocalSoldier.GRENADE + "_projectile_explode", l_sound.Name);
+			Assert.Equal(l_at, l_sound.Position);
+			Assert.NotNull(GameObject.Find(LocalSoldier.GRENADE + LocalSoldier.FIRST_PERSON + "_explosion(Clone)"));
 			BulletMark l_groundMark = Assert.Single(Marks());
-			Assert.Equal(1.25f, l_groundMark.GetComponent<MeshFilter>().mesh.vertices[3].x, 3);
+			Assert.Equal(0f, l_groundMark.transform.position.y, 1);
 			Host.Step();
 			Assert.True(l_blur.enabled);
 			Assert.True(l_blur.blurStrength > 0f);
