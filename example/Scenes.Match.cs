@@ -51,7 +51,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// The resupply station (its trigger box, its counter and its two kits: the medkit with its idle, open, charge, close,
+	/// The resupply station (a metal box: its trigger box, its counter and its two kits: the medkit with its idle, open, charge, close,
 	/// exit and cooldown animations, the ammo box with its open and close, each half a second long).
 	/// </summary>
 	private static void Station()
@@ -59,6 +59,7 @@ public static partial class Scenes
 		Host.Place<BoxCollider>("ResupplyStation").size = new Vector3(4f, 4f, 4f);
 		ResupplyStation l_station = Host.Place<ResupplyStation>("ResupplyStation");
 		l_station.transform.position = new Vector3(-45f, 0f, 10f);
+		l_station.tag = "hollowmetal";
 		Kit(l_station.transform, "medkit", "idle", "open", "charge", "close", "exit", "cooldown");
 		Kit(l_station.transform, "ammo", "open", "close");
 	}

@@ -301,6 +301,8 @@ public static partial class Scenes
 		l_mark.AddComponent<Decal>().decalMaterial = new Material(Shader.Find("Unlit/Transparent Colored"));
 		l_frag.grenadeMarks = new[] { l_mark };
 
+		// Its projectile's hits: the default one and the one on concrete.
+		l_grenade.transform.Find("sounds").GetComponent<WeaponSounds>().SoundsPrefabCommon = GearSounds(p_name + "_sounds_common" + p_view, "projectile_hit", "projectile_hit_concrete");
 		ProjectileWeapon l_launcher = l_grenade.AddComponent<ProjectileWeapon>();
 		l_launcher.projectilePrefab = l_projectile;
 		l_launcher.launchReference = SoldierChild(l_grenade, "launch_point", new Vector3(0f, 0f, 0.5f)).transform;
@@ -333,7 +335,8 @@ public static partial class Scenes
 
 	/// <summary>
 	/// A weapon's prefab root p_root, first or third person: rigidbody (and for third person the NetworkWeaponController
-	/// its controllers hand their data to), its mesh, its sounds, WeaponController with its data (type, category) and
+	/// its controllers hand their data to), its mesh, its sounds (those of the view, heard near up to 10 units, far from
+	/// 50), WeaponController with its data (type, category) and
 	/// animation data (every animation present, without clip unless set), and an AimController with the normal fields of
 	/// view.
 	/// </summary>
@@ -350,6 +353,14 @@ public static partial class Scenes
 		WeaponSounds l_sounds = SoldierChild(p_root, "sounds", Vector3.zero).AddComponent<WeaponSounds>();
 		l_sounds.MediumDistanceThreshold = 10f;
 		l_sounds.FarDistanceThreshold = 50f;
+		if (p_view == SoldierGear.FIRST_PERSON)
+		{
+			l_sounds.SoundsPrefabFirst = GearSounds(p_name + "_sounds" + p_view, "draw", "quickDraw", "aim_in", "aim_out", "shoot_1st", "reload_step0", "reload_step1");
+		}
+		else
+		{
+			l_sounds.SoundsPrefabThird = GearSounds(p_name + "_sounds" + p_view, "shoot_near", "shoot_medium", "shoot_far");
+		}
 		WeaponController l_weapon = p_root.AddComponent<WeaponController>();
 		l_weapon.generalWeaponData = ScriptableObject.CreateInstance<NewWeaponData>();
 		l_weapon.generalWeaponData.weaponType = p_type;
@@ -358,8 +369,8 @@ public static partial class Scenes
 		l_animations.idle = new AnimationInfo();
 		l_animations.run = new AnimationInfo();
 		l_animations.sprint = new AnimationInfo();
-		l_animations.draw = new AnimationInfo();
-		l_animations.quickDraw = GearClip(p_name + "_draw", 0.3f);
+		l_animations.draw = GearClip(p_name + "_draw", 0.3f);
+		l_animations.quickDraw = GearClip(p_name + "_quick_draw", 0.3f);
 		l_animations.secondFunctionDraw = new AnimationInfo();
 		l_animations.jump = new AnimationInfo();
 		l_animations.death = new AnimationInfo();
@@ -382,6 +393,23 @@ public static partial class Scenes
 		l_aim.aimData.stageNormalFOV = SoldierGear.STAGE_FOV;
 		l_aim.aimData.nearClip = 0.05f;
 		return p_root;
+	}
+
+	/// <summary>
+	/// A weapon's sounds (a bundle's asset): a sound group of each name (the weapon's sound manager puts the weapon's name
+	/// before it), each with one variation (art missing: no clip), a reload step's waiting 0.4 s for its moment in the
+	/// reload.
+	/// </summary>
+	private static DynamicSoundGroupCreator GearSounds(string p_name, params string[] p_groups)
+	{
+		GameObject l_prefab = SoldierAsset(p_name);
+		foreach (string l_group in p_groups)
+		{
+			GameObject l_groupObject = SoldierChild(l_prefab, l_group, Vector3.zero);
+			l_groupObject.AddComponent<DynamicSoundGroup>();
+			SoldierChild(l_groupObject, "variation", Vector3.zero).AddComponent<SoundGroupVariation>().introSilenceMin = l_group.StartsWith("reload_step") ? 0.4f : 0f;
+		}
+		return l_prefab.AddComponent<DynamicSoundGroupCreator>();
 	}
 
 	/// <summary>A weapon's default skin: its material in place of the weapon mesh's.</summary>
@@ -436,8 +464,8 @@ public static partial class Scenes
 
 	#region Map
 	/// <summary>
-	/// What a map holds for the soldiers: a floor (concrete) at height 0, the movement, hit and blast sounds' groups on the
-	/// Master Audio object and the footsteps' intervals, the bullet decal and hit particle of concrete, the camera system with the kill
+	/// What a map holds for the soldiers: a floor (concrete) at height 0, the movement, hit, blast and bullet hit sounds'
+	/// groups on the Master Audio object and the footsteps' intervals, the bullet decal and hit particle of concrete, the camera system with the kill
 	/// cam a death shows the killer with, the heroes' movement data, the spawn system with the local and enemy character
 	/// containers, and the skill map with the skills' FSMs and the hero presets.
 	/// </summary>
@@ -451,7 +479,7 @@ public static partial class Scenes
 		Transform l_audio = Host.Place<Transform>("MasterAudio");
 		foreach (string l_group in new[] { "footstep_concrete", "footstep_sprint_concrete", "player_jump", "player_land_concrete", "player_crouch",
 			"player_hitVocal", "player_lowHealth", "player_goBallistic", "player_hitImpact_auto", "player_hitConfirmation", "player_death",
-			SoldierGear.GRENADE + "_projectile_explode" })
+			SoldierGear.GRENADE + "_projectile_explode", "bulletHit_concrete" })
 		{
 			new GameObject(l_group).transform.parent = l_audio;
 		}

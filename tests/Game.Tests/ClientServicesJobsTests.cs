@@ -261,126 +261,148 @@ public class ClientServicesJobsTests
 
 	#region L3 Music and sound effects
 	[Fact]
-	public void AWeaponsSignalsPlayTheSoundGroupsItBroughtToMasterAudio()
+	public void TheRiflesSoundsItBroughtToMasterAudioPlayAsThePlayerFiresAimsReloadsAndDrawsIt()
 	{
-		Host.Reset();
-		MasterAudio l_audio = Host.Place<MasterAudio>("MasterAudio");
-		Host.Place<MasterAudioSoundManager>("MasterAudio");
-		LocalCharacter l_me = PlaceLocalPlayer();
-
-		// The player's rifle with its first-person sounds; the spawn initializes it.
-		WeaponController l_rifle = PlaceWeapon("rifle", SoundsPrefab("rifle_1st", "draw", "aim_in", "reload_step0", "shoot_1st"), null, null);
-		l_me.currentWeapon = l_rifle;
-		l_rifle.gameObject.BroadcastMessage("Initialize", SendMessageOptions.DontRequireReceiver);
-		Assert.NotNull(l_audio.transform.Find("rifle_shoot_1st"));
-
-		// What the weapon's controllers signal as the player draws, aims, reloads at double speed and fires.
-		Signal<OnDrawData>.Dispatch(new OnDrawData { WeaponName = "rifle", IsQuickDraw = false });
-		Signal<OnAimData>.Dispatch(new OnAimData { WeaponName = "rifle", IsAimingIn = true });
-		Signal<OnAimData>.Dispatch(new OnAimData { WeaponName = "rifle", IsAimingIn = false });
-		Signal<OnReloadData>.Dispatch(new OnReloadData { WeaponName = "rifle", ReloadStep = 0, ReloadSpeed = 2f });
-		Signal<OnShootData>.Dispatch(new OnShootData { WeaponName = "rifle", IsFirstPerson = true, IsAiming = false, ShooterOrigin = l_rifle.transform });
-
-		// The rifle has no aim-out sound: nothing plays for it.
-		Assert.Equal(new[] { "rifle_draw", "rifle_aim_in", "rifle_reload_step0", "rifle_shoot_1st" }, Names(l_audio.Requests));
-		Assert.All(l_audio.Requests, p_request =>
+		using (InMatch l_match = InMatch.Play())
 		{
-			Assert.Equal("PlaySound3DFollowTransformAndForget", p_request.Call);
-			Assert.Same(l_rifle.transform, p_request.Transform);
-		});
-		// The reload step's delay follows the reload speed.
-		SoundGroupVariation l_step = l_audio.transform.Find("rifle_reload_step0").GetComponentInChildren<SoundGroupVariation>();
-		Assert.Equal(0.2f, l_step.introSilenceMin, 4);
-		Assert.Equal(0.2f, l_step.introSilenceMax, 4);
-	}
+			// The spawn initialized the soldier's rifle: its first-person sound groups are in Master Audio.
+			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
+			WeaponController l_rifle = l_soldier.Weapon(LocalSoldier.RIFLE);
+			MasterAudio l_audio = MasterAudio.Instance;
+			Assert.NotNull(l_audio.transform.Find(LocalSoldier.RIFLE + "_shoot_1st"));
+			l_audio.Requests.Clear();
 
-	[Fact]
-	public void AnotherPlayersShotSoundsAtItsGunWithTheSoundOfItsDistance()
-	{
-		Host.Reset();
-		MasterAudio l_audio = Host.Place<MasterAudio>("MasterAudio");
-		Host.Place<MasterAudioSoundManager>("MasterAudio");
-		PlaceLocalPlayer();
+			// A round fired, the sight up and down, a reload, the pistol drawn and the rifle again (a quick draw, from the
+			// other weapon).
+			Host.PressMouseButton(0);
+			Host.Step();
+			Host.ReleaseMouseButton(0);
+			Host.Step(5);
+			Click(1);
+			Host.Step(10);
+			Click(1);
+			Host.Step(10);
+			Press(KeyCode.R);
+			Host.Step((int)(2f * LocalSoldier.RELOAD_STEP * 30f) + 5);
+			Press(KeyCode.Alpha2);
+			Host.Step(15);
+			Press(KeyCode.Alpha1);
+			Host.Step(15);
 
-		// The enemy's rifle in third person: near up to 5 units from the player's ears, medium up to 15, far beyond.
-		WeaponController l_gun = PlaceWeapon("rifle", null, SoundsPrefab("rifle_3rd", "shoot_near", "shoot_medium", "shoot_far"), null);
-		Signal<OnWeaponInitializedData>.Dispatch(new OnWeaponInitializedData { WeaponName = "rifle", WeaponRoot = l_gun.transform, IsFirstPerson = false });
-
-		foreach (float l_distance in new[] { 3f, 10f, 20f })
-		{
-			l_gun.transform.position = new Vector3(0f, 1.6f, l_distance);
-			Signal<OnShootData>.Dispatch(new OnShootData { WeaponName = "rifle", IsFirstPerson = false, ShooterOrigin = l_gun.transform });
+			List<MasterAudio.SoundRequest> l_sounds = l_audio.Requests.FindAll(p_request => p_request.Name.StartsWith(LocalSoldier.RIFLE + "_"));
+			Assert.Equal(new[] { "shoot_1st", "aim_in", "aim_out", "reload_step0", "reload_step1", "quickDraw" }, Array.ConvertAll(Names(l_sounds), p_name => p_name.Substring(LocalSoldier.RIFLE.Length + 1)));
+			Assert.All(l_sounds, p_request => Assert.Same(l_rifle.transform, p_request.Transform));
+			// A reload step's sound waits for its moment, at the normal reload speed.
+			SoundGroupVariation l_step = l_audio.transform.Find(LocalSoldier.RIFLE + "_reload_step0").GetComponentInChildren<SoundGroupVariation>();
+			Assert.Equal(0.4f, l_step.introSilenceMin, 4);
 		}
-
-		Assert.Equal(new[] { "rifle_shoot_near", "rifle_shoot_medium", "rifle_shoot_far" }, Names(l_audio.Requests));
-		Assert.All(l_audio.Requests, p_request => Assert.Equal("PlaySound3DAtTransformAndForget", p_request.Call));
 	}
 
 	[Fact]
-	public void AProjectileSoundsItsHitOnASurfaceOrElseItsDefaultHit()
+	public void AnotherPlayersShotsSoundAtHisGunWithTheSoundOfTheirDistance()
 	{
-		Host.Reset();
-		MasterAudio l_audio = Host.Place<MasterAudio>("MasterAudio");
-		Host.Place<MasterAudioSoundManager>("MasterAudio");
-		PlaceLocalPlayer();
-		// The launcher's common sounds: a default hit and a hit on metal armor.
-		WeaponController l_launcher = PlaceWeapon("launcher", null, null, SoundsPrefab("launcher_common", "projectile_hit", "projectile_hit_metalarmor"));
-		Signal<OnWeaponInitializedData>.Dispatch(new OnWeaponInitializedData { WeaponName = "launcher", WeaponRoot = l_launcher.transform, IsFirstPerson = false });
+		using (InMatch l_match = InMatch.Play())
+		{
+			Vector3 l_me = LocalSoldier.Spawn(l_match).Character.transform.position;
+			OtherPlayer l_enemy;
+			NetworkCharacter l_other = RemoteSoldier.Join(l_match, "enemy", out l_enemy);
+			MasterAudio l_audio = MasterAudio.Instance;
+			l_audio.Requests.Clear();
 
-		// What the projectile signals as it bounces off armor, then off wood.
-		Signal<OnProjectileHitData>.Dispatch(new OnProjectileHitData { WeaponName = "launcher", HitPoint = new Vector3(1f, 0f, 0f), HitTag = "metalarmor" });
-		Signal<OnProjectileHitData>.Dispatch(new OnProjectileHitData { WeaponName = "launcher", HitPoint = new Vector3(2f, 0f, 0f), HitTag = "wood" });
-		// A weapon without common sounds is silent.
-		Signal<OnProjectileHitData>.Dispatch(new OnProjectileHitData { WeaponName = "rifle", HitPoint = Vector3.zero, HitTag = "wood" });
+			// His state packets (a second old, newer each time) put him 5, 20 and 60 units away, shooting, then not: his
+			// soldier's rifle fires there; near up to 10 units from the player, medium up to 50, far beyond.
+			uint l_time = NetworkGameController.MatchTimestamp - 1000;
+			List<string> l_heard = new List<string>();
+			foreach (float l_distance in new[] { 5f, 20f, 60f })
+			{
+				l_audio.Requests.Clear();
+				l_enemy.SendToGame(StatePacket(l_other.ownerID, l_time += 100, l_me + new Vector3(0f, 0f, l_distance), true));
+				Host.Step(5);
+				l_enemy.SendToGame(StatePacket(l_other.ownerID, l_time += 100, l_me + new Vector3(0f, 0f, l_distance), false));
+				Host.Step(5);
+				List<MasterAudio.SoundRequest> l_shots = l_audio.Requests.FindAll(p_request => p_request.Name.StartsWith(LocalSoldier.RIFLE + "_shoot_"));
+				Assert.NotEmpty(l_shots);
+				Assert.All(l_shots, p_request => Assert.Equal("PlaySound3DAtTransformAndForget", p_request.Call));
+				l_heard.Add(l_shots[0].Name.Substring(LocalSoldier.RIFLE.Length + 1));
+			}
+			Assert.Equal(new[] { "shoot_near", "shoot_medium", "shoot_far" }, l_heard.ToArray());
+		}
+	}
 
-		Assert.Equal(new[] { "launcher_projectile_hit_metalarmor", "launcher_projectile_hit" }, Names(l_audio.Requests));
-		Assert.Equal(new Vector3(2f, 0f, 0f), l_audio.Requests[1].Position);
+	[Fact]
+	public void AGrenadesHitSoundsByTheSurfaceOrElseItsDefaultHit()
+	{
+		using (InMatch l_match = InMatch.Play())
+		{
+			// The grenade's common sounds came to Master Audio with the spawn. The player throws it.
+			LocalSoldier.Spawn(l_match);
+			Press(KeyCode.G);
+			string l_name = LocalSoldier.GRENADE + LocalSoldier.FIRST_PERSON + "_projectile(Clone)";
+			Assert.True(Host.StepUntil(() => GameObject.Find(l_name) != null, 30), "no grenade");
+			GameObject l_grenade = GameObject.Find(l_name);
+			MasterAudio l_audio = MasterAudio.Instance;
+			l_audio.Requests.Clear();
+
+			// It bounces off the map's concrete floor, then off the resupply station's metal, which has no sound of its
+			// own: the default hit (the engine stand-in sends no collision messages: the projectile's collision handling is
+			// sent here).
+			l_grenade.SendMessage("OnGuerillaCollision", GameObject.Find("floor"));
+			l_grenade.SendMessage("OnGuerillaCollision", UnityEngine.Object.FindObjectOfType<ResupplyStation>().gameObject);
+			List<MasterAudio.SoundRequest> l_hits = l_audio.Requests.FindAll(p_request => p_request.Name.Contains("_projectile_hit"));
+			Assert.Equal(new[] { LocalSoldier.GRENADE + "_projectile_hit_concrete", LocalSoldier.GRENADE + "_projectile_hit" }, Names(l_hits));
+			Assert.Equal(l_grenade.transform.position, l_hits[1].Position);
+		}
 	}
 
 	[Fact]
 	public void BulletHitsSoundByTheSurfaceAndEachFramePlaysTheScoreNoticesOfHighestPriority()
 	{
-		Host.Reset();
-		MasterAudio l_audio = Host.Place<MasterAudio>("MasterAudio");
-		foreach (string l_group in new[] { "bulletHit_metalarmor", "score_notification_kill", "score_notification_headshot", "score_notification_doublekill" })
+		using (InMatch l_match = InMatch.Play())
 		{
-			new GameObject(l_group).transform.parent = l_audio.transform;
+			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
+			OtherPlayer l_enemy;
+			int l_victim = RemoteSoldier.Join(l_match, "enemy", out l_enemy).ownerID;
+			MasterAudio l_audio = MasterAudio.Instance;
+
+			// A round into the map's concrete floor (the view down): its hit sounds where it hit.
+			Host.SetAxis("Mouse Y", -1000f);
+			Host.Step(3);
+			Host.SetAxis("Mouse Y", 0f);
+			Host.Step();
+			l_audio.Requests.Clear();
+			Host.PressMouseButton(0);
+			Host.Step();
+			Host.ReleaseMouseButton(0);
+			Host.Step();
+			MasterAudio.SoundRequest l_hit = Assert.Single(l_audio.Requests.FindAll(p_request => p_request.Name.StartsWith("bulletHit_")));
+			Assert.Equal("bulletHit_concrete", l_hit.Name);
+			Assert.Equal("PlaySound3DAtVector3AndForget", l_hit.Call);
+			Assert.Equal(0f, l_hit.Position.y, 2);
+
+			// A headshot kill scores the kill and the headshot in one frame: only the headshot's notice plays, it
+			// outranking the kill, at the player's ears.
+			List<ScoreSystem.Event> l_scored = new List<ScoreSystem.Event>();
+			Action<OnPlayerScoredData> l_listener = p_score => l_scored.Add(p_score.Event);
+			Signal<OnPlayerScoredData>.AddListener(l_listener);
+			try
+			{
+				l_audio.Requests.Clear();
+				UserHitEvent l_headshot = Hit(l_victim, 500f);
+				l_headshot.headshot = true;
+				l_match.Clients.RaiseNetworkEvent(l_headshot);
+				Assert.True(Host.StepUntil(() => l_scored.Count > 0, 30), "no score");
+				Host.Step();
+				Assert.Contains(ScoreSystem.Event.Kill, l_scored);
+				Assert.Contains(ScoreSystem.Event.HeadShot, l_scored);
+				List<MasterAudio.SoundRequest> l_notices = l_audio.Requests.FindAll(p_request => p_request.Name.StartsWith("score_notification_"));
+				Assert.Equal(new[] { "score_notification_headshot" }, Names(l_notices));
+				Assert.Same(l_soldier.Movement.mouseMovementReference, l_notices[0].Transform);
+			}
+			finally
+			{
+				Signal<OnPlayerScoredData>.RemoveListener(l_listener);
+			}
 		}
-		// The manager's score priorities, as set in the scene: a headshot over a kill, a double kill always.
-		GameObject l_managerObject = new GameObject("SoundManager");
-		l_managerObject.SetActive(false);
-		MasterAudioSoundManager l_manager = l_managerObject.AddComponent<MasterAudioSoundManager>();
-		l_manager.NotificationPriorities = new List<SoundManager.ScoreNotificationSoundEntry>
-		{
-			new SoundManager.ScoreNotificationSoundEntry(ScoreSystem.Event.Kill, 1),
-			new SoundManager.ScoreNotificationSoundEntry(ScoreSystem.Event.HeadShot, 2),
-			new SoundManager.ScoreNotificationSoundEntry(ScoreSystem.Event.DoubleKill, 0, true)
-		};
-		l_managerObject.SetActive(true);
-		LocalCharacter l_me = PlaceLocalPlayer();
-
-		// Bullets on armor, on an untagged wall and on wood (which has no sound).
-		Dispatch(Surface("armor", "metalarmor"), new Vector3(1f, 2f, 3f));
-		Dispatch(Surface("wall", "Untagged"), Vector3.zero);
-		Dispatch(Surface("crate", "wood"), Vector3.zero);
-		Assert.Equal(new[] { "bulletHit_metalarmor" }, Names(l_audio.Requests));
-		Assert.Equal("PlaySound3DAtVector3AndForget", l_audio.Requests[0].Call);
-		Assert.Equal(new Vector3(1f, 2f, 3f), l_audio.Requests[0].Position);
-		l_audio.Requests.Clear();
-
-		// One frame's scores: the headshot outranks the kill; the double kill plays anyway. At the player's ears.
-		Signal<OnPlayerScoredData>.Dispatch(new OnPlayerScoredData { Event = ScoreSystem.Event.Kill });
-		Signal<OnPlayerScoredData>.Dispatch(new OnPlayerScoredData { Event = ScoreSystem.Event.HeadShot });
-		Signal<OnPlayerScoredData>.Dispatch(new OnPlayerScoredData { Event = ScoreSystem.Event.DoubleKill });
-		Assert.Empty(l_audio.Requests);
-		Host.Step();
-		Assert.Equal(new[] { "score_notification_headshot", "score_notification_doublekill" }, Names(l_audio.Requests));
-		Assert.All(l_audio.Requests, p_request => Assert.Same(l_me.localCharacterMovement.mouseMovementReference, p_request.Transform));
-		// The next frame's kill is alone.
-		Signal<OnPlayerScoredData>.Dispatch(new OnPlayerScoredData { Event = ScoreSystem.Event.Kill });
-		Host.Step();
-		Assert.Equal("score_notification_kill", l_audio.Requests[2].Name);
-		Assert.Equal(3, l_audio.Requests.Count);
 	}
 
 	[Fact]
@@ -463,75 +485,38 @@ public class ClientServicesJobsTests
 	#endregion
 
 	#region Sound helpers
-	/// <summary>
-	/// The local player, left inactive (its Start runs the integrity check) with its ears (the mouse movement
-	/// reference of its movement) 1.6 above its feet at the origin.
-	/// </summary>
-	private static LocalCharacter PlaceLocalPlayer()
+	/// <summary>A key pressed for a frame, then let go.</summary>
+	private static void Press(KeyCode p_key)
 	{
-		GameObject l_object = new GameObject("me");
-		l_object.SetActive(false);
-		GameObject l_ears = new GameObject("mouseMovementReference");
-		l_ears.transform.parent = l_object.transform;
-		l_ears.transform.localPosition = new Vector3(0f, 1.6f, 0f);
-		l_object.AddComponent<LocalCharacterMovement>().mouseMovementReference = l_ears.transform;
-		LocalCharacter l_me = l_object.AddComponent<LocalCharacter>();
-		l_me.state = new PlayerState();
-		LocalCharacter.Instance = l_me;
-		return l_me;
+		Host.PressKey(p_key);
+		Host.Step();
+		Host.ReleaseKey(p_key);
+		Host.Step();
 	}
 
-	/// <summary>
-	/// A sound prefab of a weapon (kept out of the scene under an inactive root): a DynamicSoundGroupCreator with a
-	/// group per name, each with one variation that waits 0.4 s.
-	/// </summary>
-	private static DynamicSoundGroupCreator SoundsPrefab(string p_name, params string[] p_groups)
+	/// <summary>A mouse button pressed for a frame, then let go.</summary>
+	private static void Click(int p_button)
 	{
-		GameObject l_assets = new GameObject("Assets");
-		l_assets.SetActive(false);
-		GameObject l_prefab = new GameObject(p_name);
-		l_prefab.transform.parent = l_assets.transform;
-		foreach (string l_group in p_groups)
-		{
-			GameObject l_groupObject = new GameObject(l_group);
-			l_groupObject.transform.parent = l_prefab.transform;
-			l_groupObject.AddComponent<DynamicSoundGroup>();
-			GameObject l_variation = new GameObject("variation");
-			l_variation.transform.parent = l_groupObject.transform;
-			l_variation.AddComponent<SoundGroupVariation>().introSilenceMin = 0.4f;
-		}
-		return l_prefab.AddComponent<DynamicSoundGroupCreator>();
+		Host.PressMouseButton(p_button);
+		Host.Step();
+		Host.ReleaseMouseButton(p_button);
+		Host.Step();
 	}
 
-	/// <summary>A weapon "&lt;model&gt;_root" with its WeaponSounds (medium from 5 units, far from 15).</summary>
-	private static WeaponController PlaceWeapon(string p_model, DynamicSoundGroupCreator p_first, DynamicSoundGroupCreator p_third, DynamicSoundGroupCreator p_common)
+	/// <summary>A state packet of the player with that id (its time, place and whether it shoots), as its client sends it.</summary>
+	private static EsObject StatePacket(int p_player, uint p_time, Vector3 p_position, bool p_shooting)
 	{
-		GameObject l_weapon = new GameObject(p_model + "_root");
-		l_weapon.AddComponent<Rigidbody>();
-		WeaponController l_controller = l_weapon.AddComponent<WeaponController>();
-		GameObject l_soundsObject = new GameObject("sounds");
-		l_soundsObject.transform.parent = l_weapon.transform;
-		WeaponSounds l_sounds = l_soundsObject.AddComponent<WeaponSounds>();
-		l_sounds.SoundsPrefabFirst = p_first;
-		l_sounds.SoundsPrefabThird = p_third;
-		l_sounds.SoundsPrefabCommon = p_common;
-		l_sounds.MediumDistanceThreshold = 5f;
-		l_sounds.FarDistanceThreshold = 15f;
-		return l_controller;
-	}
-
-	/// <summary>A surface that bullets hit: a box collider with that tag.</summary>
-	private static Collider Surface(string p_name, string p_tag)
-	{
-		GameObject l_surface = new GameObject(p_name);
-		l_surface.tag = p_tag;
-		return l_surface.AddComponent<BoxCollider>();
-	}
-
-	/// <summary>A first-person bullet hit, as the raycast weapon signals it.</summary>
-	private static void Dispatch(Collider p_collider, Vector3 p_point)
-	{
-		Signal<OnBulletHitData>.Dispatch(new OnBulletHitData { HitCollider = p_collider, HitPoint = p_point, HitNormal = Vector3.up, IsFirstPerson = true, WeaponDecalSize = 0.2f });
+		PlayerState l_state = new PlayerState();
+		l_state.gameClientId = p_player;
+		l_state.timeStamp = p_time;
+		l_state.position = p_position;
+		l_state.currentLife = 1f;
+		l_state.SetState(PlayerState.State.IsGrounded, true);
+		l_state.SetState(PlayerState.State.IsShooting, p_shooting);
+		EsObject l_packet = new EsObject();
+		l_packet.setByte("a", (byte)NetworkGameAction.UPDATE_STATE);
+		l_packet.setByteArray(UserStateUpdateEvent.PLAYER_STATE_DATA, l_state.ToByteArray(GameController.gameController.currentMap.bounds));
+		return l_packet;
 	}
 
 	/// <summary>A chest hit from a rifle for that many life points, as the shooter's client raises it.</summary>

@@ -154,7 +154,7 @@ internal sealed class LocalSoldier
 	/// The soldier of the player's spawn as its (held) spawner makes it once the spawn's gear came from the asset bundles:
 	/// the map's local character container instantiated at the spawn's point, given its player, put in the game
 	/// controller's table and deactivated, the spawner gone; then the pieces LocalCharacter.Spawn calls after the
-	/// integrity check, in its order.
+	/// integrity check, in its order; steps until its first weapon is drawn.
 	/// </summary>
 	public static LocalSoldier Make(SpawnEvent p_spawn)
 	{
@@ -172,8 +172,12 @@ internal sealed class LocalSoldier
 		new GameObject("spawn").AddComponent<Spawner>().Spawn = () => l_soldier.Character = Spawned(p_spawn);
 		Host.Step();
 		new GameObject("LocalCharacter frames").AddComponent<Frames>().Character = l_soldier.Character;
-		// Its first frame: the soldier stands on the ground.
+		// Its first frame: the soldier stands on the ground; then the weapon's draw plays out.
 		Host.Step();
+		if (!Host.StepUntil(() => !l_soldier.Character.state.GetState(PlayerState.State.IsDrawing), 30))
+		{
+			throw new TimeoutException("the soldier's weapon was not drawn");
+		}
 		return l_soldier;
 	}
 
