@@ -1,3 +1,4 @@
+// The tests of the client's services: telemetry, settings, sounds, localization.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -17,8 +18,10 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Area L, the client's services: funnel telemetry and performance reports (L1), settings kept in the engine's
-/// PlayerPrefs and on the game server (L2), music and sound effects (L3), localization (L4).
+/// Area L, the client's services: funnel telemetry and the login's figures (L1; the match's performance reports are
+/// tried with the match's end and quit, GameModeJobsTests and InMatchSocialJobsTests), settings kept in the engine's
+/// PlayerPrefs and on the game server (L2), music and sound effects in a match (L3: the player's soldier of the asset
+/// bundles, InMatch), localization (L4).
 /// </summary>
 public class ClientServicesJobsTests
 {
@@ -48,89 +51,6 @@ public class ClientServicesJobsTests
 	}
 
 	[Fact]
-	public void QuittingAMatchReportsItsLoadTimeFrameRateAndPlayTimeToTheGamePluginOnce()
-	{
-		using (GameServerSession l_session = GameServerSession.LogIn(p_server => SetPingLimit(p_server, 1000)))
-		{
-			Assert.True(JoinGame(l_session));
-
-			// The map's scene: its game controller reads the load time from the map loader as it wakes.
-			float l_loadTime = Time.realtimeSinceStartup - MapLoader.Instance.MapStartLoadingTime;
-			PlaceMapScene();
-			// Ten seconds of play at 30 frames a second.
-			Host.Step(300);
-
-			// The quit match dialog's confirm.
-			GameController.gameController.ReturnToMenu();
-			GameController.gameController.ReturnToMenu();
-
-			PluginRequest l_report = Assert.Single(RequestsOf(l_session.Server, ElectroServerConstants.GameControllerPluginName, 24));
-			EsObject l_performance = l_report.Parameters.getEsObject("m");
-			Assert.Equal((int)l_loadTime, l_performance.getInteger("a"));
-			Assert.Equal(30f, l_performance.getFloat("b"), 2);
-			Assert.Equal(30f, l_performance.getFloat("c"), 2);
-			Assert.Equal(30f, l_performance.getFloat("d"), 2);
-			Assert.Equal(10, l_performance.getInteger("e"));
-			Assert.Equal(OptionController.CurrentQualityLevel.ToString(), l_performance.getString("f"));
-			Assert.Equal(0, l_performance.getInteger("pl"));
-			Assert.Equal(0, l_performance.getInteger("pf"));
-		}
-	}
-
-	[Fact]
-	public void EachRunOfFramesOverThePingLimitCountsOnceAndEveryLaggedFrameCounts()
-	{
-		const int c_pingLimit = 10;
-		using (GameServerSession l_session = GameServerSession.LogIn(p_server => SetPingLimit(p_server, c_pingLimit)))
-		{
-			Assert.True(JoinGame(l_session));
-			NetworkClock l_clock = l_session.Network.clock;
-			Assert.True(Host.StepUntil(() => l_clock.LockedInServerTime, 3000));
-			PlaceMapScene();
-			int l_laggedFrames = 0;
-			// One frame of the match, counted when the clock's ping (what the game controller read) is over the limit.
-			Action<int> l_play = p_sleepMs =>
-			{
-				System.Threading.Thread.Sleep(p_sleepMs);
-				Host.Step();
-				if (l_clock.Ping > c_pingLimit)
-				{
-					l_laggedFrames++;
-				}
-			};
-
-			for (int l_run = 0; l_run < 2; l_run++)
-			{
-				// The clock measures again over a slow line (30 ms a frame): the ping goes over the limit...
-				l_clock.ForceSync();
-				while (!l_clock.LockedInServerTime)
-				{
-					l_play(30);
-				}
-				Assert.True(l_clock.Ping > c_pingLimit);
-				for (int i = 0; i < 30; i++)
-				{
-					l_play(0);
-				}
-				// ...then over a fast one: the ping falls back under it.
-				l_clock.ForceSync();
-				while (!l_clock.LockedInServerTime)
-				{
-					l_play(0);
-				}
-				Assert.True(l_clock.Ping <= c_pingLimit);
-				l_play(0);
-			}
-			GameController.gameController.ReturnToMenu();
-
-			EsObject l_performance = Assert.Single(RequestsOf(l_session.Server, ElectroServerConstants.GameControllerPluginName, 24)).Parameters.getEsObject("m");
-			Assert.Equal(2, l_performance.getInteger("pl"));
-			Assert.Equal(l_laggedFrames, l_performance.getInteger("pf"));
-			Assert.True(l_laggedFrames >= 60);
-		}
-	}
-
-	[Fact]
 	public void TheLoginCarriesTheBootFiguresAndTheClientsTechnicalDetails()
 	{
 		// The session's menu logs in with its boot figures: 1 s from start to the menu, no page time, no memory measured.
@@ -155,8 +75,8 @@ public class ClientServicesJobsTests
 	{
 		using (PrefsFolder l_prefs = new PrefsFolder())
 		{
-			// The application object makes the options as it wakes: nothing stored yet, so the defaults.
-			OptionController l_options = Host.Place<OptionController>("QCApplication");
+			// The menu's application object makes the options as it wakes: nothing stored yet, so the defaults.
+			OptionController l_options = MenuOptions();
 			Assert.Equal(OptionPresetLevel.Medium, OptionController.CurrentQualityLevel);
 			Assert.False(OptionController.Mute);
 			Assert.Equal(1f, AudioListener.volume);
@@ -171,7 +91,7 @@ public class ClientServicesJobsTests
 			l_prefs.NextSession();
 			OptionController.Mute = false;
 			OptionPresetLevel l_changedTo = OptionPresetLevel.Low;
-			Host.Place<OptionController>("QCApplication").onQualityLevelChanged += p_level => l_changedTo = p_level;
+			MenuOptions().onQualityLevelChanged += p_level => l_changedTo = p_level;
 			Assert.Equal(OptionPresetLevel.High, OptionController.CurrentQualityLevel);
 			Assert.True(OptionController.Mute);
 			Assert.Equal(0f, AudioListener.volume);
@@ -189,7 +109,7 @@ public class ClientServicesJobsTests
 			PlayerPrefs.SetFloat("e", 0.25f);
 			l_prefs.NextSession();
 
-			Host.Place<OptionController>("QCApplication");
+			MenuOptions();
 
 			Assert.Equal(OptionPresetLevel.Medium, OptionController.CurrentQualityLevel);
 			Assert.Equal(0.25f, OptionController.FxVolume);
@@ -547,27 +467,13 @@ public class ClientServicesJobsTests
 		return l_system;
 	}
 
-	/// <summary>The game server's general settings with that ping limit (ms).</summary>
-	private static void SetPingLimit(EsGameServer p_server, int p_pingLimit)
+	/// <summary>The menu level loaded as a session loads it: its application object makes the options as it wakes.</summary>
+	private static OptionController MenuOptions()
 	{
-		p_server.Settings.Find(p_setting => p_setting.getByte("a") == (byte)com.branevia.ballistic.model.settings.SettingType.General).setInteger("g", p_pingLimit);
-	}
-
-	/// <summary>Asks for a game of team deathmatch on Corporate Park and waits for the room's client list.</summary>
-	private static bool JoinGame(GameServerSession p_session)
-	{
-		bool l_listReceived = false;
-		p_session.Network.gameController.onClientListReceived += p_evt => l_listReceived = true;
-		p_session.Network.serverController.RequestGame(GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch, 0);
-		return p_session.Await(() => l_listReceived);
-	}
-
-	/// <summary>The map scene's objects the match's game controller works with.</summary>
-	private static GameController PlaceMapScene()
-	{
-		Host.Place<NetworkCharacterList>("Managers");
-		Host.Place<XmppConferenceManager>("Managers");
-		return Host.Place<GameController>("GameController");
+		Host.RegisterScene("1_menu", Scenes.Builder("1_menu"));
+		Application.LoadLevel("1_menu");
+		Host.Step();
+		return QCApplication.Instance.Options;
 	}
 
 	/// <summary>The entries of the persistent prefs as PersistentPlayerPrefs writes them.</summary>

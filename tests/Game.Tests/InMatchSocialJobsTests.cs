@@ -316,14 +316,22 @@ public class InMatchSocialJobsTests
 			OtherPlayer l_other = l_match.Join("other");
 			int l_profiles = l_match.Boot.ProfileRequests();
 			Assert.True(QCApplication.Instance.AFK != null);
+			// Two seconds of play at 30 frames a second.
+			Host.Step(60);
 			QCApplication.Instance.UI.Modal.QuitGame.Show();
 			QuitGameModal l_quit = InMatch.View<QuitGameModal>(BallisticModal.ModalPath.QuitGameModal);
 
-			// A second click while the first is under way changes nothing.
+			// A second click while the first is under way changes nothing: the match's performance (its frame rates and
+			// the graphics quality) goes to the game plugin once.
 			l_quit.QuitGame();
 			l_quit.QuitGame();
 			Host.Step();
 			Assert.True(QCApplication.Instance.AFK == null);
+			EsObject l_performance = Assert.Single(l_match.ReceivedOf((NetworkGameAction)24)).getEsObject("m");
+			Assert.Equal(30f, l_performance.getFloat("b"), 2);
+			Assert.Equal(30f, l_performance.getFloat("c"), 2);
+			Assert.Equal(30f, l_performance.getFloat("d"), 2);
+			Assert.Equal(OptionController.CurrentQualityLevel.ToString(), l_performance.getString("f"));
 			Assert.True(Host.StepUntil(() => !NetworkManager.networkManager.roomController.IsConnectedToRoom, 30));
 			Assert.True(Host.StepUntil(() => l_other.Of(l_other.GamePlugin, USER_LIST_CHANGED).Count(p_change => !p_change.getBoolean("ue")) == 1, 30));
 
