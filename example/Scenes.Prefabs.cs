@@ -557,8 +557,8 @@ public static partial class Scenes
 
 	/// <summary>
 	/// The local character container (SpawnSystem.LocalCharacterContainer): the character (its kamikaze grenade), its
-	/// capsule and movement with the platform compensation collider, the point capturer, the sender StateSync, an audio
-	/// source and the character sounds; the view's pivot (mouseMovementReference) the arms hang from; the player's cameras
+	/// capsule and movement with the platform compensation collider, the sphere of the shots close by, the point capturer,
+	/// the sender StateSync, an audio source and the character sounds; the view's pivot (mouseMovementReference) the arms hang from; the player's cameras
 	/// (stage, arms and effects camera) under their parent.
 	/// </summary>
 	private static GameObject LocalCharacterContainer()
@@ -576,6 +576,13 @@ public static partial class Scenes
 		CapsuleCollider l_compensation = SoldierChild(l_root, "platformCompensation", Vector3.zero).AddComponent<CapsuleCollider>();
 		l_compensation.isTrigger = true;
 		l_compensation.gameObject.layer = l_root.layer;
+		// The sphere the other players' shots passing close by cross: the player is under fire.
+		GameObject l_ears = SoldierChild(l_root, "audioSphere", new Vector3(0f, 1f, 0f));
+		l_ears.tag = "playerAudioSphere";
+		l_ears.layer = l_root.layer;
+		SphereCollider l_sphere = l_ears.AddComponent<SphereCollider>();
+		l_sphere.radius = 3f;
+		l_sphere.isTrigger = true;
 		// The collider the capture zones take for the soldier's (out of the raycasts' way).
 		GameObject l_capturer = SoldierChild(l_root, "pointCapturer", Vector3.zero);
 		l_capturer.layer = LayerMask.NameToLayer("Ignore Raycast");
@@ -624,7 +631,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// The effects camera's screen effects (PlayerFXCamera): glow and tonemapping, the blood overlay's renderer, the
+	/// The effects camera's screen effects (PlayerFXCamera): glow, tonemapping and antialiasing, the blood overlay's renderer, the
 	/// blood splash prefab, the curves of the splash, the pulse and the desaturation.
 	/// </summary>
 	private static void PlayerEffects(GameObject p_camera)
@@ -632,6 +639,7 @@ public static partial class Scenes
 		PlayerFXCamera l_fx = p_camera.AddComponent<PlayerFXCamera>();
 		l_fx.GlowEffect = p_camera.AddComponent<GlowEffect>();
 		l_fx.Tonemapping = p_camera.AddComponent<BallisticTonemapper>();
+		l_fx.AntiAlias = p_camera.AddComponent<AntialiasingAsPostEffect>();
 		l_fx.BloodMaterial = new Material(Shader.Find("Blood"));
 		l_fx.BlooRenderer = SoldierChild(p_camera, "blood", new Vector3(0f, 0f, 0.5f)).AddComponent<MeshRenderer>();
 		l_fx.BlooRenderer.sharedMaterial = l_fx.BloodMaterial;

@@ -7,6 +7,7 @@ using com.branevia.ballistic.model.item.game.weapon;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
 using UnityEngine;
+using Electrotank.Electroserver5.Api;
 using Xunit;
 
 /// <summary>
@@ -19,304 +20,318 @@ public class SkillFxToolsJobsTests
 	[Fact]
 	public void TakingEnemyFireWhileCrouchedLetsTheSkillFsmRaiseTheDamageReduction()
 	{
-		Host.Reset();
-		LocalCharacter l_me;
-		SkillController l_controller = LocalSkills(out l_me);
-		// The map's Sturdy: under enemy fire, crouching braces (a damage reduction bonus of 0.2, kept while braced).
-		Scenes.HeroSkills();
-		l_me.Skills.InstantiateSkill(HeroSkill.Sturdy);
-		Host.Step();
+		// The loadout's Sturdy (its FSM the map's): under enemy fire, crouching braces (a damage reduction bonus of 0.2,
+		// kept while braced).
+		using (InMatch l_match = InMatch.Play(p_server => p_server.NewPlayerItems.Find(p_item => p_item.getString("b") == "loadout-1").setIntegerArray("m", new[] { (int)HeroSkill.Sturdy })))
+		{
+			LocalCharacter l_me = LocalSoldier.Spawn(l_match).Character;
+			OtherPlayer l_enemy;
+			NetworkCharacter l_shooter = RemoteSoldier.Join(l_match, "enemy", out l_enemy);
+			OtherPlayer l_ally;
+			NetworkCharacter l_mate = RemoteSoldier.Join(l_match, "ally", out l_ally);
+			uint l_time = NetworkGameController.MatchTimestamp - 1000;
+			// The shots pass a unit beside the player.
+			Vector3 l_past = l_me.transform.position + new Vector3(1f, 1.5f, 0f);
 
-		// Fire from a teammate does not count; standing under enemy fire does nothing.
-		Signal<OnPlayerTakingFireData>.Dispatch(new OnPlayerTakingFireData { ShooterTeam = Team.MFA });
-		Signal<OnPlayerTakingFireData>.Dispatch(new OnPlayerTakingFireData { ShooterTeam = Team.SMOKE });
-		Assert.Equal(1f, l_me.Skills.GetDamageReduction());
+			// Fire from a teammate does not count; standing under enemy fire does nothing.
+			FireAt(l_ally, l_mate, ref l_time, l_past + new Vector3(0f, 0f, 20f), l_past);
+			FireAt(l_enemy, l_shooter, ref l_time, l_past + new Vector3(0f, 0f, 20f), l_past);
+			Assert.Equal(1f, l_me.Skills.GetDamageReduction());
+			Assert.Equal("Idle", SkillFsmOf(Controller(l_me), HeroSkill.Sturdy).Fsm.ActiveStateName);
 
-		l_me.state.SetState(PlayerState.State.IsCrouching, true);
-		Signal<OnPlayerTakingFireData>.Dispatch(new OnPlayerTakingFireData { ShooterTeam = Team.SMOKE });
-		Assert.Equal(1.2f, l_me.Skills.GetDamageReduction(), 4);
-		Assert.Equal("Braced", SkillFsmOf(l_controller, HeroSkill.Sturdy).Fsm.ActiveStateName);
+			// Crouched (the key held) under enemy fire: braced.
+			Host.PressKey(KeyCode.LeftControl);
+			Host.Step(2);
+			FireAt(l_enemy, l_shooter, ref l_time, l_past + new Vector3(0f, 0f, 20f), l_past);
+			Assert.Equal(1.2f, l_me.Skills.GetDamageReduction(), 4);
+			Assert.Equal("Braced", SkillFsmOf(Controller(l_me), HeroSkill.Sturdy).Fsm.ActiveStateName);
+			Host.ReleaseKey(KeyCode.LeftControl);
 
-		// Leaving the state (the player dies) takes the bonus away.
-		l_me.Skills.FireEvent(SkillEnums.PlayerEvent.OnDie);
-		Assert.Equal(1f, l_me.Skills.GetDamageReduction());
+			// Leaving the state (the player's death, as its death handler tells the skills) takes the bonus away.
+			l_me.Skills.FireEvent(SkillEnums.PlayerEvent.OnDie);
+			Assert.Equal(1f, l_me.Skills.GetDamageReduction());
+		}
 	}
 
 	[Fact]
 	public void EachCheckOfASkillFsmSendsTheEventOfWhatItFinds()
 	{
-		Host.Reset();
-		LocalCharacter l_me;
-		SkillController l_controller = LocalSkills(out l_me);
-		GameModeType l_mode = GameController.gameModeType;
-		bool l_offline = LocalCharacter.OFFLINE_MODE;
-		com.branevia.platform.GameItemContainer.Instance.ResetContainer();
-		try
+		using (InMatch l_match = InMatch.Play())
 		{
-			// Each check on a skill FSM of its own, run when the player reloads.
-			Func<string> l_crouching = Checker(l_controller, HeroSkill.Sturdy, new CheckState { playerState = PlayerState.State.IsCrouching, isTrue = Yes(), isFalse = No() });
-			FsmFloat l_health = new FsmFloat();
-			Func<string> l_healthCheck = Checker(l_controller, HeroSkill.LastStand, new CheckHealth { variableToStore = l_health, threshold = 0.5f, tolerance = 0.05f, lessThan = new FsmEvent("LESS"), equal = new FsmEvent("EQUAL"), greaterThan = new FsmEvent("GREATER") });
-			Func<string> l_local = Checker(l_controller, HeroSkill.Bloodlust, new CheckCharacterType { IsLocal = Yes(), IsNetworked = No() });
-			Func<string> l_freeForAll = Checker(l_controller, HeroSkill.Stealth, new CheckFreeForAll { IsFFA = Yes(), IsNotFFA = No() });
-			Func<string> l_sniperInHands = Checker(l_controller, HeroSkill.Camouflage, new CompareWithCurrentWeaponClass { categoryToCompare = WeaponCategory.SniperRifle, eventOnEqual = Yes(), eventOnNotEqual = No() });
-			Func<string> l_hasKamikaze = Checker(l_controller, HeroSkill.Kamikaze, new HasSkill { skill = HeroSkill.Kamikaze, isTrue = Yes(), isFalse = No() });
-			Func<string> l_dead = Checker(l_controller, HeroSkill.SecondWind, new IsPlayerDead { isTrue = Yes(), isFalse = No() });
-			Func<string> l_secondary = Checker(l_controller, HeroSkill.Scavenger, new IsUsingSecondaryWeapon { isTrue = Yes(), isFalse = No() });
-			WeaponController l_rifle = Weapon("rifle", WeaponCategory.AssaultRifle, false);
-			WeaponController l_sniper = Weapon("sniper", WeaponCategory.SniperRifle, true);
-			// The rifle in the hands; the sniper rifle, the secondary weapon, holstered.
-			l_me.currentWeapon = l_rifle;
-			l_me.currentLoadout = new GameLoadout();
-			GameController.gameModeType = GameModeType.TeamDeathMatch;
-			l_me.energy = 0.2f;
+			LocalCharacter l_me;
+			SkillController l_controller = Skills(l_match, out l_me);
+			OtherPlayer l_enemy;
+			NetworkCharacter l_other = RemoteSoldier.Join(l_match, "enemy", out l_enemy);
+			GameModeType l_mode = GameController.gameModeType;
+			try
+			{
+				// Each check on a skill FSM of its own, run when the player reloads.
+				Func<string> l_crouching = Checker(l_controller, HeroSkill.Sturdy, new CheckState { playerState = PlayerState.State.IsCrouching, isTrue = Yes(), isFalse = No() });
+				FsmFloat l_health = new FsmFloat();
+				Func<string> l_healthCheck = Checker(l_controller, HeroSkill.LastStand, new CheckHealth { variableToStore = l_health, threshold = 0.5f, tolerance = 0.05f, lessThan = new FsmEvent("LESS"), equal = new FsmEvent("EQUAL"), greaterThan = new FsmEvent("GREATER") });
+				Func<string> l_local = Checker(l_controller, HeroSkill.Bloodlust, new CheckCharacterType { IsLocal = Yes(), IsNetworked = No() });
+				Func<string> l_freeForAll = Checker(l_controller, HeroSkill.Stealth, new CheckFreeForAll { IsFFA = Yes(), IsNotFFA = No() });
+				Func<string> l_pistolInHands = Checker(l_controller, HeroSkill.Camouflage, new CompareWithCurrentWeaponClass { categoryToCompare = WeaponCategory.Sidearm, eventOnEqual = Yes(), eventOnNotEqual = No() });
+				Func<string> l_hasKamikaze = Checker(l_controller, HeroSkill.Kamikaze, new HasSkill { skill = HeroSkill.Kamikaze, isTrue = Yes(), isFalse = No() });
+				Func<string> l_dead = Checker(l_controller, HeroSkill.SecondWind, new IsPlayerDead { isTrue = Yes(), isFalse = No() });
+				Func<string> l_secondary = Checker(l_controller, HeroSkill.Scavenger, new IsUsingSecondaryWeapon { isTrue = Yes(), isFalse = No() });
+				// The rifle in the hands, the loadout without Kamikaze, a fifth of the life left.
+				l_me.energy = 0.2f;
 
-			Assert.Equal("No", l_crouching());
-			Assert.Equal("Less", l_healthCheck());
-			Assert.Equal(0.2f, l_health.Value, 4);
-			Assert.Equal("Yes", l_local());
-			Assert.Equal("No", l_freeForAll());
-			Assert.Equal("No", l_sniperInHands());
-			Assert.Equal("No", l_hasKamikaze());
-			Assert.Equal("No", l_dead());
-			Assert.Equal("No", l_secondary());
+				Assert.Equal("No", l_crouching());
+				Assert.Equal("Less", l_healthCheck());
+				Assert.Equal(0.2f, l_health.Value, 4);
+				Assert.Equal("Yes", l_local());
+				Assert.Equal("No", l_freeForAll());
+				Assert.Equal("No", l_pistolInHands());
+				Assert.Equal("No", l_hasKamikaze());
+				Assert.Equal("No", l_dead());
+				Assert.Equal("No", l_secondary());
 
-			l_me.state.SetState(PlayerState.State.IsCrouching, true);
-			l_me.energy = 0.52f;
-			GameController.gameModeType = GameModeType.FreeForAll;
-			// The player switches to the sniper rifle (offline, so the switch is not reported to a match).
-			l_rifle.gameObject.SetActive(false);
-			LocalCharacter.OFFLINE_MODE = true;
-			l_me.ChangeWeapon(l_sniper);
-			l_me.currentLoadout = Loadout(HeroSkill.Kamikaze);
-			l_me.isDead = true;
+				// The player draws the pistol, its secondary weapon.
+				Press(KeyCode.Alpha2);
+				Host.Step(15);
+				l_me.state.SetState(PlayerState.State.IsCrouching, true);
+				l_me.energy = 0.52f;
+				GameController.gameModeType = GameModeType.FreeForAll;
+				l_me.currentLoadout = Loadout(HeroSkill.Kamikaze);
+				l_me.isDead = true;
 
-			Assert.Equal("Yes", l_crouching());
-			Assert.Equal("Equal", l_healthCheck());
-			Assert.Equal("Yes", l_freeForAll());
-			Assert.Equal("Yes", l_sniperInHands());
-			Assert.Equal("Yes", l_hasKamikaze());
-			Assert.Equal("Yes", l_dead());
-			Assert.Equal("Yes", l_secondary());
-			l_me.energy = 0.9f;
-			Assert.Equal("Greater", l_healthCheck());
+				Assert.Equal("Yes", l_crouching());
+				Assert.Equal("Equal", l_healthCheck());
+				Assert.Equal("Yes", l_freeForAll());
+				Assert.Equal("Yes", l_pistolInHands());
+				Assert.Equal("Yes", l_hasKamikaze());
+				Assert.Equal("Yes", l_dead());
+				Assert.Equal("Yes", l_secondary());
+				l_me.energy = 0.9f;
+				Assert.Equal("Greater", l_healthCheck());
 
-			// Another player's skills run on a networked character.
-			NetworkCharacter l_other = new GameObject("other").AddComponent<NetworkCharacter>();
-			SkillController l_otherController = new GameObject("other_skills").AddComponent<SkillController>();
-			l_otherController.fpsChar = l_other;
-			l_otherController.InitiateSkills();
-			Assert.Equal("No", Checker(l_otherController, HeroSkill.Bloodlust, new CheckCharacterType { IsLocal = Yes(), IsNetworked = No() })());
-		}
-		finally
-		{
-			GameController.gameModeType = l_mode;
-			LocalCharacter.OFFLINE_MODE = l_offline;
-			com.branevia.platform.GameItemContainer.Instance.ResetContainer();
+				// Another player's skills run on his soldier, a networked character.
+				Assert.Equal("No", Checker(Controller(l_other), HeroSkill.Bloodlust, new CheckCharacterType { IsLocal = Yes(), IsNetworked = No() })());
+			}
+			finally
+			{
+				GameController.gameModeType = l_mode;
+			}
 		}
 	}
 
 	[Fact]
 	public void StateListChecksAndBoolFlagsStoreTheirAnswerAndBranch()
 	{
-		Host.Reset();
-		LocalCharacter l_me;
-		SkillController l_controller = LocalSkills(out l_me);
-		PlayerState.State[] l_stances = { PlayerState.State.IsCrouching, PlayerState.State.IsAiming };
-		// On a reload: all the stances hold, or none, or some.
-		FsmBool l_all = new FsmBool();
-		FsmBool l_none = new FsmBool();
-		PlayMakerFSM l_stance = SkillFsm(l_controller, HeroSkill.Sturdy, p_fsm =>
+		using (InMatch l_match = InMatch.Play())
 		{
-			p_fsm.AddState("Idle");
-			p_fsm.AddState("All", new CheckMultipleStates { states = l_stances, sendEvent = new FsmEvent("ALL"), storeResult = l_all });
-			p_fsm.AddState("None", new CheckMultipleStatesNone { states = l_stances, sendEvent = new FsmEvent("NONE"), storeResult = l_none });
-			p_fsm.AddState("Braced");
-			p_fsm.AddState("Relaxed");
-			p_fsm.AddState("Mixed");
-			p_fsm.AddTransition("All", "ALL", "Braced");
-			p_fsm.AddTransition("All", "FINISHED", "None");
-			p_fsm.AddTransition("None", "NONE", "Relaxed");
-			p_fsm.AddTransition("None", "FINISHED", "Mixed");
-			p_fsm.AddGlobalTransition("OnReload", "All");
-		});
-		// On a reload: any of the stances holds.
-		PlayMakerFSM l_any = SkillFsm(l_controller, HeroSkill.Stealth, p_fsm =>
-		{
-			p_fsm.AddState("Idle");
-			p_fsm.AddState("Any", new CheckMultipleStates { states = l_stances, anyState = true, sendEvent = new FsmEvent("ANY"), storeResult = new FsmBool() });
-			p_fsm.AddState("Some");
-			p_fsm.AddTransition("Any", "ANY", "Some");
-			p_fsm.AddTransition("Any", "FINISHED", "Idle");
-			p_fsm.AddGlobalTransition("OnReload", "Any");
-		});
-		// On each shot: a flag flips and is tested.
-		FsmBool l_flag = new FsmBool();
-		PlayMakerFSM l_toggle = SkillFsm(l_controller, HeroSkill.Bloodlust, p_fsm =>
-		{
-			p_fsm.AddState("Idle");
-			p_fsm.AddState("Flip", new BoolFlip { boolVariable = l_flag });
-			p_fsm.AddState("Test", new BoolTest { boolVariable = l_flag, isTrue = new FsmEvent("ON"), isFalse = new FsmEvent("OFF") });
-			p_fsm.AddState("On");
-			p_fsm.AddState("Off");
-			p_fsm.AddTransition("Flip", "FINISHED", "Test");
-			p_fsm.AddTransition("Test", "ON", "On");
-			p_fsm.AddTransition("Test", "OFF", "Off");
-			p_fsm.AddGlobalTransition("OnShotFired", "Flip");
-		});
+			LocalCharacter l_me;
+			SkillController l_controller = Skills(l_match, out l_me);
+			PlayerState.State[] l_stances = { PlayerState.State.IsCrouching, PlayerState.State.IsAiming };
+			// On a reload: all the stances hold, or none, or some.
+			FsmBool l_all = new FsmBool();
+			FsmBool l_none = new FsmBool();
+			PlayMakerFSM l_stance = SkillFsm(l_controller, HeroSkill.Sturdy, p_fsm =>
+			{
+				p_fsm.AddState("Idle");
+				p_fsm.AddState("All", new CheckMultipleStates { states = l_stances, sendEvent = new FsmEvent("ALL"), storeResult = l_all });
+				p_fsm.AddState("None", new CheckMultipleStatesNone { states = l_stances, sendEvent = new FsmEvent("NONE"), storeResult = l_none });
+				p_fsm.AddState("Braced");
+				p_fsm.AddState("Relaxed");
+				p_fsm.AddState("Mixed");
+				p_fsm.AddTransition("All", "ALL", "Braced");
+				p_fsm.AddTransition("All", "FINISHED", "None");
+				p_fsm.AddTransition("None", "NONE", "Relaxed");
+				p_fsm.AddTransition("None", "FINISHED", "Mixed");
+				p_fsm.AddGlobalTransition("OnReload", "All");
+			});
+			// On a reload: any of the stances holds.
+			PlayMakerFSM l_any = SkillFsm(l_controller, HeroSkill.Stealth, p_fsm =>
+			{
+				p_fsm.AddState("Idle");
+				p_fsm.AddState("Any", new CheckMultipleStates { states = l_stances, anyState = true, sendEvent = new FsmEvent("ANY"), storeResult = new FsmBool() });
+				p_fsm.AddState("Some");
+				p_fsm.AddTransition("Any", "ANY", "Some");
+				p_fsm.AddTransition("Any", "FINISHED", "Idle");
+				p_fsm.AddGlobalTransition("OnReload", "Any");
+			});
+			// On each shot: a flag flips and is tested.
+			FsmBool l_flag = new FsmBool();
+			PlayMakerFSM l_toggle = SkillFsm(l_controller, HeroSkill.Bloodlust, p_fsm =>
+			{
+				p_fsm.AddState("Idle");
+				p_fsm.AddState("Flip", new BoolFlip { boolVariable = l_flag });
+				p_fsm.AddState("Test", new BoolTest { boolVariable = l_flag, isTrue = new FsmEvent("ON"), isFalse = new FsmEvent("OFF") });
+				p_fsm.AddState("On");
+				p_fsm.AddState("Off");
+				p_fsm.AddTransition("Flip", "FINISHED", "Test");
+				p_fsm.AddTransition("Test", "ON", "On");
+				p_fsm.AddTransition("Test", "OFF", "Off");
+				p_fsm.AddGlobalTransition("OnShotFired", "Flip");
+			});
 
-		l_controller.FireEvent(SkillEnums.PlayerEvent.OnReload);
-		Assert.Equal("Relaxed", l_stance.Fsm.ActiveStateName);
-		Assert.False(l_all.Value);
-		Assert.True(l_none.Value);
-		Assert.Equal("Idle", l_any.Fsm.ActiveStateName);
+			l_controller.FireEvent(SkillEnums.PlayerEvent.OnReload);
+			Assert.Equal("Relaxed", l_stance.Fsm.ActiveStateName);
+			Assert.False(l_all.Value);
+			Assert.True(l_none.Value);
+			Assert.Equal("Idle", l_any.Fsm.ActiveStateName);
 
-		l_me.state.SetState(PlayerState.State.IsCrouching, true);
-		l_controller.FireEvent(SkillEnums.PlayerEvent.OnReload);
-		Assert.Equal("Mixed", l_stance.Fsm.ActiveStateName);
-		Assert.False(l_none.Value);
-		Assert.Equal("Some", l_any.Fsm.ActiveStateName);
+			l_me.state.SetState(PlayerState.State.IsCrouching, true);
+			l_controller.FireEvent(SkillEnums.PlayerEvent.OnReload);
+			Assert.Equal("Mixed", l_stance.Fsm.ActiveStateName);
+			Assert.False(l_none.Value);
+			Assert.Equal("Some", l_any.Fsm.ActiveStateName);
 
-		l_me.state.SetState(PlayerState.State.IsAiming, true);
-		l_controller.FireEvent(SkillEnums.PlayerEvent.OnReload);
-		Assert.Equal("Braced", l_stance.Fsm.ActiveStateName);
-		Assert.True(l_all.Value);
+			l_me.state.SetState(PlayerState.State.IsAiming, true);
+			l_controller.FireEvent(SkillEnums.PlayerEvent.OnReload);
+			Assert.Equal("Braced", l_stance.Fsm.ActiveStateName);
+			Assert.True(l_all.Value);
 
-		l_controller.FireEvent(SkillEnums.PlayerEvent.OnShotFired);
-		Assert.Equal("On", l_toggle.Fsm.ActiveStateName);
-		l_controller.FireEvent(SkillEnums.PlayerEvent.OnShotFired);
-		Assert.Equal("Off", l_toggle.Fsm.ActiveStateName);
-		Assert.False(l_flag.Value);
+			l_controller.FireEvent(SkillEnums.PlayerEvent.OnShotFired);
+			Assert.Equal("On", l_toggle.Fsm.ActiveStateName);
+			l_controller.FireEvent(SkillEnums.PlayerEvent.OnShotFired);
+			Assert.Equal("Off", l_toggle.Fsm.ActiveStateName);
+			Assert.False(l_flag.Value);
+		}
 	}
 
 	[Fact]
 	public void ANearbyCheckerCountsThePlayersCloseToThePlayerUntilTheSkillRemovesIt()
 	{
-		Host.Reset();
-		LocalCharacter l_me;
-		SkillController l_controller = LocalSkills(out l_me);
-		NetworkCharacterList l_list = Host.Place<NetworkCharacterList>("Managers");
-		// An ally 3 units away, an enemy 1 unit away, another enemy 20 units away.
-		l_list.AddPlayer(Bystander("ally", Team.MFA, new Vector3(3f, 0f, 0f)));
-		l_list.AddPlayer(Bystander("enemy", Team.SMOKE, new Vector3(0f, 0f, 1f)));
-		l_list.AddPlayer(Bystander("far enemy", Team.SMOKE, new Vector3(20f, 0f, 0f)));
-		l_list.Initiate(l_me);
-
-		// The skill watches 5 units around the player while it lives.
-		FsmInt l_near = new FsmInt();
-		FsmFloat l_enemies = new FsmFloat();
-		PlayMakerFSM l_skill = SkillFsm(l_controller, HeroSkill.FearlessAdvance, p_fsm =>
+		using (InMatch l_match = InMatch.Play())
 		{
-			p_fsm.AddState("Idle");
-			p_fsm.AddState("Register", new NearbyCheckerRegister { UseLocalCharacter = new FsmBool { Value = true }, CheckerOrigin = new FsmGameObject(), Distance = 5f, CheckEnemies = new FsmBool { Value = true }, CheckAllies = new FsmBool { Value = true }, Remove = new FsmBool() });
-			p_fsm.AddState("Watch", new CheckerNearbyChecker { VariableToStore = l_near, EveryFrame = new FsmBool { Value = true } }, new GetNearbyPlayers { Enemy = true, variableToStore = l_enemies, EveryFrame = true });
-			p_fsm.AddState("Unregister", new NearbyCheckerRegister { UseLocalCharacter = new FsmBool(), CheckerOrigin = new FsmGameObject(), Distance = 5f, CheckEnemies = new FsmBool(), CheckAllies = new FsmBool(), Remove = new FsmBool { Value = true } });
-			p_fsm.AddTransition("Register", "FINISHED", "Watch");
-			p_fsm.AddTransition("Unregister", "FINISHED", "Idle");
-			p_fsm.AddTransition("Idle", "OnReload", "Watch");
-			p_fsm.AddGlobalTransition("OnKill", "Register");
-			p_fsm.AddGlobalTransition("OnDie", "Unregister");
-		});
-		Host.Step();
+			LocalCharacter l_me;
+			SkillController l_controller = Skills(l_match, out l_me);
+			// An enemy 1 unit away, an ally 3 units away, another enemy 20 units away (their state packets place them).
+			uint l_time = NetworkGameController.MatchTimestamp - 1000;
+			Vector3 l_at = l_me.transform.position;
+			foreach (KeyValuePair<string, Vector3> l_player in new[] { new KeyValuePair<string, Vector3>("enemy", new Vector3(0f, 0f, 1f)), new KeyValuePair<string, Vector3>("ally", new Vector3(3f, 0f, 0f)), new KeyValuePair<string, Vector3>("far enemy", new Vector3(20f, 0f, 0f)) })
+			{
+				OtherPlayer l_other;
+				NetworkCharacter l_soldier = RemoteSoldier.Join(l_match, l_player.Key, out l_other);
+				SendState(l_other, l_soldier, ref l_time, l_at + l_player.Value, false, Vector3.zero, Vector3.forward);
+			}
+			// What LocalCharacter.Start does before the integrity check (LocalSoldier leaves Start out): the character list
+			// starts counting the players around the soldier.
+			NetworkCharacterList.Instance.Initiate(l_me);
 
-		l_controller.FireEvent(SkillEnums.PlayerEvent.OnKill);
-		Host.Step(45);
-		Assert.Equal("Watch", l_skill.Fsm.ActiveStateName);
-		Assert.Equal(2, l_near.Value);
-		// The list's own count: enemies alive within its nearby distance.
-		Assert.Equal(1f, l_enemies.Value);
+			// The skill watches 5 units around the player while it lives.
+			FsmInt l_near = new FsmInt();
+			FsmFloat l_enemies = new FsmFloat();
+			PlayMakerFSM l_skill = SkillFsm(l_controller, HeroSkill.FearlessAdvance, p_fsm =>
+			{
+				p_fsm.AddState("Idle");
+				p_fsm.AddState("Register", new NearbyCheckerRegister { UseLocalCharacter = new FsmBool { Value = true }, CheckerOrigin = new FsmGameObject(), Distance = 5f, CheckEnemies = new FsmBool { Value = true }, CheckAllies = new FsmBool { Value = true }, Remove = new FsmBool() });
+				p_fsm.AddState("Watch", new CheckerNearbyChecker { VariableToStore = l_near, EveryFrame = new FsmBool { Value = true } }, new GetNearbyPlayers { Enemy = true, variableToStore = l_enemies, EveryFrame = true });
+				p_fsm.AddState("Unregister", new NearbyCheckerRegister { UseLocalCharacter = new FsmBool(), CheckerOrigin = new FsmGameObject(), Distance = 5f, CheckEnemies = new FsmBool(), CheckAllies = new FsmBool(), Remove = new FsmBool { Value = true } });
+				p_fsm.AddTransition("Register", "FINISHED", "Watch");
+				p_fsm.AddTransition("Unregister", "FINISHED", "Idle");
+				p_fsm.AddTransition("Idle", "OnReload", "Watch");
+				p_fsm.AddGlobalTransition("OnKill", "Register");
+				p_fsm.AddGlobalTransition("OnDie", "Unregister");
+			});
+			Host.Step();
 
-		// Once removed, the skill's checker counts nobody.
-		l_controller.FireEvent(SkillEnums.PlayerEvent.OnDie);
-		l_controller.FireEvent(SkillEnums.PlayerEvent.OnReload);
-		Host.Step();
-		Assert.Equal(0, l_near.Value);
+			l_controller.FireEvent(SkillEnums.PlayerEvent.OnKill);
+			Host.Step(45);
+			Assert.Equal("Watch", l_skill.Fsm.ActiveStateName);
+			Assert.Equal(2, l_near.Value);
+			// The list's own count: enemies alive within its nearby distance.
+			Assert.Equal(1f, l_enemies.Value);
+
+			// Once removed, the skill's checker counts nobody.
+			l_controller.FireEvent(SkillEnums.PlayerEvent.OnDie);
+			l_controller.FireEvent(SkillEnums.PlayerEvent.OnReload);
+			Host.Step();
+			Assert.Equal(0, l_near.Value);
+		}
 	}
 
 	[Fact]
 	public void AbilityActionsActOnThePlayerAndThenSendTheirEvent()
 	{
-		Host.Reset();
-		LocalCharacter l_me;
-		SkillController l_controller = LocalSkills(out l_me);
-		PlayMakerFSM l_skill = SkillFsm(l_controller, HeroSkill.Camouflage, p_fsm =>
+		using (InMatch l_match = InMatch.Play())
 		{
-			p_fsm.AddState("Idle");
-			p_fsm.AddState("Hide", new ExecuteAbilityAction { actionToExecute = SkillEnums.PlayerAbilityEvent.StartCammouflage, eventToExecuteAfterwards = new FsmEvent("HIDDEN") });
-			p_fsm.AddState("Hidden");
-			p_fsm.AddState("Show", new ExecuteAbilityAction { actionToExecute = SkillEnums.PlayerAbilityEvent.StopCammouflage, eventToExecuteAfterwards = new FsmEvent("") });
-			p_fsm.AddState("Sneaking");
-			p_fsm.AddState("Rage", new ExecuteAbilityAction { actionToExecute = SkillEnums.PlayerAbilityEvent.EnterGoBallistic });
-			p_fsm.AddTransition("Hide", "HIDDEN", "Hidden");
-			p_fsm.AddTransition("Show", "FINISHED", "Idle");
-			p_fsm.AddGlobalTransition("OnReload", "Hide");
-			p_fsm.AddGlobalTransition("OnShotFired", "Show");
-			p_fsm.AddGlobalTransition("OnStartMovingInvisible", "Sneaking");
-			p_fsm.AddGlobalTransition("OnKill", "Rage");
-		});
+			LocalCharacter l_me;
+			SkillController l_controller = Skills(l_match, out l_me);
+			PlayMakerFSM l_skill = SkillFsm(l_controller, HeroSkill.Camouflage, p_fsm =>
+			{
+				p_fsm.AddState("Idle");
+				p_fsm.AddState("Hide", new ExecuteAbilityAction { actionToExecute = SkillEnums.PlayerAbilityEvent.StartCammouflage, eventToExecuteAfterwards = new FsmEvent("HIDDEN") });
+				p_fsm.AddState("Hidden");
+				p_fsm.AddState("Show", new ExecuteAbilityAction { actionToExecute = SkillEnums.PlayerAbilityEvent.StopCammouflage, eventToExecuteAfterwards = new FsmEvent("") });
+				p_fsm.AddState("Sneaking");
+				p_fsm.AddState("Rage", new ExecuteAbilityAction { actionToExecute = SkillEnums.PlayerAbilityEvent.EnterGoBallistic });
+				p_fsm.AddTransition("Hide", "HIDDEN", "Hidden");
+				p_fsm.AddTransition("Show", "FINISHED", "Idle");
+				p_fsm.AddGlobalTransition("OnReload", "Hide");
+				p_fsm.AddGlobalTransition("OnShotFired", "Show");
+				p_fsm.AddGlobalTransition("OnStartMovingInvisible", "Sneaking");
+				p_fsm.AddGlobalTransition("OnKill", "Rage");
+			});
 
-		l_controller.FireEvent(SkillEnums.PlayerEvent.OnReload);
-		Assert.Equal("Hidden", l_skill.Fsm.ActiveStateName);
-		Assert.True(l_me.isCamouflaged);
-		Assert.True(l_me.state.GetState(PlayerState.State.IsInvisible));
+			l_controller.FireEvent(SkillEnums.PlayerEvent.OnReload);
+			Assert.Equal("Hidden", l_skill.Fsm.ActiveStateName);
+			Assert.True(l_me.isCamouflaged);
+			Assert.True(l_me.state.GetState(PlayerState.State.IsInvisible));
 
-		// Shooting ends the camouflage, unless the player may move invisible: then the skill hears of it instead.
-		l_controller.SetAbility(SkillEnums.PlayerAbility.CanMoveInvisible);
-		l_controller.FireEvent(SkillEnums.PlayerEvent.OnShotFired);
-		Assert.Equal("Sneaking", l_skill.Fsm.ActiveStateName);
-		Assert.True(l_me.isCamouflaged);
-		l_controller.SetAbility(SkillEnums.PlayerAbility.CanMoveInvisible, false);
-		l_controller.FireEvent(SkillEnums.PlayerEvent.OnShotFired);
-		Assert.Equal("Idle", l_skill.Fsm.ActiveStateName);
-		Assert.False(l_me.isCamouflaged);
-		Assert.False(l_me.state.GetState(PlayerState.State.IsInvisible));
+			// Shooting ends the camouflage, unless the player may move invisible: then the skill hears of it instead.
+			l_controller.SetAbility(SkillEnums.PlayerAbility.CanMoveInvisible);
+			l_controller.FireEvent(SkillEnums.PlayerEvent.OnShotFired);
+			Assert.Equal("Sneaking", l_skill.Fsm.ActiveStateName);
+			Assert.True(l_me.isCamouflaged);
+			l_controller.SetAbility(SkillEnums.PlayerAbility.CanMoveInvisible, false);
+			l_controller.FireEvent(SkillEnums.PlayerEvent.OnShotFired);
+			Assert.Equal("Idle", l_skill.Fsm.ActiveStateName);
+			Assert.False(l_me.isCamouflaged);
+			Assert.False(l_me.state.GetState(PlayerState.State.IsInvisible));
 
-		l_controller.FireEvent(SkillEnums.PlayerEvent.OnKill);
-		Assert.True(l_me.isBallistic);
+			l_controller.FireEvent(SkillEnums.PlayerEvent.OnKill);
+			Assert.True(l_me.isBallistic);
+		}
 	}
 
 	[Fact]
 	public void NotificationActionsLaunchChangeRetimeAndRemoveTheHudNotice()
 	{
-		Host.Reset();
-		LocalCharacter l_me;
-		SkillController l_controller = LocalSkills(out l_me);
-		List<string> l_hud = new List<string>();
-		SkillNotificationManager.Instance.onSkillNotificationCreate += p_notice => l_hud.Add("create " + p_notice.Id + " " + p_notice.ModifierValue + " " + p_notice.Duration);
-		SkillNotificationManager.Instance.onSkillNotificationModify += p_notice => l_hud.Add("modify " + p_notice.Id + " " + p_notice.ModifierValue + " " + p_notice.Duration);
-		SkillNotificationManager.Instance.onSkillNotificationRemove += p_notice => l_hud.Add("remove " + p_notice.Id);
-		FsmFloat l_value = 0.25f;
-		SkillFsm(l_controller, HeroSkill.Bloodlust, p_fsm =>
+		using (InMatch l_match = InMatch.Play())
 		{
-			p_fsm.AddState("Idle");
-			p_fsm.AddState("Launch", new LaunchSkillNotification { actionType = LaunchSkillNotification.NotificationActionType.Launch, notificationType = SkillNotificationManager.NotificationType.Timer, modifierType = SkillEnums.ModifierType.Damage, modifierValue = l_value, notificationDuration = 5f, newTime = 0f });
-			p_fsm.AddState("Modify", new LaunchSkillNotification { actionType = LaunchSkillNotification.NotificationActionType.Modify, notificationType = SkillNotificationManager.NotificationType.Simple, modifierType = SkillEnums.ModifierType.Damage, modifierValue = 0.5f, notificationDuration = 0f, newTime = 0f });
-			p_fsm.AddState("Retime", new LaunchSkillNotification { actionType = LaunchSkillNotification.NotificationActionType.UpdateTime, modifierType = SkillEnums.ModifierType.Damage, modifierValue = 0f, notificationDuration = 0f, newTime = 1f });
-			p_fsm.AddState("Bonus", new LaunchSkillNotification { actionType = LaunchSkillNotification.NotificationActionType.Launch, notificationType = SkillNotificationManager.NotificationType.Simple, useBonus = true, bonusType = SkillEnums.BonusType.MovementSpeed, modifierValue = 0.1f, notificationDuration = 0f, newTime = 0f });
-			p_fsm.AddState("Remove", new LaunchSkillNotification { actionType = LaunchSkillNotification.NotificationActionType.Remove, useBonus = true, bonusType = SkillEnums.BonusType.MovementSpeed, modifierValue = 0f, notificationDuration = 0f, newTime = 0f });
-			p_fsm.AddGlobalTransition("OnKill", "Launch");
-			p_fsm.AddGlobalTransition("OnScoreHeadShot", "Modify");
-			p_fsm.AddGlobalTransition("OnReload", "Retime");
-			p_fsm.AddGlobalTransition("OnShotFired", "Bonus");
-			p_fsm.AddGlobalTransition("OnDie", "Remove");
-		});
+			LocalCharacter l_me;
+			SkillController l_controller = Skills(l_match, out l_me);
+			List<string> l_hud = new List<string>();
+			SkillNotificationManager.Instance.onSkillNotificationCreate += p_notice => l_hud.Add("create " + p_notice.Id + " " + p_notice.ModifierValue + " " + p_notice.Duration);
+			SkillNotificationManager.Instance.onSkillNotificationModify += p_notice => l_hud.Add("modify " + p_notice.Id + " " + p_notice.ModifierValue + " " + p_notice.Duration);
+			SkillNotificationManager.Instance.onSkillNotificationRemove += p_notice => l_hud.Add("remove " + p_notice.Id);
+			FsmFloat l_value = 0.25f;
+			SkillFsm(l_controller, HeroSkill.Bloodlust, p_fsm =>
+			{
+				p_fsm.AddState("Idle");
+				p_fsm.AddState("Launch", new LaunchSkillNotification { actionType = LaunchSkillNotification.NotificationActionType.Launch, notificationType = SkillNotificationManager.NotificationType.Timer, modifierType = SkillEnums.ModifierType.Damage, modifierValue = l_value, notificationDuration = 5f, newTime = 0f });
+				p_fsm.AddState("Modify", new LaunchSkillNotification { actionType = LaunchSkillNotification.NotificationActionType.Modify, notificationType = SkillNotificationManager.NotificationType.Simple, modifierType = SkillEnums.ModifierType.Damage, modifierValue = 0.5f, notificationDuration = 0f, newTime = 0f });
+				p_fsm.AddState("Retime", new LaunchSkillNotification { actionType = LaunchSkillNotification.NotificationActionType.UpdateTime, modifierType = SkillEnums.ModifierType.Damage, modifierValue = 0f, notificationDuration = 0f, newTime = 1f });
+				p_fsm.AddState("Bonus", new LaunchSkillNotification { actionType = LaunchSkillNotification.NotificationActionType.Launch, notificationType = SkillNotificationManager.NotificationType.Simple, useBonus = true, bonusType = SkillEnums.BonusType.MovementSpeed, modifierValue = 0.1f, notificationDuration = 0f, newTime = 0f });
+				p_fsm.AddState("Remove", new LaunchSkillNotification { actionType = LaunchSkillNotification.NotificationActionType.Remove, useBonus = true, bonusType = SkillEnums.BonusType.MovementSpeed, modifierValue = 0f, notificationDuration = 0f, newTime = 0f });
+				p_fsm.AddGlobalTransition("OnKill", "Launch");
+				p_fsm.AddGlobalTransition("OnScoreHeadShot", "Modify");
+				p_fsm.AddGlobalTransition("OnReload", "Retime");
+				p_fsm.AddGlobalTransition("OnShotFired", "Bonus");
+				p_fsm.AddGlobalTransition("OnDie", "Remove");
+			});
 
-		l_controller.FireEvent(SkillEnums.PlayerEvent.OnKill);
-		l_controller.FireEvent(SkillEnums.PlayerEvent.OnScoreHeadShot);
-		l_controller.FireEvent(SkillEnums.PlayerEvent.OnReload);
-		l_controller.FireEvent(SkillEnums.PlayerEvent.OnShotFired);
-		l_controller.FireEvent(SkillEnums.PlayerEvent.OnDie);
-		Assert.Equal(new[]
-		{
-			"create Bloodlust.Damage 0.25 5",
-			"modify Bloodlust.Damage 0.5 3",
-			"modify Bloodlust.Damage 0.5 1",
-			"create Bloodlust.MovementSpeed 0.1 3",
-			"remove Bloodlust.MovementSpeed"
-		}, l_hud);
-		// The retimed notice goes after its one second.
-		Host.Step(31);
-		Assert.Equal("remove Bloodlust.Damage", l_hud[5]);
+			l_controller.FireEvent(SkillEnums.PlayerEvent.OnKill);
+			l_controller.FireEvent(SkillEnums.PlayerEvent.OnScoreHeadShot);
+			l_controller.FireEvent(SkillEnums.PlayerEvent.OnReload);
+			l_controller.FireEvent(SkillEnums.PlayerEvent.OnShotFired);
+			l_controller.FireEvent(SkillEnums.PlayerEvent.OnDie);
+			Assert.Equal(new[]
+			{
+				"create Bloodlust.Damage 0.25 5",
+				"modify Bloodlust.Damage 0.5 3",
+				"modify Bloodlust.Damage 0.5 1",
+				"create Bloodlust.MovementSpeed 0.1 3",
+				"remove Bloodlust.MovementSpeed"
+			}, l_hud);
+			// The retimed notice goes after its one second.
+			Host.Step(31);
+			Assert.Equal("remove Bloodlust.Damage", l_hud[5]);
+		}
 	}
 	#endregion
 
@@ -370,33 +385,6 @@ public class SkillFxToolsJobsTests
 		};
 	}
 
-	/// <summary>Another player in the match: a networked character of that team, standing there.</summary>
-	private static NetworkCharacter Bystander(string p_name, Team p_team, Vector3 p_position)
-	{
-		NetworkCharacter l_other = new GameObject(p_name).AddComponent<NetworkCharacter>();
-		l_other.team = p_team;
-		l_other.transform.position = p_position;
-		l_other.state.position = p_position;
-		// Standing still: its own updates (driven by its state packets) are left out.
-		l_other.enabled = false;
-		return l_other;
-	}
-
-	/// <summary>A weapon "&lt;model&gt;_root" of that class (the player's secondary weapon or not), initialized as the spawn does.</summary>
-	private static WeaponController Weapon(string p_model, WeaponCategory p_category, bool p_secondary)
-	{
-		GameObject l_object = new GameObject(p_model + "_root");
-		l_object.transform.parent = new GameObject("hands").transform;
-		l_object.AddComponent<Rigidbody>();
-		WeaponController l_weapon = l_object.AddComponent<WeaponController>();
-		l_weapon.generalWeaponData = ScriptableObject.CreateInstance<NewWeaponData>();
-		l_weapon.generalWeaponData.weaponCategory = p_category;
-		l_weapon.IsSecondaryWeapon = p_secondary;
-		l_object.AddComponent<ShootController>().shootData = ScriptableObject.CreateInstance<ShootData>();
-		l_object.BroadcastMessage("Initialize", SendMessageOptions.DontRequireReceiver);
-		return l_weapon;
-	}
-
 	/// <summary>A loadout as the game server sends it, with that skill: a Berserker with a rifle, a pistol and a knife.</summary>
 	private static GameLoadout Loadout(HeroSkill p_skill)
 	{
@@ -425,24 +413,48 @@ public class SkillFxToolsJobsTests
 		l_data.setString("k", "skin-1");
 		return new GameLoadout(l_data);
 	}
-	/// <summary>
-	/// The local player's skills as a spawn makes them: the character (left inactive: its Start runs the integrity
-	/// check), on team MFA, its hero properties and their SkillController (on an object of its own).
-	/// </summary>
-	private static SkillController LocalSkills(out LocalCharacter p_me)
+	/// <summary>The player's soldier in the match (LocalSoldier) and its SkillController.</summary>
+	private static SkillController Skills(InMatch p_match, out LocalCharacter p_me)
 	{
-		GameObject l_object = new GameObject("me");
-		l_object.SetActive(false);
-		p_me = l_object.AddComponent<LocalCharacter>();
-		p_me.state = new PlayerState();
-		p_me.team = Team.MFA;
-		LocalCharacter.Instance = p_me;
-		HeroPropertyController l_skills = new HeroPropertyController(p_me, null, null, 1, 30);
-		p_me.Skills = l_skills;
-		SkillController l_controller = new GameObject("me_skills").AddComponent<SkillController>();
-		l_controller.fpsChar = p_me;
-		l_skills.SetController(l_controller);
-		return l_controller;
+		p_me = LocalSoldier.Spawn(p_match).Character;
+		return Controller(p_me);
+	}
+
+	private static SkillController Controller(FPSCharacter p_character)
+	{
+		return p_character.Skills.GetSkillControllerObject().GetComponent<SkillController>();
+	}
+
+	/// <summary>
+	/// Another player's soldier fires from p_from at p_at for a few frames and stops, as his client's shots are replayed
+	/// here (his state packets).
+	/// </summary>
+	private static void FireAt(OtherPlayer p_player, NetworkCharacter p_soldier, ref uint p_time, Vector3 p_from, Vector3 p_at)
+	{
+		SendState(p_player, p_soldier, ref p_time, p_from - new Vector3(0f, 1.5f, 0f), true, p_from, p_at - p_from);
+		SendState(p_player, p_soldier, ref p_time, p_from - new Vector3(0f, 1.5f, 0f), false, p_from, p_at - p_from);
+	}
+
+	/// <summary>
+	/// A state packet of another player's soldier a tenth of a second after the last (from p_time on): its place, whether
+	/// it shoots, from where and which way; then five frames.
+	/// </summary>
+	private static void SendState(OtherPlayer p_player, NetworkCharacter p_soldier, ref uint p_time, Vector3 p_position, bool p_shooting, Vector3 p_origin, Vector3 p_direction)
+	{
+		PlayerState l_state = new PlayerState();
+		l_state.gameClientId = p_soldier.ownerID;
+		l_state.timeStamp = p_time += 100;
+		l_state.position = p_position;
+		l_state.currentLife = 1f;
+		l_state.shootOrigin = p_origin;
+		l_state.shootDirection = p_direction.normalized;
+		l_state.SetState(PlayerState.State.IsGrounded, true);
+		l_state.SetState(PlayerState.State.IsShooting, p_shooting);
+		EsObject l_packet = new EsObject();
+		l_packet.setByte("a", (byte)NetworkGameAction.UPDATE_STATE);
+		l_packet.setByteArray(UserStateUpdateEvent.PLAYER_STATE_DATA, l_state.ToByteArray(GameController.gameController.currentMap.bounds));
+		p_player.SendToGame(l_packet);
+		Host.Step(5);
 	}
 
 	/// <summary>The skill's FSM the controller instantiated.</summary>
@@ -607,62 +619,52 @@ public class SkillFxToolsJobsTests
 	[Fact]
 	public void HitsBloodyAndGreyThePlayersViewAndItsEffectsFollowTheGraphicsOptions()
 	{
-		using (new PrefsFolder())
+		using (InMatch l_match = InMatch.Play())
 		{
-			LocalCharacter l_me;
-			LocalSkills(out l_me);
-			l_me.MaxEnergy = 1f;
-			l_me.energy = 1f;
-			OptionController l_options = Host.Place<OptionController>("QCApplication");
-			// The player's camera effects, as the scene sets them: one blood splash, greying by damage.
-			GameObject l_cameraObject = new GameObject("fx camera");
-			l_cameraObject.SetActive(false);
-			l_cameraObject.AddComponent<Camera>();
-			PlayerFXCamera l_camera = Host.Place<PlayerFXCamera>("fx camera");
-			l_camera.BloodEffects = new[] { ParticlePrefab("blood_splash") };
-			l_camera.SpeedAppear = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-			l_camera.SpeedDisappar = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-			l_camera.IncreaseBloodSpeed = AnimationCurve.Linear(0f, 0f, 1f, 0.1f);
-			l_camera.PulsingSpeed = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-			l_camera.DesaturateDamageCurve = AnimationCurve.Linear(0f, 1f, 0.5f, 1f);
-			l_camera.DesaturateAmountByDamage = AnimationCurve.Linear(0f, 1f, 1f, 1f);
-			l_camera.BloodTimeToAppear = 0.2f;
-			l_camera.BloodTimeToDisappear = 0.5f;
-			l_camera.BlooRenderer.sharedMaterial = new Material(Shader.Find("Unlit/Transparent Colored"));
-			l_cameraObject.SetActive(true);
-			Host.Step();
+			// The player's soldier, its effects camera the map's container's.
+			LocalCharacter l_me = LocalSoldier.Spawn(l_match).Character;
+			PlayerFXCamera l_camera = l_me.FXCamera.GetComponent<PlayerFXCamera>();
+			OtherPlayer l_enemy = l_match.Join("enemy");
+			Host.Step((int)(World.INVINCIBLE_TIME * 30f) + 2);
 			Assert.Equal(0f, l_camera.Tonemapping.DamageFX);
 
-			// A hit from the front takes 0.4 of the life: the hit handler shows a splash toward the shooter.
-			l_me.energy = 0.6f;
-			l_camera.ShowBloodSplash();
-			l_camera.ShowBloodEffect(0f, new Vector3(0f, 0f, 1f));
-			Host.Step(2);
+			// The enemy's hit through the armor: a splash and the view greyed, the grey going with its curve.
+			l_enemy.SendToGame(InMatch.Hit(l_me.ownerID, l_me.MaxArmor * 100f + 40f).ToEsObject());
+			Assert.True(Host.StepUntil(() => l_camera.Tonemapping.DamageFX > 0f, 30), "no grey");
 			Assert.Single(l_camera.GetComponentsInChildren<ParticleSystem>());
-			Assert.Equal(0.4f, l_camera.Tonemapping.DamageFX, 3);
-			// The grey goes with its curve.
 			Host.Step(20);
 			Assert.Equal(0f, l_camera.Tonemapping.DamageFX);
 			// At most three splashes at once.
 			for (int i = 0; i < 4; i++)
 			{
-				l_camera.ShowBloodEffect(0f, new Vector3(1f, 0f, 0f));
+				l_enemy.SendToGame(InMatch.Hit(l_me.ownerID, 5f).ToEsObject());
 			}
+			Assert.True(Host.StepUntil(() => l_me.energy < 0.41f, 30), "no hits");
+			Host.Step();
 			Assert.Equal(3, l_camera.GetComponentsInChildren<ParticleSystem>().Length);
 
 			// The graphics options: high quality with vertical sync and antialiasing, then low without.
-			l_options.OnQualityLevelChangedByUser(OptionPresetLevel.High);
-			OptionController.VSync = true;
-			OptionController.AntiAliasing = true;
-			Host.Step();
-			Assert.True(l_camera.Tonemapping.enabled && l_camera.GlowEffect.enabled && l_camera.AntiAlias.enabled);
-			Assert.Equal(1, QualitySettings.vSyncCount);
-			l_options.OnQualityLevelChangedByUser(OptionPresetLevel.Low);
-			OptionController.VSync = false;
-			OptionController.AntiAliasing = false;
-			Host.Step();
-			Assert.False(l_camera.Tonemapping.enabled || l_camera.GlowEffect.enabled || l_camera.AntiAlias.enabled);
-			Assert.Equal(0, QualitySettings.vSyncCount);
+			OptionController l_options = QCApplication.Instance.Options;
+			OptionPresetLevel l_quality = OptionController.CurrentQualityLevel;
+			try
+			{
+				l_options.OnQualityLevelChangedByUser(OptionPresetLevel.High);
+				OptionController.VSync = true;
+				OptionController.AntiAliasing = true;
+				Host.Step();
+				Assert.True(l_camera.Tonemapping.enabled && l_camera.GlowEffect.enabled && l_camera.AntiAlias.enabled);
+				Assert.Equal(1, QualitySettings.vSyncCount);
+				l_options.OnQualityLevelChangedByUser(OptionPresetLevel.Low);
+				OptionController.VSync = false;
+				OptionController.AntiAliasing = false;
+				Host.Step();
+				Assert.False(l_camera.Tonemapping.enabled || l_camera.GlowEffect.enabled || l_camera.AntiAlias.enabled);
+				Assert.Equal(0, QualitySettings.vSyncCount);
+			}
+			finally
+			{
+				l_options.OnQualityLevelChangedByUser(l_quality);
+			}
 		}
 	}
 	#endregion
@@ -779,91 +781,94 @@ public class SkillFxToolsJobsTests
 	[Fact]
 	public void TheSkillDebugPanelsCycleOnLAndTheLeftOneListsThePlayersModifiersAndAbilities()
 	{
-		Host.Reset();
-		LocalCharacter l_me;
-		SkillController l_controller = LocalSkills(out l_me);
-		l_controller.AddModifier(SkillEnums.ModifierType.Damage, 0.25f);
-		l_controller.SetAbility(SkillEnums.PlayerAbility.CanLastStand);
-		SkillOnScreenDebug l_debug = Host.Place<SkillOnScreenDebug>("HUD/skill debug");
-		l_debug.DebugPanelLeft.gameObject.SetActive(false);
-		l_debug.DebugPanelRight.gameObject.SetActive(false);
-		Host.Step();
+		using (InMatch l_match = InMatch.Play())
+		{
+			LocalCharacter l_me;
+			SkillController l_controller = Skills(l_match, out l_me);
+			l_controller.AddModifier(SkillEnums.ModifierType.Damage, 0.25f);
+			l_controller.SetAbility(SkillEnums.PlayerAbility.CanLastStand);
+			SkillOnScreenDebug l_debug = Host.Place<SkillOnScreenDebug>("HUD/skill debug");
+			l_debug.DebugPanelLeft.gameObject.SetActive(false);
+			l_debug.DebugPanelRight.gameObject.SetActive(false);
+			Host.Step();
 
-		// Left panel: the modifiers and abilities.
-		Press(KeyCode.L);
-		Assert.True(l_debug.DebugPanelLeft.gameObject.activeSelf);
-		Assert.False(l_debug.DebugPanelRight.gameObject.activeSelf);
-		Assert.StartsWith("Modifiers:\nDamage: 0.25\n", l_debug.DebugLabelLeft.text);
-		Assert.Contains("Abilities:\n", l_debug.DebugLabelLeft.text);
-		Assert.Contains("CanLastStand", l_debug.DebugLabelLeft.text);
+			// Left panel: the modifiers and abilities.
+			Press(KeyCode.L);
+			Assert.True(l_debug.DebugPanelLeft.gameObject.activeSelf);
+			Assert.False(l_debug.DebugPanelRight.gameObject.activeSelf);
+			Assert.StartsWith("Modifiers:\nDamage: 0.25\n", l_debug.DebugLabelLeft.text);
+			Assert.Contains("Abilities:\n", l_debug.DebugLabelLeft.text);
+			Assert.Contains("CanLastStand", l_debug.DebugLabelLeft.text);
 
-		// Right panel: the totals (from the hero's data asset, not made here).
-		Press(KeyCode.L);
-		Assert.False(l_debug.DebugPanelLeft.gameObject.activeSelf);
-		Assert.True(l_debug.DebugPanelRight.gameObject.activeSelf);
+			// Right panel: the totals (from the hero's data asset, not made here).
+			Press(KeyCode.L);
+			Assert.False(l_debug.DebugPanelLeft.gameObject.activeSelf);
+			Assert.True(l_debug.DebugPanelRight.gameObject.activeSelf);
 
-		Press(KeyCode.L);
-		Assert.True(l_debug.DebugPanelLeft.gameObject.activeSelf && l_debug.DebugPanelRight.gameObject.activeSelf);
-		Press(KeyCode.L);
-		Assert.False(l_debug.DebugPanelLeft.gameObject.activeSelf || l_debug.DebugPanelRight.gameObject.activeSelf);
-		Assert.False(l_debug.DebugOn);
+			Press(KeyCode.L);
+			Assert.True(l_debug.DebugPanelLeft.gameObject.activeSelf && l_debug.DebugPanelRight.gameObject.activeSelf);
+			Press(KeyCode.L);
+			Assert.False(l_debug.DebugPanelLeft.gameObject.activeSelf || l_debug.DebugPanelRight.gameObject.activeSelf);
+			Assert.False(l_debug.DebugOn);
+		}
 	}
 
 	[Fact]
 	public void InspectorTicksStartASkillOnThePlayerDropDummyHeatmapPointsAndSwapInATestWeapon()
 	{
-		Host.Reset();
-		LocalCharacter l_me;
-		SkillController l_controller = LocalSkills(out l_me);
-		Scenes.HeroSkills();
-
-		// The skill instantiator on the player's skills, ticked in the inspector.
-		TestSkillInstantiator l_instantiator = l_controller.gameObject.AddComponent<TestSkillInstantiator>();
-		l_instantiator.skillToInstantiate = HeroSkill.Bloodlust;
-		l_instantiator.InstantiateNextFrame = true;
-		Host.Step(2);
-		Assert.NotNull(l_controller.transform.Find("Bloodlust"));
-		Assert.False(l_instantiator.InstantiateNextFrame);
-		Assert.Single(l_controller.GetComponentsInChildren<PlayMakerFSM>());
-
-		// The heat map manager with an on-death bit, asked for five dummy points.
-		GameObject l_bit = ParticlePrefab("death_bit");
-		l_bit.AddComponent<OnDieHeatmapBit>();
-		GameObject l_heatObject = new GameObject("Heatmap");
-		l_heatObject.SetActive(false);
-		HeatMapManager l_heat = l_heatObject.AddComponent<HeatMapManager>();
-		l_heat.HeatmapDefinitions = new List<HeatMapManager.HeatmapDefinition> { new HeatMapManager.HeatmapDefinition { Type = HeatMapManager.InformationType.OnDie, InfoBitPrefab = l_bit.GetComponent<OnDieHeatmapBit>() } };
-		l_heat.TestPointNumber = 5;
-		l_heatObject.SetActive(true);
-		l_heat.GeneratePoints = true;
-		Host.Step();
-		OnDieHeatmapBit[] l_points = GameObject.Find("OnDie-bits").GetComponentsInChildren<OnDieHeatmapBit>();
-		Assert.Equal(5, l_points.Length);
-		Assert.All(l_points, p_point =>
+		using (InMatch l_match = InMatch.Play())
 		{
-			Assert.Equal(p_point.Position, p_point.transform.position);
-			Assert.InRange(p_point.Position.x, 0f, 100f);
-			Assert.Equal(0f, p_point.Position.y);
-		});
+			LocalCharacter l_me;
+			SkillController l_controller = Skills(l_match, out l_me);
 
-		// The offline weapon tester replaces the character's weapon with the test weapon, minus its third-person model.
-		GameObject l_hands = new GameObject("hands");
-		GameObject l_weaponRoot = new GameObject("rifle_root");
-		l_weaponRoot.transform.parent = l_hands.transform;
-		GameObject l_testWeapon = ParticlePrefab("test_gun");
-		new GameObject("test_gun_3rd").transform.parent = l_testWeapon.transform;
-		new GameObject("test_gun").transform.parent = l_testWeapon.transform;
-		GameObject l_testerObject = new GameObject("tester");
-		l_testerObject.SetActive(false);
-		PlayerOfflineTesting l_tester = l_testerObject.AddComponent<PlayerOfflineTesting>();
-		l_tester.TestingWeapon = l_testWeapon;
-		l_tester.WeaponRoot = l_weaponRoot.transform;
-		l_testerObject.SetActive(true);
-		Host.Step();
-		Assert.True(l_weaponRoot == null);
-		Transform l_swapped = l_hands.transform.Find("test_gun_root");
-		Assert.NotNull(l_swapped.Find("test_gun"));
-		Assert.Null(l_swapped.Find("test_gun_3rd"));
+			// The skill instantiator on the player's skills, ticked in the inspector.
+			TestSkillInstantiator l_instantiator = l_controller.gameObject.AddComponent<TestSkillInstantiator>();
+			l_instantiator.skillToInstantiate = HeroSkill.Bloodlust;
+			l_instantiator.InstantiateNextFrame = true;
+			Host.Step(2);
+			Assert.NotNull(l_controller.transform.Find("Bloodlust"));
+			Assert.False(l_instantiator.InstantiateNextFrame);
+			Assert.Single(l_controller.GetComponentsInChildren<PlayMakerFSM>());
+
+			// The heat map manager with an on-death bit, asked for five dummy points.
+			GameObject l_bit = ParticlePrefab("death_bit");
+			l_bit.AddComponent<OnDieHeatmapBit>();
+			GameObject l_heatObject = new GameObject("Heatmap");
+			l_heatObject.SetActive(false);
+			HeatMapManager l_heat = l_heatObject.AddComponent<HeatMapManager>();
+			l_heat.HeatmapDefinitions = new List<HeatMapManager.HeatmapDefinition> { new HeatMapManager.HeatmapDefinition { Type = HeatMapManager.InformationType.OnDie, InfoBitPrefab = l_bit.GetComponent<OnDieHeatmapBit>() } };
+			l_heat.TestPointNumber = 5;
+			l_heatObject.SetActive(true);
+			l_heat.GeneratePoints = true;
+			Host.Step();
+			OnDieHeatmapBit[] l_points = GameObject.Find("OnDie-bits").GetComponentsInChildren<OnDieHeatmapBit>();
+			Assert.Equal(5, l_points.Length);
+			Assert.All(l_points, p_point =>
+			{
+				Assert.Equal(p_point.Position, p_point.transform.position);
+				Assert.InRange(p_point.Position.x, 0f, 100f);
+				Assert.Equal(0f, p_point.Position.y);
+			});
+
+			// The offline weapon tester replaces the character's weapon with the test weapon, minus its third-person model.
+			GameObject l_hands = new GameObject("hands");
+			GameObject l_weaponRoot = new GameObject("rifle_root");
+			l_weaponRoot.transform.parent = l_hands.transform;
+			GameObject l_testWeapon = ParticlePrefab("test_gun");
+			new GameObject("test_gun_3rd").transform.parent = l_testWeapon.transform;
+			new GameObject("test_gun").transform.parent = l_testWeapon.transform;
+			GameObject l_testerObject = new GameObject("tester");
+			l_testerObject.SetActive(false);
+			PlayerOfflineTesting l_tester = l_testerObject.AddComponent<PlayerOfflineTesting>();
+			l_tester.TestingWeapon = l_testWeapon;
+			l_tester.WeaponRoot = l_weaponRoot.transform;
+			l_testerObject.SetActive(true);
+			Host.Step();
+			Assert.True(l_weaponRoot == null);
+			Transform l_swapped = l_hands.transform.Find("test_gun_root");
+			Assert.NotNull(l_swapped.Find("test_gun"));
+			Assert.Null(l_swapped.Find("test_gun_3rd"));
+		}
 	}
 	#endregion
 
