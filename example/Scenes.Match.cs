@@ -1,5 +1,5 @@
 // The host program's maps, their match content: the modes with their spawn points and zones, the score system, the
-// resupply station, the spawn blockers, the minimap's floors and the sound objects.
+// resupply station, the props, the spawn blockers, the minimap's floors and the sound objects.
 using System.Collections.Generic;
 using Ballistic.Sound;
 using UnityEngine;
@@ -8,7 +8,7 @@ using UnityEngine;
 /// What each map scene holds for the match, besides Map's camera, managers and bounds: an object per mode the game
 /// server's map configuration gives the map (each mode but the one played takes itself away), with a spawn point per
 /// team, the capture modes with their capture zones and the minimap's marks of them; the score system, the minimap's
-/// floor tiles, a spawn blocker per team, a resupply station, and Master Audio with the score notices' sound groups
+/// floor tiles, a spawn blocker per team, a resupply station, props, and Master Audio with the score notices' sound groups
 /// and the sound manager.
 /// </summary>
 public static partial class Scenes
@@ -22,7 +22,7 @@ public static partial class Scenes
 	#region Map
 	/// <summary>
 	/// The map's match content (after the _minimap object is made): its modes, the score system, the floors, the spawn
-	/// blockers, the resupply station and the sounds.
+	/// blockers, the resupply station, the props and the sounds.
 	/// </summary>
 	private static void MapMatch()
 	{
@@ -47,6 +47,7 @@ public static partial class Scenes
 		l_red.Team = Team.SMOKE;
 		l_red.HUDPivot.position = new Vector3(-50f, 2f, -20f);
 		Station();
+		Props();
 		ScoreSounds();
 	}
 
@@ -62,6 +63,27 @@ public static partial class Scenes
 		l_station.tag = "hollowmetal";
 		Kit(l_station.transform, "medkit", "idle", "open", "charge", "close", "exit", "cooldown");
 		Kit(l_station.transform, "ammo", "open", "close");
+	}
+
+	/// <summary>
+	/// The map's props whose designer set how bullet marks take on them (north of the MFA spawn, off its line of fire): a
+	/// door that takes none, a crate that holds them (they move with it).
+	/// </summary>
+	private static void Props()
+	{
+		Prop("Props/door", new Vector3(-40f, 1.5f, 40f), new Vector3(2f, 3f, 0.2f)).Options = new[] { new VisualEffectCustomizer.EffectOptions { EffectType = FXSystem.EffectType.BulletMarks, DoNotCreate = true } };
+		VisualEffectCustomizer l_crate = Prop("Props/crate", new Vector3(-60f, 1f, 40f), new Vector3(2f, 2f, 2f));
+		l_crate.Options = new[] { new VisualEffectCustomizer.EffectOptions { EffectType = FXSystem.EffectType.BulletMarks, ParentToObject = true, ParentTarget = l_crate.transform } };
+	}
+
+	/// <summary>A concrete prop at that path: its box there, of that size, and its effects' options.</summary>
+	private static VisualEffectCustomizer Prop(string p_path, Vector3 p_position, Vector3 p_size)
+	{
+		BoxCollider l_box = Host.Place<BoxCollider>(p_path);
+		l_box.size = p_size;
+		l_box.transform.position = p_position;
+		l_box.tag = "concrete";
+		return l_box.gameObject.AddComponent<VisualEffectCustomizer>();
 	}
 
 	/// <summary>A kit of the resupply station: its animation with those clips.</summary>

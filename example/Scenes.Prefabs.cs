@@ -206,7 +206,8 @@ public static partial class Scenes
 
 	/// <summary>
 	/// A gun: the weapon (animations: a quick draw, a shot, a reload of two steps, the sight in and out), its shooting
-	/// (raycast, with its shot data: one precise round a shot, the same damage at any range; a muzzle flash), aiming
+	/// (raycast, with its shot data: one precise round a shot, the same damage at any range; a muzzle flash and light, a
+	/// smoke trail), aiming
 	/// (iron sights: precision, the fields of view, recoil and sway) and reloading (full ammo, the second step adding it).
 	/// </summary>
 	private static GameObject GearGun(string p_name, string p_view, WeaponType p_type, WeaponCategory p_category, ShootMode p_mode, float p_damage, float p_fireRate, int p_magazine, int p_reserve)
@@ -232,6 +233,13 @@ public static partial class Scenes
 		l_shoot.shootData.shootSteps = new[] { new ShootStep { stopable = true } };
 		l_shoot.shootData.damageCurve = new PlanarSampler { MinX = 0f, MaxX = SoldierGear.RIFLE_RANGE, MinY = p_damage, MaxY = p_damage };
 		l_shoot.shootData.headshotMultiplierCurve = new PlanarSampler { MinX = 0f, MaxX = SoldierGear.RIFLE_RANGE, MinY = 2f, MaxY = 2f };
+		// Its muzzle light (flashing at intensity 2 for a tenth of a second) and the smoke trail behind each round.
+		GameObject l_light = SoldierAsset(p_name + "_muzzle_light");
+		SoldierChild(l_light, "flash", Vector3.zero).AddComponent<Light>().intensity = 2f;
+		l_shoot.shootData.muzzleBlastLightPrefab = l_light.AddComponent<MuzzleBlastLight>();
+		l_shoot.shootData.muzzleBlastLightPrefab.IntensityAdjustmentCurve = AnimationCurve.Linear(0f, 1f, 0.1f, 1f);
+		l_shoot.shootData.SmokeTrailPrefab = SoldierAsset(p_name + "_smoke_trail").AddComponent<SmokeTrail>();
+		l_shoot.shootData.SmokeTrailPrefab.TrailMaterial = new Material(Shader.Find("Unlit/Transparent Colored"));
 		l_gun.AddComponent<RaycastWeapon>().raycastData = ScriptableObject.CreateInstance<RaycastData>();
 		l_gun.GetComponent<RaycastWeapon>().raycastData.maxRange = SoldierGear.RIFLE_RANGE;
 

@@ -468,114 +468,111 @@ public class SkillFxToolsJobsTests
 	[Fact]
 	public void ABulletHitLeavesADecalOnTheSurfaceAndAHitParticleWhereItStruck()
 	{
-		Host.Reset();
-		Material l_mark = FxScene();
-		Collider l_wall = Wall("concrete", new Vector3(0f, 1f, 5f));
-		Vector3 l_point = new Vector3(0f, 1f, 4.5f);
-		Vector3 l_normal = new Vector3(0f, 0f, -1f);
+		using (InMatch l_match = InMatch.Play())
+		{
+			LocalCharacter l_me = LocalSoldier.Spawn(l_match).Character;
+			Collider l_wall = Wall("concrete", l_me.transform.position + new Vector3(0f, 1f, 5f));
 
-		// What the player's raycast weapon signals as its bullet strikes the wall.
-		Signal<OnBulletHitData>.Dispatch(new OnBulletHitData { HitCollider = l_wall, HitPoint = l_point, HitNormal = l_normal, IsFirstPerson = true, WeaponDecalSize = 0.3f });
+			// The player's round into the wall, along the view: it strikes the wall's face 4.5 units ahead.
+			Fire();
+			Vector3 l_view = l_me.transform.Find("mouseMovementReference").position;
+			Vector3 l_point = new Vector3(l_view.x, l_view.y, l_me.transform.position.z + 4.5f);
+			Vector3 l_normal = new Vector3(0f, 0f, -1f);
+			BulletMark l_decal = Assert.Single(Marks());
+			Assert.Same(UnityEngine.Object.FindObjectOfType<BulletDecals>().BulletDecalList[0].Info[0].DecalMaterial, l_decal.renderer.sharedMaterial);
+			Assert.True((l_decal.transform.position - (l_point + l_normal * 0.005f)).magnitude < 1e-3f);
+			Assert.True(Vector3.Angle(l_normal, l_decal.transform.forward) < 0.1f);
+			Assert.Equal(4, l_decal.GetComponent<MeshFilter>().mesh.vertices.Length);
+			ShootData l_rifle = l_me.currentWeapon.shootController.shootData;
+			Assert.InRange(l_decal.GetComponent<MeshFilter>().mesh.vertices[3].x * 2f, l_rifle.DecalMinSize - 0.001f, l_rifle.DecalMaxSize + 0.001f);
+			ParticleSystem l_hit = Assert.Single(HitParticles());
+			Assert.True(l_hit.IsAlive());
+			Assert.True((l_hit.transform.position - l_point).magnitude < 1e-3f);
 
-		BulletMark l_decal = Assert.Single(Marks());
-		Assert.Same(l_mark, l_decal.renderer.sharedMaterial);
-		Assert.True((l_decal.transform.position - (l_point + l_normal * 0.005f)).magnitude < 1e-4f);
-		Assert.True(Vector3.Angle(l_normal, l_decal.transform.forward) < 0.1f);
-		Assert.Equal(4, l_decal.GetComponent<MeshFilter>().mesh.vertices.Length);
-		Assert.Equal(0.3f, l_decal.GetComponent<MeshFilter>().mesh.vertices[3].x * 2f, 3);
-		ParticleSystem l_hit = Assert.Single(HitParticles());
-		Assert.True(l_hit.IsAlive());
-		Assert.Equal(l_point, l_hit.transform.position);
-
-		// The wall going away takes its decals with it.
-		UnityEngine.Object.Destroy(l_wall.gameObject);
-		Host.Step();
-		Assert.Empty(Marks());
+			// The wall going away takes its decals with it.
+			UnityEngine.Object.Destroy(l_wall.gameObject);
+			Host.Step();
+			Assert.Empty(Marks());
+		}
 	}
 
 	[Fact]
 	public void OnlyTheShootersOwnHitsLeaveDecalsAndAnObjectMayRefuseThemOrHoldThemAndOldOnesFadeBeyondTheCap()
 	{
-		Host.Reset();
-		FxScene();
-		int l_cap = DecalSystem.maxDecalCount;
-		try
+		using (InMatch l_match = InMatch.Play())
 		{
-			Collider l_wall = Wall("concrete", new Vector3(0f, 1f, 5f));
-			// Another player's bullet: a particle, no decal.
-			Signal<OnBulletHitData>.Dispatch(new OnBulletHitData { HitCollider = l_wall, HitPoint = new Vector3(0f, 1f, 4.5f), HitNormal = -Vector3.forward, IsFirstPerson = false, WeaponDecalSize = 0.2f });
-			Assert.Empty(Marks());
-			Assert.Single(HitParticles());
-
-			// A door whose designer refused decals, a crate that keeps them.
-			Collider l_door = Wall("concrete", new Vector3(3f, 1f, 5f));
-			l_door.gameObject.AddComponent<VisualEffectCustomizer>().Options = new[] { new VisualEffectCustomizer.EffectOptions { EffectType = FXSystem.EffectType.BulletMarks, DoNotCreate = true } };
-			Collider l_crate = Wall("concrete", new Vector3(-3f, 1f, 5f));
-			l_crate.gameObject.AddComponent<VisualEffectCustomizer>().Options = new[] { new VisualEffectCustomizer.EffectOptions { EffectType = FXSystem.EffectType.BulletMarks, ParentToObject = true, ParentTarget = l_crate.transform } };
-			Signal<OnBulletHitData>.Dispatch(new OnBulletHitData { HitCollider = l_door, HitPoint = new Vector3(3f, 1f, 4.5f), HitNormal = -Vector3.forward, IsFirstPerson = true, WeaponDecalSize = 0.2f });
-			Assert.Empty(Marks());
-			Signal<OnBulletHitData>.Dispatch(new OnBulletHitData { HitCollider = l_crate, HitPoint = new Vector3(-3f, 1f, 4.5f), HitNormal = -Vector3.forward, IsFirstPerson = true, WeaponDecalSize = 0.2f });
-			Assert.Same(l_crate.transform, Assert.Single(Marks()).transform.parent.parent);
-
-			// At most two decals: a third makes the oldest fade away.
-			DecalSystem.maxDecalCount = 2;
-			for (int i = 0; i < 2; i++)
+			LocalCharacter l_me = LocalSoldier.Spawn(l_match).Character;
+			OtherPlayer l_enemy;
+			NetworkCharacter l_shooter = RemoteSoldier.Join(l_match, "enemy", out l_enemy);
+			Vector3 l_at = l_me.transform.position;
+			Collider l_wall = Wall("concrete", l_at + new Vector3(0f, 1f, 5f));
+			int l_cap = DecalSystem.maxDecalCount;
+			try
 			{
-				Signal<OnBulletHitData>.Dispatch(new OnBulletHitData { HitCollider = l_wall, HitPoint = new Vector3(i, 1f, 4.5f), HitNormal = -Vector3.forward, IsFirstPerson = true, WeaponDecalSize = 0.2f });
+				// Another player's rounds into the wall (his client's shots replayed here): particles, no decal.
+				uint l_time = NetworkGameController.MatchTimestamp - 1000;
+				FireAt(l_enemy, l_shooter, ref l_time, l_at + new Vector3(3f, 1.5f, 0f), l_at + new Vector3(0f, 1.5f, 4.5f));
+				Assert.Empty(Marks());
+				Assert.NotEmpty(HitParticles());
+
+				// The map's door, whose designer refused decals, and its crate, which keeps them: the player walks up to each
+				// and fires.
+				Transform l_door = GameObject.Find("Props/door").transform;
+				l_me.transform.position = new Vector3(l_door.position.x, 0f, l_door.position.z - 5f);
+				Host.Step(2);
+				Fire();
+				Assert.Empty(Marks());
+				Transform l_crate = GameObject.Find("Props/crate").transform;
+				l_me.transform.position = new Vector3(l_crate.position.x, 0f, l_crate.position.z - 5f);
+				Host.Step(2);
+				Fire();
+				Assert.Same(l_crate, Assert.Single(Marks()).transform.parent.parent);
+
+				// At most two decals: two more rounds into the wall make the oldest fade away.
+				l_me.transform.position = l_at;
+				Host.Step(2);
+				DecalSystem.maxDecalCount = 2;
+				Fire();
+				Fire();
+				Host.Step(30);
+				Assert.Equal(2, Marks().Count);
+				Assert.Null(l_crate.Find("_decals").GetComponentInChildren<BulletMark>());
 			}
-			Host.Step(30);
-			Assert.Equal(2, Marks().Count);
-			Assert.Null(l_crate.transform.Find("_decals").GetComponentInChildren<BulletMark>());
-		}
-		finally
-		{
-			DecalSystem.maxDecalCount = l_cap;
+			finally
+			{
+				DecalSystem.maxDecalCount = l_cap;
+			}
 		}
 	}
 
 	[Fact]
-	public void AShotFlashesTheMuzzleLightsStartsItsParticlesAndDrawsASmokeTrailThatGoes()
+	public void AShotFlashesTheMuzzleLightStartsItsFlashAndDrawsASmokeTrailThatGoes()
 	{
-		Host.Reset();
-		FXSystem l_fx = Host.Place<FXSystem>("FXSystem");
-		// The muzzle: a light of intensity 2 flashing for a tenth of a second.
-		GameObject l_muzzle = new GameObject("muzzle");
-		l_muzzle.SetActive(false);
-		GameObject l_lightObject = new GameObject("flash");
-		l_lightObject.transform.parent = l_muzzle.transform;
-		Light l_light = l_lightObject.AddComponent<Light>();
-		l_light.intensity = 2f;
-		MuzzleBlastLight l_blast = l_muzzle.AddComponent<MuzzleBlastLight>();
-		l_blast.IntensityAdjustmentCurve = AnimationCurve.Linear(0f, 1f, 0.1f, 1f);
-		l_muzzle.SetActive(true);
-		Host.Step();
-		Assert.False(l_light.enabled);
-		// Its particle effect, started at the muzzle.
-		ParticleEffect l_smoke = new ParticleEffect { effectPrefab = ParticlePrefab("muzzle_smoke"), instantiationPoint = l_muzzle.transform };
-		// The rifle's smoke trail.
-		ShootData l_shoot = ScriptableObject.CreateInstance<ShootData>();
-		l_shoot.SmokeTrailPrefab = SmokeTrailPrefab();
-		l_shoot.fireRate = 0.1f;
-		l_shoot.damagePerShot = 0.4f;
+		using (InMatch l_match = InMatch.Play())
+		{
+			// The rifle's muzzle light, out until a shot.
+			LocalCharacter l_me = LocalSoldier.Spawn(l_match).Character;
+			Transform l_muzzle = l_me.currentWeapon.transform.Find("muzzle_blast");
+			Light l_light = l_muzzle.GetComponentInChildren<Light>();
+			Assert.False(l_light.enabled);
 
-		// What the shoot controller asks of the effects as a shot goes off forward.
-		l_fx.GenerateShotFX(true, Vector3.forward, new[] { l_smoke }, false, null, null, null, l_blast);
-		l_fx.GenerateSmokeTrails(Vector3.forward, new Vector3(0f, 1.5f, 0f), l_shoot, null);
-		Host.Step();
+			// A round: the light flashes at its intensity, the muzzle flash starts, a smoke trail follows the round.
+			Host.PressMouseButton(0);
+			Host.Step();
+			Host.ReleaseMouseButton(0);
+			Assert.True(l_light.enabled);
+			Assert.Equal(2f, l_light.intensity, 3);
+			Assert.True(l_muzzle.Find(LocalSoldier.RIFLE + "_muzzle_flash(Clone)").GetComponent<ParticleSystem>().IsAlive());
+			Transform l_trail = FXSystem.Instance.transform.Find(LocalSoldier.RIFLE + "_smoke_trail(Clone)");
+			Assert.Equal(8, l_trail.GetComponent<MeshFilter>().mesh.vertices.Length);
 
-		Assert.True(l_light.enabled);
-		Assert.Equal(2f, l_light.intensity, 3);
-		ParticleSystem l_started = Assert.Single(HitParticles());
-		Assert.Equal("muzzle_smoke(Clone)", l_started.name);
-		Assert.True(l_started.IsAlive());
-		Transform l_trail = l_fx.transform.Find("smoke_trail(Clone)");
-		Assert.Equal(8, l_trail.GetComponent<MeshFilter>().mesh.vertices.Length);
-
-		// A tenth of a second later the light is out; the trail is gone after its show and fade time (0.3 + 0.5 s).
-		Host.Step(4);
-		Assert.False(l_light.enabled);
-		Host.Step(25);
-		Assert.True(l_trail == null);
+			// A tenth of a second later the light is out; the trail is gone after its show and fade time (0.3 + 0.5 s).
+			Host.Step(5);
+			Assert.False(l_light.enabled);
+			Assert.True(l_trail != null);
+			Host.Step(25);
+			Assert.True(l_trail == null);
+		}
 	}
 
 	[Fact]
@@ -670,42 +667,13 @@ public class SkillFxToolsJobsTests
 	#endregion
 
 	#region L6 helpers
-	/// <summary>
-	/// The effects of a match: the FX system, the bullet decals and hit particles for concrete (a decal of the
-	/// returned material; the particle prefab "hit_concrete").
-	/// </summary>
-	private static Material FxScene()
+	/// <summary>A round of the player's weapon: the trigger pressed for a frame, then let go, and the weapon ready again.</summary>
+	private static void Fire()
 	{
-		Host.Place<FXSystem>("FXSystem");
-		Material l_mark = new Material(Shader.Find("Unlit/Transparent Colored"));
-		BulletDecals l_decals = Host.Place<BulletDecals>("Effects");
-		l_decals.BulletDecalList = new[] { new DecalData { TagName = GameSystem.TagType.concrete, Info = new[] { new DecalInfo { DecalMaterial = l_mark, Tiling = Vector2.one, Size = new Vector2(0.2f, 0.2f) } } } };
-		BulletParticles l_particles = Host.Place<BulletParticles>("Effects");
-		l_particles.BulletParticlesList = new[] { new ParticleData { TagName = GameSystem.TagType.concrete, Particles = new[] { ParticlePrefab("hit_concrete") } } };
-		return l_mark;
-	}
-
-	/// <summary>A particle effect prefab, kept out of the scene under an inactive root.</summary>
-	private static GameObject ParticlePrefab(string p_name)
-	{
-		GameObject l_assets = new GameObject("Assets");
-		l_assets.SetActive(false);
-		GameObject l_prefab = new GameObject(p_name);
-		l_prefab.transform.parent = l_assets.transform;
-		l_prefab.AddComponent<ParticleSystem>();
-		return l_prefab;
-	}
-
-	/// <summary>A smoke trail prefab, kept out of the scene under an inactive root.</summary>
-	private static SmokeTrail SmokeTrailPrefab()
-	{
-		GameObject l_assets = new GameObject("Assets");
-		l_assets.SetActive(false);
-		GameObject l_prefab = new GameObject("smoke_trail");
-		l_prefab.transform.parent = l_assets.transform;
-		SmokeTrail l_trail = l_prefab.AddComponent<SmokeTrail>();
-		l_trail.TrailMaterial = new Material(Shader.Find("Unlit/Transparent Colored"));
-		return l_trail;
+		Host.PressMouseButton(0);
+		Host.Step();
+		Host.ReleaseMouseButton(0);
+		Host.Step(4);
 	}
 
 	/// <summary>A wall (4 by 4 by 1) of that surface, centred there.</summary>
@@ -873,6 +841,17 @@ public class SkillFxToolsJobsTests
 	#endregion
 
 	#region L7 helpers
+	/// <summary>A prefab of the developer tools (a particle effect's object), kept out of the scene under an inactive root.</summary>
+	private static GameObject ParticlePrefab(string p_name)
+	{
+		GameObject l_assets = new GameObject("Assets");
+		l_assets.SetActive(false);
+		GameObject l_prefab = new GameObject(p_name);
+		l_prefab.transform.parent = l_assets.transform;
+		l_prefab.AddComponent<ParticleSystem>();
+		return l_prefab;
+	}
+
 	/// <summary>Whether the bundle of that asset name has been loaded.</summary>
 	private static bool Loaded(string p_asset)
 	{
