@@ -46,9 +46,14 @@ public static partial class Scenes
 		public const float RIFLE_FIRE_RATE = 0.1f;
 		public const float PISTOL_FIRE_RATE = 0.2f;
 
-		/// <summary>The rifle's and the pistol's damage at any range, as a share of a full life.</summary>
+		/// <summary>
+		/// The rifle's and the pistol's damage up to the guns' full damage range, as a share of a full life; beyond it the
+		/// damage falls off to FAR_DAMAGE of it at the guns' range.
+		/// </summary>
 		public const float RIFLE_DAMAGE = 0.25f;
 		public const float PISTOL_DAMAGE = 0.2f;
+		public const float FULL_DAMAGE_RANGE = 50f;
+		public const float FAR_DAMAGE = 0.6f;
 
 		/// <summary>Seconds of each step of a reload (out, then in with the ammo), of the grenade throw and of the knife strike.</summary>
 		public const float RELOAD_STEP = 0.5f;
@@ -206,8 +211,8 @@ public static partial class Scenes
 
 	/// <summary>
 	/// A gun: the weapon (animations: a quick draw, a shot, a reload of two steps, the sight in and out), its shooting
-	/// (raycast, with its shot data: one precise round a shot, the same damage at any range; a muzzle flash and light, a
-	/// smoke trail), aiming
+	/// (raycast, with its shot data: one precise round a shot, its damage falling off beyond its full damage range; a
+	/// muzzle flash and light, a smoke trail), aiming
 	/// (iron sights: precision, the fields of view, recoil and sway) and reloading (full ammo, the second step adding it).
 	/// </summary>
 	private static GameObject GearGun(string p_name, string p_view, WeaponType p_type, WeaponCategory p_category, ShootMode p_mode, float p_damage, float p_fireRate, int p_magazine, int p_reserve)
@@ -231,7 +236,7 @@ public static partial class Scenes
 		l_shoot.shootData.magazineSize = p_magazine;
 		l_shoot.shootData.totalAmmo = p_reserve;
 		l_shoot.shootData.shootSteps = new[] { new ShootStep { stopable = true } };
-		l_shoot.shootData.damageCurve = new PlanarSampler { MinX = 0f, MaxX = SoldierGear.RIFLE_RANGE, MinY = p_damage, MaxY = p_damage };
+		l_shoot.shootData.damageCurve = new PlanarSampler { MinX = SoldierGear.FULL_DAMAGE_RANGE, MaxX = SoldierGear.RIFLE_RANGE, MinY = p_damage, MaxY = p_damage * SoldierGear.FAR_DAMAGE };
 		l_shoot.shootData.headshotMultiplierCurve = new PlanarSampler { MinX = 0f, MaxX = SoldierGear.RIFLE_RANGE, MinY = 2f, MaxY = 2f };
 		// Its muzzle light (flashing at intensity 2 for a tenth of a second) and the smoke trail behind each round.
 		GameObject l_light = SoldierAsset(p_name + "_muzzle_light");
@@ -472,10 +477,11 @@ public static partial class Scenes
 
 	#region Map
 	/// <summary>
-	/// What a map holds for the soldiers: a floor (concrete) at height 0, the movement, hit, blast and bullet hit sounds'
-	/// groups on the Master Audio object and the footsteps' intervals, the bullet decal and hit particle of concrete, the camera system with the kill
-	/// cam a death shows the killer with, the heroes' movement data, the spawn system with the local and enemy character
-	/// containers, and the skill map with the skills' FSMs and the hero presets.
+	/// What a map holds for the soldiers: a floor (concrete) at height 0, the damage table's leg multiplier, the movement,
+	/// hit, blast and bullet hit sounds' groups on the Master Audio object and the footsteps' intervals, the bullet decal
+	/// and hit particle of concrete, the camera system with the kill cam a death shows the killer with, the heroes'
+	/// movement data, the spawn system with the local and enemy character containers, and the skill map with the skills'
+	/// FSMs and the hero presets.
 	/// </summary>
 	private static void Soldiers()
 	{
@@ -501,6 +507,10 @@ public static partial class Scenes
 		GameObject l_spark = MapPrefab("concrete_hit");
 		l_spark.AddComponent<ParticleSystem>();
 		l_particles.BulletParticlesList = new[] { new ParticleData { TagName = global::GameSystem.TagType.concrete, Particles = new[] { l_spark } } };
+		// The map's damage table: a leg hit does half (the list, and the table its Awake made of it, made anew).
+		Branevia.Ballistic.Gameplay.Damage.DamageData l_damage = Branevia.Ballistic.Gameplay.Damage.DamageData.Instance;
+		l_damage.bodyDamageData = new List<Branevia.Ballistic.Gameplay.Damage.BodyDamage> { new Branevia.Ballistic.Gameplay.Damage.BodyDamage { bodyElement = BodyElement.LEG, damageMultiplier = 0.5f } };
+		l_damage.damageTable = new Dictionary<BodyElement, float> { { BodyElement.LEG, 0.5f } };
 		KillCam l_killCam = Host.Place<KillCam>("CameraSystem/KillCam");
 		l_killCam.gameObject.AddComponent<Camera>();
 		Host.Place<CameraSystem>("CameraSystem").KillCam = l_killCam;

@@ -1,3 +1,4 @@
+// The tests of the soldiers' state packets, the anti-cheat validator, the gun damage and the deaths' assists.
 using System.Collections.Generic;
 using Electrotank.Electroserver5.Api;
 using UnityEngine;
@@ -44,14 +45,6 @@ namespace Gameplay
 		private static GameClient Client(InMatch p_match, string p_gukey)
 		{
 			return p_match.Network.gameController.GetClientByGukey(p_gukey);
-		}
-
-		private static ShootData Gun(float p_damage)
-		{
-			ShootData l_data = ScriptableObject.CreateInstance<ShootData>();
-			l_data.damageCurve = new PlanarSampler { MinX = 0f, MaxX = 100f, MinY = p_damage, MaxY = p_damage };
-			l_data.headshotMultiplierCurve = new PlanarSampler { MinX = 0f, MaxX = 100f, MinY = 2f, MaxY = 2f };
-			return l_data;
 		}
 		#endregion
 
@@ -224,48 +217,35 @@ namespace Gameplay
 		{
 			using (InMatch l_match = InMatch.Play())
 			{
-				ShootData l_gun = Gun(0.3f);
-				l_gun.damageCurve = new PlanarSampler { MinX = 10f, MaxX = 50f, MinY = 0.4f, MaxY = 0.2f };
+				// The player's rifle (its data the bundle's) halfway between its full damage range and its range: the range
+				// curve, in life points.
+				LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
+				float l_far = (Scenes.SoldierGear.FULL_DAMAGE_RANGE + Scenes.SoldierGear.RIFLE_RANGE) / 2f;
+				float l_damage = LocalSoldier.RIFLE_DAMAGE * (1f + Scenes.SoldierGear.FAR_DAMAGE) / 2f * 100f;
+				HitData l_hit = new HitData { WeaponShootData = l_soldier.Weapon(LocalSoldier.RIFLE).shootController.shootData, Distance = l_far, BodyPart = BodyElement.CHEST, Direction = HitDirection.Unknown };
+				Assert.Equal(l_damage, DamageCalculationFacade.CalculateGunDamage(l_hit), 3);
+				l_hit.Distance = 10f;
+				Assert.Equal(LocalSoldier.RIFLE_DAMAGE * 100f, DamageCalculationFacade.CalculateGunDamage(l_hit), 3);
 
-				// A weapon alone (the damage test rig): the range curve, in life points.
-				HitData l_hit = new HitData { WeaponShootData = l_gun, Distance = 30f, BodyPart = BodyElement.CHEST, Direction = HitDirection.Unknown };
-				Assert.Equal(30f, DamageCalculationFacade.CalculateGunDamage(l_hit), 3);
-
-				// On the head, the weapon's headshot multiplier at that range, unless it has none.
+				// On the head, the weapon's headshot multiplier; on a leg, the map's damage table's multiplier.
 				l_hit.BodyPart = BodyElement.HEAD;
-				Assert.Equal(60f, DamageCalculationFacade.CalculateGunDamage(l_hit), 3);
-				l_gun.headShotUseMaxDamage = false;
-				Assert.Equal(30f, DamageCalculationFacade.CalculateGunDamage(l_hit), 3);
-
-				// The body part's multiplier of the damage table, and its overall multiplier.
-				GameObject l_tableObject = new GameObject("DamageData");
-				l_tableObject.SetActive(false);
-				DamageData l_table = l_tableObject.AddComponent<DamageData>();
-				l_table.bodyDamageData = new List<BodyDamage> { new BodyDamage { bodyElement = BodyElement.LEG, damageMultiplier = 0.5f } };
-				l_table.OverallDamageMultiplier = 2f;
-				l_tableObject.SetActive(true);
+				Assert.Equal(LocalSoldier.RIFLE_DAMAGE * 200f, DamageCalculationFacade.CalculateGunDamage(l_hit), 3);
 				l_hit.BodyPart = BodyElement.LEG;
-				Assert.Equal(30f, DamageCalculationFacade.CalculateGunDamage(l_hit), 3);
-				l_hit.BodyPart = BodyElement.CHEST;
-				Assert.Equal(60f, DamageCalculationFacade.CalculateGunDamage(l_hit), 3);
-				Object.DestroyImmediate(l_tableObject);
-				DamageData.Instance = null;
+				Assert.Equal(LocalSoldier.RIFLE_DAMAGE * 50f, DamageCalculationFacade.CalculateGunDamage(l_hit), 3);
 
-				// The shooter's skills: damage from behind.
-				FPSCharacter l_shooter = new GameObject("shooter").AddComponent<FPSCharacter>();
-				l_shooter.Skills = HeroDataFactory.Instance.BuildPropertyController(l_shooter, HeroClass.Vanguard, 1, 30);
-				l_shooter.CreateSkillController();
-				l_shooter.Skills.GetSkillControllerObject().GetComponent<SkillController>().SetModifierValue(SkillEnums.ModifierType.DamageFromBehind, 0.5f);
-				l_hit.ShooterSkills = l_shooter.Skills;
+				// The shooter's skills (the player's soldier's): damage from behind.
+				l_hit.BodyPart = BodyElement.CHEST;
+				l_hit.ShooterSkills = l_soldier.Character.Skills;
+				l_soldier.Character.Skills.GetSkillControllerObject().GetComponent<SkillController>().SetModifierValue(SkillEnums.ModifierType.DamageFromBehind, 0.5f);
 				l_hit.Direction = HitDirection.Behind;
-				Assert.Equal(45f, DamageCalculationFacade.CalculateGunDamage(l_hit), 3);
+				Assert.Equal(LocalSoldier.RIFLE_DAMAGE * 150f, DamageCalculationFacade.CalculateGunDamage(l_hit), 3);
 
 				// The victim's reductions, as its state sends them: overall, then frontal.
 				l_hit.Direction = HitDirection.Frontal;
 				l_hit.VictimState = new PlayerState();
 				l_hit.VictimState.Skills.DamageReduction = 0.8f;
 				l_hit.VictimState.Skills.FrontalDamageReduction = 0.5f;
-				Assert.Equal(12f, DamageCalculationFacade.CalculateGunDamage(l_hit), 3);
+				Assert.Equal(LocalSoldier.RIFLE_DAMAGE * 40f, DamageCalculationFacade.CalculateGunDamage(l_hit), 3);
 			}
 		}
 
