@@ -31,7 +31,10 @@ public class ClientServicesJobsTests
 	{
 		Host.Reset();
 		PlatformLaunch.Launch();
-		PlaceGameSystem();
+		// A level's game system with the client's version (every level holds one): the end game level's.
+		Host.RegisterScene("3_end_game", Scenes.Builder("3_end_game"));
+		Application.LoadLevel("3_end_game");
+		Host.Step();
 
 		// A step no other part of the client sends, so it goes out here for the first time in the run.
 		TelemetryController.SendFunnelEvent(TelemetryFunnelEvent.FunnelStep.Game_Load_110_User_Profile_Loaded);
@@ -459,14 +462,6 @@ public class ClientServicesJobsTests
 	#endregion
 
 	#region Helpers
-	private static GameSystem PlaceGameSystem()
-	{
-		GameSystem l_system = Host.Place<GameSystem>("Managers");
-		l_system.Version = ScriptableObject.CreateInstance<ClientVersion>();
-		l_system.Version.BuildVersion = "1.0";
-		return l_system;
-	}
-
 	/// <summary>The menu level loaded as a session loads it: its application object makes the options as it wakes.</summary>
 	private static OptionController MenuOptions()
 	{

@@ -457,7 +457,6 @@ public class InMatchCharacterJobsTests
 		{
 			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
 			LocalCharacter l_me = l_soldier.Character;
-			Start(l_me);
 			OtherPlayer l_enemy;
 			NetworkCharacter l_other = RemoteSoldier.Join(l_match, "enemy", out l_enemy);
 			GameClient l_enemyClient = l_other.gameClient;
@@ -498,15 +497,6 @@ public class InMatchCharacterJobsTests
 	#region Helpers
 	/// <summary>Frames (of 1/30 s) past the soldier's own spawn protection, in which it takes no hits.</summary>
 	private const int SPAWN_PROTECTION_FRAMES = (int)(World.INVINCIBLE_TIME * 30f) + 2;
-
-	/// <summary>
-	/// What LocalCharacter.Start does before the integrity check (LocalSoldier leaves Start out): the character list
-	/// starts counting the players around the soldier.
-	/// </summary>
-	private static void Start(LocalCharacter p_me)
-	{
-		NetworkCharacterList.Instance.Initiate(p_me);
-	}
 
 	/// <summary>
 	/// The enemy's soldier killed by the player (a hit its client reports), and the trigger its death leaves for its dead

@@ -13,10 +13,11 @@ using Gear = Scenes.SoldierGear;
 /// The local player's soldier in a match (area H, InMatch), as the spawn makes it, held before its Start:
 /// LocalCharacter.Start and LocalCharacter.Spawn run the integrity check that halts a client without its allow-list
 /// resource, so the player's spawner is held before it places the soldier (Hold), the soldier's LocalCharacter is
-/// disabled once made (no Start), Spawn itself is not called but the pieces it calls after the check are, in its order,
-/// and a frame driver runs the character's Update every frame as the engine would once Start had run. The soldier's
-/// container is the map's (SpawnSystem.LocalCharacterContainer); its gear (the arms and the first-person weapons and
-/// skins of the first loadout) is what the spawner loaded from the asset bundles.
+/// disabled once made (no Start: what it does before the check is done here), Spawn itself is not called but the
+/// pieces it calls after the check are, in its order, and a frame driver runs the character's Update every frame as
+/// the engine would once Start had run. The soldier's container is the map's (SpawnSystem.LocalCharacterContainer); its
+/// gear (the arms and the first-person weapons and skins of the first loadout) is what the spawner loaded from the
+/// asset bundles.
 /// </summary>
 internal sealed class LocalSoldier
 {
@@ -171,6 +172,8 @@ internal sealed class LocalSoldier
 		// has run.
 		new GameObject("spawn").AddComponent<Spawner>().Spawn = () => l_soldier.Character = Spawned(p_spawn);
 		Host.Step();
+		// LocalCharacter.Start before its integrity check: the character list starts counting the players around it.
+		NetworkCharacterList.Instance.Initiate(l_soldier.Character);
 		new GameObject("LocalCharacter frames").AddComponent<Frames>().Character = l_soldier.Character;
 		// Its first frame: the soldier stands on the ground; then the weapon's draw plays out.
 		Host.Step();

@@ -208,9 +208,6 @@ public class SkillFxToolsJobsTests
 				NetworkCharacter l_soldier = RemoteSoldier.Join(l_match, l_player.Key, out l_other);
 				SendState(l_other, l_soldier, ref l_time, l_at + l_player.Value, false, Vector3.zero, Vector3.forward);
 			}
-			// What LocalCharacter.Start does before the integrity check (LocalSoldier leaves Start out): the character list
-			// starts counting the players around the soldier.
-			NetworkCharacterList.Instance.Initiate(l_me);
 
 			// The skill watches 5 units around the player while it lives.
 			FsmInt l_near = new FsmInt();
