@@ -1,3 +1,4 @@
+// The tests of the social jobs in a match: teams, chat, vote kick, leaving the match.
 using System.Collections.Generic;
 using System.Linq;
 using Electrotank.Electroserver5.Api;

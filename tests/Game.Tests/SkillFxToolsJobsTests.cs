@@ -1,3 +1,4 @@
+// The tests of what runs in the match scene: the skill FSMs' actions, the combat and world effects, the developer tools.
 using System;
 using System.Collections.Generic;
 using Ballistic.Signalling;
@@ -12,7 +13,8 @@ using Xunit;
 
 /// <summary>
 /// Area L, what runs in the scene: the PlayMaker actions of the skill FSMs (L5), the combat and world effects
-/// (L6) and the developer tools (L7).
+/// (L6) and the developer tools (L7). The skills and effects are those of the player's soldier in a match (LocalSoldier,
+/// InMatch) and of the other players' soldiers (RemoteSoldier); an action's test builds a small FSM of its own.
 /// </summary>
 public class SkillFxToolsJobsTests
 {
