@@ -1,5 +1,5 @@
 // The host program's maps, their match content: the modes with their spawn points and zones, the score system, the
-// resupply station, the spawn blockers, the minimap's floors and the sound objects.
+// resupply station, the props, the spawn blockers, the minimap's floors and the sound objects.
 using System.Collections.Generic;
 using Ballistic.Sound;
 using UnityEngine;
@@ -8,7 +8,7 @@ using UnityEngine;
 /// What each map scene holds for the match, besides Map's camera, managers and bounds: an object per mode the game
 /// server's map configuration gives the map (each mode but the one played takes itself away), with a spawn point per
 /// team, the capture modes with their capture zones and the minimap's marks of them; the score system, the minimap's
-/// floor tiles, a spawn blocker per team, a resupply station, and Master Audio with the score notices' sound groups
+/// floor tiles, a spawn blocker per team, a resupply station, props, and Master Audio with the score notices' sound groups
 /// and the sound manager.
 /// </summary>
 public static partial class Scenes
@@ -22,7 +22,7 @@ public static partial class Scenes
 	#region Map
 	/// <summary>
 	/// The map's match content (after the _minimap object is made): its modes, the score system, the floors, the spawn
-	/// blockers, the resupply station and the sounds.
+	/// blockers, the resupply station, the props and the sounds.
 	/// </summary>
 	private static void MapMatch()
 	{
@@ -46,9 +46,54 @@ public static partial class Scenes
 		SpawnBlocker l_red = Host.Place<SpawnBlocker>("SpawnBlockers/SMOKE");
 		l_red.Team = Team.SMOKE;
 		l_red.HUDPivot.position = new Vector3(-50f, 2f, -20f);
-		Host.Place<BoxCollider>("ResupplyStation").size = new Vector3(4f, 4f, 4f);
-		Host.Place<ResupplyStation>("ResupplyStation").transform.position = new Vector3(-45f, 0f, 10f);
+		Station();
+		Props();
 		ScoreSounds();
+	}
+
+	/// <summary>
+	/// The resupply station (a metal box: its trigger box, its counter and its two kits: the medkit with its idle, open, charge, close,
+	/// exit and cooldown animations, the ammo box with its open and close, each half a second long).
+	/// </summary>
+	private static void Station()
+	{
+		Host.Place<BoxCollider>("ResupplyStation").size = new Vector3(4f, 4f, 4f);
+		ResupplyStation l_station = Host.Place<ResupplyStation>("ResupplyStation");
+		l_station.transform.position = new Vector3(-45f, 0f, 10f);
+		l_station.tag = "hollowmetal";
+		Kit(l_station.transform, "medkit", "idle", "open", "charge", "close", "exit", "cooldown");
+		Kit(l_station.transform, "ammo", "open", "close");
+	}
+
+	/// <summary>
+	/// The map's props whose designer set how bullet marks take on them (north of the MFA spawn, off its line of fire): a
+	/// door that takes none, a crate that holds them (they move with it).
+	/// </summary>
+	private static void Props()
+	{
+		Prop("Props/door", new Vector3(-40f, 1.5f, 40f), new Vector3(2f, 3f, 0.2f)).Options = new[] { new VisualEffectCustomizer.EffectOptions { EffectType = FXSystem.EffectType.BulletMarks, DoNotCreate = true } };
+		VisualEffectCustomizer l_crate = Prop("Props/crate", new Vector3(-60f, 1f, 40f), new Vector3(2f, 2f, 2f));
+		l_crate.Options = new[] { new VisualEffectCustomizer.EffectOptions { EffectType = FXSystem.EffectType.BulletMarks, ParentToObject = true, ParentTarget = l_crate.transform } };
+	}
+
+	/// <summary>A concrete prop at that path: its box there, of that size, and its effects' options.</summary>
+	private static VisualEffectCustomizer Prop(string p_path, Vector3 p_position, Vector3 p_size)
+	{
+		BoxCollider l_box = Host.Place<BoxCollider>(p_path);
+		l_box.size = p_size;
+		l_box.transform.position = p_position;
+		l_box.tag = "concrete";
+		return l_box.gameObject.AddComponent<VisualEffectCustomizer>();
+	}
+
+	/// <summary>A kit of the resupply station: its animation with those clips.</summary>
+	private static void Kit(Transform p_station, string p_name, params string[] p_clips)
+	{
+		Animation l_animation = Child(p_station, p_name).gameObject.AddComponent<Animation>();
+		foreach (string l_clip in p_clips)
+		{
+			l_animation.AddClip(HudClip(l_clip, 0.5f), l_clip);
+		}
 	}
 
 	/// <summary>A mode at that path, with a spawn point for each team (the MFA's west, the SMOKE's east).</summary>

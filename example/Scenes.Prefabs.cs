@@ -46,9 +46,14 @@ public static partial class Scenes
 		public const float RIFLE_FIRE_RATE = 0.1f;
 		public const float PISTOL_FIRE_RATE = 0.2f;
 
-		/// <summary>The rifle's and the pistol's damage at any range, as a share of a full life.</summary>
+		/// <summary>
+		/// The rifle's and the pistol's damage up to the guns' full damage range, as a share of a full life; beyond it the
+		/// damage falls off to FAR_DAMAGE of it at the guns' range.
+		/// </summary>
 		public const float RIFLE_DAMAGE = 0.25f;
 		public const float PISTOL_DAMAGE = 0.2f;
+		public const float FULL_DAMAGE_RANGE = 50f;
+		public const float FAR_DAMAGE = 0.6f;
 
 		/// <summary>Seconds of each step of a reload (out, then in with the ammo), of the grenade throw and of the knife strike.</summary>
 		public const float RELOAD_STEP = 0.5f;
@@ -206,7 +211,8 @@ public static partial class Scenes
 
 	/// <summary>
 	/// A gun: the weapon (animations: a quick draw, a shot, a reload of two steps, the sight in and out), its shooting
-	/// (raycast, with its shot data: one precise round a shot, the same damage at any range; a muzzle flash), aiming
+	/// (raycast, with its shot data: one precise round a shot, its damage falling off beyond its full damage range; a
+	/// muzzle flash and light, a smoke trail), aiming
 	/// (iron sights: precision, the fields of view, recoil and sway) and reloading (full ammo, the second step adding it).
 	/// </summary>
 	private static GameObject GearGun(string p_name, string p_view, WeaponType p_type, WeaponCategory p_category, ShootMode p_mode, float p_damage, float p_fireRate, int p_magazine, int p_reserve)
@@ -230,8 +236,15 @@ public static partial class Scenes
 		l_shoot.shootData.magazineSize = p_magazine;
 		l_shoot.shootData.totalAmmo = p_reserve;
 		l_shoot.shootData.shootSteps = new[] { new ShootStep { stopable = true } };
-		l_shoot.shootData.damageCurve = new PlanarSampler { MinX = 0f, MaxX = SoldierGear.RIFLE_RANGE, MinY = p_damage, MaxY = p_damage };
+		l_shoot.shootData.damageCurve = new PlanarSampler { MinX = SoldierGear.FULL_DAMAGE_RANGE, MaxX = SoldierGear.RIFLE_RANGE, MinY = p_damage, MaxY = p_damage * SoldierGear.FAR_DAMAGE };
 		l_shoot.shootData.headshotMultiplierCurve = new PlanarSampler { MinX = 0f, MaxX = SoldierGear.RIFLE_RANGE, MinY = 2f, MaxY = 2f };
+		// Its muzzle light (flashing at intensity 2 for a tenth of a second) and the smoke trail behind each round.
+		GameObject l_light = SoldierAsset(p_name + "_muzzle_light");
+		SoldierChild(l_light, "flash", Vector3.zero).AddComponent<Light>().intensity = 2f;
+		l_shoot.shootData.muzzleBlastLightPrefab = l_light.AddComponent<MuzzleBlastLight>();
+		l_shoot.shootData.muzzleBlastLightPrefab.IntensityAdjustmentCurve = AnimationCurve.Linear(0f, 1f, 0.1f, 1f);
+		l_shoot.shootData.SmokeTrailPrefab = SoldierAsset(p_name + "_smoke_trail").AddComponent<SmokeTrail>();
+		l_shoot.shootData.SmokeTrailPrefab.TrailMaterial = new Material(Shader.Find("Unlit/Transparent Colored"));
 		l_gun.AddComponent<RaycastWeapon>().raycastData = ScriptableObject.CreateInstance<RaycastData>();
 		l_gun.GetComponent<RaycastWeapon>().raycastData.maxRange = SoldierGear.RIFLE_RANGE;
 
@@ -269,7 +282,7 @@ public static partial class Scenes
 	/// <summary>
 	/// A grenade on the root p_root: the weapon (one grenade, thrown by the GRENADE_MELEE shoot mode on the grenade key,
 	/// with its throw animation), its launcher (thrown from its launch point along the view) and the projectile it throws
-	/// (a frag with its fuse, range, damage curve and explosion effect).
+	/// (a frag with its fuse, range, damage curve, explosion effect and ground mark).
 	/// </summary>
 	private static GameObject GearGrenade(string p_name, string p_view, GameObject p_root)
 	{
@@ -285,6 +298,8 @@ public static partial class Scenes
 		l_shoot.shootData.shootSteps = new[] { new ShootStep() };
 
 		GameObject l_projectile = SoldierAsset(p_name + p_view + "_projectile");
+		// Out of the shots' and the blast's rays (on the weapons' layer).
+		l_projectile.layer = LayerMask.NameToLayer("Weapons");
 		l_projectile.AddComponent<Rigidbody>();
 		l_projectile.AddComponent<SphereCollider>().radius = 0.05f;
 		WeaponProjectile l_frag = l_projectile.AddComponent<WeaponProjectile>();
@@ -295,7 +310,12 @@ public static partial class Scenes
 		l_frag.projectileData.damageCurve = AnimationCurve.Linear(0f, SoldierGear.BLAST_DAMAGE, SoldierGear.BLAST_RANGE, 0f);
 		l_frag.range = SoldierGear.BLAST_RANGE;
 		l_frag.explosionEffect = SoldierAsset(p_name + p_view + "_explosion");
+		GameObject l_mark = SoldierAsset(p_name + p_view + "_mark");
+		l_mark.AddComponent<Decal>().decalMaterial = new Material(Shader.Find("Unlit/Transparent Colored"));
+		l_frag.grenadeMarks = new[] { l_mark };
 
+		// Its projectile's hits: the default one and the one on concrete.
+		l_grenade.transform.Find("sounds").GetComponent<WeaponSounds>().SoundsPrefabCommon = GearSounds(p_name + "_sounds_common" + p_view, "projectile_hit", "projectile_hit_concrete");
 		ProjectileWeapon l_launcher = l_grenade.AddComponent<ProjectileWeapon>();
 		l_launcher.projectilePrefab = l_projectile;
 		l_launcher.launchReference = SoldierChild(l_grenade, "launch_point", new Vector3(0f, 0f, 0.5f)).transform;
@@ -328,7 +348,8 @@ public static partial class Scenes
 
 	/// <summary>
 	/// A weapon's prefab root p_root, first or third person: rigidbody (and for third person the NetworkWeaponController
-	/// its controllers hand their data to), its mesh, its sounds, WeaponController with its data (type, category) and
+	/// its controllers hand their data to), its mesh, its sounds (those of the view, heard near up to 10 units, far from
+	/// 50), WeaponController with its data (type, category) and
 	/// animation data (every animation present, without clip unless set), and an AimController with the normal fields of
 	/// view.
 	/// </summary>
@@ -345,6 +366,14 @@ public static partial class Scenes
 		WeaponSounds l_sounds = SoldierChild(p_root, "sounds", Vector3.zero).AddComponent<WeaponSounds>();
 		l_sounds.MediumDistanceThreshold = 10f;
 		l_sounds.FarDistanceThreshold = 50f;
+		if (p_view == SoldierGear.FIRST_PERSON)
+		{
+			l_sounds.SoundsPrefabFirst = GearSounds(p_name + "_sounds" + p_view, "draw", "quickDraw", "aim_in", "aim_out", "shoot_1st", "reload_step0", "reload_step1");
+		}
+		else
+		{
+			l_sounds.SoundsPrefabThird = GearSounds(p_name + "_sounds" + p_view, "shoot_near", "shoot_medium", "shoot_far");
+		}
 		WeaponController l_weapon = p_root.AddComponent<WeaponController>();
 		l_weapon.generalWeaponData = ScriptableObject.CreateInstance<NewWeaponData>();
 		l_weapon.generalWeaponData.weaponType = p_type;
@@ -353,8 +382,8 @@ public static partial class Scenes
 		l_animations.idle = new AnimationInfo();
 		l_animations.run = new AnimationInfo();
 		l_animations.sprint = new AnimationInfo();
-		l_animations.draw = new AnimationInfo();
-		l_animations.quickDraw = GearClip(p_name + "_draw", 0.3f);
+		l_animations.draw = GearClip(p_name + "_draw", 0.3f);
+		l_animations.quickDraw = GearClip(p_name + "_quick_draw", 0.3f);
 		l_animations.secondFunctionDraw = new AnimationInfo();
 		l_animations.jump = new AnimationInfo();
 		l_animations.death = new AnimationInfo();
@@ -377,6 +406,23 @@ public static partial class Scenes
 		l_aim.aimData.stageNormalFOV = SoldierGear.STAGE_FOV;
 		l_aim.aimData.nearClip = 0.05f;
 		return p_root;
+	}
+
+	/// <summary>
+	/// A weapon's sounds (a bundle's asset): a sound group of each name (the weapon's sound manager puts the weapon's name
+	/// before it), each with one variation (art missing: no clip), a reload step's waiting 0.4 s for its moment in the
+	/// reload.
+	/// </summary>
+	private static DynamicSoundGroupCreator GearSounds(string p_name, params string[] p_groups)
+	{
+		GameObject l_prefab = SoldierAsset(p_name);
+		foreach (string l_group in p_groups)
+		{
+			GameObject l_groupObject = SoldierChild(l_prefab, l_group, Vector3.zero);
+			l_groupObject.AddComponent<DynamicSoundGroup>();
+			SoldierChild(l_groupObject, "variation", Vector3.zero).AddComponent<SoundGroupVariation>().introSilenceMin = l_group.StartsWith("reload_step") ? 0.4f : 0f;
+		}
+		return l_prefab.AddComponent<DynamicSoundGroupCreator>();
 	}
 
 	/// <summary>A weapon's default skin: its material in place of the weapon mesh's.</summary>
@@ -431,10 +477,11 @@ public static partial class Scenes
 
 	#region Map
 	/// <summary>
-	/// What a map holds for the soldiers: a floor (concrete) at height 0, the movement sounds' groups on the Master Audio
-	/// object and the footsteps' intervals, the bullet decal and hit particle of concrete, the camera system with the kill
-	/// cam a death shows the killer with, the heroes' movement data, the spawn system with the local and enemy character
-	/// containers, and the skill map with the skills' FSMs and the hero presets.
+	/// What a map holds for the soldiers: a floor (concrete) at height 0, the damage table's leg multiplier, the movement,
+	/// hit, blast and bullet hit sounds' groups on the Master Audio object and the footsteps' intervals, the bullet decal
+	/// and hit particle of concrete, the camera system with the kill cam a death shows the killer with, the heroes'
+	/// movement data, the spawn system with the local and enemy character containers, and the skill map with the skills'
+	/// FSMs and the hero presets.
 	/// </summary>
 	private static void Soldiers()
 	{
@@ -444,7 +491,9 @@ public static partial class Scenes
 		l_floor.AddComponent<BoxCollider>().size = new Vector3(400f, 1f, 400f);
 		// The groups go on the map's Master Audio object (its MasterAudio and sound manager are the match's).
 		Transform l_audio = Host.Place<Transform>("MasterAudio");
-		foreach (string l_group in new[] { "footstep_concrete", "footstep_sprint_concrete", "player_jump", "player_land_concrete", "player_crouch" })
+		foreach (string l_group in new[] { "footstep_concrete", "footstep_sprint_concrete", "player_jump", "player_land_concrete", "player_crouch",
+			"player_hitVocal", "player_lowHealth", "player_goBallistic", "player_hitImpact_auto", "player_hitConfirmation", "player_death",
+			SoldierGear.GRENADE + "_projectile_explode", "bulletHit_concrete" })
 		{
 			new GameObject(l_group).transform.parent = l_audio;
 		}
@@ -458,6 +507,10 @@ public static partial class Scenes
 		GameObject l_spark = MapPrefab("concrete_hit");
 		l_spark.AddComponent<ParticleSystem>();
 		l_particles.BulletParticlesList = new[] { new ParticleData { TagName = global::GameSystem.TagType.concrete, Particles = new[] { l_spark } } };
+		// The map's damage table: a leg hit does half (the list, and the table its Awake made of it, made anew).
+		Branevia.Ballistic.Gameplay.Damage.DamageData l_damage = Branevia.Ballistic.Gameplay.Damage.DamageData.Instance;
+		l_damage.bodyDamageData = new List<Branevia.Ballistic.Gameplay.Damage.BodyDamage> { new Branevia.Ballistic.Gameplay.Damage.BodyDamage { bodyElement = BodyElement.LEG, damageMultiplier = 0.5f } };
+		l_damage.damageTable = new Dictionary<BodyElement, float> { { BodyElement.LEG, 0.5f } };
 		KillCam l_killCam = Host.Place<KillCam>("CameraSystem/KillCam");
 		l_killCam.gameObject.AddComponent<Camera>();
 		Host.Place<CameraSystem>("CameraSystem").KillCam = l_killCam;
@@ -522,13 +575,15 @@ public static partial class Scenes
 
 	/// <summary>
 	/// The local character container (SpawnSystem.LocalCharacterContainer): the character (its kamikaze grenade), its
-	/// capsule and movement with the platform compensation collider, the sender StateSync, an audio source and the
-	/// character sounds; the view's pivot (mouseMovementReference) the arms hang from; the player's cameras (stage, arms
-	/// and effects camera) under their parent.
+	/// capsule and movement with the platform compensation collider, the sphere of the shots close by, the point capturer,
+	/// the sender StateSync, an audio source and the character sounds; the view's pivot (mouseMovementReference) the arms hang from; the player's cameras
+	/// (stage, arms and effects camera) under their parent.
 	/// </summary>
 	private static GameObject LocalCharacterContainer()
 	{
 		GameObject l_root = MapPrefab("LocalCharacterContainer");
+		// The local player's body is on the player layer (only the replays of the other players' shots hit it).
+		l_root.layer = LayerMask.NameToLayer("Player");
 		CharacterController l_capsule = l_root.AddComponent<CharacterController>();
 		l_capsule.height = 1.8f;
 		l_capsule.radius = 0.4f;
@@ -538,6 +593,18 @@ public static partial class Scenes
 		SoldierChild(l_root, "mouseMovementReference", new Vector3(0f, 1.6f, 0f)).tag = "mouseMovementReference";
 		CapsuleCollider l_compensation = SoldierChild(l_root, "platformCompensation", Vector3.zero).AddComponent<CapsuleCollider>();
 		l_compensation.isTrigger = true;
+		l_compensation.gameObject.layer = l_root.layer;
+		// The sphere the other players' shots passing close by cross: the player is under fire.
+		GameObject l_ears = SoldierChild(l_root, "audioSphere", new Vector3(0f, 1f, 0f));
+		l_ears.tag = "playerAudioSphere";
+		l_ears.layer = l_root.layer;
+		SphereCollider l_sphere = l_ears.AddComponent<SphereCollider>();
+		l_sphere.radius = 3f;
+		l_sphere.isTrigger = true;
+		// The collider the capture zones take for the soldier's (out of the raycasts' way).
+		GameObject l_capturer = SoldierChild(l_root, "pointCapturer", Vector3.zero);
+		l_capturer.layer = LayerMask.NameToLayer("Ignore Raycast");
+		l_capturer.AddComponent<CapsuleCollider>().isTrigger = true;
 		LocalCharacterMovement l_movement = l_root.AddComponent<LocalCharacterMovement>();
 		l_movement.gravity = -20f;
 		l_movement.JumpInertiaFactor = 1f;
@@ -545,7 +612,8 @@ public static partial class Scenes
 		l_movement.FallInertiaFactor = 1f;
 		l_movement.FallAirControlFactor = 0.2f;
 		l_movement.PlatformCompensationCollider = l_compensation;
-		l_root.AddComponent<FPSCharacterSounds>();
+		// The low life warning under three tenths of the life.
+		l_root.AddComponent<FPSCharacterSounds>().MinLifeToPlayAlert = 0.3f;
 
 		LocalCharacter l_character = l_root.AddComponent<LocalCharacter>();
 		l_character.DeathAnimations = new[] { new AnimationInfo() };
@@ -556,6 +624,7 @@ public static partial class Scenes
 		l_cameras.tag = "camerasParent";
 		l_character.StageCamera = SoldierChild(l_cameras, "stage_camera", Vector3.zero).AddComponent<Camera>();
 		l_character.StageCamera.gameObject.tag = "stageCamera";
+		GrenadeBlur(l_character.StageCamera.gameObject);
 		l_character.FpsCamera = SoldierChild(l_cameras, "fps_camera", Vector3.zero).AddComponent<Camera>();
 		l_character.FpsCamera.gameObject.tag = "fpsCamera";
 		l_character.FXCamera = SoldierChild(l_cameras, "fx_camera", Vector3.zero).AddComponent<Camera>();
@@ -564,7 +633,23 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// The effects camera's screen effects (PlayerFXCamera): glow and tonemapping, the blood overlay's renderer, the
+	/// The stage camera's blur of nearby explosions (RadialBlur): from full strength and width 1 unit away to none 10 units
+	/// away.
+	/// </summary>
+	private static void GrenadeBlur(GameObject p_camera)
+	{
+		p_camera.AddComponent<RadialBlur>();
+		GrenadeExplosionEffect l_blast = p_camera.AddComponent<GrenadeExplosionEffect>();
+		l_blast.MinDistance = 1f;
+		l_blast.MaxDistance = 10f;
+		l_blast.MaxBlurStrength = 1f;
+		l_blast.MaxBlurWidth = 1f;
+		l_blast.BlurStrengthCurve = AnimationCurve.Linear(0f, 1f, 0.5f, 1f);
+		l_blast.BlurWidthCurve = AnimationCurve.Linear(0f, 1f, 0.5f, 1f);
+	}
+
+	/// <summary>
+	/// The effects camera's screen effects (PlayerFXCamera): glow, tonemapping and antialiasing, the blood overlay's renderer, the
 	/// blood splash prefab, the curves of the splash, the pulse and the desaturation.
 	/// </summary>
 	private static void PlayerEffects(GameObject p_camera)
@@ -572,6 +657,7 @@ public static partial class Scenes
 		PlayerFXCamera l_fx = p_camera.AddComponent<PlayerFXCamera>();
 		l_fx.GlowEffect = p_camera.AddComponent<GlowEffect>();
 		l_fx.Tonemapping = p_camera.AddComponent<BallisticTonemapper>();
+		l_fx.AntiAlias = p_camera.AddComponent<AntialiasingAsPostEffect>();
 		l_fx.BloodMaterial = new Material(Shader.Find("Blood"));
 		l_fx.BlooRenderer = SoldierChild(p_camera, "blood", new Vector3(0f, 0f, 0.5f)).AddComponent<MeshRenderer>();
 		l_fx.BlooRenderer.sharedMaterial = l_fx.BloodMaterial;

@@ -13,10 +13,11 @@ using Gear = Scenes.SoldierGear;
 /// The local player's soldier in a match (area H, InMatch), as the spawn makes it, held before its Start:
 /// LocalCharacter.Start and LocalCharacter.Spawn run the integrity check that halts a client without its allow-list
 /// resource, so the player's spawner is held before it places the soldier (Hold), the soldier's LocalCharacter is
-/// disabled once made (no Start), Spawn itself is not called but the pieces it calls after the check are, in its order,
-/// and a frame driver runs the character's Update every frame as the engine would once Start had run. The soldier's
-/// container is the map's (SpawnSystem.LocalCharacterContainer); its gear (the arms and the first-person weapons and
-/// skins of the first loadout) is what the spawner loaded from the asset bundles.
+/// disabled once made (no Start: what it does before the check is done here), Spawn itself is not called but the
+/// pieces it calls after the check are, in its order, and a frame driver runs the character's Update every frame as
+/// the engine would once Start had run. The soldier's container is the map's (SpawnSystem.LocalCharacterContainer); its
+/// gear (the arms and the first-person weapons and skins of the first loadout) is what the spawner loaded from the
+/// asset bundles.
 /// </summary>
 internal sealed class LocalSoldier
 {
@@ -25,7 +26,8 @@ internal sealed class LocalSoldier
 	public const string FIRST_PERSON = Gear.FIRST_PERSON;
 	public const string THIRD_PERSON = Gear.THIRD_PERSON;
 
-	/// <summary>The first loadout's gear (the server's loadout-1: a Vanguard).</summary>
+	/// <summary>The player's first loadout on a fresh profile, and its gear (the server's loadout-1: a Vanguard).</summary>
+	public const string LOADOUT = "loadout-1";
 	public const string ARMS = Gear.ARMS;
 	public const string BODY = Gear.BODY;
 	public const string RIFLE = Gear.RIFLE;
@@ -109,10 +111,11 @@ internal sealed class LocalSoldier
 	}
 
 	/// <summary>
-	/// The player asks the server to spawn with the first loadout at its mode's safest spawn point (as the mode asks
-	/// once the spawn screen enabled the spawn), and the server's spawn comes back.
+	/// The player asks the server to spawn: with p_ask as it does it (clicks on the spawn screen), else with the first
+	/// loadout at its mode's safest spawn point (as the mode asks once the spawn screen enabled the spawn); the server's
+	/// spawn comes back.
 	/// </summary>
-	public static SpawnEvent SpawnOnServer(InMatch p_match)
+	public static SpawnEvent SpawnOnServer(InMatch p_match, Action p_ask = null)
 	{
 		SpawnEvent l_spawn = null;
 		OnSpawn l_listener = p_evt =>
@@ -123,9 +126,16 @@ internal sealed class LocalSoldier
 			}
 		};
 		p_match.Network.gameController.onSpawn += l_listener;
-		p_match.Mode.selectedLoadout = new PlayerLoadout();
-		p_match.Mode.selectedLoadout.ItemId = "loadout-1";
-		p_match.Mode.EnableSpawn();
+		if (p_ask != null)
+		{
+			p_ask();
+		}
+		else
+		{
+			p_match.Mode.selectedLoadout = new PlayerLoadout();
+			p_match.Mode.selectedLoadout.ItemId = LOADOUT;
+			p_match.Mode.EnableSpawn();
+		}
 		bool l_spawned = Host.StepUntil(() => l_spawn != null, 30);
 		p_match.Network.gameController.onSpawn -= l_listener;
 		if (!l_spawned)
@@ -145,7 +155,7 @@ internal sealed class LocalSoldier
 	/// The soldier of the player's spawn as its (held) spawner makes it once the spawn's gear came from the asset bundles:
 	/// the map's local character container instantiated at the spawn's point, given its player, put in the game
 	/// controller's table and deactivated, the spawner gone; then the pieces LocalCharacter.Spawn calls after the
-	/// integrity check, in its order.
+	/// integrity check, in its order; steps until its first weapon is drawn.
 	/// </summary>
 	public static LocalSoldier Make(SpawnEvent p_spawn)
 	{
@@ -162,9 +172,15 @@ internal sealed class LocalSoldier
 		// has run.
 		new GameObject("spawn").AddComponent<Spawner>().Spawn = () => l_soldier.Character = Spawned(p_spawn);
 		Host.Step();
+		// LocalCharacter.Start before its integrity check: the character list starts counting the players around it.
+		NetworkCharacterList.Instance.Initiate(l_soldier.Character);
 		new GameObject("LocalCharacter frames").AddComponent<Frames>().Character = l_soldier.Character;
-		// Its first frame: the soldier stands on the ground.
+		// Its first frame: the soldier stands on the ground; then the weapon's draw plays out.
 		Host.Step();
+		if (!Host.StepUntil(() => !l_soldier.Character.state.GetState(PlayerState.State.IsDrawing), 30))
+		{
+			throw new TimeoutException("the soldier's weapon was not drawn");
+		}
 		return l_soldier;
 	}
 
@@ -257,6 +273,23 @@ internal sealed class LocalSoldier
 		p_character.state.currentArmor = p_character.GetArmorRatio();
 		p_character.Skills = HeroDataFactory.Instance.BuildPropertyController(p_character, p_character.currentLoadout.HeroClassSelected, p_character.currentLoadout.HeroLevel, 30);
 		p_character.CreateSkillController();
+	}
+
+	/// <summary>
+	/// Takes the soldier's death handler off the game's deaths, and its end of the match (which runs the handler) off the
+	/// mode's end: for the soldier's own death LocalCharacter.OnUserDie runs the integrity check, which would never return
+	/// here (the test stops at the death instead, or runs what the handler starts after it).
+	/// </summary>
+	public void Unhook()
+	{
+		NetworkGameController l_network = NetworkManager.networkManager.gameController;
+		l_network.onDie -= (OnDie)Delegate.CreateDelegate(typeof(OnDie), Character, "OnUserDie");
+		GameController.gameController.gameMode.onGameEnd -= (OnGameModeEnd)Delegate.CreateDelegate(typeof(OnGameModeEnd), Character, "EndGame");
+		Delegate l_deaths = (Delegate)typeof(NetworkGameController).GetField("onDie", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(l_network);
+		if (l_deaths != null && Array.Exists(l_deaths.GetInvocationList(), p_handler => p_handler.Target == (object)Character))
+		{
+			throw new InvalidOperationException("the soldier's death handler is still hooked");
+		}
 	}
 	#endregion
 
