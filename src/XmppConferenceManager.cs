@@ -56,7 +56,7 @@ public class XmppConferenceManager : MonoBehaviour
 		XmppController.Instance.onStateChanged += OnStateChanged;
 	}
 
-	internal void OnStateChanged(PlayerStatus.Status p_status)
+	void OnStateChanged(PlayerStatus.Status p_status)
 	{
 		if (p_status == PlayerStatus.Status.Offline)
 		{

@@ -115,13 +115,6 @@ public class XmppController : MonoBehaviour
 
         PlatformManager.Instance.onNicknameChanged += OnNicknameChanged;
         PlatformManager.Instance.onPlayerItemSync += OnPlayerItemSync;
-
-        // The conference manager lives on this object, past the level's ResetListeners: it hears the states again.
-        if (XmppConferenceManager.Instance != null)
-        {
-            onStateChanged -= XmppConferenceManager.Instance.OnStateChanged;
-            onStateChanged += XmppConferenceManager.Instance.OnStateChanged;
-        }
     }
 
 	public Dictionary<string, RumAccount> GetFriends()

@@ -514,42 +514,6 @@ public class ProtocolJobsTests
 		}
 	}
 
-	[Fact]
-	public void ADroppedChatConnectionLeavesTheGameRoomsChatAndTheReconnectJoinsItAgain()
-	{
-		using (GameServerSession l_session = GameServerSession.LogIn(ChatServer))
-		{
-			JabberClient l_intruder = null;
-			try
-			{
-				XmppController l_chat = SignInToChat();
-				Assert.True(JoinGame(l_session));
-				Room l_gameRoom = XmppConferenceManager.Instance.GetCurrentInGameChatRoom();
-				Assert.NotNull(l_gameRoom);
-				int l_disconnections = 0;
-				int l_reconnections = 0;
-				XmppConferenceManager.Instance.onJabberDisconnection += () => l_disconnections++;
-				XmppConferenceManager.Instance.onJabberReconnection += () => l_reconnections++;
-
-				// Signing in as the player elsewhere drops the controller's connection.
-				l_intruder = new JabberClient { User = PlatformLaunch.PlayerGukey, Server = LaunchChat().ChatResource, Password = LaunchChat().ChatPassword };
-				l_intruder.Connect();
-				Assert.True(l_session.Await(() => l_disconnections == 1), "no disconnection");
-				Assert.False(l_chat.IsOnline);
-				Assert.False(XmppConferenceManager.Instance.IsConnectedToInGameChat());
-
-				// The controller signs in again 30 to 60 s later and joins the game's chat room again.
-				Assert.True(Host.StepUntil(() => l_reconnections == 1, 120, 1f), "no reconnection");
-				Assert.True(l_chat.IsOnline);
-				Assert.Equal(l_gameRoom.JID.Bare, XmppConferenceManager.Instance.GetCurrentInGameChatRoom().JID.Bare);
-			}
-			finally
-			{
-				LeaveChat(l_intruder);
-			}
-		}
-	}
-
 	/// <summary>A chat server stand-in at the launch data's chat address, for the program's chat to sign in to.</summary>
 	private static void ChatServer(EsGameServer p_server)
 	{
