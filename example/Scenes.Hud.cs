@@ -44,6 +44,7 @@ public static partial class Scenes
 		KillCard(Find<KillCamView>(BallisticUI.ViewPath.KillCam));
 		// The skill notices' panel is saved shown (no code shows it): its notices come as the skills raise them.
 		Find<Transform>(BallisticUI.ViewPath.SkillNotificationsView).gameObject.SetActive(true);
+		SkillNotices(Find<SkillNotificationsView>(BallisticUI.ViewPath.SkillNotificationsView));
 		// The briefing's map picture shows the map's texture on its material; its team change buttons play their arrow.
 		BriefingView l_briefing = Find<BriefingView>(BallisticUI.ViewPath.BriefingView);
 		l_briefing.MapImage.sharedMaterial = new Material(Shader.Find("Unlit/Texture"));
@@ -53,6 +54,28 @@ public static partial class Scenes
 		Transform l_continue = Child(l_intro.transform, "continue");
 		Message(l_continue, l_intro, "Continue");
 		Play(l_continue.gameObject, l_intro.animation, Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
+	}
+
+	/// <summary>
+	/// The skill notices' templates: each comes in by its call-in playing its animation; its call-out plays it back
+	/// and, the animation ended (no art: at once), tells the notice, whose vanish tween then tells it its end.
+	/// </summary>
+	private static void SkillNotices(SkillNotificationsView p_view)
+	{
+		foreach (string l_template in new[] { "m_simpleNotification", "m_timedNotification", "m_cumulativeNotification" })
+		{
+			SkillNotificationComponent l_notice = (SkillNotificationComponent)GetField(p_view, l_template);
+			Animation l_animation = l_notice.gameObject.AddComponent<Animation>();
+			Play(Placeholder<Transform>(l_notice, "m_callIn").gameObject, l_animation, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
+			Transform l_callOut = Placeholder<Transform>(l_notice, "m_callOut");
+			Play(l_callOut.gameObject, l_animation, Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DoNotDisable);
+			Message(l_callOut, l_notice, "CallOutFinished");
+			TweenScale l_vanish = Placeholder<TweenScale>(l_notice, "m_tween");
+			l_vanish.enabled = false;
+			l_vanish.duration = 0.25f;
+			l_vanish.eventReceiver = l_notice.gameObject;
+			l_vanish.callWhenFinished = "TweenFinished";
+		}
 	}
 
 	/// <summary>
@@ -314,6 +337,8 @@ public static partial class Scenes
 		l_tags.StartShrinkDistance = 10f;
 		l_tags.EndShrinkDistance = 60f;
 		l_tags.TemplateRoot.AddComponent<UIPanel>();
+		// The tag's party panel, the second panel of the template.
+		Child(l_tags.TemplateRoot.transform, "party").gameObject.AddComponent<UIPanel>();
 		l_tags.NameLabels.Add(Child(l_tags.TemplateRoot.transform, "name").gameObject.AddComponent<UILabel>());
 		Under(l_tags.TemplateRoot, l_tags.HealthFill, l_tags.ArmorFill);
 		GameWorldHUDView.KillIcons l_kills = (GameWorldHUDView.KillIcons)GetField(p_view, "m_killIcons");

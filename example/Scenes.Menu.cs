@@ -566,6 +566,8 @@ public static partial class Scenes
 		Transform l_addFriend = Find<Transform>(BallisticModal.ModalPath.AddFriend);
 		l_addFriend.Find("m_goPlayerInvited").gameObject.SetActive(false);
 		l_addFriend.Find("m_goExcludeFriend").gameObject.SetActive(false);
+		// The error callout (its label) comes in and goes out by its call objects.
+		PartCalls(l_addFriend, "m_lblError", "m_goCallInAliasNotFound", "m_goCallOutAliasNotFound");
 		foreach (string l_view in new[] { BallisticUI.ViewPath.ChatView, BallisticModal.ModalPath.AddFriend })
 		{
 			Labels(Find<Transform>(l_view));

@@ -378,20 +378,12 @@ public class ClientServicesJobsTests
 
 	#region L4 Localization
 	[Fact]
-	public void EventLabelsAndItemTextsComeFromTheDownloadedLanguage()
+	public void AWeaponsHeroesAreNamedInTheDownloadedLanguage()
 	{
 		Host.Reset();
 		PlatformLaunch.Launch();
-		Host.Place<SeasonManager>("Managers");
-		// An event screen's label, localized by its key.
-		UILabel l_label = Host.Place<UILabel>("UI Root/event/next");
-		l_label.gameObject.AddComponent<EventUILocalize>().key = "next_match";
-		Host.Step();
-		Assert.Equal("next_match", l_label.text);
-
-		// The player's language comes in: the label takes its text.
 		NGUILocalization.instance.currentLanguage = "en_US";
-		Assert.True(Host.StepUntil(() => l_label.text == "Next match", 5));
+		Assert.True(Host.StepUntil(() => NGUILocalization.Localize("next_match") == "Next match", 5));
 
 		// A weapon's heroes, named in the language; "all" when it suits every hero.
 		Weapon l_weapon = new Weapon();

@@ -4,16 +4,14 @@ using System.IO;
 using Branevia.Integration.Rumble.Data;
 using com.branevia.platform;
 using Electrotank.Electroserver5.Api;
-using Electrotank.Electroserver5.StandIn;
 using GameServer;
 using UnityEngine;
 
 /// <summary>
-/// The menu as the program reaches it on a fresh profile: the launch (PlatformLaunch), a game server stand-in at the
-/// launch data's address, the scenes registered as the host program registers them (Scenes), then 0_loading loaded;
-/// the loader goes on to the menu, UIMenuController logs in and the home screen shows. PlayerPrefs live in a folder
-/// of their own for the session. Dispose stops the server, deletes the session's PlayerPrefs folder and puts the
-/// run's back.
+/// The menu as the program reaches it on a fresh profile: a BootSession (the engine reset as at a page load, the launch,
+/// a game server stand-in at the launch data's address, the scenes of Scenes), then 0_loading loaded; the loader goes on
+/// to the menu, UIMenuController logs in and the home screen shows. Dispose deletes the session's PlayerPrefs folder
+/// and ends the BootSession.
 /// </summary>
 internal sealed class MenuSession : IDisposable
 {
@@ -23,26 +21,16 @@ internal sealed class MenuSession : IDisposable
 	/// <summary>The end-of-match UI root's name.</summary>
 	public const string END_ROOT = "UI_EndGame";
 
-	private readonly string m_previousPrefsFolder;
+	private readonly BootSession m_boot = new BootSession();
 
-	public EsGameServer Server { get; private set; }
-
-	public RAPI LaunchData { get; private set; }
-
-	private MenuSession()
+	public EsGameServer Server
 	{
-		m_previousPrefsFolder = Host.PrefsFolder;
-		Host.PrefsFolder = Path.Combine(Path.GetTempPath(), "menu-session-prefs-" + Guid.NewGuid().ToString("N"));
-		Host.Reset();
-		ServerRegistry.Clear();
-		SettingsContainer.Instance.ResetContainer();
-		// A page load starts without a game being left or a new player's first match asked for (matchmaking's statics,
-		// which another test may have left set).
-		MatchmakingController.LeavingGame = false;
-		MatchmakingController.m_onBoardingMatch = false;
-		LaunchData = PlatformLaunch.Launch();
-		Server = new EsGameServer();
-		Server.Start(LaunchData.GameServer.GameServerHost, LaunchData.GameServer.GameServerPort);
+		get { return m_boot.Server; }
+	}
+
+	public RAPI LaunchData
+	{
+		get { return m_boot.LaunchData; }
 	}
 
 	/// <summary>
@@ -56,7 +44,6 @@ internal sealed class MenuSession : IDisposable
 		{
 			p_adjust(l_session.Server);
 		}
-		Scenes.Register(l_session.Server);
 		Application.LoadLevel("0_loading");
 		if (!Host.StepUntil(() => Application.loadedLevelName == "1_menu" && QCApplication.Instance.UI.MainMenu != null && QCApplication.Instance.UI.MainMenu.IsVisible, 600))
 		{
@@ -138,11 +125,10 @@ internal sealed class MenuSession : IDisposable
 
 	public void Dispose()
 	{
-		Server.Stop();
 		if (Directory.Exists(Host.PrefsFolder))
 		{
 			Directory.Delete(Host.PrefsFolder, true);
 		}
-		Host.PrefsFolder = m_previousPrefsFolder;
+		m_boot.Dispose();
 	}
 }
