@@ -166,18 +166,17 @@ public class AssetJobsTests
 	[Fact]
 	public void APlayersPictureComesFromThePlatformAsAnImageAndAnUnknownPlayerGetsNone()
 	{
-		Host.Reset();
-		PlatformLaunch.Launch();
-		Dictionary<string, object> pictures = new Dictionary<string, object>();
+		using (new BootSession(false))
+		{
+			Dictionary<string, object> pictures = new Dictionary<string, object>();
 
-		// Pictures are kept by address for the process: a page load starts with none.
-		typeof(Singleton<FriendImageLoader>).GetField("m_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-		Singleton<FriendImageLoader>.Instance.LoadImage(PlatformLaunch.PlayerGukey, (p_gukey, p_picture) => pictures[p_gukey] = p_picture);
-		Singleton<FriendImageLoader>.Instance.LoadImage("nobody", (p_gukey, p_picture) => pictures[p_gukey] = p_picture);
+			Singleton<FriendImageLoader>.Instance.LoadImage(PlatformLaunch.PlayerGukey, (p_gukey, p_picture) => pictures[p_gukey] = p_picture);
+			Singleton<FriendImageLoader>.Instance.LoadImage("nobody", (p_gukey, p_picture) => pictures[p_gukey] = p_picture);
 
-		Assert.True(Host.StepUntil(() => pictures.Count == 2, 20));
-		Assert.IsType<Texture2D>(pictures[PlatformLaunch.PlayerGukey]);
-		Assert.Null(pictures["nobody"]);
+			Assert.True(Host.StepUntil(() => pictures.Count == 2, 20));
+			Assert.IsType<Texture2D>(pictures[PlatformLaunch.PlayerGukey]);
+			Assert.Null(pictures["nobody"]);
+		}
 	}
 
 	#endregion

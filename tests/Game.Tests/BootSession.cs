@@ -5,6 +5,7 @@ using System.Reflection;
 using Branevia.Ballistic.Party;
 using Branevia.Integration.Rumble.Data;
 using com.branevia.platform;
+using com.branevia.platform.socialNetwork;
 using Electrotank.Electroserver5.Api;
 using Electrotank.Electroserver5.StandIn;
 using GameServer;
@@ -48,6 +49,11 @@ internal sealed class BootSession : IDisposable
 		Unset(typeof(PlayerItemContainer), "m_Instance");
 		Unset(typeof(Singleton<PersistentPlayerPrefs>), "m_instance");
 		Unset(typeof(OnBoardingController), "m_onboardingData");
+		// Nor an image load left running by another test's page (it would hold the address and a connection), nor the
+		// players' pictures kept by address.
+		Unset(typeof(Singleton<BasicLoader>), "m_instance");
+		Unset(typeof(BasicExecutor), "cache");
+		Unset(typeof(Singleton<FriendImageLoader>), "m_instance");
 		// Nor a party, an invitation or a party bracket.
 		if (PartyServices.Instance.HasParty)
 		{

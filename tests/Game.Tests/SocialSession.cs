@@ -43,11 +43,6 @@ internal sealed class SocialSession : IDisposable
 	{
 		SocialSession l_session = new SocialSession();
 		ResetParty();
-		// Nor an image load left running by another test's page (it would hold the address and a connection).
-		typeof(Singleton<BasicLoader>).GetField("m_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		typeof(BasicExecutor).GetField("cache", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		// A page load starts logged out (the application keeps the login for the process).
-		typeof(QCApplication).GetField("userLoggedIn", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		l_session.Menu = MenuSession.LogIn(p_server =>
 		{
 			if (p_adjust != null)
