@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using Branevia.Ballistic.Party;
 using Branevia.Integration.Rumble.Data;
 using GameServer;
