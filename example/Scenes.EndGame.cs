@@ -7,7 +7,7 @@ using UnityEngine;
 /// <summary>
 /// The parts of the end-of-match screens that their scene holds beyond what Host.Place fills in: the card rewards'
 /// cards, their path, tween template and hero pictures; the rewards' buttons to the hero's screens; the lockbox cards'
-/// templates and places; the text fields' labels.
+/// templates and places. (The chats' text fields get their labels with the chats.)
 /// </summary>
 public static partial class Scenes
 {
@@ -21,7 +21,6 @@ public static partial class Scenes
 		RewardsButton(l_rewards, "arsenal", "CustomizeArsenalButtonClick", BallisticUI.ViewPath.ArsenalView);
 		RewardsButton(l_rewards, "skills", "CustomizeSkillsButtonClick", BallisticUI.ViewPath.LoadoutsView);
 		Lockboxes(Find<EndLockboxesView>(BallisticUI.ViewPath.EndLockboxesView));
-		Labels(GameObject.Find(m_root).transform);
 	}
 
 	/// <summary>

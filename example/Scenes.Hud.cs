@@ -235,7 +235,7 @@ public static partial class Scenes
 		l_default.MovingAdaptSpeed = 1000f;
 		((List<HUDCrosshairView.Crosshair>)GetField(p_view, "m_crosshairList")).Add(l_default);
 		Animation l_flash = ((UIPanel)GetField(p_view, "m_pnlHitFeedbackDefault")).gameObject.AddComponent<Animation>();
-		AnimationClip l_kill = HudClip("kill_flash", 0.5f);
+		AnimationClip l_kill = Clip("kill_flash", 0.5f);
 		l_flash.AddClip(l_kill, l_kill.name);
 		SetField(p_view, "m_animKillAnimationClip", l_kill);
 	}
@@ -355,7 +355,7 @@ public static partial class Scenes
 		GameWorldHUDView.DamageFeedbacks l_damage = (GameWorldHUDView.DamageFeedbacks)GetField(p_view, "m_damageFeedbacks");
 		l_damage.TemplateRoot.name = "damage_arrow";
 		Animation l_arrow = l_damage.TemplateRoot.AddComponent<Animation>();
-		AnimationClip l_flash = HudClip("damage", 1f);
+		AnimationClip l_flash = Clip("damage", 1f);
 		l_arrow.AddClip(l_flash, l_flash.name);
 		l_arrow.clip = l_flash;
 		l_damage.TemplateRoot.SetActive(false);
@@ -486,7 +486,7 @@ public static partial class Scenes
 		Beside(p_hud, "CallIn", "CallOut");
 		p_hud.VoteCallerNickname.Add(Child(p_hud.VotingGroup.transform, "caller").gameObject.AddComponent<UILabel>());
 		p_hud.VoteTargetNickname.Add(Child(p_hud.VotingGroup.transform, "target").gameObject.AddComponent<UILabel>());
-		AnimationClip l_clip = HudClip("vote_kick_hud", 0f);
+		AnimationClip l_clip = Clip("vote_kick_hud", 0f);
 		p_hud.animation.AddClip(l_clip, l_clip.name);
 		p_hud.animation.clip = l_clip;
 	}
@@ -528,13 +528,5 @@ public static partial class Scenes
 		}
 	}
 
-	/// <summary>An animation clip of that length, as the scene's assets hold it.</summary>
-	private static AnimationClip HudClip(string p_name, float p_length)
-	{
-		AnimationClip l_clip = new AnimationClip();
-		l_clip.name = p_name;
-		SetField(l_clip, "m_length", p_length);
-		return l_clip;
-	}
 	#endregion
 }

@@ -92,7 +92,7 @@ public static partial class Scenes
 		Animation l_animation = Child(p_station, p_name).gameObject.AddComponent<Animation>();
 		foreach (string l_clip in p_clips)
 		{
-			l_animation.AddClip(HudClip(l_clip, 0.5f), l_clip);
+			l_animation.AddClip(Clip(l_clip, 0.5f), l_clip);
 		}
 	}
 

@@ -583,7 +583,7 @@ public static partial class Scenes
 	{
 		foreach (UIInput l_input in p_view.GetComponentsInChildren<UIInput>(true))
 		{
-			l_input.label = Child(l_input.transform, "Label").gameObject.AddComponent<UILabel>();
+			InputLabel(l_input);
 		}
 	}
 

@@ -170,7 +170,7 @@ public static partial class Scenes
 
 	private static AnimationClip SwayClip(Animation p_animation, string p_name)
 	{
-		AnimationClip l_clip = GearClip(p_name, 0.5f).clip;
+		AnimationClip l_clip = Clip(p_name, 0.5f);
 		p_animation.AddClip(l_clip, p_name);
 		return l_clip;
 	}
@@ -442,11 +442,8 @@ public static partial class Scenes
 	/// <summary>An animation of the gear: its clip of that length (as the asset holds it), at speed 1.</summary>
 	private static AnimationInfo GearClip(string p_name, float p_length)
 	{
-		AnimationClip l_clip = new AnimationClip();
-		l_clip.name = p_name;
-		SetField(l_clip, "m_length", p_length);
 		AnimationInfo l_info = new AnimationInfo();
-		l_info.clip = l_clip;
+		l_info.clip = Clip(p_name, p_length);
 		return l_info;
 	}
 

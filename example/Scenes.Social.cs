@@ -35,8 +35,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// A tier picker's two bracket lists; each list's hero row template is hidden (rows are copies of it) and its level-up
-	/// button sends HandleBuyLevelClick to the row.
+	/// A tier picker's two bracket lists, each with its hero row template (BracketRow).
 	/// </summary>
 	private static void TierPicker(LevelSelectionModal p_modal)
 	{
@@ -44,9 +43,7 @@ public static partial class Scenes
 		for (int i = 0; i < 2; i++)
 		{
 			BracketListComponent l_list = Host.Place<BracketListComponent>(PathOf(p_modal.transform) + "/bracket_" + i);
-			BracketClassComponent l_row = Placeholder<BracketClassComponent>(l_list, "m_reference");
-			l_row.gameObject.SetActive(false);
-			Message(Placeholder<UIButtonMultiTarget>(l_row, "m_button"), l_row, "HandleBuyLevelClick");
+			BracketRow(l_list);
 			l_lists.Add(l_list);
 		}
 		SetField(p_modal, "m_levelList", l_lists);
