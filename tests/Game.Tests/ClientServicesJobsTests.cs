@@ -240,9 +240,9 @@ public class ClientServicesJobsTests
 			foreach (float l_distance in new[] { 5f, 20f, 60f })
 			{
 				l_audio.Requests.Clear();
-				l_enemy.SendToGame(StatePacket(l_other.ownerID, l_time += 100, l_me + new Vector3(0f, 0f, l_distance), true));
+				l_enemy.SendState(State(l_other.ownerID, l_time += 100, l_me + new Vector3(0f, 0f, l_distance), true));
 				Host.Step(5);
-				l_enemy.SendToGame(StatePacket(l_other.ownerID, l_time += 100, l_me + new Vector3(0f, 0f, l_distance), false));
+				l_enemy.SendState(State(l_other.ownerID, l_time += 100, l_me + new Vector3(0f, 0f, l_distance), false));
 				Host.Step(5);
 				List<MasterAudio.SoundRequest> l_shots = l_audio.Requests.FindAll(p_request => p_request.Name.StartsWith(LocalSoldier.RIFLE + "_shoot_"));
 				Assert.NotEmpty(l_shots);
@@ -419,8 +419,8 @@ public class ClientServicesJobsTests
 		Host.Step();
 	}
 
-	/// <summary>A state packet of the player with that id (its time, place and whether it shoots), as its client sends it.</summary>
-	private static EsObject StatePacket(int p_player, uint p_time, Vector3 p_position, bool p_shooting)
+	/// <summary>The state of the player with that id (its time, place and whether it shoots), as its client sends it.</summary>
+	private static PlayerState State(int p_player, uint p_time, Vector3 p_position, bool p_shooting)
 	{
 		PlayerState l_state = new PlayerState();
 		l_state.gameClientId = p_player;
@@ -429,10 +429,7 @@ public class ClientServicesJobsTests
 		l_state.currentLife = 1f;
 		l_state.SetState(PlayerState.State.IsGrounded, true);
 		l_state.SetState(PlayerState.State.IsShooting, p_shooting);
-		EsObject l_packet = new EsObject();
-		l_packet.setByte("a", (byte)NetworkGameAction.UPDATE_STATE);
-		l_packet.setByteArray(UserStateUpdateEvent.PLAYER_STATE_DATA, l_state.ToByteArray(GameController.gameController.currentMap.bounds));
-		return l_packet;
+		return l_state;
 	}
 
 	/// <summary>A chest hit from a rifle for that many life points, as the shooter's client raises it.</summary>

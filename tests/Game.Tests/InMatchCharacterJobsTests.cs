@@ -284,7 +284,7 @@ public class InMatchCharacterJobsTests
 			KillCamView l_card = InMatch.View<KillCamView>(BallisticUI.ViewPath.KillCam);
 			Host.Step(SPAWN_PROTECTION_FRAMES);
 			// The enemy's state packets tell its life: 80 of its 100.
-			l_enemy.SendToGame(StatePacket(l_enemyClient.gameClientId, 0.8f));
+			l_enemy.SendState(State(l_enemyClient.gameClientId, 0.8f));
 
 			// A hit through all the armor and 40 life points: blood splashes toward the shooter and the view greys.
 			Assert.True(l_me.MaxArmor > 0f);
@@ -438,8 +438,8 @@ public class InMatchCharacterJobsTests
 				// The packets' times are of the server's clock, once the client's clock locked on it.
 				Assert.True(Host.StepUntil(() => NetworkManager.networkManager.clock.LockedInServerTime, 60), "the clock did not lock");
 				uint l_now = NetworkGameController.MatchTimestamp;
-				l_enemy.SendToGame(StatePacket(l_enemyClient.gameClientId, l_now - 1000, l_from, true, false));
-				l_enemy.SendToGame(StatePacket(l_enemyClient.gameClientId, l_now + 1000, l_from + new Vector3(0f, 0f, 2f), false, false));
+				l_enemy.SendState(State(l_enemyClient.gameClientId, l_now - 1000, l_from, true, false));
+				l_enemy.SendState(State(l_enemyClient.gameClientId, l_now + 1000, l_from + new Vector3(0f, 0f, 2f), false, false));
 				Host.Step(3);
 				Assert.InRange(l_other.transform.position.z, l_from.z + 0.85f, l_from.z + 0.95f);
 				Assert.Equal(l_from.x, l_other.transform.position.x, 2);
@@ -468,20 +468,20 @@ public class InMatchCharacterJobsTests
 			uint l_now = NetworkGameController.MatchTimestamp - 1000;
 
 			// Camouflaged a few steps away: shown camouflaged, not counted.
-			l_enemy.SendToGame(StatePacket(l_enemyClient.gameClientId, l_now, l_me0 + new Vector3(0f, 0f, 5f), false, true));
+			l_enemy.SendState(State(l_enemyClient.gameClientId, l_now, l_me0 + new Vector3(0f, 0f, 5f), false, true));
 			Assert.True(Host.StepUntil(() => l_other.isCamouflaged, 30));
 			Host.Step(40);
 			Assert.Equal(0, NetworkCharacterList.Instance.EnemyAliveNearby());
 
 			// Visible, right in front: counted at the list's next count (once a second), and the skill reveals it.
-			l_enemy.SendToGame(StatePacket(l_enemyClient.gameClientId, l_now + 100, l_me0 + new Vector3(0.3f, 0f, 1f), false, false));
+			l_enemy.SendState(State(l_enemyClient.gameClientId, l_now + 100, l_me0 + new Vector3(0.3f, 0f, 1f), false, false));
 			Assert.True(Host.StepUntil(() => NetworkCharacterList.Instance.EnemyAliveNearby() == 1, 45));
 			Assert.False(l_other.isCamouflaged);
 			Assert.True(l_other.IsRevealed());
 			Assert.Equal(0, NetworkCharacterList.Instance.FriendlyAliveNearby());
 
 			// Gone away: no longer counted, no longer revealed.
-			l_enemy.SendToGame(StatePacket(l_enemyClient.gameClientId, l_now + 200, l_me0 + new Vector3(0f, 0f, 5f), false, false));
+			l_enemy.SendState(State(l_enemyClient.gameClientId, l_now + 200, l_me0 + new Vector3(0f, 0f, 5f), false, false));
 			Assert.True(Host.StepUntil(() => NetworkCharacterList.Instance.EnemyAliveNearby() == 0, 45));
 			Assert.False(l_other.IsRevealed());
 
@@ -489,7 +489,7 @@ public class InMatchCharacterJobsTests
 			GameObject l_wall = new GameObject("wall");
 			l_wall.transform.position = l_me0 + new Vector3(0.15f, 1.5f, 0.5f);
 			l_wall.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 0.1f);
-			l_enemy.SendToGame(StatePacket(l_enemyClient.gameClientId, l_now + 300, l_me0 + new Vector3(0.3f, 0f, 1f), false, false));
+			l_enemy.SendState(State(l_enemyClient.gameClientId, l_now + 300, l_me0 + new Vector3(0.3f, 0f, 1f), false, false));
 			Assert.True(Host.StepUntil(() => NetworkCharacterList.Instance.EnemyAliveNearby() == 1, 45));
 			Assert.False(l_other.IsRevealed());
 		}
@@ -554,8 +554,8 @@ public class InMatchCharacterJobsTests
 		return (T)p_owner.GetType().GetField(p_field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(p_owner);
 	}
 
-	/// <summary>A state packet of the player with that id: its time, place, crouch and camouflage, as its client sends it.</summary>
-	private static EsObject StatePacket(int p_player, uint p_time, Vector3 p_position, bool p_crouching, bool p_invisible)
+	/// <summary>The state of the player with that id: its time, place, crouch and camouflage, as its client sends it.</summary>
+	private static PlayerState State(int p_player, uint p_time, Vector3 p_position, bool p_crouching, bool p_invisible)
 	{
 		PlayerState l_state = new PlayerState();
 		l_state.gameClientId = p_player;
@@ -565,24 +565,16 @@ public class InMatchCharacterJobsTests
 		l_state.SetState(PlayerState.State.IsGrounded, true);
 		l_state.SetState(PlayerState.State.IsCrouching, p_crouching);
 		l_state.SetState(PlayerState.State.IsInvisible, p_invisible);
-		return Packet(l_state);
+		return l_state;
 	}
 
-	private static EsObject Packet(PlayerState p_state)
-	{
-		EsObject l_packet = new EsObject();
-		l_packet.setByte("a", (byte)NetworkGameAction.UPDATE_STATE);
-		l_packet.setByteArray(UserStateUpdateEvent.PLAYER_STATE_DATA, p_state.ToByteArray(GameController.gameController.currentMap.bounds));
-		return l_packet;
-	}
-
-	/// <summary>A state packet of the player with that id, at that life, as its client sends it.</summary>
-	private static EsObject StatePacket(int p_player, float p_life)
+	/// <summary>The state of the player with that id, at that life, as its client sends it.</summary>
+	private static PlayerState State(int p_player, float p_life)
 	{
 		PlayerState l_state = new PlayerState();
 		l_state.gameClientId = p_player;
 		l_state.currentLife = p_life;
-		return Packet(l_state);
+		return l_state;
 	}
 
 	/// <summary>What LocalCharacter.OnUserDie starts for the soldier's own death after the integrity check: its death camera.</summary>

@@ -69,6 +69,15 @@ public sealed class OtherPlayer
 		Send(GamePlugin, p_data, RoomId);
 	}
 
+	/// <summary>Sends its state (UPDATE_STATE), packed in the map's bounds, as its client does.</summary>
+	public void SendState(PlayerState p_state)
+	{
+		EsObject l_packet = new EsObject();
+		l_packet.setByte("a", (byte)NetworkGameAction.UPDATE_STATE);
+		l_packet.setByteArray(UserStateUpdateEvent.PLAYER_STATE_DATA, p_state.ToByteArray(GameController.gameController.currentMap.bounds));
+		SendToGame(l_packet);
+	}
+
 	/// <summary>Asks to spawn with its first loadout (READY_TO_SPAWN), as its spawn screen does.</summary>
 	public void Spawn()
 	{

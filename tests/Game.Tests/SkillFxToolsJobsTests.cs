@@ -449,10 +449,7 @@ public class SkillFxToolsJobsTests
 		l_state.shootDirection = p_direction.normalized;
 		l_state.SetState(PlayerState.State.IsGrounded, true);
 		l_state.SetState(PlayerState.State.IsShooting, p_shooting);
-		EsObject l_packet = new EsObject();
-		l_packet.setByte("a", (byte)NetworkGameAction.UPDATE_STATE);
-		l_packet.setByteArray(UserStateUpdateEvent.PLAYER_STATE_DATA, l_state.ToByteArray(GameController.gameController.currentMap.bounds));
-		p_player.SendToGame(l_packet);
+		p_player.SendState(l_state);
 		Host.Step(5);
 	}
 
