@@ -80,7 +80,8 @@ public static partial class Scenes
 
 	/// <summary>
 	/// The lockbox screen: the card templates (one picture per lockbox type, counting 200 points a second, short
-	/// pauses) and the four places the cards stop at.
+	/// pauses, a buy button telling the card, saved hidden: it shows once all cards are done) and the four places the
+	/// cards stop at.
 	/// </summary>
 	private static void Lockboxes(EndLockboxesView p_view)
 	{
@@ -96,6 +97,10 @@ public static partial class Scenes
 			SetField(l_card, "m_scoreCountSpeed", 200f);
 			SetField(l_card, "m_pauseBeforeNextCard", 0.2f);
 			SetField(l_card, "m_timeToWaitForUnlockAnimation", 0.2f);
+			GameObject l_buy = Child(l_card.transform, "buy").gameObject;
+			Message(l_buy.AddComponent<UIButtonMultiTarget>(), l_card, "Buy");
+			l_buy.SetActive(false);
+			SetField(l_card, "m_finishedElements", new[] { l_buy });
 			l_card.gameObject.SetActive(false);
 		}
 		SetField(p_view, "m_cardPositions", new[] { new Vector3(-200f, 0f, 0f), Vector3.zero, new Vector3(200f, 0f, 0f), new Vector3(400f, 0f, 0f) });

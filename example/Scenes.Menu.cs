@@ -285,7 +285,8 @@ public static partial class Scenes
 
 	#region Unified purchase modal
 	/// <summary>
-	/// The unified purchase modal's item panels: one per purchase type it sells, of the panel type for it; its price
+	/// The unified purchase modal's item panels: one per purchase type it sells, of the panel type for it, its holder
+	/// saved hidden (the modal shows the bought type's); its confirmation's two lines for each of those types; its price
 	/// row template's button tells the row; its cancel button, its confirmation's continue and its error's try again
 	/// tell the modal.
 	/// </summary>
@@ -296,7 +297,7 @@ public static partial class Scenes
 		Message(p_modal.transform.Find("m_goCancelButton").gameObject.AddComponent<UIButtonMultiTarget>(), p_modal, "OnCancelClick");
 		Message(Child(p_modal.transform.Find("m_confirmation"), "continue").gameObject.AddComponent<UIButtonMultiTarget>(), p_modal, "OnContinueClick");
 		Message(Child(p_modal.transform.Find("m_goError"), "try_again").gameObject.AddComponent<UIButtonMultiTarget>(), p_modal, "OnTryAgainClick");
-		SetField(p_modal, "m_leftComponentList", new List<UnifiedBuyItemComponent>
+		List<UnifiedBuyItemComponent> l_panels = new List<UnifiedBuyItemComponent>
 		{
 			BuyPanel<UnifiedBuyHeroComponent>(p_modal, PurchaseType.Hero),
 			BuyPanel<UnifiedBuyWeaponComponent>(p_modal, PurchaseType.Weapon),
@@ -307,13 +308,23 @@ public static partial class Scenes
 			BuyPanel<UnifiedBuySkinComponent>(p_modal, PurchaseType.Skin),
 			BuyPanel<UnifiedBuyWeaponLevelGateComponent>(p_modal, PurchaseType.WeaponLevelGate),
 			BuyPanel<UnifiedBuyEventTicketComponent>(p_modal, PurchaseType.SeasonEventToken)
-		});
+		};
+		SetField(p_modal, "m_leftComponentList", l_panels);
+		// The lines' keys: purchase_confirmation_<type>_title and _description.
+		List<UnifiedConfirmationComponent.ConfirmationInfoHolder> l_lines = new List<UnifiedConfirmationComponent.ConfirmationInfoHolder>();
+		foreach (UnifiedBuyItemComponent l_panel in l_panels)
+		{
+			string l_key = "purchase_confirmation_" + l_panel.Type.ToString().ToLower();
+			l_lines.Add(new UnifiedConfirmationComponent.ConfirmationInfoHolder { Type = l_panel.Type, MainKey = l_key + "_title", SecondaryKey = l_key + "_description" });
+		}
+		SetField(p_modal.transform.Find("m_confirmation").GetComponent<UnifiedConfirmationComponent>(), "m_list", l_lines);
 	}
 
 	private static UnifiedBuyItemComponent BuyPanel<T>(UnifiedPurchaseModal p_modal, PurchaseType p_type) where T : UnifiedBuyItemComponent
 	{
 		T l_panel = Host.Place<T>(PathOf(p_modal.transform) + "/left_" + p_type.ToString().ToLower());
 		l_panel.Type = p_type;
+		l_panel.transform.Find("m_holder").gameObject.SetActive(false);
 		return l_panel;
 	}
 	#endregion
@@ -450,8 +461,10 @@ public static partial class Scenes
 	#region Lockbox popup
 	/// <summary>
 	/// The lockbox popup: a box of each lockbox type (its model, prize renderer and glow, its animation and the call
-	/// objects playing it), the popup's own call-in and call-out (its animation, as the view's), the prize template in
-	/// its grid, and the popup screens with the objects each one shows.
+	/// objects playing it, those the popup waits on telling it the animation's end), the popup's own call-in and
+	/// call-out (its animation, as the view's), the prize template in its grid, the popup screens with the objects each
+	/// one shows and their buttons: the store's and the open-again offer's price and buy buttons, the claim, the
+	/// open-again offer's close, the daily box's claim.
 	/// </summary>
 	private static void LockboxPopup(LockboxPopupView p_view)
 	{
@@ -472,13 +485,16 @@ public static partial class Scenes
 			Transform l_glow = Child(l_box, "item_background");
 			Renderer(l_glow);
 			l_config.FinalPrizeGlow = l_glow.gameObject.AddComponent<AnimatedMaterialProperty>();
-			l_config.LockboxCallIn = BoxCall(l_box, "call_in", l_animation);
-			l_config.LockboxCallOut = BoxCall(l_box, "call_out", l_animation);
-			l_config.CallOpen = BoxCall(l_box, "call_open", l_animation);
-			l_config.CallClose = BoxCall(l_box, "call_close", l_animation);
-			l_config.CallLoading = BoxCall(l_box, "call_loading", l_animation);
-			l_config.CallOpenAgain = BoxCall(l_box, "call_open_again", l_animation);
-			l_config.CallHover = BoxCall(l_box, "call_hover", l_animation);
+			// The call-in brings the box back in also after it was hidden (a purchase refused); the loading and hover
+			// animations are waited on by none.
+			l_config.LockboxCallIn = BoxCall(l_box, "call_in", l_animation, p_view);
+			l_config.LockboxCallIn.GetComponent<UIButtonPlayAnimation>().ifDisabledOnPlay = EnableCondition.EnableThenPlay;
+			l_config.LockboxCallOut = BoxCall(l_box, "call_out", l_animation, p_view);
+			l_config.CallOpen = BoxCall(l_box, "call_open", l_animation, p_view);
+			l_config.CallClose = BoxCall(l_box, "call_close", l_animation, p_view);
+			l_config.CallLoading = BoxCall(l_box, "call_loading", l_animation, null);
+			l_config.CallOpenAgain = BoxCall(l_box, "call_open_again", l_animation, p_view);
+			l_config.CallHover = BoxCall(l_box, "call_hover", l_animation, null);
 			l_config.LoadingClip = new AnimationClip();
 			l_configs.Add(l_config);
 		}
@@ -492,16 +508,17 @@ public static partial class Scenes
 		l_grid.gameObject.AddComponent<UIGridAlignByMiddle>();
 		p_view.transform.Find("m_prizeTemplate").parent = l_grid;
 
-		// The store's price label, its credit button (BuyByCredits) and platinum button (Buy), and the texture shown
-		// for a prize whose picture cannot be had.
+		// The store's and the open-again offer's price labels, credit buttons (BuyByCredits, OpenAgainByCredits) and
+		// platinum buttons (Buy, OpenAgain); the offer's close (CloseOpenAgain), the claim screens' claim (Claim), the
+		// daily box's claim (ClaimDaily); the texture shown for a prize whose picture cannot be had.
 		Transform l_store = p_view.transform.Find("m_defaultBuyButtons");
-		SetField(p_view, "m_priceLabels", new[] { Child(l_store, "price").gameObject.AddComponent<UILabel>() });
-		UIButtonMultiTarget l_credits = Child(l_store, "credits").gameObject.AddComponent<UIButtonMultiTarget>();
-		Message(l_credits, p_view, "BuyByCredits");
-		UIButtonMultiTarget l_platinum = Child(l_store, "platinum").gameObject.AddComponent<UIButtonMultiTarget>();
-		Message(l_platinum, p_view, "Buy");
-		SetField(p_view, "m_creditButtons", new[] { l_credits.gameObject });
-		SetField(p_view, "m_bpButtons", new[] { l_platinum.gameObject });
+		Transform l_again = p_view.transform.Find("m_openAgain");
+		SetField(p_view, "m_priceLabels", new[] { Child(l_store, "price").gameObject.AddComponent<UILabel>(), Child(l_again, "price").gameObject.AddComponent<UILabel>() });
+		SetField(p_view, "m_creditButtons", new[] { PopupButton(l_store, "credits", p_view, "BuyByCredits"), PopupButton(l_again, "credits", p_view, "OpenAgainByCredits") });
+		SetField(p_view, "m_bpButtons", new[] { PopupButton(l_store, "platinum", p_view, "Buy"), PopupButton(l_again, "platinum", p_view, "OpenAgain") });
+		PopupButton(l_again, "close", p_view, "CloseOpenAgain");
+		PopupButton(p_view.transform.Find("m_claimComponents"), "claim", p_view, "Claim");
+		PopupButton(p_view.transform.Find("m_dailyLockboxComponents"), "claim", p_view, "ClaimDaily");
 		SetField(p_view, "m_dummyPrizeTexture", new Texture2D(64, 32, TextureFormat.ARGB32, false));
 		// The home screen's store button, which opens the shop when the popup closes on its way there (none at the end of a match).
 		Transform l_home = GameObject.Find(m_root).transform.Find(BallisticUI.ViewPath.MainMenu);
@@ -543,12 +560,28 @@ public static partial class Scenes
 		return l_renderer;
 	}
 
-	/// <summary>A call object under the box that plays the box's animation.</summary>
-	private static GameObject BoxCall(Transform p_box, string p_name, Animation p_animation)
+	/// <summary>
+	/// A call object under the box that plays the box's animation and, with a popup, tells it the animation's end
+	/// (AnimationFinished; no art: the frame after).
+	/// </summary>
+	private static GameObject BoxCall(Transform p_box, string p_name, Animation p_animation, LockboxPopupView p_popup)
 	{
 		UIButtonPlayAnimation l_button = Child(p_box, p_name).gameObject.AddComponent<UIButtonPlayAnimation>();
 		l_button.target.Add(p_animation);
+		if (p_popup != null)
+		{
+			l_button.eventReceiver = p_popup.gameObject;
+			l_button.callWhenFinished = "AnimationFinished";
+		}
 		return l_button.gameObject;
+	}
+
+	/// <summary>A button of a popup screen's object that tells the popup.</summary>
+	private static GameObject PopupButton(Transform p_screen, string p_name, LockboxPopupView p_popup, string p_click)
+	{
+		GameObject l_button = Child(p_screen, p_name).gameObject;
+		Message(l_button.AddComponent<UIButtonMultiTarget>(), p_popup, p_click);
+		return l_button;
 	}
 	#endregion
 

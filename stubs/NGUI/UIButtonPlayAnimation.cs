@@ -7,7 +7,9 @@ using UnityEngine;
 /// On a click (the OnClick message, when trigger is OnClick) it plays each target Animation's default clip
 /// forward or backward (playDirection; Toggle alternates, starting forward) at speed. A target on an inactive
 /// object is first activated when ifDisabledOnPlay is EnableThenPlay, else skipped. When a played animation
-/// stops, its object is deactivated if disableWhenFinished names the direction it played in.
+/// stops, its object is deactivated if disableWhenFinished names the direction it played in; once all it played
+/// have stopped, callWhenFinished is sent to eventReceiver, from its Update (a frame after the click at the
+/// earliest, as the toolkit's animations tell their end).
 /// </summary>
 public class UIButtonPlayAnimation : MonoBehaviour
 {
@@ -19,10 +21,15 @@ public class UIButtonPlayAnimation : MonoBehaviour
 	public DisableCondition disableWhenFinished = DisableCondition.DoNotDisable;
 	/// <summary>How fast the clips play (1 = as made).</summary>
 	public float speed = 1f;
+	/// <summary>Scene data: the object told callWhenFinished once the animations played have stopped.</summary>
+	public GameObject eventReceiver;
+	public string callWhenFinished;
 
 	/// <summary>The animations started and not yet seen to stop, with the direction each plays in.</summary>
 	private readonly List<KeyValuePair<Animation, Direction>> m_playing = new List<KeyValuePair<Animation, Direction>>();
 	private Direction m_lastDirection = Direction.Toggle;
+	/// <summary>Whether a play's end is still to be told.</summary>
+	private bool m_notify;
 
 	private void OnClick()
 	{
@@ -62,12 +69,21 @@ public class UIButtonPlayAnimation : MonoBehaviour
 			m_playing.RemoveAll(l_entry => l_entry.Key == l_animation);
 			m_playing.Add(new KeyValuePair<Animation, Direction>(l_animation, l_direction));
 		}
+		m_notify = true;
 		Finish();
 	}
 
 	private void Update()
 	{
 		Finish();
+		if (m_notify && m_playing.Count == 0)
+		{
+			m_notify = false;
+			if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
+			{
+				eventReceiver.SendMessage(callWhenFinished, SendMessageOptions.DontRequireReceiver);
+			}
+		}
 	}
 
 	/// <summary>Deactivates, as disableWhenFinished asks, the objects whose animation has stopped.</summary>
