@@ -41,11 +41,15 @@ public static partial class Scenes
 
 	/// <summary>
 	/// The processing modal's single confirmation call brings the purchase confirmation in and the processing modal out;
-	/// the confirmation's continue button and its equip button (of a weapon) each tell it and take it out; its calls to
-	/// what follows a level up or an expired weapon's purchase play an animation of their own.
+	/// the confirmation's titles' keys (a purchase, a free weapon, a nickname change); its continue button and its equip
+	/// button (of a weapon) each tell it and take it out; its calls to what follows a level up or an expired weapon's
+	/// purchase play an animation of their own.
 	/// </summary>
 	private static void Confirmation(BuyProcessingModal p_processing, BuyConfirmationModal p_confirmation)
 	{
+		SetField(p_confirmation, "PurchaseProcessingKey", "purchase_confirmation_title");
+		SetField(p_confirmation, "FreeWeaponKey", "purchase_confirmation_free_weapon_title");
+		SetField(p_confirmation, "NicknameProcessingKey", "purchase_confirmation_nickname_title");
 		GameObject l_call = p_processing.transform.Find("m_callBuyConfirmationSingle").gameObject;
 		Play(l_call, p_confirmation.animation, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
 		Play(l_call, p_processing.animation, Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
@@ -79,8 +83,10 @@ public static partial class Scenes
 
 	/// <summary>
 	/// The XP transfer: the hero overview's transfer buttons tell the view and bring the transfer modal in; the receiving
-	/// hero's picture per hero class (art missing: blank, named after the class) and the material showing it; the donor row template's plus and minus
-	/// buttons tell the row; the buy button tells the modal and brings the processing modal in.
+	/// hero's picture per hero class (art missing: blank, named after the class) and the material showing it, its
+	/// arrows to the next and the previous receiver; the donor row template's plus and minus buttons tell the row; the
+	/// buy button tells the modal, brings the processing modal in and takes the transfer modal out; the close button
+	/// takes it out.
 	/// </summary>
 	private static void XPTransfer(XPTransferModal p_modal, OverviewScreenView p_overview)
 	{
@@ -100,16 +106,34 @@ public static partial class Scenes
 		XPTransferHeroButton l_row = Placeholder<XPTransferHeroButton>(p_modal, "m_reference");
 		Message(Placeholder<UIButtonMultiTarget>(l_row, "m_plus"), l_row, "OnAddXP");
 		Message(Placeholder<UIButtonMultiTarget>(l_row, "m_minus"), l_row, "OnRemoveXP");
+		Message(Child(p_modal.transform, "next_hero").gameObject.AddComponent<UIButtonMultiTarget>(), p_modal, "NextHeroOnClick");
+		Message(Child(p_modal.transform, "previous_hero").gameObject.AddComponent<UIButtonMultiTarget>(), p_modal, "PreviousHeroOnClick");
 		UIButtonMultiTarget l_buy = Placeholder<UIButtonMultiTarget>(p_modal, "m_buyButton");
 		Message(l_buy, p_modal, "OnBuyClick");
 		Play(l_buy.gameObject, Find<BuyProcessingModal>(BallisticModal.ModalPath.BuyProcessingModal).animation, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
+		Play(l_buy.gameObject, p_modal.animation, Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
+		GameObject l_close = Child(p_modal.transform, "close").gameObject;
+		l_close.AddComponent<UIButtonMultiTarget>();
+		Play(l_close, p_modal.animation, Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
 	}
 
-	/// <summary>The rating leaderboard: its row template's highlight (the player's row) hidden; its loading indicator's calls.</summary>
+	/// <summary>
+	/// The rating leaderboard: its row template's highlight (the player's row) hidden; its loading indicator's calls; its
+	/// paging buttons (to the top, to the player's page, next and previous page) telling it, disabled while a page loads.
+	/// </summary>
 	private static void Leaderboard(RatingLeaderboardScreenView p_board)
 	{
 		Placeholder<RatingLeaderboardComponent>(p_board, "m_reference").transform.Find("m_highlight").gameObject.SetActive(false);
 		Buttons(PathOf(p_board.transform).Substring(m_root.Length + 1), "m_processingCallIn", "m_processingCallOut");
+		string[] l_buttons = { "first", "mine", "next", "previous" };
+		string[] l_clicks = { "GoToFirst", "GoToMine", "ArrowNext", "ArrowPrevious" };
+		UIButtonMultiTarget[] l_paging = new UIButtonMultiTarget[l_buttons.Length];
+		for (int i = 0; i < l_buttons.Length; i++)
+		{
+			l_paging[i] = Child(p_board.transform, l_buttons[i]).gameObject.AddComponent<UIButtonMultiTarget>();
+			Message(l_paging[i], p_board, l_clicks[i]);
+		}
+		SetField(p_board, "m_toggleWhileLoading", l_paging);
 	}
 
 	/// <summary>
@@ -133,7 +157,8 @@ public static partial class Scenes
 
 	/// <summary>
 	/// The season event's tier picker: two bracket lists, each with its bracket button (telling the picker), the
-	/// button's cost label and its "or" label; its completed and not completed parts.
+	/// button's cost label and its "or" label; its completed and not completed parts; its get more tickets, check
+	/// progress and about the event buttons telling it.
 	/// </summary>
 	private static void EventPicker(EventLevelSelectionModal p_picker)
 	{
@@ -160,6 +185,12 @@ public static partial class Scenes
 		SetField(p_picker, "m_lblOrs", l_ors);
 		SetField(p_picker, "m_goCompleted", new List<GameObject> { Child(p_picker.transform, "completed").gameObject });
 		SetField(p_picker, "m_goNotCompleted", new List<GameObject> { Child(p_picker.transform, "not_completed").gameObject });
+		string[] l_others = { "get_tickets", "check_progress", "about_event" };
+		string[] l_otherClicks = { "OnGetMoreTicketsClick", "OnCheckProgressClick", "OnAboutEventClick" };
+		for (int i = 0; i < l_others.Length; i++)
+		{
+			Message(Child(p_picker.transform, l_others[i]).gameObject.AddComponent<UIButtonMultiTarget>(), p_picker, l_otherClicks[i]);
+		}
 	}
 
 	/// <summary>The season event's intro: its two how-to-enter lines (the daily tickets, a match's cost), its back and continue buttons.</summary>
@@ -174,16 +205,19 @@ public static partial class Scenes
 		Message(Placeholder<UIButtonMultiTarget>(p_view, "m_btnContinue"), p_view, "OnContinueClick");
 	}
 
-	/// <summary>The season event's item sets popup: its set button template's button tells the set button.</summary>
+	/// <summary>The season event's item sets popup: its set button template's button tells the set button; its close button tells it.</summary>
 	private static void EventSets(EventSetModal p_modal)
 	{
 		EventSetButton l_set = Placeholder<EventSetButton>(p_modal, "m_referenceSet");
 		Message(Placeholder<UIButtonMultiTarget>(l_set, "m_button"), l_set, "OnButtonClick");
+		Message(Child(p_modal.transform, "close").gameObject.AddComponent<UIButtonMultiTarget>(), p_modal, "OnCloseClick");
 	}
 
 	/// <summary>
 	/// The special offers: four cards on top and two boosts below, of the items featured on the home screen, a card
-	/// template per offer type (weapon, lockbox, hero skin) with its buy and info buttons.
+	/// template per offer type (weapon, lockbox, hero skin) with its buy and info buttons; its invite friends, play now,
+	/// shop and buy tickets buttons telling it; the shop button its shop button clicks (the home screen's store button,
+	/// or at the end of a match one telling the post-match menu).
 	/// </summary>
 	private static void SpecialOffers(SpecialOffersView p_view)
 	{
@@ -197,6 +231,21 @@ public static partial class Scenes
 			new SpecialOffersView.SpecialOfferGroup { Type = ItemType.Lockbox, Template = CardButtons(Host.Place<ShopScreenLockboxCard>(l_path + "lockbox_card")) },
 			new SpecialOffersView.SpecialOfferGroup { Type = ItemType.HeroSkin, Template = CardButtons(Host.Place<ShopScreenSkinCard>(l_path + "skin_card")) }
 		});
+		string[] l_buttons = { "invite_friends", "play_now", "shop", "buy_tickets" };
+		string[] l_clicks = { "InviteFriendsBannerClicked", "PlayNowBannerClicked", "GoToShopButtonClicked", "BuyTicketsButtonClicked" };
+		for (int i = 0; i < l_buttons.Length; i++)
+		{
+			Message(Child(p_view.transform, l_buttons[i]).gameObject.AddComponent<UIButtonMultiTarget>(), p_view, l_clicks[i]);
+		}
+		Transform l_home = GameObject.Find(m_root).transform.Find(BallisticUI.ViewPath.MainMenu);
+		if (l_home != null)
+		{
+			Reference(p_view, "m_shopButton", l_home.Find("store_button").gameObject);
+		}
+		else
+		{
+			Message(Placeholder<Transform>(p_view, "m_shopButton"), Find<MenuMatchResultsView>(BallisticUI.ViewPath.MenuMatchResults), "Shop");
+		}
 	}
 
 	/// <summary>The onboarding's data: the skill whose first unlock gives a free weapon (Fast hands: the elite assault rifle).</summary>
