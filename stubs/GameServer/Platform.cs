@@ -408,9 +408,9 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A lockbox bought before its own currency ("lc", the lockbox's) has reached its price: the price in the
-		/// paying currency ("c") is cut by the share of the lockbox currency the player holds, as the client shows it,
-		/// and that much lockbox currency is used up.
+		/// A lockbox bought before its own currency ("lc", the lockbox's) has reached its price: its credit price is cut
+		/// by the share of the lockbox currency the player holds, as the client shows it, and charged in the paying
+		/// currency ("c"); that much lockbox currency is used up.
 		/// </summary>
 		private bool PurchaseLockboxEarly(PlayerRecord p_record, EsObject p_data)
 		{
@@ -423,7 +423,7 @@ namespace GameServer
 			}
 
 			byte l_currency = p_data.getByte(RequestKey.Currency);
-			int l_fullPrice = PriceOf(l_lockbox, Period.PermanentKey, l_currency, 0);
+			int l_fullPrice = PriceOf(l_lockbox, Period.PermanentKey, CREDITS, 0);
 			int l_lockboxPrice = PriceOf(l_lockbox, Period.PermanentKey, l_lockboxCurrency, 0);
 			long l_held = Balance(p_record, l_lockboxCurrency);
 			long l_price = l_fullPrice;
