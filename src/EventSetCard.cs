@@ -160,10 +160,15 @@ public class EventSetCard : MonoBehaviour
             m_hoverOff = false;
             m_goInfo.SetActive(true);            
         }
-        else
+        else if (gameObject.activeInHierarchy)
         {
             m_hoverOff = true;
             StartCoroutine(FlickerPreventionRoutine());            
+        }
+        else
+        {
+            // A card disabled (OnDisable) can start no coroutine: its info hides at once.
+            m_goInfo.SetActive(false);
         }
     }
 
