@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Branevia.Ballistic.Party;
 using com.branevia.ballistic.model.item.game.hero;
 using com.branevia.platform;
@@ -248,57 +249,84 @@ public class EndOfMatchJobsTests
 	#region J3 End-of-match lockboxes
 
 	[Fact]
-	public void TheLockboxCardCountsTheMatchsPointsFromTheWalletAndAFullCardUnlocksItsLockboxWithThem()
+	public void TheLockboxCardCountsTheMatchsPointsAFullCardUnlocksItsLockboxWithThemAndTheOtherCardsFollowTheClaim()
 	{
 		using (EndOfMatchSession session = EndOfMatchSession.InMatch(true))
 		{
 			session.Fight(4);
 			session.EndMatch();
-			EndLockboxesView lockboxes = ToLockboxes(session, true);
+			using (ErrorLog errors = new ErrorLog())
+			{
+				EndLockboxesView lockboxes = ToLockboxes(session, true);
+				LockboxPopupView popup = session.EndView<LockboxPopupView>(BallisticUI.ViewPath.LockboxPopupView);
 
-			// 40 lockbox points before, 125 from the match: the advanced card fills from 40 to its price, 100.
-			Assert.Equal("125", EndOfMatchSession.Text(lockboxes, "m_matchPointsLabel"));
-			LockboxCardComponent advanced = lockboxes.GetComponentsInChildren<LockboxCardComponent>()[0];
-			Assert.Equal(" / 100", EndOfMatchSession.Text(advanced, "m_neededScoreLabel"));
-			Assert.True(Host.StepUntil(() => session.EndView<LockboxPopupView>(BallisticUI.ViewPath.LockboxPopupView).IsVisible, 120));
-			Assert.Equal("100", EndOfMatchSession.Text(advanced, "m_currentScoreLabel"));
-			Assert.True(EndOfMatchSession.Part<Transform>(advanced, "m_unlocked").gameObject.activeSelf);
+				// 40 lockbox points before, 125 from the match: the advanced card fills from 40 to its price, 100.
+				Assert.Equal("125", EndOfMatchSession.Text(lockboxes, "m_matchPointsLabel"));
+				LockboxCardComponent advanced = lockboxes.GetComponentsInChildren<LockboxCardComponent>()[0];
+				Assert.Equal(" / 100", EndOfMatchSession.Text(advanced, "m_neededScoreLabel"));
+				Assert.True(Host.StepUntil(() => popup.IsVisible, 120));
+				Assert.Equal("100", EndOfMatchSession.Text(advanced, "m_currentScoreLabel"));
+				Assert.True(EndOfMatchSession.Part<Transform>(advanced, "m_unlocked").gameObject.activeSelf);
 
-			// The lockbox is bought with the points.
-			Assert.True(Host.StepUntil(() => session.PlatformRequests(PlatformManager.Action.ItemPurchase).Count == 1, 30));
-			EsObject purchase = session.PlatformRequests(PlatformManager.Action.ItemPurchase)[0];
-			Assert.Contains("advanced", purchase.ToString());
-			Assert.True(Host.StepUntil(() => UserProfile.Instance.UserData.Wallet.GetCurrency(InGameCurrency.LockboxCurrency1) == 65, 60));
+				// The lockbox is bought with the points, and opens.
+				Assert.True(Host.StepUntil(() => session.PlatformRequests(PlatformManager.Action.ItemPurchase).Count == 1, 30));
+				EsObject purchase = session.PlatformRequests(PlatformManager.Action.ItemPurchase)[0];
+				Assert.Contains("advanced", purchase.ToString());
+				Assert.True(Host.StepUntil(() => UserProfile.Instance.UserData.Wallet.GetCurrency(InGameCurrency.LockboxCurrency1) == 65, 60));
+				Assert.True(Host.StepUntil(() => EndOfMatchSession.Part<Transform>(popup, "m_claimComponents").gameObject.activeSelf, 60));
+
+				// Its prize claimed, the popup goes (no open-again for a box of points); the elite and the legendary
+				// cards follow, then each card offers its box.
+				Player.Click(popup, "m_claimComponents/claim");
+				Assert.True(Host.StepUntil(() => !popup.IsVisible, 30));
+				Assert.True(Host.StepUntil(() => EndOfMatchSession.Part<Transform>(advanced, "buy").gameObject.activeSelf, 240));
+				LockboxCardComponent[] cards = lockboxes.GetComponentsInChildren<LockboxCardComponent>();
+				Assert.Equal(new[] { "type1", "type2", "type3" }, cards.Select(p_card => ShownType(p_card)).ToArray());
+				Assert.Equal("65", EndOfMatchSession.Text(advanced, "m_currentScoreLabel"));
+				errors.AssertNone();
+			}
 		}
 	}
 
 	[Fact]
-	public void BuyOnALockboxCardOffersItEarlyForThePriceCutByThePointsHeld()
+	public void BuyOnALockboxCardOffersItEarlyForThePriceCutByThePointsHeldAndChargesThatInPlatinum()
 	{
 		using (EndOfMatchSession session = EndOfMatchSession.InMatch(true))
 		{
+			// 400 platinum in the wallet the match's end brings.
+			EsObject profile = session.Server.PlayerProfile(PlatformLaunch.PlayerGukey);
+			long[] wallet = profile.getLongArray("u");
+			wallet[1] = 400;
+			profile.setLongArray("u", wallet);
 			session.EndMatch();
-			EndLockboxesView lockboxes = ToLockboxes(session, false);
-			Assert.True(Host.StepUntil(() => lockboxes.GetComponentsInChildren<LockboxCardComponent>().Length == 3, 120));
-			LockboxCardComponent advanced = lockboxes.GetComponentsInChildren<LockboxCardComponent>()[0];
-			Host.Step(120);
+			using (ErrorLog errors = new ErrorLog())
+			{
+				EndLockboxesView lockboxes = ToLockboxes(session, false);
+				LockboxPopupView popup = session.EndView<LockboxPopupView>(BallisticUI.ViewPath.LockboxPopupView);
+				Assert.True(Host.StepUntil(() => lockboxes.GetComponentsInChildren<LockboxCardComponent>().Length == 3, 120));
+				LockboxCardComponent advanced = lockboxes.GetComponentsInChildren<LockboxCardComponent>()[0];
+				Assert.True(Host.StepUntil(() => EndOfMatchSession.Part<Transform>(advanced, "buy").gameObject.activeSelf, 240));
 
-			// No points from the match: 40 of 100, the early price of 500 credits cut by 40%.
-			Assert.Equal("0", EndOfMatchSession.Text(lockboxes, "m_matchPointsLabel"));
-			Assert.Equal("40", EndOfMatchSession.Text(advanced, "m_currentScoreLabel"));
-			Assert.Equal("300", EndOfMatchSession.Text(advanced, "m_bpPriceLabel"));
-			Assert.False(session.EndView<LockboxPopupView>(BallisticUI.ViewPath.LockboxPopupView).IsVisible);
+				// No points from the match: 40 of 100, the early price of 500 credits cut by 40%.
+				Assert.Equal("0", EndOfMatchSession.Text(lockboxes, "m_matchPointsLabel"));
+				Assert.Equal("40", EndOfMatchSession.Text(advanced, "m_currentScoreLabel"));
+				Assert.Equal("300", EndOfMatchSession.Text(advanced, "m_bpPriceLabel"));
+				Assert.False(popup.IsVisible);
 
-			advanced.Buy();
-			Host.Step();
-			LockboxPopupView popup = session.EndView<LockboxPopupView>(BallisticUI.ViewPath.LockboxPopupView);
-			Assert.True(popup.IsVisible);
-			long credits = UserProfile.Instance.UserData.Wallet.GetCurrency(InGameCurrency.Credits);
-			popup.BuyByCredits();
-			Assert.True(Host.StepUntil(() => session.PlatformRequests(PlatformManager.Action.EarlyLockboxPurchase).Count == 1, 30));
-			Assert.Contains("advanced", session.PlatformRequests(PlatformManager.Action.EarlyLockboxPurchase)[0].ToString());
-			Assert.True(Host.StepUntil(() => UserProfile.Instance.UserData.Wallet.GetCurrency(InGameCurrency.Credits) == credits - 300, 60));
-			Assert.Equal(0, UserProfile.Instance.UserData.Wallet.GetCurrency(InGameCurrency.LockboxCurrency1));
+				Player.Click(advanced, "buy");
+				Assert.True(popup.IsVisible);
+				Assert.Equal("300", EndOfMatchSession.Text(popup, "m_defaultBuyButtons/price"));
+				Player.Click(popup, "m_defaultBuyButtons/platinum");
+
+				// Charged the price shown, in platinum; the points are used up and the box opens.
+				Assert.True(Host.StepUntil(() => session.PlatformRequests(PlatformManager.Action.EarlyLockboxPurchase).Count == 1, 30));
+				Assert.Contains("advanced", session.PlatformRequests(PlatformManager.Action.EarlyLockboxPurchase)[0].ToString());
+				Assert.True(Host.StepUntil(() => UserProfile.Instance.UserData.Wallet.GetCurrency(InGameCurrency.Platinum) == 100, 60));
+				Assert.Equal(0, UserProfile.Instance.UserData.Wallet.GetCurrency(InGameCurrency.LockboxCurrency1));
+				Assert.True(Host.StepUntil(() => session.PlatformRequests(PlatformManager.Action.OpenLockbox).Count == 1, 60));
+				Assert.True(Host.StepUntil(() => EndOfMatchSession.Part<Transform>(popup, "m_claimComponents").gameObject.activeSelf, 60));
+				errors.AssertNone();
+			}
 		}
 	}
 
@@ -488,6 +516,19 @@ public class EndOfMatchJobsTests
 		}
 		Host.Step();
 		return p_session.EndView<EndGameRewardsView>(BallisticUI.ViewPath.EndGameRewardsView);
+	}
+
+	/// <summary>The lockbox type's picture a lockbox card shows (type1 advanced .. type3 legendary).</summary>
+	private static string ShownType(LockboxCardComponent p_card)
+	{
+		foreach (Transform l_child in p_card.transform)
+		{
+			if (l_child.name.StartsWith("type") && l_child.gameObject.activeSelf)
+			{
+				return l_child.name;
+			}
+		}
+		return null;
 	}
 
 	private static SoldierButton Soldier(EndGameRewardsView p_rewards, HeroClass p_hero)

@@ -170,7 +170,7 @@ public class MenuJobsTests
 	}
 
 	[Fact]
-	public void AtTheHomeScreenALockboxLeftFromTheLastSessionOpensAtOnce()
+	public void AtTheHomeScreenALockboxLeftFromTheLastSessionOpensAtOnceAndClosesAfterTheClaim()
 	{
 		using (BootSession l_session = new BootSession())
 		{
@@ -182,12 +182,12 @@ public class MenuJobsTests
 				LockboxPopupView l_popup = View<LockboxPopupView>(BallisticUI.ViewPath.LockboxPopupView);
 				Assert.True(l_popup.IsVisible);
 				Assert.False(Child(l_popup, "m_dailyLockboxComponents").activeSelf);
-				// Once the box has come in (its animation's event), it is opened without a click.
-				l_popup.SendMessage("AnimationFinished");
+				// Once the box has come in, it is opened without a click.
 				Assert.True(Host.StepUntil(() => ServerItem(l_session.Server, "lockbox-1") == null, 30));
 				Assert.Equal(1, PlatformRequests(l_session.Server, PlatformManager.Action.OpenLockbox));
-				// Its prize shows on the box.
+				// Its prize shows on the box; claimed, the open-again offer's close takes the popup out.
 				Assert.True(Host.StepUntil(() => Label(l_popup, "m_weaponPrizeNameLabel") != string.Empty || Label(l_popup, "m_genericPrizeLabel") != string.Empty, 60));
+				ClaimAndClose(l_popup);
 				l_errors.AssertNone();
 			}
 		}
@@ -220,9 +220,10 @@ public class MenuJobsTests
 				Assert.True(l_popup.IsVisible);
 				Assert.True(Child(l_popup, "m_dailyLockboxComponents").activeSelf);
 
-				QCApplication.Instance.UI.LockboxPopup.ForceClose();
-				Host.Step();
-				Assert.False(l_popup.IsVisible);
+				// Its claim opens it; claimed, the open-again offer's close takes the popup out.
+				Player.Click(l_popup, "m_dailyLockboxComponents/claim");
+				Assert.True(Host.StepUntil(() => ServerItem(l_session.Server, "lockbox-1") == null, 30));
+				ClaimAndClose(l_popup);
 				// The checks again, after the patch notes: the daily box is not offered twice.
 				View<PatchNotesView>(BallisticModal.ModalPath.PatchNotesModal).Continue();
 				Assert.False(l_popup.IsVisible);
@@ -765,6 +766,16 @@ public class MenuJobsTests
 	private static EsObject ServerItem(EsGameServer p_server, string p_id)
 	{
 		return p_server.PlayerItems(PlatformLaunch.PlayerGukey).Find(p_item => p_item.getString("b") == p_id);
+	}
+
+	/// <summary>The lockbox popup's claim once its prize shows, then the open-again offer's close: the popup goes.</summary>
+	private static void ClaimAndClose(LockboxPopupView p_popup)
+	{
+		Assert.True(Host.StepUntil(() => Child(p_popup, "m_claimComponents").activeSelf, 60));
+		Player.Click(p_popup, "m_claimComponents/claim");
+		Assert.True(Host.StepUntil(() => Child(p_popup, "m_openAgain").activeSelf, 5));
+		Player.Click(p_popup, "m_openAgain/close");
+		Assert.True(Host.StepUntil(() => !p_popup.IsVisible, 30));
 	}
 
 	/// <summary>A lockbox item of the player (not opened) as the server's player data holds it.</summary>

@@ -23,7 +23,7 @@ public class PurchaseJobsTests
 	#region C10 Purchase modals
 
 	[Fact]
-	public void AHeroBoughtFromItsOverviewIsChargedByTheServerAndConfirmed()
+	public void AHeroBoughtInTheShopIsChargedByTheServerAndConfirmedWithItsLines()
 	{
 		using (MatchmakingScene.OwnInventory())
 		using (BootSession l_session = new BootSession())
@@ -33,12 +33,14 @@ public class PurchaseJobsTests
 			using (ErrorLog l_errors = new ErrorLog())
 			{
 				UnifiedPurchaseModal l_modal = PurchaseScreens.View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
-				OverviewScreenView l_overview = Overview(HeroClass.Marksman);
+				ShopScreenView l_shop = Shop();
 
-				l_overview.BuyHero();
+				// The heroes' tab: the marksman's card.
+				Player.Click(l_shop, "tabs/heroes_tab");
+				Player.Click(ShopCards(l_shop, "heroes")[0], "buy");
 
 				Assert.True(l_modal.IsVisible);
-				Assert.True(l_modal.transform.Find("left_hero/m_holder").gameObject.activeSelf);
+				Assert.Equal(new[] { "left_hero" }, ShownPanels(l_modal));
 				Assert.Equal("300", Label(l_modal, "m_fundsBpLabel"));
 				List<UnifiedPurchaseListComponent> l_rows = PurchaseScreens.Rows(l_modal);
 				// Platinum first, then credits.
@@ -47,15 +49,15 @@ public class PurchaseJobsTests
 				PurchaseScreens.Click(l_rows[0]);
 
 				Assert.True(Host.StepUntil(() => PurchaseScreens.Field<UnifiedConfirmationComponent>(l_modal, "m_confirmation").gameObject.activeSelf, 60));
+				Assert.Equal(new[] { "The hero is yours.", "Find it in your army." }, ConfirmationLines(l_modal));
 				Assert.False(l_modal.transform.Find("m_goError").gameObject.activeSelf);
 				Assert.Equal(100L, Profile(l_session).getLongArray("u")[1]);
 				Assert.True(Host.StepUntil(() => Label(l_modal, "m_fundsBpLabel") == "100", 60));
 				Assert.True(Host.StepUntil(() => PlayerItemUtils.HasHero(HeroClass.Marksman), 60));
-				// Continue closes the purchase; the overview shows the hero owned.
-				l_modal.transform.Find("m_confirmation/continue").SendMessage("OnClick");
+				// Continue closes the purchase.
+				Player.Click(l_modal, "m_confirmation/continue");
 				Host.Step(30);
 				Assert.False(l_modal.IsVisible);
-				Assert.True(Host.StepUntil(() => Child(l_overview, "overview/class_description/_edit_class_description").activeSelf, 60));
 				l_errors.AssertNone();
 			}
 		}
@@ -100,21 +102,22 @@ public class PurchaseJobsTests
 			{
 				UnifiedPurchaseModal l_modal = PurchaseScreens.View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
 
+				// The overview holds no level's buy button yet: its handler.
 				Overview(HeroClass.Vanguard).BuyLevel();
 
-				Assert.True(l_modal.transform.Find("left_levelup/m_holder").gameObject.activeSelf);
+				Assert.Equal(new[] { "left_levelup" }, ShownPanels(l_modal));
 				Assert.Equal(new[] { "bp 5" }, PurchaseScreens.Rows(l_modal).Select(PurchaseScreens.Price).ToArray());
 				PurchaseScreens.Click(PurchaseScreens.Rows(l_modal)[0]);
 				Assert.True(Host.StepUntil(() => PurchaseScreens.Field<UnifiedConfirmationComponent>(l_modal, "m_confirmation").gameObject.activeSelf, 60));
+				Assert.Equal(new[] { "Your hero went up a level.", "New weapons and skills may be waiting." }, ConfirmationLines(l_modal));
 				Assert.True(Host.StepUntil(() => ((PlayerHero)PlayerItemContainer.Instance.GetPlayerItem("hero-1")).Level == 2, 60));
 				Assert.Equal(195L, Profile(l_session).getLongArray("u")[1]);
 
 				// Continue offers the next level, at its price; cancel closes the purchase.
-				l_modal.transform.Find("m_confirmation/continue").SendMessage("OnClick");
-				Host.Step();
+				Player.Click(l_modal, "m_confirmation/continue");
 				Assert.True(l_modal.IsVisible);
 				Assert.Equal(new[] { "bp 10" }, PurchaseScreens.Rows(l_modal).Select(PurchaseScreens.Price).ToArray());
-				l_modal.transform.Find("m_goCancelButton").SendMessage("OnClick");
+				Player.Click(l_modal, "m_goCancelButton");
 				Host.Step(30);
 				Assert.False(l_modal.IsVisible);
 				l_errors.AssertNone();
@@ -127,7 +130,7 @@ public class PurchaseJobsTests
 	#region C11 Lockboxes
 
 	[Fact]
-	public void ALockboxBoughtWithCreditsOpensIntoAPrizeThePlayerThenOwnsAndThePopupClosesAfterTheClaim()
+	public void AShopLockboxBoughtWithCreditsOpensIntoAPrizeIsClaimedOpenedAgainAndClosed()
 	{
 		using (MatchmakingScene.OwnInventory())
 		using (BootSession l_session = new BootSession())
@@ -138,55 +141,57 @@ public class PurchaseJobsTests
 				LockboxPopupView l_popup = PurchaseScreens.View<LockboxPopupView>(BallisticUI.ViewPath.LockboxPopupView);
 				string[] l_drops = { "ar_elite", "vanguard_urban", "vanguard_helmet", "xpboost" };
 
-				QCApplication.Instance.UI.LockboxPopup.Buy((LockboxGameItem)GameItemContainer.Instance.GetGameItem("advanced"));
-				Host.Step();
+				// The shop opens on its lockboxes: the advanced one's card.
+				Player.Click(ShopCards(Shop(), "lockboxes")[0], "buy");
 
 				// The store screen: the box sells for credits.
 				Assert.True(l_popup.IsVisible);
 				Assert.True(Child(l_popup, "m_defaultBuyButtons").activeSelf);
 				Assert.Equal("500", Label(l_popup, "m_defaultBuyButtons/price"));
 				Assert.False(Child(l_popup, "m_defaultBuyButtons/platinum").activeSelf);
-				Child(l_popup, "m_defaultBuyButtons/credits").SendMessage("OnClick");
+				Player.Click(l_popup, "m_defaultBuyButtons/credits");
 
-				// Bought, then opened as soon as the item sync brings it; the prize shows on the box.
+				// Bought, then opened as soon as the item sync brings it; the prize shows on the box, then the claim.
 				Assert.True(Host.StepUntil(() => Requests(l_session, PlatformManager.Action.OpenLockbox) == 1, 60));
 				Assert.True(Host.StepUntil(() => l_drops.Any(p_drop => PlayerItemContainer.Instance.GetPlayerItemByTypeId<PlayerItem>(p_drop).Count > 0), 60));
 				Assert.Equal(500L, Profile(l_session).getLongArray("u")[0]);
-				string l_prize = l_drops.Single(p_drop => PlayerItemContainer.Instance.GetPlayerItemByTypeId<PlayerItem>(p_drop).Count > 0);
 				Assert.True(Host.StepUntil(() => Label(l_popup, "m_weaponPrizeNameLabel") != string.Empty || Label(l_popup, "m_genericPrizeLabel") != string.Empty, 60));
 				Assert.Empty(l_session.Server.PlayerItems(PlatformLaunch.PlayerGukey).FindAll(p_item => p_item.getByte("a") == 6));
+				Assert.True(Host.StepUntil(() => Child(l_popup, "m_claimComponents").activeSelf, 5));
 
-				// The box's animation ends: the claim screen; the claim: the open-again offer; closing it: the popup goes.
-				l_popup.SendMessage("AnimationFinished");
-				Host.Step();
-				Assert.True(Child(l_popup, "m_claimComponents").activeSelf);
-				l_popup.Claim();
-				l_popup.SendMessage("AnimationFinished");
-				Host.Step();
-				Assert.True(Child(l_popup, "m_openAgain").activeSelf);
-				l_popup.CloseOpenAgain();
-				l_popup.SendMessage("AnimationFinished");
-				Host.Step(30);
-				Assert.False(l_popup.IsVisible);
-				Assert.Contains(l_prize, l_drops);
+				// The claim: the open-again offer, for credits; opened again, its prize is claimed too.
+				Player.Click(l_popup, "m_claimComponents/claim");
+				Assert.True(Host.StepUntil(() => Child(l_popup, "m_openAgain").activeSelf, 5));
+				Assert.Equal("500", Label(l_popup, "m_openAgain/price"));
+				Player.Click(l_popup, "m_openAgain/credits");
+				Assert.True(Host.StepUntil(() => Requests(l_session, PlatformManager.Action.OpenLockbox) == 2, 60));
+				Assert.True(Host.StepUntil(() => Child(l_popup, "m_claimComponents").activeSelf, 60));
+				Assert.Equal(0L, Profile(l_session).getLongArray("u")[0]);
+				Player.Click(l_popup, "m_claimComponents/claim");
+
+				// Closing the offer: the box goes out, then the popup.
+				Assert.True(Host.StepUntil(() => Child(l_popup, "m_openAgain").activeSelf, 5));
+				Player.Click(l_popup, "m_openAgain/close");
+				Assert.True(Host.StepUntil(() => !l_popup.IsVisible, 30));
 				l_errors.AssertNone();
 			}
 		}
 	}
 
 	[Fact]
-	public void TheListsCardCutsTheEarlyPriceByThePointsHeldAndARefusedEarlyPurchaseClosesThePopup()
+	public void TheListsCardCutsTheEarlyPriceByThePointsHeldAndAnEarlyPurchaseIsChargedThatInPlatinumAndOpensTheBox()
 	{
 		using (MatchmakingScene.OwnInventory())
 		using (BootSession l_session = new BootSession())
 		{
+			PurchaseScreens.Wallet(l_session.Server, 1000, 400);
 			Assert.True(l_session.BootToHome());
 			using (ErrorLog l_errors = new ErrorLog())
 			{
 				LockboxPopupView l_popup = PurchaseScreens.View<LockboxPopupView>(BallisticUI.ViewPath.LockboxPopupView);
 				LockboxScreenView l_list = PurchaseScreens.View<LockboxScreenView>(BallisticUI.ViewPath.LockboxView);
 
-				// The lockboxes' tab of the notifications panel.
+				// The lockboxes' tab of the notifications panel (no opener on the home screen yet).
 				QCApplication.Instance.UI.Notifications.Show();
 				QCApplication.Instance.UI.LockboxView.Show();
 				Host.Step(2);
@@ -199,20 +204,19 @@ public class PurchaseJobsTests
 				Assert.Equal("100", Label(l_cards[0], "m_targetPoints"));
 				Assert.Equal("300", Label(l_cards[0], "m_bpPointsPrice"));
 
-				l_cards[0].transform.Find("m_buyPanel").SendMessage("OnClick");
-				Host.Step();
+				Player.Click(l_cards[0], "m_buyPanel");
 				Assert.True(l_popup.IsVisible);
 				Assert.Equal("300", Label(l_popup, "m_defaultBuyButtons/price"));
-				Assert.True(Child(l_popup, "m_defaultBuyButtons/platinum").activeSelf);
 
-				// The early purchase asks the server (no wallet check), which has no platinum price for the box.
-				Child(l_popup, "m_defaultBuyButtons/platinum").SendMessage("OnClick");
-				Assert.True(Host.StepUntil(() => !l_popup.IsVisible, 60));
+				// The early purchase: charged the price shown, in platinum; the points are used up and the box opens.
+				Player.Click(l_popup, "m_defaultBuyButtons/platinum");
+				Assert.True(Host.StepUntil(() => Requests(l_session, PlatformManager.Action.OpenLockbox) == 1, 60));
 				EsObject l_request = l_session.Server.PluginRequests.Single(p_request => p_request.PluginName == "U" && p_request.Parameters.getByte("a") == (byte)PlatformManager.Action.EarlyLockboxPurchase).Parameters;
 				Assert.Equal("advanced", l_request.getString("i"));
 				Assert.Equal((byte)InGameCurrency.LockboxCurrency1, l_request.getByte("lc"));
 				Assert.Equal((byte)InGameCurrency.Platinum, l_request.getByte("c"));
-				Assert.Equal(40L, Profile(l_session).getLongArray("u")[2]);
+				Assert.Equal(new[] { 1000L, 100L, 0L }, Profile(l_session).getLongArray("u").Take(3).ToArray());
+				Assert.True(Host.StepUntil(() => Child(l_popup, "m_claimComponents").activeSelf, 60));
 				l_errors.AssertNone();
 			}
 		}
@@ -250,23 +254,22 @@ public class PurchaseJobsTests
 				Assert.Single(Copies<BoostComponentItem>(PurchaseScreens.Field<UIGrid>(l_offers, "m_bottomArea").transform));
 
 				// The lockbox's buy: the lockbox popup's store.
-				l_lockbox.transform.Find("buy").SendMessage("OnClick");
-				Host.Step();
+				Player.Click(l_lockbox, "buy");
 				Assert.True(l_popup.IsVisible);
 				Assert.True(Child(l_popup, "m_defaultBuyButtons").activeSelf);
 				QCApplication.Instance.UI.LockboxPopup.ForceClose();
 				Host.Step(30);
 
 				// The weapon's buy: its purchase; bought, neither it nor the lockbox for it is offered any more.
-				l_weapon.transform.Find("buy").SendMessage("OnClick");
+				Player.Click(l_weapon, "buy");
 				Assert.True(l_purchase.IsVisible);
-				Assert.True(l_purchase.transform.Find("left_weapon/m_holder").gameObject.activeSelf);
+				Assert.Equal(new[] { "left_weapon" }, ShownPanels(l_purchase));
 				PurchaseScreens.Click(PurchaseScreens.Rows(l_purchase)[0]);
 				Assert.True(Host.StepUntil(() => Offers(l_offers).Count == 1, 60));
 				Assert.IsType<ShopScreenSkinCard>(Offers(l_offers)[0]);
 
 				int l_calls = PlatformLaunch.Page.Calls.Count;
-				l_offers.SendMessage("InviteFriendsBannerClicked");
+				Player.Click(l_offers, "invite_friends");
 				Assert.Equal("RG.social.openInviteFriends", PlatformLaunch.Page.Calls[l_calls].Function);
 				l_errors.AssertNone();
 			}
@@ -442,19 +445,20 @@ public class PurchaseJobsTests
 				Assert.True(l_intro.IsVisible);
 				Assert.Equal(3, SeasonManager.Instance.GetDailyTickets());
 				Assert.Equal(2, SeasonManager.Instance.GetMatchEventEnterCost());
+				Assert.Equal("You get 3 free tickets every day.", Label(l_intro, "how_to_enter_0"));
 				// Back to the picker it was asked for on the way.
-				Assert.True(Child(l_intro, "m_btnBack").activeSelf);
-				l_intro.transform.Find("m_btnBack").SendMessage("OnClick");
-				Host.Step(2);
+				Player.Click(l_intro, "m_btnBack");
+				Host.Step();
 				Assert.True(l_picker.IsVisible);
 				Assert.Equal("0", Label(l_picker, "m_lblTicketAmount"));
+				Assert.Equal("3 free tickets every 24 hours", Label(l_picker, "m_lblTicketFrequency"));
+				Assert.Equal("2 tickets", Label(l_picker, "bracket_button_0/cost"));
 				Assert.False(PurchaseScreens.Field<UIButtonMultiTarget>(l_picker, "bracket_button_0").isEnabled);
 
 				// More tickets: the ticket purchase list's offer.
-				l_picker.SendMessage("OnGetMoreTicketsClick");
-				Host.Step();
+				Player.Click(l_picker, "get_tickets");
 				Assert.False(l_picker.IsVisible);
-				Assert.True(l_purchase.transform.Find("left_seasoneventtoken/m_holder").gameObject.activeSelf);
+				Assert.Equal(new[] { "left_seasoneventtoken" }, ShownPanels(l_purchase));
 				Assert.Equal(new[] { "bp 10" }, PurchaseScreens.Rows(l_purchase).Select(PurchaseScreens.Price).ToArray());
 				PurchaseScreens.Click(PurchaseScreens.Rows(l_purchase)[0]);
 				Assert.True(Host.StepUntil(() => UserProfile.Instance.UserData.Wallet.GetCurrency(InGameCurrency.EventToken) == 5, 60));
@@ -462,7 +466,7 @@ public class PurchaseJobsTests
 
 				// Continue closes the purchase and brings the tier picker back: 5 tickets, the vanguard's bracket open.
 				Assert.True(Host.StepUntil(() => PurchaseScreens.Field<UnifiedConfirmationComponent>(l_purchase, "m_confirmation").gameObject.activeSelf, 60));
-				l_purchase.transform.Find("m_confirmation/continue").SendMessage("OnClick");
+				Player.Click(l_purchase, "m_confirmation/continue");
 				Host.Step(30);
 				Assert.False(l_purchase.IsVisible);
 				Assert.True(l_picker.IsVisible);
@@ -491,16 +495,23 @@ public class PurchaseJobsTests
 				Host.Step();
 				Assert.False(Child(l_picker, "completed").activeSelf);
 
-				l_picker.SendMessage("OnCheckProgressClick");
-				Host.Step(2);
+				Player.Click(l_picker, "check_progress");
+				Host.Step();
 
 				Assert.True(l_sets.IsVisible);
+				Assert.Equal("Season 1 collection", Label(l_sets, "m_lblTitle"));
+				Assert.Equal("Collect every item of the set.", Label(l_sets, "m_lblCurrentSetDescription"));
 				Assert.Equal(new[] { "0_season_1_set" }, Copies<EventSetButton>(PurchaseScreens.Field<UIGrid>(l_sets, "m_gridSets").transform).Select(p_set => p_set.name).ToArray());
 				List<EventSetCard> l_cards = Copies<EventSetCard>(PurchaseScreens.Field<UIGrid>(l_sets, "m_gridCards").transform);
 				// Named in their sorted order.
 				Assert.Equal(new[] { "00_vanguard_helmet", "01_vanguard_urban" }, l_cards.Select(p_card => p_card.name).OrderBy(p_name => p_name).ToArray());
 				Assert.True(Child(l_cards.Single(p_card => p_card.name.EndsWith("vanguard_urban")), "m_goCollected").activeSelf);
 				Assert.False(Child(l_cards.Single(p_card => p_card.name.EndsWith("vanguard_helmet")), "m_goCollected").activeSelf);
+
+				// Closing the sets brings the picker back.
+				Player.Click(l_sets, "close");
+				Assert.False(l_sets.IsVisible);
+				Assert.True(l_picker.IsVisible);
 				l_errors.AssertNone();
 			}
 		}
@@ -535,17 +546,25 @@ public class PurchaseJobsTests
 	#region C15 XP transfer
 
 	[Fact]
-	public void AMaxLevelHerosXPGoesToTheHeroBelowInChargesBoughtWithPlatinumAndTheReceiverLevelsUp()
+	public void AMaxLevelHerosXPGoesToTheReceiverPickedInChargesBoughtWithPlatinumAndTheReceiverLevelsUp()
 	{
 		using (MatchmakingScene.OwnInventory())
 		using (BootSession l_session = new BootSession())
 		{
-			// A vanguard at the top level (30) with 2000 XP stored, and a tank of level 5.
+			// A vanguard at the top level (30) with 2000 XP stored, a tank of level 5 and a marksman of level 3.
 			PurchaseScreens.ThirtyLevels(l_session.Server);
 			MatchmakingScene.ReturningPlayer(5)(l_session.Server);
 			EsObject l_vanguard = l_session.Server.NewPlayerItems.Find(p_item => p_item.getString("b") == "hero-1");
 			l_vanguard.setInteger("j", 30);
 			l_vanguard.setInteger("k", 2000);
+			EsObject l_marksman = OwnedItem(1, "hero-3", "marksman");
+			l_marksman.setInteger("j", 3);
+			l_marksman.setInteger("k", 0);
+			l_marksman.setInteger("l", 0);
+			l_marksman.setInteger("m", 1);
+			l_marksman.setString("n", "skin-3");
+			l_session.Server.NewPlayerItems.Add(l_marksman);
+			l_session.Server.NewPlayerItems.Add(OwnedItem(2, "skin-3", "marksman_default"));
 			Assert.True(l_session.BootToHome());
 			using (ErrorLog l_errors = new ErrorLog())
 			{
@@ -553,35 +572,39 @@ public class PurchaseJobsTests
 				BuyConfirmationModal l_confirmation = PurchaseScreens.View<BuyConfirmationModal>(BallisticModal.ModalPath.BuyConfirmationModal);
 				OverviewScreenView l_overview = PurchaseScreens.View<OverviewScreenView>(BallisticUI.ViewPath.HeroOverviewView);
 
-				// The army's vanguard: its overview.
+				// The vanguard's overview (no opener of the army on the home screen yet); its transfer button, and the
+				// transfer's close.
 				QCApplication.Instance.UI.HeroOverview.Show();
 				QCApplication.Instance.UI.Army.SelectHero(HeroClass.Vanguard);
 				Host.Step();
-				UIButtonMultiTarget l_open = PurchaseScreens.Field<UIButtonMultiTarget>(l_overview, "m_xptransferButton");
-				Assert.True(l_open.isEnabled);
-				l_open.SendMessage("OnClick");
-				Host.Step();
-
-				// The vanguard donates (500 XP a charge, a platinum each) to the tank.
+				Player.Click(l_overview, "m_xptransferButton");
 				Assert.True(l_modal.IsVisible);
-				List<XPTransferHeroButton> l_donors = Copies<XPTransferHeroButton>(PurchaseScreens.Field<UIGrid>(l_modal, "m_grid").transform);
-				Assert.Equal(new[] { "0_vanguard" }, l_donors.Select(p_row => p_row.name).ToArray());
-				Assert.Equal("Tank", Label(l_modal, "m_lblHero"));
-				Assert.Equal("5", Label(l_modal, "m_lblLevel"));
+				Player.Click(l_modal, "close");
+				Assert.False(l_modal.IsVisible);
+				Player.Click(l_overview, "m_xptransferButton");
+
+				// The vanguard donates (500 XP a charge, a platinum each) to the tank, the marksman next, then the tank again.
+				Assert.True(l_modal.IsVisible);
+				Assert.Equal(new[] { "0_vanguard" }, Donors(l_modal).Select(p_row => p_row.name).ToArray());
+				Assert.Equal("Tank 5", Label(l_modal, "m_lblHero") + " " + Label(l_modal, "m_lblLevel"));
+				Player.Click(l_modal, "next_hero");
+				Assert.Equal("Marksman 3", Label(l_modal, "m_lblHero") + " " + Label(l_modal, "m_lblLevel"));
+				Player.Click(l_modal, "previous_hero");
+				Assert.Equal("Tank 5", Label(l_modal, "m_lblHero") + " " + Label(l_modal, "m_lblLevel"));
 				Assert.False(PurchaseScreens.Field<UIButtonMultiTarget>(l_modal, "m_buyButton").isEnabled);
 
 				// Two charges: 1000 XP for 2 platinum, the tank shown at its next level.
-				l_donors[0].transform.Find("m_plus").SendMessage("OnClick");
-				l_donors[0].transform.Find("m_plus").SendMessage("OnClick");
+				Player.Click(Donors(l_modal)[0], "m_plus");
+				Player.Click(Donors(l_modal)[0], "m_plus");
 				Assert.Equal("1000", Label(l_modal, "m_lblReceivedXP"));
 				Assert.Equal("2", Label(l_modal, "m_lblPrice"));
 				Assert.Equal("6", Label(l_modal, "m_lblLevel"));
-				UIButtonMultiTarget l_buy = PurchaseScreens.Field<UIButtonMultiTarget>(l_modal, "m_buyButton");
-				Assert.True(l_buy.isEnabled);
 
-				l_buy.SendMessage("OnClick");
-
+				// Bought: the transfer goes, the confirmation comes with its title and the XP; continue closes it.
+				Player.Click(l_modal, "m_buyButton");
+				Assert.False(l_modal.IsVisible);
 				Assert.True(Host.StepUntil(() => l_confirmation.IsVisible, 120));
+				Assert.Equal("PURCHASE COMPLETE", Label(l_confirmation, "m_title"));
 				Assert.Equal("1000", Label(l_confirmation, "m_xpTransferContainer/m_label"));
 				EsObject l_request = l_session.Server.PluginRequests.Single(p_request => p_request.PluginName == "U" && p_request.Parameters.getByte("a") == (byte)PlatformManager.Action.ConsumableTransfer).Parameters;
 				Assert.Equal(new[] { "hero-1" }, l_request.getStringArray("f"));
@@ -590,6 +613,8 @@ public class PurchaseJobsTests
 				Assert.Equal(48L, Profile(l_session).getLongArray("u")[1]);
 				Assert.True(Host.StepUntil(() => ((PlayerHero)PlayerItemContainer.Instance.GetPlayerItem("hero-2")).Level == 6, 60));
 				Assert.Equal(1000, ((PlayerHero)PlayerItemContainer.Instance.GetPlayerItem("hero-1")).XP);
+				Player.Click(l_confirmation, "m_btnContinueContainer/continue");
+				Assert.False(l_confirmation.IsVisible);
 				l_errors.AssertNone();
 			}
 		}
@@ -642,7 +667,7 @@ public class PurchaseJobsTests
 				string l_me = UserProfile.Instance.ScreenName;
 				string[] l_ranking = { "1 Bravo 1800", "2 Charlie 1400", "3 " + l_me + " 1000", "4 Delta 900", "5 Echo 600" };
 
-				// The leaderboards' tab of the notifications panel.
+				// The leaderboards' tab of the notifications panel (no opener on the home screen yet).
 				QCApplication.Instance.UI.Notifications.Show();
 				QCApplication.Instance.UI.RatingLeaderboard.Show();
 				Assert.True(Host.StepUntil(() => Rows(l_board).Count == 5, 60));
@@ -650,16 +675,25 @@ public class PurchaseJobsTests
 				Assert.Equal(new[] { false, false, true, false, false }, Rows(l_board).Select(p_row => Child(p_row, "m_highlight").activeSelf).ToArray());
 
 				// The next page (from rank 11) is empty: the rows stay.
-				l_board.ArrowNext();
+				Player.Click(l_board, "next");
 				Assert.True(Host.StepUntil(() => Requests(l_session, PlatformManager.Action.GetTopRankings) == 1, 60));
 				Assert.True(Host.StepUntil(() => Rows(l_board).Count == 5, 60));
-				Assert.Equal(10, l_session.Server.PluginRequests.Last(p_request => p_request.PluginName == "U" && p_request.Parameters.getByte("a") == (byte)PlatformManager.Action.GetTopRankings).Parameters.getInteger("ro"));
+				Assert.Equal(10, TopRankingsOffset(l_session));
 				Assert.Equal(l_ranking, Rows(l_board).Select(RowText).ToArray());
 
-				l_board.GoToFirst();
-				Assert.True(Host.StepUntil(() => Requests(l_session, PlatformManager.Action.GetTopRankings) == 2, 60));
-				Assert.True(Host.StepUntil(() => Rows(l_board).Count == 5, 60));
-				Assert.Equal(l_ranking, Rows(l_board).Select(RowText).ToArray());
+				// The previous page (clamped to the top), the top, the player's page: the same five each time.
+				int l_nearby = Requests(l_session, PlatformManager.Action.GetNearbyRankings);
+				string[] l_buttons = { "previous", "first", "mine" };
+				int[] l_tops = { 2, 3, 3 };
+				for (int i = 0; i < l_buttons.Length; i++)
+				{
+					Player.Click(l_board, l_buttons[i]);
+					Assert.True(Host.StepUntil(() => Requests(l_session, PlatformManager.Action.GetTopRankings) == l_tops[i], 60));
+					Assert.True(Host.StepUntil(() => Rows(l_board).Count == 5, 60));
+					Assert.Equal(l_ranking, Rows(l_board).Select(RowText).ToArray());
+				}
+				Assert.Equal(0, TopRankingsOffset(l_session));
+				Assert.Equal(l_nearby + 1, Requests(l_session, PlatformManager.Action.GetNearbyRankings));
 				l_errors.AssertNone();
 			}
 		}
@@ -696,21 +730,22 @@ public class PurchaseJobsTests
 				List<ExpiredWeaponComponent> l_rows = Copies<ExpiredWeaponComponent>(PurchaseScreens.Field<UIGrid>(l_expired, "m_grid").transform);
 				Assert.Equal(new[] { "0_ar_elite" }, l_rows.Select(p_row => p_row.name).ToArray());
 
+				Assert.Equal("Elite weapon", Label(l_rows[0], "m_tier"));
+
 				// Its row offers it again; cancelling comes back to the list.
-				l_rows[0].transform.Find("button").SendMessage("OnClick");
-				Host.Step();
+				Player.Click(l_rows[0], "button");
 				Assert.True(l_purchase.IsVisible);
-				Assert.True(l_purchase.transform.Find("left_weapon/m_holder").gameObject.activeSelf);
-				l_purchase.transform.Find("m_goCancelButton").SendMessage("OnClick");
+				Assert.Equal(new[] { "left_weapon" }, ShownPanels(l_purchase));
+				Player.Click(l_purchase, "m_goCancelButton");
 				Host.Step(30);
 				Assert.True(l_expired.IsVisible);
 
-				// Bought for good: the list has nothing left and closes after the purchase.
-				Copies<ExpiredWeaponComponent>(PurchaseScreens.Field<UIGrid>(l_expired, "m_grid").transform)[0].transform.Find("button").SendMessage("OnClick");
-				Host.Step();
+				// Bought for good: confirmed with its lines; the list has nothing left and closes after the purchase.
+				Player.Click(Copies<ExpiredWeaponComponent>(PurchaseScreens.Field<UIGrid>(l_expired, "m_grid").transform)[0], "button");
 				PurchaseScreens.Click(PurchaseScreens.Rows(l_purchase)[0]);
 				Assert.True(Host.StepUntil(() => PurchaseScreens.Field<UnifiedConfirmationComponent>(l_purchase, "m_confirmation").gameObject.activeSelf, 60));
-				l_purchase.transform.Find("m_confirmation/continue").SendMessage("OnClick");
+				Assert.Equal(new[] { "The weapon is yours.", "Equip it in your hero's arsenal." }, ConfirmationLines(l_purchase));
+				Player.Click(l_purchase, "m_confirmation/continue");
 				Host.Step(30);
 				Assert.False(l_expired.IsVisible);
 				Assert.True(Host.StepUntil(() => PlayerItemUtils.IsItemOwned(PlayerItemContainer.Instance.GetPlayerItemByTypeId<PlayerWeapon>("ar_elite")[0]), 60));
@@ -741,7 +776,7 @@ public class PurchaseJobsTests
 				Assert.False(PlayerItemUtils.IsItemOwned(PlayerItemContainer.Instance.GetPlayerItemByTypeId<PlayerWeapon>("ar_elite")[0]));
 
 				// Continue empties the list and closes the popup.
-				l_expired.transform.Find("continue").SendMessage("OnClick");
+				Player.Click(l_expired, "continue");
 				Host.Step(30);
 				Assert.False(l_expired.IsVisible);
 				l_errors.AssertNone();
@@ -895,6 +930,53 @@ public class PurchaseJobsTests
 		return Label(p_row, "m_position") + " " + Label(p_row, "m_name") + " " + Label(p_row, "m_rating");
 	}
 
+	/// <summary>The rank offset of the last top rankings request the server received.</summary>
+	private static int TopRankingsOffset(BootSession p_session)
+	{
+		return p_session.Server.PluginRequests.Last(p_request => p_request.PluginName == "U" && p_request.Parameters.getByte("a") == (byte)PlatformManager.Action.GetTopRankings).Parameters.getInteger("ro");
+	}
+
+	/// <summary>The XP transfer's donor rows (copies of its template in its grid).</summary>
+	private static List<XPTransferHeroButton> Donors(XPTransferModal p_modal)
+	{
+		return Copies<XPTransferHeroButton>(PurchaseScreens.Field<UIGrid>(p_modal, "m_grid").transform);
+	}
+
+	/// <summary>The home screen's store button: the shop.</summary>
+	private static ShopScreenView Shop()
+	{
+		Player.Click(PurchaseScreens.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu), "store_button");
+		ShopScreenView l_shop = PurchaseScreens.View<ShopScreenView>(BallisticUI.ViewPath.ShopView);
+		Assert.True(l_shop.IsVisible);
+		return l_shop;
+	}
+
+	/// <summary>The shown cards of the shop's panel, in its grid's order.</summary>
+	private static List<Transform> ShopCards(ShopScreenView p_shop, string p_panel)
+	{
+		return Copies<Transform>(p_shop.transform.Find(p_panel + "/m_grid"));
+	}
+
+	/// <summary>The purchase modal's item panels whose holder shows.</summary>
+	private static string[] ShownPanels(UnifiedPurchaseModal p_modal)
+	{
+		List<string> l_panels = new List<string>();
+		foreach (Transform l_child in p_modal.transform)
+		{
+			if (l_child.name.StartsWith("left_") && l_child.Find("m_holder").gameObject.activeSelf)
+			{
+				l_panels.Add(l_child.name);
+			}
+		}
+		return l_panels.ToArray();
+	}
+
+	/// <summary>The purchase confirmation's two lines.</summary>
+	private static string[] ConfirmationLines(UnifiedPurchaseModal p_modal)
+	{
+		return new[] { Label(p_modal, "m_confirmation/m_lblFirst"), Label(p_modal, "m_confirmation/m_lblSecond") };
+	}
+
 	/// <summary>
 	/// Steps frames, a few milliseconds of real time apart, until the condition holds or p_milliseconds have passed;
 	/// returns whether it held. The server's clock is the real one, and the client's clock takes only time samples whose
@@ -926,7 +1008,7 @@ public class PurchaseJobsTests
 		return l_modal;
 	}
 
-	/// <summary>The hero's overview, as a click on its army entry opens it.</summary>
+	/// <summary>The hero's overview, as a click on its army entry opens it (the army shown: no opener on the home screen yet).</summary>
 	private static OverviewScreenView Overview(HeroClass p_class)
 	{
 		QCApplication.Instance.UI.Army.Show();
@@ -935,10 +1017,9 @@ public class PurchaseJobsTests
 		{
 			if (l_entry.Hero == p_class)
 			{
-				l_entry.transform.Find("button").SendMessage("OnClick");
+				Player.Click(l_entry, "button");
 			}
 		}
-		Host.Step();
 		return PurchaseScreens.View<OverviewScreenView>(BallisticUI.ViewPath.HeroOverviewView);
 	}
 

@@ -39,7 +39,7 @@ internal static class PurchaseScreens
 	/// <summary>Clicks the row's button (the row is locked when the button is hidden).</summary>
 	public static void Click(UnifiedPurchaseListComponent p_row)
 	{
-		p_row.transform.Find("m_genericButton").SendMessage("OnClick");
+		Player.Click(p_row, "m_genericButton");
 	}
 	#endregion
 
@@ -74,13 +74,13 @@ internal static class PurchaseScreens
 	/// <summary>
 	/// The config items' season event runs (from a day ago to a day ahead) with what its screens show: a match costs 2
 	/// event tickets (price model 20), 3 tickets come daily (a credit prize of tickets), the ticket purchase list sells
-	/// 5 tickets for 10 platinum (price model 21), and its item set holds the urban vanguard skin and the vanguard helmet.
+	/// 5 tickets for 10 platinum (price model 21); its item set (the data's) holds the urban vanguard skin and the
+	/// vanguard helmet.
 	/// </summary>
 	public static void SeasonEvent(EsGameServer p_server)
 	{
 		EsObject l_event = p_server.ConfigItems.Find(p_item => p_item.getString("b") == "season_1");
 		l_event.setLongArray("d", new[] { Now() - 86400000L, Now() + 86400000L });
-		l_event.setStringArray("e", new[] { "season_1_set" });
 		l_event.setString("f", "event_daily_tickets");
 		l_event.setShort("g", 20);
 		AddPriceModel(p_server, 20, InGameCurrency.EventToken, 2);
@@ -88,7 +88,6 @@ internal static class PurchaseScreens
 		p_server.GameItems.Add(Tickets("event_daily_tickets", 0, 3));
 		p_server.GameItems.Add(Tickets("event_tickets_5", 21, 5));
 		p_server.GameItems.Add(Bundle(33, "purchase_list_event_token", "event_tickets_5"));
-		p_server.GameItems.Add(Bundle(31, "season_1_set", "vanguard_urban", "vanguard_helmet"));
 	}
 
 	/// <summary>A price model of one permanent price in one currency, added to the price model setting.</summary>
@@ -111,7 +110,7 @@ internal static class PurchaseScreens
 		return l_item;
 	}
 
-	/// <summary>A bundle-like item (33 purchase list, 31 item set) of the items.</summary>
+	/// <summary>A bundle-like item (5 bundle, 33 purchase list) of the items.</summary>
 	private static EsObject Bundle(byte p_type, string p_id, params string[] p_items)
 	{
 		EsObject l_item = CatalogItem(p_type, p_id);
