@@ -16,8 +16,8 @@ using WebPage;
 /// Starts the stand-in servers and the page, registers the scenes, loads 0_loading and steps frames; from there the
 /// client's own code runs: loading, launch data, localization, menu, login, data syncs, home screen, Play,
 /// matchmaking, the room, the map up to the spawn screen, the match end, the end-game screens and back to the menu.
-/// The host only does what a player would do (it presses the views' buttons) and has the game server end the match.
-/// Exits 0 when every step arrived within its frame budget, 1 with a message when one did not.
+/// The host only does what a player would do (it clicks the scene's buttons and types) and has the game server end the
+/// match. Exits 0 when every step arrived within its frame budget, 1 with a message when one did not.
 /// </summary>
 public static class Program
 {
@@ -71,25 +71,26 @@ public static class Program
 			Step("waiting for the login and its data syncs", null, () => NetworkManager.networkManager.serverController.LoginController.Complete, 300);
 			Step("waiting for the home screen", null, Visible<MainMenuScreenView>, 300);
 			Step("waiting for the chat to sign in", null, () => XmppController.Instance.IsOnline, 600);
-			Step("pressing Play", () => Find<MainMenuScreenView>().PlayNow(), Visible<PlayerAliasView>, 30);
+			Step("pressing Play", () => Click<MainMenuScreenView>("play_button"), Visible<PlayerAliasView>, 30);
 			Step("typing a nickname and pressing Continue", () =>
 			{
 				Find<PlayerAliasView>().transform.Find("m_inputField").GetComponent<UIInput>().text = "Example";
-				Find<PlayerAliasView>().AcceptNickname();
+				Click<PlayerAliasView>("m_continueButton");
 			}, Visible<MatchmakingModal>, 300);
 			Step("waiting for matchmaking and the game room", null, () => NetworkManager.networkManager.roomController.IsConnectedToRoom, 300);
 			Step("waiting for the map", null, () => GameController.gameController != null && GameController.gameController.gameMode != null, 900);
 			Step("waiting for the first match's intro (the loading screen gone)", null, Visible<FirstMatchView>, 300);
-			Step("pressing Continue on the intro", () => Find<FirstMatchView>().Continue(), Visible<SpawnView>, 30);
+			Step("pressing Continue on the intro", () => Click<FirstMatchView>("continue"), Visible<SpawnView>, 30);
 			Console.WriteLine("[host] the spawn screen shows; spawning is left undone (see the README)");
 			Step("having the game server end the match", () => l_gameServer.EndGame(NetworkManager.networkManager.roomController.RoomId), () => Application.loadedLevelName == "3_end_game" && Find<MenuMatchResultsController>() != null, 900);
-			Step("pressing Continue on the scoreboard", () => Find<EndGameScoreBoardView>().Continue(), Visible<FinishFirstMatchView>, 30);
-			Step("pressing Continue on the first match's end", () => Find<FinishFirstMatchView>().Continue(), Visible<EndGameRewardsView>, 30);
-			Step("pressing Quit on the post-match menu", () => Find<MenuMatchResultsView>().QuitMatch(), () => Application.loadedLevelName == "1_menu" && Visible<MainMenuScreenView>(), 900);
+			Step("waiting for the scoreboard to take a click", null, () => Find<EndGameScoreBoardView>().transform.Find("m_clickToContinueCollider").GetComponent<Collider>().enabled, 300);
+			Step("clicking the scoreboard to continue", () => Click<EndGameScoreBoardView>("m_clickToContinueCollider"), Visible<FinishFirstMatchView>, 30);
+			Step("pressing Continue on the first match's end", () => Click<FinishFirstMatchView>("continue"), Visible<EndGameRewardsView>, 30);
+			Step("pressing Quit on the post-match menu", () => Click<MenuMatchResultsView>("quit"), () => Application.loadedLevelName == "1_menu" && Visible<MainMenuScreenView>(), 900);
 			Console.WriteLine("[host] back in the menu: the run arrived at every step");
 			return 0;
 		}
-		catch (TimeoutException l_exception)
+		catch (Exception l_exception) when (l_exception is TimeoutException || l_exception is InvalidOperationException)
 		{
 			Console.Error.WriteLine("[host] " + l_exception.Message);
 			return 1;
@@ -117,6 +118,24 @@ public static class Program
 		{
 			throw new TimeoutException("step \"" + p_name + "\" did not arrive within " + p_frames + " frames");
 		}
+	}
+
+	/// <summary>
+	/// A player's click on the button at the path under the shown view of that type, as the UI toolkit passes a click
+	/// on: only to a shown button taking clicks (its collider, if any, enabled; a UIButtonMultiTarget, if any, enabled),
+	/// sent OnClick (so its UIButtonMessage and UIButtonPlayAnimation both run). Throws InvalidOperationException if the
+	/// button can't be clicked.
+	/// </summary>
+	private static void Click<T>(string p_path) where T : Component
+	{
+		Transform l_button = Find<T>() == null ? null : Find<T>().transform.Find(p_path);
+		Collider l_collider = l_button == null ? null : l_button.GetComponent<Collider>();
+		UIButtonMultiTarget l_target = l_button == null ? null : l_button.GetComponent<UIButtonMultiTarget>();
+		if (l_button == null || !l_button.gameObject.activeInHierarchy || (l_collider != null && !l_collider.enabled) || (l_target != null && !l_target.isEnabled))
+		{
+			throw new InvalidOperationException("the button " + typeof(T).Name + "/" + p_path + " is not there to click");
+		}
+		l_button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 	}
 
 	/// <summary>The scene's active component of that type (a view the player sees, a controller of the screens).</summary>

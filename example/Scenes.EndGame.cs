@@ -7,7 +7,8 @@ using UnityEngine;
 /// <summary>
 /// The parts of the end-of-match screens that their scene holds beyond what Host.Place fills in: the card rewards'
 /// cards, their path, tween template and hero pictures; the rewards' buttons to the hero's screens; the lockbox cards'
-/// templates and places. (The chats' text fields get their labels with the chats.)
+/// templates and places; the first match's end's continue and the post-match menu's quit. (The chats' text fields get
+/// their labels with the chats.)
 /// </summary>
 public static partial class Scenes
 {
@@ -21,6 +22,13 @@ public static partial class Scenes
 		RewardsButton(l_rewards, "arsenal", "CustomizeArsenalButtonClick", BallisticUI.ViewPath.ArsenalView);
 		RewardsButton(l_rewards, "skills", "CustomizeSkillsButtonClick", BallisticUI.ViewPath.LoadoutsView);
 		Lockboxes(Find<EndLockboxesView>(BallisticUI.ViewPath.EndLockboxesView));
+		// The first match's end: its continue button tells it and takes it out. The post-match menu's quit button tells it.
+		FinishFirstMatchView l_firstMatchEnd = Find<FinishFirstMatchView>(OnBoardingUI.ViewPath.FinishFirstMatchView);
+		GameObject l_continue = NewButton(l_firstMatchEnd.transform, "continue");
+		Message(l_continue.transform, l_firstMatchEnd, "Continue");
+		CallOut(l_continue, l_firstMatchEnd);
+		MenuMatchResultsView l_menu = Find<MenuMatchResultsView>(BallisticUI.ViewPath.MenuMatchResults);
+		Message(NewButton(l_menu.transform, "quit").transform, l_menu, "QuitMatch");
 	}
 
 	/// <summary>

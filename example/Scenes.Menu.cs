@@ -30,6 +30,8 @@ public static partial class Scenes
 		Army(Find<ArmyScreenView>(BallisticUI.ViewPath.ArmyView), l_overview);
 		Overview(l_overview);
 		HeroTabs(l_overview, Find<HeroOverviewMenu>(BallisticUI.ViewPath.HeroOverviewMenu), Find<ArsenalScreenView>(BallisticUI.ViewPath.ArsenalView));
+		HeroMenu(Find<HeroOverviewMenu>(BallisticUI.ViewPath.HeroOverviewMenu));
+		Soldier3d(Find<Soldier3dView>(BallisticUI.ViewPath.Soldier3dView));
 		UnifiedPurchase(Find<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal));
 		Loadout(Find<LoadoutScreenView>(BallisticUI.ViewPath.LoadoutsView));
 		Arsenal(Find<ArsenalScreenView>(BallisticUI.ViewPath.ArsenalView));
@@ -38,6 +40,50 @@ public static partial class Scenes
 		SkillsPreview(Find<SkillsPreviewScreen>(BallisticUI.ViewPath.SkillsPreviewScreen));
 		Skins(Find<SkinScreenView>(BallisticUI.ViewPath.SkinView));
 		PurchaseScreens();
+	}
+	#endregion
+
+	#region Home screen
+	/// <summary>
+	/// The home screen's buttons: Play and the tournament (telling the home screen); the army, and the custom game (its
+	/// maps and modes, queue and menu, whose back button brings the home screen in again), each coming in as the home
+	/// screen goes out; the special offers and the notifications coming in over it, each with its close button; the
+	/// release notes notification bringing the patch notes in. The header's stats button (telling the header, which
+	/// brings the career stats in) and the career's close button. The notifications' tabs, toggles of one group each
+	/// bringing its screen in and taking the others out.
+	/// </summary>
+	private static void Home()
+	{
+		MainMenuScreenView l_home = Find<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu);
+		Message(NewButton(l_home.transform, "play_button").transform, l_home, "PlayNow");
+		Message(NewButton(l_home.transform, "tournament_button").transform, l_home, "Tournament");
+		CallOut(CallIn(NewButton(l_home.transform, "army_button"), Find<ArmyScreenView>(BallisticUI.ViewPath.ArmyView)), l_home);
+		BallisticScreen[] l_customGame = { Find<CustomMapView>(BallisticUI.ViewPath.CustomMapView), Find<CustomMapQueueView>(BallisticUI.ViewPath.CustomMapQueueView), Find<CustomGameMenuView>(BallisticUI.ViewPath.CustomGameMenu) };
+		CallOut(CallIn(NewButton(l_home.transform, "custom_game_button"), l_customGame), l_home);
+		CallIn(CallOut(NewButton(l_customGame[2].transform, "back"), l_customGame), l_home);
+		Branevia.Ballistic.Presentation.View.SpecialOffersView l_offers = Find<Branevia.Ballistic.Presentation.View.SpecialOffersView>(BallisticUI.ViewPath.SpecialOffersView);
+		CallIn(NewButton(l_home.transform, "special_offers_button"), l_offers);
+		CallOut(NewButton(l_offers.transform, "close"), l_offers);
+		GameObject l_notes = l_home.transform.Find("m_releaseNotesNotification").gameObject;
+		CallIn(l_notes.AddComponent<UIButtonMultiTarget>().gameObject, Find<PatchNotesView>(BallisticModal.ModalPath.PatchNotesModal));
+
+		PlayerInformationScreenView l_header = Find<PlayerInformationScreenView>(BallisticUI.ViewPath.PlayerStats);
+		Message(NewButton(l_header.transform, "stats_button").transform, l_header, "OnStatsClick");
+		CareerStatsView l_career = Find<CareerStatsView>(BallisticUI.ViewPath.CareerStatsView);
+		CallOut(NewButton(l_career.transform, "close"), l_career);
+
+		NotificationsView l_notifications = Find<NotificationsView>(BallisticUI.ViewPath.NotificationsView);
+		CallIn(NewButton(l_home.transform, "notifications_button"), l_notifications);
+		CallOut(NewButton(l_notifications.transform, "close"), l_notifications);
+		string[] l_paths = { BallisticUI.ViewPath.DailyChallengesView, BallisticUI.ViewPath.FriendsView, BallisticUI.ViewPath.NewsView, BallisticUI.ViewPath.ChatView, BallisticUI.ViewPath.RatingLeaderboardView, BallisticUI.ViewPath.LockboxView };
+		BallisticScreen[] l_screens = Array.ConvertAll(l_paths, Find<BallisticScreen>);
+		Transform l_tabs = Child(l_notifications.transform.Find("notifications"), "tabs");
+		foreach (BallisticScreen l_screen in l_screens)
+		{
+			GameObject l_tab = Toggle(l_tabs, l_screen.name + "_tab", l_tabs).gameObject;
+			CallIn(l_tab, l_screen);
+			CallOut(l_tab, Array.FindAll(l_screens, p_other => p_other != l_screen));
+		}
 	}
 	#endregion
 
@@ -50,7 +96,8 @@ public static partial class Scenes
 
 	/// <summary>
 	/// The loadout screen: its loadout slot buttons, the skill tree's buttons (a selected and a locked/available button
-	/// each, the latter with its lock mark), its description animation, and its arsenal button bringing the arsenal in.
+	/// each, the latter with its lock mark), the selected skill's description and its animation, and its arsenal button
+	/// bringing the arsenal in.
 	/// </summary>
 	private static void Loadout(LoadoutScreenView p_view)
 	{
@@ -67,6 +114,11 @@ public static partial class Scenes
 			l_skill.IconMaterial = new UISprite[] { Child(l_node, "icon").gameObject.AddComponent<UISprite>() };
 			p_view.SkillIconList.Add(l_skill);
 		}
+		// The selected skill's description: its name, text and icon.
+		Transform l_description = Child(p_view.transform, "description");
+		p_view.DescriptionSkillName = new[] { Child(l_description, "name").gameObject.AddComponent<UILabel>() };
+		p_view.DescriptionText = new[] { Child(l_description, "text").gameObject.AddComponent<UILabel>() };
+		p_view.DescriptionIconMaterial = new[] { Child(l_description, "icon").gameObject.AddComponent<UISprite>() };
 		p_view.DescriptionAnimationClip = new AnimationClip();
 		Play(p_view.CallArsenalButton.gameObject, Find<ArsenalScreenView>(BallisticUI.ViewPath.ArsenalView).animation, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
 		Play(p_view.UnlockSkillButton.gameObject, Find<BuyProcessingModal>(BallisticModal.ModalPath.BuyProcessingModal).animation, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
@@ -129,17 +181,21 @@ public static partial class Scenes
 		PartCalls(p_button.transform, "m_goEquipped", "m_goCallInEquipped", "m_goCallOutEquipped");
 	}
 
-	/// <summary>The arsenal: its loadout slot buttons; its window lists the weapons of a hero owned, the preview window of one not.</summary>
+	/// <summary>
+	/// The arsenal: its loadout slot buttons; its more weapons button (telling the view, which opens the shop's
+	/// weapons); its window lists the weapons of a hero owned, the preview window of one not.
+	/// </summary>
 	private static void Arsenal(ArsenalScreenView p_view)
 	{
 		SetField(p_view, "m_loadoutButtonList", LoadoutButtons(p_view.transform));
+		Message(NewButton(p_view.transform, "more_weapons").transform, p_view, "HandleGetMoreWeaponsOnClick");
 		p_view.Window.isPreview = false;
 		p_view.PreviewWindow.isPreview = true;
 	}
 
 	/// <summary>
-	/// The loadout slot buttons: each with its available and locked buttons (a click on either is the slot's click),
-	/// its name labels and its rename field.
+	/// The loadout slot buttons: each with its available button (a click selects the slot, showing its rename field
+	/// again) and locked button (a click is the slot's click: it offers the slot), its name labels and its rename field.
 	/// </summary>
 	private static List<LoadoutNumberButton> LoadoutButtons(Transform p_screen)
 	{
@@ -152,7 +208,7 @@ public static partial class Scenes
 			l_button.LoadoutIndex = i;
 			l_button.Available = Toggle(l_slot, "available", l_slots);
 			l_button.Locked = Child(l_slot, "locked").gameObject.AddComponent<UIButtonMultiTarget>();
-			Message(l_button.Available, l_button, "HandleClick");
+			Message(l_button.Available, l_button, "SetClicked");
 			Message(l_button.Locked, l_button, "HandleClick");
 			l_button.InputField = Child(l_slot, "input").gameObject.AddComponent<UIInput>();
 			SetField(l_button, "m_labels", new List<UILabel> { Child(l_slot, "name").gameObject.AddComponent<UILabel>() });
@@ -164,10 +220,10 @@ public static partial class Scenes
 
 	#region Shop
 	/// <summary>
-	/// The shop's panels, one per tab: heroes, weapons (with its class and quality filters), boosts, lockboxes and
-	/// skins, each with the card type it lists, its call-in and call-out (playing the panel's animation, the panel
-	/// saved hidden) and its tab, a toggle of the tab group whose click the view receives; the shop's calls to the
-	/// screens it goes on to (those its UI root holds) and its back buttons.
+	/// The shop's panels, one per tab: heroes, weapons (with its class and quality filters, scrolled by their arrows),
+	/// boosts, lockboxes and skins, each with the card type it lists, its call-in and call-out (playing the panel's
+	/// animation, the panel saved hidden) and its tab, a toggle of the tab group whose click the view receives; the
+	/// shop's calls to the screens it goes on to (those its UI root holds) and its back buttons.
 	/// </summary>
 	private static void Shop(ShopScreenView p_view)
 	{
@@ -182,13 +238,15 @@ public static partial class Scenes
 		SetField(p_view, "m_list", l_list);
 		ShopScreenComponent l_weapons = l_list[1].Component;
 		List<ScrollablePanel> l_filters = new List<ScrollablePanel>();
-		// The class filter's entries: all, then each class; the quality filter's: all, then each quality.
+		// The class filter's entries: all, then each class of the game in its order (Berserker to Engineer); the
+		// quality filter's: all, then each quality.
 		string[] l_names = { "class_filter", "quality_filter" };
-		int[] l_entries = { m_heroClasses.Length + 1, Enum.GetValues(typeof(ItemQuality)).Length + 1 };
+		int[] l_entries = { (int)HeroClass.Engineer + 2, Enum.GetValues(typeof(ItemQuality)).Length + 1 };
 		for (int i = 0; i < l_names.Length; i++)
 		{
 			ScrollablePanel l_filter = Host.Place<ScrollablePanel>(PathOf(l_weapons.transform) + "/" + l_names[i]);
 			SetField(l_filter, "m_elementCount", l_entries[i]);
+			Arrows(l_filter);
 			l_filters.Add(l_filter);
 		}
 		SetField(l_weapons, "m_filters", l_filters);
@@ -230,6 +288,8 @@ public static partial class Scenes
 		SetField(l_panel, "m_reference", CardButtons(Host.Place<TCard>(PathOf(l_panel.transform) + "/card")));
 		UnityEngine.Object.Destroy(l_reference.gameObject);
 		l_panel.transform.Find("m_callInOut").gameObject.AddComponent<UIButtonPlayAnimation>();
+		// The cards' grid is the panel that an empty list hides (showing the empty warning instead).
+		Reference(l_panel, "m_goPanel", l_panel.transform.Find("m_grid").gameObject);
 
 		ShopScreenView.ShopComponent l_entry = new ShopScreenView.ShopComponent();
 		l_entry.Type = p_type;
@@ -319,21 +379,19 @@ public static partial class Scenes
 	#endregion
 
 	#region Army and hero overview
-	/// <summary>The hero classes of the game, each with its entry on the army screen.</summary>
-	private static readonly HeroClass[] m_heroClasses = { HeroClass.Berserker, HeroClass.Grenadier, HeroClass.Marksman, HeroClass.Shadow, HeroClass.Tank, HeroClass.Vanguard, HeroClass.Wraith, HeroClass.Medic, HeroClass.Engineer };
-
 	/// <summary>Army entries a page of the army screen holds.</summary>
-	public const int ARMY_PAGE = 5;
+	private const int ARMY_PAGE = 2;
 
 	/// <summary>
-	/// The army screen: an entry per hero class (named after it) on pages of ARMY_PAGE, with its buy part (platinum
-	/// and credit prices, credit icon, premium flag), its edit part (level, free-for-premium mark) and its button, which
-	/// also brings the hero overview in; a pagination button per page, and the pages' scroll panel.
+	/// The army screen: an entry per hero class of the catalog (named after it) on pages of ARMY_PAGE, with its buy part
+	/// (platinum and credit prices, credit icon, premium flag), its edit part (level, free-for-premium mark) and its
+	/// button, which also brings the hero overview, the hero menu and the 3D soldier in and takes the army out; a
+	/// pagination button per page, and the pages' scroll panel.
 	/// </summary>
 	private static void Army(ArmyScreenView p_view, OverviewScreenView p_overview)
 	{
 		Transform l_page = null;
-		for (int i = 0; i < m_heroClasses.Length; i++)
+		for (int i = 0; i < m_heroClasses.Count; i++)
 		{
 			if (i % ARMY_PAGE == 0)
 			{
@@ -349,11 +407,11 @@ public static partial class Scenes
 			Transform l_edit = Child(l_hero, "_edit_class");
 			Child(l_edit, "level").gameObject.AddComponent<UILabel>();
 			Child(l_edit, "free_for_premium");
-			GameObject l_button = Child(l_hero, "button").gameObject;
-			l_button.AddComponent<UIButtonMultiTarget>();
-			Play(l_button, p_overview.animation, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
+			GameObject l_button = NewButton(l_hero, "button");
+			CallIn(l_button, p_overview, Find<HeroOverviewMenu>(BallisticUI.ViewPath.HeroOverviewMenu), Find<Soldier3dView>(BallisticUI.ViewPath.Soldier3dView));
+			CallOut(l_button, p_view);
 		}
-		int l_pages = (m_heroClasses.Length + ARMY_PAGE - 1) / ARMY_PAGE;
+		int l_pages = (m_heroClasses.Count + ARMY_PAGE - 1) / ARMY_PAGE;
 		for (int i = 0; i < l_pages; i++)
 		{
 			PaginationButton l_pageButton = Child(p_view.transform, "page_button_" + i).gameObject.AddComponent<PaginationButton>();
@@ -365,14 +423,16 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// The hero overview: its class description with the buy and edit parts, four weapon category icons (button,
-	/// description, sprite), and the owned class's button (playing an animation of its parts).
+	/// The hero overview: its class description with the buy part (its buy button telling the view) and the edit part,
+	/// the level container's buy level button (telling the view), four weapon category icons (button, description,
+	/// sprite), and the owned class's button (playing an animation of its parts).
 	/// </summary>
 	private static void Overview(OverviewScreenView p_view)
 	{
 		Transform l_description = Child(Child(p_view.transform, "overview"), "class_description");
-		Child(l_description, "_buy_class_description");
+		Message(NewButton(Child(l_description, "_buy_class_description"), "buy").transform, p_view, "BuyHero");
 		Child(l_description, "_edit_class_description");
+		Message(NewButton(p_view.transform.Find("m_heroLevelContainer"), "buy_level").transform, p_view, "BuyLevel");
 		List<OverviewScreenView.OverviewIcon> l_icons = new List<OverviewScreenView.OverviewIcon>();
 		for (int i = 0; i < 4; i++)
 		{
@@ -391,8 +451,8 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// The hero overview's tabs (overview, arsenal, skills): an owned hero's in the overview's edit part (the menu's
-	/// edit class tabs), the skills' bringing the loadout screen; a hero not owned's in its buy part, the skills'
+	/// The hero overview's tabs (overview, arsenal, skills, skins): an owned hero's in the overview's edit part (the
+	/// menu's edit class tabs), the skills' bringing the loadout screen; a hero not owned's in its buy part, the skills'
 	/// bringing the skills preview. Each is a toggle of its set that brings its screen in and takes the set's other
 	/// screens out. Beside the arsenal, a watcher of each part brings the part's weapon window (the hero's weapons,
 	/// or the preview) in once the arsenal shows with the part, and takes it out when not.
@@ -402,10 +462,57 @@ public static partial class Scenes
 		Transform l_description = p_overview.transform.Find("overview/class_description");
 		Transform l_edit = l_description.Find("_edit_class_description");
 		Transform l_buy = l_description.Find("_buy_class_description");
-		Placeholder<DefaultIndexComponent>(p_menu, "m_editClassButton").ListOfButtons.AddRange(Tabs(l_edit, p_arsenal.animation, Find<LoadoutScreenView>(BallisticUI.ViewPath.LoadoutsView).animation));
-		Tabs(l_buy, p_arsenal.animation, Find<SkillsPreviewScreen>(BallisticUI.ViewPath.SkillsPreviewScreen).animation);
+		Animation l_skins = Find<SkinScreenView>(BallisticUI.ViewPath.SkinView).animation;
+		Placeholder<DefaultIndexComponent>(p_menu, "m_editClassButton").ListOfButtons.AddRange(Tabs(l_edit, p_arsenal.animation, Find<LoadoutScreenView>(BallisticUI.ViewPath.LoadoutsView).animation, l_skins));
+		Tabs(l_buy, p_arsenal.animation, Find<SkillsPreviewScreen>(BallisticUI.ViewPath.SkillsPreviewScreen).animation, l_skins);
 		WindowWatcher(p_arsenal.Window, p_arsenal.gameObject, l_edit.gameObject);
 		WindowWatcher(p_arsenal.PreviewWindow, p_arsenal.gameObject, l_buy.gameObject);
+	}
+
+	/// <summary>
+	/// The hero menu's back buttons, each taking the hero's screens out: back home (telling the menu, then bringing the
+	/// home screen in), back to the shop's heroes (telling the menu) and back to the lobby (telling the menu, saved
+	/// hidden: the lobby shows it); the onboarding's back hint saved hidden.
+	/// </summary>
+	private static void HeroMenu(HeroOverviewMenu p_menu)
+	{
+		string[] l_buttons = { "m_goBackToMain", "m_goBackToShop", "m_goBackToInviteFriends" };
+		string[] l_clicks = { "OnBackClick", "BackToShopOverview", "OnBackClick" };
+		for (int i = 0; i < l_buttons.Length; i++)
+		{
+			GameObject l_back = p_menu.transform.Find(l_buttons[i]).gameObject;
+			Message(l_back.AddComponent<UIButtonMultiTarget>(), p_menu, l_clicks[i]);
+			CallOut(l_back, HeroScreens());
+		}
+		Transform l_home = GameObject.Find(m_root).transform.Find(BallisticUI.ViewPath.MainMenu);
+		if (l_home != null)
+		{
+			CallIn(p_menu.transform.Find("m_goBackToMain").gameObject, l_home);
+		}
+		p_menu.transform.Find("m_goBackToInviteFriends").gameObject.SetActive(false);
+		p_menu.transform.Find("m_backButtonOnBoarding").gameObject.SetActive(false);
+	}
+
+	/// <summary>The hero's screens: the overview, its menu, the 3D soldier and the tabs' screens.</summary>
+	private static BallisticScreen[] HeroScreens()
+	{
+		string[] l_paths = { BallisticUI.ViewPath.HeroOverviewView, BallisticUI.ViewPath.HeroOverviewMenu, BallisticUI.ViewPath.Soldier3dView, BallisticUI.ViewPath.ArsenalView,
+			BallisticUI.ViewPath.LoadoutsView, BallisticUI.ViewPath.SkillsPreviewScreen, BallisticUI.ViewPath.SkinView };
+		return Array.ConvertAll(l_paths, Find<BallisticScreen>);
+	}
+
+	/// <summary>
+	/// The 3D soldier: the soldier (the model's parent) under its viewer, saved hidden, comes in and goes out with an
+	/// animation of its own played by the soldier's call objects; the view's other call objects (its background's, the
+	/// vanity loading mark's) play animations of their parts.
+	/// </summary>
+	private static void Soldier3d(Soldier3dView p_view)
+	{
+		Transform l_soldier = Child(Placeholder<SoldierViewer>(p_view, "m_viewer").transform, "soldier");
+		Reference(p_view, "SoldierParent", l_soldier);
+		PartCalls(p_view.transform, "m_viewer/soldier", "m_soldierInButton", "m_soldierOutButton");
+		l_soldier.gameObject.SetActive(false);
+		Buttons(PathOf(p_view.transform).Substring(m_root.Length + 1), "m_goCallIn", "m_goCallOut", "m_loadingVanityCallIn", "m_loadingVanityCallOut");
 	}
 
 	/// <summary>
@@ -421,11 +528,11 @@ public static partial class Scenes
 		Reference(l_watcher, "m_objectToCallWhenDisabling", Play(Child(l_watcher.transform, "call_out").gameObject, l_animation, Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse));
 	}
 
-	/// <summary>A set of overview, arsenal and skills tabs under the parent.</summary>
-	private static List<UIButtonColorMultiTarget> Tabs(Transform p_parent, Animation p_arsenal, Animation p_skills)
+	/// <summary>A set of overview, arsenal, skills and skins tabs under the parent.</summary>
+	private static List<UIButtonColorMultiTarget> Tabs(Transform p_parent, Animation p_arsenal, Animation p_skills, Animation p_skins)
 	{
-		string[] l_names = { "overview_tab", "arsenal_tab", "skills_tab" };
-		Animation[] l_screens = { null, p_arsenal, p_skills };
+		string[] l_names = { "overview_tab", "arsenal_tab", "skills_tab", "skins_tab" };
+		Animation[] l_screens = { null, p_arsenal, p_skills, p_skins };
 		List<UIButtonColorMultiTarget> l_tabs = new List<UIButtonColorMultiTarget>();
 		for (int i = 0; i < l_names.Length; i++)
 		{

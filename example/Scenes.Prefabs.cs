@@ -96,10 +96,24 @@ public static partial class Scenes
 	#region Bundles
 	/// <summary>
 	/// Registers the prefabs the asset bundles hold, by asset name (call after Host.Reset): the arms and the body, the
-	/// weapons and their default skins in first and third person, and the kamikaze grenade.
+	/// weapons and their default skins in first and third person, and the kamikaze grenade; the 3D models the menu
+	/// shows of the catalog's hero skins and vanity items.
 	/// </summary>
 	public static void RegisterPrefabs()
 	{
+		foreach (GameItem l_item in m_catalog)
+		{
+			// A hero skin's model (its model name carries its hero's prefix) in high detail; a vanity item's model.
+			string l_asset = l_item is HeroSkin ? l_item.ItemModel + "_high_prefab" : l_item.ItemModel + "_prefab";
+			if (l_item is HeroSkin)
+			{
+				Host.RegisterPrefab(l_asset, () => HeroModel(l_asset));
+			}
+			else if (l_item is VanityItem)
+			{
+				Host.RegisterPrefab(l_asset, () => VanityModel(l_asset));
+			}
+		}
 		Host.RegisterPrefab(SoldierGear.ARMS + "_prefab", GearArms);
 		Host.RegisterPrefab(SoldierGear.BODY + "_prefab", GearBody);
 		foreach (string l_view in new[] { SoldierGear.FIRST_PERSON, SoldierGear.THIRD_PERSON })
@@ -445,6 +459,30 @@ public static partial class Scenes
 		AnimationInfo l_info = new AnimationInfo();
 		l_info.clip = Clip(p_name, p_length);
 		return l_info;
+	}
+
+	/// <summary>
+	/// A hero skin's 3D model as the menu shows it: its body (a renderer taking the team color), the appendage root and
+	/// its head's attachment point, where a vanity item goes.
+	/// </summary>
+	private static GameObject HeroModel(string p_asset)
+	{
+		GameObject l_model = SoldierAsset(p_asset);
+		l_model.AddComponent<Ballistic.Appendages.AppendageRoot>();
+		l_model.AddComponent<Branevia.Ballistic.Business.Notification.SoldierViewSkinController>();
+		SoldierChild(l_model, "body", Vector3.zero).AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material(Shader.Find("Character"));
+		SoldierChild(l_model, "head", new Vector3(0f, 1.7f, 0f)).AddComponent<Ballistic.Appendages.AttachmentPoint>().PointRepresented = Ballistic.Appendages.AttachmentPointCategory.Head;
+		return l_model;
+	}
+
+	/// <summary>A vanity item's 3D model: its part (a renderer) to go on the head (the catalog's vanity items are worn there).</summary>
+	private static GameObject VanityModel(string p_asset)
+	{
+		GameObject l_item = SoldierAsset(p_asset);
+		GameObject l_part = SoldierChild(l_item, "part", Vector3.zero);
+		l_part.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse"));
+		l_part.AddComponent<Ballistic.Appendages.Appendage>().PointToAttachTo = Ballistic.Appendages.AttachmentPointCategory.Head;
+		return l_item;
 	}
 
 	/// <summary>A bundle's asset: an object out of the scene (under an inactive root kept across level loads).</summary>

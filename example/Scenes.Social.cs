@@ -112,8 +112,8 @@ public static partial class Scenes
 	/// <summary>
 	/// The custom game screen: a map option with its toggle button for each of CustomMaps, a mode button for each of
 	/// CustomModes, the map preview's material; its queue's slots, each with its close button (ClickQueueItemClose of its
-	/// index); the menu's start button starting the queue. Nothing shows the queue and the menu: the scene saves them
-	/// shown.
+	/// index); the menu's start button starting the queue. The queue and the menu come in with the maps (the home
+	/// screen's custom game button).
 	/// </summary>
 	private static void CustomGame()
 	{
@@ -150,10 +150,8 @@ public static partial class Scenes
 			});
 		}
 		SetField(l_queue, "MapsQueue", l_slots);
-		l_queue.gameObject.SetActive(true);
 		CustomGameMenuView l_menu = Find<CustomGameMenuView>(BallisticUI.ViewPath.CustomGameMenu);
 		Message(l_menu.StartMatchButton, l_menu, "StartCustomMatch");
-		l_menu.gameObject.SetActive(true);
 	}
 	#endregion
 }

@@ -31,24 +31,25 @@ public class MenuJobsTests
 			Assert.True(l_session.BootToHome());
 			using (ErrorLog l_errors = new ErrorLog())
 			{
-				MainMenuScreenView l_home = View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu);
+				MainMenuScreenView l_home = Home();
+				TournamentModal l_tournament = View<TournamentModal>(BallisticModal.ModalPath.Tournament);
 
 				Assert.Equal("Build 1.0.0", Label(l_home, "m_lblBuildName"));
 				Assert.True(Child(l_home, "m_releaseNotesNotification").activeSelf);
 				// The first login of a player brings no daily bonus.
 				Assert.False(QCApplication.Instance.UI.Modal.DailyBonus.IsVisible);
 
-				l_home.SendMessage("OnShopClick");
+				Player.Click(l_home, "store_button");
 				Assert.True(QCApplication.Instance.UI.Shop.IsVisible);
-				QCApplication.Instance.UI.Shop.Hide();
+				Player.Click(View<ShopScreenView>(BallisticUI.ViewPath.ShopView), "back");
 
-				l_home.SendMessage("Tournament");
-				Assert.True(QCApplication.Instance.UI.Modal.Tournament.IsVisible);
-				QCApplication.Instance.UI.Modal.Tournament.Hide();
-				Host.Step();
+				Player.Click(l_home, "tournament_button");
+				Assert.True(l_tournament.IsVisible);
+				Player.Click(l_tournament, "close");
+				Assert.True(Host.StepUntil(() => !l_tournament.IsVisible, 30));
 
 				// A player without a nickname is asked for one first.
-				l_home.PlayNow();
+				Player.Click(l_home, "play_button");
 				Assert.True(QCApplication.Instance.UI.OnBoarding.Alias.IsVisible);
 				l_errors.AssertNone();
 			}
@@ -68,6 +69,8 @@ public class MenuJobsTests
 			Assert.Equal(new[] { "100 Credits" }, Prizes(l_popup));
 			Assert.Equal(1100, UserProfile.Instance.UserData.Wallet.GetCurrency(InGameCurrency.Credits));
 			Assert.Equal(1100L, l_server.PlayerProfile(PlatformLaunch.PlayerGukey).getLongArray("u")[0]);
+			Player.Click(l_popup, "close");
+			Assert.True(Host.StepUntil(() => !l_popup.IsVisible, 30));
 		});
 	}
 
@@ -81,7 +84,7 @@ public class MenuJobsTests
 			{
 				QCApplication.Instance.OnBoarding.NotifyNicknameSet();
 
-				View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu).PlayNow();
+				Player.Click(Home(), "play_button");
 
 				Assert.False(QCApplication.Instance.UI.OnBoarding.Alias.IsVisible);
 				Assert.True(Host.StepUntil(() => QCApplication.Instance.UI.Modal.Matchmaking.IsVisible, 30));
@@ -131,17 +134,20 @@ public class MenuJobsTests
 	{
 		EsGameServer l_server = FirstSession(() =>
 		{
-			PatchNotesController l_notes = QCApplication.Instance.UI.Modal.PatchNotes;
 			PatchNotesView l_view = View<PatchNotesView>(BallisticModal.ModalPath.PatchNotesModal);
-			MainMenuScreenView l_home = View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu);
+			MainMenuScreenView l_home = Home();
 
-			l_notes.Show();
+			// The home screen's release notes notification brings them in.
+			Player.Click(l_home, "m_releaseNotesNotification");
 			Assert.True(l_view.IsVisible);
 			Assert.True(Host.StepUntil(() => Label(l_view, "m_lblReleaseTitle") == "Update 1.0", 5));
 			Assert.Equal("New tournament schedule for every region.\nDaily login bonus of credits.\n", Label(l_view, "m_lblHighlightsContent"));
 			Assert.StartsWith("The army screen shows each hero's level.\n", Label(l_view, "m_lblReleaseNotes"));
+			Assert.Equal(new DateTime(2015, 6, 1, 12, 0, 0, DateTimeKind.Utc).ToLocalTime().ToString("d"), Label(l_view, "m_lblReleaseDate"));
 			Assert.False(Child(l_home, "m_releaseNotesNotification").activeSelf);
-			Assert.True(l_notes.SeenCurrentVersionNotes());
+			Assert.True(QCApplication.Instance.UI.Modal.PatchNotes.SeenCurrentVersionNotes());
+			Player.Click(l_view, "continue");
+			Assert.True(Host.StepUntil(() => !l_view.IsVisible, 30));
 		});
 
 		NextSession(l_server, () =>
@@ -162,7 +168,7 @@ public class MenuJobsTests
 			PatchNotesView l_view = View<PatchNotesView>(BallisticModal.ModalPath.PatchNotesModal);
 			NGUILocalization.instance.currentLanguage = "de_DE";
 
-			QCApplication.Instance.UI.Modal.PatchNotes.Show();
+			Player.Click(Home(), "m_releaseNotesNotification");
 
 			Assert.True(Host.StepUntil(() => Label(l_view, "m_lblHighlightsContent").StartsWith("New tournament schedule"), 5));
 			Assert.StartsWith("The army screen", Label(l_view, "m_lblReleaseNotes"));
@@ -224,7 +230,8 @@ public class MenuJobsTests
 				Host.Step();
 				Assert.False(l_popup.IsVisible);
 				// The checks again, after the patch notes: the daily box is not offered twice.
-				View<PatchNotesView>(BallisticModal.ModalPath.PatchNotesModal).Continue();
+				Player.Click(Home(), "m_releaseNotesNotification");
+				Player.Click(View<PatchNotesView>(BallisticModal.ModalPath.PatchNotesModal), "continue");
 				Assert.False(l_popup.IsVisible);
 				l_errors.AssertNone();
 			}
@@ -280,17 +287,22 @@ public class MenuJobsTests
 	#region C4 Army
 
 	[Fact]
-	public void TheArmyShowsOwnedHeroesWithTheirLevelAndTheOthersPricesAndAHeroOpensItsOverview()
+	public void TheArmyListsTheCatalogsHeroesAndAHeroOpensItsOverviewWithItsSoldierAndBackLeadsHome()
 	{
 		using (BootSession l_session = new BootSession())
 		{
 			Assert.True(l_session.BootToHome());
 			using (ErrorLog l_errors = new ErrorLog())
 			{
+				ArmyScreenView l_army = View<ArmyScreenView>(BallisticUI.ViewPath.ArmyView);
+				HeroOverviewMenu l_menu = View<HeroOverviewMenu>(BallisticUI.ViewPath.HeroOverviewMenu);
+				Soldier3dView l_soldier = View<Soldier3dView>(BallisticUI.ViewPath.Soldier3dView);
 
-				QCApplication.Instance.UI.Army.Show();
-				Host.Step();
-
+				// The army comes in for the home screen: the heroes of the game server's catalog, owned with their
+				// level, the others with their prices.
+				Player.Click(Home(), "army_button");
+				Assert.True(Host.StepUntil(() => l_army.IsVisible && !Home().IsVisible, 30));
+				Assert.Equal(new[] { HeroClass.Vanguard, HeroClass.Marksman, HeroClass.Tank }, l_army.GetComponentsInChildren<ArmyViewHero>(true).Select(p_entry => p_entry.Hero));
 				Transform l_vanguard = ArmyEntry(HeroClass.Vanguard);
 				Assert.True(Child(l_vanguard, "_edit_class").activeSelf);
 				Assert.False(Child(l_vanguard, "_buy_class").activeSelf);
@@ -302,12 +314,19 @@ public class MenuJobsTests
 				Assert.Equal("2,000", Label(l_marksman, "_buy_class/credit_price"));
 				Assert.Equal("5,000", Label(ArmyEntry(HeroClass.Tank), "_buy_class/credit_price"));
 
-				l_marksman.Find("button").SendMessage("OnClick");
-				Host.Step();
-
+				// A hero's entry: its overview and menu, and its soldier in its default skin.
+				Player.Click(l_marksman, "button");
 				Assert.True(QCApplication.Instance.UI.HeroOverview.IsVisible);
 				Assert.Equal(HeroClass.Marksman, QCApplication.Instance.UI.HeroOverview.GetCurrentHeroClass());
-				Assert.Equal("Marksman", Label(View<HeroOverviewMenu>(BallisticUI.ViewPath.HeroOverviewMenu), "m_title"));
+				Assert.True(l_menu.IsVisible);
+				Assert.Equal("Marksman", Label(l_menu, "m_title"));
+				Assert.True(l_soldier.IsVisible);
+				Assert.True(Host.StepUntil(() => l_soldier.SoldierParent.gameObject.activeInHierarchy && SoldierModel(l_soldier) == "marksman_default_high(Clone)", 60));
+				Assert.False(l_army.IsVisible);
+
+				// Back: the hero's screens go, the home screen comes.
+				Player.Click(l_menu, "m_goBackToMain");
+				Assert.True(Host.StepUntil(() => Home().IsVisible && !QCApplication.Instance.UI.HeroOverview.IsVisible && !l_menu.IsVisible && !l_soldier.IsVisible, 30));
 				l_errors.AssertNone();
 			}
 		}
@@ -324,10 +343,9 @@ public class MenuJobsTests
 			{
 				ArmyScreenView l_army = View<ArmyScreenView>(BallisticUI.ViewPath.ArmyView);
 				ScrollablePanel l_pages = l_army.transform.Find("m_scrollPanel").GetComponent<ScrollablePanel>();
-				QCApplication.Instance.UI.Army.Show();
-				Host.Step();
+				Player.Click(Home(), "army_button");
 
-				l_army.PageButtons[1].SendMessage("OnClick");
+				Player.Click(l_army.PageButtons[1].transform);
 				Assert.Equal(1, l_pages.GetCurrentOffset());
 				l_pages.JumpTo(0);
 				Assert.True(l_army.PageButtons[0].GetComponent<UIButtonMultiTarget>().IsToggleActive);
@@ -369,11 +387,12 @@ public class MenuJobsTests
 				// No hero at the top level can give it XP.
 				Assert.False(Child(l_overview, "m_xptransferButton").GetComponent<UIButtonMultiTarget>().isEnabled);
 
-				l_overview.BuyLevel();
+				Player.Click(l_overview, "m_heroLevelContainer/buy_level");
 				Assert.True(l_purchase.IsVisible);
 				Assert.True(Child(l_purchase, "left_levelup/m_holder").activeSelf);
-				QCApplication.Instance.UI.Modal.UnifiedPurchase.Hide();
-				Host.Step();
+				Player.Click(l_purchase, "m_goCancelButton");
+				Player.Click(View<HeroOverviewMenu>(BallisticUI.ViewPath.HeroOverviewMenu), "m_goBackToMain");
+				Assert.True(Host.StepUntil(() => Home().IsVisible && !l_purchase.IsVisible, 30));
 
 				OpenOverview(HeroClass.Marksman);
 
@@ -381,7 +400,7 @@ public class MenuJobsTests
 				Assert.Equal("2,000", Label(l_overview, "m_lblCreditPrice"));
 				Assert.Equal("200", Label(l_overview, "m_lblPlatinumPrice"));
 				Assert.Equal("4/10", Label(l_overview, "lblHealth"));
-				l_overview.BuyHero();
+				Player.Click(l_overview, "overview/class_description/_buy_class_description/buy");
 				Assert.True(l_purchase.IsVisible);
 				Assert.True(Child(l_purchase, "left_hero/m_holder").activeSelf);
 				l_errors.AssertNone();
@@ -404,16 +423,18 @@ public class MenuJobsTests
 			using (ErrorLog l_errors = new ErrorLog())
 			{
 				SkinScreenView l_skins = View<SkinScreenView>(BallisticUI.ViewPath.SkinView);
+				Soldier3dView l_soldier = View<Soldier3dView>(BallisticUI.ViewPath.Soldier3dView);
 				OpenOverview(HeroClass.Vanguard);
 
-				QCApplication.Instance.UI.SkinScreen.Show();
-				Host.Step();
+				HeroTab("_edit_class_description", "skins_tab");
+				Assert.True(l_skins.IsVisible);
 
 				Assert.Equal(new[] { "VANGUARD", "URBAN VANGUARD" }, Buttons(l_skins, p_button => Label(p_button, "m_name")));
 				Assert.Equal(new[] { SkinScreenButton.SkinButtonState.Equipped, SkinScreenButton.SkinButtonState.None }, Buttons(l_skins, p_button => p_button.GetState()));
 				// Picked, then worn with its equip button.
 				Click(Button(l_skins, "vanguard_urban"), "m_btnSelected");
 				Assert.Equal(SkinScreenButton.SkinButtonState.WillEquip, Button(l_skins, "vanguard_urban").GetState());
+				Assert.True(Host.StepUntil(() => SoldierModel(l_soldier) == "vanguard_urban_high(Clone)", 60));
 				Click(Button(l_skins, "vanguard_urban"), "m_goEquip");
 				Assert.True(Host.StepUntil(() => PlayerItemUtils.GetPlayerHero(HeroClass.Vanguard).EquippedSkinId == "skin-2", 30));
 				Assert.Equal("skin-2", ServerItem(l_session.Server, "hero-1").getString("n"));
@@ -426,6 +447,8 @@ public class MenuJobsTests
 				Click(Button(l_skins, "vanguard_helmet"), "m_goEquip");
 				Assert.True(Host.StepUntil(() => PlayerItemUtils.GetPlayerHero(HeroClass.Vanguard).EquippedVanityItems.ContainsValue("vanity-1"), 30));
 				Assert.Equal(new[] { "vanity-1" }, ServerItem(l_session.Server, "hero-1").getStringArray("q"));
+				// The soldier wears it.
+				Assert.True(Host.StepUntil(() => l_soldier.SoldierParent.GetComponentInChildren<Ballistic.Appendages.Appendage>() != null, 60));
 
 				Assert.True(Child(Button(l_skins, "vanguard_helmet"), "m_goEquipped").activeSelf);
 				Click(Button(l_skins, "vanguard_helmet"), "m_goUnequip");
@@ -447,8 +470,7 @@ public class MenuJobsTests
 				SkinScreenView l_skins = View<SkinScreenView>(BallisticUI.ViewPath.SkinView);
 				OpenOverview(HeroClass.Marksman);
 
-				QCApplication.Instance.UI.SkinScreen.Show();
-				Host.Step();
+				HeroTab("_buy_class_description", "skins_tab");
 
 				Assert.Equal(new[] { SkinScreenButton.SkinButtonState.Selected }, Buttons(l_skins, p_button => p_button.GetState()));
 				Assert.False(Child(l_skins, "m_goGetMoreSkins").activeSelf);
@@ -482,7 +504,7 @@ public class MenuJobsTests
 				Assert.Equal(new[] { false, true }, Weapons(l_arsenal, p_button => p_button.goEquipped.activeSelf));
 				Assert.Equal("LOADOUT 1", Label(l_arsenal, "loadouts/loadout_0/name").ToUpper());
 
-				WeaponButton(l_arsenal, "ar_elite").EquipButton.SendMessage("OnClick");
+				Player.Click(WeaponButton(l_arsenal, "ar_elite").EquipButton.transform);
 				Assert.True(Host.StepUntil(() => ServerItem(l_session.Server, "loadout-1").getString("n") == "weapon-5", 30));
 				Assert.Equal(new[] { true, false }, Weapons(l_arsenal, p_button => p_button.goEquipped.activeSelf));
 
@@ -495,14 +517,15 @@ public class MenuJobsTests
 				Host.ReleaseKey(KeyCode.Return);
 				Assert.True(Host.StepUntil(() => ServerItem(l_session.Server, "loadout-1").getString("j") == "Rush", 30));
 
-				// A locked slot offers a loadout, the weapons' buy goes to the purchase, more weapons to the shop.
-				l_arsenal.transform.Find("loadouts/loadout_1/locked").SendMessage("OnClick");
-				Assert.True(Child(View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal), "left_loadout/m_holder").activeSelf);
-				QCApplication.Instance.UI.Modal.UnifiedPurchase.Hide();
-				l_arsenal.OnWeaponBuyClick(l_arsenal.Window.GetCurrentWeaponItem());
-				Assert.True(Child(View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal), "left_weapon/m_holder").activeSelf);
-				QCApplication.Instance.UI.Modal.UnifiedPurchase.Hide();
-				l_arsenal.HandleGetMoreWeaponsOnClick();
+				// A locked slot offers a loadout, the weapon's buy goes to the purchase, more weapons to the shop.
+				UnifiedPurchaseModal l_purchase = View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
+				Click(l_arsenal, "loadouts/loadout_1/locked");
+				Assert.True(Child(l_purchase, "left_loadout/m_holder").activeSelf);
+				Click(l_purchase, "m_goCancelButton");
+				Player.Click(l_arsenal.AvailableDescription.BuyButton.transform);
+				Assert.True(Child(l_purchase, "left_weapon/m_holder").activeSelf);
+				Click(l_purchase, "m_goCancelButton");
+				Click(l_arsenal, "more_weapons");
 				Assert.True(QCApplication.Instance.UI.Shop.IsVisible);
 				l_errors.AssertNone();
 			}
@@ -530,11 +553,12 @@ public class MenuJobsTests
 				Assert.Equal("Standard assault rifle\n\r", l_loadout.PrimaryWeaponName.text);
 				Assert.Equal(new[] { LoadoutSkillButton.State.Available, LoadoutSkillButton.State.Available, LoadoutSkillButton.State.Locked, LoadoutSkillButton.State.Locked }, l_loadout.SkillIconList.ConvertAll(p_skill => p_skill.GetStatus()));
 
-				// The first skill (Fast hands) picked and unlocked with the hero's point.
-				l_loadout.SkillIconList[0].Locked.SendMessage("OnClick");
-				Host.Step(2);
-				Assert.True(l_loadout.UnlockSkillButton.gameObject.activeSelf);
-				l_loadout.UnlockSkillButton.SendMessage("OnClick");
+				// The first skill (Fast hands) picked, its description shown, and unlocked with the hero's point.
+				Player.Click(l_loadout.SkillIconList[0].Locked.transform);
+				Host.Step();
+				Assert.Equal("FAST HANDS", Label(l_loadout, "description/name"));
+				Assert.Equal("Handle your weapons faster.", Label(l_loadout, "description/text"));
+				Player.Click(l_loadout.UnlockSkillButton.transform);
 				Assert.True(Host.StepUntil(() => l_loadout.AvailablePoints.text == "0", 30));
 				Assert.Equal(new[] { (int)HeroSkill.FastHands }, ServerItem(l_session.Server, "loadout-1").getIntegerArray("m"));
 				Assert.Equal(LoadoutSkillButton.State.Selected, l_loadout.SkillIconList[0].GetStatus());
@@ -542,7 +566,7 @@ public class MenuJobsTests
 
 				// The respec, bought from its button: the loadout's skills are cleared, the point is back.
 				UnifiedPurchaseModal l_purchase = View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
-				l_loadout.RespecButton.SendMessage("OnClick");
+				Player.Click(l_loadout.RespecButton.transform);
 				Assert.True(Child(l_purchase, "left_respec/m_holder").activeSelf);
 				Assert.Equal(new[] { "credits 100" }, PurchaseScreens.Rows(l_purchase).ConvertAll(PurchaseScreens.Price));
 				PurchaseScreens.Click(PurchaseScreens.Rows(l_purchase)[0]);
@@ -552,10 +576,22 @@ public class MenuJobsTests
 				Click(l_purchase, "m_confirmation/continue");
 				Host.Step(30);
 
-				l_loadout.BuyLevelButton.SendMessage("OnClick");
+				Player.Click(l_loadout.BuyLevelButton.transform);
 				Assert.True(Child(l_purchase, "left_levelup/m_holder").activeSelf);
-				l_loadout.transform.Find("loadouts/loadout_1/locked").SendMessage("OnClick");
+				Click(l_loadout, "loadouts/loadout_1/locked");
 				Assert.True(Child(l_purchase, "left_loadout/m_holder").activeSelf);
+				Click(l_purchase, "m_goCancelButton");
+
+				// The slot's click shows its name field again: the loadout is renamed.
+				Click(l_loadout, "loadouts/loadout_0/available");
+				UIInput l_name = l_loadout.transform.Find("loadouts/loadout_0/input").GetComponent<UIInput>();
+				Assert.True(l_name.gameObject.activeInHierarchy);
+				l_name.selected = true;
+				l_name.text = "Rush";
+				Host.PressKey(KeyCode.Return);
+				Host.Step();
+				Host.ReleaseKey(KeyCode.Return);
+				Assert.True(Host.StepUntil(() => ServerItem(l_session.Server, "loadout-1").getString("j") == "Rush", 30));
 				l_errors.AssertNone();
 			}
 		}
@@ -576,9 +612,9 @@ public class MenuJobsTests
 				HeroTab("_edit_class_description", "skills_tab");
 				Assert.True(Host.StepUntil(() => l_loadout.AvailablePoints.text == "1", 10));
 
-				l_loadout.SkillIconList[0].Locked.SendMessage("OnClick");
-				Host.Step(2);
-				l_loadout.UnlockSkillButton.SendMessage("OnClick");
+				Player.Click(l_loadout.SkillIconList[0].Locked.transform);
+				Host.Step();
+				Player.Click(l_loadout.UnlockSkillButton.transform);
 
 				BuyConfirmationModal l_confirmation = View<BuyConfirmationModal>(BallisticModal.ModalPath.BuyConfirmationModal);
 				Assert.True(Host.StepUntil(() => QCApplication.Instance.OnBoarding.HasCompletedCustomStep("s_" + (int)HeroSkill.FastHands), 90));
@@ -628,8 +664,8 @@ public class MenuJobsTests
 				ShopScreenView l_shop = View<ShopScreenView>(BallisticUI.ViewPath.ShopView);
 				UnifiedPurchaseModal l_purchase = View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
 
-				// From the menu the shop opens on its lockboxes.
-				QCApplication.Instance.UI.Shop.OpenShop();
+				// From the home screen the shop opens on its lockboxes.
+				Click(Home(), "store_button");
 				Assert.True(l_shop.IsVisible);
 				Assert.Equal(new[] { "ADVANCED LOCKBOX" }, Cards(l_shop, "lockboxes", "m_title"));
 				Assert.Equal(new[] { "500" }, Cards(l_shop, "lockboxes", "m_credits"));
@@ -640,17 +676,22 @@ public class MenuJobsTests
 
 				Tab(l_shop, ShopType.Heroes);
 				Assert.Equal(new[] { "MARKSMAN", "TANK" }, Cards(l_shop, "heroes", "m_title"));
+				// A card's hover: the tooltip tells of the hero, the card shows its info button.
+				TooltipView l_tooltip = View<TooltipView>(BallisticModal.ModalPath.Tooltip);
+				Card(l_shop, "heroes", 0).SendMessage("OnHover", true);
+				Assert.True(l_tooltip.IsVisible);
+				Assert.Equal("Marksman", Label(l_tooltip, "class/m_classNameLabel"));
 				Click(Card(l_shop, "heroes", 0), "m_goInfo");
 				Assert.Equal(HeroClass.Marksman, QCApplication.Instance.UI.HeroOverview.GetCurrentHeroClass());
 				Click(Card(l_shop, "heroes", 1), "buy");
 				Assert.True(Child(l_purchase, "left_hero/m_holder").activeSelf);
-				QCApplication.Instance.UI.Modal.UnifiedPurchase.Hide();
+				Click(l_purchase, "m_goCancelButton");
 
 				Tab(l_shop, ShopType.Boosts);
 				Assert.Equal(new[] { "XP BOOST" }, Cards(l_shop, "boosts", "m_title"));
 				Click(Card(l_shop, "boosts", 0), "buy");
 				Assert.True(Child(l_purchase, "left_boost/m_holder").activeSelf);
-				QCApplication.Instance.UI.Modal.UnifiedPurchase.Hide();
+				Click(l_purchase, "m_goCancelButton");
 
 				Tab(l_shop, ShopType.Skins);
 				Assert.Equal(new[] { "URBAN VANGUARD" }, Cards(l_shop, "skins", "m_title"));
@@ -678,14 +719,22 @@ public class MenuJobsTests
 			using (ErrorLog l_errors = new ErrorLog())
 			{
 				ShopScreenView l_shop = View<ShopScreenView>(BallisticUI.ViewPath.ShopView);
-				ScrollablePanel l_quality = Child(l_shop, "weapons/quality_filter").GetComponent<ScrollablePanel>();
-				QCApplication.Instance.UI.Shop.OpenShop(null, ShopType.Weapons);
+				Click(Home(), "store_button");
+				Tab(l_shop, ShopType.Weapons);
 
-				// The lowest quality listed first (the elite rifle is not among it), then the quality picked on the filter.
+				// The lowest quality listed first (the elite rifle is not among it), then the quality picked by the
+				// filter's arrows; a class filter other than the rifle's (Berserker) lists none.
 				Assert.Empty(Cards(l_shop, "weapons", "m_title"));
-				l_quality.JumpTo((int)ItemQuality.Elite + 1);
+				for (int i = 0; i <= (int)ItemQuality.Elite; i++)
+				{
+					Click(l_shop, "weapons/quality_filter/m_rightButton");
+				}
 				Assert.Equal(new[] { "ELITE ASSAULT RIFLE" }, Cards(l_shop, "weapons", "m_title"));
+				Click(l_shop, "weapons/class_filter/m_rightButton");
+				Assert.Empty(Cards(l_shop, "weapons", "m_title"));
+				Click(l_shop, "weapons/class_filter/m_leftButton");
 
+				Card(l_shop, "weapons", 0).SendMessage("OnHover", true);
 				Click(Card(l_shop, "weapons", 0), "m_goInfo");
 				Assert.True(QCApplication.Instance.UI.DetailedWeapon.IsVisible);
 				Click(Card(l_shop, "weapons", 0), "buy");
@@ -709,7 +758,11 @@ public class MenuJobsTests
 			Assert.True(l_session.BootToHome());
 			if (p_atHome != null)
 			{
-				p_atHome();
+				using (ErrorLog l_errors = new ErrorLog())
+				{
+					p_atHome();
+					l_errors.AssertNone();
+				}
 			}
 			return l_session.Server;
 		}
@@ -792,10 +845,16 @@ public class MenuJobsTests
 		return p_owner.transform.Find(p_path).GetComponent<UILabel>().text;
 	}
 
-	/// <summary>A click on the button the scene holds under the component at the path.</summary>
+	/// <summary>A player's click on the button the scene holds under the component at the path.</summary>
 	private static void Click(Component p_owner, string p_path)
 	{
-		p_owner.transform.Find(p_path).SendMessage("OnClick");
+		Player.Click(p_owner, p_path);
+	}
+
+	/// <summary>The home screen.</summary>
+	private static MainMenuScreenView Home()
+	{
+		return View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu);
 	}
 
 	/// <summary>The army's entry of the hero class.</summary>
@@ -811,20 +870,23 @@ public class MenuJobsTests
 		return null;
 	}
 
-	/// <summary>The hero's overview, as a click on its army entry opens it.</summary>
+	/// <summary>The hero's overview, as the home screen's army button and the hero's army entry open it.</summary>
 	private static void OpenOverview(HeroClass p_class)
 	{
-		QCApplication.Instance.UI.Army.Show();
-		Host.Step();
-		ArmyEntry(p_class).Find("button").SendMessage("OnClick");
-		Host.Step();
+		Player.Click(Home(), "army_button");
+		Player.Click(ArmyEntry(p_class), "button");
 	}
 
 	/// <summary>A click on a tab of the overview's part (the owned hero's edit part or the buy part of one not owned).</summary>
 	private static void HeroTab(string p_part, string p_tab)
 	{
-		Child(View<OverviewScreenView>(BallisticUI.ViewPath.HeroOverviewView), "overview/class_description/" + p_part + "/" + p_tab).SendMessage("OnClick");
-		Host.Step();
+		Player.Click(View<OverviewScreenView>(BallisticUI.ViewPath.HeroOverviewView), "overview/class_description/" + p_part + "/" + p_tab);
+	}
+
+	/// <summary>The name of the model the 3D soldier shows (none: null).</summary>
+	private static string SoldierModel(Soldier3dView p_soldier)
+	{
+		return p_soldier.SoldierParent.childCount == 0 ? null : p_soldier.SoldierParent.GetChild(0).name;
 	}
 
 	/// <summary>What each button of the skins screen's list shows, in the grid's order.</summary>
@@ -880,8 +942,7 @@ public class MenuJobsTests
 	/// <summary>A click on the shop's tab of the type.</summary>
 	private static void Tab(ShopScreenView p_shop, ShopType p_type)
 	{
-		Child(p_shop, "tabs/" + p_type.ToString().ToLower() + "_tab").SendMessage("OnClick");
-		Host.Step();
+		Player.Click(p_shop, "tabs/" + p_type.ToString().ToLower() + "_tab");
 	}
 
 	/// <summary>The shown cards of the shop's panel, in its grid's order.</summary>
