@@ -28,7 +28,7 @@ public class MatchmakingJobsTests
 
 			using (ErrorLog l_errors = new ErrorLog())
 			{
-				l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu).PlayNow();
+				Player.Click(l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu), "play_button");
 				Host.Step(2);
 				l_errors.AssertNone();
 			}
@@ -50,7 +50,7 @@ public class MatchmakingJobsTests
 			LevelSelectionModal l_tiers = Tiers(l_session);
 			InviteFriendsModal l_lobby = Lobby(l_session);
 
-			l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu).PlayNow();
+			Player.Click(l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu), "play_button");
 			Host.Step(2);
 
 			Assert.True(l_lobby.IsVisible);
@@ -65,7 +65,7 @@ public class MatchmakingJobsTests
 			QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
 			LevelSelectionModal l_tiers = Tiers(l_session);
 
-			l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu).PlayNow();
+			Player.Click(l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu), "play_button");
 			Host.Step(2);
 
 			Assert.True(l_tiers.IsVisible);
@@ -83,7 +83,7 @@ public class MatchmakingJobsTests
 			OnBoardingEventView l_intro = l_session.View<OnBoardingEventView>(OnBoardingUI.ViewPath.EventView);
 			MainMenuScreenView l_menu = l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu);
 
-			l_menu.PlayNow();
+			Player.Click(l_menu, "play_button");
 			Host.Step(2);
 			Assert.True(l_intro.IsVisible);
 			Assert.False(l_eventTiers.IsVisible);
@@ -94,7 +94,7 @@ public class MatchmakingJobsTests
 
 			l_eventTiers.Hide();
 			Host.Step(2);
-			l_menu.PlayNow();
+			Player.Click(l_menu, "play_button");
 			Host.Step(2);
 			Assert.False(l_intro.IsVisible);
 			Assert.True(l_eventTiers.IsVisible);
@@ -115,18 +115,21 @@ public class MatchmakingJobsTests
 			LevelSelectionModal l_tiers = Tiers(l_session);
 			using (ErrorLog l_errors = new ErrorLog())
 			{
-				QCApplication.Instance.UI.CustomGame.Show();
-				Host.Step(2);
+				// The home screen's custom game button: the maps and modes, the queue and the menu.
+				Player.Click(l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu), "custom_game_button");
+				Host.Step();
 				Assert.True(l_maps.IsVisible);
+				Assert.True(l_menu.IsVisible);
+				Assert.True(l_session.View<CustomMapQueueView>(BallisticUI.ViewPath.CustomMapQueueView).IsVisible);
 
 				// Corporate park has team deathmatch only: free for all is off there.
 				Mode(l_maps, GameModeType.TeamDeathMatch);
-				Mode(l_maps, GameModeType.FreeForAll);
-				l_maps.NextButton.SendMessage("OnClick");
+				Assert.False(l_maps.transform.Find("modes/" + GameModeType.FreeForAll).GetComponent<UIButtonMultiTarget>().isEnabled);
+				Player.Click(l_maps.NextButton.transform);
 				Assert.Equal(NGUILocalization.Localize("map_name_sunnsquare_mall"), l_maps.MapNameLabel.text);
 				Mode(l_maps, GameModeType.FreeForAll);
 				Mode(l_maps, GameModeType.TeamDeathMatch);
-				l_maps.NextButton.SendMessage("OnClick");
+				Player.Click(l_maps.NextButton.transform);
 				Mode(l_maps, GameModeType.Conquest);
 				Mode(l_maps, GameModeType.KingOfTheHill);
 				// A sixth pair does not fit.
@@ -135,14 +138,14 @@ public class MatchmakingJobsTests
 				Assert.True(l_menu.StartMatchButton.isEnabled);
 
 				// Closing the first slot moves the others up.
-				l_session.View<CustomMapQueueView>(BallisticUI.ViewPath.CustomMapQueueView).transform.Find("slot_0/close").SendMessage("OnClick");
+				Player.Click(l_session.View<CustomMapQueueView>(BallisticUI.ViewPath.CustomMapQueueView), "slot_0/close");
 				Assert.Equal(Slot("sunnsquare_mall", "freeforall"), MatchmakingScene.QueueShown(l_session)[0]);
 				Assert.Equal(4, MatchmakingScene.QueueShown(l_session).Count);
 
 				// Start: the queue replaces matchmaking's and is routed as Play's (a tournament runs: the tier picker); the
 				// game asked for is the queue's first.
-				l_menu.StartMatchButton.SendMessage("OnClick");
-				Host.Step(2);
+				Player.Click(l_menu.StartMatchButton.transform);
+				Host.Step();
 				Assert.True(l_tiers.IsVisible);
 				Assert.Equal(0, GameRequests(l_session.Server).Count);
 				QCApplication.Instance.Matchmaking.ProcessNextQueuedGame(0);
@@ -163,7 +166,7 @@ public class MatchmakingJobsTests
 	/// <summary>Clicks the custom game screen's button of that mode.</summary>
 	private static void Mode(CustomMapView p_view, GameModeType p_mode)
 	{
-		p_view.transform.Find("modes/" + p_mode).SendMessage("OnClick");
+		Player.Click(p_view, "modes/" + p_mode);
 	}
 	#endregion
 
@@ -178,7 +181,7 @@ public class MatchmakingJobsTests
 			LoadLanguage(l_session);
 			LevelSelectionModal l_tiers = Tiers(l_session);
 			InviteFriendsModal l_lobby = Lobby(l_session);
-			l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu).PlayNow();
+			Player.Click(l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu), "play_button");
 			Host.Step(2);
 
 			// Each bracket shows its levels and the player's heroes in it.
@@ -224,7 +227,7 @@ public class MatchmakingJobsTests
 			QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
 			LevelSelectionModal l_tiers = Tiers(l_session);
 			UnifiedPurchaseModal l_purchase = l_session.View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
-			l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu).PlayNow();
+			Player.Click(l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu), "play_button");
 			Host.Step(2);
 
 			BracketClassComponent l_tank = l_tiers.transform.Find("bracket_1").GetComponent<BracketListComponent>().ListOfHeroes[0];
@@ -329,7 +332,7 @@ public class MatchmakingJobsTests
 			OtherPlayer l_friend = new OtherPlayer(l_session.Server, "p2");
 			using (ErrorLog l_errors = new ErrorLog())
 			{
-				l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu).PlayNow();
+				Player.Click(l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu), "play_button");
 				Host.Step(2);
 				Assert.True(l_lobby.IsVisible);
 

@@ -24,7 +24,7 @@ public class OnboardingJobsTests
 			UIButtonMultiTarget l_continue = MenuSession.Field<UIButtonMultiTarget>(l_alias, "m_continueButton");
 			UILabel l_message = MenuSession.Field<UILabel>(l_alias, "m_lblValidationMessage");
 
-			l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu).PlayNow();
+			Player.Click(l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu), "play_button");
 			Host.Step();
 			Assert.True(l_alias.IsVisible);
 
@@ -102,8 +102,7 @@ public class OnboardingJobsTests
 			Assert.True(l_storeHint.activeSelf);
 
 			// The army screen ends the tour; the home screen drops the hint. An earlier step coming late changes nothing.
-			QCApplication.Instance.UI.Army.Show();
-			Host.Step();
+			Player.Click(l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu), "army_button");
 			Assert.Equal((int)OnBoardingStep.CompletedOnBoarding, OnBoardingStepStored(l_session));
 			QCApplication.Instance.OnBoarding.NotifyNicknameSet();
 			Assert.Equal((int)OnBoardingStep.CompletedOnBoarding, OnBoardingStepStored(l_session));

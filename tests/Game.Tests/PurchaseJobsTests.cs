@@ -187,9 +187,8 @@ public class PurchaseJobsTests
 				LockboxScreenView l_list = PurchaseScreens.View<LockboxScreenView>(BallisticUI.ViewPath.LockboxView);
 
 				// The lockboxes' tab of the notifications panel.
-				QCApplication.Instance.UI.Notifications.Show();
-				QCApplication.Instance.UI.LockboxView.Show();
-				Host.Step(2);
+				Notifications("lockboxes_tab");
+				Host.Step();
 
 				// A card per lockbox; the advanced one's: 40 of the 100 lockbox points held, so 60% of the 500 credits early.
 				List<LockboxListItemTemplate> l_cards = Cards(l_list);
@@ -238,7 +237,7 @@ public class PurchaseJobsTests
 				LockboxPopupView l_popup = PurchaseScreens.View<LockboxPopupView>(BallisticUI.ViewPath.LockboxPopupView);
 				Branevia.Ballistic.Presentation.View.SpecialOffersView l_offers = PurchaseScreens.View<Branevia.Ballistic.Presentation.View.SpecialOffersView>(BallisticUI.ViewPath.SpecialOffersView);
 
-				QCApplication.Instance.UI.SpecialOffers.Show();
+				Player.Click(PurchaseScreens.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu), "special_offers_button");
 
 				// The elite rifle, the urban skin, and the advanced lockbox, whose rare prize (the elite rifle) makes it a
 				// weapon's card without the buy or rent line.
@@ -268,6 +267,8 @@ public class PurchaseJobsTests
 				int l_calls = PlatformLaunch.Page.Calls.Count;
 				l_offers.SendMessage("InviteFriendsBannerClicked");
 				Assert.Equal("RG.social.openInviteFriends", PlatformLaunch.Page.Calls[l_calls].Function);
+				Player.Click(l_offers, "close");
+				Assert.True(Host.StepUntil(() => !l_offers.IsVisible, 30));
 				l_errors.AssertNone();
 			}
 		}
@@ -319,8 +320,8 @@ public class PurchaseJobsTests
 				// The schedule is read on the server's clock.
 				Assert.True(StepForRealTime(() => NetworkManager.networkManager.clock.LockedInServerTime, 5000));
 
-				PurchaseScreens.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu).SendMessage("Tournament");
-				Host.Step(2);
+				Player.Click(PurchaseScreens.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu), "tournament_button");
+				Host.Step();
 
 				Assert.True(l_modal.IsVisible);
 				Assert.True(Child(l_modal, "m_goEventHappening").activeSelf);
@@ -437,8 +438,8 @@ public class PurchaseJobsTests
 				OnBoardingEventView l_intro = PurchaseScreens.View<OnBoardingEventView>(OnBoardingUI.ViewPath.EventView);
 
 				// The home screen's tournament button, while the event runs: the event's intro, then its tier picker.
-				PurchaseScreens.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu).SendMessage("Tournament");
-				Host.Step(2);
+				Player.Click(PurchaseScreens.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu), "tournament_button");
+				Host.Step();
 				Assert.True(l_intro.IsVisible);
 				Assert.Equal(3, SeasonManager.Instance.GetDailyTickets());
 				Assert.Equal(2, SeasonManager.Instance.GetMatchEventEnterCost());
@@ -600,7 +601,7 @@ public class PurchaseJobsTests
 	#region C16 Career stats and rating leaderboard
 
 	[Fact]
-	public void TheStatsButtonShowsTheCareerWithTheRatingRankAndTheAveragesOfTheLastMatches()
+	public void TheStatsButtonShowsTheCareerWithTheRatingRankAndTheAveragesOfTheLastMatchesAndItsCloseTakesItOut()
 	{
 		using (MatchmakingScene.OwnInventory())
 		using (BootSession l_session = new BootSession())
@@ -613,8 +614,7 @@ public class PurchaseJobsTests
 			{
 				CareerStatsView l_career = PurchaseScreens.View<CareerStatsView>(BallisticUI.ViewPath.CareerStatsView);
 
-				PurchaseScreens.View<PlayerInformationScreenView>(BallisticUI.ViewPath.PlayerStats).OnStatsClick();
-				Host.Step();
+				Player.Click(PurchaseScreens.View<PlayerInformationScreenView>(BallisticUI.ViewPath.PlayerStats), "stats_button");
 
 				Assert.True(l_career.IsVisible);
 				Assert.Equal(UserProfile.Instance.ScreenName, Label(l_career, "m_playerName"));
@@ -624,6 +624,8 @@ public class PurchaseJobsTests
 				Assert.Equal("1125", Label(l_career, "m_avgRating"));
 				Assert.Equal("200", Label(l_career, "m_avgScore"));
 				Assert.Equal("0.0", Label(l_career, "m_killDeathRatio"));
+				Player.Click(l_career, "close");
+				Assert.True(Host.StepUntil(() => !l_career.IsVisible, 30));
 				l_errors.AssertNone();
 			}
 		}
@@ -643,8 +645,7 @@ public class PurchaseJobsTests
 				string[] l_ranking = { "1 Bravo 1800", "2 Charlie 1400", "3 " + l_me + " 1000", "4 Delta 900", "5 Echo 600" };
 
 				// The leaderboards' tab of the notifications panel.
-				QCApplication.Instance.UI.Notifications.Show();
-				QCApplication.Instance.UI.RatingLeaderboard.Show();
+				Notifications("leaderboards_tab");
 				Assert.True(Host.StepUntil(() => Rows(l_board).Count == 5, 60));
 				Assert.Equal(l_ranking, Rows(l_board).Select(RowText).ToArray());
 				Assert.Equal(new[] { false, false, true, false, false }, Rows(l_board).Select(p_row => Child(p_row, "m_highlight").activeSelf).ToArray());
@@ -915,13 +916,20 @@ public class PurchaseJobsTests
 		return true;
 	}
 
+	/// <summary>The home screen's notifications button, then the notifications panel's tab.</summary>
+	private static void Notifications(string p_tab)
+	{
+		Player.Click(PurchaseScreens.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu), "notifications_button");
+		Player.Click(PurchaseScreens.View<NotificationsView>(BallisticUI.ViewPath.NotificationsView), "notifications/tabs/" + p_tab);
+	}
+
 	/// <summary>The home screen's tournament button: the tournament modal, after its view's refresh.</summary>
 	private static TournamentModal ShowTournament()
 	{
 		TournamentModal l_modal = PurchaseScreens.View<TournamentModal>(BallisticModal.ModalPath.Tournament);
 		Assert.True(StepForRealTime(() => NetworkManager.networkManager.clock.LockedInServerTime, 5000));
-		PurchaseScreens.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu).SendMessage("Tournament");
-		Host.Step(2);
+		Player.Click(PurchaseScreens.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu), "tournament_button");
+		Host.Step();
 		Assert.True(l_modal.IsVisible);
 		return l_modal;
 	}

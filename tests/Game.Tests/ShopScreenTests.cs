@@ -14,9 +14,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The shop screen of the booted program (BootSession) opened through its controller (ShopScreenController.OpenShop,
-/// as the menus open it) with the game server's catalog: the cards of the item list show the names localized from the
-/// shipped English file, the prices and the pages; the store views (adapters) of the items under them.
+/// The shop screen of the booted program (BootSession) opened from the home screen's store button with the game
+/// server's catalog: the cards of the item list show the names localized from the shipped English file, the prices
+/// and the pages; the store views (adapters) of the items under them.
 /// </summary>
 public class ShopScreenTests
 {
@@ -49,7 +49,8 @@ public class ShopScreenTests
 				ShopScreenComponent l_heroes = PurchaseScreens.Field<ShopScreenComponent>(l_shop, "heroes");
 				UIButtonMultiTarget l_tab = l_shop.transform.Find("tabs/heroes_tab").GetComponent<UIButtonMultiTarget>();
 
-				QCApplication.Instance.UI.Shop.OpenShop(null, ShopType.Heroes);
+				Player.Click(PurchaseScreens.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu), "store_button");
+				Player.Click(l_tab.transform);
 
 				Assert.True(l_tab.IsToggleActive);
 				Assert.Equal(new[] { "MARKSMAN", "TANK", "BERSERKER", "GRENADIER", "SHADOW", "WRAITH" }, CardTexts(l_heroes, "m_title"));
@@ -58,7 +59,7 @@ public class ShopScreenTests
 				Assert.Equal("1/2", PurchaseScreens.Field<UILabel>(l_heroes, "m_lblPageNumber").text);
 
 				UIButtonMultiTarget l_next = PurchaseScreens.Field<UIButtonMultiTarget>(l_heroes, "m_nextButton");
-				l_next.SendMessage("OnClick");
+				Player.Click(l_next.transform);
 
 				Assert.Equal(new[] { "MEDIC", "ENGINEER" }, CardTexts(l_heroes, "m_title"));
 				Assert.Equal("2/2", PurchaseScreens.Field<UILabel>(l_heroes, "m_lblPageNumber").text);
