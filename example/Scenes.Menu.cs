@@ -14,10 +14,11 @@ using UnityEngine;
 
 /// <summary>
 /// The parts of the menu screens that their scene holds beyond what Host.Place fills in (blank placeholders for the
-/// serialized fields): the lockbox popup's box configurations and screens, the army's hero entries and pages, the hero
-/// overview's description parts and weapon category icons, the unified purchase modal's item panels, the loadout and
-/// arsenal screens' loadout slots and the skill tree, the shop's panels and tabs, the skins' vanity button; the social
-/// screens' templates; the options screens' pickers and buttons.
+/// serialized fields): the home screen's buttons and the notifications' tabs, the lockbox popup's box configurations
+/// and screens, the army's hero entries and pages, the hero overview's description parts, buy buttons, weapon category
+/// icons and tabs, the hero menu's back buttons, the 3D soldier's parts, the unified purchase modal's item panels, the
+/// loadout and arsenal screens' loadout slots, the skill tree and its description, the shop's panels, tabs and filters,
+/// the skins' vanity button; the social screens' templates; the options screens' pickers and buttons.
 /// </summary>
 public static partial class Scenes
 {

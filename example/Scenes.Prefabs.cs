@@ -1,4 +1,5 @@
-// The host program's prefabs: the soldiers' gear the asset bundles hand over by asset name, and what a map holds for the soldiers.
+// The host program's prefabs: the soldiers' gear and the menu's 3D models the asset bundles hand over by asset name, and
+// what a map holds for the soldiers.
 using System.Collections.Generic;
 using System.Reflection;
 using Ballistic.Sound;
@@ -15,7 +16,8 @@ using UnityEngine;
 /// Vanguard's arms and body, the standard rifle, pistol, grenade and knife seen in first and third person, their default
 /// skins, the kamikaze grenade), registered by asset name so that the bundle of that name hands it over; and a map's
 /// part for the soldiers (its floor, the movement sounds, the bullet effects, the kill cam, the heroes' movement data,
-/// the spawn system's character containers, the skill map with the skills' FSMs and the hero presets).
+/// the spawn system's character containers, the skill map with the skills' FSMs and the hero presets); and the 3D
+/// models the menu shows of the catalog's hero skins and vanity items.
 /// </summary>
 public static partial class Scenes
 {
