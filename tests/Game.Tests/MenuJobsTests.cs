@@ -17,7 +17,8 @@ using Xunit;
 /// Area C, main menu and meta screens (C1-C9): the home screen and its daily bonus, the patch notes and the lockbox
 /// checks after them, the header with the wallet and the paywall, the army, the hero overview, skins and vanity
 /// items, the arsenal, loadouts and skills, and the shop. Each runs from the first scene (BootSession, the scenes as
-/// Scenes builds them) against the game server, platform and page stand-ins, with no error logged.
+/// Scenes builds them) against the game server, platform and page stand-ins, reaching its screens by the scene's
+/// buttons from the home screen (Player.Click), with no error logged.
 /// </summary>
 public class MenuJobsTests
 {
