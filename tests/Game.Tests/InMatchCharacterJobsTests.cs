@@ -435,13 +435,8 @@ public class InMatchCharacterJobsTests
 				// Two packets, a second before and a second after now, two units apart: the soldier (out of sight until
 				// then) is shown where it was a tenth of a second ago, between them (0.45 of the way), with the nearer
 				// packet's crouch.
-				// The packets' times are of the server's clock, once the client's clock locked on it, and a second into the
-				// match at least (a time before the match's start would wrap round).
+				// The packets' times are of the server's clock, once the client's clock locked on it.
 				Assert.True(Host.StepUntil(() => NetworkManager.networkManager.clock.LockedInServerTime, 60), "the clock did not lock");
-				while (NetworkGameController.MatchTimestamp < 1000)
-				{
-					LocalSoldier.RealTime(1);
-				}
 				uint l_now = NetworkGameController.MatchTimestamp;
 				l_enemy.SendState(State(l_enemyClient.gameClientId, l_now - 1000, l_from, true, false));
 				l_enemy.SendState(State(l_enemyClient.gameClientId, l_now + 1000, l_from + new Vector3(0f, 0f, 2f), false, false));

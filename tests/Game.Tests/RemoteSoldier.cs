@@ -9,11 +9,24 @@ using UnityEngine;
 /// </summary>
 internal static class RemoteSoldier
 {
-	/// <summary>Another player joining the match and spawning with the first loadout; its soldier once the spawn system made it.</summary>
+	/// <summary>
+	/// Another player joining the match and spawning with the first loadout; its soldier once the spawn system made it,
+	/// the client's clock locked on the server's and the match a second old at least (the tests time its player's state
+	/// packets up to a second back: a time before the match's start would wrap round).
+	/// </summary>
 	public static NetworkCharacter Join(InMatch p_match, string p_gukey, out OtherPlayer p_player)
 	{
 		p_player = p_match.Join(p_gukey, true);
-		return Of(p_match.Clients.GetClientByGukey(p_gukey));
+		NetworkCharacter l_soldier = Of(p_match.Clients.GetClientByGukey(p_gukey));
+		if (!Host.StepUntil(() => NetworkManager.networkManager.clock.LockedInServerTime, 60))
+		{
+			throw new System.TimeoutException("the clock did not lock");
+		}
+		while (NetworkGameController.MatchTimestamp < 1000)
+		{
+			LocalSoldier.RealTime(1);
+		}
+		return l_soldier;
 	}
 
 	/// <summary>The soldier of another player who spawned, once the spawn system made it.</summary>
