@@ -177,7 +177,7 @@ public static partial class Scenes
 
 	/// <summary>
 	/// A body (third person): its animation and ragdoll on the root, the body mesh (its material with the hit falloff
-	/// colour), the spine with a chest hit box (a rigidbody, as the ragdoll's bones have), the head, and the hands with
+	/// colour), the spine with a chest hit box (a kinematic rigidbody, as the ragdoll's bones have until it takes over), the head, and the hands with
 	/// the gun bone.
 	/// </summary>
 	private static GameObject GearBody()
@@ -189,7 +189,8 @@ public static partial class Scenes
 		l_skin.SetColor("_FalloffColor", Color.black);
 		SoldierChild(l_root, "body", Vector3.zero).AddComponent<SkinnedMeshRenderer>().sharedMaterial = l_skin;
 		GameObject l_spine = SoldierChild(l_root, "Bip001 Spine", new Vector3(0f, 1f, 0f));
-		l_spine.AddComponent<Rigidbody>();
+		// Kinematic (the animation moves the bones) until the ragdoll takes over.
+		l_spine.AddComponent<Rigidbody>().isKinematic = true;
 		GameObject l_chest = SoldierChild(l_spine, "chest_hitbox", new Vector3(0f, 0.3f, 0f));
 		l_chest.AddComponent<BoxCollider>().size = new Vector3(0.8f, 1.6f, 0.5f);
 		l_chest.AddComponent<HitBox>().bodyElement = BodyElement.CHEST;
@@ -347,7 +348,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// A weapon's prefab root p_root, first or third person: rigidbody (and for third person the NetworkWeaponController
+	/// A weapon's prefab root p_root, first or third person: a kinematic rigidbody (and for third person the NetworkWeaponController
 	/// its controllers hand their data to), its mesh, its sounds (those of the view, heard near up to 10 units, far from
 	/// 50), WeaponController with its data (type, category) and
 	/// animation data (every animation present, without clip unless set), and an AimController with the normal fields of
@@ -355,7 +356,8 @@ public static partial class Scenes
 	/// </summary>
 	private static GameObject GearWeapon(GameObject p_root, string p_name, string p_view, WeaponType p_type, WeaponCategory p_category)
 	{
-		p_root.AddComponent<Rigidbody>();
+		// Kinematic while held (a dropped weapon falls).
+		p_root.AddComponent<Rigidbody>().isKinematic = true;
 		if (p_view == SoldierGear.THIRD_PERSON)
 		{
 			p_root.AddComponent<NetworkWeaponController>();
@@ -572,7 +574,7 @@ public static partial class Scenes
 
 	/// <summary>
 	/// The local character container (SpawnSystem.LocalCharacterContainer): the character (its kamikaze grenade), its
-	/// capsule and movement with the platform compensation collider, the sphere of the shots close by, the point capturer,
+	/// capsule and movement with the platform compensation collider, the sphere of the shots close by, the point capturer (on a kinematic body),
 	/// the sender StateSync, an audio source and the character sounds; the view's pivot (mouseMovementReference) the arms hang from; the player's cameras
 	/// (stage, arms and effects camera) under their parent.
 	/// </summary>
@@ -602,6 +604,8 @@ public static partial class Scenes
 		GameObject l_capturer = SoldierChild(l_root, "pointCapturer", Vector3.zero);
 		l_capturer.layer = LayerMask.NameToLayer("Ignore Raycast");
 		l_capturer.AddComponent<CapsuleCollider>().isTrigger = true;
+		// Its kinematic body makes the engine tell the capture zones' triggers it touches (the soldier carries it).
+		l_capturer.AddComponent<Rigidbody>().isKinematic = true;
 		LocalCharacterMovement l_movement = l_root.AddComponent<LocalCharacterMovement>();
 		l_movement.gravity = -20f;
 		l_movement.JumpInertiaFactor = 1f;

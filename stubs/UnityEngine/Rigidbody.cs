@@ -1,4 +1,4 @@
-// Stand-in for the game engine's scripting API (UnityEngine): Rigidbody and ForceMode.
+// Stand-in for the game engine's scripting API (UnityEngine): Rigidbody (moved by the physics step) and ForceMode.
 namespace UnityEngine
 {
 	/// <summary>How AddForce/AddTorque apply their vector.</summary>
@@ -11,8 +11,9 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// A body under physics. Nothing is simulated: forces and torques change the recorded velocity and
-	/// angularVelocity (mass 1), which a kinematic body ignores.
+	/// A body under physics (mass 1): forces and torques change its velocity and angularVelocity, which a kinematic
+	/// body ignores. Each physics step (PhysicsStep) moves a non-kinematic body by its velocity under gravity and stops
+	/// it on the first solid collider in its way; it does not turn.
 	/// </summary>
 	public class Rigidbody : Component
 	{
@@ -78,6 +79,36 @@ namespace UnityEngine
 		public void AddRelativeTorque(Vector3 p_torque, ForceMode p_mode)
 		{
 			AddTorque(transform.TransformDirection(p_torque), p_mode);
+		}
+
+		/// <summary>
+		/// One physics step of p_deltaTime: gravity added to the velocity, then the body moved along it, or stopped
+		/// (velocities zeroed) just short of the first solid collider of another object in its way.
+		/// </summary>
+		internal void Simulate(float p_deltaTime)
+		{
+			if (m_isKinematic)
+			{
+				return;
+			}
+			m_velocity += new Vector3(0f, PhysicsStep.Gravity, 0f) * p_deltaTime;
+			Vector3 l_motion = m_velocity * p_deltaTime;
+			float l_length = l_motion.magnitude;
+			if (l_length < 1e-9f)
+			{
+				return;
+			}
+			Transform l_own = transform;
+			Vector3 l_position = l_own.position;
+			RaycastHit l_hit;
+			if (Physics.Cast(l_position, l_motion, l_length, Physics.AllLayers, p_collider => p_collider.isTrigger || PhysicsMath.IsInHierarchy(p_collider.transform, l_own), out l_hit))
+			{
+				l_own.position = l_position + l_motion * (Mathf.Max(0f, l_hit.distance - PhysicsStep.Skin) / l_length);
+				m_velocity = Vector3.zero;
+				m_angularVelocity = Vector3.zero;
+				return;
+			}
+			l_own.position = l_position + l_motion;
 		}
 
 		private static Vector3 Change(Vector3 p_vector, ForceMode p_mode)

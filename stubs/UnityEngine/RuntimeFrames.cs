@@ -1,4 +1,4 @@
-// Stand-in for the game engine's scripting API (UnityEngine): the runtime's coroutines, Invoke timers, frame loop, scenes and reset.
+// Stand-in for the game engine's scripting API (UnityEngine): the runtime's coroutines, Invoke timers, frame loop (with the physics step), scenes and reset.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -219,8 +219,10 @@ namespace UnityEngine
 				s_fixedAccumulator -= Time.fixedDeltaTime;
 				Time.s_deltaTime = Time.fixedDeltaTime;
 				RunMessage("FixedUpdate");
+				PhysicsStep.MoveBodies(Time.fixedDeltaTime);
 			}
 			Time.s_deltaTime = p_deltaTime;
+			PhysicsStep.SendTriggerMessages();
 
 			RunMessage("Update");
 			ResumeCoroutines(false);
@@ -445,6 +447,7 @@ namespace UnityEngine
 			s_loadedLevel = 0;
 			s_levelLoadTime = 0f;
 			Time.Reset();
+			PhysicsStep.Reset();
 			Input.Reset();
 			GuiPass.Reset();
 		}

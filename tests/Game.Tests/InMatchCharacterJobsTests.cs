@@ -43,13 +43,15 @@ public class InMatchCharacterJobsTests
 			WeaponController l_grenade = l_soldier.Weapon(LocalSoldier.GRENADE);
 			l_grenade.shootController.MagazineRemainingAmmo = 0;
 
-			// Standing in the station, holding the action key: the kits open, then the hold counts up for three seconds.
+			// The soldier walks into the station; standing there, holding the action key: the kits open, then the hold
+			// counts up for three seconds.
+			WalkInto(l_station, l_me);
 			Host.PressKey(KeyCode.E);
 			List<ResupplyResponse> l_answers = Answers(l_match);
-			Stand(l_station, l_me, 60);
+			Host.Step(60);
 			Assert.Empty(l_match.ReceivedOf(NetworkGameAction.RESUPPLY));
 			Assert.InRange(l_station.ReadyAmount, 0.2f, 0.6f);
-			Stand(l_station, l_me, 60);
+			Host.Step(60);
 			EsObject l_request = Assert.Single(l_match.ReceivedOf(NetworkGameAction.RESUPPLY));
 			Assert.Equal(l_station.name, l_request.getString("l"));
 			Assert.True(Host.StepUntil(() => l_answers.Count == 1, 30));
@@ -63,12 +65,12 @@ public class InMatchCharacterJobsTests
 			Assert.Equal(1, l_grenade.shootController.MagazineRemainingAmmo);
 
 			// The station cools down for the five seconds the server gave, the key still held: no other request.
-			Stand(l_station, l_me, 60);
+			Host.Step(60);
 			Assert.InRange(l_station.ReadyAmount, 0.1f, 0.5f);
-			Stand(l_station, l_me, 60);
+			Host.Step(60);
 			Assert.Single(l_match.ReceivedOf(NetworkGameAction.RESUPPLY));
 			// Then it is ready again, and another hold asks again.
-			Stand(l_station, l_me, 180);
+			Host.Step(180);
 			Assert.Equal(2, l_match.ReceivedOf(NetworkGameAction.RESUPPLY).Count);
 			Host.ReleaseKey(KeyCode.E);
 		}
@@ -85,18 +87,21 @@ public class InMatchCharacterJobsTests
 			List<ResupplyResponse> l_answers = Answers(l_match);
 			OtherPlayer l_ally = l_match.Join("ally", true);
 
-			// Let go two seconds into the hold: nothing is asked, and the next hold starts from the beginning.
+			// In the station, let go two seconds into the hold: nothing is asked, and the next hold starts from the
+			// beginning.
+			WalkInto(l_station, l_me);
 			Host.PressKey(KeyCode.E);
-			Stand(l_station, l_me, 60);
+			Host.Step(60);
 			Host.ReleaseKey(KeyCode.E);
-			Stand(l_station, l_me, 30);
-			Assert.Equal(1f, l_station.ReadyAmount);
-			// Stepping out two seconds into the hold (no trigger message comes any more) ends it too.
-			Host.PressKey(KeyCode.E);
-			Stand(l_station, l_me, 60);
 			Host.Step(30);
-			Assert.False(l_station.IsInsideArea);
-			Stand(l_station, l_me, 60);
+			Assert.Equal(1f, l_station.ReadyAmount);
+			// Stepping out two seconds into the hold (no trigger message comes any more) ends it too; back in, the hold
+			// starts again.
+			Host.PressKey(KeyCode.E);
+			Host.Step(60);
+			Assert.True(LocalSoldier.Walk(KeyCode.A, () => !l_station.IsInsideArea, 60), "still in the station");
+			Assert.True(LocalSoldier.Walk(KeyCode.D, () => l_station.IsInsideArea, 60), "not back in the station");
+			Host.Step(60);
 			Assert.Empty(l_match.ReceivedOf(NetworkGameAction.RESUPPLY));
 			Host.ReleaseKey(KeyCode.E);
 
@@ -109,7 +114,7 @@ public class InMatchCharacterJobsTests
 			Assert.Equal(3, l_rifle.shootController.MagazineRemainingAmmo);
 			// Nor does this station cool down: a full hold asks at once.
 			Host.PressKey(KeyCode.E);
-			Stand(l_station, l_me, 120);
+			Host.Step(120);
 			Assert.Single(l_match.ReceivedOf(NetworkGameAction.RESUPPLY));
 			Host.ReleaseKey(KeyCode.E);
 		}
@@ -173,12 +178,11 @@ public class InMatchCharacterJobsTests
 			NetworkCharacter l_enemySoldier = RemoteSoldier.Join(l_match, "enemy", out l_enemy);
 			Host.Step();
 
-			// Without the skill, the body goes and nothing is refilled.
+			// Without the skill, the soldier walks over the body: it goes and nothing is refilled.
 			l_rifle.shootController.MagazineRemainingAmmo = 0;
 			l_rifle.shootController.TotalRemainingAmmo = 0;
-			Collider l_body = DeadBody(l_match, l_enemy, l_enemySoldier);
-			Touch(l_me, l_body);
-			Assert.True(l_body == null);
+			Collider l_body = DeadBody(l_match, l_enemy, l_enemySoldier, l_me.transform.position + new Vector3(0f, 0f, 3f));
+			Assert.True(LocalSoldier.Walk(KeyCode.W, () => l_body == null, 60), "the body stayed");
 			Assert.Equal(0, l_rifle.shootController.TotalRemainingAmmo);
 
 			// The soldier gets the skill (as a spawn with a loadout that has it instantiates it).
@@ -188,9 +192,8 @@ public class InMatchCharacterJobsTests
 			l_pistol.shootController.MagazineRemainingAmmo = 5;
 			l_pistol.shootController.TotalRemainingAmmo = 30;
 			l_grenade.shootController.MagazineRemainingAmmo = 0;
-			l_body = DeadBody(l_match, l_enemy, l_enemySoldier);
-			Touch(l_me, l_body);
-			Assert.True(l_body == null);
+			l_body = DeadBody(l_match, l_enemy, l_enemySoldier, l_me.transform.position + new Vector3(0f, 0f, 3f));
+			Assert.True(LocalSoldier.Walk(KeyCode.W, () => l_body == null, 60), "the body stayed");
 			// A magazine more for each weapon, up to its total; the empty rifle in hand reloads; a grenade back.
 			Assert.Equal(LocalSoldier.PISTOL_RESERVE, l_pistol.shootController.TotalRemainingAmmo);
 			Assert.Equal(1, l_grenade.shootController.MagazineRemainingAmmo);
@@ -501,30 +504,22 @@ public class InMatchCharacterJobsTests
 	private const int SPAWN_PROTECTION_FRAMES = (int)(World.INVINCIBLE_TIME * 30f) + 2;
 
 	/// <summary>
-	/// The enemy's soldier killed by the player (a hit its client reports), and the trigger its death leaves for its dead
-	/// body (on the dead body layer); a dead enemy spawns again first.
+	/// The enemy's soldier at p_at killed by the player (a hit its client reports), and the trigger its death leaves there
+	/// for its dead body (on the dead body layer); a dead enemy spawns again first.
 	/// </summary>
-	private static Collider DeadBody(InMatch p_match, OtherPlayer p_enemy, NetworkCharacter p_soldier)
+	private static Collider DeadBody(InMatch p_match, OtherPlayer p_enemy, NetworkCharacter p_soldier, Vector3 p_at)
 	{
 		if (p_soldier.isDead)
 		{
 			p_enemy.Spawn();
 			Assert.True(Host.StepUntil(() => !p_soldier.isDead, 60));
 		}
+		p_soldier.transform.position = p_at;
+		Host.Step();
 		int l_id = p_soldier.ownerID;
 		p_match.Network.gameController.RaiseNetworkEvent(new UserHitEvent(Shot(l_id, 500f)) { victimGameClientId = l_id });
 		Assert.True(Host.StepUntil(() => p_soldier.isDead, 30));
 		return p_soldier.transform.Find("dead_body(Clone)").GetComponent<Collider>();
-	}
-
-	/// <summary>
-	/// The soldier's capsule enters the trigger: the engine sends OnTriggerEnter (its stand-in sends no trigger messages,
-	/// so the test does), then the frame ends.
-	/// </summary>
-	private static void Touch(LocalCharacter p_me, Collider p_trigger)
-	{
-		p_me.SendMessage("OnTriggerEnter", p_trigger);
-		Host.Step();
 	}
 
 	/// <summary>The players' first loadout (the server's loadout-1 of every new player) with those skills.</summary>
@@ -592,14 +587,11 @@ public class InMatchCharacterJobsTests
 		return l_answers;
 	}
 
-	/// <summary>p_frames frames with the soldier in the station's trigger.</summary>
-	private static void Stand(ResupplyStation p_station, LocalCharacter p_me, int p_frames)
+	/// <summary>The soldier walks ahead until abreast of the station, then right into its trigger, where it stays.</summary>
+	private static void WalkInto(ResupplyStation p_station, LocalCharacter p_me)
 	{
-		for (int i = 0; i < p_frames; i++)
-		{
-			p_station.SendMessage("OnTriggerStay", p_me.GetComponent<Collider>());
-			Host.Step();
-		}
+		Assert.True(LocalSoldier.Walk(KeyCode.W, () => p_me.transform.position.z >= p_station.transform.position.z, 120), "not abreast of the station");
+		Assert.True(LocalSoldier.Walk(KeyCode.D, () => p_station.IsInsideArea, 60), "not in the station");
 	}
 
 	/// <summary>A key pressed and let go, a frame each.</summary>

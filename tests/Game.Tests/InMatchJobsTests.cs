@@ -692,13 +692,14 @@ public class InMatchJobsTests
 
 	#region H7 Grenade
 	[Fact]
-	public void PressingGThrowsTheGrenadeWhoseBlastHurtsTheEnemyNearby()
+	public void PressingGThrowsTheGrenadeWhichLandsAheadAndHurtsTheEnemyThereNotTheThrower()
 	{
 		using (InMatch l_match = InMatch.Play())
+		using (ErrorLog l_errors = new ErrorLog())
 		{
 			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
 			LocalCharacter l_me = l_soldier.Character;
-			NetworkCharacter l_enemy = RemoteSoldier.JoinAt(l_match, "enemy", l_me.transform.position + new Vector3(0f, 0f, 3f), 180f);
+			NetworkCharacter l_enemy = RemoteSoldier.JoinAt(l_match, "enemy", l_me.transform.position + new Vector3(0f, 0f, 8f), 180f);
 			WeaponController l_grenade = l_soldier.Weapon(LocalSoldier.GRENADE);
 			Host.Step(SPAWN_PROTECTION);
 
@@ -712,19 +713,28 @@ public class InMatchJobsTests
 			Assert.Equal(new[] { l_view.x, l_view.y, l_view.z }, l_launch.getFloatArray("v", null));
 			Assert.Equal(0, l_grenade.shootController.MagazineRemainingAmmo);
 			GameObject l_projectile = GameObject.Find(LocalSoldier.GRENADE + LocalSoldier.FIRST_PERSON + "_projectile(Clone)");
-			Assert.True(Vector3.Distance(l_projectile.GetComponent<Rigidbody>().velocity, l_view * l_projectile.GetComponent<WeaponProjectile>().projectileData.throwForce) < 0.01f);
-			Vector3 l_projectileAt = l_projectile.transform.position;
 
-			// Its fuse burnt, it blows up (where it left the hand: the stand-in flies no rigidbody): the enemy three units
-			// away takes the blast's damage at that distance.
-			Assert.True(Host.StepUntil(() => l_projectile == null, (int)(LocalSoldier.FUSE * 30f) + 5));
+			// It flies along the view and falls; its fuse burnt, it blows up on the floor by the enemy eight units ahead,
+			// who takes the blast's damage at that distance; the thrower is out of its reach.
+			Vector3 l_projectileAt = l_projectile.transform.position;
+			Assert.True(Host.StepUntil(() =>
+			{
+				if (l_projectile != null)
+				{
+					l_projectileAt = l_projectile.transform.position;
+				}
+				return l_projectile == null;
+			}, (int)(LocalSoldier.FUSE * 30f) + 5));
 			Assert.NotNull(GameObject.Find(LocalSoldier.GRENADE + LocalSoldier.FIRST_PERSON + "_explosion(Clone)"));
+			Assert.Equal(0f, l_projectileAt.y, 1);
+			Assert.InRange(XMath.XZDistance(l_projectileAt, l_me.transform.position), LocalSoldier.BLAST_RANGE, 10f);
 			EsObject l_blast = l_match.ReceivedOf(NetworkGameAction.HIT).Find(p_hit => p_hit.getInteger("uh") == l_enemy.ownerID);
 			Assert.NotNull(l_blast);
 			Assert.Equal((byte)WeaponCategory.Explosive, l_blast.getByte("w"));
 			Assert.Equal(LocalSoldier.GRENADE, l_blast.getString("m"));
 			float l_distance = XMath.XZDistance(l_projectileAt, l_enemy.transform.position);
 			Assert.Equal(LocalSoldier.BLAST_DAMAGE * (1f - l_distance / LocalSoldier.BLAST_RANGE) * 100f, l_blast.getFloat("d"), 1);
+			Assert.Empty(l_match.ReceivedOf(NetworkGameAction.HIT).FindAll(p_hit => p_hit.getInteger("uh") == l_me.ownerID));
 
 			// The rifle back in hand; with no grenade left the key does nothing.
 			Assert.Same(l_soldier.Weapon(LocalSoldier.RIFLE), l_me.currentWeapon);
@@ -732,6 +742,7 @@ public class InMatchJobsTests
 			Host.Step(5);
 			Assert.Same(l_soldier.Weapon(LocalSoldier.RIFLE), l_me.currentWeapon);
 			Assert.Single(l_match.ReceivedOf(NetworkGameAction.LAUNCH_GRENADE));
+			l_errors.AssertNone();
 		}
 	}
 
@@ -743,8 +754,9 @@ public class InMatchJobsTests
 			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
 			LocalCharacter l_me = l_soldier.Character;
 			Vector3 l_at = l_me.transform.position;
-			NetworkCharacter l_enemy = RemoteSoldier.JoinAt(l_match, "enemy", l_at + new Vector3(0f, 0f, 3f), 180f);
-			GameObject l_wall = Wall("wall", l_at + new Vector3(0f, 2f, 1.5f), new Vector3(4f, 4f, 0.2f));
+			// The grenade lands some eight units ahead: the enemy is twelve units ahead, behind a wall.
+			NetworkCharacter l_enemy = RemoteSoldier.JoinAt(l_match, "enemy", l_at + new Vector3(0f, 0f, 12f), 180f);
+			GameObject l_wall = Wall("wall", l_at + new Vector3(0f, 2f, 10.5f), new Vector3(4f, 4f, 0.2f));
 			WeaponController l_grenade = l_soldier.Weapon(LocalSoldier.GRENADE);
 			Host.Step(SPAWN_PROTECTION);
 
@@ -754,9 +766,9 @@ public class InMatchJobsTests
 			Object.Destroy(l_wall);
 			Host.Step(30);
 
-			// Another grenade (as a resupply gives one), the enemy in the open but six units away.
+			// Another grenade (as a resupply gives one), the enemy in the open but fifteen units away.
 			l_grenade.shootController.MagazineRemainingAmmo = 1;
-			l_enemy.transform.position = l_at + new Vector3(0f, 0f, 6f);
+			l_enemy.transform.position = l_at + new Vector3(0f, 0f, 15f);
 			Press(KeyCode.G);
 			Assert.True(Host.StepUntil(() => GameObject.Find(LocalSoldier.GRENADE + LocalSoldier.FIRST_PERSON + "_explosion(Clone)") != null, 60));
 			Assert.Equal(2, l_match.ReceivedOf(NetworkGameAction.LAUNCH_GRENADE).Count);
@@ -783,7 +795,8 @@ public class InMatchJobsTests
 			string l_copy = LocalSoldier.GRENADE + LocalSoldier.THIRD_PERSON + "_projectile(Clone)";
 			Assert.True(Host.StepUntil(() => GameObject.Find(l_copy) != null, 30));
 			GameObject l_projectile = GameObject.Find(l_copy);
-			Assert.Equal(l_throw.startPosition, l_projectile.transform.position);
+			Vector3 l_flown = l_projectile.transform.position - l_throw.startPosition;
+			Assert.True(l_flown.z >= 0f && l_flown.magnitude < 1f, "not thrown from there: " + l_flown);
 			Assert.Equal(l_enemy.ownerID, l_projectile.GetComponent<WeaponProjectile>().ownerId);
 
 			// It blows up after its fuse; the blast's hits are the thrower's client's to send, not this one's.

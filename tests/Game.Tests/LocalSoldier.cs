@@ -321,6 +321,24 @@ internal sealed class LocalSoldier
 			Host.Step();
 		}
 	}
+
+	/// <summary>
+	/// The player holds the key (a movement key: the soldier walks) in real time (RealTime) until p_until holds, for at
+	/// most p_maxFrames frames, then lets it go and a frame passes. Whether p_until came.
+	/// </summary>
+	public static bool Walk(KeyCode p_key, Func<bool> p_until, int p_maxFrames)
+	{
+		Host.PressKey(p_key);
+		bool l_arrived = p_until();
+		for (int i = 0; i < p_maxFrames && !l_arrived; i++)
+		{
+			RealTime(1);
+			l_arrived = p_until();
+		}
+		Host.ReleaseKey(p_key);
+		Host.Step();
+		return l_arrived;
+	}
 	#endregion
 
 	/// <summary>Holds the local player's spawners (see Hold): at the end of each frame, those made in it.</summary>

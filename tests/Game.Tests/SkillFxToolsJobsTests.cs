@@ -580,7 +580,7 @@ public class SkillFxToolsJobsTests
 			RadialBlur l_blur = l_soldier.Character.StageCamera.GetComponent<RadialBlur>();
 			List<MasterAudio.SoundRequest> l_audio = MasterAudio.Instance.Requests;
 
-			// The player throws the grenade (the G key); it lies where it left the hand (the stand-in flies no rigidbody).
+			// The player throws the grenade (the G key); it flies ahead and lands on the floor.
 			Host.PressKey(KeyCode.G);
 			Host.Step();
 			Host.ReleaseKey(KeyCode.G);
@@ -592,7 +592,14 @@ public class SkillFxToolsJobsTests
 
 			// Its fuse burnt, it blows up with its sound where it lies, its explosion, its mark on the floor under it, and the
 			// blur of the player's view close by.
-			Assert.True(Host.StepUntil(() => l_grenade == null, (int)(LocalSoldier.FUSE * 30f) + 5), "no blast");
+			Assert.True(Host.StepUntil(() =>
+			{
+				if (l_grenade != null)
+				{
+					l_at = l_grenade.transform.position;
+				}
+				return l_grenade == null;
+			}, (int)(LocalSoldier.FUSE * 30f) + 5), "no blast");
 			MasterAudio.SoundRequest l_sound = Assert.Single(l_audio.FindAll(p_sound => p_sound.Name.EndsWith("_projectile_explode")));
 			Assert.Equal(LocalSoldier.GRENADE + "_projectile_explode", l_sound.Name);
 			Assert.Equal(l_at, l_sound.Position);
