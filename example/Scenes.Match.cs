@@ -16,6 +16,9 @@ public static partial class Scenes
 	/// <summary>The capture points of a capture mode (the server and the minimap name them by letter).</summary>
 	public static readonly string[] CapturePoints = { "A", "B" };
 
+	/// <summary>Where the capture points lie: A some steps ahead of the MFA's spawn, on its left; B the same by the SMOKE's.</summary>
+	private static readonly Vector3[] CapturePointPlaces = { new Vector3(-54f, 0f, 10f), new Vector3(54f, 0f, 10f) };
+
 	/// <summary>The heights of the map's floors (a minimap tile each, in the map's _minimap object).</summary>
 	private static readonly float[] Floors = { 0f, 10f };
 
@@ -105,15 +108,17 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// A capture mode with its capture zones under CaptureZones (each with a trigger child and its markings: a floor, a
-	/// wall and an icon showing its owner), its owner textures, and its points on the minimap under p_minimap.
+	/// A capture mode with its capture zones under CaptureZones (each where its point lies, with a trigger child and its
+	/// markings: a floor, a wall and an icon showing its owner), its owner textures, and its points on the minimap under p_minimap.
 	/// </summary>
 	private static void CaptureMode<T>(string p_path, string p_minimap) where T : CapturePointMode
 	{
-		foreach (string l_point in CapturePoints)
+		for (int i = 0; i < CapturePoints.Length; i++)
 		{
+			string l_point = CapturePoints[i];
 			// The zone's references are set here (the mode sets itself on its zones).
 			CaptureZone l_zone = Host.Place<Transform>(p_path + "/CaptureZones/" + l_point).gameObject.AddComponent<CaptureZone>();
+			l_zone.transform.position = CapturePointPlaces[i];
 			l_zone.locationId = l_point;
 			l_zone.locationName = "Point " + l_point;
 			Host.Place<BoxCollider>(p_path + "/CaptureZones/" + l_point + "/trigger").size = new Vector3(10f, 4f, 10f);

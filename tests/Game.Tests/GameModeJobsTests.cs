@@ -421,12 +421,11 @@ public class GameModeJobsTests
 			Assert.True(l_trigger.isTrigger);
 			Assert.Equal(LayerMask.NameToLayer("CapturePoint"), l_trigger.gameObject.layer);
 
-			// The player, spawned, stays on the point: the engine sends the trigger's object OnTriggerStay with the
-			// player's capturer collider every physics step (the engine stand-in sends no trigger messages: sent here).
-			Collider l_capturer = Soldier(l_match);
+			// The player, spawned, walks onto the point and stays: the engine tells the trigger of the player's capturer
+			// collider every frame.
+			Soldier(l_match);
 			int l_requestsBefore = l_session.Server.PluginRequests.Count;
-			l_trigger.SendMessage("OnTriggerStay", l_capturer);
-			Host.Step();
+			Assert.True(LocalSoldier.Walk(KeyCode.W, () => LocalCharacter.Instance.IsInsideCaptureZone, 90), "not on the point");
 			EsObject l_enter = Assert.Single(GameRequests(l_session.Server, NetworkGameAction.GAME_MODE_ACTION, l_requestsBefore));
 			Assert.Equal((byte)GameModeAction.StartPointCapture, l_enter.getByte("g"));
 			Assert.Equal("A", l_enter.getString("n"));
@@ -438,7 +437,6 @@ public class GameModeJobsTests
 			OtherPlayer l_clock = new OtherPlayer(l_session.Server, "p2");
 			Assert.True(Host.StepUntil(() =>
 			{
-				l_trigger.SendMessage("OnTriggerStay", l_capturer);
 				Thread.Sleep(5);
 				l_clock.Send("NT", new EsObject());
 				return l_zone.owner == PointOwner.MFA;
@@ -462,8 +460,8 @@ public class GameModeJobsTests
 			Assert.Equal(PointOwner.MFA, EnvironmentAwarenessSystem.CapturePoints[0].Owner);
 			Assert.True(FindPoint(l_hud, "A").Find("fill_back").gameObject.activeSelf);
 
-			// Half a second with no stay: the player left the point, and the server is told.
-			Host.Step(20);
+			// The player walks back off the point: half a second later it has left, and the server is told.
+			Assert.True(LocalSoldier.Walk(KeyCode.S, () => !LocalCharacter.Instance.IsInsideCaptureZone, 90), "still on the point");
 			List<EsObject> l_actions = GameRequests(l_session.Server, NetworkGameAction.GAME_MODE_ACTION, l_requestsBefore);
 			Assert.Equal(2, l_actions.Count);
 			Assert.Equal((byte)GameModeAction.EndPointCapture, l_actions[1].getByte("g"));
@@ -484,16 +482,18 @@ public class GameModeJobsTests
 			l_session.Server.CaptureSeconds = 20f;
 			KingOfTheHillMode l_mode = (KingOfTheHillMode)l_match.Mode;
 			Assert.Equal("P", ElectroServerConstants.GameControllerPluginName);
-			Collider l_capturer = Soldier(l_match);
+			Soldier(l_match);
 			CaptureZone l_zone = l_mode.availableZones["A"];
 			GameObject l_trigger = l_zone.transform.Find("trigger").gameObject;
 			int l_requestsBefore = l_session.Server.PluginRequests.Count;
 
-			// Anything else staying in the trigger (a grenade the soldier threw) is no one capturing.
+			// Anything else in the trigger (a grenade the soldier threw, landing on the point) is no one capturing.
 			Press(KeyCode.G);
 			string l_projectile = LocalSoldier.GRENADE + LocalSoldier.FIRST_PERSON + "_projectile(Clone)";
 			Assert.True(Host.StepUntil(() => GameObject.Find(l_projectile) != null, 30), "no grenade");
-			l_trigger.SendMessage("OnTriggerStay", GameObject.Find(l_projectile).collider);
+			GameObject l_grenade = GameObject.Find(l_projectile);
+			Assert.True(Host.StepUntil(() => l_grenade.GetComponent<Rigidbody>().velocity == Vector3.zero, 60), "the grenade did not land");
+			Assert.True(Within(l_trigger.collider, l_grenade.transform.position), "the grenade is off the point");
 			Host.Step();
 			Assert.Empty(GameRequests(l_session.Server, NetworkGameAction.GAME_MODE_ACTION, l_requestsBefore));
 			Assert.False(LocalCharacter.Instance.IsInsideCaptureZone);
@@ -511,9 +511,9 @@ public class GameModeJobsTests
 				}
 			};
 			OtherPlayer l_clock = new OtherPlayer(l_session.Server, "p2");
+			Assert.True(LocalSoldier.Walk(KeyCode.W, () => LocalCharacter.Instance.IsInsideCaptureZone, 90), "not on the point");
 			Assert.True(Host.StepUntil(() =>
 			{
-				l_trigger.SendMessage("OnTriggerStay", l_capturer);
 				Thread.Sleep(20);
 				l_clock.Send("NT", new EsObject());
 				return l_states.Count == 2;
@@ -585,13 +585,20 @@ public class GameModeJobsTests
 
 	/// <summary>
 	/// The player spawns (its first loadout) and its soldier is made from the asset bundles, held behind its integrity
-	/// check (LocalSoldier; the HUD comes in with the capture point HUD); returns its point capturer, the collider
-	/// capture zones take.
+	/// check (LocalSoldier; the HUD comes in with the capture point HUD).
 	/// </summary>
-	private static Collider Soldier(InMatch p_match)
+	private static void Soldier(InMatch p_match)
 	{
 		Assert.True(Host.StepUntil(() => !QCApplication.Instance.UI.MapLoading.IsVisible, 100), "the loading screen stayed");
-		return LocalSoldier.Spawn(p_match).Character.transform.Find("pointCapturer").collider;
+		LocalSoldier.Spawn(p_match);
+	}
+
+	/// <summary>Whether the point is within the collider's box.</summary>
+	private static bool Within(Collider p_box, Vector3 p_point)
+	{
+		Vector3 l_min = p_box.bounds.min;
+		Vector3 l_max = p_box.bounds.max;
+		return p_point.x >= l_min.x && p_point.x <= l_max.x && p_point.y >= l_min.y && p_point.y <= l_max.y && p_point.z >= l_min.z && p_point.z <= l_max.z;
 	}
 
 	/// <summary>A key pressed for a frame, then let go.</summary>

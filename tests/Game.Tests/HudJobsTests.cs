@@ -576,10 +576,10 @@ public class HudJobsTests
 			Assert.Equal(0f, l_a.Find(l_points.ContestantFill.name).GetComponent<UISprite>().fillAmount);
 			Assert.True(l_a.gameObject.activeSelf);
 
-			// The player's hit on the enemy: its armor and life damage rise over it.
+			// The player's hit on the enemy ahead: its armor and life damage rise over it.
 			OtherPlayer l_enemy = l_match.Join("enemy");
 			GameClient l_enemyClient = l_match.Clients.GetClientByGukey("enemy");
-			RemoteSoldier.Of(l_enemyClient);
+			RemoteSoldier.Of(l_enemyClient).transform.position = l_soldier.transform.position + new Vector3(0f, 0f, 10f);
 			l_match.Clients.RaiseNetworkEvent(InMatch.Hit(l_enemyClient.gameClientId, 70f));
 			GameWorldHUDView.HitParticles l_hits = InMatch.Field<GameWorldHUDView.HitParticles>(l_world, "m_hitParticles");
 			Assert.True(Host.StepUntil(() => Clone(l_hits.TemplateList) != null, 30), "no damage shown");
@@ -849,20 +849,14 @@ public class HudJobsTests
 	}
 
 	/// <summary>
-	/// The soldier stays on the capture point of that letter until the server gives the point to its team: the engine
-	/// sends the point's trigger OnTriggerStay with the soldier's capturer collider every physics step (the engine
-	/// stand-in sends no trigger messages: sent here).
+	/// The soldier walks ahead onto the capture point of that letter (in front of its spawn) and stays there until the
+	/// server gives the point to its team.
 	/// </summary>
 	private static void Capture(InMatch p_match, OtherPlayer p_clock, LocalCharacter p_soldier, string p_point)
 	{
 		CaptureZone l_zone = ((CapturePointMode)p_match.Mode).availableZones[p_point];
-		Collider l_trigger = l_zone.transform.Find("trigger").collider;
-		Collider l_capturer = p_soldier.transform.Find("pointCapturer").collider;
-		Assert.True(Tick(p_clock, () =>
-		{
-			l_trigger.SendMessage("OnTriggerStay", l_capturer);
-			return l_zone.owner == PointOwner.MFA;
-		}), "no capture");
+		Assert.True(LocalSoldier.Walk(KeyCode.W, () => p_soldier.CurrentCaptureZone == l_zone, 90), "not on the point");
+		Assert.True(Tick(p_clock, () => l_zone.owner == PointOwner.MFA), "no capture");
 	}
 
 	/// <summary>The minimap's icon of the capture point of that letter, or null.</summary>
