@@ -104,8 +104,11 @@ namespace GameServer
 		}
 
 		#region Host API
-		/// <summary>Milliseconds after a spawn in which hits do nothing (sent in the game start as the spawn protection).</summary>
-		public int SpawnInvincibleTime { get; set; } = 1000;
+		/// <summary>
+		/// Milliseconds after a spawn in which hits do nothing (sent in the game start as the spawn protection): the 3 s the
+		/// client protects a new soldier for.
+		/// </summary>
+		public int SpawnInvincibleTime { get; set; } = 3000;
 
 		/// <summary>Milliseconds a resupply station waits, for that player, after a resupply.</summary>
 		public int ResupplyCooldown { get; set; } = 30000;

@@ -17,8 +17,8 @@ using UnityEngine;
 /// first map unless told), the map loaded as matchmaking loads it (so the map loader built the match screens) and the
 /// mode ready. The maps and the match UI are Scenes' (the team deathmatch's spawn point of team MFA at (-50, 0, 0)). The
 /// player is on team MFA; other players join as OtherPlayers (Join), the first on SMOKE, the next on MFA; the player's
-/// soldier is LocalSoldier's, the others' RemoteSoldier's. Spawn protection is off on the server. With a chat server
-/// stand-in, players sign in to it (Chat).
+/// soldier is LocalSoldier's, the others' RemoteSoldier's. Spawn protection is off on the server unless asked for. With
+/// a chat server stand-in, players sign in to it (Chat).
 /// </summary>
 internal sealed class InMatch : IDisposable
 {
@@ -56,7 +56,6 @@ internal sealed class InMatch : IDisposable
 	private InMatch()
 	{
 		Boot = new BootSession();
-		Boot.Server.SpawnInvincibleTime = 0;
 		// A page load starts the game afresh: no new player's match asked for yet.
 		MatchmakingController.m_onBoardingMatch = false;
 	}
@@ -64,13 +63,18 @@ internal sealed class InMatch : IDisposable
 	/// <summary>
 	/// Boots, asks for a game of that map and mode and, once in its room, loads its map as matchmaking does; steps until
 	/// the mode is ready and hooked. The game server's data may be changed in p_adjust before the login. With p_chat a chat
-	/// server stand-in answers at the launch data's chat address (see Chat).
+	/// server stand-in answers at the launch data's chat address (see Chat); with p_spawnProtection the server keeps its
+	/// spawn protection.
 	/// </summary>
-	public static InMatch Play(Action<EsGameServer> p_adjust = null, GameMap p_map = GameMap.CORPORATE_PARK, GameModeType p_mode = GameModeType.TeamDeathMatch, bool p_chat = false)
+	public static InMatch Play(Action<EsGameServer> p_adjust = null, GameMap p_map = GameMap.CORPORATE_PARK, GameModeType p_mode = GameModeType.TeamDeathMatch, bool p_chat = false, bool p_spawnProtection = false)
 	{
 		InMatch l_match = new InMatch();
 		try
 		{
+			if (!p_spawnProtection)
+			{
+				l_match.Server.SpawnInvincibleTime = 0;
+			}
 			if (p_adjust != null)
 			{
 				p_adjust(l_match.Server);

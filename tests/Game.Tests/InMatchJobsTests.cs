@@ -119,6 +119,37 @@ public class InMatchJobsTests
 			Assert.Equal(3, l_match.ReceivedOf(NetworkGameAction.READY_TO_SPAWN).Count);
 		}
 	}
+
+	[Fact]
+	public void AHitWithinTheThreeSecondsOfSpawnProtectionChangesNeitherTheServerNorTheClientAndOneAfterThemChangesBoth()
+	{
+		using (InMatch l_match = InMatch.Play(p_spawnProtection: true))
+		using (ErrorLog l_errors = new ErrorLog())
+		{
+			OtherPlayer l_enemy = l_match.Join("enemy");
+			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
+			LocalCharacter l_me = l_soldier.Character;
+			List<UserHitEvent> l_hits = Hits(l_match);
+
+			// A second and a half after the spawn (in real time: the server's clock is the wall clock) the enemy's hit:
+			// the server's protection refuses it, and the soldier keeps its life and armor.
+			LocalSoldier.RealTime(45);
+			l_enemy.SendToGame(InMatch.Hit(l_me.ownerID, 40f).ToEsObject());
+			LocalSoldier.RealTime(15);
+			Assert.Empty(l_hits);
+			Assert.Equal(l_me.MaxEnergy, l_me.energy);
+			Assert.Equal(l_me.MaxArmor, l_me.armor);
+
+			// Past the three seconds the same hit counts, once, on the server and on the client alike.
+			LocalSoldier.RealTime(60);
+			l_enemy.SendToGame(InMatch.Hit(l_me.ownerID, 40f).ToEsObject());
+			Assert.True(Host.StepUntil(() => l_hits.Count == 1, 30), "no hit");
+			Assert.Equal(l_me.MaxEnergy, l_hits[0].VictimRemainingLife, 3);
+			Assert.Equal(l_me.MaxArmor - 0.4f, l_hits[0].VictimRemainingArmor, 3);
+			Assert.Equal(l_hits[0].VictimRemainingArmor, l_me.armor, 3);
+			l_errors.AssertNone();
+		}
+	}
 	#endregion
 
 	#region H2 Move, look, jump, crouch, sprint
