@@ -1,5 +1,6 @@
-// The host program's match UI (UIWork_ingame) made whole where the match's screens read it: the spawn screens, the
-// chats, the HUD's parts, the scoreboard, the vote kick HUD, the kill cam's card, the briefing and the first match's intro.
+// The host program's match UI (UIWork_ingame) made whole where the match's screens read it: the spawn screens and their
+// menu, the chats, the HUD's parts, the scoreboard, the vote kick HUD and screen, the kill cam's card, the briefing, the
+// quit dialog, the AFK popup and the first match's intro.
 using System;
 using System.Collections.Generic;
 using AnimationOrTween;
@@ -8,10 +9,12 @@ using UnityEngine;
 
 /// <summary>
 /// The parts of the match UI's views beyond GameUI's placing: their templates, the call-in and call-out objects they
-/// click, the labels they fill, the animations they play. The spawn screens' hero cards and loadout scroller and the
-/// spawning modal; the match chat and the HUD chat; the player HUD's call-ins for the modes and its values; the
+/// click, the labels they fill, the animations they play. The spawn screens' hero cards and loadout scroller, the
+/// spawning modal and the match menu (its tabs to the briefing and the vote kick screen, its quit button); the match
+/// chat and the HUD chat; the player HUD's call-ins for the modes and its values; the
 /// crosshair, the action feedback, the minimap, the world overlays, the kill feed, the capture point HUD, the scoreboard
-/// and the vote kick HUD; the kill cam's card; the skill notices shown; the briefing's map picture; the first match's
+/// and the vote kick HUD; the kill cam's card; the skill notices shown; the briefing's map picture and team change
+/// buttons; the vote kick screen's rows and sidebar; the quit dialog's buttons; the AFK popup's texts; the first match's
 /// intro's Continue button.
 /// </summary>
 public static partial class Scenes
@@ -32,23 +35,33 @@ public static partial class Scenes
 		InputLabel((UIInput)GetField(l_chat, "m_generalInput"));
 		InputLabel((UIInput)GetField(l_chat, "m_secondaryInput"));
 		HudChat(BallisticUI.ViewPath.HudChat);
+		PointHud(Find<CPModeHUDView>(BallisticUI.ViewPath.CPModeHUDView));
 		PlayerHud(l_root);
 		Crosshair(Find<HUDCrosshairView>(BallisticUI.ViewPath.CrosshairFeedback));
 		ActionFeedback(Find<ActionFeedbackHUDView>(BallisticUI.ViewPath.ActionFeedbackHUDView));
 		Minimap(Find<MinimapHUDView>(BallisticUI.ViewPath.MinimapHUDView));
 		WorldOverlays(Find<GameWorldHUDView>(BallisticUI.ViewPath.GameWorldHUDView));
 		KillFeed(Find<NotificationsHUDView>(BallisticUI.ViewPath.NotificationsHUDView));
-		PointHud(Find<CPModeHUDView>(BallisticUI.ViewPath.CPModeHUDView));
 		Scoreboard(Find<ScoreboardScreen>(BallisticUI.ViewPath.ScoreboardView));
 		VoteKickHud(Find<VoteKickHUDView>(BallisticUI.ViewPath.VoteKickHUD));
 		KillCard(Find<KillCamView>(BallisticUI.ViewPath.KillCam));
 		// The skill notices' panel is saved shown (no code shows it): its notices come as the skills raise them.
 		Find<Transform>(BallisticUI.ViewPath.SkillNotificationsView).gameObject.SetActive(true);
 		SkillNotices(Find<SkillNotificationsView>(BallisticUI.ViewPath.SkillNotificationsView));
-		// The briefing's map picture shows the map's texture on its material; its team change buttons play their arrow.
+		// The briefing's map picture shows the map's texture on its material; its team change buttons (under their
+		// parent, which plays their arrow) ask for the other team.
 		BriefingView l_briefing = Find<BriefingView>(BallisticUI.ViewPath.BriefingView);
 		l_briefing.MapImage.sharedMaterial = new Material(Shader.Find("Unlit/Texture"));
 		l_briefing.ChangeTeamButtonsParent.AddComponent<Animation>();
+		foreach (GameObject l_change in new[] { l_briefing.ChangeToRedButton, l_briefing.ChangeToBluButton })
+		{
+			l_change.transform.parent = l_briefing.ChangeTeamButtonsParent.transform;
+			Message(l_change.transform, l_briefing, "ChangeTeams");
+		}
+		VoteKickScreen(Find<VoteKickView>(BallisticUI.ViewPath.VoteKick));
+		QuitDialog(Find<QuitGameModal>(BallisticModal.ModalPath.QuitGameModal));
+		MatchMenu(l_root);
+		AfkPopup(Find<ErrorHandlingModal>(BallisticModal.ModalPath.InactiveUser));
 		// The intro's Continue button completes the intro, then its call-out takes the intro out.
 		FirstMatchView l_intro = Find<FirstMatchView>(OnBoardingUI.ViewPath.FirstMatchView);
 		Transform l_continue = Child(l_intro.transform, "continue");
@@ -111,6 +124,78 @@ public static partial class Scenes
 		l_modal.TeamNameTween.gameObject.AddComponent<UILabel>();
 		l_modal.SpawnCountdownLabel.Add(Child(l_modal.transform, "countdown").gameObject.AddComponent<UILabel>());
 		CallObject(l_modal, "m_callViewOut", Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
+		// Its cancel button: the player no longer waits to spawn, and the modal goes.
+		Transform l_cancel = Child(l_modal.transform, "cancel");
+		Message(l_cancel.gameObject.AddComponent<UIButtonMultiTarget>(), l_modal, "CancelSpawn");
+		Play(l_cancel.gameObject, l_modal.animation, Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
+	}
+
+	/// <summary>
+	/// The match menu (the spawn screens' menu bar, MenuBriefingView): the spawn screens' call-ins bring it in with them,
+	/// their call-outs take it out with the screens it opened; its tabs bring in the briefing or the vote kick screen
+	/// (taking the other out) or go back to the soldier (taking both out); its quit button brings the quit dialog in.
+	/// </summary>
+	private static void MatchMenu(Transform p_root)
+	{
+		MenuBriefingView l_menu = Find<MenuBriefingView>(BallisticUI.ViewPath.MenuBriefingView);
+		Animation l_briefing = Find<Animation>(BallisticUI.ViewPath.BriefingView);
+		Animation l_voteKick = Find<Animation>(BallisticUI.ViewPath.VoteKick);
+		foreach (string l_spawn in new[] { BallisticUI.ViewPath.SpawnView, BallisticUI.ViewPath.SimplifiedSpawnView })
+		{
+			SpawnView l_view = Find<SpawnView>(l_spawn);
+			((GameObject)GetField(l_view, "m_callViewIn")).GetComponent<UIButtonPlayAnimation>().target.Add(l_menu.animation);
+			((GameObject)GetField(l_view, "m_callViewOut")).GetComponent<UIButtonPlayAnimation>().target.AddRange(new[] { l_menu.animation, l_briefing, l_voteKick });
+		}
+		Tab(l_menu, "briefing", l_briefing, l_voteKick);
+		Tab(l_menu, "vote_kick", l_voteKick, l_briefing);
+		Tab(l_menu, "soldier", null, l_briefing, l_voteKick);
+		Play(Child(l_menu.transform, "quit").gameObject, Find<Animation>(BallisticModal.ModalPath.QuitGameModal), Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
+	}
+
+	/// <summary>A tab of the match menu: it brings p_screen in (when given) and takes the others out.</summary>
+	private static void Tab(MenuBriefingView p_menu, string p_name, Animation p_screen, params Animation[] p_others)
+	{
+		GameObject l_tab = Child(p_menu.transform, p_name).gameObject;
+		if (p_screen != null)
+		{
+			Play(l_tab, p_screen, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
+		}
+		UIButtonPlayAnimation l_out = l_tab.AddComponent<UIButtonPlayAnimation>();
+		l_out.target.AddRange(p_others);
+		l_out.playDirection = Direction.Reverse;
+		l_out.disableWhenFinished = DisableCondition.DisableAfterReverse;
+	}
+
+	/// <summary>
+	/// The vote kick screen: its player row template (saved hidden) with its kick button in the kick group, kicking the
+	/// row's player; the sidebar's yes and no buttons answering the running vote.
+	/// </summary>
+	private static void VoteKickScreen(VoteKickView p_view)
+	{
+		VoteKickPlayerEntry l_row = p_view.PlayerTemplate;
+		l_row.KickButton.transform.parent = l_row.KickButtonGroup.transform;
+		Message(l_row.KickButton, p_view, "PlayerKick");
+		l_row.gameObject.SetActive(false);
+		Message(Child(p_view.SidebarVoteButtons.transform, "yes").gameObject.AddComponent<UIButtonMultiTarget>(), p_view, "VoteYes");
+		Message(Child(p_view.SidebarVoteButtons.transform, "no").gameObject.AddComponent<UIButtonMultiTarget>(), p_view, "VoteNo");
+	}
+
+	/// <summary>The quit dialog: its Quit button leaves the match, its cancel button takes it out.</summary>
+	private static void QuitDialog(QuitGameModal p_dialog)
+	{
+		Message(Child(p_dialog.transform, "quit").gameObject.AddComponent<UIButtonMultiTarget>(), p_dialog, "QuitGame");
+		Play(Child(p_dialog.transform, "cancel").gameObject, p_dialog.animation, Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
+	}
+
+	/// <summary>
+	/// The popup of a player taken out of the match for being idle: its title and text (their keys' texts) and its
+	/// continue button.
+	/// </summary>
+	private static void AfkPopup(ErrorHandlingModal p_popup)
+	{
+		Placeholder<UILabel>(p_popup, "m_title").gameObject.AddComponent<UILocalize>().key = "inactive_user_title";
+		Placeholder<UILabel>(p_popup, "m_description").gameObject.AddComponent<UILocalize>().key = "inactive_user_description";
+		Message(Placeholder<Transform>(p_popup, "m_continueButton"), p_popup, "OnContinueButtonOnClick");
 	}
 
 	/// <summary>
@@ -143,8 +228,8 @@ public static partial class Scenes
 	#region HUD
 	/// <summary>
 	/// The player HUD: its call-ins (beside it, clicked while the HUD is hidden) bringing in the HUD with its parts (the
-	/// minimap, the world overlays, the crosshair, the action feedback; in the capture modes the capture point HUD too),
-	/// its call-out taking them out; a colour gradient and critical mark on the health bar; three equipment slots; a
+	/// minimap, the world overlays, the crosshair, the action feedback and the capture point HUD with the time left; in
+	/// free for all the latter's score and place too), its call-out taking them out; a colour gradient and critical mark on the health bar; three equipment slots; a
 	/// team tween.
 	/// </summary>
 	private static void PlayerHud(Transform p_root)
@@ -157,13 +242,18 @@ public static partial class Scenes
 		{
 			l_parts.Add(Find<Animation>(l_part));
 		}
+		CPModeHUDView l_points = Find<CPModeHUDView>(BallisticUI.ViewPath.CPModeHUDView);
+		l_parts.Add(l_points.animation);
 		List<GameModeType> l_captureModes = new List<GameModeType> { GameModeType.Conquest, GameModeType.KingOfTheHill };
+		List<GameModeType> l_freeForAll = new List<GameModeType> { GameModeType.FreeForAll };
 		List<PlayerHUDView.CallInPairing> l_callIns = (List<PlayerHUDView.CallInPairing>)GetField(l_hud, "m_callIns");
 		List<GameModeType> l_otherModes = new List<GameModeType>((GameModeType[])Enum.GetValues(typeof(GameModeType)));
-		l_otherModes.RemoveAll(l_captureModes.Contains);
+		l_otherModes.RemoveAll(p_mode => l_captureModes.Contains(p_mode) || l_freeForAll.Contains(p_mode));
 		l_callIns.Add(HudCallIn(p_root, "call_in_hud", l_hud, l_parts, l_otherModes));
-		l_parts.Add(Find<Animation>(BallisticUI.ViewPath.CPModeHUDView));
 		l_callIns.Add(HudCallIn(p_root, "call_in_hud_capture", l_hud, l_parts, l_captureModes));
+		PlayerHUDView.CallInPairing l_ffa = HudCallIn(p_root, "call_in_hud_ffa", l_hud, l_parts, l_freeForAll);
+		l_ffa.CallIn.GetComponent<UIButtonPlayAnimation>().target.Add(((GameObject)GetField(l_points, "m_goFFA")).animation);
+		l_callIns.Add(l_ffa);
 		l_hud.transform.Find("m_callOut").GetComponent<UIButtonPlayAnimation>().target.AddRange(l_parts);
 
 		PlayerHUDView.HUDValue l_health = (PlayerHUDView.HUDValue)GetField(l_hud, "Health");
@@ -403,8 +493,11 @@ public static partial class Scenes
 		SetField(p_feed, "m_notificationShowTime", 0.25f);
 		SetField(p_feed, "m_notificationShowCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f));
 		NotificationsHUDView._AgentPlayer l_agent = new NotificationsHUDView._AgentPlayer();
+		// The names are saved hidden: a notice shows the one of its player's team.
 		l_agent.AgentNameBlue = Child(l_template, "agent_blue").gameObject.AddComponent<UILabel>();
 		l_agent.AgentNameRed = Child(l_template, "agent_red").gameObject.AddComponent<UILabel>();
+		l_agent.AgentNameBlue.gameObject.SetActive(false);
+		l_agent.AgentNameRed.gameObject.SetActive(false);
 		SetField(p_feed, "m_agentPlayer", l_agent);
 		NotificationsHUDView._ActionSelf l_self = new NotificationsHUDView._ActionSelf();
 		l_self.Group = Child(l_template, "self").gameObject;
@@ -418,17 +511,26 @@ public static partial class Scenes
 		l_victim.WeaponIconGlow.gameObject.AddComponent<TweenColor>();
 		l_victim.VictimNameBlue = Child(l_victim.Group.transform, "victim_blue").gameObject.AddComponent<UILabel>();
 		l_victim.VictimNameRed = Child(l_victim.Group.transform, "victim_red").gameObject.AddComponent<UILabel>();
+		l_victim.VictimNameBlue.gameObject.SetActive(false);
+		l_victim.VictimNameRed.gameObject.SetActive(false);
 		SetField(p_feed, "m_actionVictim", l_victim);
 	}
 
 	/// <summary>
-	/// The capture point HUD: its point template (a point with its first-time scale tween, its call-in effects shown by
+	/// The capture point HUD: its time left label; the free for all's group (saved hidden, its animation bringing it in)
+	/// with the player's score and place; its point template (a point with its first-time scale tween, its call-in effects shown by
 	/// the point's animation, its owner fill with the team colour tween, its claim fill with the contestant's colour
 	/// tween and its letter) and its capture callouts (each call-in playing its team's callout, the call-out taking it
 	/// back; shown 2 seconds).
 	/// </summary>
 	private static void PointHud(CPModeHUDView p_hud)
 	{
+		((List<UILabel>)GetField(p_hud, "m_timer")).Add(Child(p_hud.transform, "timer").gameObject.AddComponent<UILabel>());
+		GameObject l_ffa = (GameObject)GetField(p_hud, "m_goFFA");
+		l_ffa.AddComponent<Animation>();
+		((List<UILabel>)GetField(p_hud, "m_lblFFAScore")).Add(Child(l_ffa.transform, "score").gameObject.AddComponent<UILabel>());
+		((List<UILabel>)GetField(p_hud, "m_lblFFAPosition")).Add(Child(l_ffa.transform, "position").gameObject.AddComponent<UILabel>());
+		l_ffa.SetActive(false);
 		CPModeHUDView.Point l_template = new CPModeHUDView.Point();
 		l_template.Root = Child(p_hud.transform, "point").gameObject;
 		Transform l_root = l_template.Root.transform;

@@ -70,6 +70,12 @@ namespace UnityEngine
 			AssetBundle.Register(p_assetName, p_builder);
 		}
 
+		/// <summary>A blank audio clip of that name and length in seconds, as a scene's sound asset (its art missing).</summary>
+		public static AudioClip Sound(string p_name, float p_length)
+		{
+			return new AudioClip(p_name, p_length);
+		}
+
 		#endregion
 
 		#region Input
