@@ -194,12 +194,14 @@ public class EndOfMatchJobsTests
 	public void TheStatisticsShowThePlayersAndItsHerosKillsDeathsRatioAndBestWeapon()
 	{
 		using (EndOfMatchSession session = EndOfMatchSession.InMatch(true))
+		using (ErrorLog errors = new ErrorLog())
 		{
 			session.Fight(4);
 			session.BeKilled();
 			session.EndMatch();
+			// The post-match menu's MATCH RESULTS brings the statistics in.
 			StatisticsView statistics = session.EndView<StatisticsView>(BallisticUI.ViewPath.StatisticsView);
-			QCApplication.Instance.UI.Statistics.Show();
+			Player.Click(session.EndView<MenuMatchResultsView>(BallisticUI.ViewPath.MenuMatchResults), "m_lblMatchResults");
 			Host.Step(30);
 
 			Assert.True(statistics.IsVisible);
@@ -218,6 +220,7 @@ public class EndOfMatchJobsTests
 			// One hero played: nothing to page through.
 			Assert.False(EndOfMatchSession.Part<Transform>(statistics, "m_btnNext").gameObject.activeSelf);
 			Assert.False(EndOfMatchSession.Part<Transform>(statistics, "m_btnPrevious").gameObject.activeSelf);
+			errors.AssertNone();
 		}
 	}
 

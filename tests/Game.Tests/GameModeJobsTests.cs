@@ -457,6 +457,9 @@ public class GameModeJobsTests
 			CPModeHUDView.Feedbacks l_callouts = Field<CPModeHUDView.Feedbacks>(l_hud, "m_feedbacks");
 			Assert.Equal("A", l_callouts.BluePointLabel.text);
 			Assert.Equal("19", Field<CPModeHUDView.Bar>(l_hud, "m_redBar").Score.text);
+			UILabel l_timer = Field<List<UILabel>>(l_hud, "m_timer")[0];
+			Assert.True(l_timer.gameObject.activeInHierarchy);
+			Assert.StartsWith("9:5", l_timer.text);
 			Assert.Equal(PointOwner.MFA, EnvironmentAwarenessSystem.CapturePoints[0].Owner);
 			Assert.True(FindPoint(l_hud, "A").Find("fill_back").gameObject.activeSelf);
 

@@ -312,6 +312,7 @@ public class HudJobsTests
 				Transform l_notice = Newest(l_feed);
 				Assert.Equal("_notification_self", l_notice.name);
 				Assert.True(l_notice.Find("agent_red").gameObject.activeSelf);
+				Assert.False(l_notice.Find("agent_blue").gameObject.activeSelf);
 				Assert.Equal(l_enemyClient.nickname, l_notice.Find("agent_red").GetComponent<UILabel>().text);
 				Assert.Equal("joined the game", l_notice.Find("self/action").GetComponent<UILabel>().text);
 
@@ -325,10 +326,12 @@ public class HudJobsTests
 				Assert.Equal("_notification_victim", l_notice.name);
 				Assert.Equal(l_me.nickname, l_notice.Find("agent_blue").GetComponent<UILabel>().text);
 				Assert.True(l_notice.Find("agent_blue").gameObject.activeSelf);
+				Assert.False(l_notice.Find("agent_red").gameObject.activeSelf);
 				Assert.Equal("kill", l_notice.Find("victim/weapon").GetComponent<UISprite>().spriteName);
 				Assert.Equal("headshot_glow", l_notice.Find("victim/weapon_glow").GetComponent<UISprite>().spriteName);
 				Assert.Equal(l_enemyClient.nickname, l_notice.Find("victim/victim_red").GetComponent<UILabel>().text);
 				Assert.True(l_notice.Find("victim/victim_red").gameObject.activeSelf);
+				Assert.False(l_notice.Find("victim/victim_blue").gameObject.activeSelf);
 				OnPlayerScoredData l_kill = Assert.Single(l_scores);
 				Assert.Equal(ScoreSystem.Event.Kill, l_kill.Event);
 				Assert.Equal(ScoreSystem.Kill, l_kill.Points);
@@ -645,8 +648,13 @@ public class HudJobsTests
 			TeamScoreBoardComponent l_table = InMatch.Field<TeamScoreBoardComponent>(l_board, "m_teamScoreBoard");
 			Assert.Equal(l_table.HighlightedColor, l_myRow.PlayerNameLabel.color);
 			Assert.Equal(l_table.NormalColor, Row(l_board, "m_leftCells", 1).PlayerNameLabel.color);
-			Assert.True(Tick(new OtherPlayer(l_match.Server, "clock"), () => Label(l_board, "m_timeRemainingLabel") != "00:00"), "no time left");
+			OtherPlayer l_clock = new OtherPlayer(l_match.Server, "clock");
+			Assert.True(Tick(l_clock, () => Label(l_board, "m_timeRemainingLabel") != "00:00"), "no time left");
 			Assert.StartsWith("09:5", Label(l_board, "m_timeRemainingLabel"));
+			// The HUD shows the time left as well, from the mode's next update.
+			Assert.True(Tick(l_clock, () => HudLabel("m_timer").text != ""), "no time left on the HUD");
+			Assert.True(HudLabel("m_timer").gameObject.activeInHierarchy);
+			Assert.StartsWith("9:5", HudLabel("m_timer").text);
 			Assert.Equal(Label(l_board, "m_timeRemainingLabel"), Label(l_board, "m_timeRemainingLabel2"));
 			Assert.Equal("Tied: 20", Label(l_board, "m_blueTeamScoreLabel"));
 			Assert.Equal("Tied: 20", Label(l_board, "m_redTeamScoreLabel"));
@@ -731,6 +739,13 @@ public class HudJobsTests
 			Assert.Equal("2", Label(l_board, "m_yourPosition"));
 			Assert.Equal("1", Row(l_board, "m_leftCells", 0, "m_FFAScoreBoard").NumberLabel.text);
 			Host.ReleaseKey(KeyCode.Tab);
+
+			// The HUD shows the time left, the player's score and place, as the mode's next update tells.
+			Assert.True(Tick(new OtherPlayer(l_match.Server, "clock"), () => HudLabel("m_lblFFAPosition").text == "2"), "no place on the HUD");
+			Assert.True(HudLabel("m_lblFFAPosition").gameObject.activeInHierarchy);
+			Assert.Equal("0", HudLabel("m_lblFFAScore").text);
+			Assert.True(HudLabel("m_timer").gameObject.activeInHierarchy);
+			Assert.StartsWith("9:5", HudLabel("m_timer").text);
 			l_errors.AssertNone();
 		}
 	}
@@ -857,6 +872,12 @@ public class HudJobsTests
 		CaptureZone l_zone = ((CapturePointMode)p_match.Mode).availableZones[p_point];
 		Assert.True(LocalSoldier.Walk(KeyCode.W, () => p_soldier.CurrentCaptureZone == l_zone, 90), "not on the point");
 		Assert.True(Tick(p_clock, () => l_zone.owner == PointOwner.MFA), "no capture");
+	}
+
+	/// <summary>The (first) label of that list of the capture point HUD (its time left, the free for all's score and place).</summary>
+	private static UILabel HudLabel(string p_list)
+	{
+		return InMatch.Field<List<UILabel>>(InMatch.View<CPModeHUDView>(BallisticUI.ViewPath.CPModeHUDView), p_list)[0];
 	}
 
 	/// <summary>The minimap's icon of the capture point of that letter, or null.</summary>

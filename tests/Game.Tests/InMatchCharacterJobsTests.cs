@@ -23,9 +23,10 @@ public class InMatchCharacterJobsTests
 {
 	#region H9 Resupply
 	[Fact]
-	public void HoldingActionInAResupplyStationRefillsTheSoldierAndTheStationCoolsDown()
+	public void WalkingIntoAResupplyStationAndHoldingActionRefillsTheSoldierAndTheStationCoolsDown()
 	{
 		using (InMatch l_match = InMatch.Play())
+		using (ErrorLog l_errors = new ErrorLog())
 		{
 			l_match.Server.ResupplyCooldown = 5000;
 			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
@@ -73,6 +74,7 @@ public class InMatchCharacterJobsTests
 			Host.Step(180);
 			Assert.Equal(2, l_match.ReceivedOf(NetworkGameAction.RESUPPLY).Count);
 			Host.ReleaseKey(KeyCode.E);
+			l_errors.AssertNone();
 		}
 	}
 
@@ -165,9 +167,10 @@ public class InMatchCharacterJobsTests
 	}
 
 	[Fact]
-	public void WithTheScavengerSkillTouchingADeadBodyRefillsAmmunitionAndGrenadesWithoutItTheBodyJustGoes()
+	public void WithTheScavengerSkillWalkingOverADeadBodyRefillsAmmunitionAndGrenadesWithoutItTheBodyJustGoes()
 	{
 		using (InMatch l_match = InMatch.Play())
+		using (ErrorLog l_errors = new ErrorLog())
 		{
 			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
 			LocalCharacter l_me = l_soldier.Character;
@@ -199,6 +202,7 @@ public class InMatchCharacterJobsTests
 			Assert.Equal(1, l_grenade.shootController.MagazineRemainingAmmo);
 			Assert.True(Host.StepUntil(() => l_rifle.shootController.MagazineRemainingAmmo == LocalSoldier.RIFLE_MAGAZINE, 60));
 			Assert.Equal(0, l_rifle.shootController.TotalRemainingAmmo);
+			l_errors.AssertNone();
 		}
 	}
 

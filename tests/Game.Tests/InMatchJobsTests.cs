@@ -28,9 +28,9 @@ public class InMatchJobsTests
 			// The screen opens on the first of the player's heroes; the Vanguard's card brings in the Vanguard's two
 			// loadouts, the first selected, and the scroller's next button selects the second.
 			Assert.Equal(HeroClass.Marksman, QCApplication.Instance.UI.Modal.Spawning.CurrentHeroClass);
-			Click(l_view, "m_heroes/Vanguard/unlocked");
+			Player.Click(l_view, "m_heroes/Vanguard/unlocked");
 			Assert.Equal(HeroClass.Vanguard, QCApplication.Instance.UI.Modal.Spawning.CurrentHeroClass);
-			Click(l_view, "m_loadouts/m_panel/m_rightButton");
+			Player.Click(l_view, "m_loadouts/m_panel/m_rightButton");
 
 			// Enter: the spawning modal, and the request with the loadout and the mode's spawn points; the server answers
 			// with the seconds to the next wave, counted down on the modal.
@@ -77,21 +77,23 @@ public class InMatchJobsTests
 	public void AWaitingSpawnAsksOnceAndIsCancelledFromTheModalAndOnceSpawnedTheMenuKeyReopensTheScreen()
 	{
 		using (InMatch l_match = InMatch.Play())
+		using (ErrorLog l_errors = new ErrorLog())
 		{
 			SpawnView l_view = ToSpawnScreen();
 			List<SpawnEvent> l_spawns = Spawns(l_match);
 			SpawningModal l_modal = InMatch.View<SpawningModal>(BallisticModal.ModalPath.SpawningModal);
 			l_match.Server.SpawnWaveSeconds = 30;
 
-			// Waiting for the wave, Enter again asks nothing more; the modal's cancel tells the server the player no
-			// longer waits, which forgets the wave.
+			// Waiting for the wave, Enter again asks nothing more; the modal's cancel button tells the server the player no
+			// longer waits, which forgets the wave, and takes the modal away.
 			Press(KeyCode.Return);
 			Assert.True(l_modal.IsVisible);
 			Host.Step(5);
 			Press(KeyCode.Return);
 			Assert.Single(l_match.ReceivedOf(NetworkGameAction.READY_TO_SPAWN));
-			l_modal.SendMessage("CancelSpawn");
+			Player.Click(l_modal, "cancel");
 			Host.Step(5);
+			Assert.False(l_modal.IsVisible);
 			List<EsObject> l_requests = l_match.ReceivedOf(NetworkGameAction.READY_TO_SPAWN);
 			Assert.Equal(2, l_requests.Count);
 			Assert.False(l_requests[1].getBoolean("rts"));
@@ -102,7 +104,7 @@ public class InMatchJobsTests
 
 			// The spawn screen's spawn button asks again; spawned, the HUD shows.
 			l_match.Server.SpawnWaveSeconds = 0;
-			l_view.Spawn();
+			Player.Click(l_view, "m_respawnButton");
 			Assert.True(Host.StepUntil(() => l_spawns.Count == 1, 30));
 			LocalSoldier.Make(l_spawns[0]);
 			Assert.True(QCApplication.Instance.UI.PlayerHUD.IsVisible);
@@ -117,6 +119,7 @@ public class InMatchJobsTests
 			Assert.False(l_view.IsVisible);
 			Assert.True(QCApplication.Instance.UI.PlayerHUD.IsVisible);
 			Assert.Equal(3, l_match.ReceivedOf(NetworkGameAction.READY_TO_SPAWN).Count);
+			l_errors.AssertNone();
 		}
 	}
 
@@ -961,8 +964,8 @@ public class InMatchJobsTests
 	private static SpawnView ToSpawnScreen()
 	{
 		Assert.True(Host.StepUntil(() => QCApplication.Instance.UI.OnBoarding.FirstMatch.IsVisible, 100));
-		InMatch.View<FirstMatchView>(OnBoardingUI.ViewPath.FirstMatchView).Continue();
-		Host.Step(2);
+		Player.Click(InMatch.View<Transform>(OnBoardingUI.ViewPath.FirstMatchView + "/continue"));
+		Host.Step();
 		SpawnView l_view = InMatch.View<SpawnView>(BallisticUI.ViewPath.SpawnView);
 		Assert.True(l_view.IsVisible);
 		return l_view;
@@ -980,13 +983,6 @@ public class InMatchJobsTests
 			}
 		};
 		return l_spawns;
-	}
-
-	/// <summary>A click on the button at that path under the view, as the toolkit sends it.</summary>
-	private static void Click(Component p_view, string p_path)
-	{
-		p_view.transform.Find(p_path).SendMessage("OnClick");
-		Host.Step();
 	}
 
 	/// <summary>Frames (of 1/30 s) of the soldier's spawn protection, in which its client ignores hits on it.</summary>

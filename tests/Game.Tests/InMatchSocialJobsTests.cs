@@ -22,17 +22,19 @@ public class InMatchSocialJobsTests
 	public void TheBriefingShowsTheMapAndTeamsAndItsTeamChangeMovesThePlayerToTheOtherTeam()
 	{
 		using (InMatch l_match = InMatch.Play())
+		using (ErrorLog l_errors = new ErrorLog())
 		{
-			BriefingView l_briefing = InMatch.View<BriefingView>(BallisticUI.ViewPath.BriefingView);
-			QCApplication.Instance.UI.Briefing.Show();
-			Host.Step();
+			// The match menu's briefing tab, over the spawn screen.
+			BriefingView l_briefing = Briefing();
+			Assert.True(l_briefing.IsVisible);
 			Assert.Equal("CORPORATE PARK", l_briefing.MapNameLabel.text);
 			Assert.Equal("TEAM DEATHMATCH", l_briefing.GameModeLabel.text);
 			Assert.True(l_briefing.ChangeToRedButton.activeSelf);
 			Assert.False(l_briefing.ChangeToBluButton.activeSelf);
 			Assert.Equal(new[] { "p1" }, Names(l_briefing, "m_leftGrid"));
 
-			l_briefing.ChangeTeams();
+			// Its button to the red team asks for it; the server moves the player.
+			Player.Click(l_briefing.ChangeToRedButton.transform);
 			Assert.True(Host.StepUntil(() => UserProfile.LocalGameClient.team == Team.SMOKE, 30));
 			EsObject l_request = Assert.Single(GameRequests(l_match, NetworkGameAction.JOIN_TEAM));
 			Assert.False(l_request.getBoolean("t"));
@@ -40,6 +42,12 @@ public class InMatchSocialJobsTests
 			Assert.True(l_briefing.ChangeToBluButton.activeSelf);
 			Assert.Empty(Names(l_briefing, "m_leftGrid"));
 			Assert.Equal(new[] { "p1" }, Names(l_briefing, "m_rightGrid"));
+
+			// The soldier tab takes the briefing away again.
+			Player.Click(l_briefing.transform.parent.Find(BallisticUI.ViewPath.MenuBriefingView + "/soldier"));
+			Assert.False(l_briefing.IsVisible);
+			Assert.True(QCApplication.Instance.UI.Spawn.IsVisible);
+			l_errors.AssertNone();
 		}
 	}
 
@@ -48,14 +56,13 @@ public class InMatchSocialJobsTests
 	{
 		using (InMatch l_match = InMatch.Play())
 		{
-			BriefingView l_briefing = InMatch.View<BriefingView>(BallisticUI.ViewPath.BriefingView);
-			QCApplication.Instance.UI.Briefing.Show();
+			BriefingView l_briefing = Briefing();
 			l_match.Join("enemy");
 			Host.Step();
 			Assert.Equal(new[] { "enemy" }, Names(l_briefing, "m_rightGrid"));
 
 			// Two against none: the server keeps the player where it is and tells it alone.
-			l_briefing.ChangeTeams();
+			Player.Click(l_briefing.ChangeToRedButton.transform);
 			Assert.True(Host.StepUntil(() => GameRequests(l_match, NetworkGameAction.JOIN_TEAM).Count == 1, 30));
 			Host.Step(5);
 			Assert.Equal(Team.MFA, UserProfile.LocalGameClient.team);
@@ -201,20 +208,20 @@ public class InMatchSocialJobsTests
 	public void APlayerKickedFromTheVoteKickScreenAndSecondedByAnotherLeavesTheGameAndTheHudSaysSo()
 	{
 		using (InMatch l_match = InMatch.Play())
+		using (ErrorLog l_errors = new ErrorLog())
 		{
 			OtherPlayer l_second = l_match.Join("second");
 			l_match.Join("third");
 			l_match.Join("cheater");
 			VoteKickHUDView l_hud = VoteKickHud();
-			VoteKickView l_screen = InMatch.View<VoteKickView>(BallisticUI.ViewPath.VoteKick);
-			QCApplication.Instance.UI.VoteKick.Show();
+			VoteKickView l_screen = VoteKickScreen();
 			Host.Step(3);
 			VoteKickPlayerEntry l_cheater = Row(l_screen, "cheater");
 			Assert.True(l_cheater.KickButtonGroup.activeSelf);
 			Assert.Equal(3, UserProfile.Instance.UserData.VoteKick.RemainingVoteStarts);
 
 			// The kick button of the cheater's row starts the vote: a vote start is spent, the HUD shows the vote.
-			l_screen.PlayerKick(l_cheater.KickButton.gameObject);
+			Player.Click(l_cheater.KickButton.transform);
 			Assert.True(Host.StepUntil(() => NetworkManager.networkManager.gameController.LastVoteKick != null, 30));
 			EsObject l_request = Assert.Single(GameRequests(l_match, NetworkGameAction.VOTE_KICK));
 			Assert.Equal("cheater", l_request.getString("p"));
@@ -235,6 +242,7 @@ public class InMatchSocialJobsTests
 			Assert.Equal("Server > cheater was kicked.", ServerNotice());
 			Assert.True(l_hud.SuccessGroup.activeSelf);
 			Assert.False(l_hud.VotingGroup.activeSelf);
+			l_errors.AssertNone();
 		}
 	}
 
@@ -288,22 +296,23 @@ public class InMatchSocialJobsTests
 	public void TheVoteKickScreensSidebarAnswersARunningVote()
 	{
 		using (InMatch l_match = InMatch.Play())
+		using (ErrorLog l_errors = new ErrorLog())
 		{
 			OtherPlayer l_second = l_match.Join("second");
 			l_match.Join("third");
 			l_match.Join("fourth");
-			VoteKickView l_screen = InMatch.View<VoteKickView>(BallisticUI.ViewPath.VoteKick);
-			QCApplication.Instance.UI.VoteKick.Show();
+			VoteKickView l_screen = VoteKickScreen();
 			l_second.SendToGame(new com.branevia.ballistic.network.request.VoteKickRequest("third", true, false).ToEsObject());
 			Assert.True(Host.StepUntil(() => l_screen.VotingGroup.activeSelf, 30));
 			Assert.True(l_screen.SidebarVoteButtons.activeSelf);
 			Assert.Equal("second calls a vote", l_screen.PlayerStartedVoteLong.text);
 			Assert.Equal("to kick third", l_screen.PlayerBeingVotedLong.text);
 
-			l_screen.VoteYes();
+			Player.Click(l_screen.SidebarVoteButtons.transform, "yes");
 			Assert.True(Host.StepUntil(() => l_screen.SuccessGroup.activeSelf, 30));
 			Assert.True(GameRequests(l_match, NetworkGameAction.VOTE_KICK).Last().getBoolean("v"));
 			Assert.Null(NetworkManager.networkManager.gameController.GetClientByGukey("third"));
+			l_errors.AssertNone();
 		}
 	}
 	#endregion
@@ -313,20 +322,21 @@ public class InMatchSocialJobsTests
 	public void QuittingTheMatchLeavesTheGameRoomAndGoesBackToTheMenuWithTheProfileReloaded()
 	{
 		using (InMatch l_match = InMatch.Play())
+		using (ErrorLog l_errors = new ErrorLog())
 		{
 			OtherPlayer l_other = l_match.Join("other");
 			int l_profiles = l_match.Boot.ProfileRequests();
 			Assert.True(QCApplication.Instance.AFK != null);
-			// Two seconds of play at 30 frames a second.
+			// Two seconds of play at 30 frames a second; the match menu's quit button brings the quit dialog in.
 			Host.Step(60);
-			QCApplication.Instance.UI.Modal.QuitGame.Show();
+			Player.Click(MatchMenu(), "quit");
 			QuitGameModal l_quit = InMatch.View<QuitGameModal>(BallisticModal.ModalPath.QuitGameModal);
+			Assert.True(l_quit.IsVisible);
 
-			// A second click while the first is under way changes nothing: the match's performance (its frame rates and
-			// the graphics quality) goes to the game plugin once.
-			l_quit.QuitGame();
-			l_quit.QuitGame();
-			Host.Step();
+			// Its Quit button; a second click while the first is under way changes nothing: the match's performance (its
+			// frame rates and the graphics quality) goes to the game plugin once.
+			Player.Click(l_quit, "quit");
+			Player.Click(l_quit, "quit");
 			Assert.True(QCApplication.Instance.AFK == null);
 			EsObject l_performance = Assert.Single(l_match.ReceivedOf((NetworkGameAction)24)).getEsObject("m");
 			Assert.Equal(30f, l_performance.getFloat("b"), 2);
@@ -338,6 +348,7 @@ public class InMatchSocialJobsTests
 
 			Assert.True(Host.StepUntil(() => Application.loadedLevelName == "1_menu" && QCApplication.Instance.UI.MainMenu != null && QCApplication.Instance.UI.MainMenu.IsVisible, 600));
 			Assert.Equal(l_profiles + 1, l_match.Boot.ProfileRequests());
+			l_errors.AssertNone();
 		}
 	}
 
@@ -361,6 +372,7 @@ public class InMatchSocialJobsTests
 	public void AKeyPressKeepsThePlayerInTheGameTheIdleTimeLaterTheAfkCheckTakesItOutAndSaysWhy()
 	{
 		using (InMatch l_match = InMatch.Play())
+		using (ErrorLog l_errors = new ErrorLog())
 		{
 			ErrorHandlingModal l_popup = InMatch.View<ErrorHandlingModal>(BallisticModal.ModalPath.InactiveUser);
 			// The general settings' AFK time is 120 s: at 100 s the player presses a key.
@@ -376,6 +388,14 @@ public class InMatchSocialJobsTests
 			Assert.True(Host.StepUntil(() => l_popup.IsVisible, 30, 1f));
 			Assert.False(NetworkManager.networkManager.roomController.IsConnectedToRoom);
 			Assert.InRange(Time.time - l_lastKey, 119f, 121f);
+			Host.Step();
+			Assert.Equal("Inactive", InMatch.Field<UILabel>(l_popup, "m_title").text);
+			Assert.Equal("You were removed from the match for being inactive.", InMatch.Field<UILabel>(l_popup, "m_description").text);
+
+			// Its continue button takes the player to the menu.
+			Player.Click(l_popup, "m_continueButton");
+			Assert.True(Host.StepUntil(() => Application.loadedLevelName == "1_menu" && QCApplication.Instance.UI.MainMenu != null && QCApplication.Instance.UI.MainMenu.IsVisible, 600));
+			l_errors.AssertNone();
 		}
 	}
 	#endregion
@@ -407,6 +427,35 @@ public class InMatchSocialJobsTests
 		return (p_text.Length - p_text.Replace(p_part, string.Empty).Length) / p_part.Length;
 	}
 
+	/// <summary>
+	/// The match menu: the player went past the first match's intro to the spawn screen, which brings the menu in with
+	/// it.
+	/// </summary>
+	private static MenuBriefingView MatchMenu()
+	{
+		ContinueFirstMatch();
+		Host.Step();
+		MenuBriefingView l_menu = InMatch.View<MenuBriefingView>(BallisticUI.ViewPath.MenuBriefingView);
+		Assert.True(l_menu.IsVisible, "no match menu");
+		return l_menu;
+	}
+
+	/// <summary>The briefing, brought in by the match menu's tab.</summary>
+	private static BriefingView Briefing()
+	{
+		Player.Click(MatchMenu(), "briefing");
+		return InMatch.View<BriefingView>(BallisticUI.ViewPath.BriefingView);
+	}
+
+	/// <summary>The vote kick screen, brought in by the match menu's tab.</summary>
+	private static VoteKickView VoteKickScreen()
+	{
+		Player.Click(MatchMenu(), "vote_kick");
+		VoteKickView l_screen = InMatch.View<VoteKickView>(BallisticUI.ViewPath.VoteKick);
+		Assert.True(l_screen.IsVisible, "no vote kick screen");
+		return l_screen;
+	}
+
 	/// <summary>The HUD's vote kick panel.</summary>
 	private static VoteKickHUDView VoteKickHud()
 	{
@@ -429,7 +478,7 @@ public class InMatchSocialJobsTests
 	private static void ContinueFirstMatch()
 	{
 		Assert.True(Host.StepUntil(() => QCApplication.Instance.UI.OnBoarding.FirstMatch.IsVisible, 100), "no intro");
-		InMatch.View<Transform>(OnBoardingUI.ViewPath.FirstMatchView + "/continue").SendMessage("OnClick");
+		Player.Click(InMatch.View<Transform>(OnBoardingUI.ViewPath.FirstMatchView + "/continue"));
 	}
 
 	/// <summary>A key pressed and let go, a frame each.</summary>
