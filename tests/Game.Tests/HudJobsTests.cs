@@ -41,9 +41,8 @@ public class HudJobsTests
 			SpawnView l_view = InMatch.View<SpawnView>(BallisticUI.ViewPath.SpawnView);
 			SpawnEvent l_spawn = LocalSoldier.SpawnOnServer(l_match, () =>
 			{
-				l_view.transform.Find("m_heroes/Vanguard/unlocked").SendMessage("OnClick");
-				Host.Step();
-				l_view.transform.Find("m_respawnButton").SendMessage("OnClick");
+				Player.Click(l_view, "m_heroes/Vanguard/unlocked");
+				Player.Click(l_view, "m_respawnButton");
 			});
 			PluginRequest l_ready = new List<PluginRequest>(l_match.Server.PluginRequests).FindLast(p_request =>
 				p_request.PluginName == ElectroServerConstants.GameControllerPluginName && p_request.Parameters.getByte("a") == (byte)NetworkGameAction.READY_TO_SPAWN);
@@ -1032,7 +1031,7 @@ public class HudJobsTests
 	private static void ContinueFirstMatch()
 	{
 		Assert.True(Host.StepUntil(() => QCApplication.Instance.UI.OnBoarding.FirstMatch.IsVisible, 100), "no intro");
-		InMatch.View<Transform>(OnBoardingUI.ViewPath.FirstMatchView + "/continue").SendMessage("OnClick");
+		Player.Click(InMatch.View<Transform>(OnBoardingUI.ViewPath.FirstMatchView + "/continue"));
 	}
 
 	/// <summary>A key pressed for a frame, then let go.</summary>
