@@ -60,7 +60,7 @@ public static partial class Scenes
 		}
 		VoteKickScreen(Find<VoteKickView>(BallisticUI.ViewPath.VoteKick));
 		QuitDialog(Find<QuitGameModal>(BallisticModal.ModalPath.QuitGameModal));
-		MatchMenu(l_root);
+		MatchMenu();
 		AfkPopup(Find<ErrorHandlingModal>(BallisticModal.ModalPath.InactiveUser));
 		// The intro's Continue button completes the intro, then its call-out takes the intro out.
 		FirstMatchView l_intro = Find<FirstMatchView>(OnBoardingUI.ViewPath.FirstMatchView);
@@ -135,7 +135,7 @@ public static partial class Scenes
 	/// their call-outs take it out with the screens it opened; its tabs bring in the briefing or the vote kick screen
 	/// (taking the other out) or go back to the soldier (taking both out); its quit button brings the quit dialog in.
 	/// </summary>
-	private static void MatchMenu(Transform p_root)
+	private static void MatchMenu()
 	{
 		MenuBriefingView l_menu = Find<MenuBriefingView>(BallisticUI.ViewPath.MenuBriefingView);
 		Animation l_briefing = Find<Animation>(BallisticUI.ViewPath.BriefingView);
