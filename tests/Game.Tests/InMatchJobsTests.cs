@@ -28,9 +28,9 @@ public class InMatchJobsTests
 			// The screen opens on the first of the player's heroes; the Vanguard's card brings in the Vanguard's two
 			// loadouts, the first selected, and the scroller's next button selects the second.
 			Assert.Equal(HeroClass.Marksman, QCApplication.Instance.UI.Modal.Spawning.CurrentHeroClass);
-			Click(l_view, "m_heroes/Vanguard/unlocked");
+			Player.Click(l_view, "m_heroes/Vanguard/unlocked");
 			Assert.Equal(HeroClass.Vanguard, QCApplication.Instance.UI.Modal.Spawning.CurrentHeroClass);
-			Click(l_view, "m_loadouts/m_panel/m_rightButton");
+			Player.Click(l_view, "m_loadouts/m_panel/m_rightButton");
 
 			// Enter: the spawning modal, and the request with the loadout and the mode's spawn points; the server answers
 			// with the seconds to the next wave, counted down on the modal.
@@ -77,21 +77,23 @@ public class InMatchJobsTests
 	public void AWaitingSpawnAsksOnceAndIsCancelledFromTheModalAndOnceSpawnedTheMenuKeyReopensTheScreen()
 	{
 		using (InMatch l_match = InMatch.Play())
+		using (ErrorLog l_errors = new ErrorLog())
 		{
 			SpawnView l_view = ToSpawnScreen();
 			List<SpawnEvent> l_spawns = Spawns(l_match);
 			SpawningModal l_modal = InMatch.View<SpawningModal>(BallisticModal.ModalPath.SpawningModal);
 			l_match.Server.SpawnWaveSeconds = 30;
 
-			// Waiting for the wave, Enter again asks nothing more; the modal's cancel tells the server the player no
-			// longer waits, which forgets the wave.
+			// Waiting for the wave, Enter again asks nothing more; the modal's cancel button tells the server the player no
+			// longer waits, which forgets the wave, and takes the modal away.
 			Press(KeyCode.Return);
 			Assert.True(l_modal.IsVisible);
 			Host.Step(5);
 			Press(KeyCode.Return);
 			Assert.Single(l_match.ReceivedOf(NetworkGameAction.READY_TO_SPAWN));
-			l_modal.SendMessage("CancelSpawn");
+			Player.Click(l_modal, "cancel");
 			Host.Step(5);
+			Assert.False(l_modal.IsVisible);
 			List<EsObject> l_requests = l_match.ReceivedOf(NetworkGameAction.READY_TO_SPAWN);
 			Assert.Equal(2, l_requests.Count);
 			Assert.False(l_requests[1].getBoolean("rts"));
@@ -102,7 +104,7 @@ public class InMatchJobsTests
 
 			// The spawn screen's spawn button asks again; spawned, the HUD shows.
 			l_match.Server.SpawnWaveSeconds = 0;
-			l_view.Spawn();
+			Player.Click(l_view, "m_respawnButton");
 			Assert.True(Host.StepUntil(() => l_spawns.Count == 1, 30));
 			LocalSoldier.Make(l_spawns[0]);
 			Assert.True(QCApplication.Instance.UI.PlayerHUD.IsVisible);
@@ -117,6 +119,38 @@ public class InMatchJobsTests
 			Assert.False(l_view.IsVisible);
 			Assert.True(QCApplication.Instance.UI.PlayerHUD.IsVisible);
 			Assert.Equal(3, l_match.ReceivedOf(NetworkGameAction.READY_TO_SPAWN).Count);
+			l_errors.AssertNone();
+		}
+	}
+
+	[Fact]
+	public void AHitWithinTheThreeSecondsOfSpawnProtectionChangesNeitherTheServerNorTheClientAndOneAfterThemChangesBoth()
+	{
+		using (InMatch l_match = InMatch.Play(p_spawnProtection: true))
+		using (ErrorLog l_errors = new ErrorLog())
+		{
+			OtherPlayer l_enemy = l_match.Join("enemy");
+			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
+			LocalCharacter l_me = l_soldier.Character;
+			List<UserHitEvent> l_hits = Hits(l_match);
+
+			// A second and a half after the spawn (in real time: the server's clock is the wall clock) the enemy's hit:
+			// the server's protection refuses it, and the soldier keeps its life and armor.
+			LocalSoldier.RealTime(45);
+			l_enemy.SendToGame(InMatch.Hit(l_me.ownerID, 40f).ToEsObject());
+			LocalSoldier.RealTime(15);
+			Assert.Empty(l_hits);
+			Assert.Equal(l_me.MaxEnergy, l_me.energy);
+			Assert.Equal(l_me.MaxArmor, l_me.armor);
+
+			// Past the three seconds the same hit counts, once, on the server and on the client alike.
+			LocalSoldier.RealTime(60);
+			l_enemy.SendToGame(InMatch.Hit(l_me.ownerID, 40f).ToEsObject());
+			Assert.True(Host.StepUntil(() => l_hits.Count == 1, 30), "no hit");
+			Assert.Equal(l_me.MaxEnergy, l_hits[0].VictimRemainingLife, 3);
+			Assert.Equal(l_me.MaxArmor - 0.4f, l_hits[0].VictimRemainingArmor, 3);
+			Assert.Equal(l_hits[0].VictimRemainingArmor, l_me.armor, 3);
+			l_errors.AssertNone();
 		}
 	}
 	#endregion
@@ -692,13 +726,14 @@ public class InMatchJobsTests
 
 	#region H7 Grenade
 	[Fact]
-	public void PressingGThrowsTheGrenadeWhoseBlastHurtsTheEnemyNearby()
+	public void PressingGThrowsTheGrenadeWhichLandsAheadAndHurtsTheEnemyThereNotTheThrower()
 	{
 		using (InMatch l_match = InMatch.Play())
+		using (ErrorLog l_errors = new ErrorLog())
 		{
 			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
 			LocalCharacter l_me = l_soldier.Character;
-			NetworkCharacter l_enemy = RemoteSoldier.JoinAt(l_match, "enemy", l_me.transform.position + new Vector3(0f, 0f, 3f), 180f);
+			NetworkCharacter l_enemy = RemoteSoldier.JoinAt(l_match, "enemy", l_me.transform.position + new Vector3(0f, 0f, 8f), 180f);
 			WeaponController l_grenade = l_soldier.Weapon(LocalSoldier.GRENADE);
 			Host.Step(SPAWN_PROTECTION);
 
@@ -712,19 +747,28 @@ public class InMatchJobsTests
 			Assert.Equal(new[] { l_view.x, l_view.y, l_view.z }, l_launch.getFloatArray("v", null));
 			Assert.Equal(0, l_grenade.shootController.MagazineRemainingAmmo);
 			GameObject l_projectile = GameObject.Find(LocalSoldier.GRENADE + LocalSoldier.FIRST_PERSON + "_projectile(Clone)");
-			Assert.True(Vector3.Distance(l_projectile.GetComponent<Rigidbody>().velocity, l_view * l_projectile.GetComponent<WeaponProjectile>().projectileData.throwForce) < 0.01f);
-			Vector3 l_projectileAt = l_projectile.transform.position;
 
-			// Its fuse burnt, it blows up (where it left the hand: the stand-in flies no rigidbody): the enemy three units
-			// away takes the blast's damage at that distance.
-			Assert.True(Host.StepUntil(() => l_projectile == null, (int)(LocalSoldier.FUSE * 30f) + 5));
+			// It flies along the view and falls; its fuse burnt, it blows up on the floor by the enemy eight units ahead,
+			// who takes the blast's damage at that distance; the thrower is out of its reach.
+			Vector3 l_projectileAt = l_projectile.transform.position;
+			Assert.True(Host.StepUntil(() =>
+			{
+				if (l_projectile != null)
+				{
+					l_projectileAt = l_projectile.transform.position;
+				}
+				return l_projectile == null;
+			}, (int)(LocalSoldier.FUSE * 30f) + 5));
 			Assert.NotNull(GameObject.Find(LocalSoldier.GRENADE + LocalSoldier.FIRST_PERSON + "_explosion(Clone)"));
+			Assert.Equal(0f, l_projectileAt.y, 1);
+			Assert.InRange(XMath.XZDistance(l_projectileAt, l_me.transform.position), LocalSoldier.BLAST_RANGE, 10f);
 			EsObject l_blast = l_match.ReceivedOf(NetworkGameAction.HIT).Find(p_hit => p_hit.getInteger("uh") == l_enemy.ownerID);
 			Assert.NotNull(l_blast);
 			Assert.Equal((byte)WeaponCategory.Explosive, l_blast.getByte("w"));
 			Assert.Equal(LocalSoldier.GRENADE, l_blast.getString("m"));
 			float l_distance = XMath.XZDistance(l_projectileAt, l_enemy.transform.position);
 			Assert.Equal(LocalSoldier.BLAST_DAMAGE * (1f - l_distance / LocalSoldier.BLAST_RANGE) * 100f, l_blast.getFloat("d"), 1);
+			Assert.Empty(l_match.ReceivedOf(NetworkGameAction.HIT).FindAll(p_hit => p_hit.getInteger("uh") == l_me.ownerID));
 
 			// The rifle back in hand; with no grenade left the key does nothing.
 			Assert.Same(l_soldier.Weapon(LocalSoldier.RIFLE), l_me.currentWeapon);
@@ -732,6 +776,7 @@ public class InMatchJobsTests
 			Host.Step(5);
 			Assert.Same(l_soldier.Weapon(LocalSoldier.RIFLE), l_me.currentWeapon);
 			Assert.Single(l_match.ReceivedOf(NetworkGameAction.LAUNCH_GRENADE));
+			l_errors.AssertNone();
 		}
 	}
 
@@ -743,8 +788,9 @@ public class InMatchJobsTests
 			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
 			LocalCharacter l_me = l_soldier.Character;
 			Vector3 l_at = l_me.transform.position;
-			NetworkCharacter l_enemy = RemoteSoldier.JoinAt(l_match, "enemy", l_at + new Vector3(0f, 0f, 3f), 180f);
-			GameObject l_wall = Wall("wall", l_at + new Vector3(0f, 2f, 1.5f), new Vector3(4f, 4f, 0.2f));
+			// The grenade lands some eight units ahead: the enemy is twelve units ahead, behind a wall.
+			NetworkCharacter l_enemy = RemoteSoldier.JoinAt(l_match, "enemy", l_at + new Vector3(0f, 0f, 12f), 180f);
+			GameObject l_wall = Wall("wall", l_at + new Vector3(0f, 2f, 10.5f), new Vector3(4f, 4f, 0.2f));
 			WeaponController l_grenade = l_soldier.Weapon(LocalSoldier.GRENADE);
 			Host.Step(SPAWN_PROTECTION);
 
@@ -754,9 +800,9 @@ public class InMatchJobsTests
 			Object.Destroy(l_wall);
 			Host.Step(30);
 
-			// Another grenade (as a resupply gives one), the enemy in the open but six units away.
+			// Another grenade (as a resupply gives one), the enemy in the open but fifteen units away.
 			l_grenade.shootController.MagazineRemainingAmmo = 1;
-			l_enemy.transform.position = l_at + new Vector3(0f, 0f, 6f);
+			l_enemy.transform.position = l_at + new Vector3(0f, 0f, 15f);
 			Press(KeyCode.G);
 			Assert.True(Host.StepUntil(() => GameObject.Find(LocalSoldier.GRENADE + LocalSoldier.FIRST_PERSON + "_explosion(Clone)") != null, 60));
 			Assert.Equal(2, l_match.ReceivedOf(NetworkGameAction.LAUNCH_GRENADE).Count);
@@ -783,7 +829,8 @@ public class InMatchJobsTests
 			string l_copy = LocalSoldier.GRENADE + LocalSoldier.THIRD_PERSON + "_projectile(Clone)";
 			Assert.True(Host.StepUntil(() => GameObject.Find(l_copy) != null, 30));
 			GameObject l_projectile = GameObject.Find(l_copy);
-			Assert.Equal(l_throw.startPosition, l_projectile.transform.position);
+			Vector3 l_flown = l_projectile.transform.position - l_throw.startPosition;
+			Assert.True(l_flown.z >= 0f && l_flown.magnitude < 1f, "not thrown from there: " + l_flown);
 			Assert.Equal(l_enemy.ownerID, l_projectile.GetComponent<WeaponProjectile>().ownerId);
 
 			// It blows up after its fuse; the blast's hits are the thrower's client's to send, not this one's.
@@ -917,8 +964,8 @@ public class InMatchJobsTests
 	private static SpawnView ToSpawnScreen()
 	{
 		Assert.True(Host.StepUntil(() => QCApplication.Instance.UI.OnBoarding.FirstMatch.IsVisible, 100));
-		InMatch.View<FirstMatchView>(OnBoardingUI.ViewPath.FirstMatchView).Continue();
-		Host.Step(2);
+		Player.Click(InMatch.View<Transform>(OnBoardingUI.ViewPath.FirstMatchView + "/continue"));
+		Host.Step();
 		SpawnView l_view = InMatch.View<SpawnView>(BallisticUI.ViewPath.SpawnView);
 		Assert.True(l_view.IsVisible);
 		return l_view;
@@ -936,13 +983,6 @@ public class InMatchJobsTests
 			}
 		};
 		return l_spawns;
-	}
-
-	/// <summary>A click on the button at that path under the view, as the toolkit sends it.</summary>
-	private static void Click(Component p_view, string p_path)
-	{
-		p_view.transform.Find(p_path).SendMessage("OnClick");
-		Host.Step();
 	}
 
 	/// <summary>Frames (of 1/30 s) of the soldier's spawn protection, in which its client ignores hits on it.</summary>
