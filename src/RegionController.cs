@@ -40,13 +40,13 @@ public class RegionController : MonoBehaviour
             return;
         }
 
+        QCApplication.Instance.UI.Modal.Purchase.HideProcessingModal();
         if(response.Success) 
 		{
             // On a redirect IsChangingRegion stays true, blocking further changes until the page
             // reloads.
             if(RequireBrowserRefresh == true) 
 			{
-                QCApplication.Instance.UI.Modal.Purchase.HideProcessingModal();
                 Singleton<PlatformManager>.Instance.RedirectToRegion(response.TargetRegion);
             } 
 			else {
