@@ -599,11 +599,12 @@ public static partial class Scenes
 
 	#region Options
 	/// <summary>
-	/// The options screens of the current UI root as the scene wires them: the pickers' templates are labels and their
-	/// arrows scroll them, the language picker reports to the settings screen, the key binding popup belongs to the
-	/// controls screen and a key binding button (Jump) opens it, the graphics pickers hold the quality levels, Apply
-	/// applies the resolution, the utility bar's full-screen button is a toggle of its own and its buttons send their
-	/// messages.
+	/// The options screens of the current UI root as the scene wires them: the utility bar's settings, controls and
+	/// graphics buttons bring their screen in and the other two out, each screen's close button takes it out; the
+	/// pickers' templates are labels and their arrows scroll them, the language picker reports to the settings screen;
+	/// the controls screen's parts (Controls); the graphics pickers hold the quality levels, Apply applies the
+	/// resolution; the display settings modal's keep and revert buttons tell it and take it out; the utility bar's
+	/// full-screen button is a toggle of its own and its buttons send their messages.
 	/// </summary>
 	private static void Options()
 	{
@@ -615,15 +616,7 @@ public static partial class Scenes
 		Switches(Placeholder<UIButtonMultiTarget>(l_settings, "m_ingameChatButton"));
 
 		ControlsView l_controls = Find<ControlsView>(BallisticUI.ViewPath.KeyBindingsView);
-		Reference(l_controls.KeyBindingPopupCtl, "View", l_controls);
-		Reference(l_controls.SensitivitySlider, "eventReceiver", l_controls.gameObject);
-		Switches(l_controls.InvertMouseButton, l_controls.keyBinding_toggle_aim, l_controls.keyBinding_toggle_crouch);
-		l_controls.KeyBindingPopupCtl.ChangeBindingButton.AddComponent<UIButtonMultiTarget>();
-		Transform l_jump = Child(l_controls.transform, "key_jump");
-		Child(l_jump, "label").gameObject.AddComponent<UILabel>().gameObject.AddComponent<UILocalize>();
-		KeyBindingButton l_jumpButton = l_jump.gameObject.AddComponent<KeyBindingButton>();
-		l_jumpButton.View = l_controls;
-		l_jumpButton.Type = KeyType.Jump;
+		Controls(l_controls);
 
 		GraphicsView l_graphics = Find<GraphicsView>(BallisticUI.ViewPath.GraphicsView);
 		Switches(l_graphics.VsyncButton, l_graphics.AntiAliasingButton, l_graphics.MotionBlurButton);
@@ -632,12 +625,99 @@ public static partial class Scenes
 		Arrows(l_quality);
 		Arrows(Placeholder<ScrollablePanel>(l_graphics, "m_resolutionPanel"));
 		Message(Placeholder<UIButtonMultiTarget>(l_graphics, "m_applyResolutionButton"), l_graphics, "ApplyResolution");
+		DisplaySettingsModal l_display = Find<DisplaySettingsModal>(BallisticModal.ModalPath.DisplaySettingsModal);
+		foreach (string l_answer in new[] { "Keep", "Revert" })
+		{
+			GameObject l_button = Child(l_display.transform, l_answer.ToLower()).gameObject;
+			Message(l_button.AddComponent<UIButtonMultiTarget>(), l_display, l_answer);
+			Play(l_button, l_display.animation, Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
+		}
 
 		UtilityBarView l_bar = Find<UtilityBarView>(BallisticUI.ViewPath.UtilityBar);
 		l_bar.FullscreenButton.isToggle = true;
 		Reference(l_bar.FullscreenButton, "toggleGroup", null);
 		Message(l_bar.FullscreenButton, l_bar, "HandleFullScreen");
 		Message(l_bar.SoundButton, l_bar, "HandleSound");
+		BallisticScreen[] l_screens = { l_settings, l_controls, l_graphics };
+		foreach (BallisticScreen l_screen in l_screens)
+		{
+			GameObject l_open = Child(l_bar.transform, l_screen.name + "_button").gameObject;
+			l_open.AddComponent<UIButtonMultiTarget>();
+			foreach (BallisticScreen l_other in l_screens)
+			{
+				if (l_other == l_screen)
+				{
+					Play(l_open, l_other.animation, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
+				}
+				else
+				{
+					Play(l_open, l_other.animation, Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
+				}
+			}
+			GameObject l_close = Child(l_screen.transform, "close").gameObject;
+			l_close.AddComponent<UIButtonMultiTarget>();
+			Play(l_close, l_screen.animation, Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
+		}
+	}
+
+	/// <summary>The actions the controls screen shows the key of, each with its key binding button.</summary>
+	private static readonly KeyType[] BoundActions =
+	{
+		KeyType.Forward, KeyType.Backward, KeyType.Left, KeyType.Right, KeyType.Jump, KeyType.Sprint, KeyType.Crouch,
+		KeyType.Shoot, KeyType.Aim, KeyType.GetPrimaryWeapon, KeyType.GetSecondaryWeapon, KeyType.WeaponSecondFunction,
+		KeyType.Grenade, KeyType.Melee, KeyType.Reload, KeyType.QuickChangeWeapon, KeyType.ChatTeam, KeyType.ChatAll,
+		KeyType.Scores, KeyType.Menu, KeyType.Suicide, KeyType.Action, KeyType.ToggleFullscreen
+	};
+
+	/// <summary>
+	/// The controls screen: its slider reports to it and its options are switches; a key binding button for each of
+	/// BoundActions (its label named after the action) brings the key binding popup in and, as the popup's animation
+	/// (no art) ends at once, tells the screen it ended. The popup, saved hidden, belongs to the screen; its change
+	/// binding button takes it out when clicked (the key bound, or the change given up) and, when pressed (the key is
+	/// another action's), brings its conflict part in: saved hidden, the conflict's labels and its confirm button,
+	/// which tells the popup and takes the popup out. The default keys button brings the default keys modal in, whose
+	/// confirm button takes it out.
+	/// </summary>
+	private static void Controls(ControlsView p_controls)
+	{
+		KeyBindingPopup l_popup = p_controls.KeyBindingPopupCtl;
+		Reference(l_popup, "View", p_controls);
+		Reference(p_controls.SensitivitySlider, "eventReceiver", p_controls.gameObject);
+		Switches(p_controls.InvertMouseButton, p_controls.keyBinding_toggle_aim, p_controls.keyBinding_toggle_crouch);
+		Animation l_popupAnimation = l_popup.gameObject.AddComponent<Animation>();
+		l_popup.gameObject.SetActive(false);
+		foreach (KeyType l_action in BoundActions)
+		{
+			Transform l_key = Child(p_controls.transform, "key_" + l_action.ToString().ToLower());
+			Child(l_key, "label").gameObject.AddComponent<UILabel>().gameObject.AddComponent<UILocalize>();
+			KeyBindingButton l_button = l_key.gameObject.AddComponent<KeyBindingButton>();
+			l_button.View = p_controls;
+			l_button.Type = l_action;
+			Play(l_key.gameObject, l_popupAnimation, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
+			Message(l_key, p_controls, "FinishedBindingPopupAnim");
+		}
+
+		Transform l_conflict = Child(l_popup.transform, "conflict");
+		Animation l_conflictAnimation = l_conflict.gameObject.AddComponent<Animation>();
+		l_conflict.gameObject.SetActive(false);
+		l_popup.ConflictingTitle.transform.parent = l_conflict;
+		l_popup.ConflictingKey.transform.parent = l_conflict;
+		GameObject l_showConflict = Play(Child(l_popup.transform, "call_conflict_in").gameObject, l_conflictAnimation, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
+		GameObject l_change = l_popup.ChangeBindingButton;
+		l_change.AddComponent<UIButtonMultiTarget>();
+		Message(l_change.transform, l_showConflict.transform, "OnClick");
+		l_change.GetComponent<UIButtonMessage>().trigger = UIButtonMessage.Trigger.OnPress;
+		GameObject l_confirm = Child(l_conflict, "confirm").gameObject;
+		Message(l_confirm.AddComponent<UIButtonMultiTarget>(), l_popup, "ConfirmChange");
+		foreach (GameObject l_close in new[] { l_change, l_confirm })
+		{
+			Play(l_close, l_conflictAnimation, Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
+			Play(l_close, l_popupAnimation, Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
+		}
+
+		DefaultKeysModal l_defaults = Find<DefaultKeysModal>(BallisticModal.ModalPath.DefaultKeysModal);
+		Play(p_controls.DefaultKeysButton.gameObject, l_defaults.animation, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
+		Play(Placeholder<UIButtonMultiTarget>(l_defaults, "m_confirmButton").gameObject, l_defaults.animation, Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
 	}
 
 	/// <summary>Option buttons that show their option as an on/off switch.</summary>

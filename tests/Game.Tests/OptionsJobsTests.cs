@@ -25,48 +25,47 @@ public class OptionsJobsTests
 				SettingsView l_view = l_session.View<SettingsView>(BallisticUI.ViewPath.SettingsView);
 				ScrollablePanel l_languages = MenuSession.Field<ScrollablePanel>(l_view, "m_languagePanel");
 				ScrollablePanel l_regions = MenuSession.Field<ScrollablePanel>(l_view, "m_regionSelectionPanel");
-				UIButtonMultiTarget l_chat = MenuSession.Field<UIButtonMultiTarget>(l_view, "m_ingameChatButton");
+				BuyProcessingModal l_processing = l_session.View<BuyProcessingModal>(BallisticModal.ModalPath.BuyProcessingModal);
 				int l_reloads = PageCalls("refreshBrowser");
-				QCApplication.Instance.UI.Settings.Show();
-				Host.Step(2);
+				Open(l_session, l_view);
 				string l_chatBefore = l_session.ServerPrefs()[SettingsController.INGAME_CHAT_ENABLED];
 
 				// Chat: a click flips the in-game chat setting kept in the server prefs.
-				l_chat.SendMessage("OnClick");
+				Player.Click(l_view, "m_ingameChatButton");
 				Assert.Equal(l_chatBefore == "1" ? "0" : "1", l_session.ServerPrefs()[SettingsController.INGAME_CHAT_ENABLED]);
 
-				// Closed on the page's region: the server keeps it as the preferred one, the page stays; closed again,
-				// there is nothing to change.
-				QCApplication.Instance.UI.Settings.Hide();
+				// Closed on the page's region: the server keeps it as the preferred one, the page stays and no modal is
+				// left; closed again, there is nothing to change.
+				Player.Click(l_view, "close");
 				Assert.True(Host.StepUntil(() => !RegionController.IsChangingRegion, 30));
 				Assert.Equal("local", l_session.ServerProfile.getString("p"));
-				QCApplication.Instance.UI.Settings.Show();
-				Host.Step();
-				QCApplication.Instance.UI.Settings.Hide();
+				Host.Step(2);
+				Assert.False(l_processing.IsVisible);
+				Open(l_session, l_view);
+				Player.Click(l_view, "close");
 				Host.Step(2);
 				Assert.Equal(1, l_session.PlatformRequestCount(PlatformManager.Action.ChangeRegion));
 				Assert.Equal(l_reloads, PageCalls("refreshBrowser"));
 
 				// Region: the next entry, Europe, is not the page's: on close the server takes it as the preferred region
 				// and the page is reloaded there.
-				QCApplication.Instance.UI.Settings.Show();
-				Host.Step();
-				MenuSession.Field<UIButtonMultiTarget>(l_regions, "m_rightButton").SendMessage("OnClick");
-				QCApplication.Instance.UI.Settings.Hide();
+				Open(l_session, l_view);
+				Player.Click(l_regions, "m_rightButton");
+				Player.Click(l_view, "close");
 				Assert.True(Host.StepUntil(() => PageCalls("refreshBrowser") == l_reloads + 1, 30));
 				Assert.Equal(new[] { "eu" }, LastPageCall("refreshBrowser").Arguments);
 				Assert.Equal("eu", l_session.ServerProfile.getString("p"));
 
+				l_errors.AssertNone();
+
 				// Language: the picker's next entry is the language shown; closing the screen tells the page. (The page
 				// offers German, whose file the game does not ship: its load, in the next frames, logs that it is missing.)
-				QCApplication.Instance.UI.Settings.Show();
-				Host.Step();
-				MenuSession.Field<UIButtonMultiTarget>(l_languages, "m_rightButton").SendMessage("OnClick");
+				Open(l_session, l_view);
+				Player.Click(l_languages, "m_rightButton");
 				Assert.Equal("de_DE", NGUILocalization.instance.currentLanguage);
-				QCApplication.Instance.UI.Settings.Hide();
+				Player.Click(l_view, "close");
 				Assert.Equal(new[] { "de_DE" }, LastPageCall("RAPI.setLocale").Arguments);
 				Assert.Equal("de_DE", PlatformCanvas.Instance.RAPI.Localization.CurrentLocale);
-				l_errors.AssertNone();
 			}
 			finally
 			{
@@ -87,12 +86,19 @@ public class OptionsJobsTests
 		using (ErrorLog l_errors = new ErrorLog())
 		{
 			ControlsView l_view = OpenControls(l_session);
+			Assert.Equal("Reload", Label(l_view, "key_reload/label"));
 
-			RebindJump(l_view, KeyCode.H);
+			Rebind(l_view, "key_jump", KeyCode.B);
+			Rebind(l_view, "key_reload", KeyCode.H);
 
-			Assert.Equal(KeyCode.H, OptionControls.GetKeyCode(KeyType.Jump));
-			Assert.Equal(NGUILocalization.Localize("key_h"), l_view.keyBinding_jump.text);
-			Assert.Equal(KeyCode.H, SavedControls(l_session)[KeyType.Jump]);
+			Assert.Equal(KeyCode.B, OptionControls.GetKeyCode(KeyType.Jump));
+			Assert.Equal(KeyCode.H, OptionControls.GetKeyCode(KeyType.Reload));
+			Assert.Equal("B", l_view.keyBinding_jump.text);
+			Assert.Equal("H", l_view.keyBinding_reload.text);
+			Assert.False(l_view.KeyBindingPopupCtl.gameObject.activeSelf);
+			OptionControls l_saved = SavedControls(l_session);
+			Assert.Equal(KeyCode.B, l_saved[KeyType.Jump]);
+			Assert.Equal(KeyCode.H, l_saved[KeyType.Reload]);
 			l_errors.AssertNone();
 		}
 	}
@@ -105,30 +111,36 @@ public class OptionsJobsTests
 		{
 			ControlsView l_view = OpenControls(l_session);
 			DefaultKeysModal l_defaults = l_session.View<DefaultKeysModal>(BallisticModal.ModalPath.DefaultKeysModal);
-			QCApplication.Instance.UI.Modal.DefaultKeys.Show();
-			Host.Step();
-			MenuSession.Field<UIButtonMultiTarget>(l_defaults, "m_confirmButton").SendMessage("OnClick");
+			Player.Click(l_view.DefaultKeysButton.transform);
+			Player.Click(l_defaults, "m_confirmButton");
+			Assert.False(l_defaults.IsVisible);
 			Assert.Equal(KeyCode.W, SavedControls(l_session)[KeyType.Forward]);
 
-			// W moves Forward: the popup names the conflict and waits; the confirmation takes W from Forward.
-			RebindJump(l_view, KeyCode.W);
-			Assert.Equal(NGUILocalization.Localize("key_w"), l_view.KeyBindingPopupCtl.ConflictingKey.text);
+			// W moves Forward: the popup shows the conflict, naming the key, and waits; the confirmation takes W from
+			// Forward and closes the popup.
+			Transform l_popup = l_view.KeyBindingPopupCtl.transform;
+			Rebind(l_view, "key_jump", KeyCode.W);
+			Assert.True(l_popup.Find("conflict").gameObject.activeInHierarchy);
+			Assert.Equal("W", l_view.KeyBindingPopupCtl.ConflictingKey.text);
 			Assert.Equal(KeyCode.Space, OptionControls.GetKeyCode(KeyType.Jump));
-			l_view.KeyBindingPopupCtl.ConfirmChange();
+			Player.Click(l_popup, "conflict/confirm");
 			Assert.Equal(KeyCode.W, OptionControls.GetKeyCode(KeyType.Jump));
 			Assert.Equal(KeyCode.None, SavedControls(l_session)[KeyType.Forward]);
 			Assert.Equal(NGUILocalization.Localize("key_none"), l_view.keyBinding_fwd.text);
+			Assert.False(l_popup.gameObject.activeSelf);
 
 			// The key already bound to the action itself is no conflict.
-			RebindJump(l_view, KeyCode.W);
+			Rebind(l_view, "key_jump", KeyCode.W);
 			Assert.Equal(KeyCode.W, OptionControls.GetKeyCode(KeyType.Jump));
+			Assert.False(l_popup.gameObject.activeSelf);
 
 			// Default keys: every action gets its key again, and the options theirs.
-			MenuSession.Field<UIButtonMultiTarget>(l_defaults, "m_confirmButton").SendMessage("OnClick");
+			Player.Click(l_view.DefaultKeysButton.transform);
+			Player.Click(l_defaults, "m_confirmButton");
 			OptionControls l_saved = SavedControls(l_session);
 			Assert.Equal(KeyCode.W, l_saved[KeyType.Forward]);
 			Assert.Equal(KeyCode.Space, l_saved[KeyType.Jump]);
-			Assert.Equal(NGUILocalization.Localize("key_w"), l_view.keyBinding_fwd.text);
+			Assert.Equal("W", l_view.keyBinding_fwd.text);
 			l_errors.AssertNone();
 		}
 	}
@@ -145,22 +157,18 @@ public class OptionsJobsTests
 
 			// The slider is kept at once and saved when the screen closes; 0 is raised to the least sensitivity.
 			l_view.SensitivitySlider.sliderValue = 0.5f;
-			l_view.OnSliderChange();
 			Assert.Equal("0.50", l_view.SensitivityNumber.text);
 			l_view.SensitivitySlider.sliderValue = 0f;
-			l_view.OnSliderChange();
 			Assert.Equal(0.01f, l_view.SensitivitySlider.sliderValue);
-			QCApplication.Instance.UI.KeyBindings.Hide();
-			Host.Step();
+			Player.Click(l_view, "close");
 			Assert.Equal(0.01f, SavedControls(l_session).mouseSensitivity, 3);
 
 			// The buttons step by 0.05 and save at once; each switch flips its option and saves it.
-			QCApplication.Instance.UI.KeyBindings.Show();
-			Host.Step();
-			l_view.MoreSensitivityButton.SendMessage("OnClick");
-			l_view.InvertMouseButton.SendMessage("OnClick");
-			l_view.keyBinding_toggle_aim.SendMessage("OnClick");
-			l_view.keyBinding_toggle_crouch.SendMessage("OnClick");
+			OpenControls(l_session);
+			Player.Click(l_view.MoreSensitivityButton.transform);
+			Player.Click(l_view.InvertMouseButton.transform);
+			Player.Click(l_view.keyBinding_toggle_aim.transform);
+			Player.Click(l_view.keyBinding_toggle_crouch.transform);
 			OptionControls l_saved = SavedControls(l_session);
 			Assert.Equal(0.06f, l_saved.mouseSensitivity, 3);
 			Assert.Equal("0.06", l_view.SensitivityNumber.text);
@@ -185,15 +193,14 @@ public class OptionsJobsTests
 			l_highOnly.AddComponent<QualityDependentObject>().EnableForHigh = true;
 			l_highOnly.SetActive(true);
 			GraphicsView l_view = l_session.View<GraphicsView>(BallisticUI.ViewPath.GraphicsView);
-			QCApplication.Instance.UI.Graphic.Show();
-			Host.Step(2);
+			Open(l_session, l_view);
 			Assert.Equal(OptionPresetLevel.Medium, OptionController.CurrentQualityLevel);
 			Assert.False(l_highOnly.activeSelf);
 
-			MenuSession.Field<UIButtonMultiTarget>(MenuSession.Field<ScrollablePanel>(l_view, "m_qualityPanel"), "m_rightButton").SendMessage("OnClick");
-			l_view.VsyncButton.SendMessage("OnClick");
-			l_view.AntiAliasingButton.SendMessage("OnClick");
-			l_view.MotionBlurButton.SendMessage("OnClick");
+			Player.Click(MenuSession.Field<ScrollablePanel>(l_view, "m_qualityPanel"), "m_rightButton");
+			Player.Click(l_view.VsyncButton.transform);
+			Player.Click(l_view.AntiAliasingButton.transform);
+			Player.Click(l_view.MotionBlurButton.transform);
 
 			Assert.Equal(OptionPresetLevel.High, OptionController.CurrentQualityLevel);
 			Assert.True(l_highOnly.activeSelf);
@@ -203,7 +210,7 @@ public class OptionsJobsTests
 			Assert.Equal(1, PlayerPrefs.GetInt(OptionController.GetOptionMotionBlurKey()));
 
 			// A second click switches an option off again.
-			l_view.VsyncButton.SendMessage("OnClick");
+			Player.Click(l_view.VsyncButton.transform);
 			Assert.False(OptionController.VSync);
 			l_errors.AssertNone();
 		}
@@ -213,54 +220,49 @@ public class OptionsJobsTests
 	public void ANewResolutionIsKeptForThisDeviceInTheServerPrefsOrRevertedByTheModalOrItsCountdown()
 	{
 		using (MenuSession l_session = MenuSession.LogIn())
+		using (ErrorLog l_errors = new ErrorLog())
 		{
 			GraphicsView l_view = l_session.View<GraphicsView>(BallisticUI.ViewPath.GraphicsView);
 			DisplaySettingsModal l_modal = l_session.View<DisplaySettingsModal>(BallisticModal.ModalPath.DisplaySettingsModal);
 			ScrollablePanel l_resolutions = MenuSession.Field<ScrollablePanel>(l_view, "m_resolutionPanel");
 			UIButtonMultiTarget l_apply = MenuSession.Field<UIButtonMultiTarget>(l_view, "m_applyResolutionButton");
-			QCApplication.Instance.UI.Graphic.Show();
-			Host.Step(2);
+			Open(l_session, l_view);
 			Resolution[] l_modes = Screen.resolutions;
 			Assert.False(l_apply.isEnabled);
 
 			// One mode down from the one in use, applied: full screen at that size, and the modal asks to keep it.
-			MenuSession.Field<UIButtonMultiTarget>(l_resolutions, "m_leftButton").SendMessage("OnClick");
+			Player.Click(l_resolutions, "m_leftButton");
 			Resolution l_chosen = l_modes[l_resolutions.GetCurrentOffset()];
-			Assert.True(l_apply.isEnabled);
-			l_apply.SendMessage("OnClick");
-			Host.Step();
+			Player.Click(l_apply.transform);
 			Assert.True(l_modal.IsVisible);
 			Assert.True(Screen.fullScreen);
 			Assert.Equal(l_chosen.width, Screen.width);
 			Assert.Equal(l_chosen.height, Screen.height);
 
-			// Kept: stored for this device in the server prefs, and now the list's current mode.
-			l_modal.SendMessage("Keep");
+			// Kept: stored for this device in the server prefs, and now the list's current mode; the modal closes.
+			Player.Click(l_modal, "keep");
 			FullScreenComponent l_stored = LitJson.JsonMapper.ToObject<FullScreenComponent>(l_session.ServerPrefs()[UtilityBarController.CURRENT_RESOLUTION]);
 			Resolution l_kept = l_stored.Map[SystemInfo.deviceUniqueIdentifier];
 			Assert.Equal(l_chosen.width, l_kept.width);
 			Assert.Equal(l_chosen.height, l_kept.height);
 			Assert.False(l_apply.isEnabled);
-			QCApplication.Instance.UI.Modal.DisplaySettings.Hide();
-			Host.Step();
+			Assert.False(l_modal.IsVisible);
 
 			// Another mode, reverted by the modal's button: back to the kept one.
-			MenuSession.Field<UIButtonMultiTarget>(l_resolutions, "m_leftButton").SendMessage("OnClick");
-			l_apply.SendMessage("OnClick");
-			Host.Step();
+			Player.Click(l_resolutions, "m_leftButton");
+			Player.Click(l_apply.transform);
 			Assert.NotEqual(l_chosen.width, Screen.width);
-			l_modal.SendMessage("Revert");
+			Player.Click(l_modal, "revert");
 			Assert.Equal(l_chosen.width, Screen.width);
-			QCApplication.Instance.UI.Modal.DisplaySettings.Hide();
-			Host.Step();
+			Assert.False(l_modal.IsVisible);
 
 			// And reverted when the countdown runs out unanswered; the modal closes.
-			l_apply.SendMessage("OnClick");
-			Host.Step();
+			Player.Click(l_apply.transform);
 			Assert.NotEqual(l_chosen.width, Screen.width);
 			Host.Step(22, 1f);
 			Assert.Equal(l_chosen.width, Screen.width);
 			Assert.False(l_modal.IsVisible);
+			l_errors.AssertNone();
 		}
 	}
 
@@ -273,19 +275,18 @@ public class OptionsJobsTests
 			UtilityBarView l_bar = l_session.View<UtilityBarView>(BallisticUI.ViewPath.UtilityBar);
 
 			// Sound: muted, kept in PlayerPrefs; a second click gives the sound back.
-			l_bar.SoundButton.SendMessage("OnClick");
+			Player.Click(l_bar.SoundButton.transform);
 			Assert.True(OptionController.Mute);
 			Assert.Equal(0f, AudioListener.volume);
 			Assert.Equal(1, PlayerPrefs.GetInt(OptionController.GetMuteKey()));
-			l_bar.SoundButton.SendMessage("OnClick");
+			Player.Click(l_bar.SoundButton.transform);
 			Assert.False(OptionController.Mute);
 			Assert.Equal(1f, AudioListener.volume);
 			Assert.Equal(0, PlayerPrefs.GetInt(OptionController.GetMuteKey()));
 
 			// Full screen: the button goes full screen at the resolution saved for this device.
 			Resolution l_saved = QCApplication.Instance.UI.UtilityBar.GetSavedResolution();
-			l_bar.FullscreenButton.SendMessage("OnClick");
-			Host.Step();
+			Player.Click(l_bar.FullscreenButton.transform);
 			Assert.True(Screen.fullScreen);
 			Assert.Equal(l_saved.width, Screen.width);
 			Assert.Equal(l_saved.height, Screen.height);
@@ -306,24 +307,37 @@ public class OptionsJobsTests
 
 	#region Helpers
 
+	/// <summary>The player opens the options screen with its utility bar button (the screen shows from the next frame).</summary>
+	private static void Open(MenuSession p_session, BallisticScreen p_screen)
+	{
+		Player.Click(p_session.View<UtilityBarView>(BallisticUI.ViewPath.UtilityBar), p_screen.name + "_button");
+		Host.Step();
+	}
+
 	private static ControlsView OpenControls(MenuSession p_session)
 	{
-		QCApplication.Instance.UI.KeyBindings.Show();
-		Host.Step(2);
-		return p_session.View<ControlsView>(BallisticUI.ViewPath.KeyBindingsView);
+		ControlsView l_view = p_session.View<ControlsView>(BallisticUI.ViewPath.KeyBindingsView);
+		Open(p_session, l_view);
+		return l_view;
 	}
 
 	/// <summary>
-	/// The Jump binding button is clicked, the popup's animation ends, and the player presses and releases the key.
+	/// The player clicks the action's key binding button (the popup comes in, its animation ends at once) and presses and
+	/// releases the key.
 	/// </summary>
-	private static void RebindJump(ControlsView p_view, KeyCode p_key)
+	private static void Rebind(ControlsView p_view, string p_button, KeyCode p_key)
 	{
-		p_view.transform.Find("key_jump").SendMessage("OnClick");
-		p_view.SendMessage("FinishedBindingPopupAnim");
+		Player.Click(p_view, p_button);
+		Assert.True(p_view.KeyBindingPopupCtl.gameObject.activeInHierarchy);
 		Host.PressKey(p_key);
 		Host.Step();
 		Host.ReleaseKey(p_key);
 		Host.Step();
+	}
+
+	private static string Label(Component p_owner, string p_path)
+	{
+		return p_owner.transform.Find(p_path).GetComponent<UILabel>().text;
 	}
 
 	/// <summary>The controls kept in the server prefs ("OptionControls": the binary-serialized options, base64).</summary>

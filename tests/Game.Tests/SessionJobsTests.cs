@@ -336,7 +336,7 @@ public class SessionJobsTests
 			Assert.Equal("The game server cannot be reached. Please refresh the page and try again in a few minutes.", Label(l_popup, "m_description"));
 
 			int l_refreshes = PageCalls("refreshBrowser").Count;
-			l_popup.SendMessage("OnContinueButtonOnClick");
+			Player.Click(l_popup, "m_continueButton");
 			Assert.Equal(l_refreshes + 1, PageCalls("refreshBrowser").Count);
 			Assert.Equal(new[] { "local" }, PageCalls("refreshBrowser").Last().Arguments);
 		}
@@ -361,7 +361,7 @@ public class SessionJobsTests
 			Assert.False(NetworkManager.networkManager.roomController.IsConnectedToRoom);
 
 			int l_profileRequests = PlatformActions(l_session.Server).Count(p_action => p_action == PlatformManager.Action.UpdateUserInfo);
-			l_popup.SendMessage("OnContinueButtonOnClick");
+			Player.Click(l_popup, "m_continueButton");
 			Assert.True(Host.StepUntil(() => Application.loadedLevelName == "1_menu" && QCApplication.Instance.UI.MainMenu != null && QCApplication.Instance.UI.MainMenu.IsVisible, 600));
 			Assert.Equal(l_profileRequests + 1, PlatformActions(l_session.Server).Count(p_action => p_action == PlatformManager.Action.UpdateUserInfo));
 		}
@@ -392,7 +392,7 @@ public class SessionJobsTests
 				Assert.False(l_matchmaking.IsVisible);
 				Assert.False(NetworkManager.networkManager.serverController.isConnected);
 				int l_refreshes = PageCalls("refreshBrowser").Count;
-				l_popup.SendMessage("OnContinueButtonOnClick");
+				Player.Click(l_popup, "m_continueButton");
 				Assert.Equal(new[] { "local" }, PageCalls("refreshBrowser").Last().Arguments);
 				Assert.Equal(l_refreshes + 1, PageCalls("refreshBrowser").Count);
 			}
@@ -442,8 +442,9 @@ public class SessionJobsTests
 				// The picker's next region, then Continue: the server keeps it as the preferred region and the page is
 				// loaded there.
 				int l_refreshes = PageCalls("refreshBrowser").Count;
-				MenuSession.Field<UIButtonMultiTarget>(l_regions, "m_rightButton").SendMessage("OnClick");
-				l_popup.SendMessage("OnContinueButtonOnClick");
+				Player.Click(l_regions, "m_rightButton");
+				Player.Click(l_popup, "m_continueButton");
+				Assert.False(l_popup.IsVisible);
 				Assert.True(Host.StepUntil(() => PageCalls("refreshBrowser").Count == l_refreshes + 1, 30));
 				Assert.Equal(new[] { "eu" }, PageCalls("refreshBrowser").Last().Arguments);
 				Assert.Equal("eu", l_session.ServerProfile.getString("p"));
