@@ -555,19 +555,41 @@ public static partial class Scenes
 	#region Social screens
 	/// <summary>
 	/// The social screens of the menu (friends, news, chat, add friend): the friend row template's collider (an offline
-	/// row turns it off); the chat's text field's collider and its unread counter saved hidden; the add friend modal's
-	/// panels other than the search saved hidden; the text fields' labels; the friend icons' textures.
+	/// row turns it off) and the friends screen's add friend button; the chat's text field's collider and its unread
+	/// counter saved hidden; the add friend modal's panels other than the search saved hidden, each panel's buttons
+	/// telling the modal (send and cancel, add another and continue); the news rows' buttons telling their row (a
+	/// friend request's accept and decline, a hero's skills button, which also brings the hero's skills screen in) and
+	/// the news close button taking the notifications out; the text fields' labels; the friend icons' textures.
 	/// </summary>
 	private static void SocialScreens()
 	{
-		Find<Transform>(BallisticUI.ViewPath.FriendsView + "/m_friendReference").gameObject.AddComponent<BoxCollider>();
+		FriendsScreenView l_friends = Find<FriendsScreenView>(BallisticUI.ViewPath.FriendsView);
+		l_friends.transform.Find("m_friendReference").gameObject.AddComponent<BoxCollider>();
+		Message(Child(l_friends.transform, "add_friend").gameObject.AddComponent<UIButtonMultiTarget>(), l_friends, "OnAddFriendClick");
 		Find<Transform>(BallisticUI.ViewPath.ChatView + "/m_generalInput").gameObject.AddComponent<BoxCollider>();
 		Find<Transform>(BallisticUI.ViewPath.ChatView + "/m_counter").gameObject.SetActive(false);
-		Transform l_addFriend = Find<Transform>(BallisticModal.ModalPath.AddFriend);
-		l_addFriend.Find("m_goPlayerInvited").gameObject.SetActive(false);
-		l_addFriend.Find("m_goExcludeFriend").gameObject.SetActive(false);
+		AddFriendModal l_addFriend = Find<AddFriendModal>(BallisticModal.ModalPath.AddFriend);
+		Transform l_search = l_addFriend.transform.Find("m_goSearchPlayer");
+		Transform l_invited = l_addFriend.transform.Find("m_goPlayerInvited");
+		l_invited.gameObject.SetActive(false);
+		l_addFriend.transform.Find("m_goExcludeFriend").gameObject.SetActive(false);
+		Transform l_send = l_addFriend.transform.Find("m_btnSendRequest");
+		l_send.parent = l_search;
+		Message(l_send, l_addFriend, "OnSendRequestClick");
+		Message(Child(l_search, "cancel").gameObject.AddComponent<UIButtonMultiTarget>(), l_addFriend, "OnCancelClick");
+		Message(Child(l_invited, "add_another").gameObject.AddComponent<UIButtonMultiTarget>(), l_addFriend, "OnAddAnotherClick");
+		Message(Child(l_invited, "continue").gameObject.AddComponent<UIButtonMultiTarget>(), l_addFriend, "OnContinueClick");
 		// The error callout (its label) comes in and goes out by its call objects.
-		PartCalls(l_addFriend, "m_lblError", "m_goCallInAliasNotFound", "m_goCallOutAliasNotFound");
+		PartCalls(l_addFriend.transform, "m_lblError", "m_goCallInAliasNotFound", "m_goCallOutAliasNotFound");
+		NewsScreenView l_news = Find<NewsScreenView>(BallisticUI.ViewPath.NewsView);
+		Transform l_request = l_news.transform.Find("m_friendRequestReference");
+		Message(Child(l_request, "accept").gameObject.AddComponent<UIButtonMultiTarget>(), l_request, "Accept");
+		Message(Child(l_request, "decline").gameObject.AddComponent<UIButtonMultiTarget>(), l_request, "Decline");
+		Transform l_skills = l_news.transform.Find("m_reassignSkillsNotificationReference");
+		GameObject l_goToSkills = Child(l_skills, "skills").gameObject;
+		Message(l_goToSkills.AddComponent<UIButtonMultiTarget>(), l_skills, "GoToSkills");
+		Play(l_goToSkills, Find<LoadoutScreenView>(BallisticUI.ViewPath.LoadoutsView).animation, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
+		Play(Placeholder<UIButtonMultiTarget>(l_news, "m_closeButton").gameObject, Find<NotificationsView>(BallisticUI.ViewPath.NotificationsView).animation, Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
 		foreach (string l_view in new[] { BallisticUI.ViewPath.ChatView, BallisticModal.ModalPath.AddFriend })
 		{
 			Labels(Find<Transform>(l_view));

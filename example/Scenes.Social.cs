@@ -10,8 +10,9 @@ using UnityEngine;
 
 /// <summary>
 /// The parts of the screens of finding a game that their scene holds beyond what Host.Place fills in: the tier picker's
-/// bracket lists, the lobby's lists and pickers reporting to it with their row templates, the party chat shown within
-/// the lobby, the matchmaking modal's cancel button, the high latency error's region picker (UIWork and UIWork_endgame);
+/// bracket lists and buttons, the lobby's lists and pickers reporting to it with their row templates and its buttons,
+/// the party chat shown within the lobby, the party invitation's buttons, the matchmaking modal's cancel button, the
+/// high latency error's region picker (UIWork and UIWork_endgame);
 /// the custom game's maps, mode buttons, queue slots and start button (UIWork).
 /// </summary>
 public static partial class Scenes
@@ -19,14 +20,19 @@ public static partial class Scenes
 	#region Party and matchmaking screens
 	/// <summary>
 	/// Completes the party and matchmaking screens placed under the current UI root (the menu's, or the end of a
-	/// match's): the tier picker, the lobby and its party chat, the party invitation's friend icon, the matchmaking
-	/// modal's cancel button (it cancels and plays the modal's call-out), the high latency error's region picker.
+	/// match's): the tier picker, the lobby and its party chat, the party invitation's friend icon and its accept and
+	/// decline buttons (under its buttons' part), the matchmaking modal's cancel button (it cancels and plays the
+	/// modal's call-out), the high latency error's region picker.
 	/// </summary>
 	private static void PartyScreens()
 	{
 		TierPicker(Find<LevelSelectionModal>(BallisticModal.ModalPath.LevelSelection));
 		Lobby(Find<InviteFriendsModal>(BallisticModal.ModalPath.InviteFriends));
-		FriendIcons(Find<Transform>(BallisticModal.ModalPath.PartyInvitation));
+		PartyInvitationModal l_invitation = Find<PartyInvitationModal>(BallisticModal.ModalPath.PartyInvitation);
+		FriendIcons(l_invitation.transform);
+		Transform l_answers = l_invitation.transform.Find("m_goInvite");
+		Message(Child(l_answers, "accept").gameObject.AddComponent<UIButtonMultiTarget>(), l_invitation, "OnAccept");
+		Message(Child(l_answers, "decline").gameObject.AddComponent<UIButtonMultiTarget>(), l_invitation, "OnDecline");
 		MatchmakingModal l_waiting = Find<MatchmakingModal>(BallisticModal.ModalPath.MatchmakingView);
 		UIButtonMultiTarget l_cancel = Placeholder<UIButtonMultiTarget>(l_waiting, "m_btnCancelMatchmaking");
 		Message(l_cancel, l_waiting, "CancelMatchmaking");
@@ -35,35 +41,65 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// A tier picker's two bracket lists, each with its hero row template (BracketRow).
+	/// A tier picker's two bracket lists, each with its hero row template (BracketRow) and its select button telling the
+	/// picker.
 	/// </summary>
 	private static void TierPicker(LevelSelectionModal p_modal)
 	{
 		List<BracketListComponent> l_lists = new List<BracketListComponent>();
-		for (int i = 0; i < 2; i++)
+		string[] l_clicks = { "OnFirstBracketClick", "OnSecondBracketClick" };
+		for (int i = 0; i < l_clicks.Length; i++)
 		{
 			BracketListComponent l_list = Host.Place<BracketListComponent>(PathOf(p_modal.transform) + "/bracket_" + i);
 			BracketRow(l_list);
+			Message(Placeholder<UIButtonMultiTarget>(l_list, "m_selectButton"), p_modal, l_clicks[i]);
 			l_lists.Add(l_list);
 		}
 		SetField(p_modal, "m_levelList", l_lists);
 	}
 
 	/// <summary>
-	/// The lobby: its friend list and its host and guest party lists and map and mode pickers report to it; the lists' row
-	/// templates show the friend's picture; the party lists' member rows change with the member's state; the party chat
-	/// within it is saved shown, its text fields with their labels.
+	/// The lobby: its friend list and its host and guest party lists and map and mode pickers report to it; the host's and
+	/// the guest's widgets lie in their layout's part (the one shown); the lists' row templates show the friend's
+	/// picture, a friend row's invite button lies in its invite part and tells the row; the party lists' member rows
+	/// change with the member's state, the host's with a kick button for the other members; the host's picker has its
+	/// map and mode arrows, the host's part the start button, the guest's a leave button, the lobby a back button, each
+	/// telling its owner; the party chat within it is saved shown, its text fields with their labels.
 	/// </summary>
 	private static void Lobby(InviteFriendsModal p_lobby)
 	{
-		Reference(Placeholder<FriendListComponent>(p_lobby, "m_friendListComponent"), "m_view", p_lobby);
+		FriendListComponent l_friends = Placeholder<FriendListComponent>(p_lobby, "m_friendListComponent");
+		Reference(l_friends, "m_view", p_lobby);
+		FriendListComponentItem l_friend = (FriendListComponentItem)GetField(l_friends, "m_reference");
+		Transform l_invite = l_friend.transform.Find("m_btnInvite");
+		l_invite.parent = l_friend.transform.Find("m_goInviteButton");
+		Message(l_invite, l_friend, "OnInvite");
 		foreach (string l_layout in new[] { "m_host", "m_guest" })
 		{
 			InviteFriendsModal.Component l_widgets = (InviteFriendsModal.Component)GetField(p_lobby, l_layout);
+			foreach (string l_part in new[] { "m_heroList", "m_lblLevels", "m_eventButton" })
+			{
+				((Component)GetField(l_widgets, l_part)).transform.parent = l_widgets.Go.transform;
+			}
+			foreach (Component l_part in new Component[] { l_widgets.MapMode, l_widgets.PartyList, l_widgets.GoSoldiers.transform })
+			{
+				l_part.transform.parent = l_widgets.Go.transform;
+			}
 			Reference(l_widgets.MapMode, "m_view", p_lobby);
 			Reference(l_widgets.PartyList, "m_view", p_lobby);
-			MemberRow((PartyListComponentItem)GetField(l_widgets.PartyList, "m_reference"));
+			MemberRow((PartyListComponentItem)GetField(l_widgets.PartyList, "m_reference"), l_layout == "m_host");
 		}
+		InviteFriendsModal.Component l_host = (InviteFriendsModal.Component)GetField(p_lobby, "m_host");
+		foreach (string l_arrow in new[] { "OnMapLeft", "OnMapRight", "OnModeLeft", "OnModeRight" })
+		{
+			Message(Child(l_host.MapMode.transform, l_arrow).gameObject.AddComponent<UIButtonMultiTarget>(), l_host.MapMode, l_arrow);
+		}
+		UIButtonMultiTarget l_start = Placeholder<UIButtonMultiTarget>(p_lobby, "m_btnStartMatch");
+		l_start.transform.parent = l_host.Go.transform;
+		Message(l_start, p_lobby, "OnStartMatch");
+		InviteFriendsModal.Component l_guest = (InviteFriendsModal.Component)GetField(p_lobby, "m_guest");
+		Message(Child(l_guest.Go.transform, "leave").gameObject.AddComponent<UIButtonMultiTarget>(), p_lobby, "OnLeaveParty");
+		Message(Child(p_lobby.transform, "back").gameObject.AddComponent<UIButtonMultiTarget>(), p_lobby, "OnBack");
 		FriendIcons(p_lobby.transform);
 		Transform l_chat = Find<Transform>(BallisticUI.ViewPath.PartyChatView);
 		l_chat.gameObject.SetActive(true);
@@ -75,21 +111,32 @@ public static partial class Scenes
 
 	/// <summary>
 	/// A party list's member row template: a state changer for each state (the ready marker on for Ready, off for the
-	/// others), and its ready button a toggle of its own whose click the row hears.
+	/// others; in the host's list (p_kick) the kick button, which tells the row, on for a member who joined, off for
+	/// the host, the player and an invited one; saved hidden in the guest's), and its ready button a toggle of its own
+	/// whose click the row hears.
 	/// </summary>
-	private static void MemberRow(PartyListComponentItem p_row)
+	private static void MemberRow(PartyListComponentItem p_row, bool p_kick)
 	{
 		FieldInfo l_changersField = Field(p_row, "m_stateChangers");
 		Type l_changerType = l_changersField.FieldType.GetGenericArguments()[0];
 		Type l_stateType = l_changerType.GetField("Key").FieldType;
 		GameObject l_ready = p_row.transform.Find("m_goReady").gameObject;
+		GameObject l_kick = p_row.transform.Find("m_goRemoveFriend").gameObject;
+		Message(l_kick.AddComponent<UIButtonMultiTarget>(), p_row, "OnKickFriend");
+		l_kick.SetActive(false);
 		IList l_changers = (IList)Activator.CreateInstance(l_changersField.FieldType);
 		foreach (string l_state in MemberStates)
 		{
 			object l_changer = Activator.CreateInstance(l_changerType, true);
-			List<GameObject> l_marker = new List<GameObject> { l_ready };
-			l_changerType.GetField("TurnOn").SetValue(l_changer, l_state == "Ready" ? l_marker : new List<GameObject>());
-			l_changerType.GetField("TurnOff").SetValue(l_changer, l_state == "Ready" ? new List<GameObject>() : l_marker);
+			List<GameObject> l_on = new List<GameObject>();
+			List<GameObject> l_off = new List<GameObject>();
+			(l_state == "Ready" ? l_on : l_off).Add(l_ready);
+			if (p_kick)
+			{
+				(l_state == "Ready" || l_state == "NotReady" ? l_on : l_off).Add(l_kick);
+			}
+			l_changerType.GetField("TurnOn").SetValue(l_changer, l_on);
+			l_changerType.GetField("TurnOff").SetValue(l_changer, l_off);
 			l_changerType.GetField("Key").SetValue(l_changer, Enum.Parse(l_stateType, l_state));
 			l_changers.Add(l_changer);
 		}

@@ -190,22 +190,22 @@ public class MatchmakingJobsTests
 			Assert.Equal(new[] { "7_tank" }, l_second.ListOfHeroes.ConvertAll(p_row => p_row.name));
 
 			// The second tier: its lobby; back from the lobby: the tier picker again.
-			l_tiers.OnSecondBracketClick();
-			Host.Step(2);
+			Player.Click(l_tiers, "bracket_1/m_selectButton");
+			Host.Step();
 			Assert.False(l_tiers.IsVisible);
 			Assert.True(l_lobby.IsVisible);
 			Assert.Equal(1, PartyServices.Instance.Bracket);
-			l_lobby.SendMessage("OnBack");
-			Host.Step(2);
+			Player.Click(l_lobby, "back");
+			Host.Step();
 			Assert.False(l_lobby.IsVisible);
 			Assert.True(l_tiers.IsVisible);
 
 			// The first tier: its lobby, whose start asks for a game (any map and mode) in that bracket.
-			l_tiers.OnFirstBracketClick();
-			Host.Step(2);
+			Player.Click(l_tiers, "bracket_0/m_selectButton");
+			Host.Step();
 			Assert.True(l_lobby.IsVisible);
 			Assert.Equal(0, PartyServices.Instance.Bracket);
-			l_lobby.SendMessage("OnStartMatch");
+			Player.Click(MatchmakingScene.HostPart(l_lobby), "m_btnStartMatch");
 			Assert.True(Host.StepUntil(() => GameRequests(l_session.Server).Count == 1, 600), "no game request");
 			EsObject l_request = GameRequests(l_session.Server)[0];
 			Assert.Equal(0, l_request.getInteger("d"));
@@ -333,12 +333,15 @@ public class MatchmakingJobsTests
 				Host.Step(2);
 				Assert.True(l_lobby.IsVisible);
 
-				// The owner picks the first map with the map arrow, then its mode with the mode arrow.
+				// Any map and mode at first; the owner picks the first map with the map arrow, then its mode with the mode
+				// arrow. Each one's icon loads.
 				MapModeSelectionComponent l_picker = MatchmakingScene.HostPicker(l_lobby);
-				l_picker.SendMessage("OnMapRight");
-				l_picker.SendMessage("OnModeRight");
+				Assert.True(Host.StepUntil(() => IconShown(l_picker, "m_iconMap") && IconShown(l_picker, "m_iconMode"), 30), "no icon of any map or mode");
+				Player.Click(l_picker, "OnMapRight");
+				Player.Click(l_picker, "OnModeRight");
 				Assert.Equal(NGUILocalization.Localize("map_name_corporate_park").ToUpper(), MenuSession.Field<UILabel>(l_picker, "m_lblMap").text);
 				Assert.Equal(NGUILocalization.Localize("mode_teamdeathmatch_name").ToUpper(), MenuSession.Field<UILabel>(l_picker, "m_lblMode").text);
+				Assert.True(Host.StepUntil(() => IconShown(l_picker, "m_iconMap") && IconShown(l_picker, "m_iconMode"), 30), "no map or mode icon");
 
 				// A friend invited from the lobby (the party is made for it) accepts and gets ready.
 				l_lobby.Invite(l_friend.Name);
@@ -355,7 +358,7 @@ public class MatchmakingJobsTests
 
 				// Start: the server puts every member into matchmaking (this client did not ask for a game itself): the
 				// lobby gives way to the waiting modal; then both join one game of the party's map and mode.
-				l_lobby.SendMessage("OnStartMatch");
+				Player.Click(MatchmakingScene.HostPart(l_lobby), "m_btnStartMatch");
 				Assert.True(Host.StepUntil(() => l_waiting.IsVisible, 30), "no matchmaking");
 				Assert.False(l_lobby.IsVisible);
 				Assert.Single(l_friend.Of("BNC", 4));
@@ -474,6 +477,13 @@ public class MatchmakingJobsTests
 	private static LevelSelectionModal Tiers(MenuSession p_session)
 	{
 		return p_session.View<LevelSelectionModal>(BallisticModal.ModalPath.LevelSelection);
+	}
+
+	/// <summary>Whether the picker's icon shows its picture (it hides while the picture loads).</summary>
+	private static bool IconShown(MapModeSelectionComponent p_picker, string p_icon)
+	{
+		UITexture l_texture = p_picker.transform.Find(p_icon + "/m_icon").GetComponent<UITexture>();
+		return l_texture.gameObject.activeSelf && l_texture.mainTexture != null;
 	}
 
 	/// <summary>The menu's party lobby.</summary>

@@ -63,16 +63,18 @@ public class SocialJobsTests
 	public void AcceptingAFriendRequestInTheNewsMakesThePlayersFriends()
 	{
 		using (SocialSession l_session = SocialSession.LogIn())
+		using (ErrorLog l_errors = new ErrorLog())
 		{
 			Transform l_request = NewsRow(l_session, "Charlie");
 
-			l_request.SendMessage("Accept");
+			Player.Click(l_request, "accept");
 
 			Assert.True(Host.StepUntil(() => Gukeys(RelationshipManager.RelatioshipType.rumbleFriend).Contains("p3"), 30));
 			Assert.Empty(Gukeys(RelationshipManager.RelatioshipType.pending));
 			Assert.Empty(NotificationController.Instance.GetNotificationOfType<FriendRequestNotification>());
 			Assert.True(XmppController.Instance.GetFriends().ContainsKey("p3"));
 			Assert.Contains("p1", FriendsOf("p3"));
+			l_errors.AssertNone();
 		}
 	}
 
@@ -83,20 +85,27 @@ public class SocialJobsTests
 		using (ErrorLog l_errors = new ErrorLog())
 		{
 			// Charlie's own request is declined first: the two have no open request then.
-			NewsRow(l_session, "Charlie").SendMessage("Decline");
+			Player.Click(NewsRow(l_session, "Charlie"), "decline");
 			Assert.True(Host.StepUntil(() => Gukeys(RelationshipManager.RelatioshipType.pending).Count == 0, 30));
 			Assert.Empty(NotificationController.Instance.GetNotificationOfType<FriendRequestNotification>());
 			Assert.DoesNotContain("p1", FriendsOf("p3"));
 			AddFriendModal l_modal = OpenAddFriend(l_session);
 
 			Type(l_modal, "Charlie");
-			l_modal.SendMessage("OnSendRequestClick");
+			Player.Click(l_modal, "m_goSearchPlayer/m_btnSendRequest");
 
 			Assert.True(Host.StepUntil(() => Child(l_modal, "m_goPlayerInvited").activeSelf, 30));
 			Assert.False(Child(l_modal, "m_goSearchPlayer").activeSelf);
 			Assert.Equal(1, l_session.Menu.PlatformRequestCount(PlatformManager.Action.RumPlayerGukeySearch));
 			Assert.True(Host.StepUntil(() => Proposed().Contains("p3"), 30));
 			Assert.Contains("p1", PendingInvitesOf("p3"));
+
+			// Another: the search again; cancelled, the modal closes.
+			Player.Click(l_modal, "m_goPlayerInvited/add_another");
+			Assert.True(Child(l_modal, "m_goSearchPlayer").activeSelf);
+			Assert.False(Child(l_modal, "m_goPlayerInvited").activeSelf);
+			Player.Click(l_modal, "m_goSearchPlayer/cancel");
+			Assert.False(l_modal.IsVisible);
 			l_errors.AssertNone();
 		}
 	}
@@ -109,7 +118,7 @@ public class SocialJobsTests
 			AddFriendModal l_modal = OpenAddFriend(l_session);
 
 			Type(l_modal, "Nobody");
-			l_modal.SendMessage("OnSendRequestClick");
+			Player.Click(l_modal, "m_goSearchPlayer/m_btnSendRequest");
 			Assert.True(Host.StepUntil(() => Label(l_modal.transform, "m_lblError") == NGUILocalization.Localize("_poupup_add_friends_alias_not_found"), 30));
 			Assert.True(Child(l_modal, "m_goSearchPlayer").activeSelf);
 
@@ -118,7 +127,7 @@ public class SocialJobsTests
 			{
 				Label(l_modal.transform, "m_lblError", string.Empty);
 				Type(l_modal, l_friend);
-				l_modal.SendMessage("OnSendRequestClick");
+				Player.Click(l_modal, "m_goSearchPlayer/m_btnSendRequest");
 				Assert.True(Host.StepUntil(() => Label(l_modal.transform, "m_lblError") == NGUILocalization.Localize("_poupup_add_friends_already_a_friend"), 30));
 			}
 
@@ -172,7 +181,7 @@ public class SocialJobsTests
 			ChatScreenView l_chat = l_session.Menu.View<ChatScreenView>(BallisticUI.ViewPath.ChatView);
 			// The friend's row on the friends screen opens its chat tab.
 			ShowFriends();
-			Row(l_session.Menu.View<FriendsScreenView>(BallisticUI.ViewPath.FriendsView), "m_friendPanel", "Bravo").SendMessage("OnClick");
+			Player.Click(Row(l_session.Menu.View<FriendsScreenView>(BallisticUI.ViewPath.FriendsView), "m_friendPanel", "Bravo"));
 			ShowChat();
 			Assert.Equal("Bravo", Label(l_chat.transform, "m_lblPlayerName"));
 
@@ -184,7 +193,7 @@ public class SocialJobsTests
 			Assert.Equal(1, XmppController.Instance.GetUnreadMessageCount("p5"));
 			Assert.DoesNotContain("over here", Label(l_chat.transform, "m_generalText"));
 
-			ChatTab(l_chat, "p5").SendMessage("OnClick");
+			Player.Click(ChatTab(l_chat, "p5").transform);
 			Host.Step(30);
 
 			Assert.Equal("Echo", Label(l_chat.transform, "m_lblPlayerName"));
@@ -202,6 +211,7 @@ public class SocialJobsTests
 	public void TheNewsCountsWhatCameInUntilSeenAndTakesAHeroWithUnspentSkillPointsToItsSkills()
 	{
 		using (SocialSession l_session = SocialSession.LogIn())
+		using (ErrorLog l_errors = new ErrorLog())
 		{
 			NewsScreenView l_news = l_session.Menu.View<NewsScreenView>(BallisticUI.ViewPath.NewsView);
 			Transform l_counter = l_news.transform.Find("m_counter");
@@ -220,9 +230,15 @@ public class SocialJobsTests
 			QCApplication.Instance.UI.Notifications.NewsScreen.Show();
 			Assert.False(l_counter.gameObject.activeSelf);
 
-			l_skills.SendMessage("GoToSkills");
+			Player.Click(l_skills, "skills");
 
+			// The hero's skills screen comes in, with its weapons' icons, and the notifications go out.
 			Assert.Equal(HeroClass.Vanguard, QCApplication.Instance.UI.HeroOverview.GetCurrentHeroClass());
+			LoadoutScreenView l_loadout = l_session.Menu.View<LoadoutScreenView>(BallisticUI.ViewPath.LoadoutsView);
+			Assert.True(l_loadout.IsVisible);
+			Assert.False(QCApplication.Instance.UI.Notifications.IsVisible);
+			Assert.True(Host.StepUntil(() => l_loadout.transform.Find("m_primaryIcon/m_icon").GetComponent<UITexture>().mainTexture != null, 30), "no weapon icon");
+			l_errors.AssertNone();
 		}
 	}
 
@@ -273,11 +289,11 @@ public class SocialJobsTests
 			OtherPlayer l_friend = new OtherPlayer(l_session.Menu.Server, "p2");
 			InviteFriendsModal l_lobby = OpenLobby(l_session);
 			PartyListComponent l_members = Layout(l_lobby, "m_host").PartyList;
-			UIButtonMultiTarget l_start = MenuSession.Field<UIButtonMultiTarget>(l_lobby, "m_btnStartMatch");
+			UIButtonMultiTarget l_start = MenuSession.Field<UIButtonMultiTarget>(Layout(l_lobby, "m_host").Go.transform, "m_btnStartMatch");
 			Transform l_row = FriendRow(l_lobby, "Bravo");
 			Assert.True(l_row.Find("m_goInviteButton").gameObject.activeSelf);
 
-			l_row.SendMessage("OnInvite");
+			Player.Click(l_row, "m_goInviteButton/m_btnInvite");
 
 			Assert.True(l_row.Find("m_goInviteSent").gameObject.activeSelf);
 			Assert.True(Host.StepUntil(() => Invitation(l_friend) != null && MemberRow(l_members, "Bravo") != null, 30), "no invitation");
@@ -304,16 +320,19 @@ public class SocialJobsTests
 	public void TheOwnerKicksAMemberAndBackDisbandsThePartyAndGoesBackToTheTierPicker()
 	{
 		using (SocialSession l_session = SocialSession.LogIn("p2"))
+		using (ErrorLog l_errors = new ErrorLog())
 		{
 			OtherPlayer l_friend = new OtherPlayer(l_session.Menu.Server, "p2");
 			InviteFriendsModal l_lobby = OpenLobby(l_session);
 			PartyListComponent l_members = Layout(l_lobby, "m_host").PartyList;
-			FriendRow(l_lobby, "Bravo").SendMessage("OnInvite");
+			Player.Click(FriendRow(l_lobby, "Bravo"), "m_goInviteButton/m_btnInvite");
 			Assert.True(Host.StepUntil(() => Invitation(l_friend) != null, 30), "no invitation");
 			Accept(l_friend, PartyServices.Instance.CurrentParty.PartyGukey);
 			Assert.True(Host.StepUntil(() => Member("p2") == MemberState.NotReady, 30), "no accept");
+			// No kick button on the owner's own row.
+			Assert.False(MemberRow(l_members, UserProfile.Instance.ScreenName).Find("m_goRemoveFriend").gameObject.activeSelf);
 
-			MemberRow(l_members, "Bravo").SendMessage("OnKickFriend");
+			Player.Click(MemberRow(l_members, "Bravo"), "m_goRemoveFriend");
 
 			Assert.True(Host.StepUntil(() => MemberRow(l_members, "Bravo") == null, 30), "no kick");
 			Assert.Single(l_friend.Of("PTY", (byte)PartyEventType.KICK));
@@ -321,11 +340,12 @@ public class SocialJobsTests
 			// The friend can be invited again.
 			Assert.True(FriendRow(l_lobby, "Bravo").Find("m_goInviteButton").gameObject.activeSelf);
 
-			l_lobby.SendMessage("OnBack");
+			Player.Click(l_lobby, "back");
 
 			Assert.True(Host.StepUntil(() => !l_lobby.IsVisible, 30), "no disband");
 			Assert.False(PartyServices.Instance.HasParty);
 			Assert.True(QCApplication.Instance.UI.Modal.LevelSelect.IsVisible);
+			l_errors.AssertNone();
 		}
 	}
 
@@ -347,12 +367,12 @@ public class SocialJobsTests
 			Assert.Equal(NGUILocalization.Localize("mode_teamdeathmatch_name").ToUpper(), Label(l_picker.transform, "m_lblMode"));
 			Assert.True(Host.StepUntil(() => MemberRow(l_members, UserProfile.Instance.ScreenName) != null, 30));
 
-			MemberRow(l_members, UserProfile.Instance.ScreenName).Find("m_btnReady").SendMessage("OnClick");
+			Player.Click(MemberRow(l_members, UserProfile.Instance.ScreenName), "m_btnReady");
 
 			Assert.True(Host.StepUntil(() => Label(l_lobby.transform, "m_lblStatus") == NGUILocalization.Localize("play_with_friends_ready"), 30), "no ready");
 			Assert.Equal(PlatformLaunch.PlayerGukey, l_owner.Of("PTC", (byte)PartyEventType.READY).Last().getString("u"));
 
-			l_lobby.SendMessage("OnLeaveParty");
+			Player.Click(Layout(l_lobby, "m_guest").Go.transform, "leave");
 
 			Assert.True(Host.StepUntil(() => !l_lobby.IsVisible, 30), "no leave");
 			Assert.False(PartyServices.Instance.HasParty);
@@ -380,7 +400,7 @@ public class SocialJobsTests
 
 			ShowPresence(l_session, "p2", PlayerStatus.Status.Ingame, 0, false);
 			Assert.True(Host.StepUntil(() => Label(l_row(), "m_lblBtnInvite") == NGUILocalization.Localize("play_with_friends_message"), 30));
-			l_row().SendMessage("OnInvite");
+			Player.Click(l_row(), "m_goInviteButton/m_btnInvite");
 			Assert.False(l_lobby.IsVisible);
 			Assert.True(QCApplication.Instance.UI.Modal.InMatch.IsVisible);
 			Assert.False(PartyServices.Instance.HasParty);
@@ -404,7 +424,7 @@ public class SocialJobsTests
 			Assert.True(Host.StepUntil(() => l_popup.IsVisible, 30), "no invitation popup");
 			Assert.Equal("Bravo", Label(l_popup.transform, "m_label"));
 
-			l_popup.SendMessage("OnAccept");
+			Player.Click(l_popup, "m_goInvite/accept");
 
 			Assert.True(Child(l_popup, "m_goLoading").activeSelf);
 			Assert.True(Host.StepUntil(() => l_lobby.IsVisible, 30), "no lobby");
@@ -441,7 +461,7 @@ public class SocialJobsTests
 			InvitedBy(l_owner);
 			Assert.True(Host.StepUntil(() => l_popup.IsVisible, 30), "no invitation popup");
 
-			l_popup.SendMessage("OnDecline");
+			Player.Click(l_popup, "m_goInvite/decline");
 
 			Assert.True(Host.StepUntil(() => !l_popup.IsVisible, 30), "no reject");
 			Assert.Single(l_owner.Of("PTC", (byte)PartyEventType.REJECT));
@@ -491,18 +511,24 @@ public class SocialJobsTests
 	private static AddFriendModal OpenAddFriend(SocialSession p_session)
 	{
 		ShowFriends();
-		p_session.Menu.View<FriendsScreenView>(BallisticUI.ViewPath.FriendsView).SendMessage("OnAddFriendClick");
+		Player.Click(p_session.Menu.View<FriendsScreenView>(BallisticUI.ViewPath.FriendsView), "add_friend");
 		AddFriendModal l_modal = p_session.Menu.View<AddFriendModal>(BallisticModal.ModalPath.AddFriend);
 		Assert.True(l_modal.IsVisible);
 		return l_modal;
 	}
 
-	/// <summary>The player picks the first tier (as the tier picker does): the lobby opens for its bracket.</summary>
+	/// <summary>
+	/// The tier picker, as Play shows it to a player who has played, and the player picks the first tier: the lobby opens
+	/// for its bracket.
+	/// </summary>
 	private static InviteFriendsModal OpenLobby(SocialSession p_session)
 	{
 		InviteFriendsModal l_lobby = p_session.Menu.View<InviteFriendsModal>(BallisticModal.ModalPath.InviteFriends);
-		QCApplication.Instance.UI.Modal.LevelSelect.SelectedLevel(0);
-		Host.Step(2);
+		LevelSelectionModal l_tiers = p_session.Menu.View<LevelSelectionModal>(BallisticModal.ModalPath.LevelSelection);
+		QCApplication.Instance.UI.Modal.LevelSelect.Show();
+		Host.Step();
+		Player.Click(l_tiers, "bracket_0/m_selectButton");
+		Host.Step();
 		Assert.True(l_lobby.IsVisible);
 		return l_lobby;
 	}
@@ -594,7 +620,7 @@ public class SocialJobsTests
 		p_owner.Send("PTC", l_info, p_owner.PartyRoomId);
 		Invite(p_owner);
 		Assert.True(Host.StepUntil(() => l_popup.IsVisible, 30), "no invitation popup");
-		l_popup.SendMessage("OnAccept");
+		Player.Click(l_popup, "m_goInvite/accept");
 		Assert.True(Host.StepUntil(() => !l_popup.IsVisible, 30), "no answer to the acceptance");
 	}
 
