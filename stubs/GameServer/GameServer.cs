@@ -10,7 +10,7 @@ namespace GameServer
 	/// <summary>
 	/// The game server as the client's ElectroServer engine reaches it: registered in the stand-in transport at a
 	/// loopback host:port, with the socket policy answered on a TCP listener at the same address. It logs players
-	/// in, runs the login plugin ("LoginPlugin"), the clock plugin ("NT"), the platform actions ("U"), the
+	/// in, runs the login plugin ("LoginPlugin", with its login queue), the clock plugin ("NT"), the platform actions ("U"), the
 	/// connection manager ("Z"), the node controller's matchmaking ("BNC"), the game rooms ("MMM") with the game
 	/// plugin of their mode (T, F, A, C, P) and room chat, and the party plugins ("PTY", "PTC"). Everything runs on
 	/// the client's thread, inside the engine's calls; the answers wait in the client's queue until it dispatches.
@@ -115,7 +115,7 @@ namespace GameServer
 			m_sessions[p_connection] = new Session { Connection = p_connection };
 		}
 
-		/// <summary>A client gone: it leaves its room, its party and the matchmaking queue.</summary>
+		/// <summary>A client gone: it leaves its room, its party, the matchmaking queue and the login queue.</summary>
 		public void OnDisconnect(ClientConnection p_connection)
 		{
 			Session l_session;
@@ -123,6 +123,7 @@ namespace GameServer
 			{
 				m_sessions.Remove(p_connection);
 				SessionGone(l_session);
+				LoginQueueMoves(l_session);
 			}
 		}
 

@@ -1,5 +1,5 @@
-// Stand-in for the game server (ElectroServer 5 with the game's plugins): the login and the login plugin's steps
-// (the player's record loaded or made, the daily bonus).
+// Stand-in for the game server (ElectroServer 5 with the game's plugins): the login, the login queue and the login
+// plugin's steps (the player's record loaded or made, the daily bonus).
 using System.Collections.Generic;
 using Electrotank.Electroserver5.Api;
 
@@ -20,6 +20,7 @@ namespace GameServer
 		private const byte LOGIN_RESULT = 2;
 		private const byte LOGIN_STARTED = 3;
 		private const byte LOGIN_STEP = 4;
+		private const byte LOGIN_POSITION_UPDATE = 5;
 		private const byte LOGIN_DAILY_BONUS = 6;
 		private const string LOGIN_EVENT_TYPE = "a";
 		private const string LOGIN_EVENT_VALUE = "b";
@@ -38,6 +39,24 @@ namespace GameServer
 
 		/// <summary>Player profiles by platform player id: the profiles of the player records.</summary>
 		private readonly Dictionary<string, EsObject> m_players = new Dictionary<string, EsObject>();
+
+		/// <summary>The logins waiting for a place, in their order, each with its login plugin request.</summary>
+		private readonly List<KeyValuePair<Session, EsObject>> m_loginQueue = new List<KeyValuePair<Session, EsObject>>();
+
+		private partial class Session
+		{
+			/// <summary>Whether its login took one of the server's places (MaxPlayers).</summary>
+			public bool HasPlace;
+		}
+
+		#region Host API
+		/// <summary>
+		/// The players the server takes (0: no limit). A login plugin request past them waits in the login queue: the
+		/// client is told its place there (from 0) by a position update login event, again whenever the queue moves,
+		/// and its login goes on once a player with a place leaves.
+		/// </summary>
+		public int MaxPlayers { get; set; }
+		#endregion
 
 		/// <summary>The login name is the player's platform id; an empty one, or a second login, is refused.</summary>
 		private void Login(Session p_session, LoginRequest p_request)
@@ -58,6 +77,13 @@ namespace GameServer
 		/// </summary>
 		private void LoginPluginRequest(Session p_session, EsObject p_data)
 		{
+			if (MaxPlayers > 0 && Places() >= MaxPlayers)
+			{
+				m_loginQueue.Add(new KeyValuePair<Session, EsObject>(p_session, p_data));
+				SendQueuePosition(p_session, m_loginQueue.Count - 1);
+				return;
+			}
+			p_session.HasPlace = true;
 			SendLoginEvent(p_session, LOGIN_STARTED, l_event => l_event.setByte(LOGIN_EVENT_VALUE, (byte)m_loginSteps.Length));
 
 			SendLoginStep(p_session, m_loginSteps[0], STEP_STARTED);
@@ -80,6 +106,44 @@ namespace GameServer
 
 			GiveDailyBonus(p_session, l_record);
 			SendLoginEvent(p_session, LOGIN_RESULT, l_event => l_event.setBoolean(LOGIN_EVENT_VALUE, true));
+		}
+
+		/// <summary>The sessions holding one of the server's places.</summary>
+		private int Places()
+		{
+			int l_places = 0;
+			foreach (Session l_session in m_sessions.Values)
+			{
+				if (l_session.HasPlace)
+				{
+					l_places++;
+				}
+			}
+			return l_places;
+		}
+
+		/// <summary>
+		/// A client gone: out of the login queue; the first logins waiting take the places free and go on with their
+		/// login, the others are told their place now.
+		/// </summary>
+		private void LoginQueueMoves(Session p_gone)
+		{
+			m_loginQueue.RemoveAll(l_waiting => l_waiting.Key == p_gone);
+			while (m_loginQueue.Count > 0 && Places() < MaxPlayers)
+			{
+				KeyValuePair<Session, EsObject> l_first = m_loginQueue[0];
+				m_loginQueue.RemoveAt(0);
+				LoginPluginRequest(l_first.Key, l_first.Value);
+			}
+			for (int i = 0; i < m_loginQueue.Count; i++)
+			{
+				SendQueuePosition(m_loginQueue[i].Key, i);
+			}
+		}
+
+		private void SendQueuePosition(Session p_session, int p_position)
+		{
+			SendLoginEvent(p_session, LOGIN_POSITION_UPDATE, l_event => l_event.setShort(LOGIN_EVENT_VALUE, (short)p_position));
 		}
 
 		private void SendLoginStep(Session p_session, string p_step, byte p_status)

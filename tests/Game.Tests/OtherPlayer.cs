@@ -57,6 +57,12 @@ public sealed class OtherPlayer
 		Send("LoginPlugin", l_login);
 	}
 
+	/// <summary>Closes its connection: it leaves the server.</summary>
+	public void Leave()
+	{
+		m_client.Engine.Close();
+	}
+
 	/// <summary>Sends to a plugin: a server-level one, or the one of the room with that id.</summary>
 	public void Send(string p_plugin, EsObject p_data, int p_roomId = -1)
 	{

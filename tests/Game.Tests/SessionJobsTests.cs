@@ -51,6 +51,36 @@ public class SessionJobsTests
 		}
 	}
 
+	[Fact]
+	public void WithTheServersPlacesTakenALoginWaitsInTheQueueShowingItsPlaceAndGoesOnWhenAPlayerLeaves()
+	{
+		NewPage();
+		using (BootSession l_session = new BootSession())
+		{
+			// One place, taken by another player.
+			l_session.Server.MaxPlayers = 1;
+			OtherPlayer l_first = new OtherPlayer(l_session.Server, "p2");
+			Application.LoadLevel("0_loading");
+			Transform l_root = GameObject.Find("UI_GameLoad").transform;
+			UILabel l_place = l_root.Find(BallisticUI.ViewPath.GameLoadingView + "/m_queueLabel").GetComponent<UILabel>();
+			LoginScreenView l_login = l_root.Find(BallisticUI.ViewPath.LoginView).GetComponent<LoginScreenView>();
+
+			// The login screen shows while the loading screen tells the first place in the queue; no step of the login.
+			Assert.True(Host.StepUntil(() => l_place.text == "1", 300), "no place in the queue");
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				Host.Step(30);
+				Assert.True(l_login.gameObject.activeSelf);
+				Assert.Equal("1", l_place.text);
+				Assert.DoesNotContain(l_session.Server.PluginRequests, p_request => p_request.PluginName == "U");
+
+				l_first.Leave();
+				Assert.True(Host.StepUntil(() => Application.loadedLevelName == "1_menu" && QCApplication.Instance.UI.MainMenu != null && QCApplication.Instance.UI.MainMenu.IsVisible, 600), "no home screen");
+				l_errors.AssertNone();
+			}
+		}
+	}
+
 	#endregion
 
 	#region B2 Login steps and initial data sync
