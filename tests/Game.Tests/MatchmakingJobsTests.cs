@@ -319,7 +319,7 @@ public class MatchmakingJobsTests
 	public void APartyStartFromTheLobbyPutsItsMembersIntoMatchmakingAndIntoOneGameOfThePickedMapAndMode()
 	{
 		using (MatchmakingScene.OwnInventory())
-		using (SocialSession l_social = SocialSession.LogIn(p_server => { MatchmakingScene.ReturningPlayer(0)(p_server); MatchmakingScene.NoTournament(p_server); }))
+		using (SocialSession l_social = SocialSession.LogIn(p_server => { MatchmakingScene.ReturningPlayer(0)(p_server); MatchmakingScene.NoTournament(p_server); }, "p2"))
 		{
 			MenuSession l_session = l_social.Menu;
 			PartyServices l_party = PartyServices.Instance;
@@ -343,8 +343,10 @@ public class MatchmakingJobsTests
 				Assert.Equal(NGUILocalization.Localize("mode_teamdeathmatch_name").ToUpper(), MenuSession.Field<UILabel>(l_picker, "m_lblMode").text);
 				Assert.True(Host.StepUntil(() => IconShown(l_picker, "m_iconMap") && IconShown(l_picker, "m_iconMode"), 30), "no map or mode icon");
 
-				// A friend invited from the lobby (the party is made for it) accepts and gets ready.
-				l_lobby.Invite(l_friend.Name);
+				// A friend invited from its row of the lobby (the party is made for it) accepts and gets ready.
+				Transform l_row = l_lobby.transform.Find("m_friendListComponent/m_grid/Bravo");
+				Assert.True(l_row != null, "no row of the friend");
+				Player.Click(l_row, "m_goInviteButton/m_btnInvite");
 				Assert.True(Host.StepUntil(() => l_party.HasParty && l_party.MemberData.Members.ContainsKey(l_friend.Name), 60), "no invitation");
 				EsObject l_accept = new EsObject();
 				l_accept.setByte("a", (byte)PartyRequestType.ACCEPT);
