@@ -70,10 +70,11 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Completes the login in steps, each reported started and completed: "session" checks that the request
-		/// names the logged in player and carries a session token (else the login fails there), "profile" loads
-		/// the player's record, making it from the new player's at the first login (reported as a profile reset);
-		/// the client is to get all the player's items. Then the daily bonus, when due, and the result.
+		/// With the server's places all taken, the login waits in the login queue (told its place). Else it takes a
+		/// place and completes the login in steps, each reported started and completed: "session" checks that the
+		/// request names the logged in player and carries a session token (else the login fails there), "profile"
+		/// loads the player's record, making it from the new player's at the first login (reported as a profile
+		/// reset); the client is to get all the player's items. Then the daily bonus, when due, and the result.
 		/// </summary>
 		private void LoginPluginRequest(Session p_session, EsObject p_data)
 		{
@@ -129,7 +130,7 @@ namespace GameServer
 		private void LoginQueueMoves(Session p_gone)
 		{
 			m_loginQueue.RemoveAll(l_waiting => l_waiting.Key == p_gone);
-			while (m_loginQueue.Count > 0 && Places() < MaxPlayers)
+			while (m_loginQueue.Count > 0 && (MaxPlayers <= 0 || Places() < MaxPlayers))
 			{
 				KeyValuePair<Session, EsObject> l_first = m_loginQueue[0];
 				m_loginQueue.RemoveAt(0);
