@@ -51,6 +51,36 @@ public class SessionJobsTests
 		}
 	}
 
+	[Fact]
+	public void WithTheServersPlacesTakenALoginWaitsInTheQueueShowingItsPlaceAndGoesOnWhenAPlayerLeaves()
+	{
+		NewPage();
+		using (BootSession l_session = new BootSession())
+		{
+			// One place, taken by another player.
+			l_session.Server.MaxPlayers = 1;
+			OtherPlayer l_first = new OtherPlayer(l_session.Server, "p2");
+			Application.LoadLevel("0_loading");
+			Transform l_root = GameObject.Find("UI_GameLoad").transform;
+			UILabel l_place = l_root.Find(BallisticUI.ViewPath.GameLoadingView + "/m_queueLabel").GetComponent<UILabel>();
+			LoginScreenView l_login = l_root.Find(BallisticUI.ViewPath.LoginView).GetComponent<LoginScreenView>();
+
+			// The login screen shows while the loading screen tells the first place in the queue; no step of the login.
+			Assert.True(Host.StepUntil(() => l_place.text == "1", 300), "no place in the queue");
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				Host.Step(30);
+				Assert.True(l_login.gameObject.activeSelf);
+				Assert.Equal("1", l_place.text);
+				Assert.DoesNotContain(l_session.Server.PluginRequests, p_request => p_request.PluginName == "U");
+
+				l_first.Leave();
+				Assert.True(Host.StepUntil(() => Application.loadedLevelName == "1_menu" && QCApplication.Instance.UI.MainMenu != null && QCApplication.Instance.UI.MainMenu.IsVisible, 600), "no home screen");
+				l_errors.AssertNone();
+			}
+		}
+	}
+
 	#endregion
 
 	#region B2 Login steps and initial data sync
@@ -336,7 +366,7 @@ public class SessionJobsTests
 			Assert.Equal("The game server cannot be reached. Please refresh the page and try again in a few minutes.", Label(l_popup, "m_description"));
 
 			int l_refreshes = PageCalls("refreshBrowser").Count;
-			l_popup.SendMessage("OnContinueButtonOnClick");
+			Player.Click(l_popup, "m_continueButton");
 			Assert.Equal(l_refreshes + 1, PageCalls("refreshBrowser").Count);
 			Assert.Equal(new[] { "local" }, PageCalls("refreshBrowser").Last().Arguments);
 		}
@@ -361,7 +391,7 @@ public class SessionJobsTests
 			Assert.False(NetworkManager.networkManager.roomController.IsConnectedToRoom);
 
 			int l_profileRequests = PlatformActions(l_session.Server).Count(p_action => p_action == PlatformManager.Action.UpdateUserInfo);
-			l_popup.SendMessage("OnContinueButtonOnClick");
+			Player.Click(l_popup, "m_continueButton");
 			Assert.True(Host.StepUntil(() => Application.loadedLevelName == "1_menu" && QCApplication.Instance.UI.MainMenu != null && QCApplication.Instance.UI.MainMenu.IsVisible, 600));
 			Assert.Equal(l_profileRequests + 1, PlatformActions(l_session.Server).Count(p_action => p_action == PlatformManager.Action.UpdateUserInfo));
 		}
@@ -392,7 +422,7 @@ public class SessionJobsTests
 				Assert.False(l_matchmaking.IsVisible);
 				Assert.False(NetworkManager.networkManager.serverController.isConnected);
 				int l_refreshes = PageCalls("refreshBrowser").Count;
-				l_popup.SendMessage("OnContinueButtonOnClick");
+				Player.Click(l_popup, "m_continueButton");
 				Assert.Equal(new[] { "local" }, PageCalls("refreshBrowser").Last().Arguments);
 				Assert.Equal(l_refreshes + 1, PageCalls("refreshBrowser").Count);
 			}
@@ -442,8 +472,9 @@ public class SessionJobsTests
 				// The picker's next region, then Continue: the server keeps it as the preferred region and the page is
 				// loaded there.
 				int l_refreshes = PageCalls("refreshBrowser").Count;
-				MenuSession.Field<UIButtonMultiTarget>(l_regions, "m_rightButton").SendMessage("OnClick");
-				l_popup.SendMessage("OnContinueButtonOnClick");
+				Player.Click(l_regions, "m_rightButton");
+				Player.Click(l_popup, "m_continueButton");
+				Assert.False(l_popup.IsVisible);
 				Assert.True(Host.StepUntil(() => PageCalls("refreshBrowser").Count == l_refreshes + 1, 30));
 				Assert.Equal(new[] { "eu" }, PageCalls("refreshBrowser").Last().Arguments);
 				Assert.Equal("eu", l_session.ServerProfile.getString("p"));
