@@ -50,8 +50,9 @@ public static partial class Scenes
 	/// maps and modes, queue and menu, whose back button brings the home screen in again), each coming in as the home
 	/// screen goes out; the special offers and the notifications coming in over it, each with its close button; the
 	/// release notes notification bringing the patch notes in. The header's stats button (telling the header, which
-	/// brings the career stats in) and the career's close button. The notifications' tabs, toggles of one group each
-	/// bringing its screen in and taking the others out.
+	/// brings the career stats in) and the career's close button; the wallet bar's platinum purchase button telling the
+	/// bar (the paywall). The notifications' tabs, toggles of one group each bringing its screen in and taking the
+	/// others out.
 	/// </summary>
 	private static void Home()
 	{
@@ -72,6 +73,8 @@ public static partial class Scenes
 		Message(NewButton(l_header.transform, "stats_button").transform, l_header, "OnStatsClick");
 		CareerStatsView l_career = Find<CareerStatsView>(BallisticUI.ViewPath.CareerStatsView);
 		CallOut(NewButton(l_career.transform, "close"), l_career);
+		WalletInformationBarView l_wallet = Find<WalletInformationBarView>(BallisticUI.ViewPath.TopBar);
+		Message(Placeholder<Transform>(l_wallet, "m_goPlatinumPurchase").gameObject.AddComponent<UIButtonMultiTarget>(), l_wallet, "OpenPayWall");
 
 		NotificationsView l_notifications = Find<NotificationsView>(BallisticUI.ViewPath.NotificationsView);
 		CallIn(NewButton(l_home.transform, "notifications_button"), l_notifications);
@@ -571,8 +574,8 @@ public static partial class Scenes
 	/// The lockbox popup: a box of each lockbox type (its model, prize renderer and glow, its animation and the call
 	/// objects playing it, those the popup waits on telling it the animation's end), the popup's own call-in and
 	/// call-out (its animation, as the view's), the prize template in its grid, the popup screens with the objects each
-	/// one shows and their buttons: the store's and the open-again offer's price and buy buttons, the claim, the
-	/// open-again offer's close, the daily box's claim.
+	/// one shows and their buttons: the store's and the open-again offer's price, buy and close buttons, the claim,
+	/// the daily box's claim.
 	/// </summary>
 	private static void LockboxPopup(LockboxPopupView p_view)
 	{
@@ -617,13 +620,15 @@ public static partial class Scenes
 		p_view.transform.Find("m_prizeTemplate").parent = l_grid;
 
 		// The store's and the open-again offer's price labels, credit buttons (BuyByCredits, OpenAgainByCredits) and
-		// platinum buttons (Buy, OpenAgain); the offer's close (CloseOpenAgain), the claim screens' claim (Claim), the
-		// daily box's claim (ClaimDaily); the texture shown for a prize whose picture cannot be had.
+		// platinum buttons (Buy, OpenAgain); the store's close (Close), the offer's close (CloseOpenAgain), the claim
+		// screens' claim (Claim), the daily box's claim (ClaimDaily); the texture shown for a prize whose picture cannot
+		// be had.
 		Transform l_store = p_view.transform.Find("m_defaultBuyButtons");
 		Transform l_again = p_view.transform.Find("m_openAgain");
 		SetField(p_view, "m_priceLabels", new[] { Child(l_store, "price").gameObject.AddComponent<UILabel>(), Child(l_again, "price").gameObject.AddComponent<UILabel>() });
 		SetField(p_view, "m_creditButtons", new[] { PopupButton(l_store, "credits", p_view, "BuyByCredits"), PopupButton(l_again, "credits", p_view, "OpenAgainByCredits") });
 		SetField(p_view, "m_bpButtons", new[] { PopupButton(l_store, "platinum", p_view, "Buy"), PopupButton(l_again, "platinum", p_view, "OpenAgain") });
+		PopupButton(l_store, "close", p_view, "Close");
 		PopupButton(l_again, "close", p_view, "CloseOpenAgain");
 		PopupButton(p_view.transform.Find("m_claimComponents"), "claim", p_view, "Claim");
 		PopupButton(p_view.transform.Find("m_dailyLockboxComponents"), "claim", p_view, "ClaimDaily");

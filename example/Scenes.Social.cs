@@ -64,7 +64,9 @@ public static partial class Scenes
 	/// picture, a friend row's invite button lies in its invite part and tells the row; the party lists' member rows
 	/// change with the member's state, the host's with a kick button for the other members; the host's picker has its
 	/// map and mode arrows, the host's part the start button, the guest's a leave button, the lobby a back button, each
-	/// telling its owner; the party chat within it is saved shown, its text fields with their labels.
+	/// telling its owner; the lobby's event objects (shown while an event runs whose items the player lacks): its get
+	/// more tickets button, saved hidden, telling it; the party chat within it is saved shown, its text fields with
+	/// their labels.
 	/// </summary>
 	private static void Lobby(InviteFriendsModal p_lobby)
 	{
@@ -100,6 +102,10 @@ public static partial class Scenes
 		InviteFriendsModal.Component l_guest = (InviteFriendsModal.Component)GetField(p_lobby, "m_guest");
 		Message(Child(l_guest.Go.transform, "leave").gameObject.AddComponent<UIButtonMultiTarget>(), p_lobby, "OnLeaveParty");
 		Message(Child(p_lobby.transform, "back").gameObject.AddComponent<UIButtonMultiTarget>(), p_lobby, "OnBack");
+		GameObject l_tickets = NewButton(p_lobby.transform, "get_tickets");
+		Message(l_tickets.transform, p_lobby, "OnGetMoreTicketsClick");
+		l_tickets.SetActive(false);
+		((List<GameObject>)GetField(p_lobby, "m_goEvents")).Add(l_tickets);
 		FriendIcons(p_lobby.transform);
 		Transform l_chat = Find<Transform>(BallisticUI.ViewPath.PartyChatView);
 		l_chat.gameObject.SetActive(true);
