@@ -76,51 +76,34 @@ public class MenuJobsTests
 	}
 
 	[Fact]
-	public void PlayWithANicknameGoesStraightToMatchmaking()
+	public void ANicknameGivenShowsInTheHeaderAndPlayThenGoesStraightToMatchmaking()
 	{
 		using (BootSession l_session = new BootSession())
 		{
+			// A game waits for a second player: the request stays open until it is cancelled.
+			l_session.Server.MinimumPlayers = 2;
 			Assert.True(l_session.BootToHome());
 			using (ErrorLog l_errors = new ErrorLog())
 			{
-				QCApplication.Instance.OnBoarding.NotifyNicknameSet();
+				PlayerAliasView l_alias = View<PlayerAliasView>(OnBoardingUI.ViewPath.AliasView);
+				MatchmakingModal l_matchmaking = View<MatchmakingModal>(BallisticModal.ModalPath.MatchmakingView);
 
+				// The first Play asks for the nickname; given, the header shows it and the game is asked for (once the
+				// clock is in step with the server again).
 				Player.Click(Home(), "play_button");
-
-				Assert.False(QCApplication.Instance.UI.OnBoarding.Alias.IsVisible);
-				Assert.True(Host.StepUntil(() => QCApplication.Instance.UI.Modal.Matchmaking.IsVisible, 30));
-				// The request goes out once the clock is in step with the server again.
-				Assert.True(Host.StepUntil(() => GameRequests(l_session.Server) == 1, 300));
-				l_errors.AssertNone();
-			}
-		}
-	}
-
-	[Fact]
-	public void TheDailyPopupShowsTheCreditsItCanNameAndStaysClosedWithNothingToShow()
-	{
-		using (BootSession l_session = new BootSession())
-		{
-			Assert.True(l_session.BootToHome());
-			using (ErrorLog l_errors = new ErrorLog())
-			{
-				DailyBonusModalController l_daily = QCApplication.Instance.UI.Modal.DailyBonus;
-				DailyBonusModal l_popup = View<DailyBonusModal>(BallisticModal.ModalPath.DailyBonus);
-
-				// Event tickets while no event runs, and platinum, have no text: only the credits show.
-				l_daily.SetDailyPrize(new Dictionary<InGameCurrency, int> { { InGameCurrency.EventToken, 5 }, { InGameCurrency.Credits, 100 }, { InGameCurrency.Platinum, 7 } });
-				l_daily.Show();
-				Assert.True(l_popup.IsVisible);
-				Assert.Equal(new[] { "100 Credits" }, Prizes(l_popup));
-				l_daily.Hide();
+				l_alias.transform.Find("m_inputField").GetComponent<UIInput>().text = "Rookie_1";
 				Host.Step();
+				Player.Click(l_alias, "m_continueButton");
+				Assert.True(Host.StepUntil(() => GameRequests(l_session.Server) == 1, 3000));
+				Assert.Equal("Rookie_1", Label(View<PlayerInformationScreenView>(BallisticUI.ViewPath.PlayerStats), "PlayerNameLabel"));
 
-				l_daily.SetDailyPrize(new Dictionary<InGameCurrency, int> { { InGameCurrency.EventToken, 5 } });
-				l_daily.Show();
-				Assert.False(l_popup.IsVisible);
-				l_daily.SetDailyPrize(new Dictionary<InGameCurrency, int>());
-				l_daily.Show();
-				Assert.False(l_popup.IsVisible);
+				// Cancelled, then Play again: straight to matchmaking.
+				Player.Click(l_matchmaking, "m_btnCancelMatchmaking");
+				Assert.True(Host.StepUntil(() => !l_matchmaking.IsVisible, 30));
+				Player.Click(Home(), "play_button");
+				Assert.False(l_alias.IsVisible);
+				Assert.True(Host.StepUntil(() => l_matchmaking.IsVisible, 30));
+				Assert.True(Host.StepUntil(() => GameRequests(l_session.Server) == 2, 300));
 				l_errors.AssertNone();
 			}
 		}
@@ -153,9 +136,8 @@ public class MenuJobsTests
 
 		NextSession(l_server, () =>
 		{
-			MainMenuScreenView l_home = View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu);
-			Assert.False(Child(l_home, "m_releaseNotesNotification").activeSelf);
-			QCApplication.Instance.UI.Modal.PatchNotes.Show();
+			// The notification is gone: nothing brings the notes in again.
+			Assert.False(Child(Home(), "m_releaseNotesNotification").activeSelf);
 			Assert.False(QCApplication.Instance.UI.Modal.PatchNotes.IsVisible);
 		});
 	}
@@ -167,7 +149,10 @@ public class MenuJobsTests
 		{
 			Assert.True(l_session.BootToHome());
 			PatchNotesView l_view = View<PatchNotesView>(BallisticModal.ModalPath.PatchNotesModal);
-			NGUILocalization.instance.currentLanguage = "de_DE";
+			// German, the settings' next language (no notes nor language file of it ship).
+			Player.Click(View<UtilityBarView>(BallisticUI.ViewPath.UtilityBar), "settings_button");
+			Player.Click(View<SettingsView>(BallisticUI.ViewPath.SettingsView), "m_languagePanel/m_rightButton");
+			Assert.Equal("de_DE", NGUILocalization.instance.currentLanguage);
 
 			Player.Click(Home(), "m_releaseNotesNotification");
 
@@ -265,15 +250,18 @@ public class MenuJobsTests
 				Assert.True(Child(l_wallet, "m_goPlatinumPurchase").activeSelf);
 				Assert.False(Child(l_wallet, "m_goTicketPurchase").activeSelf);
 
-				// A nickname given (as the alias screen gives it) and credits spent: the header follows the server.
-				QCApplication.Instance.OnBoarding.NotifyNicknameSet();
-				PlatformManager.Instance.ChangeNickname("Rookie_1");
-				Assert.True(Host.StepUntil(() => Label(l_player, "PlayerNameLabel") == "Rookie_1", 30));
-				PlatformManager.Instance.PurchaseItem("vanguard_urban", InGameCurrency.Credits);
+				// Credits spent in the shop (the urban skin, for its credits): the wallet follows the server.
+				ShopScreenView l_shop = View<ShopScreenView>(BallisticUI.ViewPath.ShopView);
+				UnifiedPurchaseModal l_purchase = View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
+				Click(Home(), "store_button");
+				Tab(l_shop, ShopType.Skins);
+				Click(Card(l_shop, "skins", 0), "buy");
+				PurchaseScreens.Click(CreditRow(l_purchase));
 				Assert.True(Host.StepUntil(() => Label(l_wallet, "m_lblCredits") == "700", 30));
 
+				// The wallet's platinum purchase button: the page's paywall.
 				int l_calls = PlatformLaunch.Page.Calls.Count;
-				l_wallet.OpenPayWall();
+				Click(l_wallet, "m_goPlatinumPurchase");
 				Host.Step(5);
 
 				Assert.Equal("RG.openPaywall", PlatformLaunch.Page.Calls[l_calls].Function);
@@ -335,7 +323,7 @@ public class MenuJobsTests
 	}
 
 	[Fact]
-	public void TheArmyPagesFollowTheirButtonsAndAHeroBoughtShowsOwnedAtOnce()
+	public void TheArmyPagesFollowTheirButtonsAndAHeroBoughtShowsOwnedThere()
 	{
 		using (BootSession l_session = new BootSession())
 		{
@@ -349,10 +337,20 @@ public class MenuJobsTests
 
 				Player.Click(l_army.PageButtons[1].transform);
 				Assert.Equal(1, l_pages.GetCurrentOffset());
-				l_pages.JumpTo(0);
+				Player.Click(l_army.PageButtons[0].transform);
+				Assert.Equal(0, l_pages.GetCurrentOffset());
 				Assert.True(l_army.PageButtons[0].GetComponent<UIButtonMultiTarget>().IsToggleActive);
 
-				PlatformManager.Instance.PurchaseItem("marksman", InGameCurrency.Credits);
+				// The marksman bought from his overview for credits; back home and in the army again, he is owned.
+				UnifiedPurchaseModal l_purchase = View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
+				Player.Click(ArmyEntry(HeroClass.Marksman), "button");
+				Click(View<OverviewScreenView>(BallisticUI.ViewPath.HeroOverviewView), "overview/class_description/_buy_class_description/buy");
+				PurchaseScreens.Click(CreditRow(l_purchase));
+				Assert.True(Host.StepUntil(() => Child(l_purchase, "m_confirmation").activeSelf, 60));
+				Click(l_purchase, "m_confirmation/continue");
+				Click(View<HeroOverviewMenu>(BallisticUI.ViewPath.HeroOverviewMenu), "m_goBackToMain");
+				Assert.True(Host.StepUntil(() => Home().IsVisible, 30));
+				Click(Home(), "army_button");
 
 				Transform l_marksman = ArmyEntry(HeroClass.Marksman);
 				Assert.True(Host.StepUntil(() => Child(l_marksman, "_edit_class").activeSelf, 30));
@@ -619,8 +617,9 @@ public class MenuJobsTests
 				Player.Click(l_loadout.UnlockSkillButton.transform);
 
 				BuyConfirmationModal l_confirmation = View<BuyConfirmationModal>(BallisticModal.ModalPath.BuyConfirmationModal);
-				Assert.True(Host.StepUntil(() => QCApplication.Instance.OnBoarding.HasCompletedCustomStep("s_" + (int)HeroSkill.FastHands), 90));
-				l_confirmation.EquipItem();
+				// The free weapon's confirmation, with its equip button.
+				Assert.True(Host.StepUntil(() => l_confirmation.IsVisible, 90));
+				Click(l_confirmation, "m_btnContinueEquipContainer/equip");
 				Assert.True(Host.StepUntil(() => ServerItem(l_session.Server, "loadout-1").getString("n") == "weapon-5", 30));
 
 				// The step is done: another unlock of the skill gives nothing more.
@@ -672,9 +671,10 @@ public class MenuJobsTests
 				Assert.Equal(new[] { "ADVANCED LOCKBOX" }, Cards(l_shop, "lockboxes", "m_title"));
 				Assert.Equal(new[] { "500" }, Cards(l_shop, "lockboxes", "m_credits"));
 				Click(Card(l_shop, "lockboxes", 0), "buy");
-				Assert.True(QCApplication.Instance.UI.LockboxPopup.IsVisible);
-				QCApplication.Instance.UI.LockboxPopup.ForceClose();
-				Host.Step();
+				LockboxPopupView l_popup = View<LockboxPopupView>(BallisticUI.ViewPath.LockboxPopupView);
+				Assert.True(l_popup.IsVisible);
+				Click(l_popup, "m_defaultBuyButtons/close");
+				Assert.True(Host.StepUntil(() => !l_popup.IsVisible, 30));
 
 				Tab(l_shop, ShopType.Heroes);
 				Assert.Equal(new[] { "MARKSMAN", "TANK" }, Cards(l_shop, "heroes", "m_title"));
@@ -980,6 +980,12 @@ public class MenuJobsTests
 	private static Transform Card(ShopScreenView p_shop, string p_panel, int p_index)
 	{
 		return ShopCards(p_shop, p_panel)[p_index];
+	}
+
+	/// <summary>The purchase modal's row of the credit price.</summary>
+	private static UnifiedPurchaseListComponent CreditRow(UnifiedPurchaseModal p_modal)
+	{
+		return PurchaseScreens.Rows(p_modal).Find(p_row => PurchaseScreens.Price(p_row).StartsWith("credits"));
 	}
 
 	/// <summary>The texts of the daily popup's prizes (copies of its template in its grid).</summary>

@@ -2,9 +2,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using com.branevia.ballistic.model.item.game;
 using com.branevia.ballistic.model.item.game.hero;
 using com.branevia.ballistic.model.item.game.lockbox;
-using com.branevia.ballistic.model.item.game.weapon;
 using com.branevia.ballistic.model.item.player;
 using com.branevia.platform;
 using Electrotank.Electroserver5.Api;
@@ -73,7 +73,14 @@ public class PurchaseJobsTests
 			using (ErrorLog l_errors = new ErrorLog())
 			{
 				UnifiedPurchaseModal l_modal = PurchaseScreens.View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
-				QCApplication.Instance.UI.Modal.Purchase.DisplayWeapon((Weapon)GameItemContainer.Instance.GetGameItem("ar_elite"), 1, true);
+				// The shop's weapons of the elite quality (picked by the filter's arrows): the elite rifle's buy.
+				ShopScreenView l_shop = Shop();
+				Player.Click(l_shop, "tabs/weapons_tab");
+				for (int i = 0; i <= (int)ItemQuality.Elite; i++)
+				{
+					Player.Click(l_shop, "weapons/quality_filter/m_rightButton");
+				}
+				Player.Click(ShopCards(l_shop, "weapons")[0], "buy");
 				List<UnifiedPurchaseListComponent> l_rows = PurchaseScreens.Rows(l_modal);
 				int l_calls = PlatformLaunch.Page.Calls.Count;
 
@@ -102,8 +109,8 @@ public class PurchaseJobsTests
 			{
 				UnifiedPurchaseModal l_modal = PurchaseScreens.View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
 
-				// The overview holds no level's buy button yet: its handler.
-				Overview(HeroClass.Vanguard).BuyLevel();
+				// The vanguard's overview: its level's buy button.
+				Player.Click(Overview(HeroClass.Vanguard), "m_heroLevelContainer/buy_level");
 
 				Assert.Equal(new[] { "left_levelup" }, ShownPanels(l_modal));
 				Assert.Equal(new[] { "bp 5" }, PurchaseScreens.Rows(l_modal).Select(PurchaseScreens.Price).ToArray());
@@ -256,8 +263,8 @@ public class PurchaseJobsTests
 				Player.Click(l_lockbox, "buy");
 				Assert.True(l_popup.IsVisible);
 				Assert.True(Child(l_popup, "m_defaultBuyButtons").activeSelf);
-				QCApplication.Instance.UI.LockboxPopup.ForceClose();
-				Host.Step(30);
+				Player.Click(l_popup, "m_defaultBuyButtons/close");
+				Assert.True(Host.StepUntil(() => !l_popup.IsVisible, 30));
 
 				// The weapon's buy: its purchase; bought, neither it nor the lockbox for it is offered any more.
 				Player.Click(l_weapon, "buy");
@@ -298,10 +305,13 @@ public class PurchaseJobsTests
 				l_errors.AssertNone();
 			}
 
-			// German has no banner (nor a language file): the English one is downloaded again for it.
-			NGUILocalization.instance.currentLanguage = "de_DE";
-			l_texture.mainTexture = null;
-			Assert.True(Host.StepUntil(() => l_texture.mainTexture != null, 60));
+			// German (the settings' next language) has no banner (nor a language file): the English one is downloaded
+			// again for it.
+			Texture l_english = l_texture.mainTexture;
+			Player.Click(PurchaseScreens.View<UtilityBarView>(BallisticUI.ViewPath.UtilityBar), "settings_button");
+			Player.Click(PurchaseScreens.View<SettingsView>(BallisticUI.ViewPath.SettingsView), "m_languagePanel/m_rightButton");
+			Assert.Equal("de_DE", NGUILocalization.instance.currentLanguage);
+			Assert.True(Host.StepUntil(() => l_texture.mainTexture != l_english, 60));
 			Assert.True(l_texture.enabled);
 		}
 	}
@@ -340,7 +350,7 @@ public class PurchaseJobsTests
 				UIButtonMultiTarget l_join = PurchaseScreens.Field<UIButtonMultiTarget>(l_modal, "m_button");
 				Assert.True(l_join.isEnabled);
 
-				l_join.SendMessage("OnClick");
+				Player.Click(l_join.transform);
 
 				Assert.True(Host.StepUntil(() => l_session.Server.PluginRequests.Any(p_request => p_request.PluginName == "BNC" && p_request.Parameters.getByte("a") == 1), 120));
 				Assert.Equal(1, l_session.Server.PluginRequests.Last(p_request => p_request.PluginName == "BNC" && p_request.Parameters.getByte("a") == 1).Parameters.getInteger("e"));
@@ -380,8 +390,7 @@ public class PurchaseJobsTests
 				Assert.False(PurchaseScreens.Field<UIButtonMultiTarget>(l_modal, "m_button").isEnabled);
 
 				BracketClassComponent l_vanguard = PurchaseScreens.Field<BracketListComponent>(l_modal, "m_levelComponent").ListOfHeroes[0];
-				l_vanguard.transform.Find("m_button").SendMessage("OnClick");
-				Host.Step();
+				Player.Click(l_vanguard, "m_button");
 				Assert.True(l_purchase.IsVisible);
 				Assert.True(l_purchase.transform.Find("left_levelup/m_holder").gameObject.activeSelf);
 				l_errors.AssertNone();
@@ -473,6 +482,19 @@ public class PurchaseJobsTests
 				Assert.True(l_picker.IsVisible);
 				Assert.Equal("5", Label(l_picker, "m_lblTicketAmount"));
 				Assert.True(PurchaseScreens.Field<UIButtonMultiTarget>(l_picker, "bracket_button_0").isEnabled);
+
+				// The bracket: the event's lobby, whose get more tickets button takes it out for the ticket purchase; the
+				// purchase cancelled, the lobby is back.
+				InviteFriendsModal l_lobby = PurchaseScreens.View<InviteFriendsModal>(BallisticModal.ModalPath.InviteFriends);
+				Player.Click(l_picker, "bracket_button_0");
+				Assert.True(l_lobby.IsVisible);
+				Player.Click(l_lobby, "get_tickets");
+				Assert.False(l_lobby.IsVisible);
+				Assert.Equal(new[] { "left_seasoneventtoken" }, ShownPanels(l_purchase));
+				Player.Click(l_purchase, "m_goCancelButton");
+				Host.Step(30);
+				Assert.False(l_purchase.IsVisible);
+				Assert.True(l_lobby.IsVisible);
 				l_errors.AssertNone();
 			}
 		}
@@ -492,8 +514,7 @@ public class PurchaseJobsTests
 			{
 				EventLevelSelectionModal l_picker = PurchaseScreens.View<EventLevelSelectionModal>(BallisticModal.ModalPath.EventLevelSelection);
 				EventSetModal l_sets = PurchaseScreens.View<EventSetModal>(BallisticModal.ModalPath.EventSet);
-				QCApplication.Instance.UI.Modal.EventLevelSelect.Show();
-				Host.Step();
+				EventPicker();
 				Assert.False(Child(l_picker, "completed").activeSelf);
 
 				Player.Click(l_picker, "check_progress");
@@ -530,8 +551,7 @@ public class PurchaseJobsTests
 			using (ErrorLog l_errors = new ErrorLog())
 			{
 				EventLevelSelectionModal l_picker = PurchaseScreens.View<EventLevelSelectionModal>(BallisticModal.ModalPath.EventLevelSelection);
-				QCApplication.Instance.UI.Modal.EventLevelSelect.Show();
-				Host.Step();
+				EventPicker();
 
 				Assert.Equal("10", Label(l_picker, "m_lblTicketAmount"));
 				Assert.True(Child(l_picker, "completed").activeSelf);
@@ -573,11 +593,8 @@ public class PurchaseJobsTests
 				BuyConfirmationModal l_confirmation = PurchaseScreens.View<BuyConfirmationModal>(BallisticModal.ModalPath.BuyConfirmationModal);
 				OverviewScreenView l_overview = PurchaseScreens.View<OverviewScreenView>(BallisticUI.ViewPath.HeroOverviewView);
 
-				// The vanguard's overview (no opener of the army on the home screen yet); its transfer button, and the
-				// transfer's close.
-				QCApplication.Instance.UI.HeroOverview.Show();
-				QCApplication.Instance.UI.Army.SelectHero(HeroClass.Vanguard);
-				Host.Step();
+				// The vanguard's overview: its transfer button, and the transfer's close.
+				Overview(HeroClass.Vanguard);
 				Player.Click(l_overview, "m_xptransferButton");
 				Assert.True(l_modal.IsVisible);
 				Player.Click(l_modal, "close");
@@ -788,6 +805,10 @@ public class PurchaseJobsTests
 	#endregion
 
 	#region C18 Subscription
+
+	// No player act reaches these screens in the program: nothing of the game's code shows the subscription offer (no
+	// caller of DisplaySubscription nor of StartCheckingSubscriptionStatus) or the trial's up-sell (DisplayUpSell comes
+	// only after a failed up-sell purchase), so these tests call them.
 
 	[Fact]
 	public void AnExpiredSubscriptionIsNotedAndBuyingItAgainWithPlatinumSubscribesThePlayer()
@@ -1005,6 +1026,17 @@ public class PurchaseJobsTests
 		Player.Click(PurchaseScreens.View<NotificationsView>(BallisticUI.ViewPath.NotificationsView), "notifications/tabs/" + p_tab);
 	}
 
+	/// <summary>
+	/// The season event's tier picker as a player reaches it while the event runs: the home screen's tournament button
+	/// brings the event's intro, whose back button brings the picker.
+	/// </summary>
+	private static void EventPicker()
+	{
+		Player.Click(PurchaseScreens.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu), "tournament_button");
+		Player.Click(PurchaseScreens.View<OnBoardingEventView>(OnBoardingUI.ViewPath.EventView), "m_btnBack");
+		Assert.True(PurchaseScreens.View<EventLevelSelectionModal>(BallisticModal.ModalPath.EventLevelSelection).IsVisible);
+	}
+
 	/// <summary>The home screen's tournament button: the tournament modal, after its view's refresh.</summary>
 	private static TournamentModal ShowTournament()
 	{
@@ -1016,11 +1048,10 @@ public class PurchaseJobsTests
 		return l_modal;
 	}
 
-	/// <summary>The hero's overview, as a click on its army entry opens it (the army shown: no opener on the home screen yet).</summary>
+	/// <summary>The hero's overview, as the home screen's army button and a click on the hero's army entry open it.</summary>
 	private static OverviewScreenView Overview(HeroClass p_class)
 	{
-		QCApplication.Instance.UI.Army.Show();
-		Host.Step();
+		Player.Click(PurchaseScreens.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu), "army_button");
 		foreach (ArmyViewHero l_entry in PurchaseScreens.View<ArmyScreenView>(BallisticUI.ViewPath.ArmyView).GetComponentsInChildren<ArmyViewHero>(true))
 		{
 			if (l_entry.Hero == p_class)
