@@ -158,10 +158,11 @@ public static partial class Scenes
 	/// <summary>
 	/// The season event's tier picker: two bracket lists, each with its bracket button (telling the picker), the
 	/// button's cost label and its "or" label; its completed and not completed parts; its get more tickets, check
-	/// progress and about the event buttons telling it.
+	/// progress and about the event buttons telling it; its cancel button.
 	/// </summary>
 	private static void EventPicker(EventLevelSelectionModal p_picker)
 	{
+		Cancel(p_picker);
 		string l_path = PathOf(p_picker.transform) + "/";
 		List<BracketListComponent> l_lists = new List<BracketListComponent>();
 		List<UILabel> l_costs = new List<UILabel>();

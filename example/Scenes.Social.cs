@@ -42,10 +42,11 @@ public static partial class Scenes
 
 	/// <summary>
 	/// A tier picker's two bracket lists, each with its hero row template (BracketRow) and its select button telling the
-	/// picker.
+	/// picker; its cancel button telling it.
 	/// </summary>
 	private static void TierPicker(LevelSelectionModal p_modal)
 	{
+		Cancel(p_modal);
 		List<BracketListComponent> l_lists = new List<BracketListComponent>();
 		string[] l_clicks = { "OnFirstBracketClick", "OnSecondBracketClick" };
 		for (int i = 0; i < l_clicks.Length; i++)
@@ -56,6 +57,12 @@ public static partial class Scenes
 			l_lists.Add(l_list);
 		}
 		SetField(p_modal, "m_levelList", l_lists);
+	}
+
+	/// <summary>A tier picker's (the menu's or the season event's) cancel button, telling it.</summary>
+	private static void Cancel(LevelSelectionModal p_modal)
+	{
+		Message(Child(p_modal.transform, "cancel").gameObject.AddComponent<UIButtonMultiTarget>(), p_modal, "OnCancelClick");
 	}
 
 	/// <summary>

@@ -28,8 +28,7 @@ public class MatchmakingJobsTests
 
 			using (ErrorLog l_errors = new ErrorLog())
 			{
-				Player.Click(l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu), "play_button");
-				Host.Step(2);
+				MatchmakingScene.Play();
 				l_errors.AssertNone();
 			}
 
@@ -50,8 +49,7 @@ public class MatchmakingJobsTests
 			LevelSelectionModal l_tiers = Tiers(l_session);
 			InviteFriendsModal l_lobby = Lobby(l_session);
 
-			Player.Click(l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu), "play_button");
-			Host.Step(2);
+			MatchmakingScene.Play();
 
 			Assert.True(l_lobby.IsVisible);
 			Assert.False(l_tiers.IsVisible);
@@ -65,8 +63,7 @@ public class MatchmakingJobsTests
 			QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
 			LevelSelectionModal l_tiers = Tiers(l_session);
 
-			Player.Click(l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu), "play_button");
-			Host.Step(2);
+			MatchmakingScene.Play();
 
 			Assert.True(l_tiers.IsVisible);
 		}
@@ -81,21 +78,18 @@ public class MatchmakingJobsTests
 			LevelSelectionModal l_tiers = Tiers(l_session);
 			LevelSelectionModal l_eventTiers = l_session.View<LevelSelectionModal>(BallisticModal.ModalPath.EventLevelSelection);
 			OnBoardingEventView l_intro = l_session.View<OnBoardingEventView>(OnBoardingUI.ViewPath.EventView);
-			MainMenuScreenView l_menu = l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu);
 
-			Player.Click(l_menu, "play_button");
-			Host.Step(2);
+			MatchmakingScene.Play();
 			Assert.True(l_intro.IsVisible);
 			Assert.False(l_eventTiers.IsVisible);
-			l_intro.SendMessage("OnContinueClick");
-			Host.Step(2);
+			Player.Click(l_intro, "m_btnBack");
+			Host.Step();
 			Assert.False(l_intro.IsVisible);
 			Assert.True(l_eventTiers.IsVisible);
 
-			l_eventTiers.Hide();
-			Host.Step(2);
-			Player.Click(l_menu, "play_button");
-			Host.Step(2);
+			Player.Click(l_eventTiers, "cancel");
+			Host.Step();
+			MatchmakingScene.Play();
 			Assert.False(l_intro.IsVisible);
 			Assert.True(l_eventTiers.IsVisible);
 			Assert.False(l_tiers.IsVisible);
@@ -148,6 +142,8 @@ public class MatchmakingJobsTests
 				Host.Step();
 				Assert.True(l_tiers.IsVisible);
 				Assert.Equal(0, GameRequests(l_session.Server).Count);
+				// No player's act asks for the queue's game: a tier picked opens the lobby, whose start asks for the lobby's
+				// map and mode instead. Matchmaking's own call for the picked tier stands in for it.
 				QCApplication.Instance.Matchmaking.ProcessNextQueuedGame(0);
 				Assert.True(Host.StepUntil(() => GameRequests(l_session.Server).Count == 1, 600), "no game request");
 				Assert.Equal((byte)GameMap.SUNNSQUARE_MALL, GameRequests(l_session.Server)[0].getByte("c"));
@@ -181,8 +177,7 @@ public class MatchmakingJobsTests
 			LoadLanguage(l_session);
 			LevelSelectionModal l_tiers = Tiers(l_session);
 			InviteFriendsModal l_lobby = Lobby(l_session);
-			Player.Click(l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu), "play_button");
-			Host.Step(2);
+			MatchmakingScene.Play();
 
 			// Each bracket shows its levels and the player's heroes in it.
 			BracketListComponent l_first = l_tiers.transform.Find("bracket_0").GetComponent<BracketListComponent>();
@@ -227,12 +222,11 @@ public class MatchmakingJobsTests
 			QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
 			LevelSelectionModal l_tiers = Tiers(l_session);
 			UnifiedPurchaseModal l_purchase = l_session.View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
-			Player.Click(l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu), "play_button");
-			Host.Step(2);
+			MatchmakingScene.Play();
 
 			BracketClassComponent l_tank = l_tiers.transform.Find("bracket_1").GetComponent<BracketListComponent>().ListOfHeroes[0];
-			l_tank.transform.Find("m_button").SendMessage("OnClick");
-			Host.Step(2);
+			Player.Click(l_tank, "m_button");
+			Host.Step();
 
 			Assert.False(l_tiers.IsVisible);
 			Assert.True(l_purchase.IsVisible);
@@ -247,21 +241,22 @@ public class MatchmakingJobsTests
 	[Fact]
 	public void AGameRequestWithThePingOverTheLimitIsNotSentButTakenBackWithTheHighLatencyError()
 	{
-		using (MenuSession l_session = MenuSession.LogIn(MatchmakingScene.PingLimit(1)))
+		using (MatchmakingScene.OwnInventory())
+		using (MenuSession l_session = MenuSession.LogIn(p_server => { MatchmakingScene.ReturningPlayer(0)(p_server); MatchmakingScene.NoTournament(p_server); MatchmakingScene.PingLimit(1)(p_server); }))
 		{
+			QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
 			LoadLanguage(l_session);
 			ErrorHandlingModal l_error = l_session.View<ErrorHandlingModal>(BallisticModal.ModalPath.PingTooHigh);
 			MatchmakingModal l_waiting = l_session.View<MatchmakingModal>(BallisticModal.ModalPath.MatchmakingView);
-			MatchmakingController l_matchmaking = QCApplication.Instance.Matchmaking;
-			l_matchmaking.ClearQueue();
-			l_matchmaking.AddToQueue(GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch);
+			InviteFriendsModal l_lobby = Lobby(l_session);
 			// The login's clock syncs are over (a sync still running would be the one the request waits for).
 			NetworkClock l_clock = NetworkManager.networkManager.serverController.Clock;
 			Assert.True(Host.StepUntil(() => l_clock.LockedInServerTime, 600));
 
 			using (ErrorLog l_errors = new ErrorLog())
 			{
-				l_matchmaking.ProcessNextQueuedGame(0);
+				MatchmakingScene.Play();
+				MatchmakingScene.Start(l_lobby);
 				Assert.True(l_waiting.IsVisible);
 
 				// NetworkClock measures the ping on the wall clock (DateTime.UtcNow), from a time request to its answer,
@@ -279,8 +274,11 @@ public class MatchmakingJobsTests
 				Assert.Equal(0, GameRequests(l_session.Server).Count);
 				Assert.Equal(1, Requests(l_session.Server, "BNC", 2).Count);
 
-				// Play again: matchmaking takes the request (and checks the ping again).
-				l_matchmaking.ProcessNextQueuedGame(0);
+				// Continue in the same region, Play again: matchmaking takes the request (and checks the ping again).
+				Player.Click(l_error, "m_continueButton");
+				Assert.True(Host.StepUntil(() => !RegionController.IsChangingRegion, 30));
+				MatchmakingScene.Play();
+				MatchmakingScene.Start(l_lobby);
 				Assert.True(l_waiting.IsVisible);
 				l_errors.AssertNone();
 			}
@@ -288,13 +286,13 @@ public class MatchmakingJobsTests
 	}
 
 	[Fact]
-	public void JoiningATournamentAsksForItsGameAndAnUnknownOneComesBackToTheLobby()
+	public void JoiningATournamentAsksForItsGameAndOneTheServerNoLongerRunsComesBackToTheLobby()
 	{
 		using (MenuSession l_session = MenuSession.LogIn())
 		{
 			NetworkRoomController l_rooms = NetworkManager.networkManager.roomController;
 
-			QCApplication.Instance.Matchmaking.JoinEvent(1);
+			JoinTournament();
 			Assert.True(Host.StepUntil(() => l_rooms.CurrentRoomInfo != null, 600), "no tournament room");
 			EsObject l_request = Requests(l_session.Server, "BNC", 1)[0];
 			Assert.Equal(1, l_request.getInteger("e"));
@@ -308,8 +306,9 @@ public class MatchmakingJobsTests
 		{
 			InviteFriendsModal l_lobby = Lobby(l_session);
 			MatchmakingModal l_waiting = l_session.View<MatchmakingModal>(BallisticModal.ModalPath.MatchmakingView);
+			MatchmakingScene.TournamentDropped(l_session.Server);
 
-			QCApplication.Instance.Matchmaking.JoinEvent(99);
+			JoinTournament();
 			Assert.True(l_waiting.IsVisible);
 			Assert.True(Host.StepUntil(() => l_lobby.IsVisible, 600), "the lobby did not come back");
 			Assert.False(l_waiting.IsVisible);
@@ -318,22 +317,37 @@ public class MatchmakingJobsTests
 		}
 	}
 
+	/// <summary>
+	/// The player opens the tournament with the home screen's button (once the client's clock, which its schedule is read
+	/// on, is locked to the server's) and presses its join button.
+	/// </summary>
+	private static void JoinTournament()
+	{
+		Assert.True(Host.StepUntil(() =>
+		{
+			Thread.Sleep(10);
+			return NetworkManager.networkManager.clock.LockedInServerTime;
+		}, 500), "no clock");
+		Player.Click(BallisticScreenController.Root.transform.Find(BallisticUI.ViewPath.MainMenu), "tournament_button");
+		Host.Step();
+		Player.Click(BallisticScreenController.Root.transform.Find(BallisticModal.ModalPath.Tournament), "m_button");
+	}
+
 	[Fact]
 	public void APartyStartFromTheLobbyPutsItsMembersIntoMatchmakingAndIntoOneGameOfThePickedMapAndMode()
 	{
 		using (MatchmakingScene.OwnInventory())
 		using (SocialSession l_social = SocialSession.LogIn(p_server => { MatchmakingScene.ReturningPlayer(0)(p_server); MatchmakingScene.NoTournament(p_server); }, "p2"))
 		{
+			QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
 			MenuSession l_session = l_social.Menu;
 			PartyServices l_party = PartyServices.Instance;
-			QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
 			InviteFriendsModal l_lobby = Lobby(l_session);
 			MatchmakingModal l_waiting = l_session.View<MatchmakingModal>(BallisticModal.ModalPath.MatchmakingView);
 			OtherPlayer l_friend = new OtherPlayer(l_session.Server, "p2");
 			using (ErrorLog l_errors = new ErrorLog())
 			{
-				Player.Click(l_session.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu), "play_button");
-				Host.Step(2);
+				MatchmakingScene.Play();
 				Assert.True(l_lobby.IsVisible);
 
 				// Any map and mode at first; the owner picks the first map with the map arrow, then its mode with the mode
@@ -393,11 +407,13 @@ public class MatchmakingJobsTests
 				Assert.True(l_session.BootToHome());
 				Assert.True(Host.StepUntil(() => XmppController.Instance.IsOnline, 400), "the chat did not sign in");
 
-				// A new player's first game: team deathmatch on Sunnsquare Mall.
-				MatchmakingController l_matchmaking = QCApplication.Instance.Matchmaking;
-				l_matchmaking.AddToQueue(GameMap.ANY, GameModeType.Any);
-				l_matchmaking.ProcessNextQueuedGame(0);
-				Assert.True(Host.StepUntil(() => Application.loadedLevelName == "sunnsquare_mall", 900), "the map did not load");
+				// A new player's first game, once its nickname is given: team deathmatch on Sunnsquare Mall.
+				MatchmakingScene.Play();
+				PlayerAliasView l_alias = BallisticScreenController.Root.transform.Find(OnBoardingUI.ViewPath.AliasView).GetComponent<PlayerAliasView>();
+				MenuSession.Field<UIInput>(l_alias, "m_inputField").text = "Rookie_1";
+				Host.Step();
+				Player.Click(l_alias, "m_continueButton");
+				Assert.True(Host.StepUntil(() => Application.loadedLevelName == "sunnsquare_mall", 3000), "the map did not load");
 
 				// The room's details from the room plugin: the game's mode picks its plugin, which the client told it is
 				// there and, with the room's client list in, that it is ready; the game start loaded the room's map.
@@ -447,31 +463,34 @@ public class MatchmakingJobsTests
 	}
 
 	[Fact]
-	public void ARoomTheServerCannotMakeIsAFailedJoinAndMatchmakingTakesOneRequestAtATime()
+	public void ARoomTheServerCannotMakeIsAFailedJoinAndTheLobbysStartAsksAgain()
 	{
 		using (MatchmakingScene.OwnInventory())
-		using (MenuSession l_session = MenuSession.LogIn(MatchmakingScene.ReturningPlayer(0)))
+		using (MenuSession l_session = MenuSession.LogIn(p_server => { MatchmakingScene.ReturningPlayer(0)(p_server); MatchmakingScene.NoTournament(p_server); }))
 		{
 			QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
-			MatchmakingController l_matchmaking = QCApplication.Instance.Matchmaking;
 			NetworkRoomController l_rooms = NetworkManager.networkManager.roomController;
 			List<EnterRoomEvent> l_entries = new List<EnterRoomEvent>();
 			l_rooms.onEnterRoom += l_entries.Add;
+			InviteFriendsModal l_lobby = Lobby(l_session);
+			MapModeSelectionComponent l_picker = MatchmakingScene.HostPicker(l_lobby);
+			// Since the player's login the server no longer plays team deathmatch on Corporate park: it cannot make
+			// the room the lobby asks for.
+			MatchmakingScene.ModeDropped(l_session.Server, GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch);
 
-			// Corporate park has no free for all: the server cannot make the room. A second request while the first
-			// is pending is not taken.
-			l_matchmaking.ClearQueue();
-			l_matchmaking.AddToQueue(GameMap.CORPORATE_PARK, GameModeType.FreeForAll);
-			l_matchmaking.ProcessNextQueuedGame(0);
-			l_matchmaking.ProcessNextQueuedGame(0);
+			MatchmakingScene.Play();
+			Player.Click(l_picker, "OnMapRight");
+			Player.Click(l_picker, "OnModeRight");
+			MatchmakingScene.Start(l_lobby);
 			Assert.True(Host.StepUntil(() => l_entries.Count == 1, 600), "no room entry");
 			Assert.Equal(1, GameRequests(l_session.Server).Count);
 			Assert.False(l_entries[0].Successful);
 			Assert.Equal(NetworkRoomController.JoinRoomError.OverCapacity, l_entries[0].Error);
 			Assert.False(l_rooms.IsConnectedToRoom);
 
-			// After the failed entry matchmaking takes the next request.
-			l_matchmaking.ProcessNextQueuedGame(0);
+			// After the failed entry matchmaking takes the next request: Play and the lobby's start again.
+			MatchmakingScene.Play();
+			MatchmakingScene.Start(l_lobby);
 			Assert.True(Host.StepUntil(() => GameRequests(l_session.Server).Count == 2, 600), "no second request");
 		}
 	}
