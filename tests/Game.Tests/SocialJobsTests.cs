@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Branevia.Ballistic.Party;
+using Branevia.Ballistic.Presentation.View.UnifiedPurchaseModal;
 using Branevia.Ballistic.Social.Friendship;
 using Branevia.Ballistic.Social.Friendship.Event;
+using com.branevia.ballistic.model.item.game;
 using com.branevia.ballistic.model.item.game.hero;
 using com.branevia.ballistic.notification.model;
 using com.branevia.platform;
@@ -35,7 +37,7 @@ public class SocialJobsTests
 		{
 			FriendsScreenView l_view = l_session.Menu.View<FriendsScreenView>(BallisticUI.ViewPath.FriendsView);
 
-			ShowFriends();
+			ShowNotifications(l_session, "friends");
 
 			Transform l_bravo = Row(l_view, "m_friendPanel", "Bravo");
 			Assert.True(l_bravo.gameObject.activeSelf);
@@ -157,8 +159,9 @@ public class SocialJobsTests
 			Assert.True(Host.StepUntil(() => l_counter.gameObject.activeSelf, 30));
 			Assert.Equal("1", Label(l_counter, "m_label"));
 
-			ShowChat();
-			l_chat.OnTemplateClick("p2");
+			// The chat tab, then the friend's tab there.
+			ShowNotifications(l_session, "chat");
+			Player.Click(ChatTab(l_chat, "p2").transform);
 			Submit(MenuSession.Field<UIInput>(l_chat, "m_generalInput"), "hello");
 			l_session.Player("p2").Poll();
 
@@ -180,9 +183,9 @@ public class SocialJobsTests
 		{
 			ChatScreenView l_chat = l_session.Menu.View<ChatScreenView>(BallisticUI.ViewPath.ChatView);
 			// The friend's row on the friends screen opens its chat tab.
-			ShowFriends();
+			ShowNotifications(l_session, "friends");
 			Player.Click(Row(l_session.Menu.View<FriendsScreenView>(BallisticUI.ViewPath.FriendsView), "m_friendPanel", "Bravo"));
-			ShowChat();
+			ShowNotifications(l_session, "chat");
 			Assert.Equal("Bravo", Label(l_chat.transform, "m_lblPlayerName"));
 
 			SendTo(l_session, "p5", "over here");
@@ -226,8 +229,7 @@ public class SocialJobsTests
 			Assert.True(l_counter.gameObject.activeSelf);
 			Assert.Equal("3", Label(l_counter, "m_label"));
 
-			QCApplication.Instance.UI.Notifications.Show();
-			QCApplication.Instance.UI.Notifications.NewsScreen.Show();
+			ShowNotifications(l_session, "news");
 			Assert.False(l_counter.gameObject.activeSelf);
 
 			Player.Click(l_skills, "skills");
@@ -248,7 +250,8 @@ public class SocialJobsTests
 		string l_stored;
 		using (SocialSession l_session = SocialSession.LogIn("p2"))
 		{
-			PlatformManager.Instance.PurchaseItem("ar_elite", InGameCurrency.Credits);
+			BuyEliteRifle(l_session);
+			// A hero's level up, as the end of a match's rewards tell it.
 			NotificationController.Instance.LevelUp(HeroClass.Marksman, 2);
 			SendTo(l_session, "p2", "gg");
 			l_session.Menu.Server.SendServerMessage(PlatformLaunch.PlayerGukey, "Servers restart at noon");
@@ -276,6 +279,25 @@ public class SocialJobsTests
 		}
 	}
 
+	/// <summary>
+	/// The player buys the elite rifle for credits in the shop: the store button, the weapons tab, the quality filter's
+	/// arrow up to Elite (from the lowest), the rifle's card and the purchase's row buying it for credits.
+	/// </summary>
+	private static void BuyEliteRifle(SocialSession p_session)
+	{
+		ShopScreenView l_shop = p_session.Menu.View<ShopScreenView>(BallisticUI.ViewPath.ShopView);
+		Player.Click(p_session.Menu.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu), "store_button");
+		Player.Click(l_shop, "tabs/weapons_tab");
+		for (int i = 0; i <= (int)ItemQuality.Elite; i++)
+		{
+			Player.Click(l_shop, "weapons/quality_filter/m_rightButton");
+		}
+		Transform l_rifle = l_shop.transform.Find("weapons/m_grid").Cast<Transform>().Single(p_card => p_card.gameObject.activeInHierarchy);
+		Player.Click(l_rifle, "buy");
+		UnifiedPurchaseModal l_purchase = p_session.Menu.View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
+		PurchaseScreens.Click(PurchaseScreens.Rows(l_purchase).Single(p_row => PurchaseScreens.Price(p_row).StartsWith("credits") && PurchaseScreens.Field<UILabel>(p_row, "m_buttonTextLabel").text == "Buy"));
+	}
+
 	#endregion
 
 	#region E5 Party lobby
@@ -283,7 +305,8 @@ public class SocialJobsTests
 	[Fact]
 	public void AnOnlineFriendInvitedFromTheLobbyJoinsThePartyAndItsReadinessAllowsTheStart()
 	{
-		using (SocialSession l_session = SocialSession.LogIn("p2"))
+		using (MatchmakingScene.OwnInventory())
+		using (SocialSession l_session = SocialSession.LogIn(MatchmakingScene.ReturningPlayer(0), "p2"))
 		using (ErrorLog l_errors = new ErrorLog())
 		{
 			OtherPlayer l_friend = new OtherPlayer(l_session.Menu.Server, "p2");
@@ -319,7 +342,8 @@ public class SocialJobsTests
 	[Fact]
 	public void TheOwnerKicksAMemberAndBackDisbandsThePartyAndGoesBackToTheTierPicker()
 	{
-		using (SocialSession l_session = SocialSession.LogIn("p2"))
+		using (MatchmakingScene.OwnInventory())
+		using (SocialSession l_session = SocialSession.LogIn(MatchmakingScene.ReturningPlayer(0), "p2"))
 		using (ErrorLog l_errors = new ErrorLog())
 		{
 			OtherPlayer l_friend = new OtherPlayer(l_session.Menu.Server, "p2");
@@ -383,7 +407,8 @@ public class SocialJobsTests
 	[Fact]
 	public void AFriendWhoCannotJoinShowsWhyAndOneInAGameIsMessagedInstead()
 	{
-		using (SocialSession l_session = SocialSession.LogIn("p2"))
+		using (MatchmakingScene.OwnInventory())
+		using (SocialSession l_session = SocialSession.LogIn(MatchmakingScene.ReturningPlayer(0), "p2"))
 		{
 			InviteFriendsModal l_lobby = OpenLobby(l_session);
 			Func<Transform> l_row = () => FriendRow(l_lobby, "Bravo");
@@ -454,7 +479,8 @@ public class SocialJobsTests
 	[Fact]
 	public void ADeclinedInvitationLeavesThePlayerOutOfThePartyAndItsChat()
 	{
-		using (SocialSession l_session = SocialSession.LogIn("p2"))
+		using (MatchmakingScene.OwnInventory())
+		using (SocialSession l_session = SocialSession.LogIn(MatchmakingScene.ReturningPlayer(0), "p2"))
 		{
 			OtherPlayer l_owner = new OtherPlayer(l_session.Menu.Server, "p2");
 			PartyInvitationModal l_popup = l_session.Menu.View<PartyInvitationModal>(BallisticModal.ModalPath.PartyInvitation);
@@ -499,18 +525,24 @@ public class SocialJobsTests
 
 	#region Helpers
 
-	/// <summary>The player opens the notifications and their friends tab.</summary>
-	private static void ShowFriends()
+	/// <summary>
+	/// The player opens the notifications with the home screen's button (unless they show already), then the tab of the
+	/// screen (friends, news, chat).
+	/// </summary>
+	private static void ShowNotifications(SocialSession p_session, string p_screen)
 	{
-		QCApplication.Instance.UI.Notifications.Show();
-		QCApplication.Instance.UI.Notifications.Friends.Show();
+		if (!QCApplication.Instance.UI.Notifications.IsVisible)
+		{
+			Player.Click(p_session.Menu.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu), "notifications_button");
+		}
+		Player.Click(p_session.Menu.View<NotificationsView>(BallisticUI.ViewPath.NotificationsView), "notifications/tabs/" + p_screen + "_tab");
 		Host.Step();
 	}
 
 	/// <summary>The player presses Add friend on the friends screen.</summary>
 	private static AddFriendModal OpenAddFriend(SocialSession p_session)
 	{
-		ShowFriends();
+		ShowNotifications(p_session, "friends");
 		Player.Click(p_session.Menu.View<FriendsScreenView>(BallisticUI.ViewPath.FriendsView), "add_friend");
 		AddFriendModal l_modal = p_session.Menu.View<AddFriendModal>(BallisticModal.ModalPath.AddFriend);
 		Assert.True(l_modal.IsVisible);
@@ -518,15 +550,16 @@ public class SocialJobsTests
 	}
 
 	/// <summary>
-	/// The tier picker, as Play shows it to a player who has played, and the player picks the first tier: the lobby opens
-	/// for its bracket.
+	/// The player's first match being behind it (as the end of that match tells the onboarding), Play shows a
+	/// ReturningPlayer the tier picker (a tournament runs), and the player picks the first tier: the lobby opens for its
+	/// bracket.
 	/// </summary>
 	private static InviteFriendsModal OpenLobby(SocialSession p_session)
 	{
 		InviteFriendsModal l_lobby = p_session.Menu.View<InviteFriendsModal>(BallisticModal.ModalPath.InviteFriends);
 		LevelSelectionModal l_tiers = p_session.Menu.View<LevelSelectionModal>(BallisticModal.ModalPath.LevelSelection);
-		QCApplication.Instance.UI.Modal.LevelSelect.Show();
-		Host.Step();
+		QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
+		MatchmakingScene.Play();
 		Player.Click(l_tiers, "bracket_0/m_selectButton");
 		Host.Step();
 		Assert.True(l_lobby.IsVisible);
@@ -641,14 +674,6 @@ public class SocialJobsTests
 		return l_room;
 	}
 
-	/// <summary>The player opens the notifications and their chat tab.</summary>
-	private static void ShowChat()
-	{
-		QCApplication.Instance.UI.Notifications.Show();
-		QCApplication.Instance.UI.Notifications.Chat.Show();
-		Host.Step();
-	}
-
 	/// <summary>A player signed in to the chat sends the player a private message.</summary>
 	private static void SendTo(SocialSession p_session, string p_from, string p_text)
 	{
@@ -737,8 +762,7 @@ public class SocialJobsTests
 	/// </summary>
 	private static Transform NewsRow(SocialSession p_session, string p_screenName)
 	{
-		QCApplication.Instance.UI.Notifications.Show();
-		QCApplication.Instance.UI.Notifications.NewsScreen.Show();
+		ShowNotifications(p_session, "news");
 		NewsScreenView l_news = p_session.Menu.View<NewsScreenView>(BallisticUI.ViewPath.NewsView);
 		Assert.True(Host.StepUntil(() => NewsTableRow(l_news, p_screenName) != null, 30));
 		return NewsTableRow(l_news, p_screenName);
