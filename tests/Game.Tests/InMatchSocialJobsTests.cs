@@ -116,14 +116,13 @@ public class InMatchSocialJobsTests
 			ChatServers.Register(l_session.LaunchData.Chat.ChatResource, new ChatServer(l_session.LaunchData.Chat.ChatPassword));
 			try
 			{
-				// Signed in to the chat, the player enters the game's room and its chat room, and the map loads.
+				// Signed in to the chat, a new player plays its first match: it enters the game's room and its chat room, and
+				// the map loads, its intro over the spawn screen.
 				Assert.True(l_session.BootToHome());
 				Assert.True(Host.StepUntil(() => XmppController.Instance.IsOnline, 400));
-				RoomInfo l_room = l_session.JoinRoom();
-				GameController.gameModeType = l_room.RoomGameMode;
-				MapLoader.Instance.LoadMap(l_room.map);
+				MatchmakingScene.PlayFirstMatch("Rookie_1");
 				Assert.True(Host.StepUntil(() => GameController.gameController != null && GameController.gameController.gameMode != null
-					&& GameController.gameController.gameMode.state == GameModeState.Ready, 600));
+					&& GameController.gameController.gameMode.state == GameModeState.Ready, 3000));
 				Assert.True(XmppConferenceManager.Instance.IsConnectedToInGameChat());
 				using (ErrorLog l_errors = new ErrorLog())
 				{
@@ -132,7 +131,7 @@ public class InMatchSocialJobsTests
 
 					// The enemy plays and is in the game's chat room.
 					OtherPlayer l_enemy = new OtherPlayer(l_session.Server, "enemy");
-					l_enemy.RequestGame(GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch);
+					l_enemy.RequestGame(GameMap.SUNNSQUARE_MALL, GameModeType.TeamDeathMatch);
 					Assert.True(Host.StepUntil(() => NetworkManager.networkManager.gameController.GetClientByGukey("enemy") != null, 30));
 					JabberClient l_enemyChat = new JabberClient();
 					l_enemyChat.User = "enemy";
@@ -154,14 +153,14 @@ public class InMatchSocialJobsTests
 					Press(KeyCode.Return);
 					l_enemyChat.Poll();
 					Assert.Equal(new[] { "p1: 2hello" }, l_heard);
-					Assert.Equal(new[] { "p1 > General" }, Senders(l_chat));
+					Assert.Equal(new[] { "Rookie_1 > General" }, Senders(l_chat));
 					Assert.EndsWith(" hello", ChatLines(l_chat)[0]);
 
 					// The enemy's line comes in from the chat room, with the enemy's name and team colour.
 					l_chatRoom.PublicMessage("2hi there");
 					Assert.True(Host.StepUntil(() => ChatLines(l_chat).Count == 2, 30));
 					Assert.EndsWith(" hi there", ChatLines(l_chat)[1]);
-					Assert.Equal(new[] { "p1 > General", "enemy > General" }, Senders(l_chat));
+					Assert.Equal(new[] { "Rookie_1 > General", "enemy > General" }, Senders(l_chat));
 					l_enemyChat.Close();
 					l_errors.AssertNone();
 				}

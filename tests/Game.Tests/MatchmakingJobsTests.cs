@@ -408,11 +408,7 @@ public class MatchmakingJobsTests
 				Assert.True(Host.StepUntil(() => XmppController.Instance.IsOnline, 400), "the chat did not sign in");
 
 				// A new player's first game, once its nickname is given: team deathmatch on Sunnsquare Mall.
-				MatchmakingScene.Play();
-				PlayerAliasView l_alias = BallisticScreenController.Root.transform.Find(OnBoardingUI.ViewPath.AliasView).GetComponent<PlayerAliasView>();
-				MenuSession.Field<UIInput>(l_alias, "m_inputField").text = "Rookie_1";
-				Host.Step();
-				Player.Click(l_alias, "m_continueButton");
+				MatchmakingScene.PlayFirstMatch("Rookie_1");
 				Assert.True(Host.StepUntil(() => Application.loadedLevelName == "sunnsquare_mall", 3000), "the map did not load");
 
 				// The room's details from the room plugin: the game's mode picks its plugin, which the client told it is

@@ -378,11 +378,10 @@ public class SessionJobsTests
 		NewPage();
 		using (BootSession l_session = new BootSession())
 		{
+			MatchmakingScene.LobbyPlayer(l_session.Server);
 			Assert.True(l_session.BootToHome());
-			RoomInfo l_room = l_session.JoinRoom();
-			GameController.gameModeType = l_room.RoomGameMode;
-			MapLoader.Instance.LoadMap(l_room.map);
-			Assert.True(Host.StepUntil(() => Application.loadedLevelName == BootSession.MAP && QCApplication.Instance.AFK != null, 300));
+			MatchmakingScene.PlayFromTheLobby();
+			Assert.True(Host.StepUntil(() => Application.loadedLevelName == BootSession.MAP && QCApplication.Instance.AFK != null, 900));
 			ErrorHandlingModal l_popup = View<ErrorHandlingModal>(BallisticModal.ModalPath.InactiveUser);
 
 			// No key pressed for the general settings' AFK time (120 s): the player is taken out of the room.
@@ -407,10 +406,9 @@ public class SessionJobsTests
 			{
 				// Waiting for a second player, the server goes away.
 				l_session.Server.MinimumPlayers = 2;
+				MatchmakingScene.LobbyPlayer(l_session.Server);
 				Assert.True(l_session.BootToHome());
-				QCApplication.Instance.Matchmaking.ClearQueue();
-				QCApplication.Instance.Matchmaking.AddToQueue(GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch);
-				QCApplication.Instance.Matchmaking.ProcessNextQueuedGame(0);
+				MatchmakingScene.PlayFromTheLobby();
 				MatchmakingModal l_matchmaking = View<MatchmakingModal>(BallisticModal.ModalPath.MatchmakingView);
 				Assert.True(Host.StepUntil(() => l_session.Server.PluginRequests.Any(p_request => p_request.PluginName == "BNC"), 300));
 				ErrorHandlingModal l_popup = View<ErrorHandlingModal>(BallisticModal.ModalPath.ErrorHandling);
@@ -432,7 +430,12 @@ public class SessionJobsTests
 			{
 				Assert.True(l_session.BootToHome());
 				int l_refreshes = PageCalls("refreshBrowser").Count;
-				Assert.True(QCApplication.Instance.Region.SetRegion("eu"));
+				// The settings' region picker, its next entry (Europe), and the settings closed.
+				Player.Click(View<UtilityBarView>(BallisticUI.ViewPath.UtilityBar), "settings_button");
+				Host.Step();
+				SettingsView l_settings = View<SettingsView>(BallisticUI.ViewPath.SettingsView);
+				Player.Click(MenuSession.Field<ScrollablePanel>(l_settings, "m_regionSelectionPanel"), "m_rightButton");
+				Player.Click(l_settings, "close");
 				Assert.True(Host.StepUntil(() => PageCalls("refreshBrowser").Count == l_refreshes + 1, 30));
 				ErrorHandlingModal l_popup = View<ErrorHandlingModal>(BallisticModal.ModalPath.ErrorHandling);
 
@@ -454,16 +457,15 @@ public class SessionJobsTests
 		NewPage();
 		try
 		{
-			using (MenuSession l_session = MenuSession.LogIn(MatchmakingScene.PingLimit(20)))
+			using (MatchmakingScene.OwnInventory())
+			using (MenuSession l_session = MenuSession.LogIn(p_server => { MatchmakingScene.LobbyPlayer(p_server); MatchmakingScene.PingLimit(20)(p_server); }))
 			using (ErrorLog l_errors = new ErrorLog())
 			{
 				ErrorHandlingModal l_popup = l_session.View<ErrorHandlingModal>(BallisticModal.ModalPath.PingTooHigh);
 				RegionSelectionPanel l_regions = MenuSession.Field<RegionSelectionPanel>(l_popup, "m_regionSelectionPanel");
 				// The server answers time requests 30 ms late: the ping, measured around them, is over the limit.
 				l_session.Server.ClockLatency = 30;
-				QCApplication.Instance.Matchmaking.ClearQueue();
-				QCApplication.Instance.Matchmaking.AddToQueue(GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch);
-				QCApplication.Instance.Matchmaking.ProcessNextQueuedGame(0);
+				MatchmakingScene.PlayFromTheLobby();
 
 				Assert.True(Host.StepUntil(() => l_popup.IsVisible, 120));
 				Assert.True(NetworkManager.networkManager.clock.Ping >= 30f);

@@ -641,10 +641,8 @@ public class SocialJobsTests
 	private static void AcceptInvitationOf(OtherPlayer p_owner, GameMap p_map, GameModeType p_mode, byte p_bracket)
 	{
 		PartyInvitationModal l_popup = GameObject.Find(MenuSession.ROOT).transform.Find(BallisticModal.ModalPath.PartyInvitation).GetComponent<PartyInvitationModal>();
-		// The player's items synced (its first hero) and the player on its tier (another test may have left another):
-		// a guest leaves a party of a bracket it has no hero in.
+		// The player's items synced (its first hero): a guest leaves a party of a bracket it has no hero in.
 		Assert.True(Host.StepUntil(() => PlayerItemUtils.HasHeroesAtBracket(0), 60), "no items");
-		PartyServices.Instance.Bracket = 0;
 		p_owner.Send("PTY", PartyRequest(PartyRequestType.CREATE));
 		EsObject l_info = PartyRequest(PartyRequestType.UPDATE_INFO);
 		l_info.setByte("c", (byte)p_map);
