@@ -6,8 +6,9 @@ using UnityEngine;
 
 /// <summary>
 /// The parts of the end-of-match screens that their scene holds beyond what Host.Place fills in: the card rewards'
-/// cards, their path, tween template and hero pictures; the rewards' buttons to the hero's screens; the lockbox cards'
-/// templates and places; the first match's end's continue and the post-match menu's quit. (The chats' text fields get
+/// cards, their path, tween template, hero pictures and click to continue; the rewards' buttons to the hero's screens
+/// and its heroes' buttons, the hero menu's way back to them; the lockbox cards' templates and places and the lockboxes'
+/// continue; the tour popups' continue buttons; the post-match menu's next match, shop and quit. (The chats' text fields get
 /// their labels with the chats.)
 /// </summary>
 public static partial class Scenes
@@ -21,21 +22,45 @@ public static partial class Scenes
 		RewardsButton(l_rewards, "customize", "CustomizeButtonClick", BallisticUI.ViewPath.HeroOverviewView);
 		RewardsButton(l_rewards, "arsenal", "CustomizeArsenalButtonClick", BallisticUI.ViewPath.ArsenalView);
 		RewardsButton(l_rewards, "skills", "CustomizeSkillsButtonClick", BallisticUI.ViewPath.LoadoutsView);
-		Lockboxes(Find<EndLockboxesView>(BallisticUI.ViewPath.EndLockboxesView));
-		// The first match's end: its continue button tells it and takes it out. The post-match menu's quit button tells it.
-		FinishFirstMatchView l_firstMatchEnd = Find<FinishFirstMatchView>(OnBoardingUI.ViewPath.FinishFirstMatchView);
-		GameObject l_continue = NewButton(l_firstMatchEnd.transform, "continue");
-		Message(l_continue.transform, l_firstMatchEnd, "Continue");
-		CallOut(l_continue, l_firstMatchEnd);
+		// The heroes' buttons (the unlocked one of an owned hero, the locked one of another) tell their hero's button.
+		foreach (SoldierButton l_soldier in l_rewards.GetComponentsInChildren<SoldierButton>(true))
+		{
+			Message(l_soldier.Unlocked, l_soldier, "HandleClick");
+			Message(l_soldier.Locked.AddComponent<UIButtonMultiTarget>(), l_soldier, "HandleClick");
+		}
+		// Back from the hero's screens (the hero menu's back home) brings the rewards in again.
+		CallIn(Find<HeroOverviewMenu>(BallisticUI.ViewPath.HeroOverviewMenu).transform.Find("m_goBackToMain").gameObject, l_rewards);
+		EndLockboxesView l_lockboxes = Find<EndLockboxesView>(BallisticUI.ViewPath.EndLockboxesView);
+		Lockboxes(l_lockboxes);
+		// The tour's popups (the first match's end, the lockboxes', the first class level-up's) and the lockboxes: each
+		// one's continue button tells it and takes it out; the lockboxes' is saved hidden (it shows once all cards are done).
+		ContinueButton(Find<FinishFirstMatchView>(OnBoardingUI.ViewPath.FinishFirstMatchView));
+		ContinueButton(Find<OnBoardingLockboxView>(OnBoardingUI.ViewPath.LockboxView));
+		ContinueButton(Find<FirstClassLevelUpView>(OnBoardingUI.ViewPath.FirstClassLevelUpView));
+		GameObject l_lockboxesContinue = ContinueButton(l_lockboxes);
+		l_lockboxesContinue.SetActive(false);
+		SetField(l_lockboxes, "m_finishedElements", new[] { l_lockboxesContinue });
+		// The post-match menu's next match, shop and quit buttons tell it.
 		MenuMatchResultsView l_menu = Find<MenuMatchResultsView>(BallisticUI.ViewPath.MenuMatchResults);
+		Message(NewButton(l_menu.transform, "play_again").transform, l_menu, "PlayAgain");
+		Message(NewButton(l_menu.transform, "shop").transform, l_menu, "Shop");
 		Message(NewButton(l_menu.transform, "quit").transform, l_menu, "QuitMatch");
+	}
+
+	/// <summary>A continue button of the screen that tells it (Continue) and takes it out.</summary>
+	private static GameObject ContinueButton(BallisticScreen p_screen)
+	{
+		GameObject l_continue = NewButton(p_screen.transform, "continue");
+		Message(l_continue.transform, p_screen, "Continue");
+		return CallOut(l_continue, p_screen);
 	}
 
 	/// <summary>
 	/// The card rewards screen: its sound, three cards (each on a panel, reporting to the screen, its class icon with
 	/// a material, its call-in and call-out playing its animation, its level-up animation telling it when it ends) on
 	/// their way through five midway points, the card tween template calling back TweenFinished, a
-	/// picture named after each hero class, the click to continue hidden.
+	/// picture named after each hero class, the click to continue hidden (its collider, taking clicks once the cards are
+	/// done, tells the screen and takes it out).
 	/// </summary>
 	private static void CardRewards(EndBoardRewardsView p_view)
 	{
@@ -72,17 +97,19 @@ public static partial class Scenes
 		}
 		p_view.ClickToContinue.SetActive(false);
 		p_view.ClickToContinueCollider.enabled = false;
+		Message(p_view.ClickToContinueCollider, p_view, "Continue");
+		CallOut(p_view.ClickToContinueCollider.gameObject, p_view);
 	}
 
 	/// <summary>
-	/// A button of the rewards that tells the rewards (p_click) and brings the hero's screen at p_screen in, the rewards
-	/// out.
+	/// A button of the rewards that tells the rewards (p_click) and brings the hero's screen at p_screen in with the hero
+	/// menu (its way back), the rewards out.
 	/// </summary>
 	private static void RewardsButton(EndGameRewardsView p_rewards, string p_name, string p_click, string p_screen)
 	{
 		GameObject l_button = Child(p_rewards.transform, p_name).gameObject;
 		Message(l_button.AddComponent<UIButtonMultiTarget>(), p_rewards, p_click);
-		Play(l_button, Find<BallisticScreen>(p_screen).animation, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
+		CallIn(l_button, Find<BallisticScreen>(p_screen), Find<HeroOverviewMenu>(BallisticUI.ViewPath.HeroOverviewMenu));
 		Play(l_button, p_rewards.animation, Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
 	}
 

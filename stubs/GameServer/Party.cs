@@ -237,8 +237,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The player leaves its party, if any: the owner leaving ends the party (Disband); a member leaves the
-		/// party's room and the others are told.
+		/// The player leaves its party, if any: the owner leaving ends the party (Disband); a member is told of its leave
+		/// as the others are, and leaves the party's room.
 		/// </summary>
 		private void LeaveParty(Session p_session)
 		{
@@ -252,8 +252,8 @@ namespace GameServer
 				Disband(l_party);
 				return;
 			}
-			RemoveFromParty(p_session, false);
 			SendPartyEvent(l_party, null, EVENT_LEAVE, l_event => l_event.setString(PARTY_USER, p_session.UserName));
+			RemoveFromParty(p_session, false);
 			SendUserList(l_party);
 		}
 

@@ -25,39 +25,43 @@ public class EndOfMatchJobsTests
 			int profileRequests = session.PlatformRequests(PlatformManager.Action.UpdateUserInfo).Count;
 			LoadingBarComponent bar = EndOfMatchSession.Part<LoadingBarComponent>(session.Scoreboard, "m_progressBar");
 
-			Assert.True(session.Server.EndGame(NetworkManager.networkManager.roomController.RoomId));
-			Assert.True(Host.StepUntil(() => BaseGameMode.GameEndData != null, 30));
+			using (ErrorLog errors = new ErrorLog())
+			{
+				Assert.True(session.Server.EndGame(NetworkManager.networkManager.roomController.RoomId));
+				Assert.True(Host.StepUntil(() => BaseGameMode.GameEndData != null, 30));
 
-			// The map's performance goes to the game plugin; the scoreboard shows the teams' tickets (no one died: a
-			// tie, won by MFA, the player's team) and the rating the win gave.
-			Assert.Single(new List<PluginRequest>(session.Server.PluginRequests).FindAll(p_request => p_request.PluginName == ElectroServerConstants.GameControllerPluginName && p_request.Parameters.getByte("a") == 24 && p_request.Parameters.variableExists("m")));
-			Assert.True(session.Scoreboard.IsVisible);
-			Assert.Equal("20", EndOfMatchSession.Text(session.Scoreboard, "m_blueTeamScoreLabel"));
-			Assert.Equal("20", EndOfMatchSession.Text(session.Scoreboard, "m_redTeamScoreLabel"));
-			Assert.Equal("The teams tied", EndOfMatchSession.Text(session.Scoreboard, "m_victoryOrDefeatLabel"));
-			Assert.Equal("1010", EndOfMatchSession.Text(session.Scoreboard, "m_ratingLabel"));
+				// The map's performance goes to the game plugin; the scoreboard shows the teams' tickets (no one died: a
+				// tie, won by MFA, the player's team) and the rating the win gave.
+				Assert.Single(new List<PluginRequest>(session.Server.PluginRequests).FindAll(p_request => p_request.PluginName == ElectroServerConstants.GameControllerPluginName && p_request.Parameters.getByte("a") == 24 && p_request.Parameters.variableExists("m")));
+				Assert.True(session.Scoreboard.IsVisible);
+				Assert.Equal("20", EndOfMatchSession.Text(session.Scoreboard, "m_blueTeamScoreLabel"));
+				Assert.Equal("20", EndOfMatchSession.Text(session.Scoreboard, "m_redTeamScoreLabel"));
+				Assert.Equal("The teams tied", EndOfMatchSession.Text(session.Scoreboard, "m_victoryOrDefeatLabel"));
+				Assert.Equal("1010", EndOfMatchSession.Text(session.Scoreboard, "m_ratingLabel"));
 
-			// Six seconds on the map, then the loading bar fills while the profile is asked for and the scenes load.
-			Host.Step(170);
-			Assert.Equal("sunnsquare_mall", Application.loadedLevelName);
-			Assert.True(Host.StepUntil(() => bar.gameObject.activeSelf, 30));
-			float progress = bar.CurrentValue;
-			Host.Step(10);
-			Assert.True(bar.CurrentValue > progress);
-			Assert.True(Host.StepUntil(() => QCApplication.Instance.UI.MenuMatchResults != null, 300));
+				// Six seconds on the map, then the loading bar fills while the profile is asked for and the scenes load.
+				Host.Step(170);
+				Assert.Equal("sunnsquare_mall", Application.loadedLevelName);
+				Assert.True(Host.StepUntil(() => bar.gameObject.activeSelf, 30));
+				float progress = bar.CurrentValue;
+				Host.Step(10);
+				Assert.True(bar.CurrentValue > progress);
+				Assert.True(Host.StepUntil(() => QCApplication.Instance.UI.MenuMatchResults != null, 300));
 
-			// The end scene, the scoreboard moved to its UI, the match UI gone, the profile with the match's credits.
-			Assert.Equal("3_end_game", Application.loadedLevelName);
-			Assert.Same(GameObject.Find("UI_EndGame").transform, session.Scoreboard.transform.parent);
-			Assert.Null(GameObject.Find("UI_Game"));
-			Assert.True(session.PlatformRequests(PlatformManager.Action.UpdateUserInfo).Count > profileRequests);
-			Assert.Equal(credits + 50, UserProfile.Instance.UserData.Wallet.GetCurrency(InGameCurrency.Credits));
-			Assert.True(EndOfMatchSession.Part<Collider>(session.Scoreboard, "m_clickToContinueCollider").enabled);
+				// The end scene, the scoreboard moved to its UI, the match UI gone, the profile with the match's credits.
+				Assert.Equal("3_end_game", Application.loadedLevelName);
+				Assert.Same(GameObject.Find("UI_EndGame").transform, session.Scoreboard.transform.parent);
+				Assert.Null(GameObject.Find("UI_Game"));
+				Assert.True(session.PlatformRequests(PlatformManager.Action.UpdateUserInfo).Count > profileRequests);
+				Assert.Equal(credits + 50, UserProfile.Instance.UserData.Wallet.GetCurrency(InGameCurrency.Credits));
+				Assert.True(EndOfMatchSession.Part<Collider>(session.Scoreboard, "m_clickToContinueCollider").enabled);
 
-			// Continue: the scoreboard goes, the first match's end comes.
-			session.Scoreboard.Continue();
-			Assert.True(Host.StepUntil(() => session.EndView<FinishFirstMatchView>(OnBoardingUI.ViewPath.FinishFirstMatchView).IsVisible, 60));
-			Assert.False(session.Scoreboard.gameObject.activeInHierarchy);
+				// A click on it: the scoreboard goes, the first match's end comes.
+				Player.Click(session.Scoreboard, "m_clickToContinueCollider");
+				Assert.True(Host.StepUntil(() => session.EndView<FinishFirstMatchView>(OnBoardingUI.ViewPath.FinishFirstMatchView).IsVisible, 60));
+				Assert.False(session.Scoreboard.gameObject.activeInHierarchy);
+				errors.AssertNone();
+			}
 		}
 	}
 
@@ -88,30 +92,33 @@ public class EndOfMatchJobsTests
 		{
 			session.Fight(4);
 			session.EndMatch();
-			ToFirstMatchEnd(session).Continue();
-			Host.Step();
-			EndBoardRewardsView cards = session.EndView<EndBoardRewardsView>(BallisticUI.ViewPath.EndBoardRewards);
-			RewardCardComponent card = cards.Cards[0];
-			UISlider bar = EndOfMatchSession.Part<UISlider>(card, "m_newXPScroll");
+			using (ErrorLog errors = new ErrorLog())
+			{
+				Player.Click(ToFirstMatchEnd(session), "continue");
+				EndBoardRewardsView cards = session.EndView<EndBoardRewardsView>(BallisticUI.ViewPath.EndBoardRewards);
+				RewardCardComponent card = cards.Cards[0];
+				UISlider bar = EndOfMatchSession.Part<UISlider>(card, "m_newXPScroll");
 
-			// Four kills in a row: 125 points, 1250 XP: the vanguard's bar fills level 1 (1000 XP)...
-			Assert.True(cards.IsVisible);
-			Assert.Equal("Vanguard", EndOfMatchSession.Text(card, "m_className"));
-			Assert.Equal("+ 1250 XP", EndOfMatchSession.Text(card, "m_earnedXP"));
-			Assert.True(Host.StepUntil(() => bar.sliderValue == 1f, 120));
-			Assert.Equal("1", EndOfMatchSession.Text(card, "m_previousLevelLabel"));
-			Assert.Equal("2", EndOfMatchSession.Text(card, "m_nextLevelLabel"));
+				// Four kills in a row: 125 points, 1250 XP: the vanguard's bar fills level 1 (1000 XP)...
+				Assert.True(cards.IsVisible);
+				Assert.Equal("Vanguard", EndOfMatchSession.Text(card, "m_className"));
+				Assert.Equal("+ 1250 XP", EndOfMatchSession.Text(card, "m_earnedXP"));
+				Assert.True(Host.StepUntil(() => bar.sliderValue == 1f, 120));
+				Assert.Equal("1", EndOfMatchSession.Text(card, "m_previousLevelLabel"));
+				Assert.Equal("2", EndOfMatchSession.Text(card, "m_nextLevelLabel"));
 
-			// ... plays the level-up animation, then fills level 2 to 250 of 1500.
-			Assert.True(Host.StepUntil(() => cards.ClickToContinue.activeSelf, 120));
-			Assert.Equal(250f / 1500f, bar.sliderValue, 3);
-			Assert.Equal("2", EndOfMatchSession.Text(card, "m_previousLevelLabel"));
-			Assert.Equal("3", EndOfMatchSession.Text(card, "m_nextLevelLabel"));
-			Assert.True(cards.ClickToContinueCollider.enabled);
+				// ... plays the level-up animation, then fills level 2 to 250 of 1500.
+				Assert.True(Host.StepUntil(() => cards.ClickToContinue.activeSelf, 120));
+				Assert.Equal(250f / 1500f, bar.sliderValue, 3);
+				Assert.Equal("2", EndOfMatchSession.Text(card, "m_previousLevelLabel"));
+				Assert.Equal("3", EndOfMatchSession.Text(card, "m_nextLevelLabel"));
+				Assert.True(cards.ClickToContinueCollider.enabled);
 
-			cards.Continue();
-			Host.Step();
-			Assert.True(session.EndView<OnBoardingLockboxView>(OnBoardingUI.ViewPath.LockboxView).IsVisible);
+				Player.Click(cards.ClickToContinueCollider.transform);
+				Assert.True(Host.StepUntil(() => session.EndView<OnBoardingLockboxView>(OnBoardingUI.ViewPath.LockboxView).IsVisible, 30));
+				Assert.True(Host.StepUntil(() => !cards.IsVisible, 30));
+				errors.AssertNone();
+			}
 		}
 	}
 
@@ -122,25 +129,29 @@ public class EndOfMatchJobsTests
 		{
 			session.Fight(4);
 			session.EndMatch();
-			EndGameRewardsView rewards = ToRewards(session, true);
+			using (ErrorLog errors = new ErrorLog())
+			{
+				EndGameRewardsView rewards = ToRewards(session, true);
 
-			Assert.True(rewards.IsVisible);
-			Assert.Equal("Vanguard", rewards.ClassNameLabel.text);
-			Assert.Equal("1250", rewards.XPWithoutBoostLabel1.text);
-			Assert.Equal("3125", rewards.XPWithBoostLabel1.text);
-			Assert.Equal("175", rewards.CreditsWithoutBoostLabel1.text);
-			Assert.Equal("438", rewards.CreditsWithBoostLabel1.text);
-			Assert.Equal("2", rewards.CurrentLevelLabel.text);
-			Assert.Equal("250", rewards.CurrentXPLabel.text);
-			Assert.Equal("1500", rewards.NextLevelLabel.text);
-			Assert.Equal(250f / 1500f, rewards.NextLevelSlider.sliderValue, 3);
-			Assert.True(rewards.LevelUpObject.activeSelf);
-			Assert.True(rewards.SkillPointsObject.activeSelf);
-			Assert.Equal("+1", rewards.SkillPointsLabel.text);
-			SoldierButton vanguard = Soldier(rewards, HeroClass.Vanguard);
-			Assert.True(vanguard.IsAvailable);
-			Assert.True(EndOfMatchSession.Part<Transform>(vanguard, "m_levelUpContainer").gameObject.activeSelf);
-			Assert.False(Soldier(rewards, HeroClass.Marksman).IsAvailable);
+				Assert.True(rewards.IsVisible);
+				Assert.Equal("Vanguard", rewards.ClassNameLabel.text);
+				Assert.Equal("1250", rewards.XPWithoutBoostLabel1.text);
+				Assert.Equal("3125", rewards.XPWithBoostLabel1.text);
+				Assert.Equal("175", rewards.CreditsWithoutBoostLabel1.text);
+				Assert.Equal("438", rewards.CreditsWithBoostLabel1.text);
+				Assert.Equal("2", rewards.CurrentLevelLabel.text);
+				Assert.Equal("250", rewards.CurrentXPLabel.text);
+				Assert.Equal("1500", rewards.NextLevelLabel.text);
+				Assert.Equal(250f / 1500f, rewards.NextLevelSlider.sliderValue, 3);
+				Assert.True(rewards.LevelUpObject.activeSelf);
+				Assert.True(rewards.SkillPointsObject.activeSelf);
+				Assert.Equal("+1", rewards.SkillPointsLabel.text);
+				SoldierButton vanguard = Soldier(rewards, HeroClass.Vanguard);
+				Assert.True(vanguard.IsAvailable);
+				Assert.True(EndOfMatchSession.Part<Transform>(vanguard, "m_levelUpContainer").gameObject.activeSelf);
+				Assert.False(Soldier(rewards, HeroClass.Marksman).IsAvailable);
+				errors.AssertNone();
+			}
 		}
 	}
 
@@ -151,43 +162,43 @@ public class EndOfMatchJobsTests
 		{
 			session.Fight(4);
 			session.EndMatch();
-			ErrorLog errors = new ErrorLog();
-			EndGameRewardsView rewards = ToRewards(session, true);
-			GameObject newSkillPoint = EndOfMatchSession.Part<Transform>(rewards, "m_newSkillPointContainer").gameObject;
-			Assert.True(newSkillPoint.activeSelf);
+			using (ErrorLog errors = new ErrorLog())
+			{
+				EndGameRewardsView rewards = ToRewards(session, true);
+				GameObject newSkillPoint = EndOfMatchSession.Part<Transform>(rewards, "m_newSkillPointContainer").gameObject;
+				Assert.True(newSkillPoint.activeSelf);
 
-			// A hero not owned: its purchase.
-			Soldier(rewards, HeroClass.Marksman).HandleClick();
-			Host.Step();
-			Assert.True(session.EndView<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal).IsVisible);
+				// A hero not owned: its purchase, cancelled.
+				UnifiedPurchaseModal purchase = session.EndView<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
+				Player.Click(Soldier(rewards, HeroClass.Marksman), "Locked");
+				Assert.True(purchase.IsVisible);
+				Player.Click(purchase, "m_goCancelButton");
+				Assert.True(Host.StepUntil(() => !purchase.IsVisible, 30));
 
-			// The owned hero: its rewards.
-			Soldier(rewards, HeroClass.Vanguard).HandleClick();
-			Assert.Equal("Vanguard", rewards.ClassNameLabel.text);
+				// The owned hero: its rewards.
+				Player.Click(Soldier(rewards, HeroClass.Vanguard), "Unlocked");
+				Assert.Equal("Vanguard", rewards.ClassNameLabel.text);
 
-			// Its skills: the hero's skill tree; back on the rewards, the level-up no longer calls for the skill point.
-			rewards.transform.Find("skills").SendMessage("OnClick");
-			Host.Step(30);
-			Assert.Equal(HeroClass.Vanguard, QCApplication.Instance.UI.HeroOverview.GetCurrentHeroClass());
-			Assert.True(session.EndView<LoadoutScreenView>(BallisticUI.ViewPath.LoadoutsView).IsVisible);
-			Assert.False(rewards.IsVisible);
-			QCApplication.Instance.UI.EndGameRewards.Show();
-			Host.Step(30);
-			Assert.True(rewards.IsVisible);
-			Assert.True(rewards.LevelUpObject.activeSelf);
-			Assert.False(newSkillPoint.activeSelf);
+				// Its skills: the hero's skill tree; back on the rewards, the level-up no longer calls for the skill point.
+				Player.Click(rewards, "skills");
+				Host.Step(30);
+				Assert.Equal(HeroClass.Vanguard, QCApplication.Instance.UI.HeroOverview.GetCurrentHeroClass());
+				Assert.True(session.EndView<LoadoutScreenView>(BallisticUI.ViewPath.LoadoutsView).IsVisible);
+				Assert.False(rewards.IsVisible);
+				BackToRewards(session);
+				Assert.True(rewards.LevelUpObject.activeSelf);
+				Assert.False(newSkillPoint.activeSelf);
 
-			// Customize and Arsenal: the hero's overview and its arsenal.
-			rewards.transform.Find("customize").SendMessage("OnClick");
-			Host.Step(30);
-			Assert.True(session.EndView<OverviewScreenView>(BallisticUI.ViewPath.HeroOverviewView).IsVisible);
-			QCApplication.Instance.UI.EndGameRewards.Show();
-			Host.Step(30);
-			rewards.transform.Find("arsenal").SendMessage("OnClick");
-			Host.Step(30);
-			Assert.True(session.EndView<ArsenalScreenView>(BallisticUI.ViewPath.ArsenalView).IsVisible);
-			errors.Dispose();
-			errors.AssertNone();
+				// Customize and Arsenal: the hero's overview and its arsenal.
+				Player.Click(rewards, "customize");
+				Host.Step(30);
+				Assert.True(session.EndView<OverviewScreenView>(BallisticUI.ViewPath.HeroOverviewView).IsVisible);
+				BackToRewards(session);
+				Player.Click(rewards, "arsenal");
+				Host.Step(30);
+				Assert.True(session.EndView<ArsenalScreenView>(BallisticUI.ViewPath.ArsenalView).IsVisible);
+				errors.AssertNone();
+			}
 		}
 	}
 
@@ -231,19 +242,23 @@ public class EndOfMatchJobsTests
 		using (EndOfMatchSession session = EndOfMatchSession.InMatch(false))
 		{
 			session.EndMatch();
-			EndGameRewardsView rewards = ToRewards(session, false);
+			using (ErrorLog errors = new ErrorLog())
+			{
+				EndGameRewardsView rewards = ToRewards(session, false);
 
-			Assert.Empty(BaseGameMode.GameEndData.heroStatistics);
-			Assert.False(session.EndView<EndBoardRewardsView>(BallisticUI.ViewPath.EndBoardRewards).IsVisible);
-			Assert.True(rewards.IsVisible);
-			Assert.Equal("Vanguard", rewards.ClassNameLabel.text);
-			Assert.Equal("0", rewards.XPWithoutBoostLabel1.text);
-			Assert.Equal("50", rewards.CreditsWithoutBoostLabel1.text);
-			Assert.Equal("125", rewards.CreditsWithBoostLabel1.text);
-			Assert.Equal("1", rewards.CurrentLevelLabel.text);
-			Assert.Equal("1000", rewards.NextLevelLabel.text);
-			Assert.False(rewards.LevelUpObject.activeSelf);
-			Assert.False(rewards.SkillPointsObject.activeSelf);
+				Assert.Empty(BaseGameMode.GameEndData.heroStatistics);
+				Assert.False(session.EndView<EndBoardRewardsView>(BallisticUI.ViewPath.EndBoardRewards).IsVisible);
+				Assert.True(rewards.IsVisible);
+				Assert.Equal("Vanguard", rewards.ClassNameLabel.text);
+				Assert.Equal("0", rewards.XPWithoutBoostLabel1.text);
+				Assert.Equal("50", rewards.CreditsWithoutBoostLabel1.text);
+				Assert.Equal("125", rewards.CreditsWithBoostLabel1.text);
+				Assert.Equal("1", rewards.CurrentLevelLabel.text);
+				Assert.Equal("1000", rewards.NextLevelLabel.text);
+				Assert.False(rewards.LevelUpObject.activeSelf);
+				Assert.False(rewards.SkillPointsObject.activeSelf);
+				errors.AssertNone();
+			}
 		}
 	}
 
@@ -343,22 +358,26 @@ public class EndOfMatchJobsTests
 		using (EndOfMatchSession session = EndOfMatchSession.InMatch(false))
 		{
 			session.EndMatch();
-			MenuMatchResultsView menu = session.EndView<MenuMatchResultsView>(BallisticUI.ViewPath.MenuMatchResults);
-			Assert.Equal("NEXT MATCH", EndOfMatchSession.Text(menu, "m_lblPlayAgain"));
-			Assert.Equal("MATCH RESULTS", EndOfMatchSession.Text(menu, "m_lblMatchResults"));
-			Assert.Equal("QUIT MATCH", EndOfMatchSession.Text(menu, "m_lblQuit"));
-			// The results menu left the match's room.
-			Assert.False(NetworkManager.networkManager.roomController.IsConnectedToRoom);
-			int requests = GameRequests(session, 0).Count;
+			using (ErrorLog errors = new ErrorLog())
+			{
+				MenuMatchResultsView menu = session.EndView<MenuMatchResultsView>(BallisticUI.ViewPath.MenuMatchResults);
+				Assert.Equal("NEXT MATCH", EndOfMatchSession.Text(menu, "m_lblPlayAgain"));
+				Assert.Equal("MATCH RESULTS", EndOfMatchSession.Text(menu, "m_lblMatchResults"));
+				Assert.Equal("QUIT MATCH", EndOfMatchSession.Text(menu, "m_lblQuit"));
+				// The results menu left the match's room.
+				Assert.False(NetworkManager.networkManager.roomController.IsConnectedToRoom);
+				int requests = GameRequests(session, 0).Count;
 
-			menu.PlayAgain();
+				Player.Click(menu, "play_again");
 
-			Assert.True(Host.StepUntil(() => GameController.gameController != null && GameController.gameController.gameMode != null && GameController.gameController.gameMode.state == GameModeState.Ready, 600));
-			List<EsObject> asked = GameRequests(session, 0);
-			Assert.Equal(requests + 1, asked.Count);
-			Assert.Equal((byte)GameMap.SUNNSQUARE_MALL, asked[asked.Count - 1].getByte("c"));
-			Assert.Equal((byte)GameModeType.TeamDeathMatch, asked[asked.Count - 1].getByte("b"));
-			Assert.Equal("sunnsquare_mall", Application.loadedLevelName);
+				Assert.True(Host.StepUntil(() => GameController.gameController != null && GameController.gameController.gameMode != null && GameController.gameController.gameMode.state == GameModeState.Ready, 600));
+				List<EsObject> asked = GameRequests(session, 0);
+				Assert.Equal(requests + 1, asked.Count);
+				Assert.Equal((byte)GameMap.SUNNSQUARE_MALL, asked[asked.Count - 1].getByte("c"));
+				Assert.Equal((byte)GameModeType.TeamDeathMatch, asked[asked.Count - 1].getByte("b"));
+				Assert.Equal("sunnsquare_mall", Application.loadedLevelName);
+				errors.AssertNone();
+			}
 		}
 	}
 
@@ -371,22 +390,32 @@ public class EndOfMatchJobsTests
 			MenuMatchResultsView menu = session.EndView<MenuMatchResultsView>(BallisticUI.ViewPath.MenuMatchResults);
 			int requests = GameRequests(session, 1).Count;
 
-			menu.PlayAgain();
-			Assert.True(Host.StepUntil(() => GameRequests(session, 1).Count == requests + 1, 60));
-			Assert.Equal(EndOfMatchSession.EVENT, GameRequests(session, 1)[requests].getInteger("e"));
+			using (ErrorLog errors = new ErrorLog())
+			{
+				Player.Click(menu, "play_again");
+				Assert.True(Host.StepUntil(() => GameRequests(session, 1).Count == requests + 1, 60));
+				Assert.Equal(EndOfMatchSession.EVENT, GameRequests(session, 1)[requests].getInteger("e"));
+				errors.AssertNone();
+			}
 		}
-		using (EndOfMatchSession session = EndOfMatchSession.InMatch(false))
+		// In a party (its match played as a member): the party's lobby, no game asked for.
+		using (EndOfMatchSession session = EndOfMatchSession.InPartyMatch())
 		{
 			session.EndMatch();
 			MenuMatchResultsView menu = session.EndView<MenuMatchResultsView>(BallisticUI.ViewPath.MenuMatchResults);
-			PartyServices.Instance.Create();
-			Assert.True(Host.StepUntil(() => PartyServices.Instance.HasParty, 30));
+			InviteFriendsModal lobby = session.EndView<InviteFriendsModal>(BallisticModal.ModalPath.InviteFriends);
+			Assert.True(PartyServices.Instance.HasParty);
+			Assert.False(lobby.IsVisible);
 			int requests = GameRequests(session, 0).Count;
 
-			menu.PlayAgain();
-			Host.Step(30);
-			Assert.True(session.EndView<InviteFriendsModal>(BallisticModal.ModalPath.InviteFriends).IsVisible);
-			Assert.Equal(requests, GameRequests(session, 0).Count);
+			using (ErrorLog errors = new ErrorLog())
+			{
+				Player.Click(menu, "play_again");
+				Host.Step(30);
+				Assert.True(lobby.IsVisible);
+				Assert.Equal(requests, GameRequests(session, 0).Count);
+				errors.AssertNone();
+			}
 		}
 	}
 
@@ -396,48 +425,48 @@ public class EndOfMatchJobsTests
 		using (EndOfMatchSession session = EndOfMatchSession.InMatch(false))
 		{
 			session.EndMatch();
-			session.EndView<MenuMatchResultsView>(BallisticUI.ViewPath.MenuMatchResults).QuitMatch();
+			using (ErrorLog errors = new ErrorLog())
+			{
+				Player.Click(session.EndView<MenuMatchResultsView>(BallisticUI.ViewPath.MenuMatchResults), "quit");
 
-			Assert.True(Host.StepUntil(() => Application.loadedLevelName == "1_menu" && QCApplication.Instance.UI.MainMenu != null && QCApplication.Instance.UI.MainMenu.IsVisible, 600));
-			Assert.False(NetworkManager.networkManager.roomController.IsConnectedToRoom);
+				Assert.True(Host.StepUntil(() => Application.loadedLevelName == "1_menu" && QCApplication.Instance.UI.MainMenu != null && QCApplication.Instance.UI.MainMenu.IsVisible, 600));
+				Assert.False(NetworkManager.networkManager.roomController.IsConnectedToRoom);
 
-			GameObject.Find("UI_Menu").transform.Find(BallisticUI.ViewPath.MainMenu).GetComponent<MainMenuScreenView>().PlayNow();
-			Assert.True(Host.StepUntil(() => GameController.gameController != null && GameController.gameController.gameMode != null && GameController.gameController.gameMode.state == GameModeState.Ready, 600));
-			Assert.Equal("sunnsquare_mall", Application.loadedLevelName);
+				Player.Click(GameObject.Find("UI_Menu").transform.Find(BallisticUI.ViewPath.MainMenu), "play_button");
+				Assert.True(Host.StepUntil(() => GameController.gameController != null && GameController.gameController.gameMode != null && GameController.gameController.gameMode.state == GameModeState.Ready, 600));
+				Assert.Equal("sunnsquare_mall", Application.loadedLevelName);
+				errors.AssertNone();
+			}
 		}
 	}
 
 	[Fact]
 	public void QuitInAPartyLeavesItAsAMemberAndDisbandsItAsItsOwner()
 	{
-		using (EndOfMatchSession session = EndOfMatchSession.InMatch(false))
+		using (EndOfMatchSession session = EndOfMatchSession.InPartyMatch())
 		{
 			session.EndMatch();
-			MenuMatchResultsView menu = session.EndView<MenuMatchResultsView>(BallisticUI.ViewPath.MenuMatchResults);
+			using (ErrorLog errors = new ErrorLog())
+			{
+				MenuMatchResultsView menu = session.EndView<MenuMatchResultsView>(BallisticUI.ViewPath.MenuMatchResults);
+				Assert.Equal("GO TO LOBBY", EndOfMatchSession.Text(menu, "m_lblPlayAgain"));
 
-			// Invited to another player's party, the player accepts, then quits: it leaves the party, the menu turns solo.
-			OtherPlayer friend = new OtherPlayer(session.Server, "friend");
-			friend.Send("PTY", Party(PartyRequestType.CREATE));
-			Host.StepUntil(() => friend.PartyRoomId >= 0, 30);
-			EsObject invite = Party(PartyRequestType.INVITE);
-			invite.setString("u", PlatformLaunch.PlayerGukey);
-			friend.Send("PTY", invite);
-			Assert.True(Host.StepUntil(() => PartyServices.Instance.Invites.Count == 1, 30));
-			PartyServices.Instance.AcceptInvitation(PartyServices.Instance.Invites[0].PartyGukey);
-			Assert.True(Host.StepUntil(() => PartyServices.Instance.HasParty, 30));
+				// A member of the party quits: it leaves the party, the menu turns solo.
+				Player.Click(menu, "quit");
+				Assert.True(Host.StepUntil(() => !PartyServices.Instance.HasParty, 30));
+				Assert.Equal("NEXT MATCH", EndOfMatchSession.Text(menu, "m_lblPlayAgain"));
+				Assert.Equal("QUIT MATCH", EndOfMatchSession.Text(menu, "m_lblQuit"));
+				Assert.Equal("3_end_game", Application.loadedLevelName);
 
-			menu.QuitMatch();
-			Assert.True(Host.StepUntil(() => !PartyServices.Instance.HasParty, 30));
-			Assert.Equal("NEXT MATCH", EndOfMatchSession.Text(menu, "m_lblPlayAgain"));
-			Assert.Equal("QUIT MATCH", EndOfMatchSession.Text(menu, "m_lblQuit"));
-			Assert.Equal("3_end_game", Application.loadedLevelName);
-
-			// The owner of a party disbands it.
-			PartyServices.Instance.Create();
-			Assert.True(Host.StepUntil(() => PartyServices.Instance.HasParty && PartyServices.Instance.IsOwner, 30));
-			menu.QuitMatch();
-			Assert.True(Host.StepUntil(() => !PartyServices.Instance.HasParty, 30));
-			Assert.Equal("3_end_game", Application.loadedLevelName);
+				// The owner of a party disbands it. (A player owns a party once it invites an online friend from the party
+				// lobby, which makes it as here; the friend's presence takes the chat, which this match has not.)
+				PartyServices.Instance.Create();
+				Assert.True(Host.StepUntil(() => PartyServices.Instance.HasParty && PartyServices.Instance.IsOwner, 30));
+				Player.Click(menu, "quit");
+				Assert.True(Host.StepUntil(() => !PartyServices.Instance.HasParty, 30));
+				Assert.Equal("3_end_game", Application.loadedLevelName);
+				errors.AssertNone();
+			}
 		}
 	}
 
@@ -447,13 +476,16 @@ public class EndOfMatchJobsTests
 		using (EndOfMatchSession session = EndOfMatchSession.InMatch(false))
 		{
 			session.EndMatch();
-			session.EndView<MenuMatchResultsView>(BallisticUI.ViewPath.MenuMatchResults).Shop();
-			Host.Step();
+			using (ErrorLog errors = new ErrorLog())
+			{
+				Player.Click(session.EndView<MenuMatchResultsView>(BallisticUI.ViewPath.MenuMatchResults), "shop");
 
-			ShopScreenView shop = session.EndView<ShopScreenView>(BallisticUI.ViewPath.ShopView);
-			Assert.True(shop.IsVisible);
-			Assert.Equal(ShopType.Lockboxes, shop.GetCurrentType());
-			Assert.True(EndOfMatchSession.Part<UIButtonMultiTarget>(shop, "tabs/lockboxes_tab").IsToggleActive);
+				ShopScreenView shop = session.EndView<ShopScreenView>(BallisticUI.ViewPath.ShopView);
+				Assert.True(shop.IsVisible);
+				Assert.Equal(ShopType.Lockboxes, shop.GetCurrentType());
+				Assert.True(EndOfMatchSession.Part<UIButtonMultiTarget>(shop, "tabs/lockboxes_tab").IsToggleActive);
+				errors.AssertNone();
+			}
 		}
 	}
 
@@ -461,23 +493,22 @@ public class EndOfMatchJobsTests
 
 	#region Helpers
 
-	/// <summary>Continue on the scoreboard: the first match's end comes once the scoreboard is gone.</summary>
+	/// <summary>A click on the scoreboard: the first match's end comes once the scoreboard is gone.</summary>
 	private static FinishFirstMatchView ToFirstMatchEnd(EndOfMatchSession p_session)
 	{
-		p_session.Scoreboard.Continue();
+		Player.Click(p_session.Scoreboard, "m_clickToContinueCollider");
 		FinishFirstMatchView l_end = p_session.EndView<FinishFirstMatchView>(OnBoardingUI.ViewPath.FinishFirstMatchView);
 		Assert.True(Host.StepUntil(() => l_end.IsVisible, 60));
 		return l_end;
 	}
 
 	/// <summary>
-	/// Clicks through the end screens to the card rewards (Continue on the scoreboard and on the first match's end);
-	/// with p_levelUp the card's bar fills through its level-up.
+	/// Clicks through the end screens to the card rewards (the scoreboard, Continue on the first match's end); with
+	/// p_levelUp the card's bar fills through its level-up.
 	/// </summary>
 	private static EndBoardRewardsView ToCardRewards(EndOfMatchSession p_session, bool p_levelUp)
 	{
-		ToFirstMatchEnd(p_session).Continue();
-		Host.Step();
+		Player.Click(ToFirstMatchEnd(p_session), "continue");
 		EndBoardRewardsView l_cards = p_session.EndView<EndBoardRewardsView>(BallisticUI.ViewPath.EndBoardRewards);
 		if (p_levelUp)
 		{
@@ -488,37 +519,49 @@ public class EndOfMatchJobsTests
 		return l_cards;
 	}
 
-	/// <summary>Clicks through the end screens to the lockboxes: the card rewards, Continue there and on the lockbox tour.</summary>
+	/// <summary>Clicks through the end screens to the lockboxes: the card rewards, a click there, Continue on the lockbox tour.</summary>
 	private static EndLockboxesView ToLockboxes(EndOfMatchSession p_session, bool p_levelUp)
 	{
-		ToCardRewards(p_session, p_levelUp).Continue();
-		Host.Step();
-		p_session.EndView<OnBoardingLockboxView>(OnBoardingUI.ViewPath.LockboxView).Continue();
-		Host.Step();
+		Player.Click(ToCardRewards(p_session, p_levelUp).ClickToContinueCollider.transform);
+		Player.Click(p_session.EndView<OnBoardingLockboxView>(OnBoardingUI.ViewPath.LockboxView), "continue");
 		EndLockboxesView l_lockboxes = p_session.EndView<EndLockboxesView>(BallisticUI.ViewPath.EndLockboxesView);
 		Assert.True(l_lockboxes.IsVisible);
 		return l_lockboxes;
 	}
 
 	/// <summary>
-	/// Clicks through the end screens to the rewards: with a hero played the card rewards and the lockboxes (Continue
-	/// there at once), then the first class level-up tour; with none, Continue on the scoreboard and the first
-	/// match's end lead there.
+	/// Clicks through the end screens to the rewards: with a hero played (four kills) the card rewards and the lockboxes
+	/// (the box the match's points unlock claimed, Continue once the cards are done), then the first class level-up tour; with none, the scoreboard and Continue on the
+	/// first match's end lead there.
 	/// </summary>
 	private static EndGameRewardsView ToRewards(EndOfMatchSession p_session, bool p_heroPlayed)
 	{
 		if (p_heroPlayed)
 		{
-			ToLockboxes(p_session, true).SendMessage("Continue");
-			Host.Step();
-			p_session.EndView<FirstClassLevelUpView>(OnBoardingUI.ViewPath.FirstClassLevelUpView).Continue();
+			EndLockboxesView l_lockboxes = ToLockboxes(p_session, true);
+			LockboxPopupView l_popup = p_session.EndView<LockboxPopupView>(BallisticUI.ViewPath.LockboxPopupView);
+			Assert.True(Host.StepUntil(() => EndOfMatchSession.Part<Transform>(l_popup, "m_claimComponents").gameObject.activeInHierarchy, 300));
+			Player.Click(l_popup, "m_claimComponents/claim");
+			Assert.True(Host.StepUntil(() => EndOfMatchSession.Part<Transform>(l_lockboxes, "continue").gameObject.activeSelf, 600));
+			Player.Click(l_lockboxes, "continue");
+			Player.Click(p_session.EndView<FirstClassLevelUpView>(OnBoardingUI.ViewPath.FirstClassLevelUpView), "continue");
 		}
 		else
 		{
-			ToFirstMatchEnd(p_session).Continue();
+			Player.Click(ToFirstMatchEnd(p_session), "continue");
 		}
-		Host.Step();
-		return p_session.EndView<EndGameRewardsView>(BallisticUI.ViewPath.EndGameRewardsView);
+		EndGameRewardsView l_rewards = p_session.EndView<EndGameRewardsView>(BallisticUI.ViewPath.EndGameRewardsView);
+		Assert.True(Host.StepUntil(() => l_rewards.IsVisible, 30));
+		return l_rewards;
+	}
+
+	/// <summary>Back home on the hero menu: the hero's screens go and the rewards come in again.</summary>
+	private static void BackToRewards(EndOfMatchSession p_session)
+	{
+		EndGameRewardsView l_rewards = p_session.EndView<EndGameRewardsView>(BallisticUI.ViewPath.EndGameRewardsView);
+		Player.Click(p_session.EndView<HeroOverviewMenu>(BallisticUI.ViewPath.HeroOverviewMenu), "m_goBackToMain");
+		Assert.True(Host.StepUntil(() => l_rewards.IsVisible, 30));
+		Host.Step(30);
 	}
 
 	/// <summary>The lockbox type's picture a lockbox card shows (type1 advanced .. type3 legendary).</summary>
