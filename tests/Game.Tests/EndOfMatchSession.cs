@@ -134,16 +134,7 @@ internal sealed class EndOfMatchSession : IDisposable
 			Check(l_session.Boot.BootToHome(), "the home screen did not show");
 			Check(Host.StepUntil(() => XmppController.Instance.IsOnline, 400), "the chat did not sign in");
 			p_join(l_session, GameObject.Find("UI_Menu").transform);
-			Check(Host.StepUntil(() => GameController.gameController != null && GameController.gameController.gameMode != null
-				&& GameController.gameController.gameMode.state == GameModeState.Ready && GameController.gameController.gameMode.localClient != null, 600), "the match did not start");
-			// The game controller hooks the mode's events the frame after the mode registered itself.
-			Host.Step(2);
-			l_session.Mode = GameController.gameController.gameMode;
-			l_session.Scoreboard = GameObject.Find("UI_Game").transform.Find(BallisticUI.ViewPath.EndBoardScoreboardView).GetComponent<EndGameScoreBoardView>();
-			if (p_spawn)
-			{
-				l_session.Spawn();
-			}
+			l_session.Ready(p_spawn);
 			return l_session;
 		}
 		catch
@@ -151,6 +142,23 @@ internal sealed class EndOfMatchSession : IDisposable
 			l_session.Dispose();
 			throw;
 		}
+	}
+
+	/// <summary>
+	/// Next match on the post-match menu (after EndMatch): steps until the next match's mode is ready; with p_spawn the
+	/// player spawns (the other player of this match left behind).
+	/// </summary>
+	public void PlayAgain(bool p_spawn)
+	{
+		Player.Click(EndView<MenuMatchResultsView>(BallisticUI.ViewPath.MenuMatchResults), "play_again");
+		if (Enemy != null)
+		{
+			Enemy.Leave();
+			Enemy = null;
+		}
+		m_spawn = null;
+		m_soldier = null;
+		Ready(p_spawn);
 	}
 
 	/// <summary>
@@ -201,7 +209,7 @@ internal sealed class EndOfMatchSession : IDisposable
 	public void EndMatch()
 	{
 		Check(Server.EndGame(NetworkManager.networkManager.roomController.RoomId), "no match to end");
-		Check(Host.StepUntil(() => QCApplication.Instance.UI.MenuMatchResults != null, 600), "the end screens did not come");
+		Check(Host.StepUntil(() => Application.loadedLevelName == "3_end_game" && QCApplication.Instance.UI.MenuMatchResults != null, 600), "the end screens did not come");
 		Host.Step();
 	}
 
@@ -261,16 +269,35 @@ internal sealed class EndOfMatchSession : IDisposable
 		}
 	}
 
+	/// <summary>Steps until the match the player asked for has its mode ready and hooked; with p_spawn the player spawns (Spawn).</summary>
+	public void Ready(bool p_spawn)
+	{
+		Check(Host.StepUntil(() => GameController.gameController != null && GameController.gameController.gameMode != null
+			&& GameController.gameController.gameMode.state == GameModeState.Ready && GameController.gameController.gameMode.localClient != null, 600), "the match did not start");
+		// The game controller hooks the mode's events the frame after the mode registered itself.
+		Host.Step(2);
+		Mode = GameController.gameController.gameMode;
+		Scoreboard = GameObject.Find("UI_Game").transform.Find(BallisticUI.ViewPath.EndBoardScoreboardView).GetComponent<EndGameScoreBoardView>();
+		if (p_spawn)
+		{
+			Spawn();
+		}
+	}
+
 	/// <summary>
-	/// Past the first match's intro (its Continue), the player picks the Vanguard's card on the spawn screen and presses
-	/// Spawn; steps until the server's spawn came.
+	/// Past the first match's intro if it shows (its Continue), the player picks the Vanguard's card on the spawn screen
+	/// and presses Spawn; steps until the server's spawn came.
 	/// </summary>
 	private void Spawn()
 	{
-		Check(Host.StepUntil(() => QCApplication.Instance.UI.OnBoarding.FirstMatch.IsVisible, 300), "no first match intro");
 		Transform l_ui = GameObject.Find("UI_Game").transform;
-		Player.Click(l_ui.Find(OnBoardingUI.ViewPath.FirstMatchView + "/continue"));
-		Host.Step(2);
+		Transform l_view = l_ui.Find(BallisticUI.ViewPath.SpawnView);
+		Check(Host.StepUntil(() => QCApplication.Instance.UI.OnBoarding.FirstMatch.IsVisible || l_view.gameObject.activeInHierarchy, 300), "no spawn screen");
+		if (QCApplication.Instance.UI.OnBoarding.FirstMatch.IsVisible)
+		{
+			Player.Click(l_ui.Find(OnBoardingUI.ViewPath.FirstMatchView + "/continue"));
+			Host.Step(2);
+		}
 		OnSpawn l_listener = p_evt =>
 		{
 			if (p_evt.Sender.isMe)
@@ -279,7 +306,6 @@ internal sealed class EndOfMatchSession : IDisposable
 			}
 		};
 		NetworkManager.networkManager.gameController.onSpawn += l_listener;
-		Transform l_view = l_ui.Find(BallisticUI.ViewPath.SpawnView);
 		Player.Click(l_view, "m_heroes/Vanguard/unlocked");
 		Player.Click(l_view, "m_respawnButton");
 		bool l_spawned = Host.StepUntil(() => m_spawn != null, 100);

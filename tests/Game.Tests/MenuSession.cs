@@ -18,9 +18,6 @@ internal sealed class MenuSession : IDisposable
 	/// <summary>The menu UI root's name.</summary>
 	public const string ROOT = "UI_Menu";
 
-	/// <summary>The end-of-match UI root's name.</summary>
-	public const string END_ROOT = "UI_EndGame";
-
 	private readonly BootSession m_boot = new BootSession();
 
 	public EsGameServer Server
@@ -53,22 +50,6 @@ internal sealed class MenuSession : IDisposable
 		return l_session;
 	}
 
-	/// <summary>
-	/// Goes to the end of a match as MapLoader.LoadEndGame does: the end level and its UI level (UIWork_endgame), their
-	/// UI root the views' root, then
-	/// QCApplication.InitializeEndMatchScreen.
-	/// </summary>
-	public void GoToEndOfMatch()
-	{
-		Application.LoadLevel("3_end_game");
-		Host.Step();
-		Application.LoadLevelAdditive("UIWork_endgame");
-		Host.Step();
-		BallisticScreenController.Root = GameObject.Find(END_ROOT).GetComponent<UIRoot>();
-		QCApplication.Instance.InitializeEndMatchScreen();
-		Host.Step();
-	}
-
 	/// <summary>The component of the object at the path under the current UI root (call-in/out objects moved away excepted).</summary>
 	public T View<T>(string p_path) where T : Component
 	{
@@ -93,8 +74,14 @@ internal sealed class MenuSession : IDisposable
 	/// </summary>
 	public Dictionary<string, string> ServerPrefs()
 	{
+		return ServerPrefs(Server);
+	}
+
+	/// <summary>The player's persistent prefs as the game server p_server keeps them (see ServerPrefs()).</summary>
+	public static Dictionary<string, string> ServerPrefs(EsGameServer p_server)
+	{
 		Dictionary<string, string> l_prefs = new Dictionary<string, string>();
-		string l_stored = ServerProfile.getEsObject("l").getString("a");
+		string l_stored = p_server.PlayerProfile(PlatformLaunch.PlayerGukey).getEsObject("l").getString("a");
 		if (string.IsNullOrEmpty(l_stored))
 		{
 			return l_prefs;
