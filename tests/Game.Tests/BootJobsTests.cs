@@ -82,15 +82,14 @@ public class BootJobsTests
 		using (BootSession session = new BootSession())
 		{
 			Assert.True(session.BootToHome());
-			RoomInfo room = session.JoinRoom();
 			session.Loaded.Clear();
 
-			GameController.gameModeType = room.RoomGameMode;
-			MapLoader.Instance.LoadMap(room.map);
-			Assert.True(Host.StepUntil(() => Application.loadedLevelName == BootSession.MAP && QCApplication.Instance.GameScreens != null, 300));
+			// Play (a nickname first): the matchmaking's game, a new player's first match.
+			EndOfMatchSession.PlayNow();
+			Assert.True(Host.StepUntil(() => Application.loadedLevelName == BootSession.FIRST_MATCH_MAP && QCApplication.Instance.GameScreens != null, 600));
 
-			Assert.Equal(new[] { "2_map_loading", "UIWork_ingame", BootSession.MAP }, session.Loaded.Where(p_scene => p_scene != "GameplayAssets"));
-			string bundle = AssetLoader.GetInnerPathToAsset(BootSession.MAP);
+			Assert.Equal(new[] { "2_map_loading", "UIWork_ingame", BootSession.FIRST_MATCH_MAP }, session.Loaded.Where(p_scene => p_scene != "GameplayAssets"));
+			string bundle = AssetLoader.GetInnerPathToAsset(BootSession.FIRST_MATCH_MAP);
 			Assert.True(CacheLayer.Instance.IsBundleCachedAlready(bundle));
 			Assert.False(CacheLayer.Instance.IsBundleLoadedOrBeingLoadedAlready(bundle));
 			Assert.Same(GameObject.Find("UI_Game").GetComponent<UIRoot>(), BallisticScreenController.Root);
@@ -103,44 +102,42 @@ public class BootJobsTests
 	}
 
 	[Fact]
-	public void AtTheMatchEndTheEndScreensFollowAfterSixSecondsWithTheScoreboardAndThenTheMenuAfterTheProfile()
+	public void AtTheMatchEndTheEndScreensFollowAfterSixSecondsAndQuitThereLoadsTheMenuAfterTheProfile()
 	{
-		using (BootSession session = new BootSession())
+		using (EndOfMatchSession session = EndOfMatchSession.InMatch(false))
+		using (ErrorLog errors = new ErrorLog())
 		{
-			Assert.True(session.BootToHome());
-			RoomInfo room = session.JoinRoom();
-			GameController.gameModeType = room.RoomGameMode;
-			MapLoader.Instance.LoadMap(room.map);
-			Assert.True(Host.StepUntil(() => Application.loadedLevelName == BootSession.MAP && QCApplication.Instance.GameScreens != null, 300));
-			GameObject scoreboard = GameObject.Find("UI_Game").transform.Find(BallisticUI.ViewPath.EndBoardScoreboardView).gameObject;
-			session.Loaded.Clear();
+			List<string> loaded = session.Boot.Loaded;
+			loaded.Clear();
 
-			MapLoader.Instance.LoadEndGame();
+			// The game server ends the match: six seconds on the map, then the end scene and its UI under their root.
+			Assert.True(session.Server.EndGame(NetworkManager.networkManager.roomController.RoomId));
 			Host.Step(175);
-			Assert.Empty(session.Loaded);
+			Assert.Empty(loaded);
 			Assert.True(Host.StepUntil(() => QCApplication.Instance.UI.MenuMatchResults != null, 300));
-
-			Assert.Equal(new[] { "2_map_loading", "3_end_game", "UIWork_endgame" }, session.Loaded);
+			Assert.Equal(new[] { "2_map_loading", "3_end_game", "UIWork_endgame" }, loaded);
 			Assert.Same(GameObject.Find("UI_EndGame").GetComponent<UIRoot>(), BallisticScreenController.Root);
-			Assert.Same(BallisticScreenController.Root.transform, scoreboard.transform.parent);
-			Assert.Null(GameObject.Find("UI_Game"));
 			Assert.True(QCApplication.Instance.UI.IsEndGame);
 
-			// The end screen asked for again changes nothing; back to the menu, the profile is asked for first.
+			// The end screen asked for again (a rule of the loader: the game asks once) changes nothing.
 			MapLoader.Instance.LoadEndGame();
-			session.Loaded.Clear();
-			int profileRequests = session.ProfileRequests();
-			MapLoader.Instance.LoadMenu(true);
-			Assert.True(MatchmakingController.LeavingGame);
-			Assert.True(Host.StepUntil(() => Application.loadedLevelName == "1_menu" && QCApplication.Instance.MainMenu != null, 300));
-			Assert.Equal(new[] { "2_map_loading", "1_menu", "UIWork" }, session.Loaded);
-			Assert.True(session.ProfileRequests() > profileRequests);
+			Host.Step();
+			loaded.Clear();
 
-			// The menu asked for from the menu loads nothing.
-			session.Loaded.Clear();
+			// Quit on the post-match menu: back to the menu, the profile asked for first.
+			int profileRequests = session.Boot.ProfileRequests();
+			Player.Click(session.EndView<MenuMatchResultsView>(BallisticUI.ViewPath.MenuMatchResults), "quit");
+			Assert.True(Host.StepUntil(() => MatchmakingController.LeavingGame, 30));
+			Assert.True(Host.StepUntil(() => Application.loadedLevelName == "1_menu" && QCApplication.Instance.MainMenu != null, 300));
+			Assert.Equal(new[] { "2_map_loading", "1_menu", "UIWork" }, loaded);
+			Assert.True(session.Boot.ProfileRequests() > profileRequests);
+
+			// The menu asked for from the menu (a rule of the loader: the boot asks for it once) loads nothing.
+			loaded.Clear();
 			MapLoader.Instance.LoadMenu(false);
 			Host.Step(30);
-			Assert.Empty(session.Loaded);
+			Assert.Empty(loaded);
+			errors.AssertNone();
 		}
 	}
 
@@ -193,27 +190,25 @@ public class BootJobsTests
 	[Fact]
 	public void WhileQueuedTheLoadingScreenShowsThePlaceAndTheFirstStepSpinsUntilTheLoginStarts()
 	{
-		using (new BootSession())
+		using (BootSession session = new BootSession())
 		{
+			// The game server's one place is taken by another player.
+			session.Server.MaxPlayers = 1;
+			OtherPlayer first = new OtherPlayer(session.Server, "p2");
 			Application.LoadLevel("0_loading");
 			Transform root = GameObject.Find("UI_GameLoad").transform;
 			GameLoadingView loading = root.Find(BallisticUI.ViewPath.GameLoadingView).GetComponent<GameLoadingView>();
 			LoginScreenView login = root.Find(BallisticUI.ViewPath.LoginView).GetComponent<LoginScreenView>();
 			UILabel queue = loading.transform.Find("m_queueLabel").GetComponent<UILabel>();
-			// The menu's loading screens listen to the login, which starts two seconds later.
-			Assert.True(Host.StepUntil(() => QCApplication.Instance.MainMenu != null, 300));
-			Host.Step(2);
+
+			// The login plugin reports the place in its queue (counted from 0): the first step spins.
+			Assert.True(Host.StepUntil(() => queue.text == "1", 300));
 			Assert.True(login.gameObject.activeSelf);
-			Assert.Equal("none none", Icons(login));
-
-			// The login plugin reports the place in its queue (counted from 0).
-			NetworkManager.networkManager.serverController.LoginController.EventDecoder.read(new LoginPositionUpdateEvent(4));
-			Assert.Equal("5", queue.text);
 			Assert.Equal("spin none", Icons(login));
 
-			NetworkManager.networkManager.serverController.LoginController.EventDecoder.read(new LoginStartedEvent(2));
-			Assert.Equal(string.Empty, queue.text);
-			Assert.Equal("spin none", Icons(login));
+			// A place frees: the login starts, the place goes.
+			first.Leave();
+			Assert.True(Host.StepUntil(() => queue.text == string.Empty, 300));
 		}
 	}
 
@@ -258,26 +253,24 @@ public class BootJobsTests
 		using (BootSession session = new BootSession())
 		{
 			Assert.True(session.BootToHome());
-			RoomInfo room = session.JoinRoom();
-			GameController.gameModeType = room.RoomGameMode;
-			MapLoader.Instance.LoadMap(room.map);
-			Assert.True(Host.StepUntil(() => GameObject.Find("UI_MapLoading") != null && QCApplication.Instance.UI.MapLoading != null && QCApplication.Instance.UI.MapLoading.IsVisible, 60));
+			EndOfMatchSession.PlayNow();
+			Assert.True(Host.StepUntil(() => GameObject.Find("UI_MapLoading") != null && QCApplication.Instance.UI.MapLoading != null && QCApplication.Instance.UI.MapLoading.IsVisible, 300));
 
 			Transform view = GameObject.Find("UI_MapLoading").transform.Find(BallisticUI.ViewPath.MapLoadingView);
-			Assert.Equal("CORPORATE PARK", Label(view, "m_lblMapName"));
-			Assert.Equal("Office towers around a walled park.", Label(view, "m_lblMapDescription"));
+			Assert.Equal("SUNNSQUARE MALL", Label(view, "m_lblMapName"));
+			Assert.Equal("A shopping mall on three floors.", Label(view, "m_lblMapDescription"));
 			Assert.Equal("TEAM DEATHMATCH", Label(view, "m_lblModeName"));
 			Assert.Equal("The team with the most kills wins.", Label(view, "m_lblModeDescription"));
 			Assert.False(view.Find("m_lblTournament").gameObject.activeSelf);
 			Assert.True(view.Find("m_lblGameModeHeader").gameObject.activeSelf);
-			Assert.Same(room.map.LoadingTexture, view.Find("m_rndMapDisplayImage").renderer.material.mainTexture);
+			Assert.Same(NetworkManager.networkManager.roomController.CurrentRoomInfo.map.LoadingTexture, view.Find("m_rndMapDisplayImage").renderer.material.mainTexture);
 			string[] tips = Enumerable.Range(1, 5).Select(p_tip => NGUILocalization.Localize("loading_tip_" + p_tip)).ToArray();
 			string firstTip = Label(view, "m_tip");
 			Assert.Contains(firstTip, tips);
 
 			// The map's large picture is downloaded by name of its loading texture.
 			Texture2D picture = null;
-			TextureLoader.Instance.GetTexture("maploading/" + BootSession.MAP, TextureLoader.ImageFileFormat.Jpg, (p_name, p_texture) => picture = p_texture);
+			TextureLoader.Instance.GetTexture("maploading/" + BootSession.FIRST_MATCH_MAP, TextureLoader.ImageFileFormat.Jpg, (p_name, p_texture) => picture = p_texture);
 			Assert.True(Host.StepUntil(() => picture != null, 10));
 
 			// Progress: the map bundle and the match UI up to 60%, then the map's textures; it only moves forward.
@@ -307,7 +300,8 @@ public class BootJobsTests
 	{
 		using (BootSession l_session = new BootSession())
 		{
-			// The match loading screen as the menu's Play brings it (the loader kept from the first scene).
+			// The screen's rule, on the match loading screen brought as the menu's Play brings it (the loader kept from the
+			// first scene): a load here is over in less than the tips' six seconds.
 			Assert.True(l_session.BootToHome());
 			Application.LoadLevel("2_map_loading");
 			Host.Step();

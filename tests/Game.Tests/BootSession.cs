@@ -69,7 +69,7 @@ internal sealed class BootSession : IDisposable
 		}
 		Loaded = new List<string>();
 		Scenes.Register(Server);
-		foreach (string l_scene in new[] { "0_loading", "2_map_loading", "1_menu", "UIWork", "GameplayAssets", "UIWork_ingame", MAP, "3_end_game", "UIWork_endgame" })
+		foreach (string l_scene in new[] { "0_loading", "2_map_loading", "1_menu", "UIWork", "GameplayAssets", "UIWork_ingame", MAP, FIRST_MATCH_MAP, "3_end_game", "UIWork_endgame" })
 		{
 			Host.RegisterScene(l_scene, Recorded(l_scene));
 		}
@@ -78,6 +78,9 @@ internal sealed class BootSession : IDisposable
 
 	/// <summary>The map scene whose loads are recorded (the first map of the game server's configuration).</summary>
 	public const string MAP = "corporate_park";
+
+	/// <summary>The map of a new player's first match, whose loads are recorded too.</summary>
+	public const string FIRST_MATCH_MAP = "sunnsquare_mall";
 
 	/// <summary>Loads 0_loading and steps until the home screen shows after the login.</summary>
 	public bool BootToHome()

@@ -80,14 +80,24 @@ internal sealed class EndOfMatchSession : IDisposable
 			}
 			else
 			{
-				Player.Click(l_home, "play_button");
-				Host.Step();
-				PlayerAliasView l_alias = p_menu.Find(OnBoardingUI.ViewPath.AliasView).GetComponent<PlayerAliasView>();
-				l_alias.transform.Find("m_inputField").GetComponent<UIInput>().text = "Rookie";
-				Host.Step();
-				Player.Click(l_alias, "m_continueButton");
+				PlayNow();
 			}
 		}, p_spawn);
+	}
+
+	/// <summary>
+	/// On the home screen of a fresh profile (no nickname yet), Play, a nickname typed and Continue: the queued game
+	/// (a new player's first match, team deathmatch on SUNNSQUARE_MALL) is asked for.
+	/// </summary>
+	public static void PlayNow()
+	{
+		Transform l_menu = GameObject.Find("UI_Menu").transform;
+		Player.Click(l_menu.Find(BallisticUI.ViewPath.MainMenu), "play_button");
+		Host.Step();
+		PlayerAliasView l_alias = l_menu.Find(OnBoardingUI.ViewPath.AliasView).GetComponent<PlayerAliasView>();
+		l_alias.transform.Find("m_inputField").GetComponent<UIInput>().text = "Rookie";
+		Host.Step();
+		Player.Click(l_alias, "m_continueButton");
 	}
 
 	/// <summary>
