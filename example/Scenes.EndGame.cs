@@ -7,9 +7,9 @@ using UnityEngine;
 /// <summary>
 /// The parts of the end-of-match screens that their scene holds beyond what Host.Place fills in: the card rewards'
 /// cards, their path, tween template, hero pictures and click to continue; the rewards' buttons to the hero's screens
-/// and its heroes' buttons, the hero menu's way back to them; the lockbox cards' templates and places and the lockboxes'
-/// continue; the tour popups' continue buttons; the post-match menu's next match, shop and quit. (The chats' text fields get
-/// their labels with the chats.)
+/// and its heroes' buttons, the hero menu's way back to them; the lockbox cards' templates and places and the
+/// lockboxes' continue; the tour popups' continue buttons; the post-match menu's next match, shop and quit. (The chats'
+/// text fields get their labels with the chats.)
 /// </summary>
 public static partial class Scenes
 {
@@ -33,7 +33,8 @@ public static partial class Scenes
 		EndLockboxesView l_lockboxes = Find<EndLockboxesView>(BallisticUI.ViewPath.EndLockboxesView);
 		Lockboxes(l_lockboxes);
 		// The tour's popups (the first match's end, the lockboxes', the first class level-up's) and the lockboxes: each
-		// one's continue button tells it and takes it out; the lockboxes' is saved hidden (it shows once all cards are done).
+		// one's continue button tells it and takes it out; the lockboxes' is saved hidden (it shows once the cards are
+		// done).
 		ContinueButton(Find<FinishFirstMatchView>(OnBoardingUI.ViewPath.FinishFirstMatchView));
 		ContinueButton(Find<OnBoardingLockboxView>(OnBoardingUI.ViewPath.LockboxView));
 		ContinueButton(Find<FirstClassLevelUpView>(OnBoardingUI.ViewPath.FirstClassLevelUpView));

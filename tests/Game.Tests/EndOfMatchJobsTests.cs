@@ -519,7 +519,7 @@ public class EndOfMatchJobsTests
 		return l_cards;
 	}
 
-	/// <summary>Clicks through the end screens to the lockboxes: the card rewards, a click there, Continue on the lockbox tour.</summary>
+	/// <summary>Clicks through the end screens to the lockboxes: the card rewards, a click on them, the lockbox tour's Continue.</summary>
 	private static EndLockboxesView ToLockboxes(EndOfMatchSession p_session, bool p_levelUp)
 	{
 		Player.Click(ToCardRewards(p_session, p_levelUp).ClickToContinueCollider.transform);
@@ -531,8 +531,8 @@ public class EndOfMatchJobsTests
 
 	/// <summary>
 	/// Clicks through the end screens to the rewards: with a hero played (four kills) the card rewards and the lockboxes
-	/// (the box the match's points unlock claimed, Continue once the cards are done), then the first class level-up tour; with none, the scoreboard and Continue on the
-	/// first match's end lead there.
+	/// (the box the match's points unlock claimed, Continue once the cards are done), then the first class level-up
+	/// tour; with none, the scoreboard and Continue on the first match's end lead there.
 	/// </summary>
 	private static EndGameRewardsView ToRewards(EndOfMatchSession p_session, bool p_heroPlayed)
 	{

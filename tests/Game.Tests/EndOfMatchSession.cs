@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Branevia.Ballistic.Party;
-using com.branevia.ballistic.model.item.game.hero;
-using com.branevia.ballistic.model.item.game.weapon;
-using com.branevia.ballistic.model.item.player;
 using com.branevia.fps.maps;
 using com.branevia.platform;
 using Electrotank.Electroserver5.Api;
@@ -14,9 +11,10 @@ using UnityEngine;
 
 /// <summary>
 /// A match of the client on the game server stand-in, up to its end (area J): the client booted to the home screen
-/// (BootSession, with the chat server; no party or new player's match left from another test), playing as a player does (Play and a
-/// nickname typed, a fresh profile having none, for the game the matchmaking finds; or the tournament's join), on the map
-/// with the mode ready and, when asked, spawned from the spawn screen. Dispose ends the BootSession.
+/// (BootSession, with the chat server; no party or new player's match left from another test), playing as a player
+/// does (Play and a nickname typed, a fresh profile having none, for the game the matchmaking finds; the tournament's
+/// join; or a party's game), on the map with the mode ready and, when asked, spawned from the spawn screen. Dispose
+/// ends the BootSession.
 /// </summary>
 internal sealed class EndOfMatchSession : IDisposable
 {
@@ -279,7 +277,7 @@ internal sealed class EndOfMatchSession : IDisposable
 		}
 	}
 
-	/// <summary>Steps until the match the player asked for has its mode ready and hooked; with p_spawn the player spawns (Spawn).</summary>
+	/// <summary>Steps until the match the player asked for has its mode ready and hooked; with p_spawn the player spawns.</summary>
 	public void Ready(bool p_spawn)
 	{
 		Check(Host.StepUntil(() => GameController.gameController != null && GameController.gameController.gameMode != null
@@ -335,7 +333,7 @@ internal sealed class EndOfMatchSession : IDisposable
 		return l_enemy;
 	}
 
-	/// <summary>The ready button of the player's own row in the party lobby (rows are named after the member); null when none.</summary>
+	/// <summary>The ready button of the player's own row in the party lobby (named after the member); null when none.</summary>
 	private static Transform ReadyButton(Transform p_lobby)
 	{
 		foreach (Transform l_part in p_lobby.GetComponentsInChildren<Transform>())
