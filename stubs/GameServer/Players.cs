@@ -232,6 +232,15 @@ namespace GameServer
 			return m_records.TryGetValue(p_playerId, out l_record) ? l_record.Items : null;
 		}
 
+		/// <summary>
+		/// A player the server knows before its login (platform id): its record made now from the new player's profile and
+		/// items, so that its login is a returning player's (no profile reset). Returns its live profile.
+		/// </summary>
+		public EsObject AddPlayer(string p_playerId)
+		{
+			return NewRecord(p_playerId).Profile;
+		}
+
 		/// <summary>Makes the player's daily bonus due at the next login, as when a day has passed since the last.</summary>
 		public void MakeDailyBonusDue(string p_playerId)
 		{
