@@ -25,12 +25,9 @@ public class HudJobsTests
 		using (ErrorLog l_errors = new ErrorLog())
 		{
 			BallisticUI l_ui = QCApplication.Instance.UI;
-			// The map's textures made, the loading screen goes and the first match's intro shows; its Continue button
-			// takes it out and brings the spawn screen.
-			Assert.True(Host.StepUntil(() => !l_ui.MapLoading.IsVisible, 100), "the loading screen stayed");
-			Assert.True(l_ui.OnBoarding.FirstMatch.IsVisible);
-			ContinueFirstMatch();
-			Host.Step(2);
+			// The map's textures made, the loading screen went and the spawn screen shows (the player is past its first
+			// match: no intro).
+			Assert.False(l_ui.MapLoading.IsVisible);
 			Assert.True(l_ui.Spawn.IsVisible);
 			Assert.False(l_ui.PlayerHUD.IsVisible);
 			Assert.False(Screen.lockCursor);
@@ -85,10 +82,7 @@ public class HudJobsTests
 		using (InMatch l_match = InMatch.Play())
 		{
 			BallisticUI l_ui = QCApplication.Instance.UI;
-			Assert.True(Host.StepUntil(() => !l_ui.MapLoading.IsVisible, 100), "the loading screen stayed");
 			Assert.False(l_ui.StreamingAssets.IsVisible);
-			ContinueFirstMatch();
-			Host.Step(2);
 
 			// While the spawn screen is up, the Scores key shows nothing.
 			Host.PressKey(KeyCode.Tab);
@@ -156,7 +150,7 @@ public class HudJobsTests
 		using (InMatch l_match = InMatch.Play())
 		{
 			PlayerHUDView l_hud = InMatch.View<PlayerHUDView>(BallisticUI.ViewPath.PlayerHUDView);
-			Spawn(l_match);
+			LocalSoldier.Spawn(l_match);
 			Host.Step(5);
 
 			// The spawn's life in full, no armor (the loadout has no special armor), the gun's magazine and reserve, the
@@ -204,7 +198,7 @@ public class HudJobsTests
 		using (InMatch l_match = InMatch.Play())
 		{
 			HUDCrosshairView l_view = InMatch.View<HUDCrosshairView>(BallisticUI.ViewPath.CrosshairFeedback);
-			Spawn(l_match);
+			LocalSoldier.Spawn(l_match);
 
 			// The default crosshair's parts spread with what the rifle's precision lacks (of its 50 units): at its full
 			// precision from the hip, none; they close to the crosshair's least spread of 2.
@@ -249,7 +243,7 @@ public class HudJobsTests
 		using (InMatch l_match = InMatch.Play())
 		{
 			ActionFeedbackHUDView l_view = InMatch.View<ActionFeedbackHUDView>(BallisticUI.ViewPath.ActionFeedbackHUDView);
-			LocalCharacter l_soldier = Spawn(l_match).Character;
+			LocalCharacter l_soldier = LocalSoldier.Spawn(l_match).Character;
 			Host.Step(2);
 			// The spawn protection's time is called out while it runs.
 			Assert.True(Sign(l_view, "invincible"));
@@ -300,7 +294,7 @@ public class HudJobsTests
 			List<OnPlayerScoredData> l_scores = Listen();
 			try
 			{
-				Spawn(l_match);
+				LocalSoldier.Spawn(l_match);
 				GameClient l_me = UserProfile.LocalGameClient;
 
 				// Another player comes in: the feed shows it on its team's colour.
@@ -363,7 +357,7 @@ public class HudJobsTests
 			List<OnPlayerScoredData> l_scores = Listen();
 			try
 			{
-				LocalSoldier l_soldier = Spawn(l_match);
+				LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
 				OtherPlayer l_enemy = l_match.Join("enemy");
 				OtherPlayer l_ally = l_match.Join("ally");
 				GameClient l_enemyClient = l_match.Clients.GetClientByGukey("enemy");
@@ -456,7 +450,7 @@ public class HudJobsTests
 			Assert.Equal(new Vector3(200f, 200f, 1f), l_minimap.MapSizeInWorld[0]);
 			Assert.Equal(new Vector3(0f, 10f, 0f), l_minimap.WorldOrigin[1]);
 
-			LocalSoldier l_soldier = Spawn(l_match);
+			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
 			Host.Step(2);
 
 			// The map moves under the player: the soldier at x -50 puts it 500 minimap units to the right.
@@ -487,7 +481,7 @@ public class HudJobsTests
 		{
 			l_match.Server.CaptureSeconds = 0.05f;
 			MinimapHUDView l_minimap = InMatch.View<MinimapHUDView>(BallisticUI.ViewPath.MinimapHUDView);
-			LocalCharacter l_soldier = Spawn(l_match).Character;
+			LocalCharacter l_soldier = LocalSoldier.Spawn(l_match).Character;
 
 			// The mode's updates bring the points the server knows, from the first player who entered each: none yet.
 			OtherPlayer l_clock = new OtherPlayer(l_match.Server, "clock");
@@ -516,7 +510,7 @@ public class HudJobsTests
 		using (InMatch l_match = InMatch.Play())
 		{
 			GameWorldHUDView l_world = InMatch.View<GameWorldHUDView>(BallisticUI.ViewPath.GameWorldHUDView);
-			LocalCharacter l_soldier = Spawn(l_match).Character;
+			LocalCharacter l_soldier = LocalSoldier.Spawn(l_match).Character;
 			Host.Step(3);
 			Assert.Same(l_soldier.StageCamera, l_world.GameWorldCamera);
 
@@ -565,7 +559,7 @@ public class HudJobsTests
 		{
 			l_match.Server.CaptureSeconds = 0.05f;
 			GameWorldHUDView l_world = InMatch.View<GameWorldHUDView>(BallisticUI.ViewPath.GameWorldHUDView);
-			LocalSoldier l_local = Spawn(l_match);
+			LocalSoldier l_local = LocalSoldier.Spawn(l_match);
 			LocalCharacter l_soldier = l_local.Character;
 			GameWorldHUDView.CapturePoints l_points = InMatch.Field<GameWorldHUDView.CapturePoints>(l_world, "m_capturePoints");
 
@@ -621,7 +615,7 @@ public class HudJobsTests
 		using (InMatch l_match = InMatch.Play())
 		{
 			ScoreboardScreen l_board = InMatch.View<ScoreboardScreen>(BallisticUI.ViewPath.ScoreboardView);
-			Spawn(l_match);
+			LocalSoldier.Spawn(l_match);
 			OtherPlayer l_enemyPlayer = l_match.Join("enemy");
 			l_match.Join("ally");
 			GameClient l_me = UserProfile.LocalGameClient;
@@ -678,7 +672,7 @@ public class HudJobsTests
 		using (InMatch l_match = InMatch.Play())
 		{
 			ScoreboardScreen l_board = InMatch.View<ScoreboardScreen>(BallisticUI.ViewPath.ScoreboardView);
-			Spawn(l_match);
+			LocalSoldier.Spawn(l_match);
 			OtherPlayer l_enemy = l_match.Join("enemy");
 			OtherPlayer l_ally = l_match.Join("ally");
 			GameClient l_me = UserProfile.LocalGameClient;
@@ -714,7 +708,7 @@ public class HudJobsTests
 		using (ErrorLog l_errors = new ErrorLog())
 		{
 			ScoreboardScreen l_board = InMatch.View<ScoreboardScreen>(BallisticUI.ViewPath.ScoreboardView);
-			Spawn(l_match);
+			LocalSoldier.Spawn(l_match);
 			OtherPlayer l_first = l_match.Join("first");
 			l_match.Join("second");
 			GameClient l_me = UserProfile.LocalGameClient;
@@ -756,7 +750,7 @@ public class HudJobsTests
 		{
 			ServerMessageHUDView l_notice = InMatch.View<ServerMessageHUDView>(BallisticUI.ViewPath.ServerMessageHUDView);
 			UILabel l_text = InMatch.Field<UILabel>(l_notice, "m_label");
-			Spawn(l_match);
+			LocalSoldier.Spawn(l_match);
 			Assert.False(l_notice.IsVisible);
 
 			// The empty game settings checked from now on: one player of the two needed, the server says so.
@@ -808,7 +802,7 @@ public class HudJobsTests
 		using (InMatch l_match = InMatch.Play(p_chat: true))
 		{
 			ServerMessageHUDView l_notice = InMatch.View<ServerMessageHUDView>(BallisticUI.ViewPath.ServerMessageHUDView);
-			Spawn(l_match);
+			LocalSoldier.Spawn(l_match);
 
 			// Bravo, in the menu, invites the player from its in-match popup: the chat carries the invite (event 1).
 			jabber.client.JabberClient l_bravo = l_match.Chat("p2", "Bravo");
@@ -979,17 +973,6 @@ public class HudJobsTests
 		Transform l_queue = p_feed.transform.Find("_queue_root");
 		return l_queue.GetChild(l_queue.childCount - 1);
 	}
-	/// <summary>
-	/// The player's spawn as the match plays it: the first match's intro continued, the spawn asked for and made by the
-	/// server, the soldier made from the asset bundles' gear (held behind its integrity check: LocalSoldier).
-	/// </summary>
-	private static LocalSoldier Spawn(InMatch p_match)
-	{
-		Assert.True(Host.StepUntil(() => !QCApplication.Instance.UI.MapLoading.IsVisible, 100), "the loading screen stayed");
-		ContinueFirstMatch();
-		Host.Step(2);
-		return LocalSoldier.Spawn(p_match);
-	}
 
 	private static void Near(Vector3 p_expected, Vector3 p_actual)
 	{
@@ -1025,13 +1008,6 @@ public class HudJobsTests
 	private static PlayerHUDView.HUDValue Value(PlayerHUDView p_hud, string p_value)
 	{
 		return InMatch.Field<PlayerHUDView.HUDValue>(p_hud, p_value);
-	}
-
-	/// <summary>Once the first match's intro shows, the player presses its Continue button: it completes the intro and its call-out takes the intro out.</summary>
-	private static void ContinueFirstMatch()
-	{
-		Assert.True(Host.StepUntil(() => QCApplication.Instance.UI.OnBoarding.FirstMatch.IsVisible, 100), "no intro");
-		Player.Click(InMatch.View<Transform>(OnBoardingUI.ViewPath.FirstMatchView + "/continue"));
 	}
 
 	/// <summary>A key pressed for a frame, then let go.</summary>

@@ -1,4 +1,4 @@
-// The tests' match session: the client booted, in a game of a map and mode as matchmaking loads it, the mode ready.
+// The tests' match session: the client booted, in a game of a map and mode a player picked in the lobby, the mode ready.
 using System;
 using System.Collections.Generic;
 using com.branevia.ballistic.model.item.game.weapon;
@@ -13,12 +13,13 @@ using UnityEngine;
 
 /// <summary>
 /// The client in a match on the game server stand-in, for the in-match actions (area H) and the HUD (area I): booted to
-/// its home screen (BootSession), in the room of the game of the map and mode it asked for (a team deathmatch on the
-/// first map unless told), the map loaded as matchmaking loads it (so the map loader built the match screens) and the
-/// mode ready. The maps and the match UI are Scenes' (the team deathmatch's spawn point of team MFA at (-50, 0, 0)). The
-/// player is on team MFA; other players join as OtherPlayers (Join), the first on SMOKE, the next on MFA; the player's
-/// soldier is LocalSoldier's, the others' RemoteSoldier's. Spawn protection is off on the server unless asked for. With
-/// a chat server stand-in, players sign in to it (Chat).
+/// its home screen (BootSession) as a returning player (MatchmakingScene.ReturningPlayer), in the game of the map and
+/// mode picked in the lobby (a team deathmatch on the first map unless told), the map loaded by matchmaking's game
+/// start (so the map loader built the match screens), the mode ready and the spawn screen shown (the player is past its
+/// first match: no intro). The maps and the match UI are Scenes' (the team deathmatch's spawn point of team MFA at
+/// (-50, 0, 0)). The player is on team MFA; other players join as OtherPlayers (Join), the first on SMOKE, the next on
+/// MFA; the player's soldier is LocalSoldier's, the others' RemoteSoldier's. Spawn protection is off on the server
+/// unless asked for. With a chat server stand-in, players sign in to it (Chat).
 /// </summary>
 internal sealed class InMatch : IDisposable
 {
@@ -61,10 +62,11 @@ internal sealed class InMatch : IDisposable
 	}
 
 	/// <summary>
-	/// Boots, asks for a game of that map and mode and, once in its room, loads its map as matchmaking does; steps until
-	/// the mode is ready and hooked. The game server's data may be changed in p_adjust before the login. With p_chat a chat
-	/// server stand-in answers at the launch data's chat address (see Chat); with p_spawnProtection the server keeps its
-	/// spawn protection.
+	/// Boots a returning player; the player presses Play, picks the first tier (a tournament runs), the map and mode
+	/// with the lobby's arrows and presses its start; steps until the mode is ready and hooked and the spawn screen
+	/// shows. The game server's data may be changed in p_adjust before the login (the new player's data, which the
+	/// returning player's record is made from). With p_chat a chat server stand-in answers at the launch data's chat
+	/// address (see Chat); with p_spawnProtection the server keeps its spawn protection.
 	/// </summary>
 	public static InMatch Play(Action<EsGameServer> p_adjust = null, GameMap p_map = GameMap.CORPORATE_PARK, GameModeType p_mode = GameModeType.TeamDeathMatch, bool p_chat = false, bool p_spawnProtection = false)
 	{
@@ -79,6 +81,7 @@ internal sealed class InMatch : IDisposable
 			{
 				p_adjust(l_match.Server);
 			}
+			MatchmakingScene.ReturningPlayer(0)(l_match.Server);
 			if (p_chat)
 			{
 				l_match.m_chat = l_match.Boot.LaunchData.Chat.ChatResource;
@@ -88,15 +91,18 @@ internal sealed class InMatch : IDisposable
 			Check(!p_chat || Host.StepUntil(() => XmppController.Instance.IsOnline, 400), "the chat did not sign in");
 			// The player plays with the default keys (the profile, kept for the process, may hold another test's).
 			OptionControls.SetDefaultSettings(OptionControls.currentControls);
-			NetworkRoomController l_rooms = NetworkManager.networkManager.roomController;
-			NetworkManager.networkManager.serverController.RequestGame(p_map, p_mode, 0);
-			Check(Host.StepUntil(() => l_rooms.CurrentRoomInfo != null, 100), "no room");
-			GameController.gameModeType = l_rooms.CurrentRoomInfo.RoomGameMode;
-			MapLoader.Instance.LoadMap(l_rooms.CurrentRoomInfo.map);
+			MatchmakingScene.Play();
+			Player.Click(BallisticScreenController.Root.transform.Find(BallisticModal.ModalPath.LevelSelection), "bracket_0/m_selectButton");
+			Host.Step();
+			InviteFriendsModal l_lobby = BallisticScreenController.Root.transform.Find(BallisticModal.ModalPath.InviteFriends).GetComponent<InviteFriendsModal>();
+			MatchmakingScene.PickMapAndMode(l_lobby, p_map, p_mode);
+			MatchmakingScene.Start(l_lobby);
 			Check(Host.StepUntil(() => GameController.gameController != null && GameController.gameController.gameMode != null
-				&& GameController.gameController.gameMode.state == GameModeState.Ready && GameController.gameController.gameMode.localClient != null, 600), "the mode did not get ready");
-			// The game controller hooks the mode's events the frame after the mode registered itself.
+				&& GameController.gameController.gameMode.state == GameModeState.Ready && GameController.gameController.gameMode.localClient != null, 900), "the mode did not get ready");
+			// The game controller hooks the mode's events the frame after the mode registered itself; the map's loading
+			// screen goes and the spawn screen, the only way to a spawn, shows.
 			Host.Step(2);
+			Check(Host.StepUntil(() => QCApplication.Instance.UI.Spawn.IsVisible, 100), "no spawn screen");
 			l_match.Mode = GameController.gameController.gameMode;
 			l_match.m_requestsBefore = l_match.Server.PluginRequests.Count;
 			return l_match;

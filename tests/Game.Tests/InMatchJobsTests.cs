@@ -960,12 +960,9 @@ public class InMatchJobsTests
 		return l_loadout;
 	}
 
-	/// <summary>The first match's intro, then its Continue: the spawn screen shows.</summary>
+	/// <summary>The spawn screen, which the match begins on (the player is past its first match: no intro).</summary>
 	private static SpawnView ToSpawnScreen()
 	{
-		Assert.True(Host.StepUntil(() => QCApplication.Instance.UI.OnBoarding.FirstMatch.IsVisible, 100));
-		Player.Click(InMatch.View<Transform>(OnBoardingUI.ViewPath.FirstMatchView + "/continue"));
-		Host.Step();
 		SpawnView l_view = InMatch.View<SpawnView>(BallisticUI.ViewPath.SpawnView);
 		Assert.True(l_view.IsVisible);
 		return l_view;

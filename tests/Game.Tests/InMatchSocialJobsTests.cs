@@ -250,6 +250,8 @@ public class InMatchSocialJobsTests
 	{
 		using (InMatch l_match = InMatch.Play())
 		{
+			// The player spawns: the spawn screen, which would keep the keys, goes.
+			LocalSoldier.SpawnOnServer(l_match);
 			OtherPlayer l_second = l_match.Join("second");
 			l_match.Join("third");
 			OtherPlayer l_fourth = l_match.Join("fourth");
@@ -404,13 +406,10 @@ public class InMatchSocialJobsTests
 	private const byte USER_LIST_CHANGED = 12;
 
 
-	/// <summary>The match chat of the spawn screen, shown: the player went past the first match's intro to the spawn screen.</summary>
+	/// <summary>The match chat of the spawn screen (which the match begins on).</summary>
 	private static ChatView SpawnScreenChat()
 	{
-		ChatView l_chat = InMatch.View<ChatView>(BallisticUI.ViewPath.IngameChat);
-		ContinueFirstMatch();
-		Host.Step();
-		return l_chat;
+		return InMatch.View<ChatView>(BallisticUI.ViewPath.IngameChat);
 	}
 
 	/// <summary>The player opens the all-players chat with its key, types the line and sends it with Return.</summary>
@@ -426,14 +425,9 @@ public class InMatchSocialJobsTests
 		return (p_text.Length - p_text.Replace(p_part, string.Empty).Length) / p_part.Length;
 	}
 
-	/// <summary>
-	/// The match menu: the player went past the first match's intro to the spawn screen, which brings the menu in with
-	/// it.
-	/// </summary>
+	/// <summary>The match menu, which the spawn screen (the match begins on it) brings in with it.</summary>
 	private static MenuBriefingView MatchMenu()
 	{
-		ContinueFirstMatch();
-		Host.Step();
 		MenuBriefingView l_menu = InMatch.View<MenuBriefingView>(BallisticUI.ViewPath.MenuBriefingView);
 		Assert.True(l_menu.IsVisible, "no match menu");
 		return l_menu;
@@ -471,13 +465,6 @@ public class InMatchSocialJobsTests
 	private static string ServerNotice()
 	{
 		return InMatch.Field<UILabel>(InMatch.View<ServerMessageHUDView>(BallisticUI.ViewPath.ServerMessageHUDView), "m_label").text;
-	}
-
-	/// <summary>A new player's first match opens on its intro: once it shows, the player presses its Continue button, on to the spawn screen.</summary>
-	private static void ContinueFirstMatch()
-	{
-		Assert.True(Host.StepUntil(() => QCApplication.Instance.UI.OnBoarding.FirstMatch.IsVisible, 100), "no intro");
-		Player.Click(InMatch.View<Transform>(OnBoardingUI.ViewPath.FirstMatchView + "/continue"));
 	}
 
 	/// <summary>A key pressed and let go, a frame each.</summary>

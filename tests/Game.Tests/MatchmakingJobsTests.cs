@@ -23,7 +23,6 @@ public class MatchmakingJobsTests
 		using (MatchmakingScene.OwnInventory())
 		using (MenuSession l_session = MenuSession.LogIn(MatchmakingScene.ReturningPlayer(0)))
 		{
-			QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
 			LevelSelectionModal l_tiers = Tiers(l_session);
 
 			using (ErrorLog l_errors = new ErrorLog())
@@ -45,7 +44,6 @@ public class MatchmakingJobsTests
 		using (MatchmakingScene.OwnInventory())
 		using (MenuSession l_session = MenuSession.LogIn(p_server => { MatchmakingScene.ReturningPlayer(0, 7)(p_server); MatchmakingScene.NoTournament(p_server); }))
 		{
-			QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
 			LevelSelectionModal l_tiers = Tiers(l_session);
 			InviteFriendsModal l_lobby = Lobby(l_session);
 
@@ -60,7 +58,6 @@ public class MatchmakingJobsTests
 		using (MatchmakingScene.OwnInventory())
 		using (MenuSession l_session = MenuSession.LogIn(p_server => { MatchmakingScene.ReturningPlayer(7)(p_server); MatchmakingScene.NoTournament(p_server); }))
 		{
-			QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
 			LevelSelectionModal l_tiers = Tiers(l_session);
 
 			MatchmakingScene.Play();
@@ -72,7 +69,6 @@ public class MatchmakingJobsTests
 		using (MatchmakingScene.OwnInventory())
 		using (MenuSession l_session = MenuSession.LogIn(p_server => { MatchmakingScene.ReturningPlayer(0)(p_server); MatchmakingScene.EventRunning(p_server); }))
 		{
-			QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
 			// The event's screens tell its dates in the player's language, which the boot loads.
 			LoadLanguage(l_session);
 			LevelSelectionModal l_tiers = Tiers(l_session);
@@ -103,7 +99,6 @@ public class MatchmakingJobsTests
 		using (MatchmakingScene.OwnInventory())
 		using (MenuSession l_session = MenuSession.LogIn(MatchmakingScene.ReturningPlayer(0)))
 		{
-			QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
 			CustomMapView l_maps = l_session.View<CustomMapView>(BallisticUI.ViewPath.CustomMapView);
 			CustomGameMenuView l_menu = l_session.View<CustomGameMenuView>(BallisticUI.ViewPath.CustomGameMenu);
 			LevelSelectionModal l_tiers = Tiers(l_session);
@@ -173,7 +168,6 @@ public class MatchmakingJobsTests
 		using (MatchmakingScene.OwnInventory())
 		using (MenuSession l_session = MenuSession.LogIn(MatchmakingScene.ReturningPlayer(7)))
 		{
-			QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
 			LoadLanguage(l_session);
 			LevelSelectionModal l_tiers = Tiers(l_session);
 			InviteFriendsModal l_lobby = Lobby(l_session);
@@ -219,7 +213,6 @@ public class MatchmakingJobsTests
 		using (MatchmakingScene.OwnInventory())
 		using (MenuSession l_session = MenuSession.LogIn(MatchmakingScene.ReturningPlayer(7)))
 		{
-			QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
 			LevelSelectionModal l_tiers = Tiers(l_session);
 			UnifiedPurchaseModal l_purchase = l_session.View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
 			MatchmakingScene.Play();
@@ -244,7 +237,6 @@ public class MatchmakingJobsTests
 		using (MatchmakingScene.OwnInventory())
 		using (MenuSession l_session = MenuSession.LogIn(p_server => { MatchmakingScene.ReturningPlayer(0)(p_server); MatchmakingScene.NoTournament(p_server); MatchmakingScene.PingLimit(1)(p_server); }))
 		{
-			QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
 			LoadLanguage(l_session);
 			ErrorHandlingModal l_error = l_session.View<ErrorHandlingModal>(BallisticModal.ModalPath.PingTooHigh);
 			MatchmakingModal l_waiting = l_session.View<MatchmakingModal>(BallisticModal.ModalPath.MatchmakingView);
@@ -339,7 +331,6 @@ public class MatchmakingJobsTests
 		using (MatchmakingScene.OwnInventory())
 		using (SocialSession l_social = SocialSession.LogIn(p_server => { MatchmakingScene.ReturningPlayer(0)(p_server); MatchmakingScene.NoTournament(p_server); }, "p2"))
 		{
-			QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
 			MenuSession l_session = l_social.Menu;
 			PartyServices l_party = PartyServices.Instance;
 			InviteFriendsModal l_lobby = Lobby(l_session);
@@ -464,7 +455,6 @@ public class MatchmakingJobsTests
 		using (MatchmakingScene.OwnInventory())
 		using (MenuSession l_session = MenuSession.LogIn(p_server => { MatchmakingScene.ReturningPlayer(0)(p_server); MatchmakingScene.NoTournament(p_server); }))
 		{
-			QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
 			NetworkRoomController l_rooms = NetworkManager.networkManager.roomController;
 			List<EnterRoomEvent> l_entries = new List<EnterRoomEvent>();
 			l_rooms.onEnterRoom += l_entries.Add;

@@ -574,18 +574,17 @@ public class PurchaseJobsTests
 		{
 			// A vanguard at the top level (30) with 2000 XP stored, a tank of level 5 and a marksman of level 3.
 			PurchaseScreens.ThirtyLevels(l_session.Server);
-			MatchmakingScene.ReturningPlayer(5)(l_session.Server);
-			EsObject l_vanguard = l_session.Server.NewPlayerItems.Find(p_item => p_item.getString("b") == "hero-1");
-			l_vanguard.setInteger("j", 30);
-			l_vanguard.setInteger("k", 2000);
+			MatchmakingScene.ReturningPlayer(5, 30)(l_session.Server);
+			List<EsObject> l_items = l_session.Server.PlayerItems(PlatformLaunch.PlayerGukey);
+			l_items.Find(p_item => p_item.getString("b") == "hero-1").setInteger("k", 2000);
 			EsObject l_marksman = OwnedItem(1, "hero-3", "marksman");
 			l_marksman.setInteger("j", 3);
 			l_marksman.setInteger("k", 0);
 			l_marksman.setInteger("l", 0);
 			l_marksman.setInteger("m", 1);
 			l_marksman.setString("n", "skin-3");
-			l_session.Server.NewPlayerItems.Add(l_marksman);
-			l_session.Server.NewPlayerItems.Add(OwnedItem(2, "skin-3", "marksman_default"));
+			l_items.Add(l_marksman);
+			l_items.Add(OwnedItem(2, "skin-3", "marksman_default"));
 			Assert.True(l_session.BootToHome());
 			using (ErrorLog l_errors = new ErrorLog())
 			{

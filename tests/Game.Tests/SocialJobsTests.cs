@@ -550,15 +550,13 @@ public class SocialJobsTests
 	}
 
 	/// <summary>
-	/// The player's first match being behind it (as the end of that match tells the onboarding), Play shows a
-	/// ReturningPlayer the tier picker (a tournament runs), and the player picks the first tier: the lobby opens for its
-	/// bracket.
+	/// Play shows a ReturningPlayer the tier picker (a tournament runs), and the player picks the first tier: the lobby
+	/// opens for its bracket.
 	/// </summary>
 	private static InviteFriendsModal OpenLobby(SocialSession p_session)
 	{
 		InviteFriendsModal l_lobby = p_session.Menu.View<InviteFriendsModal>(BallisticModal.ModalPath.InviteFriends);
 		LevelSelectionModal l_tiers = p_session.Menu.View<LevelSelectionModal>(BallisticModal.ModalPath.LevelSelection);
-		QCApplication.Instance.OnBoarding.NotifyFirstMatchEnd();
 		MatchmakingScene.Play();
 		Player.Click(l_tiers, "bracket_0/m_selectButton");
 		Host.Step();
