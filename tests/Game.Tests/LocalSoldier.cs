@@ -4,7 +4,6 @@ using System.Collections;
 using System.Diagnostics;
 using System.Reflection;
 using Ballistic.Asset.Utils;
-using com.branevia.ballistic.model.item.player;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using Gear = Scenes.SoldierGear;
@@ -26,8 +25,9 @@ internal sealed class LocalSoldier
 	public const string FIRST_PERSON = Gear.FIRST_PERSON;
 	public const string THIRD_PERSON = Gear.THIRD_PERSON;
 
-	/// <summary>The player's first loadout on a fresh profile, and its gear (the server's loadout-1: a Vanguard).</summary>
+	/// <summary>The player's first loadout on a fresh profile, its hero (its card on the spawn screen) and its gear (the server's loadout-1: a Vanguard).</summary>
 	public const string LOADOUT = "loadout-1";
+	public const string HERO = "Vanguard";
 	public const string ARMS = Gear.ARMS;
 	public const string BODY = Gear.BODY;
 	public const string RIFLE = Gear.RIFLE;
@@ -111,9 +111,9 @@ internal sealed class LocalSoldier
 	}
 
 	/// <summary>
-	/// The player asks the server to spawn: with p_ask as it does it (clicks on the spawn screen), else with the first
-	/// loadout at its mode's safest spawn point (as the mode asks once the spawn screen enabled the spawn); the server's
-	/// spawn comes back.
+	/// The player asks the server to spawn: with p_ask as it does it, else on the spawn screen that shows (the whole or the
+	/// simplified one) it picks the card of its first loadout's hero and presses Spawn (the mode asks for that loadout at
+	/// its safest spawn point); the server's spawn comes back.
 	/// </summary>
 	public static SpawnEvent SpawnOnServer(InMatch p_match, Action p_ask = null)
 	{
@@ -132,9 +132,13 @@ internal sealed class LocalSoldier
 		}
 		else
 		{
-			p_match.Mode.selectedLoadout = new PlayerLoadout();
-			p_match.Mode.selectedLoadout.ItemId = LOADOUT;
-			p_match.Mode.EnableSpawn();
+			SpawnView l_view = InMatch.View<SpawnView>(BallisticUI.ViewPath.SpawnView);
+			if (!l_view.IsVisible)
+			{
+				l_view = InMatch.View<SpawnView>(BallisticUI.ViewPath.SimplifiedSpawnView);
+			}
+			Player.Click(l_view, "m_heroes/" + HERO + "/unlocked");
+			Player.Click(l_view, "m_respawnButton");
 		}
 		bool l_spawned = Host.StepUntil(() => l_spawn != null, 30);
 		p_match.Network.gameController.onSpawn -= l_listener;
