@@ -188,11 +188,10 @@ public class AssetJobsTests
 	{
 		using (BootSession session = new BootSession())
 		{
+			// A new player's first match: matchmaking loads its map.
 			Assert.True(session.BootToHome());
-			RoomInfo room = session.JoinRoom();
-			GameController.gameModeType = room.RoomGameMode;
-			MapLoader.Instance.LoadMap(room.map);
-			Assert.True(Host.StepUntil(() => Application.loadedLevelName == BootSession.MAP && QCApplication.Instance.GameScreens != null, 300));
+			MatchmakingScene.PlayFirstMatch("Rookie_1");
+			Assert.True(Host.StepUntil(() => Application.loadedLevelName == BootSession.FIRST_MATCH_MAP && QCApplication.Instance.GameScreens != null, 3000));
 			SubstancePrecache precache = Object.FindObjectOfType<SubstancePrecache>();
 			LoadTextures textures = precache.LoadTextures;
 
@@ -203,14 +202,16 @@ public class AssetJobsTests
 			Assert.True(QCApplication.Instance.UI.OnBoarding.FirstMatch.IsVisible);
 			Assert.Equal(1f, SpawnSystem.Instance.AssetLoadPercentage);
 
-			// The player spawns with the loadout of the profile: its arms and gear are streamed from their bundles, the
-			// share loaded going up to all of it.
+			// Past the intro (its Continue), the player picks the Vanguard's card on the spawn screen and presses Spawn: the
+			// arms and gear of its loadout are streamed from their bundles, the share loaded going up to all of it.
 			using (ErrorLog errors = new ErrorLog())
 			{
-				BaseGameMode mode = Object.FindObjectOfType<BaseGameMode>();
-				mode.selectedLoadout = new com.branevia.ballistic.model.item.player.PlayerLoadout();
-				mode.selectedLoadout.ItemId = "loadout-1";
-				mode.EnableSpawn();
+				Transform ui = GameObject.Find("UI_Game").transform;
+				Player.Click(ui.Find(OnBoardingUI.ViewPath.FirstMatchView + "/continue"));
+				Host.Step(2);
+				SpawnView view = ui.Find(BallisticUI.ViewPath.SpawnView).GetComponent<SpawnView>();
+				Player.Click(view, "m_heroes/" + LocalSoldier.HERO + "/unlocked");
+				Player.Click(view, "m_respawnButton");
 				Assert.True(Host.StepUntil(() => Object.FindObjectOfType<PlayerSpawner>() != null, 30));
 				PlayerSpawner spawner = Object.FindObjectOfType<PlayerSpawner>();
 				string[] gear =

@@ -89,14 +89,6 @@ internal sealed class BootSession : IDisposable
 		return Host.StepUntil(() => Application.loadedLevelName == "1_menu" && QCApplication.Instance.UI.MainMenu != null && QCApplication.Instance.UI.MainMenu.IsVisible, 600);
 	}
 
-	/// <summary>Asks the game server for a game of the map (team deathmatch) and steps until the client is in its room.</summary>
-	public RoomInfo JoinRoom()
-	{
-		NetworkManager.networkManager.serverController.RequestGame(GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch, 0);
-		Host.StepUntil(() => NetworkManager.networkManager.roomController.CurrentRoomInfo != null, 100);
-		return NetworkManager.networkManager.roomController.CurrentRoomInfo;
-	}
-
 	/// <summary>The user info (profile) requests the game server got, platform action 12 of plugin "U".</summary>
 	public int ProfileRequests()
 	{

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Threading;
 using com.branevia.ballistic.model.item.game.weapon;
-using com.branevia.ballistic.model.item.player;
 using com.branevia.platform;
 using Electrotank.Electroserver5.Api;
 using GameServer;
@@ -15,121 +14,100 @@ using Object = UnityEngine.Object;
 /// <summary>
 /// The game modes (area G): the match bootstrap in the map scene (G1); the deathmatch family, team deathmatch "T",
 /// arena "A" and free for all "F" (G2); the capture-point modes, conquest "C" and king of the hill "P" (G3). The client
-/// is booted to its home screen (BootSession) and plays on the game server stand-in as matchmaking joins a game, on the
-/// maps of Scenes, each holding the modes the server's map configuration gives it; other players are OtherPlayers.
+/// is booted to its home screen as a returning player and plays on the game server stand-in the game of the map and mode
+/// it picked in the lobby (InMatch), on the maps of Scenes, each holding the modes the server's map configuration gives
+/// it; other players are OtherPlayers.
 /// </summary>
 public class GameModeJobsTests
 {
-	/// <summary>The player's first loadout on a fresh profile.</summary>
-	private const string LOADOUT = "loadout-1";
-
 	#region G1 match bootstrap
 	[Fact]
 	public void TheMapsStartMakesTheGameControllerWhichTakesTheModeStartsTheAFKCheckAsksForThePlayersAndTracksThePerformance()
 	{
-		using (BootSession l_session = new BootSession())
+		using (InMatch l_match = InMatch.Home())
 		{
-			try
-			{
-				Assert.True(l_session.BootToHome());
-				RoomInfo l_room = l_session.JoinRoom();
-				int l_requestsBefore = l_session.Server.PluginRequests.Count;
-				GameController.gameModeType = l_room.RoomGameMode;
-				MapLoader.Instance.LoadMap(l_room.map);
+			BootSession l_session = l_match.Boot;
+			int l_requestsBefore = l_session.Server.PluginRequests.Count;
+			l_match.StartGame(GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch);
 
-				// The map's Start makes the game controller from the game system's prefab, which stays as it is.
-				Assert.True(Host.StepUntil(() => GameController.gameController != null, 300), "no game controller");
-				float l_awake = Time.realtimeSinceStartup;
-				int l_loadTime = (int)(l_awake - MapLoader.Instance.MapStartLoadingTime);
-				GameController l_game = GameController.gameController;
-				Assert.Equal(BootSession.MAP, Application.loadedLevelName);
-				Assert.NotSame(GameSystem.Instance.GameControllerPrefab, l_game.gameObject);
+			// The map's Start makes the game controller from the game system's prefab, which stays as it is.
+			Assert.True(Host.StepUntil(() => GameController.gameController != null, 300), "no game controller");
+			float l_awake = Time.realtimeSinceStartup;
+			int l_loadTime = (int)(l_awake - MapLoader.Instance.MapStartLoadingTime);
+			GameController l_game = GameController.gameController;
+			Assert.Equal(BootSession.MAP, Application.loadedLevelName);
+			Assert.NotSame(GameSystem.Instance.GameControllerPrefab, l_game.gameObject);
 
-				// The team deathmatch mode takes itself to the controller with the room's players; the controller then
-				// starts the AFK check and the environment awareness and asks for the players once more.
-				Assert.True(Host.StepUntil(() => l_game.gameMode != null, 100), "no mode");
-				Host.Step(2);
-				Assert.Same(Object.FindObjectOfType<AnnihilationMode>(), l_game.gameMode);
-				Assert.Same(Map.Instance, l_game.currentMap);
-				Assert.NotNull(QCApplication.Instance.AFK);
-				Assert.NotNull(GameObject.Find("_EnvironmentAwarenessSystem"));
-				Assert.Equal(2, GameRequests(l_session.Server, NetworkGameAction.GET_GAME_USER_LIST, l_requestsBefore).Count);
+			// The team deathmatch mode takes itself to the controller with the room's players; the controller then
+			// starts the AFK check and the environment awareness and asks for the players once more.
+			Assert.True(Host.StepUntil(() => l_game.gameMode != null, 100), "no mode");
+			Host.Step(2);
+			Assert.Same(Object.FindObjectOfType<AnnihilationMode>(), l_game.gameMode);
+			Assert.Same(Map.Instance, l_game.currentMap);
+			Assert.NotNull(QCApplication.Instance.AFK);
+			Assert.NotNull(GameObject.Find("_EnvironmentAwarenessSystem"));
+			Assert.Equal(2, GameRequests(l_session.Server, NetworkGameAction.GET_GAME_USER_LIST, l_requestsBefore).Count);
 
-				// Another player's spawn has the spawn system load that player (its gear not counted in the loading).
-				OtherPlayer l_other = Join(l_session.Server, "p2", GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch);
-				l_other.Spawn();
-				Assert.True(Host.StepUntil(() => Object.FindObjectOfType<PlayerSpawner>() != null, 30), "no spawner");
-				Assert.Equal("PlayerSpawner [Bravo]", Object.FindObjectOfType<PlayerSpawner>().name);
-				Assert.Equal(1f, SpawnSystem.Instance.AssetLoadPercentage);
+			// Another player's spawn has the spawn system load that player (its gear not counted in the loading).
+			OtherPlayer l_other = Join(l_session.Server, "p2", GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch);
+			l_other.Spawn();
+			Assert.True(Host.StepUntil(() => Object.FindObjectOfType<PlayerSpawner>() != null, 30), "no spawner");
+			Assert.Equal("PlayerSpawner [Bravo]", Object.FindObjectOfType<PlayerSpawner>().name);
+			Assert.Equal(1f, SpawnSystem.Instance.AssetLoadPercentage);
 
-				// The map's performance goes with the end: the whole seconds from the map's load to the controller, and
-				// the seconds played.
-				Host.Step(100);
-				Assert.True(l_session.Server.EndGame(NetworkManager.networkManager.roomController.RoomId));
-				Assert.True(Host.StepUntil(() => BaseGameMode.GameEnd, 30), "no end");
-				EsObject l_performance = Assert.Single(GameRequests(l_session.Server, (NetworkGameAction)24, l_requestsBefore)).getEsObject("m");
-				Assert.Equal(l_loadTime, l_performance.getInteger("a"));
-				Assert.Equal((int)(Time.realtimeSinceStartup - l_awake), l_performance.getInteger("e"));
-				Assert.Equal(0, l_performance.getInteger("pl"));
-			}
-			finally
-			{
-				EndMatch();
-			}
+			// The map's performance goes with the end: the whole seconds from the map's load to the controller, and
+			// the seconds played.
+			Host.Step(100);
+			Assert.True(l_session.Server.EndGame(NetworkManager.networkManager.roomController.RoomId));
+			Assert.True(Host.StepUntil(() => BaseGameMode.GameEnd, 30), "no end");
+			EsObject l_performance = Assert.Single(GameRequests(l_session.Server, (NetworkGameAction)24, l_requestsBefore)).getEsObject("m");
+			Assert.Equal(l_loadTime, l_performance.getInteger("a"));
+			Assert.Equal((int)(Time.realtimeSinceStartup - l_awake), l_performance.getInteger("e"));
+			Assert.Equal(0, l_performance.getInteger("pl"));
 		}
 	}
 
 	[Fact]
 	public void APlayerSpawnedBeforeTheMapLoadsIsSpawnedFromTheFirstListAndTheCharacterOfAPlayerWhoLeavesGoes()
 	{
-		using (BootSession l_session = new BootSession())
+		using (InMatch l_match = InMatch.Home())
 		{
-			try
-			{
-				OtherPlayer l_first = null;
-				Play(l_session, GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch, () =>
-				{
-					l_first = Join(l_session.Server, "p2", GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch);
-					l_first.Spawn();
-				});
-				GameController l_game = GameController.gameController;
-				GameClient l_other = NetworkManager.networkManager.gameController.GetClientByGukey("p2");
-				Assert.True(l_other.spawned);
+			OtherPlayer l_first = Join(l_match.Server, "p2", GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch);
+			l_first.Spawn();
+			l_match.StartGame(GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch);
+			l_match.Ready();
+			GameController l_game = GameController.gameController;
+			GameClient l_other = NetworkManager.networkManager.gameController.GetClientByGukey("p2");
+			Assert.True(l_other.spawned);
 
-				// The controller's first list brings the player in at the "default" spawn, its gear counted in the loading.
-				PlayerSpawner l_spawner = Object.FindObjectOfType<PlayerSpawner>();
-				Assert.NotNull(l_spawner);
-				Assert.Equal("PlayerSpawner [Bravo]", l_spawner.name);
-				Assert.Equal(0f, SpawnSystem.Instance.AssetLoadPercentage);
+			// The controller's first list brings the player in at the "default" spawn, its gear counted in the loading.
+			PlayerSpawner l_spawner = Object.FindObjectOfType<PlayerSpawner>();
+			Assert.NotNull(l_spawner);
+			Assert.Equal("PlayerSpawner [Bravo]", l_spawner.name);
+			Assert.Equal(0f, SpawnSystem.Instance.AssetLoadPercentage);
 
-				// The character the spawner makes (from the player's gear in the asset bundles) goes into the controller's
-				// table; when its player leaves the room, it goes.
-				GameObject l_characterObject = RemoteSoldier.Of(l_other).gameObject;
-				EsObject l_leave = new EsObject();
-				l_leave.setByte("a", 2);
-				l_first.Send("BNC", l_leave);
-				Assert.True(Host.StepUntil(() => !l_game.activePlayers.ContainsKey(l_other.gameClientId), 30), "the character stayed");
-				Host.Step();
-				Assert.True(l_characterObject == null);
-				Assert.Null(NetworkManager.networkManager.gameController.GetClientByGukey("p2"));
-			}
-			finally
-			{
-				EndMatch();
-			}
+			// The character the spawner makes (from the player's gear in the asset bundles) goes into the controller's
+			// table; when its player leaves the room, it goes.
+			GameObject l_characterObject = RemoteSoldier.Of(l_other).gameObject;
+			EsObject l_leave = new EsObject();
+			l_leave.setByte("a", 2);
+			l_first.Send("BNC", l_leave);
+			Assert.True(Host.StepUntil(() => !l_game.activePlayers.ContainsKey(l_other.gameClientId), 30), "the character stayed");
+			Host.Step();
+			Assert.True(l_characterObject == null);
+			Assert.Null(NetworkManager.networkManager.gameController.GetClientByGukey("p2"));
 		}
 	}
 
 	[Fact]
 	public void FramesWithThePingOverTheLimitCountAsLaggedAndEachRunOfThemAsOneLag()
 	{
-		using (BootSession l_session = new BootSession())
+		// The general settings' ping limit: 50 ms.
+		using (InMatch l_match = InMatch.Play(MatchmakingScene.PingLimit(50)))
 		{
+			BootSession l_session = l_match.Boot;
 			try
 			{
-				// The general settings' ping limit: 50 ms.
-				l_session.Server.Settings.Find(p_setting => p_setting.getByte("a") == 2).setInteger("g", 50);
-				Play(l_session, GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch);
 				int l_requestsBefore = l_session.Server.PluginRequests.Count;
 				NetworkClock l_clock = NetworkManager.networkManager.serverController.Clock;
 				int l_lagged = 0;
@@ -171,7 +149,6 @@ public class GameModeJobsTests
 			finally
 			{
 				l_session.Server.ClockLatency = 1;
-				EndMatch();
 			}
 		}
 	}
@@ -181,222 +158,188 @@ public class GameModeJobsTests
 	[Fact]
 	public void TheArenaModeOfTheMapTakesTheModeInfoWhileTheOtherModesGoAwayAndADeathCostsItsTeamATicket()
 	{
-		using (BootSession l_session = new BootSession())
+		using (InMatch l_match = InMatch.Play(null, GameMap.WONDERDOME, GameModeType.Arena))
 		{
-			try
+			BootSession l_session = l_match.Boot;
+			BaseGameMode l_mode = l_match.Mode;
+
+			// The arena game's plugin; of the map's modes only the arena mode is left.
+			Assert.Equal("A", ElectroServerConstants.GameControllerPluginName);
+			Assert.IsType<ArenaMode>(l_mode);
+			Assert.Single(Object.FindObjectsOfType<BaseGameMode>());
+
+			// The mode's info: no friendly fire, each team's tickets (a hundredfold), the match's start.
+			Assert.False(l_mode.friendlyFire);
+			Assert.Equal(2000, l_mode.mfaData.startTickets);
+			Assert.Equal(2000, l_mode.mfaData.remainingTickets);
+			Assert.Equal(2000, l_mode.smokesData.remainingTickets);
+			Assert.InRange(l_mode.startTime, 1L, NetworkManager.networkManager.clock.ServerTime);
+
+			// An enemy (the next player: the other team) and a teammate (the one after).
+			LocalSoldier.SpawnOnServer(l_match);
+			OtherPlayer l_enemy = Join(l_session.Server, "p2", GameMap.WONDERDOME, GameModeType.Arena);
+			l_enemy.Spawn();
+			Join(l_session.Server, "p3", GameMap.WONDERDOME, GameModeType.Arena);
+			NetworkGameController l_clients = NetworkManager.networkManager.gameController;
+			Assert.True(Host.StepUntil(() => l_clients.GetClientByGukey("p3") != null && l_clients.GetClientByGukey("p2").spawned, 30), "no other players");
+			GameClient l_me = UserProfile.LocalGameClient;
+			Assert.True(l_mode.IsEnemy(l_me, l_clients.GetClientByGukey("p2")));
+			Assert.False(l_mode.IsEnemy(l_me, l_clients.GetClientByGukey("p3")));
+			Assert.False(l_mode.IsEnemy(l_me, l_me));
+
+			// The enemy kills the player: the update takes a ticket from the player's team, gives the enemy's team a
+			// point, and sets the time left, which then runs down frame by frame.
+			List<GameModeUpdateEvent> l_updates = new List<GameModeUpdateEvent>();
+			float l_updateTime = 0f;
+			l_mode.onGameModeUpdate += p_update =>
 			{
-				l_session.Server.SpawnInvincibleTime = 0;
-				BaseGameMode l_mode = Play(l_session, GameMap.WONDERDOME, GameModeType.Arena);
-
-				// The arena game's plugin; of the map's modes only the arena mode is left.
-				Assert.Equal("A", ElectroServerConstants.GameControllerPluginName);
-				Assert.IsType<ArenaMode>(l_mode);
-				Assert.Single(Object.FindObjectsOfType<BaseGameMode>());
-
-				// The mode's info: no friendly fire, each team's tickets (a hundredfold), the match's start.
-				Assert.False(l_mode.friendlyFire);
-				Assert.Equal(2000, l_mode.mfaData.startTickets);
-				Assert.Equal(2000, l_mode.mfaData.remainingTickets);
-				Assert.Equal(2000, l_mode.smokesData.remainingTickets);
-				Assert.InRange(l_mode.startTime, 1L, NetworkManager.networkManager.clock.ServerTime);
-
-				// An enemy (the next player: the other team) and a teammate (the one after).
-				Spawn(l_mode);
-				OtherPlayer l_enemy = Join(l_session.Server, "p2", GameMap.WONDERDOME, GameModeType.Arena);
-				l_enemy.Spawn();
-				Join(l_session.Server, "p3", GameMap.WONDERDOME, GameModeType.Arena);
-				NetworkGameController l_clients = NetworkManager.networkManager.gameController;
-				Assert.True(Host.StepUntil(() => l_clients.GetClientByGukey("p3") != null && l_clients.GetClientByGukey("p2").spawned, 30), "no other players");
-				GameClient l_me = UserProfile.LocalGameClient;
-				Assert.True(l_mode.IsEnemy(l_me, l_clients.GetClientByGukey("p2")));
-				Assert.False(l_mode.IsEnemy(l_me, l_clients.GetClientByGukey("p3")));
-				Assert.False(l_mode.IsEnemy(l_me, l_me));
-
-				// The enemy kills the player: the update takes a ticket from the player's team, gives the enemy's team a
-				// point, and sets the time left, which then runs down frame by frame.
-				List<GameModeUpdateEvent> l_updates = new List<GameModeUpdateEvent>();
-				float l_updateTime = 0f;
-				l_mode.onGameModeUpdate += p_update =>
-				{
-					l_updates.Add(p_update);
-					l_updateTime = Time.time;
-				};
-				l_enemy.SendToGame(Shot(l_me.gameClientId, 300f));
-				Assert.True(Host.StepUntil(() => l_updates.Exists(p_update => p_update.gameModeInfo.mfaData.remainingTickets < 2000), 30), "no update");
-				Assert.Equal(1900, l_mode.mfaData.remainingTickets);
-				Assert.Equal(19, l_mode.mfaData.HumanReadableTickets);
-				Assert.Equal(2000, l_mode.smokesData.remainingTickets);
-				Assert.Equal(1, l_mode.smokesData.points);
-				Assert.Equal(0, l_mode.mfaData.points);
-				Host.Step(15);
-				GameModeUpdateEvent l_last = l_updates[l_updates.Count - 1];
-				Assert.InRange(l_last.TimeLeft, 590f, 600f);
-				Assert.InRange(l_mode.TimeLeft, l_last.TimeLeft - (Time.time - l_updateTime) - 0.05f, l_last.TimeLeft - (Time.time - l_updateTime));
-			}
-			finally
-			{
-				EndMatch();
-			}
+				l_updates.Add(p_update);
+				l_updateTime = Time.time;
+			};
+			l_enemy.SendToGame(Shot(l_me.gameClientId, 300f));
+			Assert.True(Host.StepUntil(() => l_updates.Exists(p_update => p_update.gameModeInfo.mfaData.remainingTickets < 2000), 30), "no update");
+			Assert.Equal(1900, l_mode.mfaData.remainingTickets);
+			Assert.Equal(19, l_mode.mfaData.HumanReadableTickets);
+			Assert.Equal(2000, l_mode.smokesData.remainingTickets);
+			Assert.Equal(1, l_mode.smokesData.points);
+			Assert.Equal(0, l_mode.mfaData.points);
+			Host.Step(15);
+			GameModeUpdateEvent l_last = l_updates[l_updates.Count - 1];
+			Assert.InRange(l_last.TimeLeft, 590f, 600f);
+			Assert.InRange(l_mode.TimeLeft, l_last.TimeLeft - (Time.time - l_updateTime) - 0.05f, l_last.TimeLeft - (Time.time - l_updateTime));
 		}
 	}
 
 	[Fact]
 	public void TheServerSendsTheModesUpdateWhenThePlayerEntersAndEverySecondWithoutARequest()
 	{
-		using (BootSession l_session = new BootSession())
+		using (InMatch l_match = InMatch.Play())
 		{
-			try
-			{
-				BaseGameMode l_mode = Play(l_session, GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch);
-				Assert.InRange(l_mode.TimeLeft, 590f, 600f);
+			BootSession l_session = l_match.Boot;
+			BaseGameMode l_mode = l_match.Mode;
+			Assert.InRange(l_mode.TimeLeft, 590f, 600f);
 
-				// Nothing sent (no clock, no other player): the updates still come as the match time goes.
-				int l_updates = 0;
-				l_mode.onGameModeUpdate += p_update => l_updates++;
-				int l_requestsBefore = l_session.Server.PluginRequests.Count;
-				Assert.True(Host.StepUntil(() =>
-				{
-					Thread.Sleep(20);
-					return l_updates == 2;
-				}, 200), "no updates");
-				Assert.Equal(l_requestsBefore, l_session.Server.PluginRequests.Count);
-				Assert.InRange(l_mode.TimeLeft, 590f, 600f);
-			}
-			finally
+			// Nothing sent (no clock, no other player): the updates still come as the match time goes.
+			int l_updates = 0;
+			l_mode.onGameModeUpdate += p_update => l_updates++;
+			int l_requestsBefore = l_session.Server.PluginRequests.Count;
+			Assert.True(Host.StepUntil(() =>
 			{
-				EndMatch();
-			}
+				Thread.Sleep(20);
+				return l_updates == 2;
+			}, 200), "no updates");
+			Assert.Equal(l_requestsBefore, l_session.Server.PluginRequests.Count);
+			Assert.InRange(l_mode.TimeLeft, 590f, 600f);
 		}
 	}
 
 	[Fact]
 	public void InFreeForAllEveryoneIsAnEnemySpawnsUseTheFirstTeamsPointsAndTheFirstToTheScoreLimitEndsTheMatch()
 	{
-		using (BootSession l_session = new BootSession())
+		using (InMatch l_match = InMatch.Home())
 		{
-			try
-			{
-				l_session.Server.SpawnInvincibleTime = 0;
-				l_session.Server.ScoreLimit = 1;
-				// Another player makes the game: the player comes second, on the second team.
-				OtherPlayer l_first = null;
-				FreeForAllMode l_mode = (FreeForAllMode)Play(l_session, GameMap.SUNNSQUARE_MALL, GameModeType.FreeForAll, () =>
-				{
-					l_first = Join(l_session.Server, "p2", GameMap.SUNNSQUARE_MALL, GameModeType.FreeForAll);
-					l_first.Spawn();
-				});
-				Assert.Equal("F", ElectroServerConstants.GameControllerPluginName);
-				GameClient l_me = UserProfile.LocalGameClient;
-				Assert.Equal(Team.SMOKE, l_me.team);
-				// The match's end time came with the mode's info.
-				Assert.Equal(l_mode.startTime + 600000L, l_mode.endGameTime);
+			BootSession l_session = l_match.Boot;
+			l_session.Server.ScoreLimit = 1;
+			// Another player makes the game: the player comes second, on the second team.
+			Join(l_session.Server, "p2", GameMap.SUNNSQUARE_MALL, GameModeType.FreeForAll).Spawn();
+			l_match.StartGame(GameMap.SUNNSQUARE_MALL, GameModeType.FreeForAll);
+			l_match.Ready();
+			FreeForAllMode l_mode = (FreeForAllMode)l_match.Mode;
+			Assert.Equal("F", ElectroServerConstants.GameControllerPluginName);
+			GameClient l_me = UserProfile.LocalGameClient;
+			Assert.Equal(Team.SMOKE, l_me.team);
+			// The match's end time came with the mode's info.
+			Assert.Equal(l_mode.startTime + 600000L, l_mode.endGameTime);
 
-				// The spawn asks for the first team's points whatever the player's team.
-				int l_requestsBefore = l_session.Server.PluginRequests.Count;
-				Spawn(l_mode);
-				EsObject l_request = Assert.Single(GameRequests(l_session.Server, NetworkGameAction.READY_TO_SPAWN, l_requestsBefore));
-				Assert.Equal(new[] { "m-spawn0" }, l_request.getStringArray("s"));
+			// The spawn asks for the first team's points whatever the player's team.
+			int l_requestsBefore = l_session.Server.PluginRequests.Count;
+			LocalSoldier.SpawnOnServer(l_match);
+			EsObject l_request = Assert.Single(GameRequests(l_session.Server, NetworkGameAction.READY_TO_SPAWN, l_requestsBefore));
+			Assert.Equal(new[] { "m-spawn0" }, l_request.getStringArray("s"));
 
-				// Two players of one team are enemies, and a kill between them counts: at the score limit the match ends.
-				OtherPlayer l_third = Join(l_session.Server, "p3", GameMap.SUNNSQUARE_MALL, GameModeType.FreeForAll);
-				l_third.Spawn();
-				NetworkGameController l_clients = NetworkManager.networkManager.gameController;
-				Assert.True(Host.StepUntil(() => l_clients.GetClientByGukey("p3") != null && l_clients.GetClientByGukey("p3").spawned, 30), "no third player");
-				GameClient l_second = l_clients.GetClientByGukey("p2");
-				GameClient l_killer = l_clients.GetClientByGukey("p3");
-				Assert.Equal(l_second.team, l_killer.team);
-				Assert.True(l_mode.IsEnemy(l_second, l_killer));
-				Assert.False(l_mode.IsEnemy(l_me, l_me));
+			// Two players of one team are enemies, and a kill between them counts: at the score limit the match ends.
+			OtherPlayer l_third = Join(l_session.Server, "p3", GameMap.SUNNSQUARE_MALL, GameModeType.FreeForAll);
+			l_third.Spawn();
+			NetworkGameController l_clients = NetworkManager.networkManager.gameController;
+			Assert.True(Host.StepUntil(() => l_clients.GetClientByGukey("p3") != null && l_clients.GetClientByGukey("p3").spawned, 30), "no third player");
+			GameClient l_second = l_clients.GetClientByGukey("p2");
+			GameClient l_killer = l_clients.GetClientByGukey("p3");
+			Assert.Equal(l_second.team, l_killer.team);
+			Assert.True(l_mode.IsEnemy(l_second, l_killer));
+			Assert.False(l_mode.IsEnemy(l_me, l_me));
 
-				GameModeEndEvent l_end = null;
-				l_mode.onGameEnd += p_end => l_end = p_end;
-				l_third.SendToGame(Shot(l_second.gameClientId, 300f));
-				Assert.True(Host.StepUntil(() => l_end != null, 30), "no end");
-				Assert.Same(l_end, BaseGameMode.GameEndData);
-				Assert.Equal(l_killer.team, l_end.WinnerTeam);
-				Assert.False(l_me.spawned);
-				Assert.False(l_killer.spawned);
-				// The mode stops: its clock stands.
-				float l_timeLeft = l_mode.TimeLeft;
-				Host.Step(10);
-				Assert.Equal(l_timeLeft, l_mode.TimeLeft);
-			}
-			finally
-			{
-				EndMatch();
-			}
+			GameModeEndEvent l_end = null;
+			l_mode.onGameEnd += p_end => l_end = p_end;
+			l_third.SendToGame(Shot(l_second.gameClientId, 300f));
+			Assert.True(Host.StepUntil(() => l_end != null, 30), "no end");
+			Assert.Same(l_end, BaseGameMode.GameEndData);
+			Assert.Equal(l_killer.team, l_end.WinnerTeam);
+			Assert.False(l_me.spawned);
+			Assert.False(l_killer.spawned);
+			// The mode stops: its clock stands.
+			float l_timeLeft = l_mode.TimeLeft;
+			Host.Step(10);
+			Assert.Equal(l_timeLeft, l_mode.TimeLeft);
 		}
 	}
 
 	[Fact]
 	public void AReadyPlayerIsToldTheWaitForTheServersSpawnWaveWhichRunsDownUntilItSpawnsThere()
 	{
-		using (BootSession l_session = new BootSession())
+		using (InMatch l_match = InMatch.Play(p_server => p_server.SpawnWaveSeconds = 1))
 		{
-			try
-			{
-				l_session.Server.SpawnWaveSeconds = 1;
-				BaseGameMode l_mode = Play(l_session, GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch);
-				int l_requestsBefore = l_session.Server.PluginRequests.Count;
+			BootSession l_session = l_match.Boot;
+			BaseGameMode l_mode = l_match.Mode;
+			int l_requestsBefore = l_session.Server.PluginRequests.Count;
 
-				// The spawn screen hands over the loadout: the server answers with the seconds to the next wave.
-				l_mode.selectedLoadout = new PlayerLoadout();
-				l_mode.selectedLoadout.ItemId = LOADOUT;
-				l_mode.EnableSpawn();
-				Assert.True(Host.StepUntil(() => l_mode.WaveTimeLeft > 0f, 10), "no wait");
-				float l_wait = l_mode.WaveTimeLeft;
-				Assert.InRange(l_wait, 0.9f, 1f);
-				Host.Step(6);
-				Assert.Equal(l_wait - 6f / 30f, l_mode.WaveTimeLeft, 3);
-				Assert.False(UserProfile.LocalGameClient.spawned);
+			// The player picks the Vanguard's card on the spawn screen and presses Spawn, which hands over the
+			// loadout: the server answers with the seconds to the next wave.
+			SpawnView l_view = InMatch.View<SpawnView>(BallisticUI.ViewPath.SpawnView);
+			Player.Click(l_view, "m_heroes/" + LocalSoldier.HERO + "/unlocked");
+			Player.Click(l_view, "m_respawnButton");
+			Assert.True(Host.StepUntil(() => l_mode.WaveTimeLeft > 0f, 10), "no wait");
+			float l_wait = l_mode.WaveTimeLeft;
+			Assert.InRange(l_wait, 0.9f, 1f);
+			Host.Step(6);
+			Assert.Equal(l_wait - 6f / 30f, l_mode.WaveTimeLeft, 3);
+			Assert.False(UserProfile.LocalGameClient.spawned);
 
-				// The player keeps asking while it waits; once the wave came (on the server's clock), it spawns.
-				Assert.True(Host.StepUntil(() =>
-				{
-					Thread.Sleep(10);
-					return UserProfile.LocalGameClient.spawned;
-				}, 300), "no spawn");
-				Assert.True(GameRequests(l_session.Server, NetworkGameAction.READY_TO_SPAWN, l_requestsBefore).Count >= 2);
-			}
-			finally
+			// The player keeps asking while it waits; once the wave came (on the server's clock), it spawns.
+			Assert.True(Host.StepUntil(() =>
 			{
-				EndMatch();
-			}
+				Thread.Sleep(10);
+				return UserProfile.LocalGameClient.spawned;
+			}, 300), "no spawn");
+			Assert.True(GameRequests(l_session.Server, NetworkGameAction.READY_TO_SPAWN, l_requestsBefore).Count >= 2);
 		}
 	}
 
 	[Fact]
 	public void AnEmptyGameIsToldToTheModeAndTheServerEndsTheMatch()
 	{
-		using (BootSession l_session = new BootSession())
+		using (InMatch l_match = InMatch.Play())
 		{
-			try
-			{
-				BaseGameMode l_mode = Play(l_session, GameMap.CORPORATE_PARK, GameModeType.TeamDeathMatch);
+			BootSession l_session = l_match.Boot;
+			BaseGameMode l_mode = l_match.Mode;
 
-				// The empty game settings (type 12): checked from now on, with no time given to fill up (two players at
-				// least); the match closes when it stays empty.
-				EsObject l_settings = l_session.Server.Settings.Find(p_setting => p_setting.getByte("a") == 12);
-				l_settings.setInteger("e", 0);
-				l_settings.setInteger("c", 0);
-				List<string> l_heard = new List<string>();
-				l_mode.onEmptyGame += () => l_heard.Add("empty");
-				l_mode.onGameEnd += p_end => l_heard.Add("end");
+			// The empty game settings (type 12): checked from now on, with no time given to fill up (two players at
+			// least); the match closes when it stays empty.
+			EsObject l_settings = l_session.Server.Settings.Find(p_setting => p_setting.getByte("a") == 12);
+			l_settings.setInteger("e", 0);
+			l_settings.setInteger("c", 0);
+			List<string> l_heard = new List<string>();
+			l_mode.onEmptyGame += () => l_heard.Add("empty");
+			l_mode.onGameEnd += p_end => l_heard.Add("end");
 
-				// The server's rules run on its requests: another player's client (in no game) asks for the time.
-				OtherPlayer l_clock = new OtherPlayer(l_session.Server, "p2");
-				Assert.True(Host.StepUntil(() =>
-				{
-					l_clock.Send("NT", new EsObject());
-					return l_heard.Contains("end");
-				}, 30), "no end");
-				Assert.Equal(new[] { "empty", "end" }, l_heard);
-				Assert.True(BaseGameMode.GameEnd);
-			}
-			finally
+			// The server's rules run on its requests: another player's client (in no game) asks for the time.
+			OtherPlayer l_clock = new OtherPlayer(l_session.Server, "p2");
+			Assert.True(Host.StepUntil(() =>
 			{
-				EndMatch();
-			}
+				l_clock.Send("NT", new EsObject());
+				return l_heard.Contains("end");
+			}, 30), "no end");
+			Assert.Equal(new[] { "empty", "end" }, l_heard);
+			Assert.True(BaseGameMode.GameEnd);
 		}
 	}
 	#endregion
@@ -555,38 +498,6 @@ public class GameModeJobsTests
 	}
 
 	/// <summary>
-	/// Boots to the home screen with Scenes' maps; after p_first (other players coming first), asks for a game of
-	/// that map and mode and, once in its room, loads its map as matchmaking does (the room's mode set first); steps until
-	/// the game controller took the mode, ready, and hooked it.
-	/// </summary>
-	private static BaseGameMode Play(BootSession p_session, GameMap p_map, GameModeType p_mode, Action p_first = null)
-	{
-		Assert.True(p_session.BootToHome(), "no home screen");
-		if (p_first != null)
-		{
-			p_first();
-		}
-		NetworkRoomController l_rooms = NetworkManager.networkManager.roomController;
-		NetworkManager.networkManager.serverController.RequestGame(p_map, p_mode, 0);
-		Assert.True(Host.StepUntil(() => l_rooms.CurrentRoomInfo != null, 100), "no room");
-		GameController.gameModeType = l_rooms.CurrentRoomInfo.RoomGameMode;
-		MapLoader.Instance.LoadMap(l_rooms.CurrentRoomInfo.map);
-		Assert.True(Host.StepUntil(() => GameController.gameController != null && GameController.gameController.gameMode != null
-			&& GameController.gameController.gameMode.state == GameModeState.Ready, 300), "the mode did not get ready");
-		Host.Step(2);
-		return GameController.gameController.gameMode;
-	}
-
-	/// <summary>The player asks to spawn with its first loadout (as the spawn screen does); steps until spawned.</summary>
-	private static void Spawn(BaseGameMode p_mode)
-	{
-		p_mode.selectedLoadout = new PlayerLoadout();
-		p_mode.selectedLoadout.ItemId = LOADOUT;
-		p_mode.EnableSpawn();
-		Assert.True(Host.StepUntil(() => UserProfile.LocalGameClient.spawned, 30), "no spawn");
-	}
-
-	/// <summary>
 	/// The player spawns (its first loadout) and its soldier is made from the asset bundles, held behind its integrity
 	/// check (LocalSoldier; the HUD comes in with the capture point HUD).
 	/// </summary>
@@ -658,15 +569,6 @@ public class GameModeJobsTests
 			}
 		}
 		return l_found;
-	}
-
-	/// <summary>What a match leaves for the process: the local player and the mode played.</summary>
-	private static void EndMatch()
-	{
-		LocalCharacter.Instance = null;
-		UserProfile.LocalGameClient = null;
-		GameController.localGameClient = null;
-		GameController.gameModeType = GameModeType.TeamDeathMatch;
 	}
 	#endregion
 }

@@ -35,12 +35,7 @@ public class HudJobsTests
 			// The spawn: the player picks the Vanguard's card and presses Spawn, asking for the hero's first loadout; the
 			// server's spawn closes the spawn screen; the soldier placed, the HUD comes with its parts and the cursor is
 			// locked.
-			SpawnView l_view = InMatch.View<SpawnView>(BallisticUI.ViewPath.SpawnView);
-			SpawnEvent l_spawn = LocalSoldier.SpawnOnServer(l_match, () =>
-			{
-				Player.Click(l_view, "m_heroes/Vanguard/unlocked");
-				Player.Click(l_view, "m_respawnButton");
-			});
+			SpawnEvent l_spawn = LocalSoldier.SpawnOnServer(l_match);
 			PluginRequest l_ready = new List<PluginRequest>(l_match.Server.PluginRequests).FindLast(p_request =>
 				p_request.PluginName == ElectroServerConstants.GameControllerPluginName && p_request.Parameters.getByte("a") == (byte)NetworkGameAction.READY_TO_SPAWN);
 			Assert.Equal(LocalSoldier.LOADOUT, l_ready.Parameters.getString("l"));

@@ -64,11 +64,31 @@ internal sealed class InMatch : IDisposable
 	/// <summary>
 	/// Boots a returning player; the player presses Play, picks the first tier (a tournament runs), the map and mode
 	/// with the lobby's arrows and presses its start; steps until the mode is ready and hooked and the spawn screen
-	/// shows. The game server's data may be changed in p_adjust before the login (the new player's data, which the
-	/// returning player's record is made from). With p_chat a chat server stand-in answers at the launch data's chat
-	/// address (see Chat); with p_spawnProtection the server keeps its spawn protection.
+	/// shows (Home, StartGame, Ready).
 	/// </summary>
 	public static InMatch Play(Action<EsGameServer> p_adjust = null, GameMap p_map = GameMap.CORPORATE_PARK, GameModeType p_mode = GameModeType.TeamDeathMatch, bool p_chat = false, bool p_spawnProtection = false)
+	{
+		InMatch l_match = Home(p_adjust, p_chat, p_spawnProtection);
+		try
+		{
+			l_match.StartGame(p_map, p_mode);
+			l_match.Ready();
+			return l_match;
+		}
+		catch
+		{
+			l_match.Dispose();
+			throw;
+		}
+	}
+
+	/// <summary>
+	/// Boots a returning player to its home screen, in no game yet. The game server's data may be changed in p_adjust
+	/// before the login (the new player's data, which the returning player's record is made from). With p_chat a chat
+	/// server stand-in answers at the launch data's chat address (see Chat); with p_spawnProtection the server keeps its
+	/// spawn protection.
+	/// </summary>
+	public static InMatch Home(Action<EsGameServer> p_adjust = null, bool p_chat = false, bool p_spawnProtection = false)
 	{
 		InMatch l_match = new InMatch();
 		try
@@ -91,20 +111,6 @@ internal sealed class InMatch : IDisposable
 			Check(!p_chat || Host.StepUntil(() => XmppController.Instance.IsOnline, 400), "the chat did not sign in");
 			// The player plays with the default keys (the profile, kept for the process, may hold another test's).
 			OptionControls.SetDefaultSettings(OptionControls.currentControls);
-			MatchmakingScene.Play();
-			Player.Click(BallisticScreenController.Root.transform.Find(BallisticModal.ModalPath.LevelSelection), "bracket_0/m_selectButton");
-			Host.Step();
-			InviteFriendsModal l_lobby = BallisticScreenController.Root.transform.Find(BallisticModal.ModalPath.InviteFriends).GetComponent<InviteFriendsModal>();
-			MatchmakingScene.PickMapAndMode(l_lobby, p_map, p_mode);
-			MatchmakingScene.Start(l_lobby);
-			Check(Host.StepUntil(() => GameController.gameController != null && GameController.gameController.gameMode != null
-				&& GameController.gameController.gameMode.state == GameModeState.Ready && GameController.gameController.gameMode.localClient != null, 900), "the mode did not get ready");
-			// The game controller hooks the mode's events the frame after the mode registered itself; the map's loading
-			// screen goes and the spawn screen, the only way to a spawn, shows.
-			Host.Step(2);
-			Check(Host.StepUntil(() => QCApplication.Instance.UI.Spawn.IsVisible, 100), "no spawn screen");
-			l_match.Mode = GameController.gameController.gameMode;
-			l_match.m_requestsBefore = l_match.Server.PluginRequests.Count;
 			return l_match;
 		}
 		catch
@@ -112,6 +118,33 @@ internal sealed class InMatch : IDisposable
 			l_match.Dispose();
 			throw;
 		}
+	}
+
+	/// <summary>
+	/// On the home screen, the player presses Play, picks the first tier, the map and mode with the lobby's arrows and
+	/// presses its start: matchmaking joins the game and loads its map.
+	/// </summary>
+	public void StartGame(GameMap p_map, GameModeType p_mode)
+	{
+		MatchmakingScene.Play();
+		Player.Click(BallisticScreenController.Root.transform.Find(BallisticModal.ModalPath.LevelSelection), "bracket_0/m_selectButton");
+		Host.Step();
+		InviteFriendsModal l_lobby = BallisticScreenController.Root.transform.Find(BallisticModal.ModalPath.InviteFriends).GetComponent<InviteFriendsModal>();
+		MatchmakingScene.PickMapAndMode(l_lobby, p_map, p_mode);
+		MatchmakingScene.Start(l_lobby);
+	}
+
+	/// <summary>Steps until the game's mode is ready and hooked and the spawn screen shows (the player is past its first match: no intro).</summary>
+	public void Ready()
+	{
+		Check(Host.StepUntil(() => GameController.gameController != null && GameController.gameController.gameMode != null
+			&& GameController.gameController.gameMode.state == GameModeState.Ready && GameController.gameController.gameMode.localClient != null, 900), "the mode did not get ready");
+		// The game controller hooks the mode's events the frame after the mode registered itself; the map's loading
+		// screen goes and the spawn screen, the only way to a spawn, shows.
+		Host.Step(2);
+		Check(Host.StepUntil(() => QCApplication.Instance.UI.Spawn.IsVisible, 100), "no spawn screen");
+		Mode = GameController.gameController.gameMode;
+		m_requestsBefore = Server.PluginRequests.Count;
 	}
 
 	#region Players

@@ -111,11 +111,11 @@ internal sealed class LocalSoldier
 	}
 
 	/// <summary>
-	/// The player asks the server to spawn: with p_ask as it does it, else on the spawn screen that shows (the whole or the
-	/// simplified one) it picks the card of its first loadout's hero and presses Spawn (the mode asks for that loadout at
-	/// its safest spawn point); the server's spawn comes back.
+	/// The player asks the server to spawn: on the spawn screen that shows (the whole or the simplified one) it picks the
+	/// card of its first loadout's hero and presses Spawn (the mode asks for that loadout at its safest spawn point); the
+	/// server's spawn comes back.
 	/// </summary>
-	public static SpawnEvent SpawnOnServer(InMatch p_match, Action p_ask = null)
+	public static SpawnEvent SpawnOnServer(InMatch p_match)
 	{
 		SpawnEvent l_spawn = null;
 		OnSpawn l_listener = p_evt =>
@@ -126,20 +126,13 @@ internal sealed class LocalSoldier
 			}
 		};
 		p_match.Network.gameController.onSpawn += l_listener;
-		if (p_ask != null)
+		SpawnView l_view = InMatch.View<SpawnView>(BallisticUI.ViewPath.SpawnView);
+		if (!l_view.IsVisible)
 		{
-			p_ask();
+			l_view = InMatch.View<SpawnView>(BallisticUI.ViewPath.SimplifiedSpawnView);
 		}
-		else
-		{
-			SpawnView l_view = InMatch.View<SpawnView>(BallisticUI.ViewPath.SpawnView);
-			if (!l_view.IsVisible)
-			{
-				l_view = InMatch.View<SpawnView>(BallisticUI.ViewPath.SimplifiedSpawnView);
-			}
-			Player.Click(l_view, "m_heroes/" + HERO + "/unlocked");
-			Player.Click(l_view, "m_respawnButton");
-		}
+		Player.Click(l_view, "m_heroes/" + HERO + "/unlocked");
+		Player.Click(l_view, "m_respawnButton");
 		bool l_spawned = Host.StepUntil(() => l_spawn != null, 30);
 		p_match.Network.gameController.onSpawn -= l_listener;
 		if (!l_spawned)
