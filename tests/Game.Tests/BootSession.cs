@@ -89,6 +89,26 @@ internal sealed class BootSession : IDisposable
 		return Host.StepUntil(() => Application.loadedLevelName == "1_menu" && QCApplication.Instance.UI.MainMenu != null && QCApplication.Instance.UI.MainMenu.IsVisible, 600);
 	}
 
+	/// <summary>
+	/// Steps frames, a few milliseconds of real time apart, until the condition holds or p_milliseconds have passed;
+	/// returns whether it held. The server's clock is the real one, and the client's clock takes only time samples whose
+	/// round trip took a millisecond or more.
+	/// </summary>
+	public static bool StepForRealTime(Func<bool> p_condition, int p_milliseconds)
+	{
+		System.Diagnostics.Stopwatch l_watch = System.Diagnostics.Stopwatch.StartNew();
+		while (!p_condition())
+		{
+			if (l_watch.ElapsedMilliseconds > p_milliseconds)
+			{
+				return false;
+			}
+			Host.Step();
+			System.Threading.Thread.Sleep(10);
+		}
+		return true;
+	}
+
 	/// <summary>The user info (profile) requests the game server got, platform action 12 of plugin "U".</summary>
 	public int ProfileRequests()
 	{

@@ -202,15 +202,15 @@ public class ClientServicesJobsTests
 			Host.Step();
 			Host.ReleaseMouseButton(0);
 			Host.Step(5);
-			Click(1);
+			Player.PressMouse(1);
 			Host.Step(10);
-			Click(1);
+			Player.PressMouse(1);
 			Host.Step(10);
-			Press(KeyCode.R);
+			Player.Press(KeyCode.R);
 			Host.Step((int)(2f * LocalSoldier.RELOAD_STEP * 30f) + 5);
-			Press(KeyCode.Alpha2);
+			Player.Press(KeyCode.Alpha2);
 			Host.Step(15);
-			Press(KeyCode.Alpha1);
+			Player.Press(KeyCode.Alpha1);
 			Host.Step(15);
 
 			List<MasterAudio.SoundRequest> l_sounds = l_audio.Requests.FindAll(p_request => p_request.Name.StartsWith(LocalSoldier.RIFLE + "_"));
@@ -260,7 +260,7 @@ public class ClientServicesJobsTests
 		{
 			// The grenade's common sounds came to Master Audio with the spawn. The player throws it.
 			LocalSoldier.Spawn(l_match);
-			Press(KeyCode.G);
+			Player.Press(KeyCode.G);
 			string l_name = LocalSoldier.GRENADE + LocalSoldier.FIRST_PERSON + "_projectile(Clone)";
 			Assert.True(Host.StepUntil(() => GameObject.Find(l_name) != null, 30), "no grenade");
 			GameObject l_grenade = GameObject.Find(l_name);
@@ -401,33 +401,10 @@ public class ClientServicesJobsTests
 	#endregion
 
 	#region Sound helpers
-	/// <summary>A key pressed for a frame, then let go.</summary>
-	private static void Press(KeyCode p_key)
-	{
-		Host.PressKey(p_key);
-		Host.Step();
-		Host.ReleaseKey(p_key);
-		Host.Step();
-	}
-
-	/// <summary>A mouse button pressed for a frame, then let go.</summary>
-	private static void Click(int p_button)
-	{
-		Host.PressMouseButton(p_button);
-		Host.Step();
-		Host.ReleaseMouseButton(p_button);
-		Host.Step();
-	}
-
 	/// <summary>The state of the player with that id (its time, place and whether it shoots), as its client sends it.</summary>
 	private static PlayerState State(int p_player, uint p_time, Vector3 p_position, bool p_shooting)
 	{
-		PlayerState l_state = new PlayerState();
-		l_state.gameClientId = p_player;
-		l_state.timeStamp = p_time;
-		l_state.position = p_position;
-		l_state.currentLife = 1f;
-		l_state.SetState(PlayerState.State.IsGrounded, true);
+		PlayerState l_state = OtherPlayer.State(p_player, p_time, p_position);
 		l_state.SetState(PlayerState.State.IsShooting, p_shooting);
 		return l_state;
 	}
@@ -488,6 +465,5 @@ public class ClientServicesJobsTests
 		}
 		return l_requests;
 	}
-
 	#endregion
 }

@@ -71,7 +71,7 @@ internal sealed class EndOfMatchSession : IDisposable
 			if (p_event)
 			{
 				// The tournament's schedule is read on the server's clock.
-				Check(StepForRealTime(() => NetworkManager.networkManager.clock.LockedInServerTime, 5000), "the clock did not lock");
+				Check(BootSession.StepForRealTime(() => NetworkManager.networkManager.clock.LockedInServerTime, 5000), "the clock did not lock");
 				Player.Click(l_home, "tournament_button");
 				Host.Step();
 				Player.Click(p_menu.Find(BallisticModal.ModalPath.Tournament), "m_button");
@@ -351,22 +351,6 @@ internal sealed class EndOfMatchSession : IDisposable
 		EsObject l_request = new EsObject();
 		l_request.setByte("a", (byte)p_request);
 		return l_request;
-	}
-
-	/// <summary>Steps frames (10 ms of wall clock apart) until the condition holds, for at most p_milliseconds.</summary>
-	private static bool StepForRealTime(Func<bool> p_condition, int p_milliseconds)
-	{
-		System.Diagnostics.Stopwatch l_watch = System.Diagnostics.Stopwatch.StartNew();
-		while (!p_condition())
-		{
-			if (l_watch.ElapsedMilliseconds > p_milliseconds)
-			{
-				return false;
-			}
-			Host.Step();
-			System.Threading.Thread.Sleep(10);
-		}
-		return true;
 	}
 
 	private static void Check(bool p_arrived, string p_message)

@@ -196,7 +196,7 @@ public class GameModeJobsTests
 				l_updates.Add(p_update);
 				l_updateTime = Time.time;
 			};
-			l_enemy.SendToGame(Shot(l_me.gameClientId, 300f));
+			l_enemy.SendToGame(InMatch.Hit(l_me.gameClientId, 300f).ToEsObject());
 			Assert.True(Host.StepUntil(() => l_updates.Exists(p_update => p_update.gameModeInfo.mfaData.remainingTickets < 2000), 30), "no update");
 			Assert.Equal(1900, l_mode.mfaData.remainingTickets);
 			Assert.Equal(19, l_mode.mfaData.HumanReadableTickets);
@@ -270,7 +270,7 @@ public class GameModeJobsTests
 
 			GameModeEndEvent l_end = null;
 			l_mode.onGameEnd += p_end => l_end = p_end;
-			l_third.SendToGame(Shot(l_second.gameClientId, 300f));
+			l_third.SendToGame(InMatch.Hit(l_second.gameClientId, 300f).ToEsObject());
 			Assert.True(Host.StepUntil(() => l_end != null, 30), "no end");
 			Assert.Same(l_end, BaseGameMode.GameEndData);
 			Assert.Equal(l_killer.team, l_end.WinnerTeam);
@@ -434,7 +434,7 @@ public class GameModeJobsTests
 			int l_requestsBefore = l_session.Server.PluginRequests.Count;
 
 			// Anything else in the trigger (a grenade the soldier threw, landing on the point) is no one capturing.
-			Press(KeyCode.G);
+			Player.Press(KeyCode.G);
 			string l_projectile = LocalSoldier.GRENADE + LocalSoldier.FIRST_PERSON + "_projectile(Clone)";
 			Assert.True(Host.StepUntil(() => GameObject.Find(l_projectile) != null, 30), "no grenade");
 			GameObject l_grenade = GameObject.Find(l_projectile);
@@ -515,15 +515,6 @@ public class GameModeJobsTests
 		return p_point.x >= l_min.x && p_point.x <= l_max.x && p_point.y >= l_min.y && p_point.y <= l_max.y && p_point.z >= l_min.z && p_point.z <= l_max.z;
 	}
 
-	/// <summary>A key pressed for a frame, then let go.</summary>
-	private static void Press(KeyCode p_key)
-	{
-		Host.PressKey(p_key);
-		Host.Step();
-		Host.ReleaseKey(p_key);
-		Host.Step();
-	}
-
 	/// <summary>A point of the capture point HUD, by its letter.</summary>
 	private static Transform FindPoint(CPModeHUDView p_hud, string p_letter)
 	{
@@ -541,19 +532,6 @@ public class GameModeJobsTests
 	private static T Field<T>(Component p_component, string p_field)
 	{
 		return (T)p_component.GetType().GetField(p_field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(p_component);
-	}
-
-	/// <summary>A hit with an assault rifle on the player with that id, as the shooter's client sends it.</summary>
-	private static EsObject Shot(int p_victim, float p_damage)
-	{
-		UserHitEvent l_hit = new UserHitEvent();
-		l_hit.victimGameClientId = p_victim;
-		l_hit.bodyPartHit = 2;
-		l_hit.damage = p_damage;
-		l_hit.weaponCategory = WeaponCategory.AssaultRifle;
-		l_hit.weaponModel = "ar_standard";
-		l_hit.weaponId = "ar_standard";
-		return l_hit.ToEsObject();
 	}
 
 	/// <summary>The game plugin requests with that action the server got, from the p_from-th request on.</summary>

@@ -160,7 +160,7 @@ public class GameServerJobsTests
 			l_mode.onGameEnd += p_evt => l_end = p_evt;
 
 			// The other player's client computed the damage: 60 life points, then 100.
-			l_other.SendToGame(Shot(l_me.gameClientId, 60f));
+			l_other.SendToGame(InMatch.Hit(l_me.gameClientId, 60f).ToEsObject());
 			Assert.True(Host.StepUntil(() => l_hits.Count == 1, 30), "no hit");
 			Assert.Same(l_shooter, l_hits[0].Sender);
 			Assert.Same(l_me, l_hits[0].victimGameClient);
@@ -168,7 +168,7 @@ public class GameServerJobsTests
 			Assert.Equal(0f, l_hits[0].VictimRemainingArmor, 3);
 			Assert.Equal(0.9f, l_hits[0].VictimRemainingLife, 3);
 
-			l_other.SendToGame(Shot(l_me.gameClientId, 100f));
+			l_other.SendToGame(InMatch.Hit(l_me.gameClientId, 100f).ToEsObject());
 			Assert.True(Host.StepUntil(() => l_deaths.Count == 1, 30), "no death");
 			Assert.Same(l_me, l_deaths[0].Sender);
 			Assert.Same(l_shooter, l_deaths[0].killer);
@@ -183,19 +183,6 @@ public class GameServerJobsTests
 			Assert.Equal(Team.SMOKE, l_end.WinnerTeam);
 			Assert.Equal(1, l_end.playerStatistics.Deaths);
 		}
-	}
-
-	/// <summary>A hit with an assault rifle on the player with that id, as the shooter's client sends it.</summary>
-	private static EsObject Shot(int p_victim, float p_damage)
-	{
-		UserHitEvent l_hit = new UserHitEvent();
-		l_hit.victimGameClientId = p_victim;
-		l_hit.bodyPartHit = 2;
-		l_hit.damage = p_damage;
-		l_hit.weaponCategory = WeaponCategory.AssaultRifle;
-		l_hit.weaponModel = "ar_standard";
-		l_hit.weaponId = "ar_standard";
-		return l_hit.ToEsObject();
 	}
 	#endregion
 

@@ -1005,13 +1005,11 @@ public class HudJobsTests
 		return InMatch.Field<PlayerHUDView.HUDValue>(p_hud, p_value);
 	}
 
-	/// <summary>A key pressed for a frame, then let go.</summary>
+	/// <summary>A key pressed for a frame, then let go, and a frame more.</summary>
 	private static void Press(KeyCode p_key)
 	{
-		Host.PressKey(p_key);
+		Player.Press(p_key);
 		Host.Step();
-		Host.ReleaseKey(p_key);
-		Host.Step(2);
 	}
 	#endregion
 }

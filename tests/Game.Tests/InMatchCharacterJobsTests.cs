@@ -257,7 +257,7 @@ public class InMatchCharacterJobsTests
 			Host.Step(2);
 			Assert.False(l_soldier.Weapon(LocalSoldier.RIFLE).gameObject.activeSelf);
 			// The weapon keys do nothing.
-			Press(KeyCode.Alpha2);
+			Player.Press(KeyCode.Alpha2);
 			Host.Step(15);
 			Assert.False(l_soldier.Weapon(LocalSoldier.PISTOL).gameObject.activeSelf);
 
@@ -351,7 +351,7 @@ public class InMatchCharacterJobsTests
 			// (The key does nothing for 15 frames after the input is enabled, at the map's start.)
 			l_soldier.Unhook();
 			Host.Step(16);
-			Press(KeyCode.K);
+			Player.Press(KeyCode.K);
 			Assert.True(Host.StepUntil(() => l_deaths.Count == 1, 30));
 			EsObject l_suicide = l_match.ReceivedOf(NetworkGameAction.HIT).Last();
 			Assert.Equal(l_me.ownerID, l_suicide.getInteger("uh"));
@@ -556,12 +556,7 @@ public class InMatchCharacterJobsTests
 	/// <summary>The state of the player with that id: its time, place, crouch and camouflage, as its client sends it.</summary>
 	private static PlayerState State(int p_player, uint p_time, Vector3 p_position, bool p_crouching, bool p_invisible)
 	{
-		PlayerState l_state = new PlayerState();
-		l_state.gameClientId = p_player;
-		l_state.timeStamp = p_time;
-		l_state.position = p_position;
-		l_state.currentLife = 1f;
-		l_state.SetState(PlayerState.State.IsGrounded, true);
+		PlayerState l_state = OtherPlayer.State(p_player, p_time, p_position);
 		l_state.SetState(PlayerState.State.IsCrouching, p_crouching);
 		l_state.SetState(PlayerState.State.IsInvisible, p_invisible);
 		return l_state;
@@ -596,15 +591,6 @@ public class InMatchCharacterJobsTests
 	{
 		Assert.True(LocalSoldier.Walk(KeyCode.W, () => p_me.transform.position.z >= p_station.transform.position.z, 120), "not abreast of the station");
 		Assert.True(LocalSoldier.Walk(KeyCode.D, () => p_station.IsInsideArea, 60), "not in the station");
-	}
-
-	/// <summary>A key pressed and let go, a frame each.</summary>
-	private static void Press(KeyCode p_key)
-	{
-		Host.PressKey(p_key);
-		Host.Step();
-		Host.ReleaseKey(p_key);
-		Host.Step();
 	}
 
 	/// <summary>A hit with an assault rifle (of that model) on the player with that id, as the shooter's client sends it.</summary>

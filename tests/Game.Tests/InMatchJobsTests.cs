@@ -35,7 +35,7 @@ public class InMatchJobsTests
 			// Enter: the spawning modal, and the request with the loadout and the mode's spawn points; the server answers
 			// with the seconds to the next wave, counted down on the modal.
 			l_match.Server.SpawnWaveSeconds = 30;
-			Press(KeyCode.Return);
+			Player.Press(KeyCode.Return);
 			SpawningModal l_modal = InMatch.View<SpawningModal>(BallisticModal.ModalPath.SpawningModal);
 			Assert.True(l_modal.IsVisible);
 			EsObject l_ready = Assert.Single(l_match.ReceivedOf(NetworkGameAction.READY_TO_SPAWN));
@@ -86,10 +86,10 @@ public class InMatchJobsTests
 
 			// Waiting for the wave, Enter again asks nothing more; the modal's cancel button tells the server the player no
 			// longer waits, which forgets the wave, and takes the modal away.
-			Press(KeyCode.Return);
+			Player.Press(KeyCode.Return);
 			Assert.True(l_modal.IsVisible);
 			Host.Step(5);
-			Press(KeyCode.Return);
+			Player.Press(KeyCode.Return);
 			Assert.Single(l_match.ReceivedOf(NetworkGameAction.READY_TO_SPAWN));
 			Player.Click(l_modal, "cancel");
 			Host.Step(5);
@@ -110,11 +110,11 @@ public class InMatchJobsTests
 			Assert.True(QCApplication.Instance.UI.PlayerHUD.IsVisible);
 
 			// The menu key brings the full spawn screen back over the HUD; Enter closes it and the match goes on.
-			Press(KeyCode.M);
+			Player.Press(KeyCode.M);
 			Host.Step(2);
 			Assert.True(l_view.IsVisible);
 			Assert.False(QCApplication.Instance.UI.PlayerHUD.IsVisible);
-			Press(KeyCode.Return);
+			Player.Press(KeyCode.Return);
 			Host.Step(2);
 			Assert.False(l_view.IsVisible);
 			Assert.True(QCApplication.Instance.UI.PlayerHUD.IsVisible);
@@ -220,7 +220,7 @@ public class InMatchJobsTests
 			// A new press is refused while stamina refills, which takes the hero's recovery time.
 			Host.ReleaseKey(KeyCode.LeftShift);
 			Host.Step(30);
-			Press(KeyCode.LeftShift);
+			Player.Press(KeyCode.LeftShift);
 			Assert.Equal(1, l_refused);
 			Assert.False(l_soldier.Character.state.GetState(PlayerState.State.IsSprinting));
 			Assert.InRange(l_movement.currentStamina, 0.4f, 0.6f);
@@ -268,7 +268,7 @@ public class InMatchJobsTests
 
 			// Without the stamina a jump costs, no jump.
 			l_soldier.Movement.currentStamina = LocalSoldier.JUMP_COST / 2f;
-			Press(KeyCode.Space);
+			Player.Press(KeyCode.Space);
 			Assert.Equal(1, l_refused);
 			Assert.Single(Played(l_sounds, "player_jump"));
 			Assert.True(l_me.state.GetState(PlayerState.State.IsGrounded));
@@ -374,7 +374,7 @@ public class InMatchJobsTests
 
 			// The aim key: the sight comes up, the stage and effects cameras zoom in, and once the sight is up the scope's
 			// overlay takes the place of the arms.
-			PressMouse(1);
+			Player.PressMouse(1);
 			Assert.True(l_aim.isAiming);
 			Assert.True(l_me.state.GetState(PlayerState.State.IsAiming));
 			Assert.False(l_aim.ironSightAnimationDone);
@@ -397,7 +397,7 @@ public class InMatchJobsTests
 			Assert.InRange(l_sway, 0.05f, 0.75f);
 
 			// Again: out of the sight, the arms back and the cameras back to their fields of view.
-			PressMouse(1);
+			Player.PressMouse(1);
 			Host.Step(30);
 			Assert.False(l_aim.isAiming);
 			Assert.True(l_me.FpsCamera.enabled);
@@ -419,20 +419,20 @@ public class InMatchJobsTests
 			Host.PressKey(KeyCode.LeftShift);
 			Host.Step(2);
 			Assert.True(l_me.state.GetState(PlayerState.State.IsSprinting));
-			PressMouse(1);
+			Player.PressMouse(1);
 			Assert.True(l_aim.isAiming);
 			Assert.False(l_me.state.GetState(PlayerState.State.IsSprinting));
 			Assert.False(l_soldier.Movement.IsStartingSprint);
 			Host.ReleaseKey(KeyCode.LeftShift);
 			Host.ReleaseKey(KeyCode.W);
-			PressMouse(1);
+			Player.PressMouse(1);
 			Host.Step(10);
 
 			// During a reload the aim key waits half a second, then is dropped.
 			l_me.currentWeapon.shootController.MagazineRemainingAmmo = 10;
-			Press(KeyCode.R);
+			Player.Press(KeyCode.R);
 			Assert.True(l_me.state.GetState(PlayerState.State.IsReloading));
-			PressMouse(1);
+			Player.PressMouse(1);
 			Assert.True(Host.StepUntil(() => !l_me.state.GetState(PlayerState.State.IsReloading), 60));
 			Host.Step(5);
 			Assert.False(l_aim.isAiming);
@@ -453,7 +453,7 @@ public class InMatchJobsTests
 
 			// A tap of the trigger: one round, its flash at the muzzle, its mark and its spark where it hit the wall, and the
 			// arms kicked up.
-			PressMouse(0);
+			Player.PressMouse(0);
 			Assert.Equal(LocalSoldier.RIFLE_MAGAZINE - 1, l_rifle.MagazineRemainingAmmo);
 			GameObject l_flash = GameObject.Find(LocalSoldier.RIFLE + "_muzzle_flash(Clone)");
 			Assert.Same(l_rifle.transform.Find("muzzle_blast"), l_flash.transform.parent);
@@ -514,7 +514,7 @@ public class InMatchJobsTests
 		{
 			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
 			LocalCharacter l_me = l_soldier.Character;
-			Press(KeyCode.Alpha2);
+			Player.Press(KeyCode.Alpha2);
 			Host.Step(10);
 			ShootController l_pistol = l_me.currentWeapon.shootController;
 			Assert.Same(l_soldier.Weapon(LocalSoldier.PISTOL), l_me.currentWeapon);
@@ -525,17 +525,17 @@ public class InMatchJobsTests
 			Host.ReleaseMouseButton(0);
 			Host.Step();
 			Assert.Equal(LocalSoldier.PISTOL_MAGAZINE - 1, l_pistol.MagazineRemainingAmmo);
-			PressMouse(0);
-			PressMouse(0);
+			Player.PressMouse(0);
+			Player.PressMouse(0);
 			Assert.Equal(LocalSoldier.PISTOL_MAGAZINE - 2, l_pistol.MagazineRemainingAmmo);
 			Host.Step(10);
-			PressMouse(0);
+			Player.PressMouse(0);
 			Assert.Equal(LocalSoldier.PISTOL_MAGAZINE - 3, l_pistol.MagazineRemainingAmmo);
 
 			// The last round fired, the pistol reloads by itself from its reserve.
 			Host.Step(10);
 			l_pistol.MagazineRemainingAmmo = 1;
-			PressMouse(0);
+			Player.PressMouse(0);
 			Assert.True(l_me.state.GetState(PlayerState.State.IsReloading));
 			Assert.True(Host.StepUntil(() => !l_me.state.GetState(PlayerState.State.IsReloading), 60));
 			Assert.Equal(LocalSoldier.PISTOL_MAGAZINE, l_pistol.MagazineRemainingAmmo);
@@ -555,7 +555,7 @@ public class InMatchJobsTests
 			Assert.Equal(l_me.team, l_ally.team);
 			Assert.False(l_match.Mode.friendlyFire);
 
-			PressMouse(0);
+			Player.PressMouse(0);
 			Assert.Equal(LocalSoldier.RIFLE_MAGAZINE - 1, l_me.currentWeapon.shootController.MagazineRemainingAmmo);
 			Host.Step(5);
 			Assert.Empty(l_match.ReceivedOf(NetworkGameAction.HIT));
@@ -579,7 +579,7 @@ public class InMatchJobsTests
 			Assert.Equal(LocalSoldier.RIFLE_MAGAZINE - 6, l_rifle.MagazineRemainingAmmo);
 
 			// The reload key: the reload's first step plays, then the second, which puts the missing rounds in.
-			Press(KeyCode.R);
+			Player.Press(KeyCode.R);
 			Assert.True(l_me.state.GetState(PlayerState.State.IsReloading));
 			Assert.NotNull(l_me.animatedComponent[LocalSoldier.RIFLE + "_reload_out"]);
 			Host.Step((int)(LocalSoldier.RELOAD_STEP * 30f) + 2);
@@ -601,21 +601,21 @@ public class InMatchJobsTests
 			ShootController l_rifle = l_me.currentWeapon.shootController;
 
 			// A full magazine, or an empty reserve: nothing to reload.
-			Press(KeyCode.R);
+			Player.Press(KeyCode.R);
 			Host.Step(2);
 			Assert.False(l_me.state.GetState(PlayerState.State.IsReloading));
 			l_rifle.MagazineRemainingAmmo = 10;
 			l_rifle.TotalRemainingAmmo = 0;
-			Press(KeyCode.R);
+			Player.Press(KeyCode.R);
 			Host.Step(2);
 			Assert.False(l_me.state.GetState(PlayerState.State.IsReloading));
 
 			// Looking through the scope: the reload waits, takes the scope off, then starts.
 			l_rifle.TotalRemainingAmmo = LocalSoldier.RIFLE_RESERVE;
-			PressMouse(1);
+			Player.PressMouse(1);
 			Host.Step(10);
 			Assert.True(l_me.currentWeapon.aimController.isAiming);
-			Press(KeyCode.R);
+			Player.Press(KeyCode.R);
 			Host.Step(5);
 			Assert.True(l_me.currentWeapon.aimController.isAiming);
 			Assert.False(l_me.state.GetState(PlayerState.State.IsReloading));
@@ -637,25 +637,25 @@ public class InMatchJobsTests
 
 			// Rounds left: a reload cut by the pistol is over.
 			l_rifle.MagazineRemainingAmmo = 10;
-			Press(KeyCode.R);
+			Player.Press(KeyCode.R);
 			Host.Step(5);
-			Press(KeyCode.Alpha2);
+			Player.Press(KeyCode.Alpha2);
 			Host.Step(5);
 			Assert.False(l_me.state.GetState(PlayerState.State.IsReloading));
-			Press(KeyCode.Alpha1);
+			Player.Press(KeyCode.Alpha1);
 			Host.Step(45);
 			Assert.False(l_me.state.GetState(PlayerState.State.IsReloading));
 			Assert.Equal(10, l_rifle.MagazineRemainingAmmo);
 
 			// Empty: the rifle picks the reload up again when it is drawn.
 			l_rifle.MagazineRemainingAmmo = 0;
-			Press(KeyCode.R);
+			Player.Press(KeyCode.R);
 			Host.Step(5);
-			Press(KeyCode.Alpha2);
+			Player.Press(KeyCode.Alpha2);
 			Host.Step(5);
 			Assert.False(l_me.state.GetState(PlayerState.State.IsReloading));
 			Assert.Equal(0, l_rifle.MagazineRemainingAmmo);
-			Press(KeyCode.Alpha1);
+			Player.Press(KeyCode.Alpha1);
 			Host.Step(5);
 			Assert.Same(l_rifle.weaponController, l_me.currentWeapon);
 			Assert.True(l_me.state.GetState(PlayerState.State.IsReloading));
@@ -675,11 +675,11 @@ public class InMatchJobsTests
 			OtherPlayer l_enemy = l_match.Join("enemy", true);
 			WeaponController l_rifle = l_soldier.Weapon(LocalSoldier.RIFLE);
 			WeaponController l_pistol = l_soldier.Weapon(LocalSoldier.PISTOL);
-			PressMouse(0);
+			Player.PressMouse(0);
 			Host.Step(5);
 
 			// The key: the rifle is holstered, then the pistol drawn; the server hears of it.
-			Press(KeyCode.Alpha2);
+			Player.Press(KeyCode.Alpha2);
 			Host.Step(3);
 			Assert.Same(l_pistol, l_me.currentWeapon);
 			Assert.True(l_pistol.gameObject.activeSelf);
@@ -708,15 +708,15 @@ public class InMatchJobsTests
 			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
 			LocalCharacter l_me = l_soldier.Character;
 			int l_changes = l_match.ReceivedOf(NetworkGameAction.CHANGE_WEAPON).Count;
-			Press(KeyCode.Alpha1);
+			Player.Press(KeyCode.Alpha1);
 			Host.Step(5);
 			Assert.Same(l_soldier.Weapon(LocalSoldier.RIFLE), l_me.currentWeapon);
 			Assert.Equal(l_changes, l_match.ReceivedOf(NetworkGameAction.CHANGE_WEAPON).Count);
 
-			Press(KeyCode.Q);
+			Player.Press(KeyCode.Q);
 			Host.Step(5);
 			Assert.Same(l_soldier.Weapon(LocalSoldier.PISTOL), l_me.currentWeapon);
-			Press(KeyCode.Q);
+			Player.Press(KeyCode.Q);
 			Host.Step(5);
 			Assert.Same(l_soldier.Weapon(LocalSoldier.RIFLE), l_me.currentWeapon);
 			Assert.Equal(l_changes + 2, l_match.ReceivedOf(NetworkGameAction.CHANGE_WEAPON).Count);
@@ -738,7 +738,7 @@ public class InMatchJobsTests
 			Host.Step(SPAWN_PROTECTION);
 
 			// The key: the grenade is drawn and thrown from the view along it, the server hears of the throw.
-			Press(KeyCode.G);
+			Player.Press(KeyCode.G);
 			Assert.Same(l_grenade, l_me.currentWeapon);
 			Assert.True(Host.StepUntil(() => l_match.ReceivedOf(NetworkGameAction.LAUNCH_GRENADE).Count == 1, 30));
 			EsObject l_launch = l_match.ReceivedOf(NetworkGameAction.LAUNCH_GRENADE)[0];
@@ -772,7 +772,7 @@ public class InMatchJobsTests
 
 			// The rifle back in hand; with no grenade left the key does nothing.
 			Assert.Same(l_soldier.Weapon(LocalSoldier.RIFLE), l_me.currentWeapon);
-			Press(KeyCode.G);
+			Player.Press(KeyCode.G);
 			Host.Step(5);
 			Assert.Same(l_soldier.Weapon(LocalSoldier.RIFLE), l_me.currentWeapon);
 			Assert.Single(l_match.ReceivedOf(NetworkGameAction.LAUNCH_GRENADE));
@@ -794,7 +794,7 @@ public class InMatchJobsTests
 			WeaponController l_grenade = l_soldier.Weapon(LocalSoldier.GRENADE);
 			Host.Step(SPAWN_PROTECTION);
 
-			Press(KeyCode.G);
+			Player.Press(KeyCode.G);
 			Assert.True(Host.StepUntil(() => GameObject.Find(LocalSoldier.GRENADE + LocalSoldier.FIRST_PERSON + "_explosion(Clone)") != null, 60));
 			Object.Destroy(GameObject.Find(LocalSoldier.GRENADE + LocalSoldier.FIRST_PERSON + "_explosion(Clone)"));
 			Object.Destroy(l_wall);
@@ -803,7 +803,7 @@ public class InMatchJobsTests
 			// Another grenade (as a resupply gives one), the enemy in the open but fifteen units away.
 			l_grenade.shootController.MagazineRemainingAmmo = 1;
 			l_enemy.transform.position = l_at + new Vector3(0f, 0f, 15f);
-			Press(KeyCode.G);
+			Player.Press(KeyCode.G);
 			Assert.True(Host.StepUntil(() => GameObject.Find(LocalSoldier.GRENADE + LocalSoldier.FIRST_PERSON + "_explosion(Clone)") != null, 60));
 			Assert.Equal(2, l_match.ReceivedOf(NetworkGameAction.LAUNCH_GRENADE).Count);
 			Assert.Empty(l_match.ReceivedOf(NetworkGameAction.HIT).FindAll(p_hit => p_hit.getInteger("uh") == l_enemy.ownerID));
@@ -852,7 +852,7 @@ public class InMatchJobsTests
 			NetworkCharacter l_enemy = RemoteSoldier.JoinAt(l_match, "enemy", l_me.transform.position + new Vector3(0f, 0f, 1.2f), 180f);
 			Host.Step(MELEE_INTERVAL);
 
-			Press(KeyCode.F);
+			Player.Press(KeyCode.F);
 			Assert.Same(l_soldier.Weapon(LocalSoldier.KNIFE), l_me.currentWeapon);
 			Assert.True(Host.StepUntil(() => l_match.ReceivedOf(NetworkGameAction.HIT).Count == 1, 15));
 			EsObject l_stab = l_match.ReceivedOf(NetworkGameAction.HIT)[0];
@@ -880,18 +880,18 @@ public class InMatchJobsTests
 			Host.Step(MELEE_INTERVAL);
 
 			// Behind the player, and three units ahead (beyond the knife's reach): no hit.
-			Press(KeyCode.F);
+			Player.Press(KeyCode.F);
 			Assert.Same(l_knife, l_me.currentWeapon);
 			Host.Step(MELEE_INTERVAL);
 			l_enemy.transform.position = l_at + new Vector3(0f, 0f, 3f);
-			Press(KeyCode.F);
+			Player.Press(KeyCode.F);
 			Assert.Same(l_knife, l_me.currentWeapon);
 			Host.Step(MELEE_INTERVAL);
 			Assert.Empty(l_match.ReceivedOf(NetworkGameAction.HIT));
 
 			// In reach with his back turned: a backstab, its damage from the back stab curve.
 			l_enemy.transform.position = l_at + new Vector3(0f, 0f, 1.2f);
-			Press(KeyCode.F);
+			Player.Press(KeyCode.F);
 			Assert.Same(l_knife, l_me.currentWeapon);
 			Host.Step(MELEE_INTERVAL);
 			EsObject l_stab = Assert.Single(l_match.ReceivedOf(NetworkGameAction.HIT));
@@ -899,10 +899,10 @@ public class InMatchJobsTests
 			Assert.Equal(100f, l_stab.getFloat("d"), 2);
 
 			// A strike right after another waits for the hero's melee interval: the knife stays in hand for one strike.
-			Press(KeyCode.F);
+			Player.Press(KeyCode.F);
 			Host.Step(STRIKE);
 			Assert.Same(l_soldier.Weapon(LocalSoldier.RIFLE), l_me.currentWeapon);
-			Press(KeyCode.F);
+			Player.Press(KeyCode.F);
 			Assert.Same(l_soldier.Weapon(LocalSoldier.RIFLE), l_me.currentWeapon);
 			Host.Step(MELEE_INTERVAL);
 			Assert.Equal(2, l_match.ReceivedOf(NetworkGameAction.HIT).Count);
@@ -1017,24 +1017,6 @@ public class InMatchJobsTests
 		l_wall.transform.position = p_center;
 		l_wall.AddComponent<BoxCollider>().size = p_size;
 		return l_wall;
-	}
-
-	/// <summary>A mouse button pressed for a frame, then released.</summary>
-	private static void PressMouse(int p_button)
-	{
-		Host.PressMouseButton(p_button);
-		Host.Step();
-		Host.ReleaseMouseButton(p_button);
-		Host.Step();
-	}
-
-	/// <summary>A key pressed for a frame, then released.</summary>
-	private static void Press(KeyCode p_key)
-	{
-		Host.PressKey(p_key);
-		Host.Step();
-		Host.ReleaseKey(p_key);
-		Host.Step();
 	}
 	#endregion
 }

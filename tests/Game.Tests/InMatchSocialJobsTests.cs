@@ -89,19 +89,19 @@ public class InMatchSocialJobsTests
 
 			// The all-players key opens the input, the player types and sends with Return: the line goes to the game
 			// room, which sends it to every player, this one too.
-			Press(KeyCode.Y);
+			Player.Press(KeyCode.Y);
 			Assert.True(l_all.selected);
 			l_all.text = "  hello all ";
-			Press(KeyCode.Return);
+			Player.Press(KeyCode.Return);
 			Assert.False(l_all.selected);
 			Assert.True(Host.StepUntil(() => InMatch.Field<UILabel>(l_chat, "m_generalText").text.Contains("hello all"), 30));
 			Assert.EndsWith("[p1][-] [FFFFFF]hello all[-]", InMatch.Field<UILabel>(l_chat, "m_generalText").text);
 
 			// The team key sends to the team only.
-			Press(KeyCode.T);
+			Player.Press(KeyCode.T);
 			Assert.True(l_team.selected);
 			l_team.text = "hello team";
-			Press(KeyCode.Return);
+			Player.Press(KeyCode.Return);
 			Assert.True(Host.StepUntil(() => InMatch.Field<UILabel>(l_chat, "m_secondaryText").text.Contains("hello team"), 30));
 			Assert.EndsWith("[p1][-] [FFFFFF]hello team[-]", InMatch.Field<UILabel>(l_chat, "m_secondaryText").text);
 			l_errors.AssertNone();
@@ -146,11 +146,11 @@ public class InMatchSocialJobsTests
 					l_chatRoom.Join();
 
 					// The all-players key, a line, Return: the chat room gets it (its type first), the HUD shows it at once.
-					Press(KeyCode.Y);
+					Player.Press(KeyCode.Y);
 					Host.Step(5);
 					Assert.True(l_input.selected);
 					l_input.text = "hello";
-					Press(KeyCode.Return);
+					Player.Press(KeyCode.Return);
 					l_enemyChat.Poll();
 					Assert.Equal(new[] { "p1: 2hello" }, l_heard);
 					Assert.Equal(new[] { "Rookie_1 > General" }, Senders(l_chat));
@@ -264,7 +264,7 @@ public class InMatchSocialJobsTests
 			Assert.True(l_hud.CanVoteGroup.activeSelf);
 			Assert.Equal("Press 0 to vote no", l_hud.PressForNo.text);
 			int l_before = GameRequests(l_match, NetworkGameAction.VOTE_KICK).Count;
-			Press(KeyCode.Alpha0);
+			Player.Press(KeyCode.Alpha0);
 			Assert.True(Host.StepUntil(() => l_hud.HasVotedGroup.activeSelf, 30));
 			Assert.False(l_hud.CanVoteGroup.activeSelf);
 			List<EsObject> l_mine = GameRequests(l_match, NetworkGameAction.VOTE_KICK).Skip(l_before).ToList();
@@ -287,7 +287,7 @@ public class InMatchSocialJobsTests
 			int l_votes = GameRequests(l_match, NetworkGameAction.VOTE_KICK).Count;
 			Assert.True(l_hud.VotingGroup.activeSelf);
 			Assert.False(l_hud.CanVoteGroup.activeSelf || l_hud.HasVotedGroup.activeSelf);
-			Press(KeyCode.Alpha9);
+			Player.Press(KeyCode.Alpha9);
 			Host.Step(3);
 			Assert.Equal(l_votes, GameRequests(l_match, NetworkGameAction.VOTE_KICK).Count);
 		}
@@ -405,7 +405,6 @@ public class InMatchSocialJobsTests
 	/// <summary>The game plugin's action telling of a player joining or leaving the room (with "ue" true or false).</summary>
 	private const byte USER_LIST_CHANGED = 12;
 
-
 	/// <summary>The match chat of the spawn screen (which the match begins on).</summary>
 	private static ChatView SpawnScreenChat()
 	{
@@ -415,9 +414,9 @@ public class InMatchSocialJobsTests
 	/// <summary>The player opens the all-players chat with its key, types the line and sends it with Return.</summary>
 	private static void Say(ChatView p_chat, string p_line)
 	{
-		Press(KeyCode.Y);
+		Player.Press(KeyCode.Y);
 		InMatch.Field<UIInput>(p_chat, "m_generalInput").text = p_line;
-		Press(KeyCode.Return);
+		Player.Press(KeyCode.Return);
 	}
 
 	private static int Count(string p_text, string p_part)
@@ -466,16 +465,6 @@ public class InMatchSocialJobsTests
 	{
 		return InMatch.Field<UILabel>(InMatch.View<ServerMessageHUDView>(BallisticUI.ViewPath.ServerMessageHUDView), "m_label").text;
 	}
-
-	/// <summary>A key pressed and let go, a frame each.</summary>
-	private static void Press(KeyCode p_key)
-	{
-		Host.PressKey(p_key);
-		Host.Step();
-		Host.ReleaseKey(p_key);
-		Host.Step();
-	}
-
 
 	/// <summary>The messages of the chat lines the HUD chat shows, oldest first.</summary>
 	private static List<string> ChatLines(HudChatView p_chat)

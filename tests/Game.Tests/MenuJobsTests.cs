@@ -510,11 +510,7 @@ public class MenuJobsTests
 
 				// The slot's name typed in its field and entered.
 				UIInput l_name = l_arsenal.transform.Find("loadouts/loadout_0/input").GetComponent<UIInput>();
-				l_name.selected = true;
-				l_name.text = "Rush";
-				Host.PressKey(KeyCode.Return);
-				Host.Step();
-				Host.ReleaseKey(KeyCode.Return);
+				Player.Submit(l_name, "Rush");
 				Assert.True(Host.StepUntil(() => ServerItem(l_session.Server, "loadout-1").getString("j") == "Rush", 30));
 
 				// A locked slot offers a loadout, the weapon's buy goes to the purchase, more weapons to the shop.
@@ -586,11 +582,7 @@ public class MenuJobsTests
 				Click(l_loadout, "loadouts/loadout_0/available");
 				UIInput l_name = l_loadout.transform.Find("loadouts/loadout_0/input").GetComponent<UIInput>();
 				Assert.True(l_name.gameObject.activeInHierarchy);
-				l_name.selected = true;
-				l_name.text = "Rush";
-				Host.PressKey(KeyCode.Return);
-				Host.Step();
-				Host.ReleaseKey(KeyCode.Return);
+				Player.Submit(l_name, "Rush");
 				Assert.True(Host.StepUntil(() => ServerItem(l_session.Server, "loadout-1").getString("j") == "Rush", 30));
 				l_errors.AssertNone();
 			}

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Electrotank.Electroserver5.Api;
 using Electrotank.Electroserver5.Core;
 using GameServer;
+using UnityEngine;
 
 /// <summary>
 /// Another player of the game server stand-in: an ElectroServer engine of its own, logged in as that player; it sends
@@ -82,6 +83,21 @@ public sealed class OtherPlayer
 		l_packet.setByte("a", (byte)NetworkGameAction.UPDATE_STATE);
 		l_packet.setByteArray(UserStateUpdateEvent.PLAYER_STATE_DATA, p_state.ToByteArray(GameController.gameController.currentMap.bounds));
 		SendToGame(l_packet);
+	}
+
+	/// <summary>
+	/// A state of the player with that id, at that time and place, on the ground at full life, as its client sends it
+	/// (what else the player does is set on it).
+	/// </summary>
+	public static PlayerState State(int p_player, uint p_time, Vector3 p_position)
+	{
+		PlayerState l_state = new PlayerState();
+		l_state.gameClientId = p_player;
+		l_state.timeStamp = p_time;
+		l_state.position = p_position;
+		l_state.currentLife = 1f;
+		l_state.SetState(PlayerState.State.IsGrounded, true);
+		return l_state;
 	}
 
 	/// <summary>Asks to spawn with its first loadout (READY_TO_SPAWN), as its spawn screen does.</summary>

@@ -1,4 +1,4 @@
-// The tests' player: clicks the scene's buttons as the UI toolkit passes a click on, and only shown, enabled ones.
+// The tests' player: clicks the scene's buttons as the UI toolkit passes a click on, and only shown, enabled ones; keys and mouse buttons.
 using UnityEngine;
 using Xunit;
 
@@ -28,6 +28,32 @@ internal static class Player
 		Transform l_button = p_owner.transform.Find(p_path);
 		Assert.True(l_button != null, PathOf(p_owner.transform) + " holds no " + p_path);
 		Click(l_button);
+	}
+
+	/// <summary>Types the text in the field (selected) and presses Return.</summary>
+	public static void Submit(UIInput p_field, string p_text)
+	{
+		p_field.selected = true;
+		p_field.text = p_text;
+		Press(KeyCode.Return);
+	}
+
+	/// <summary>Presses the key for a frame, then lets it go for a frame.</summary>
+	public static void Press(KeyCode p_key)
+	{
+		Host.PressKey(p_key);
+		Host.Step();
+		Host.ReleaseKey(p_key);
+		Host.Step();
+	}
+
+	/// <summary>Presses the mouse button for a frame, then lets it go for a frame.</summary>
+	public static void PressMouse(int p_button)
+	{
+		Host.PressMouseButton(p_button);
+		Host.Step();
+		Host.ReleaseMouseButton(p_button);
+		Host.Step();
 	}
 
 	/// <summary>The '/'-separated path of the object from its root.</summary>

@@ -331,7 +331,7 @@ public class PurchaseJobsTests
 			{
 				TournamentModal l_modal = PurchaseScreens.View<TournamentModal>(BallisticModal.ModalPath.Tournament);
 				// The schedule is read on the server's clock.
-				Assert.True(StepForRealTime(() => NetworkManager.networkManager.clock.LockedInServerTime, 5000));
+				Assert.True(BootSession.StepForRealTime(() => NetworkManager.networkManager.clock.LockedInServerTime, 5000));
 
 				Player.Click(PurchaseScreens.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu), "tournament_button");
 				Host.Step();
@@ -741,7 +741,7 @@ public class PurchaseJobsTests
 				int l_userInfos = Requests(l_session, PlatformManager.Action.UpdateUserInfo);
 				Assert.False(l_expired.IsVisible);
 
-				Assert.True(StepForRealTime(() => l_expired.IsVisible, 10000));
+				Assert.True(BootSession.StepForRealTime(() => l_expired.IsVisible, 10000));
 
 				Assert.Equal(l_userInfos + 1, Requests(l_session, PlatformManager.Action.UpdateUserInfo));
 				List<ExpiredWeaponComponent> l_rows = Copies<ExpiredWeaponComponent>(PurchaseScreens.Field<UIGrid>(l_expired, "m_grid").transform);
@@ -788,7 +788,7 @@ public class PurchaseJobsTests
 				ExpiredItemsModal l_expired = PurchaseScreens.View<ExpiredItemsModal>(BallisticModal.ModalPath.ExpiredModal);
 
 				// Looked at once the client's clock has the server's time.
-				Assert.True(StepForRealTime(() => l_expired.IsVisible, 5000));
+				Assert.True(BootSession.StepForRealTime(() => l_expired.IsVisible, 5000));
 				Assert.Single(Copies<ExpiredWeaponComponent>(PurchaseScreens.Field<UIGrid>(l_expired, "m_grid").transform));
 				Assert.False(PlayerItemUtils.IsItemOwned(PlayerItemContainer.Instance.GetPlayerItemByTypeId<PlayerWeapon>("ar_elite")[0]));
 
@@ -998,26 +998,6 @@ public class PurchaseJobsTests
 		return new[] { Label(p_modal, "m_confirmation/m_lblFirst"), Label(p_modal, "m_confirmation/m_lblSecond") };
 	}
 
-	/// <summary>
-	/// Steps frames, a few milliseconds of real time apart, until the condition holds or p_milliseconds have passed;
-	/// returns whether it held. The server's clock is the real one, and the client's clock takes only time samples whose
-	/// round trip took a millisecond or more.
-	/// </summary>
-	private static bool StepForRealTime(Func<bool> p_condition, int p_milliseconds)
-	{
-		System.Diagnostics.Stopwatch l_watch = System.Diagnostics.Stopwatch.StartNew();
-		while (!p_condition())
-		{
-			if (l_watch.ElapsedMilliseconds > p_milliseconds)
-			{
-				return false;
-			}
-			Host.Step();
-			System.Threading.Thread.Sleep(10);
-		}
-		return true;
-	}
-
 	/// <summary>The home screen's notifications button, then the notifications panel's tab.</summary>
 	private static void Notifications(string p_tab)
 	{
@@ -1040,7 +1020,7 @@ public class PurchaseJobsTests
 	private static TournamentModal ShowTournament()
 	{
 		TournamentModal l_modal = PurchaseScreens.View<TournamentModal>(BallisticModal.ModalPath.Tournament);
-		Assert.True(StepForRealTime(() => NetworkManager.networkManager.clock.LockedInServerTime, 5000));
+		Assert.True(BootSession.StepForRealTime(() => NetworkManager.networkManager.clock.LockedInServerTime, 5000));
 		Player.Click(PurchaseScreens.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu), "tournament_button");
 		Host.Step();
 		Assert.True(l_modal.IsVisible);

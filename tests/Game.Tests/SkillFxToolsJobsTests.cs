@@ -440,14 +440,9 @@ public class SkillFxToolsJobsTests
 	/// </summary>
 	private static void SendState(OtherPlayer p_player, NetworkCharacter p_soldier, ref uint p_time, Vector3 p_position, bool p_shooting, Vector3 p_origin, Vector3 p_direction)
 	{
-		PlayerState l_state = new PlayerState();
-		l_state.gameClientId = p_soldier.ownerID;
-		l_state.timeStamp = p_time += 100;
-		l_state.position = p_position;
-		l_state.currentLife = 1f;
+		PlayerState l_state = OtherPlayer.State(p_soldier.ownerID, p_time += 100, p_position);
 		l_state.shootOrigin = p_origin;
 		l_state.shootDirection = p_direction.normalized;
-		l_state.SetState(PlayerState.State.IsGrounded, true);
 		l_state.SetState(PlayerState.State.IsShooting, p_shooting);
 		p_player.SendState(l_state);
 		Host.Step(5);

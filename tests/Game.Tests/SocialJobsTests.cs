@@ -162,7 +162,7 @@ public class SocialJobsTests
 			// The chat tab, then the friend's tab there.
 			ShowNotifications(l_session, "chat");
 			Player.Click(ChatTab(l_chat, "p2").transform);
-			Submit(MenuSession.Field<UIInput>(l_chat, "m_generalInput"), "hello");
+			Player.Submit(MenuSession.Field<UIInput>(l_chat, "m_generalInput"), "hello");
 			l_session.Player("p2").Poll();
 
 			Assert.False(l_counter.gameObject.activeSelf);
@@ -463,7 +463,7 @@ public class SocialJobsTests
 			List<Message> l_ownerHears = new List<Message>();
 			jabber.connection.Room l_ownerRoom = PartyRoom(l_session, "p2", l_party, l_ownerHears);
 			PartyChatView l_chat = l_session.Menu.View<PartyChatView>(BallisticUI.ViewPath.PartyChatView);
-			Submit(MenuSession.Field<UIInput>(l_chat, "m_generalInput"), "ready?");
+			Player.Submit(MenuSession.Field<UIInput>(l_chat, "m_generalInput"), "ready?");
 			l_session.Player("p2").Poll();
 			l_ownerRoom.PublicMessage((int)EsCustomMessage.Type.Party + "go");
 			Assert.True(Host.StepUntil(() => Label(l_chat.transform, "m_generalText").Contains("go"), 30), "no message from the owner");
@@ -497,7 +497,7 @@ public class SocialJobsTests
 			// In the lobby, out of any party, the party chat sends nothing and says why.
 			OpenLobby(l_session);
 			PartyChatView l_chat = l_session.Menu.View<PartyChatView>(BallisticUI.ViewPath.PartyChatView);
-			Submit(MenuSession.Field<UIInput>(l_chat, "m_generalInput"), "anyone?");
+			Player.Submit(MenuSession.Field<UIInput>(l_chat, "m_generalInput"), "anyone?");
 			Assert.Contains(NGUILocalization.Localize("party_chat_no_party"), Label(l_chat.transform, "m_generalText"));
 			Assert.DoesNotContain("anyone?", Label(l_chat.transform, "m_generalText"));
 		}
@@ -695,17 +695,6 @@ public class SocialJobsTests
 		List<Message> l_messages = new List<Message>();
 		p_player.OnMessage += (p_sender, p_message) => l_messages.Add(p_message);
 		return l_messages;
-	}
-
-	/// <summary>The player types the text in the field and presses Return.</summary>
-	private static void Submit(UIInput p_input, string p_text)
-	{
-		p_input.selected = true;
-		p_input.text = p_text;
-		Host.PressKey(KeyCode.Return);
-		Host.Step();
-		Host.ReleaseKey(KeyCode.Return);
-		Host.Step();
 	}
 
 	/// <summary>The player types a screen name in the add friend field.</summary>
