@@ -188,14 +188,13 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// The popup of a player taken out of the match for being idle: its title and text (their keys' texts) and its
-	/// continue button.
+	/// The popup of a player taken out of the match for being idle: its title and text (their keys' texts); its continue
+	/// button is an error popup's (ErrorModals).
 	/// </summary>
 	private static void AfkPopup(ErrorHandlingModal p_popup)
 	{
 		Placeholder<UILabel>(p_popup, "m_title").gameObject.AddComponent<UILocalize>().key = "inactive_user_title";
 		Placeholder<UILabel>(p_popup, "m_description").gameObject.AddComponent<UILocalize>().key = "inactive_user_description";
-		Message(Placeholder<Transform>(p_popup, "m_continueButton"), p_popup, "OnContinueButtonOnClick");
 	}
 
 	/// <summary>

@@ -100,8 +100,9 @@ public static partial class Scenes
 
 	/// <summary>
 	/// The loadout screen: its loadout slot buttons, the skill tree's buttons (a selected and a locked/available button
-	/// each, the latter with its lock mark), the selected skill's description and its animation, and its arsenal button
-	/// bringing the arsenal in.
+	/// each, the latter with its lock mark), the selected skill's description and its animation; its weapon slots (the
+	/// primary, secondary, melee and explosive icons) telling the view their type, and its arsenal button, the owned
+	/// hero's arsenal tab (which the view toggles and clicks).
 	/// </summary>
 	private static void Loadout(LoadoutScreenView p_view)
 	{
@@ -124,7 +125,14 @@ public static partial class Scenes
 		p_view.DescriptionText = new[] { Child(l_description, "text").gameObject.AddComponent<UILabel>() };
 		p_view.DescriptionIconMaterial = new[] { Child(l_description, "icon").gameObject.AddComponent<UISprite>() };
 		p_view.DescriptionAnimationClip = new AnimationClip();
-		Play(p_view.CallArsenalButton.gameObject, Find<ArsenalScreenView>(BallisticUI.ViewPath.ArsenalView).animation, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
+		string[] l_weapons = { "m_primaryIcon", "m_secondaryIcon", "m_meleeIcon", "m_explosiveIcon" };
+		for (int i = 0; i < l_weapons.Length; i++)
+		{
+			LoadoutWeaponButton l_weapon = p_view.transform.Find(l_weapons[i]).gameObject.AddComponent<LoadoutWeaponButton>();
+			l_weapon.View = p_view;
+			l_weapon.Type = (WeaponType)i;
+		}
+		Reference(p_view, "CallArsenalButton", Find<UIButtonMultiTarget>(BallisticUI.ViewPath.HeroOverviewView + "/overview/class_description/_edit_class_description/arsenal_tab"));
 		Play(p_view.UnlockSkillButton.gameObject, Find<BuyProcessingModal>(BallisticModal.ModalPath.BuyProcessingModal).animation, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
 	}
 
@@ -151,8 +159,9 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// The skins screen: its skins and vanity tabs (toggles of one group telling the view); its skin and vanity item
-	/// button templates, the latter showing the item's icon.
+	/// The skins screen: its skins and vanity tabs (toggles of one group telling the view); its get more skins button
+	/// telling the view (which opens the shop's skins); its skin and vanity item button templates, the latter showing
+	/// the item's icon.
 	/// </summary>
 	private static void Skins(SkinScreenView p_view)
 	{
@@ -165,6 +174,7 @@ public static partial class Scenes
 		}
 		Message(l_skins, p_view, "OnSkinsClick");
 		Message(l_vanity, p_view, "OnVanityClick");
+		Message(Placeholder<Transform>(p_view, "m_goGetMoreSkins").gameObject.AddComponent<UIButtonMultiTarget>(), p_view, "HandleMoreSkinsClick");
 		SkinButton(Placeholder<SkinScreenButton>(p_view, "m_reference"));
 		VanityItemSkinScreenButton l_vanityItem = Placeholder<VanityItemSkinScreenButton>(p_view, "m_vanityReference");
 		SkinButton(l_vanityItem);
@@ -227,7 +237,8 @@ public static partial class Scenes
 	/// The shop's panels, one per tab: heroes, weapons (with its class and quality filters, scrolled by their arrows),
 	/// boosts, lockboxes and skins, each with the card type it lists, its call-in and call-out (playing the panel's
 	/// animation, the panel saved hidden) and its tab, a toggle of the tab group whose click the view receives; the
-	/// shop's calls to the screens it goes on to (those its UI root holds) and its back buttons.
+	/// shop's calls to the screens it goes on to (those its UI root holds; the hero overview's, which a hero card's info
+	/// also clicks, with the hero menu and the 3D soldier, taking the shop out) and its back buttons.
 	/// </summary>
 	private static void Shop(ShopScreenView p_view)
 	{
@@ -267,6 +278,10 @@ public static partial class Scenes
 				Play(p_view.transform.Find(l_calls[i]).gameObject, l_screen.animation, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
 			}
 		}
+		// A hero card's info also goes to the hero's overview: the overview's call brings the hero menu (its back to the
+		// shop) and the 3D soldier in with it and takes the shop out.
+		CallOut(CallIn(p_view.transform.Find("m_callInOverview").gameObject, Find<HeroOverviewMenu>(BallisticUI.ViewPath.HeroOverviewMenu), Find<Soldier3dView>(BallisticUI.ViewPath.Soldier3dView)), p_view);
+		Message(l_list[0].Component.transform.Find("card/m_goInfo"), p_view, "GoToOverview");
 		Message(Child(p_view.transform, "back").gameObject.AddComponent<UIButtonMultiTarget>(), p_view, "BackButtonClick");
 		Message(Child(l_weapons.transform, "back").gameObject.AddComponent<UIButtonMultiTarget>(), p_view, "WeaponBackButtonClick");
 		// The skins panel's details (of the skin whose info was asked), saved hidden, come in with a card's info button

@@ -138,12 +138,15 @@ public static partial class Scenes
 
 	/// <summary>
 	/// The tournament modal: its header template and hero row template hidden, the row's level-up button telling the
-	/// row, and the join button sending PlayNow to the modal.
+	/// row, its hero list without a level title (its requirements tell the levels), and the join button sending PlayNow
+	/// to the modal.
 	/// </summary>
 	private static void Tournament(TournamentModal p_modal)
 	{
 		Placeholder<TournamentHeaderComponent>(p_modal, "m_reference").gameObject.SetActive(false);
-		BracketRow(Placeholder<BracketListComponent>(p_modal, "m_levelComponent"));
+		BracketListComponent l_heroes = Placeholder<BracketListComponent>(p_modal, "m_levelComponent");
+		BracketRow(l_heroes);
+		Reference(l_heroes, "m_lblTitle", null);
 		Message(Placeholder<UIButtonMultiTarget>(p_modal, "m_button"), p_modal, "PlayNow");
 	}
 
@@ -217,8 +220,8 @@ public static partial class Scenes
 	/// <summary>
 	/// The special offers: four cards on top and two boosts below, of the items featured on the home screen, a card
 	/// template per offer type (weapon, lockbox, hero skin) with its buy and info buttons; its invite friends, play now,
-	/// shop and buy tickets buttons telling it; the shop button its shop button clicks (the home screen's store button,
-	/// or at the end of a match one telling the post-match menu).
+	/// shop and buy tickets buttons telling it, the shop button also taking it out; the shop button its shop button
+	/// clicks (the home screen's store button, or at the end of a match one telling the post-match menu).
 	/// </summary>
 	private static void SpecialOffers(SpecialOffersView p_view)
 	{
@@ -238,6 +241,7 @@ public static partial class Scenes
 		{
 			Message(Child(p_view.transform, l_buttons[i]).gameObject.AddComponent<UIButtonMultiTarget>(), p_view, l_clicks[i]);
 		}
+		CallOut(p_view.transform.Find("shop").gameObject, p_view);
 		Transform l_home = GameObject.Find(m_root).transform.Find(BallisticUI.ViewPath.MainMenu);
 		if (l_home != null)
 		{

@@ -393,7 +393,8 @@ public class InMatchSocialJobsTests
 			Assert.Equal("Inactive", InMatch.Field<UILabel>(l_popup, "m_title").text);
 			Assert.Equal("You were removed from the match for being inactive.", InMatch.Field<UILabel>(l_popup, "m_description").text);
 
-			// Its continue button takes the player to the menu.
+			// Its continue button (telling the popup once) takes the player to the menu.
+			Assert.Single(l_popup.transform.Find("m_continueButton").GetComponents<UIButtonMessage>());
 			Player.Click(l_popup, "m_continueButton");
 			Assert.True(Host.StepUntil(() => Application.loadedLevelName == "1_menu" && QCApplication.Instance.UI.MainMenu != null && QCApplication.Instance.UI.MainMenu.IsVisible, 600));
 			l_errors.AssertNone();

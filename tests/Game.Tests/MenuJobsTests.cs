@@ -454,6 +454,14 @@ public class MenuJobsTests
 				Click(Button(l_skins, "vanguard_helmet"), "m_goUnequip");
 				Assert.True(Host.StepUntil(() => PlayerItemUtils.GetPlayerHero(HeroClass.Vanguard).EquippedVanityItems.Count == 0, 30));
 				Assert.Empty(ServerItem(l_session.Server, "hero-1").getStringArray("q"));
+
+				// The skins' get more skins: the shop's skins.
+				Click(l_skins, "m_btnSkins");
+				Click(l_skins, "m_goGetMoreSkins");
+				ShopScreenView l_shop = View<ShopScreenView>(BallisticUI.ViewPath.ShopView);
+				Assert.True(l_shop.IsVisible);
+				Assert.True(Child(l_shop, "skins").activeSelf);
+				Assert.True(l_shop.transform.Find("tabs/skins_tab").GetComponent<UIButtonMultiTarget>().IsToggleActive);
 				l_errors.AssertNone();
 			}
 		}
@@ -584,6 +592,16 @@ public class MenuJobsTests
 				Assert.True(l_name.gameObject.activeInHierarchy);
 				Player.Submit(l_name, "Rush");
 				Assert.True(Host.StepUntil(() => ServerItem(l_session.Server, "loadout-1").getString("j") == "Rush", 30));
+
+				// A weapon slot brings the arsenal in on its type: the primary's lists the rifle, the explosive's the grenade.
+				ArsenalScreenView l_arsenal = View<ArsenalScreenView>(BallisticUI.ViewPath.ArsenalView);
+				Click(l_loadout, "m_primaryIcon");
+				Assert.True(Host.StepUntil(() => l_arsenal.IsVisible && !l_loadout.IsVisible, 30));
+				Assert.Equal(new[] { "ar_standard" }, Weapons(l_arsenal, p_button => p_button.weapon.weapon.ItemName));
+				HeroTab("_edit_class_description", "skills_tab");
+				Click(l_loadout, "m_explosiveIcon");
+				Assert.True(Host.StepUntil(() => l_arsenal.IsVisible && !l_loadout.IsVisible, 30));
+				Assert.Equal(new[] { "grenade_standard" }, Weapons(l_arsenal, p_button => p_button.weapon.weapon.ItemName));
 				l_errors.AssertNone();
 			}
 		}
@@ -675,8 +693,13 @@ public class MenuJobsTests
 				Card(l_shop, "heroes", 0).SendMessage("OnHover", true);
 				Assert.True(l_tooltip.IsVisible);
 				Assert.Equal("Marksman", Label(l_tooltip, "class/m_classNameLabel"));
+				// Its info: the hero's overview with its soldier instead of the shop; the hero menu's back to the shop.
+				Soldier3dView l_soldier = View<Soldier3dView>(BallisticUI.ViewPath.Soldier3dView);
 				Click(Card(l_shop, "heroes", 0), "m_goInfo");
 				Assert.Equal(HeroClass.Marksman, QCApplication.Instance.UI.HeroOverview.GetCurrentHeroClass());
+				Assert.True(Host.StepUntil(() => QCApplication.Instance.UI.HeroOverview.IsVisible && !l_shop.IsVisible && l_soldier.SoldierParent.gameObject.activeInHierarchy && SoldierModel(l_soldier) == "marksman_default_high(Clone)", 60));
+				Click(View<HeroOverviewMenu>(BallisticUI.ViewPath.HeroOverviewMenu), "m_goBackToShop");
+				Assert.True(Host.StepUntil(() => l_shop.IsVisible && !QCApplication.Instance.UI.HeroOverview.IsVisible && !l_soldier.IsVisible, 30));
 				Click(Card(l_shop, "heroes", 1), "buy");
 				Assert.True(Child(l_purchase, "left_hero/m_holder").activeSelf);
 				Click(l_purchase, "m_goCancelButton");

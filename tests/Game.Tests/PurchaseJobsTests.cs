@@ -279,6 +279,11 @@ public class PurchaseJobsTests
 				Assert.Equal("RG.social.openInviteFriends", PlatformLaunch.Page.Calls[l_calls].Function);
 				Player.Click(l_offers, "close");
 				Assert.True(Host.StepUntil(() => !l_offers.IsVisible, 30));
+
+				// Their shop button: the shop instead of the offers.
+				Player.Click(PurchaseScreens.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu), "special_offers_button");
+				Player.Click(l_offers, "shop");
+				Assert.True(Host.StepUntil(() => QCApplication.Instance.UI.Shop.IsVisible && !l_offers.IsVisible, 30));
 				l_errors.AssertNone();
 			}
 		}
@@ -347,6 +352,7 @@ public class PurchaseJobsTests
 				Assert.Equal(2, Label(l_modal, "m_requirements").Split('\n').Length);
 				BracketListComponent l_heroes = PurchaseScreens.Field<BracketListComponent>(l_modal, "m_levelComponent");
 				Assert.Equal(new[] { "1_vanguard" }, l_heroes.ListOfHeroes.Select(p_row => p_row.name).ToArray());
+				Assert.DoesNotContain(l_modal.GetComponentsInChildren<UILabel>(), p_label => p_label.text == "Level 0 - 0");
 				UIButtonMultiTarget l_join = PurchaseScreens.Field<UIButtonMultiTarget>(l_modal, "m_button");
 				Assert.True(l_join.isEnabled);
 
