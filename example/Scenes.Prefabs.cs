@@ -230,7 +230,8 @@ public static partial class Scenes
 	/// A gun: the weapon (animations: a quick draw, a shot, a reload of two steps, the sight in and out), its shooting
 	/// (raycast, with its shot data: one precise round a shot, its damage falling off beyond its full damage range; a
 	/// muzzle flash and light, a smoke trail), aiming
-	/// (iron sights: precision, the fields of view, recoil and sway) and reloading (full ammo, the second step adding it).
+	/// (iron sights: precision, the fields of view, recoil and sway; the shake of the view it hits) and reloading (full
+	/// ammo, the second step adding it).
 	/// </summary>
 	private static GameObject GearGun(string p_name, string p_view, WeaponType p_type, WeaponCategory p_category, ShootMode p_mode, float p_damage, float p_fireRate, int p_magazine, int p_reserve)
 	{
@@ -288,6 +289,7 @@ public static partial class Scenes
 		l_aim.aimData.XSwayIntensity = 0.5f;
 		l_aim.aimData.YSwayMinimum = 0.2f;
 		l_aim.aimData.YSwayIntensity = 0.5f;
+		l_aim.aimData.OnHitCameraShake = 1f;
 
 		ReloadController l_reload = l_gun.AddComponent<ReloadController>();
 		l_reload.reloadData = ScriptableObject.CreateInstance<ReloadData>();
@@ -666,6 +668,7 @@ public static partial class Scenes
 		l_character.StageCamera = SoldierChild(l_cameras, "stage_camera", Vector3.zero).AddComponent<Camera>();
 		l_character.StageCamera.gameObject.tag = "stageCamera";
 		GrenadeBlur(l_character.StageCamera.gameObject);
+		ViewShake(l_character.StageCamera.gameObject);
 		l_character.FpsCamera = SoldierChild(l_cameras, "fps_camera", Vector3.zero).AddComponent<Camera>();
 		l_character.FpsCamera.gameObject.tag = "fpsCamera";
 		l_character.FXCamera = SoldierChild(l_cameras, "fx_camera", Vector3.zero).AddComponent<Camera>();
@@ -687,6 +690,32 @@ public static partial class Scenes
 		l_blast.MaxBlurWidth = 1f;
 		l_blast.BlurStrengthCurve = AnimationCurve.Linear(0f, 1f, 0.5f, 1f);
 		l_blast.BlurWidthCurve = AnimationCurve.Linear(0f, 1f, 0.5f, 1f);
+	}
+
+	/// <summary>
+	/// The stage camera's shake of the hits taken (CameraShake): a bullet's and a grenade's, of any weapon, fading out
+	/// over half a second at 10 shakes a second; a bullet's capped by its impact, a grenade's from full 1 unit away to
+	/// none 10 units away; a tenth of a unit and a degree at full strength.
+	/// </summary>
+	private static void ViewShake(GameObject p_camera)
+	{
+		CameraShake l_shake = p_camera.AddComponent<CameraShake>();
+		l_shake.MaxStrengthFactor = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+		l_shake.GrenadeCurve = AnimationCurve.Linear(1f, 1f, 10f, 0f);
+		l_shake.Horizontal = new CameraShake.ShakeAxis { Amplitude = 0.1f };
+		l_shake.Vertical = new CameraShake.ShakeAxis { Amplitude = 0.1f };
+		l_shake.RotationHorizontal = new CameraShake.ShakeAxis { Amplitude = 1f };
+		l_shake.RotationVertical = new CameraShake.ShakeAxis { Amplitude = 1f };
+		l_shake.RotationRoll = new CameraShake.ShakeAxis { Amplitude = 1f };
+		l_shake.DefaultShakes = new List<CameraShake.ShakeInfo>();
+		foreach (CameraShake.ShakeType l_type in new[] { CameraShake.ShakeType.Bullet, CameraShake.ShakeType.Grenade })
+		{
+			l_shake.DefaultShakes.Add(new CameraShake.ShakeInfo
+			{
+				Type = l_type, Categories = new List<WeaponCategory>(), Frequency = 10f, ModulationCurve = AnimationCurve.Linear(0f, 1f, 0.5f, 0f),
+				VerticalMultiplier = 1f, HorizontalMultiplier = 1f, RotationVerticalMultiplier = 1f, RotationHorizontalMultiplier = 1f, RotationRollMultiplier = 1f
+			});
+		}
 	}
 
 	/// <summary>

@@ -1,6 +1,7 @@
 // The tests of the soldiers' jobs in a match: resupply, skills, damage and death, the other players' soldiers.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Electrotank.Electroserver5.Api;
 using UnityEngine;
@@ -293,16 +294,26 @@ public class InMatchCharacterJobsTests
 			// The enemy's state packets tell its life: 80 of its 100.
 			l_enemy.SendState(State(l_enemyClient.gameClientId, 0.8f));
 
-			// A hit through all the armor and 40 life points: blood splashes toward the shooter and the view greys.
+			// A hit through all the armor and 40 life points: blood splashes toward the shooter, the view greys and shakes
+			// for a moment (no missing camera shake logged).
 			Assert.True(l_me.MaxArmor > 0f);
+			TextWriter l_console = Console.Out;
+			StringWriter l_log = new StringWriter();
+			Console.SetOut(l_log);
 			l_enemy.SendToGame(Shot(l_me.ownerID, l_me.MaxArmor * 100f + 40f));
-			Assert.True(Host.StepUntil(() => l_me.energy < l_me.MaxEnergy, 30));
+			bool l_hurt = Host.StepUntil(() => l_me.energy < l_me.MaxEnergy, 30);
+			Console.SetOut(l_console);
+			Assert.True(l_hurt);
+			Assert.DoesNotContain("CameraShake.Instance is null", l_log.ToString());
 			Assert.Equal(0f, l_me.armor);
 			Assert.Equal(l_me.MaxEnergy - 0.4f, l_me.energy, 3);
 			Assert.Equal((l_me.MaxEnergy - 0.4f) / l_me.MaxEnergy, l_me.state.currentLife, 3);
 			Host.Step();
 			Assert.Single(l_fx.GetComponentsInChildren<ParticleSystem>());
 			Assert.True(l_fx.Tonemapping.DamageFX > 0f);
+			Assert.True(Host.StepUntil(() => l_me.StageCamera.transform.localPosition != Vector3.zero, 5));
+			Host.Step(20);
+			Assert.Equal(Vector3.zero, l_me.StageCamera.transform.localPosition);
 
 			// The second hit kills: the server tells every client. The soldier's death handler runs the integrity check
 			// first (LocalCharacter.OnUserDie), so it is taken off; the test runs the death camera it starts after.
