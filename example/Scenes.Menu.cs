@@ -50,9 +50,9 @@ public static partial class Scenes
 	/// maps and modes, queue and menu, whose back button brings the home screen in again), each coming in as the home
 	/// screen goes out; the special offers and the notifications coming in over it, each with its close button; the
 	/// release notes notification bringing the patch notes in. The header's stats button (telling the header, which
-	/// brings the career stats in) and the career's close button; the wallet bar's platinum purchase button telling the
-	/// bar (the paywall). The notifications' tabs, toggles of one group each bringing its screen in and taking the
-	/// others out.
+	/// brings the career stats in) and the career's close button; the wallet bar's platinum purchase button (the paywall)
+	/// and ticket purchase button (the ticket purchase) telling the bar. The notifications' tabs, toggles of one group
+	/// each bringing its screen in and taking the others out.
 	/// </summary>
 	private static void Home()
 	{
@@ -75,6 +75,7 @@ public static partial class Scenes
 		CallOut(NewButton(l_career.transform, "close"), l_career);
 		WalletInformationBarView l_wallet = Find<WalletInformationBarView>(BallisticUI.ViewPath.TopBar);
 		Message(Placeholder<Transform>(l_wallet, "m_goPlatinumPurchase").gameObject.AddComponent<UIButtonMultiTarget>(), l_wallet, "OpenPayWall");
+		Message(Placeholder<Transform>(l_wallet, "m_goTicketPurchase").gameObject.AddComponent<UIButtonMultiTarget>(), l_wallet, "PurchaseTicket");
 
 		NotificationsView l_notifications = Find<NotificationsView>(BallisticUI.ViewPath.NotificationsView);
 		CallIn(NewButton(l_home.transform, "notifications_button"), l_notifications);
@@ -350,9 +351,9 @@ public static partial class Scenes
 	#region Unified purchase modal
 	/// <summary>
 	/// The unified purchase modal's item panels: one per purchase type it sells, of the panel type for it, its holder
-	/// saved hidden (the modal shows the bought type's); its confirmation's two lines for each of those types; its price
-	/// row template's button tells the row; its cancel button, its confirmation's continue and its error's try again
-	/// tell the modal.
+	/// saved hidden (the modal shows the bought type's), the ticket panel's title and text; its confirmation's two lines
+	/// for each of those types; its price row template's button tells the row; its cancel button, its confirmation's
+	/// continue and its error's try again tell the modal.
 	/// </summary>
 	private static void UnifiedPurchase(UnifiedPurchaseModal p_modal)
 	{
@@ -374,6 +375,10 @@ public static partial class Scenes
 			BuyPanel<UnifiedBuyEventTicketComponent>(p_modal, PurchaseType.SeasonEventToken)
 		};
 		SetField(p_modal, "m_leftComponentList", l_panels);
+		// The ticket panel's own lines (the code sets none): purchase_seasoneventtoken_title and _description.
+		Transform l_tickets = p_modal.transform.Find("left_seasoneventtoken");
+		Placeholder<UILabel>(l_tickets, "m_titleLabel").gameObject.AddComponent<UILocalize>().key = "purchase_seasoneventtoken_title";
+		Placeholder<UILabel>(l_tickets, "m_descriptionLabel").gameObject.AddComponent<UILocalize>().key = "purchase_seasoneventtoken_description";
 		// The lines' keys: purchase_confirmation_<type>_title and _description.
 		List<UnifiedConfirmationComponent.ConfirmationInfoHolder> l_lines = new List<UnifiedConfirmationComponent.ConfirmationInfoHolder>();
 		foreach (UnifiedBuyItemComponent l_panel in l_panels)

@@ -274,6 +274,12 @@ public class PurchaseJobsTests
 				Assert.True(Host.StepUntil(() => Offers(l_offers).Count == 1, 60));
 				Assert.IsType<ShopScreenSkinCard>(Offers(l_offers)[0]);
 
+				// No event runs: buy tickets still brings the ticket pack's purchase, cancelled.
+				Player.Click(l_offers, "buy_tickets");
+				Assert.Equal(new[] { "left_seasoneventtoken" }, ShownPanels(l_purchase));
+				Assert.Equal(new[] { "bp 10" }, PurchaseScreens.Rows(l_purchase).Select(PurchaseScreens.Price).ToArray());
+				Player.Click(l_purchase, "m_goCancelButton");
+
 				int l_calls = PlatformLaunch.Page.Calls.Count;
 				Player.Click(l_offers, "invite_friends");
 				Assert.Equal("RG.social.openInviteFriends", PlatformLaunch.Page.Calls[l_calls].Function);
@@ -436,7 +442,7 @@ public class PurchaseJobsTests
 	#region C14 Season event
 
 	[Fact]
-	public void WhileTheEventRunsItsTierPickerShowsTheTicketsAndTicketsBoughtThereLetTheBracketIn()
+	public void WhileTheEventRunsItsTierPickerShowsTheTicketsAndEachGetMoreTicketsOffersThePackWhoseTicketsLetTheBracketIn()
 	{
 		using (MatchmakingScene.OwnInventory())
 		using (BootSession l_session = new BootSession())
@@ -448,15 +454,24 @@ public class PurchaseJobsTests
 				EventLevelSelectionModal l_picker = PurchaseScreens.View<EventLevelSelectionModal>(BallisticModal.ModalPath.EventLevelSelection);
 				UnifiedPurchaseModal l_purchase = PurchaseScreens.View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
 				OnBoardingEventView l_intro = PurchaseScreens.View<OnBoardingEventView>(OnBoardingUI.ViewPath.EventView);
+				WalletInformationBarView l_wallet = PurchaseScreens.View<WalletInformationBarView>(BallisticUI.ViewPath.TopBar);
+				Branevia.Ballistic.Presentation.View.SpecialOffersView l_offers = PurchaseScreens.View<Branevia.Ballistic.Presentation.View.SpecialOffersView>(BallisticUI.ViewPath.SpecialOffersView);
+
+				// The wallet bar's ticket button and the special offers' buy tickets: the ticket purchase, cancelled.
+				Player.Click(l_wallet, "m_goTicketPurchase");
+				CancelTicketPurchase(l_purchase);
+				Player.Click(PurchaseScreens.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu), "special_offers_button");
+				Player.Click(l_offers, "buy_tickets");
+				CancelTicketPurchase(l_purchase);
+				Player.Click(l_offers, "close");
+				Assert.True(Host.StepUntil(() => !l_offers.IsVisible, 30));
 
 				// The home screen's tournament button, while the event runs: the event's intro, then its tier picker.
 				Player.Click(PurchaseScreens.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu), "tournament_button");
 				Host.Step();
 				Assert.True(l_intro.IsVisible);
-				Assert.Equal(3, SeasonManager.Instance.GetDailyTickets());
-				Assert.Equal(2, SeasonManager.Instance.GetMatchEventEnterCost());
 				Assert.Equal("You get 3 free tickets every day.", Label(l_intro, "how_to_enter_0"));
-				// Back to the picker it was asked for on the way.
+				// Back to the picker it was asked for on the way: no ticket, 3 daily, 2 a match, the brackets closed.
 				Player.Click(l_intro, "m_btnBack");
 				Host.Step();
 				Assert.True(l_picker.IsVisible);
@@ -464,24 +479,26 @@ public class PurchaseJobsTests
 				Assert.Equal("3 free tickets every 24 hours", Label(l_picker, "m_lblTicketFrequency"));
 				Assert.Equal("2 tickets", Label(l_picker, "bracket_button_0/cost"));
 				Assert.False(PurchaseScreens.Field<UIButtonMultiTarget>(l_picker, "bracket_button_0").isEnabled);
+				Assert.False(PurchaseScreens.Field<UIButtonMultiTarget>(l_picker, "bracket_button_1").isEnabled);
 
-				// More tickets: the ticket purchase list's offer.
+				// More tickets: the ticket purchase, its pack bought for 10 platinum; the wallet bar shows the 5 tickets.
 				Player.Click(l_picker, "get_tickets");
 				Assert.False(l_picker.IsVisible);
-				Assert.Equal(new[] { "left_seasoneventtoken" }, ShownPanels(l_purchase));
-				Assert.Equal(new[] { "bp 10" }, PurchaseScreens.Rows(l_purchase).Select(PurchaseScreens.Price).ToArray());
+				TicketPurchase(l_purchase);
 				PurchaseScreens.Click(PurchaseScreens.Rows(l_purchase)[0]);
-				Assert.True(Host.StepUntil(() => UserProfile.Instance.UserData.Wallet.GetCurrency(InGameCurrency.EventToken) == 5, 60));
+				Assert.True(Host.StepUntil(() => Label(l_wallet, "m_lblTickets") == "5", 60));
 				Assert.Equal(40L, Profile(l_session).getLongArray("u")[1]);
 
-				// Continue closes the purchase and brings the tier picker back: 5 tickets, the vanguard's bracket open.
+				// Continue closes the purchase and brings the tier picker back: 5 tickets, the brackets open.
 				Assert.True(Host.StepUntil(() => PurchaseScreens.Field<UnifiedConfirmationComponent>(l_purchase, "m_confirmation").gameObject.activeSelf, 60));
+				Assert.Equal(new[] { "The tickets are yours.", "Spend them on the event's matches." }, ConfirmationLines(l_purchase));
 				Player.Click(l_purchase, "m_confirmation/continue");
 				Host.Step(30);
 				Assert.False(l_purchase.IsVisible);
 				Assert.True(l_picker.IsVisible);
 				Assert.Equal("5", Label(l_picker, "m_lblTicketAmount"));
 				Assert.True(PurchaseScreens.Field<UIButtonMultiTarget>(l_picker, "bracket_button_0").isEnabled);
+				Assert.True(PurchaseScreens.Field<UIButtonMultiTarget>(l_picker, "bracket_button_1").isEnabled);
 
 				// The bracket: the event's lobby, whose get more tickets button takes it out for the ticket purchase; the
 				// purchase cancelled, the lobby is back.
@@ -490,10 +507,7 @@ public class PurchaseJobsTests
 				Assert.True(l_lobby.IsVisible);
 				Player.Click(l_lobby, "get_tickets");
 				Assert.False(l_lobby.IsVisible);
-				Assert.Equal(new[] { "left_seasoneventtoken" }, ShownPanels(l_purchase));
-				Player.Click(l_purchase, "m_goCancelButton");
-				Host.Step(30);
-				Assert.False(l_purchase.IsVisible);
+				CancelTicketPurchase(l_purchase);
 				Assert.True(l_lobby.IsVisible);
 				l_errors.AssertNone();
 			}
@@ -990,6 +1004,32 @@ public class PurchaseJobsTests
 			}
 		}
 		return l_panels.ToArray();
+	}
+
+	/// <summary>
+	/// The ticket purchase shows: its panel with its title, text and the event's ticket icon (a blank placeholder), and
+	/// the pack's row, its name and platinum price.
+	/// </summary>
+	private static void TicketPurchase(UnifiedPurchaseModal p_modal)
+	{
+		Assert.True(p_modal.IsVisible);
+		Assert.Equal(new[] { "left_seasoneventtoken" }, ShownPanels(p_modal));
+		Assert.Equal("Event tickets", Label(p_modal, "left_seasoneventtoken/m_titleLabel"));
+		Assert.Equal("Each of the event's matches costs tickets. Get more to play on.", Label(p_modal, "left_seasoneventtoken/m_descriptionLabel"));
+		UITexture l_icon = PurchaseScreens.Field<UITexture>(p_modal, "left_seasoneventtoken/m_dynamicIcon/m_icon");
+		Assert.True(Host.StepUntil(() => l_icon.mainTexture != null, 10));
+		UnifiedPurchaseListComponent l_row = Assert.Single(PurchaseScreens.Rows(p_modal));
+		Assert.Equal("5 event tickets", Label(l_row, "m_descriptionLabel"));
+		Assert.Equal("bp 10", PurchaseScreens.Price(l_row));
+	}
+
+	/// <summary>The ticket purchase shows (see TicketPurchase); its cancel button closes it.</summary>
+	private static void CancelTicketPurchase(UnifiedPurchaseModal p_modal)
+	{
+		TicketPurchase(p_modal);
+		Player.Click(p_modal, "m_goCancelButton");
+		Host.Step(30);
+		Assert.False(p_modal.IsVisible);
 	}
 
 	/// <summary>The purchase confirmation's two lines.</summary>

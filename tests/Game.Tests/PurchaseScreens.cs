@@ -9,7 +9,7 @@ using UnityEngine;
 
 /// <summary>
 /// Lookups of what the purchase-side screens (as Scenes builds them) show: the purchase modal's price rows, their
-/// prices and their buttons. Also the game server data those screens need (wallet, event tickets and sets,
+/// prices and their buttons. Also the game server data those screens need (wallet, the season event's run,
 /// subscription, up-sell, featured items, banners), set before BootSession.BootToHome.
 /// </summary>
 internal static class PurchaseScreens
@@ -72,22 +72,13 @@ internal static class PurchaseScreens
 	}
 
 	/// <summary>
-	/// The config items' season event runs (from a day ago to a day ahead) with what its screens show: a match costs 2
-	/// event tickets (price model 20), 3 tickets come daily (a credit prize of tickets), the ticket purchase list sells
-	/// 5 tickets for 10 platinum (price model 21); its item set (the data's) holds the urban vanguard skin and the
+	/// The config items' season event runs (from a day ago to a day ahead) with the data's tickets: a match costs 2, 3
+	/// come daily, the ticket purchase list sells 5 for 10 platinum; its item set holds the urban vanguard skin and the
 	/// vanguard helmet.
 	/// </summary>
 	public static void SeasonEvent(EsGameServer p_server)
 	{
-		EsObject l_event = p_server.ConfigItems.Find(p_item => p_item.getString("b") == "season_1");
-		l_event.setLongArray("d", new[] { Now() - 86400000L, Now() + 86400000L });
-		l_event.setString("f", "event_daily_tickets");
-		l_event.setShort("g", 20);
-		AddPriceModel(p_server, 20, InGameCurrency.EventToken, 2);
-		AddPriceModel(p_server, 21, InGameCurrency.Platinum, 10);
-		p_server.GameItems.Add(Tickets("event_daily_tickets", 0, 3));
-		p_server.GameItems.Add(Tickets("event_tickets_5", 21, 5));
-		p_server.GameItems.Add(Bundle(33, "purchase_list_event_token", "event_tickets_5"));
+		p_server.ConfigItems.Find(p_item => p_item.getString("b") == "season_1").setLongArray("d", new[] { Now() - 86400000L, Now() + 86400000L });
 	}
 
 	/// <summary>A price model of one permanent price in one currency, added to the price model setting.</summary>
@@ -98,16 +89,6 @@ internal static class PurchaseScreens
 		l_models.setIntegerArray("c", new List<int>(l_models.getIntegerArray("c")) { 1 << 16 | 1 }.ToArray());
 		l_models.setShortArray("d", new List<short>(l_models.getShortArray("d", null)) { (short)((int)p_currency << 8 | 1) }.ToArray());
 		l_models.setIntegerArray("e", new List<int>(l_models.getIntegerArray("e")) { p_price }.ToArray());
-	}
-
-	/// <summary>A credit prize of event tickets.</summary>
-	private static EsObject Tickets(string p_id, int p_priceModel, int p_amount)
-	{
-		EsObject l_item = CatalogItem(6, p_id);
-		l_item.setInteger("e", p_priceModel << 16);
-		l_item.setByte("n", (byte)InGameCurrency.EventToken);
-		l_item.setInteger("o", p_amount);
-		return l_item;
 	}
 
 	/// <summary>A bundle-like item (5 bundle, 33 purchase list) of the items.</summary>
