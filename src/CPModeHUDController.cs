@@ -1,5 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
+using com.branevia.platform;
 using UnityEngine;
 
 public class CPModeHUDController : BallisticScreenController
@@ -79,10 +81,10 @@ public class CPModeHUDController : BallisticScreenController
         switch (m_gameMode)
         {
             case GameModeType.FreeForAll:
-                // In free-for-all the local score is read from the first entry of BluTeam and
-                // ranked against RedTeam.
-                int score = QCApplication.Instance.ScoreTableUpdater.BluTeam[0].score;
-                m_view.SetFFAScore(score, GetPlayerPosition(score, QCApplication.Instance.ScoreTableUpdater.RedTeam));
+                // In free-for-all the room still files its players under both teams: the local
+                // client's own score is ranked against every other client of both lists.
+                int score = UserProfile.LocalGameClient.score;
+                m_view.SetFFAScore(score, GetPlayerPosition(score, QCApplication.Instance.ScoreTableUpdater.BluTeam.Concat(QCApplication.Instance.ScoreTableUpdater.RedTeam).Where(c => c != UserProfile.LocalGameClient).OrderByDescending(c => c.score).ToList()));
                 break;
             default:
                 m_view.SetScore(Team.MFA, p_evt.gameModeInfo.mfaData.HumanReadableTickets, p_evt.gameModeInfo.mfaData.ticketRatio);

@@ -283,6 +283,9 @@ public class EndOfMatchJobsTests
 				LockboxCardComponent advanced = lockboxes.GetComponentsInChildren<LockboxCardComponent>()[0];
 				Assert.Equal(" / 100", EndOfMatchSession.Text(advanced, "m_neededScoreLabel"));
 				Assert.True(Host.StepUntil(() => popup.IsVisible, 120));
+				// The box's prizes: the temporary one's period reads as a text.
+				string[] prizes = popup.GetComponentsInChildren<LockboxPrizeComponent>().Select(p_prize => InMatch.Field<LockboxPrizeComponent.GenericPrizeHolder>(p_prize, "m_commonPrize").ItemName.text).ToArray();
+				Assert.Contains("XP boost - Unlock for a limited time", prizes);
 				Assert.Equal("100", EndOfMatchSession.Text(advanced, "m_currentScoreLabel"));
 				Assert.True(EndOfMatchSession.Part<Transform>(advanced, "m_unlocked").gameObject.activeSelf);
 

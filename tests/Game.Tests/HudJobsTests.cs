@@ -704,10 +704,12 @@ public class HudJobsTests
 		{
 			ScoreboardScreen l_board = InMatch.View<ScoreboardScreen>(BallisticUI.ViewPath.ScoreboardView);
 			LocalSoldier.Spawn(l_match);
-			OtherPlayer l_first = l_match.Join("first");
+			// The one who comes to lead joins second, on the player's team (the room alternates them).
 			l_match.Join("second");
+			OtherPlayer l_first = l_match.Join("first");
 			GameClient l_me = UserProfile.LocalGameClient;
 			GameClient l_firstClient = l_match.Clients.GetClientByGukey("first");
+			Assert.Equal(l_me.team, l_firstClient.team);
 			RemoteSoldier.Of(l_match.Clients.GetClientByGukey("second"));
 
 			// The free for all table only, the mode's name; the player's place.
@@ -728,7 +730,7 @@ public class HudJobsTests
 			Assert.Equal("1", Row(l_board, "m_leftCells", 0, "m_FFAScoreBoard").NumberLabel.text);
 			Host.ReleaseKey(KeyCode.Tab);
 
-			// The HUD shows the time left, the player's score and place, as the mode's next update tells.
+			// The HUD shows the time left, the player's own score and the scoreboard's place, as the mode's next update tells.
 			Assert.True(Tick(new OtherPlayer(l_match.Server, "clock"), () => HudLabel("m_lblFFAPosition").text == "2"), "no place on the HUD");
 			Assert.True(HudLabel("m_lblFFAPosition").gameObject.activeInHierarchy);
 			Assert.Equal("0", HudLabel("m_lblFFAScore").text);
