@@ -19,7 +19,7 @@ public static partial class Scenes
 	{
 		CardRewards(Find<EndBoardRewardsView>(BallisticUI.ViewPath.EndBoardRewards));
 		EndGameRewardsView l_rewards = Find<EndGameRewardsView>(BallisticUI.ViewPath.EndGameRewardsView);
-		RewardsButton(l_rewards, "customize", "CustomizeButtonClick", BallisticUI.ViewPath.HeroOverviewView);
+		RewardsButton(l_rewards, "customize", "CustomizeButtonClick", null);
 		RewardsButton(l_rewards, "arsenal", "CustomizeArsenalButtonClick", BallisticUI.ViewPath.ArsenalView);
 		RewardsButton(l_rewards, "skills", "CustomizeSkillsButtonClick", BallisticUI.ViewPath.LoadoutsView);
 		// The heroes' buttons (the unlocked one of an owned hero, the locked one of another) tell their hero's button.
@@ -103,14 +103,18 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// A button of the rewards that tells the rewards (p_click) and brings the hero's screen at p_screen in with the hero
-	/// menu (its way back), the rewards out.
+	/// A button of the rewards that tells the rewards (p_click) and brings the hero's overview (its tabs) in with the
+	/// hero menu (its way back) and the hero's screen at p_screen if any, the rewards out.
 	/// </summary>
 	private static void RewardsButton(EndGameRewardsView p_rewards, string p_name, string p_click, string p_screen)
 	{
 		GameObject l_button = Child(p_rewards.transform, p_name).gameObject;
 		Message(l_button.AddComponent<UIButtonMultiTarget>(), p_rewards, p_click);
-		CallIn(l_button, Find<BallisticScreen>(p_screen), Find<HeroOverviewMenu>(BallisticUI.ViewPath.HeroOverviewMenu));
+		CallIn(l_button, Find<BallisticScreen>(BallisticUI.ViewPath.HeroOverviewView), Find<HeroOverviewMenu>(BallisticUI.ViewPath.HeroOverviewMenu));
+		if (p_screen != null)
+		{
+			CallIn(l_button, Find<BallisticScreen>(p_screen));
+		}
 		Play(l_button, p_rewards.animation, Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
 	}
 

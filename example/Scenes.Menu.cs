@@ -724,8 +724,9 @@ public static partial class Scenes
 	/// row turns it off) and the friends screen's add friend button; the chat's text field's collider and its unread
 	/// counter saved hidden; the add friend modal's panels other than the search saved hidden, each panel's buttons
 	/// telling the modal (send and cancel, add another and continue); the news rows' buttons telling their row (a
-	/// friend request's accept and decline, a hero's skills button, which also brings the hero's skills screen in) and
-	/// the news close button taking the notifications out; the text fields' labels; the friend icons' textures.
+	/// friend request's accept and decline, a hero's skills button, which also brings the hero's screens in, its overview,
+	/// menu, 3D soldier and skills screen, and takes the home screen out) and the news close button taking the
+	/// notifications out; the text fields' labels; the friend icons' textures.
 	/// </summary>
 	private static void SocialScreens()
 	{
@@ -754,7 +755,12 @@ public static partial class Scenes
 		Transform l_skills = l_news.transform.Find("m_reassignSkillsNotificationReference");
 		GameObject l_goToSkills = Child(l_skills, "skills").gameObject;
 		Message(l_goToSkills.AddComponent<UIButtonMultiTarget>(), l_skills, "GoToSkills");
-		Play(l_goToSkills, Find<LoadoutScreenView>(BallisticUI.ViewPath.LoadoutsView).animation, Direction.Forward, EnableCondition.EnableThenPlay, DisableCondition.DoNotDisable);
+		CallIn(l_goToSkills, Find<OverviewScreenView>(BallisticUI.ViewPath.HeroOverviewView), Find<HeroOverviewMenu>(BallisticUI.ViewPath.HeroOverviewMenu), Find<Soldier3dView>(BallisticUI.ViewPath.Soldier3dView), Find<LoadoutScreenView>(BallisticUI.ViewPath.LoadoutsView));
+		Transform l_home = GameObject.Find(m_root).transform.Find(BallisticUI.ViewPath.MainMenu);
+		if (l_home != null)
+		{
+			CallOut(l_goToSkills, l_home);
+		}
 		Play(Placeholder<UIButtonMultiTarget>(l_news, "m_closeButton").gameObject, Find<NotificationsView>(BallisticUI.ViewPath.NotificationsView).animation, Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
 		foreach (string l_view in new[] { BallisticUI.ViewPath.ChatView, BallisticModal.ModalPath.AddFriend })
 		{

@@ -183,8 +183,12 @@ public class EndOfMatchJobsTests
 				Player.Click(rewards, "skills");
 				Host.Step(30);
 				Assert.Equal(HeroClass.Vanguard, QCApplication.Instance.UI.HeroOverview.GetCurrentHeroClass());
-				Assert.True(session.EndView<LoadoutScreenView>(BallisticUI.ViewPath.LoadoutsView).IsVisible);
+				LoadoutScreenView loadout = session.EndView<LoadoutScreenView>(BallisticUI.ViewPath.LoadoutsView);
+				Assert.True(loadout.IsVisible);
 				Assert.False(rewards.IsVisible);
+				// Its primary slot brings the arsenal in.
+				Player.Click(loadout, "m_primaryIcon");
+				Assert.True(Host.StepUntil(() => session.EndView<ArsenalScreenView>(BallisticUI.ViewPath.ArsenalView).IsVisible && !loadout.IsVisible, 30));
 				BackToRewards(session);
 				Assert.True(rewards.LevelUpObject.activeSelf);
 				Assert.False(newSkillPoint.activeSelf);

@@ -240,6 +240,10 @@ public class SocialJobsTests
 			Assert.True(l_loadout.IsVisible);
 			Assert.False(QCApplication.Instance.UI.Notifications.IsVisible);
 			Assert.True(Host.StepUntil(() => l_loadout.transform.Find("m_primaryIcon/m_icon").GetComponent<UITexture>().mainTexture != null, 30), "no weapon icon");
+			// Its primary slot brings the arsenal in.
+			ArsenalScreenView l_arsenal = l_session.Menu.View<ArsenalScreenView>(BallisticUI.ViewPath.ArsenalView);
+			Player.Click(l_loadout, "m_primaryIcon");
+			Assert.True(Host.StepUntil(() => l_arsenal.IsVisible && !l_loadout.IsVisible, 30));
 			l_errors.AssertNone();
 		}
 	}
