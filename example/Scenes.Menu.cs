@@ -756,11 +756,7 @@ public static partial class Scenes
 		GameObject l_goToSkills = Child(l_skills, "skills").gameObject;
 		Message(l_goToSkills.AddComponent<UIButtonMultiTarget>(), l_skills, "GoToSkills");
 		CallIn(l_goToSkills, Find<OverviewScreenView>(BallisticUI.ViewPath.HeroOverviewView), Find<HeroOverviewMenu>(BallisticUI.ViewPath.HeroOverviewMenu), Find<Soldier3dView>(BallisticUI.ViewPath.Soldier3dView), Find<LoadoutScreenView>(BallisticUI.ViewPath.LoadoutsView));
-		Transform l_home = GameObject.Find(m_root).transform.Find(BallisticUI.ViewPath.MainMenu);
-		if (l_home != null)
-		{
-			CallOut(l_goToSkills, l_home);
-		}
+		CallOut(l_goToSkills, Find<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu));
 		Play(Placeholder<UIButtonMultiTarget>(l_news, "m_closeButton").gameObject, Find<NotificationsView>(BallisticUI.ViewPath.NotificationsView).animation, Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
 		foreach (string l_view in new[] { BallisticUI.ViewPath.ChatView, BallisticModal.ModalPath.AddFriend })
 		{

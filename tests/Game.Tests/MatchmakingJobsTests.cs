@@ -315,11 +315,7 @@ public class MatchmakingJobsTests
 	/// </summary>
 	private static void JoinTournament()
 	{
-		Assert.True(Host.StepUntil(() =>
-		{
-			Thread.Sleep(10);
-			return NetworkManager.networkManager.clock.LockedInServerTime;
-		}, 500), "no clock");
+		Assert.True(BootSession.StepForRealTime(() => NetworkManager.networkManager.clock.LockedInServerTime, 5000), "no clock");
 		Player.Click(BallisticScreenController.Root.transform.Find(BallisticUI.ViewPath.MainMenu), "tournament_button");
 		Host.Step();
 		Player.Click(BallisticScreenController.Root.transform.Find(BallisticModal.ModalPath.Tournament), "m_button");

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using com.branevia.ballistic.model.item.game;
 using com.branevia.ballistic.model.item.game.hero;
 using com.branevia.ballistic.model.item.game.lockbox;
 using com.branevia.ballistic.model.item.player;
@@ -74,13 +73,7 @@ public class PurchaseJobsTests
 			{
 				UnifiedPurchaseModal l_modal = PurchaseScreens.View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
 				// The shop's weapons of the elite quality (picked by the filter's arrows): the elite rifle's buy.
-				ShopScreenView l_shop = Shop();
-				Player.Click(l_shop, "tabs/weapons_tab");
-				for (int i = 0; i <= (int)ItemQuality.Elite; i++)
-				{
-					Player.Click(l_shop, "weapons/quality_filter/m_rightButton");
-				}
-				Player.Click(ShopCards(l_shop, "weapons")[0], "buy");
+				PurchaseScreens.BuyEliteRifle(Shop());
 				List<UnifiedPurchaseListComponent> l_rows = PurchaseScreens.Rows(l_modal);
 				int l_calls = PlatformLaunch.Page.Calls.Count;
 
@@ -453,7 +446,7 @@ public class PurchaseJobsTests
 		using (MatchmakingScene.OwnInventory())
 		using (BootSession l_session = new BootSession())
 		{
-			PurchaseScreens.SeasonEvent(l_session.Server);
+			MatchmakingScene.EventRunning(l_session.Server);
 			Assert.True(l_session.BootToHome());
 			using (ErrorLog l_errors = new ErrorLog())
 			{
@@ -527,7 +520,7 @@ public class PurchaseJobsTests
 		using (MatchmakingScene.OwnInventory())
 		using (BootSession l_session = new BootSession())
 		{
-			PurchaseScreens.SeasonEvent(l_session.Server);
+			MatchmakingScene.EventRunning(l_session.Server);
 			l_session.Server.NewPlayerItems.Add(OwnedItem(2, "skin-2", "vanguard_urban"));
 			Assert.True(l_session.BootToHome());
 			using (ErrorLog l_errors = new ErrorLog())
@@ -562,7 +555,7 @@ public class PurchaseJobsTests
 		using (MatchmakingScene.OwnInventory())
 		using (BootSession l_session = new BootSession())
 		{
-			PurchaseScreens.SeasonEvent(l_session.Server);
+			MatchmakingScene.EventRunning(l_session.Server);
 			l_session.Server.NewPlayerItems.Add(OwnedItem(2, "skin-2", "vanguard_urban"));
 			l_session.Server.NewPlayerItems.Add(OwnedItem(8, "vanity-1", "vanguard_helmet"));
 			l_session.Server.NewPlayerProfile.setByteArray("t", new byte[] { 0, 1, 2, (byte)InGameCurrency.EventToken });

@@ -1,7 +1,9 @@
 // Test helpers of the purchase-side jobs: lookups of what the scene's purchase screens show, and the game server data they need.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Branevia.Ballistic.Presentation.View.UnifiedPurchaseModal;
+using com.branevia.ballistic.model.item.game;
 using com.branevia.platform;
 using Electrotank.Electroserver5.Api;
 using GameServer;
@@ -9,8 +11,8 @@ using UnityEngine;
 
 /// <summary>
 /// Lookups of what the purchase-side screens (as Scenes builds them) show: the purchase modal's price rows, their
-/// prices and their buttons. Also the game server data those screens need (wallet, the season event's run,
-/// subscription, up-sell, featured items, banners), set before BootSession.BootToHome.
+/// prices and their buttons. Also the game server data those screens need (wallet, subscription, up-sell, featured
+/// items, banners), set before BootSession.BootToHome.
 /// </summary>
 internal static class PurchaseScreens
 {
@@ -59,6 +61,20 @@ internal static class PurchaseScreens
 		return p_server.Settings.Find(p_setting => p_setting.getByte("a") == p_type);
 	}
 
+	/// <summary>
+	/// On the shop, the player picks the weapons tab and the quality filter's arrow up to Elite (from the lowest), then the
+	/// buy button of the one card shown, the elite rifle's.
+	/// </summary>
+	public static void BuyEliteRifle(ShopScreenView p_shop)
+	{
+		Player.Click(p_shop, "tabs/weapons_tab");
+		for (int i = 0; i <= (int)ItemQuality.Elite; i++)
+		{
+			Player.Click(p_shop, "weapons/quality_filter/m_rightButton");
+		}
+		Player.Click(p_shop.transform.Find("weapons/m_grid").Cast<Transform>().Single(p_card => p_card.gameObject.activeInHierarchy), "buy");
+	}
+
 	/// <summary>The tournament of the event settings (event info, type 14).</summary>
 	public static EsObject Tournament(EsGameServer p_server)
 	{
@@ -69,16 +85,6 @@ internal static class PurchaseScreens
 	public static long Now()
 	{
 		return (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds;
-	}
-
-	/// <summary>
-	/// The config items' season event runs (from a day ago to a day ahead) with the data's tickets: a match costs 2, 3
-	/// come daily, the ticket purchase list sells 5 for 10 platinum; its item set holds the urban vanguard skin and the
-	/// vanguard helmet.
-	/// </summary>
-	public static void SeasonEvent(EsGameServer p_server)
-	{
-		p_server.ConfigItems.Find(p_item => p_item.getString("b") == "season_1").setLongArray("d", new[] { Now() - 86400000L, Now() + 86400000L });
 	}
 
 	/// <summary>A price model of one permanent price in one currency, added to the price model setting.</summary>

@@ -5,7 +5,6 @@ using Branevia.Ballistic.Party;
 using Branevia.Ballistic.Presentation.View.UnifiedPurchaseModal;
 using Branevia.Ballistic.Social.Friendship;
 using Branevia.Ballistic.Social.Friendship.Event;
-using com.branevia.ballistic.model.item.game;
 using com.branevia.ballistic.model.item.game.hero;
 using com.branevia.ballistic.notification.model;
 using com.branevia.platform;
@@ -289,15 +288,8 @@ public class SocialJobsTests
 	/// </summary>
 	private static void BuyEliteRifle(SocialSession p_session)
 	{
-		ShopScreenView l_shop = p_session.Menu.View<ShopScreenView>(BallisticUI.ViewPath.ShopView);
 		Player.Click(p_session.Menu.View<MainMenuScreenView>(BallisticUI.ViewPath.MainMenu), "store_button");
-		Player.Click(l_shop, "tabs/weapons_tab");
-		for (int i = 0; i <= (int)ItemQuality.Elite; i++)
-		{
-			Player.Click(l_shop, "weapons/quality_filter/m_rightButton");
-		}
-		Transform l_rifle = l_shop.transform.Find("weapons/m_grid").Cast<Transform>().Single(p_card => p_card.gameObject.activeInHierarchy);
-		Player.Click(l_rifle, "buy");
+		PurchaseScreens.BuyEliteRifle(p_session.Menu.View<ShopScreenView>(BallisticUI.ViewPath.ShopView));
 		UnifiedPurchaseModal l_purchase = p_session.Menu.View<UnifiedPurchaseModal>(BallisticModal.ModalPath.UnifiedPurchaseModal);
 		PurchaseScreens.Click(PurchaseScreens.Rows(l_purchase).Single(p_row => PurchaseScreens.Price(p_row).StartsWith("credits") && PurchaseScreens.Field<UILabel>(p_row, "m_buttonTextLabel").text == "Buy"));
 	}
