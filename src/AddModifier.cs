@@ -18,11 +18,14 @@ public class AddModifier : CustomActionModifier
 
 	public FsmFloat notificationDuration;
 
+	private float m_addedValue;
+
 	public override void OnEnter()
 	{
 		base.OnEnter();
 		
 		m_controller.AddModifier(modifierType, modifierValue.Value);
+		m_addedValue = modifierValue.Value;
 
 		if(notification != SkillNotificationManager.NotificationType.None)
 		{
@@ -50,8 +53,10 @@ public class AddModifier : CustomActionModifier
 	
 	public override void OnUpdate()
 	{
-		// With everyFrame set, the modifier is added again on every frame.
+		// With everyFrame set, the modifier is replaced with the current value on every frame.
+		m_controller.RemoveModifier(modifierType, m_addedValue);
 		m_controller.AddModifier(modifierType, modifierValue.Value);
+		m_addedValue = modifierValue.Value;
 	}
 	
 	public override void OnExit()
