@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Animation clips and cycle durations for one weapon, with timings taken from the "AnimationData"
@@ -194,35 +195,35 @@ public class AnimationData : XmlBasedData
             return false;
 
         // Takes the split before the fire rate is read so the new total keeps the old ratio; if
-        // both durations are 0 this is NaN and the durations below become NaN.
+        // both durations are 0 the whole fire rate goes to the shoot duration.
         float preShootTotalTime = ShootDuration + BoltActionDuration;
-        float preShootBoltActionTimeProportion = BoltActionDuration / preShootTotalTime;
+        float preShootBoltActionTimeProportion = preShootTotalTime > 0f ? BoltActionDuration / preShootTotalTime : 0f;
 
         float tempFloat;
 
-        if (float.TryParse(properties["reloadSpeed"] == null ? string.Empty : properties["reloadSpeed"].ToString(), out tempFloat))
+        if (float.TryParse(properties["reloadSpeed"] == null ? string.Empty : properties["reloadSpeed"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out tempFloat))
         {
             ReloadDuration = tempFloat;
         }
 
-        if (float.TryParse(properties["drawSpeed"] == null ? string.Empty : properties["drawSpeed"].ToString(), out tempFloat))
+        if (float.TryParse(properties["drawSpeed"] == null ? string.Empty : properties["drawSpeed"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out tempFloat))
         {
             // The draw and iron-sight entries are dereferenced without a null check, so they must
             // exist when the key is present.
             draw.Duration = tempFloat;
         }
 
-        if (float.TryParse(properties["quickDrawSpeed"] == null ? string.Empty : properties["quickDrawSpeed"].ToString(), out tempFloat))
+        if (float.TryParse(properties["quickDrawSpeed"] == null ? string.Empty : properties["quickDrawSpeed"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out tempFloat))
         {
             quickDraw.Duration = tempFloat;
         }
 
-        if (float.TryParse(properties["aimInSpeed"] == null ? string.Empty : properties["aimInSpeed"].ToString(), out tempFloat))
+        if (float.TryParse(properties["aimInSpeed"] == null ? string.Empty : properties["aimInSpeed"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out tempFloat))
         {
             ironSightIn.Duration = tempFloat;
         }
 
-        if (float.TryParse(properties["aimOutSpeed"] == null ? string.Empty : properties["aimOutSpeed"].ToString(), out tempFloat))
+        if (float.TryParse(properties["aimOutSpeed"] == null ? string.Empty : properties["aimOutSpeed"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out tempFloat))
         {
             ironSightOut.Duration = tempFloat;
         }
@@ -234,7 +235,7 @@ public class AnimationData : XmlBasedData
         if (properties == null || properties.Count <= 0)
             return false;
 
-        if (float.TryParse(properties["firerate"] == null ? string.Empty : properties["firerate"].ToString(), out tempFloat))
+        if (float.TryParse(properties["firerate"] == null ? string.Empty : properties["firerate"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out tempFloat))
         {
             // firerate is treated as the whole cycle time; for example 1.2 at a 0.25 split gives
             // 0.9 shoot and 0.3 bolt.
