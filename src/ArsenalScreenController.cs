@@ -225,6 +225,7 @@ public class ArsenalScreenController : BallisticScreenController
         if (this.m_currentPlayerLoadouts == null)
         {
             Debug.LogError("ArsenalScreenController::GetLoadouts No list was returned given this PlayerHero ID:" + this.m_currentPlayerHero.ItemId);
+            return;
         }
 
 		for (int i = 0; i < this.m_currentPlayerLoadouts.Count; i++)
