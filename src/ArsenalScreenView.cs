@@ -43,7 +43,7 @@ public class ArsenalScreenView : BallisticScreen {
 		
 		// The list may be empty in the inspector, so it falls back to every LoadoutNumberButton
 		// under this object, inactive ones included.
-		if (m_loadoutButtonList == null) {
+		if (m_loadoutButtonList == null || m_loadoutButtonList.Count == 0) {
 			LoadoutNumberButton[] array = gameObject.GetComponentsInChildren<LoadoutNumberButton>(true);
 			m_loadoutButtonList = new List<LoadoutNumberButton>(array);
 		}
