@@ -673,7 +673,7 @@ public partial class BallisticUI : MonoBehaviour
 				m_anyScreenVisible =  	(Notifications != null && Notifications.IsVisible)
 										|| (Deals != null && Deals.IsVisible)
 										|| (MainMenu != null && MainMenu.IsVisible)
-										|| (PlayerInformation != null && PlayerInformation)
+										|| (PlayerInformation != null && PlayerInformation.IsVisible)
 										|| (UtilityBar != null && UtilityBar.IsVisible)
 										|| (WalletInformation != null && WalletInformation.IsVisible)
 										|| (Spawn != null && Spawn.IsVisible)
