@@ -15,16 +15,18 @@ public class BarrierMeshMaker : MonoBehaviour
 
     MeshFilter meshFilter { get { return GetComponent<MeshFilter>(); } }
 
+    Mesh ownedMesh;
+
     void UpdateMesh()
     {
-        // The existing shared mesh is reused and overwritten, so every object sharing it changes
-        // too.
+        // The shared mesh is reused only when this instance created it, so copies get their own.
         Mesh mesh = meshFilter.sharedMesh;
-        if (mesh == null)
+        if (mesh == null || mesh != ownedMesh)
         {
             mesh = new Mesh();
             mesh.name = "Barrier mesh for " + gameObject.name;
             meshFilter.sharedMesh = mesh;
+            ownedMesh = mesh;
         }
 
         List<Vector3> vertices = new List<Vector3>();
@@ -37,22 +39,21 @@ public class BarrierMeshMaker : MonoBehaviour
         vertices.Add(new Vector3(0.5f, 1f, 0f));
         vertices.Add(new Vector3(0.5f, 0f, 0f));
 
-        // Normals use transform.forward in world space while vertices are local, so they match
-        // only when the object is not rotated.
-        normals.Add(transform.forward);
-        normals.Add(transform.forward);
-        normals.Add(transform.forward);
-        normals.Add(transform.forward);
+        // Normals are in local space, like the vertices.
+        normals.Add(Vector3.forward);
+        normals.Add(Vector3.forward);
+        normals.Add(Vector3.forward);
+        normals.Add(Vector3.forward);
 
         vertices.Add(new Vector3(-0.5f, 0f, 0f));
         vertices.Add(new Vector3(-0.5f, 1f, 0f));
         vertices.Add(new Vector3(0.5f, 1f, 0f));
         vertices.Add(new Vector3(0.5f, 0f, 0f));
         
-        normals.Add(-transform.forward);
-        normals.Add(-transform.forward);
-        normals.Add(-transform.forward);
-        normals.Add(-transform.forward);
+        normals.Add(-Vector3.forward);
+        normals.Add(-Vector3.forward);
+        normals.Add(-Vector3.forward);
+        normals.Add(-Vector3.forward);
 
         Vector2 UVScale = this.UVScale;
         UVScale.x *= transform.localScale.x;
