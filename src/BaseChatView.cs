@@ -134,6 +134,14 @@ public class BaseChatView : BallisticScreen {
 	}
 
 	protected void ClearChat() {
+		if(m_chatMessages != null) {
+			m_chatMessages.Length = 0;
+		}
+
+		if(m_teamChatMessages != null) {
+			m_teamChatMessages.Length = 0;
+		}
+
 		if(m_secondaryText != null) {
 			m_secondaryText.text = string.Empty;
 		}
