@@ -489,8 +489,8 @@ public partial class BaseGameMode : MonoBehaviour
         // Both start counts must be nonzero so the ratios below never divide by zero.
         if (mfaData.startTickets != 0 && smokesData.startTickets != 0)
         {
-            bool ticketsMfa = (float)mfaData.remainingTickets / (float)mfaData.startTickets >= 0.8f;
-            bool ticketsSmokes = (float)smokesData.remainingTickets / (float)smokesData.startTickets >= 0.8f;
+            bool ticketsMfa = 1f - (float)mfaData.remainingTickets / (float)mfaData.startTickets >= 0.8f;
+            bool ticketsSmokes = 1f - (float)smokesData.remainingTickets / (float)smokesData.startTickets >= 0.8f;
             if (m_timeLeft <= 60 || ticketsMfa || ticketsSmokes)
             {
                 SingletonBehaviour<SoundSystem>.Instance.PlayMatchAboutToEndTrack(true);
