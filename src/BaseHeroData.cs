@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 
 /// <summary>
 /// Base stat values shared by every hero class, loaded from the "BaseHero" XML node; HeroData
@@ -383,69 +384,69 @@ public class BaseHeroData : XmlBasedData
 		// Indexing a missing key gives null and ToString() then throws, so every key below must
 		// exist in the XML. A present but unparseable value is skipped and the previous value
 		// kept.
-		if(float.TryParse(heroDataTable["moveSpeed"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["moveSpeed"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			MoveSpeed = parsedValue;
 		
-		if(float.TryParse(heroDataTable["crouchMoveSpeed"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["crouchMoveSpeed"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			CrouchMoveSpeed = parsedValue;
 		
-		if(float.TryParse(heroDataTable["aimMoveSpeed"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["aimMoveSpeed"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			AimMoveSpeed = parsedValue;
 		
-		if(float.TryParse(heroDataTable["crouchAimMoveSpeed"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["crouchAimMoveSpeed"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			CrouchAimMoveSpeed = parsedValue;
 		
-		if(float.TryParse(heroDataTable["sprintMoveSpeed"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["sprintMoveSpeed"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			SprintMoveSpeed = parsedValue;
 		
-		if(float.TryParse(heroDataTable["sprintDuration"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["sprintDuration"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			SprintDuration = parsedValue;
 		
-		if(float.TryParse(heroDataTable["sprintRecoverDuration"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["sprintRecoverDuration"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			SprintRecoverDuration = parsedValue;
 		
-		if(float.TryParse(heroDataTable["jumpHeight"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["jumpHeight"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			JumpHeight = parsedValue;
 		
-		if(float.TryParse(heroDataTable["standingHeight"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["standingHeight"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			StandingHeight = parsedValue;
 		
-		if(float.TryParse(heroDataTable["crouchHeight"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["crouchHeight"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			CrouchHeight = parsedValue;
 		
-		if(float.TryParse(heroDataTable["airCrouchHeight"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["airCrouchHeight"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			AirCrouchHeight = parsedValue;
 		
-		if(float.TryParse(heroDataTable["meleeSkill"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["meleeSkill"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			MeleeSkill = parsedValue;
 		
-		if(float.TryParse(heroDataTable["weaponHandling"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["weaponHandling"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			WeaponHandling = parsedValue;
 		
 		// The XML key carries a "Multiplier" suffix while the property does not; keep both names
 		// in sync with the data file.
-		if(float.TryParse(heroDataTable["meleeDamageMultiplier"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["meleeDamageMultiplier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			MeleeDamage = parsedValue;
 		
-		if(float.TryParse(heroDataTable["explosiveDamageMultiplier"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["explosiveDamageMultiplier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			ExplosiveDamage = parsedValue;
 		
-		if(float.TryParse(heroDataTable["weaponDamageMultiplier"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["weaponDamageMultiplier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			WeaponDamage = parsedValue;
 		
-		if(float.TryParse(heroDataTable["jumpStaminaCost"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["jumpStaminaCost"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			JumpStaminaCost = parsedValue;
 		
-		if(float.TryParse(heroDataTable["jumpCooldownTime"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["jumpCooldownTime"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			JumpCooldownTime = parsedValue;
 		
-		if(float.TryParse(heroDataTable["penaltyJumpHeightModifier"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["penaltyJumpHeightModifier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			PenaltyJumpHeightModifier = parsedValue;
 		
-		if(float.TryParse(heroDataTable["consecutiveJumpsWithoutPenalty"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["consecutiveJumpsWithoutPenalty"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			ConsecutiveJumpsWithoutPenalty = parsedValue;	
 		
-		if(float.TryParse(heroDataTable["meleeInterval"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["meleeInterval"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			MeleeInterval = parsedValue;	
 		
 		// True means the node was found, not that every value parsed.
