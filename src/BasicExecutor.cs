@@ -38,7 +38,7 @@ public class BasicExecutor : MonoBehaviour
 		}
 
 		// Callbacks pile up on a shared LoadInfo until it dispatches, when the list is cleared.
-		m_loadInfo.onLoadComplete += p_callback;
+		m_loadInfo.onLoadComplete += (p_loadedKey, p_content) => p_callback(p_key, p_content);
 	}
 	
 	public void Execute()
@@ -53,7 +53,7 @@ public class BasicExecutor : MonoBehaviour
 		
 		if(m_useCache){
 			// When another executor already runs this address, this one starts no request and
-			// never calls ExecutorDone, so it keeps its slot in BasicLoader.
+			// finishes at once; the running executor delivers its callback.
 			if(!m_loadInfo.IsRunning()){
 				if(m_loadInfo.IsLoaded()){
 					// A cached result, including a failed one with null content, is delivered at
@@ -64,6 +64,8 @@ public class BasicExecutor : MonoBehaviour
 					m_loadInfo.SetIsRunning(true);
 					m_con = new WWW(m_loadInfo.GetAddress());
 				}
+			} else{
+				ExecutorDone();
 			}
 		} else{
 			m_loadInfo.SetIsRunning(true);
