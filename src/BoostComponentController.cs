@@ -62,6 +62,7 @@ public class BoostComponentController : MonoBehaviour
     private void OnDestroy()
     {
         PlatformManager.Instance.onPlayerProfileAndInventoryUpdate -= new Action(HandleonProfileUpdated);
+        NetworkManager.networkManager.clock.onClockReady -= new OnClockReady(HandleonClockReady);
     }
 
     private void HandleonClockReady(ClockReadyEvent clockReadyEvent)
