@@ -72,6 +72,25 @@ public class AssetJobsTests
 	}
 
 	[Fact]
+	public void ABundleAskedForOnTwoQueuesAtOnceAnswersBothAndEachQueueGoesOn()
+	{
+		Host.Reset();
+		List<string> loaded = new List<string>();
+		CacheLayer.AssetBundleLoadedDelegate record = (p_name, p_bundle) => loaded.Add(p_name);
+		string shared = AssetLoader.GetInnerPathToAsset("Shared_prefab");
+		string museum = AssetLoader.GetInnerPathToAsset("museum");
+		Assert.NotNull(AssetLoader.Instance);
+
+		// The shared bundle for the 3D soldier (queue 0) and for a pre-cacher (the weapon queue), then a map on that queue.
+		CacheLayer.Instance.LoadBundle(shared, 0, record);
+		CacheLayer.Instance.LoadBundle(shared, AssetLoader.WeaponLoadQueue, record);
+		CacheLayer.Instance.LoadBundle(museum, AssetLoader.WeaponLoadQueue, record);
+
+		Assert.True(Host.StepUntil(() => loaded.Count == 3, 10));
+		Assert.Equal(new[] { shared, shared, museum }, loaded);
+	}
+
+	[Fact]
 	public void GearComesFromTheBundleOfItsPrefabNameAndOneInactiveInstanceAnswersEveryRequest()
 	{
 		Host.Reset();

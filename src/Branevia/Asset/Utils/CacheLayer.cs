@@ -243,8 +243,8 @@ namespace Branevia.Asset.Utils {
 		}
 		
 		/// <summary>
-		/// If no callback handled the bundle it is unloaded and removed again, and that queue is
-		/// not advanced.
+		/// If no callback handled the bundle it is unloaded and removed again; that queue is
+		/// advanced either way.
 		/// </summary>
 		public void BundleLoadedByWWW(string p_name, AssetBundle p_bundle, AssetBundleToCache p_bundleToCache)
 		{
@@ -263,7 +263,13 @@ namespace Branevia.Asset.Utils {
 					{
 						p_bundle.Unload(true);
 					}
+					LoadNext(p_bundleToCache.QueueNumber);
 				}
+			}
+			else
+			{
+				p_bundleToCache.FinishedLoading(p_bundleToCache.AssetName, m_LoadedBundles[p_name]);
+				LoadNext(p_bundleToCache.QueueNumber);
 			}
 		}
 		
