@@ -176,6 +176,11 @@ namespace Branevia.Ballistic.Party
             // Add-or-update keeps one entry per player even when events arrive out of order. A
             // null PlayerGukey would throw ArgumentNullException here, since it is used as a
             // dictionary key.
+            if (p_event.PlayerGukey == null)
+            {
+                return;
+            }
+
             if (Members.ContainsKey(p_event.PlayerGukey))
             {
                 Members[p_event.PlayerGukey] = MemberState.NotReady;
@@ -223,6 +228,11 @@ namespace Branevia.Ballistic.Party
 
         private void OnNotReadyEvent(PartyNotReadyEvent p_event)
         {
+            if (p_event.PlayerGukey == null)
+            {
+                return;
+            }
+
             if (Members.ContainsKey(p_event.PlayerGukey))
             {
                 Members[p_event.PlayerGukey] = MemberState.NotReady;
@@ -237,6 +247,11 @@ namespace Branevia.Ballistic.Party
 
         private void OnReadyEvent(PartyReadyEvent p_event)
         {
+            if (p_event.PlayerGukey == null)
+            {
+                return;
+            }
+
             if (Members.ContainsKey(p_event.PlayerGukey))
             {
                 Members[p_event.PlayerGukey] = MemberState.Ready;
