@@ -79,6 +79,11 @@ namespace Branevia.Ballistic.Presentation.Marketing.Component
         /// </summary>
         private void HandleBannerLoaded(List<Texture> p_textures)
         {
+            if (this == null)
+            {
+                return;
+            }
+
             bool bannerPresent = p_textures != null && p_textures.Count > 0;
 
             if (bannerPresent)
