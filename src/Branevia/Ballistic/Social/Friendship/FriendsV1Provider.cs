@@ -154,12 +154,12 @@ namespace Branevia.Ballistic.Social.Friendship
                 reqData.AddField("accessToken", m_accessToken);
                 reqData.AddField("gukey", p_friendshipGukey);
                 endpoint = string.Format(PlatformEndpoint.REPLY_TO_INVITE_POST, (p_accept ? "acceptFriendship" : "declineFriendship"));
-                PlatformManager.Instance.ExecutePlatformCall(endpoint, reqData, ReplyToInviteSucceeded);
+                PlatformManager.Instance.ExecutePlatformCall(endpoint, reqData, (p_json, p_exec) => ReplyToInviteSucceeded(p_json, p_exec, p_friendshipGukey, p_accept));
             }
             else 
             {
                 endpoint = string.Format(PlatformEndpoint.REPLY_TO_INVITE_GET, (p_accept ? "acceptFriendship" : "declineFriendship"), m_accessToken, p_friendshipGukey);
-                PlatformManager.Instance.ExecutePlatformCall(endpoint, ReplyToInviteSucceeded);
+                PlatformManager.Instance.ExecutePlatformCall(endpoint, (p_json, p_exec) => ReplyToInviteSucceeded(p_json, p_exec, p_friendshipGukey, p_accept));
             }
         }
 
@@ -308,15 +308,15 @@ namespace Branevia.Ballistic.Social.Friendship
             RequestFriendListFromPlatform();
         }
 
-        private void ReplyToInviteSucceeded(JsonData p_jsonData, RapiExecutor p_executor)
+        private void ReplyToInviteSucceeded(JsonData p_jsonData, RapiExecutor p_executor, string p_friendshipGukey, bool p_accept)
         {
             if(p_jsonData == null)
             {
-                OnRepliedToInvite(false, null, false);
+                OnRepliedToInvite(false, p_friendshipGukey, p_accept);
                 return;
             }
 
-            OnRepliedToInvite(true, null, false);
+            OnRepliedToInvite(true, p_friendshipGukey, p_accept);
             RequestFriendListFromPlatform();
         }
     }
