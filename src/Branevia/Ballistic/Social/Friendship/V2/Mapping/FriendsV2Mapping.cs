@@ -169,8 +169,8 @@ namespace Branevia.Ballistic.Social.Friendship.V2.Mapping {
             }
             
             Dictionary<string, string> reqFields = p_executor.RawData.ListFields();
-            if(reqFields.ContainsKey("toPlayer")) {
-                targetRumPlayerGukey = reqFields["toPlayer"];
+            if(reqFields.ContainsKey("fromPlayer")) {
+                targetRumPlayerGukey = reqFields["fromPlayer"];
             }
 
             // Endpoint ends in "/accept" or "/decline", so a suffix check gives the decision
