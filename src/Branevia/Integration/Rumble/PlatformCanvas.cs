@@ -122,7 +122,7 @@ namespace Branevia.Integration.Rumble
             // if the canvas hasn't been initialized, create a helper and start
             // to retrieve the data. otherwise, a previous call already triggered 
             // the canvas to be initialized and it have already fired events
-            if (!m_initialized)
+            if (!m_initialized && m_helper == null)
             {
                 // create the helper object to async retrieve the RAPI data
                 // we need a MonoBehaviour to fire asynchronous functions like 
@@ -135,7 +135,7 @@ namespace Branevia.Integration.Rumble
                 // async call to retrieve the rapidata
                 phTmp.RetrieveData(HandleRAPIData);        
             }
-            else
+            else if (m_initialized)
             {
                 // canvas was already initialized. dispatch the initialized event
                 CanvasInitialized();
