@@ -10,8 +10,8 @@ using UnityEngine;
 namespace Branevia.Utils
 {
 	/// <summary>
-	/// Mirrors WWW's isDone/bytes/text. isDone turns true only after decompression, and bytes is
-	/// null until then.
+	/// Mirrors WWW's isDone/bytes/text. isDone turns true once decompression ends, and bytes is
+	/// null until then, or stays null if the download or decompression failed.
 	/// </summary>
 	public class GZippedWWW
 	{
@@ -60,23 +60,30 @@ namespace Branevia.Utils
 			private void Unzip()
 			{
 				// Runs on a worker thread and touches no Unity API.
-				MemoryStream zippedStream = new MemoryStream(m_zipped);
-				using (GZipStream gzipStream = new GZipStream(zippedStream, CompressionMode.Decompress))
+				try
 				{
-					using (MemoryStream unzippedStream = new MemoryStream())
+					MemoryStream zippedStream = new MemoryStream(m_zipped);
+					using (GZipStream gzipStream = new GZipStream(zippedStream, CompressionMode.Decompress))
 					{
-						byte[] buffer = new byte[1024];
-						int readCount;
-						while ((readCount = gzipStream.Read(buffer, 0, buffer.Length)) != 0)
+						using (MemoryStream unzippedStream = new MemoryStream())
 						{
-							unzippedStream.Write(buffer, 0, readCount);
+							byte[] buffer = new byte[1024];
+							int readCount;
+							while ((readCount = gzipStream.Read(buffer, 0, buffer.Length)) != 0)
+							{
+								unzippedStream.Write(buffer, 0, readCount);
+							}
+							unzippedStream.Flush();
+							unzippedStream.Seek(0, SeekOrigin.Begin);
+							m_owner.m_bytes = unzippedStream.ToArray();
 						}
-						unzippedStream.Flush();
-						unzippedStream.Seek(0, SeekOrigin.Begin);
-						m_owner.m_bytes = unzippedStream.ToArray();
 					}
 				}
-				// The flags are set only after bytes are assigned.
+				catch (System.Exception)
+				{
+					m_owner.m_bytes = null;
+				}
+				// The flags are set only after bytes are assigned, or left null on failure.
 				m_owner.m_isUnzipped = true;
 				m_unzipped = true;
 			}
