@@ -225,7 +225,7 @@ public class BytePacker
             horizontal = -horizontal;
         }
 
-        float vertical = Vector3.Angle(noYValue, p_value);
+        float vertical = p_value.y != 0 ? Mathf.Abs(Vector3.Angle(Vector3.up, p_value) - 90) : 0;
 
         if (p_value.y > 0)
         {
