@@ -103,4 +103,13 @@ public class CPModeHUDController : BallisticScreenController
         base.Awake();
         StartCoroutine(DelayedInitRoutine());
     }
+
+    private void OnDestroy()
+    {
+        if (GameController.gameController != null && GameController.gameController.gameMode != null)
+            GameController.gameController.gameMode.onGameModeUpdate -= OnGameModeUpdate;
+        if (NetworkManager.networkManager != null && NetworkManager.networkManager.gameController != null)
+            NetworkManager.networkManager.gameController.onGameModeEvent -= OnGameModeEvent;
+        EnvironmentAwarenessSystem.OnCapturePointChanged -= OnCapturePointChanged;
+    }
 }
