@@ -264,6 +264,10 @@ public class CameraAimSway : MonoBehaviour
 		{
 			return;
 		}
+		if (Time.deltaTime <= 0f)
+		{
+			return;
+		}
 		// Divides by 50 times deltaTime to turn the per-frame delta into a rate, making sway
 		// roughly frame-rate independent; at 50 fps the divisor is 1.
 		float num = p_entry.Sensitivity * LocalCharacter.Instance.currentWeapon.aimController.aimData.InertialSwaySensitivityMultiplier * (p_entry.Direction.x * p_input.x + p_entry.Direction.y * p_input.y) / (50f * Time.deltaTime);
