@@ -217,8 +217,7 @@ public class CameraShake : MonoBehaviour
 		{
 			num *= AimingMultiplier;
 		}
-		// Strength is applied twice: here and again as p_multiplier from Update, so the offset
-		// grows with its square.
+		// Strength is applied once here; p_multiplier scales the result further.
 		return num * p_axis.Amplitude * Mathf.Sin(p_axis.Phase + Time.time * m_frequency * 2f * Mathf.PI) * p_multiplier;
 	}
 
@@ -232,13 +231,13 @@ public class CameraShake : MonoBehaviour
 			return;
 		}
 		Vector3 localPosition = m_restingPosition;
-		localPosition.z += EvaluateShakeAxis(Horizontal, Horizontal.CurrentStrength);
-		localPosition.y += EvaluateShakeAxis(Vertical, Vertical.CurrentStrength);
+		localPosition.z += EvaluateShakeAxis(Horizontal);
+		localPosition.y += EvaluateShakeAxis(Vertical);
 		base.transform.localPosition = localPosition;
 		Vector3 localRotation = m_restingAngles;
-		localRotation.y = EvaluateShakeAxis(RotationHorizontal, RotationHorizontal.CurrentStrength);
-		localRotation.z = EvaluateShakeAxis(RotationVertical, RotationVertical.CurrentStrength);
-		localRotation.x = EvaluateShakeAxis(RotationRoll, RotationRoll.CurrentStrength);
+		localRotation.y += EvaluateShakeAxis(RotationHorizontal);
+		localRotation.z += EvaluateShakeAxis(RotationVertical);
+		localRotation.x += EvaluateShakeAxis(RotationRoll);
 		base.transform.localRotation = Quaternion.Euler(localRotation);
 		// Clears the sums so next frame holds only what the coroutines add then.
 		Horizontal.CurrentStrength = 0f;
