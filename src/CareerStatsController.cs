@@ -69,12 +69,15 @@ public class CareerStatsController : BallisticScreenController
 	{
 		base.OnDestroy ();
 		PlatformManager.Instance.onNearbyRankingsResponse -= OnNearbyRankingsResponse;
+		PlatformManager.Instance.onPlayerProfileAndInventoryUpdate -= OnPlayerProfileAndInventoryUpdate;
 		NetworkManager.networkManager.serverController.onConnectedToServer -= OnConnectedToServerEvent; 
 
 	}
 
 	private void OnConnectedToServerEvent (ConnectToServerEvent connectToServerEvent)
 	{
+		PlatformManager.Instance.onNearbyRankingsResponse -= OnNearbyRankingsResponse;
+		PlatformManager.Instance.onPlayerProfileAndInventoryUpdate -= OnPlayerProfileAndInventoryUpdate;
 		PlatformManager.Instance.onNearbyRankingsResponse += OnNearbyRankingsResponse;
 		PlatformManager.Instance.onPlayerProfileAndInventoryUpdate += OnPlayerProfileAndInventoryUpdate;
 		PlatformManager.Instance.RequestNearbyRankings ();
