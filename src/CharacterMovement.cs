@@ -210,16 +210,16 @@ public class CharacterMovement : BasicMovement
                 // A crouched jump needs four upward rays from the head's corners, each
                 // standingHeight long, to hit nothing.
                 Ray checker = new Ray(head + (transform.right + transform.forward) * radius, transform.up);
-                if (!Physics.Raycast(checker, standingHeight, LayerMask.NameToLayer("Player")))
+                if (!Physics.Raycast(checker, standingHeight, World.AllPlayerCollisionLayers))
                 {
                     checker = new Ray(head + (-transform.right + transform.forward) * radius, transform.up);
-                    if (!Physics.Raycast(checker, standingHeight, LayerMask.NameToLayer("Player")))
+                    if (!Physics.Raycast(checker, standingHeight, World.AllPlayerCollisionLayers))
                     {
                         checker = new Ray(head + (transform.right - transform.forward) * radius, transform.up);
-                        if (!Physics.Raycast(checker, standingHeight, LayerMask.NameToLayer("Player")))
+                        if (!Physics.Raycast(checker, standingHeight, World.AllPlayerCollisionLayers))
                         {
                             checker = new Ray(head + (-transform.right - transform.forward) * radius, transform.up);
-                            if (!Physics.Raycast(checker, standingHeight, LayerMask.NameToLayer("Player")))
+                            if (!Physics.Raycast(checker, standingHeight, World.AllPlayerCollisionLayers))
                             {
                                 Jump();
                             }
@@ -417,7 +417,7 @@ public class CharacterMovement : BasicMovement
             // In the air a downward ray from the center, half the height plus 0.08, finds ground;
             // the body is pushed up by however far the ground sits inside that distance.
             _distance = height * 0.5f + 0.08f;
-            if (Physics.Raycast(_centerWorldPoint, -Vector3.up,out _hit, _distance, LayerMask.NameToLayer("player_colision")))
+            if (Physics.Raycast(_centerWorldPoint, -Vector3.up,out _hit, _distance, World.AllPlayerCollisionLayers))
             {
                 if (Mathf.Abs(_centerWorldPoint.y - _hit.point.y) < _distance)
                 {
@@ -664,7 +664,7 @@ public class CharacterMovement : BasicMovement
     {
         RaycastHit hit;
         Vector3 outVector = Vector3.zero;
-        if (Physics.Raycast(mouseMovementReference.position, hit2.point - mouseMovementReference.position, out hit, 100, LayerMask.NameToLayer("Player")))
+        if (Physics.Raycast(mouseMovementReference.position, hit2.point - mouseMovementReference.position, out hit, 100, World.AllPlayerCollisionLayers))
         {
             outVector = hit.normal;
         }
