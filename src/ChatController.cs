@@ -147,6 +147,7 @@ public class ChatController : BaseChatController
             if (this.m_sendingMessage)
             {
                 this.ExitChatMode();
+                this.m_sendingMessage = false;
             }
             this.Hide();
             return;
