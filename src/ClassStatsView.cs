@@ -156,9 +156,9 @@ public class ClassStatsView : BallisticScreen
         
         m_items[p_class].IsBest = p_isBestClass;
 
-        // Fewer than two weapons is treated like none: the class gets an empty list and the weapon
+        // With no weapons, the class gets an empty list and the weapon
         // template is hidden.
-        if (p_weapons == null || p_weapons.Count < 2)
+        if (p_weapons == null || p_weapons.Count == 0)
         {
             Debug.LogWarning("[ClassStatsView::SetClassData] p_weapons is null or empty!");
             m_weaponTemplate.gameObject.SetActive(false);
