@@ -198,7 +198,7 @@ public class DecalSystem
         Vector3[] _vertices = new Vector3[4];
         Vector3[] _normals = new Vector3[4];
         Color[] _colors = new Color[4];
-        int[] _indices = new int[6] { 0, 1, 2, 1, 2, 3 };
+        int[] _indices = new int[6] { 0, 2, 1, 1, 2, 3 };
         Vector2[] _uv = new Vector2[4];
 
         float _sizeX;
