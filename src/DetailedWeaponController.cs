@@ -100,6 +100,8 @@ public class DetailedWeaponController : BallisticScreenController {
 		m_currentSkin = p_skin;
 
 		m_2dView.SetWeaponTexture(p_weaponName, p_skin);
+		m_loadingDone = false;
+		LoadSharedAssets();
 		m_view.EnableNextButton(m_hasNext);
 		m_view.EnablePreviousButton(m_hasPrevious);
 	}
