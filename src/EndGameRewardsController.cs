@@ -118,7 +118,7 @@ public class EndGameRewardsController : BallisticScreenController
 		
 		this.m_view.SetSelectedHeroButton( this.m_currentHero );
 		
-		if (m_currentHero != HeroClass.None)
+		if (m_playerHeroes.ContainsKey(m_currentHero))
 		{
 			FillViewData();
 		}
@@ -189,9 +189,10 @@ public class EndGameRewardsController : BallisticScreenController
 		{
 			m_currentHero = m_previousHero;
 		}
-		// Throws if the chosen class is not in m_playerHeroes, for example the Vanguard fallback
-		// when that hero is not owned.
-		this.m_view.EnableLevelUpButton(m_playerHeroes[m_currentHero].Level < 30);
+		// The chosen class may not be in m_playerHeroes, for example the Vanguard fallback when that
+		// hero is not owned; it then has no level up.
+		PlayerHero _selectedPlayerHero;
+		this.m_view.EnableLevelUpButton(m_playerHeroes.TryGetValue(m_currentHero, out _selectedPlayerHero) && _selectedPlayerHero.Level < 30);
 	}
 	
 	/// <summary>
