@@ -68,7 +68,7 @@ public class EnvironmentAwarenessSystem : MonoBehaviour
         float frustumRange = p_origin == LocalCharacter.Instance.transform ? 1000f * LocalCharacter.Instance.Skills.GetMinimapRange() : 20f;
         // Half-width of the view cone at full range. For example, 90 degrees at a range of 20
         // gives 20 * tan 45 = 20 units on each side.
-        float frustumWidth = frustumRange * Mathf.Tan(p_angle / 2f);
+        float frustumWidth = frustumRange * Mathf.Tan(p_angle * Mathf.Deg2Rad / 2f);
         // The view cone is a triangle with its tip at the origin and its base at full range. It is
         // tested in the XZ plane only.
         bool inFrustum = IsInsideArea(p_char.transform.position, p_origin.position, p_origin.position + frustumRange * p_origin.forward + frustumWidth * p_origin.right, p_origin.position + frustumRange * p_origin.forward - frustumWidth * p_origin.right);

@@ -469,6 +469,28 @@ public class HudJobsTests
 	}
 
 	[Fact]
+	public void TheMinimapShowsAnEnemyInThePlayersNinetyDegreeViewAndNotOneFurtherAside()
+	{
+		using (InMatch l_match = InMatch.Play())
+		{
+			MinimapHUDView l_minimap = InMatch.View<MinimapHUDView>(BallisticUI.ViewPath.MinimapHUDView);
+			LocalSoldier l_soldier = LocalSoldier.Spawn(l_match);
+			l_soldier.Movement.enabled = false;
+			Transform l_me = l_soldier.Character.transform;
+
+			// An enemy 10 units off, 50 degrees to the side: outside the view's 45 degrees each side, its icon stays out.
+			NetworkCharacter l_enemy = RemoteSoldier.JoinAt(l_match, "enemy", l_me.position + Quaternion.Euler(0f, 50f, 0f) * l_me.forward * 10f, 0f);
+			Host.Step(15);
+			Assert.Equal(0f, EnemyIconAlpha(l_minimap, l_enemy));
+
+			// 40 degrees to the side it shows.
+			l_enemy.transform.position = l_me.position + Quaternion.Euler(0f, 40f, 0f) * l_me.forward * 10f;
+			Host.Step(15);
+			Assert.Equal(1f, EnemyIconAlpha(l_minimap, l_enemy));
+		}
+	}
+
+	[Fact]
 	public void TheMinimapMarksACapturePointWhereItLiesOnItsCapturersTeamOnceTheServerKnowsIt()
 	{
 		using (InMatch l_match = InMatch.Play(null, GameMap.MUSEUM, GameModeType.Conquest))
@@ -884,6 +906,13 @@ public class HudJobsTests
 			}
 		}
 		return l_found;
+	}
+
+	/// <summary>How far the minimap's icon of the character has faded in (0 hidden, 1 shown).</summary>
+	private static float EnemyIconAlpha(MinimapHUDView p_minimap, NetworkCharacter p_character)
+	{
+		object l_icon = InMatch.Field<System.Collections.IDictionary>(p_minimap, "m_characterToIcon")[p_character.gameObject];
+		return InMatch.Field<float>(l_icon, "VisibilityAlpha");
 	}
 
 	/// <summary>The colour of a minimap point's icon (its team tween's).</summary>
