@@ -219,6 +219,7 @@ public class GameLoadingController : BallisticScreenController
         if (m_localizationProgress < 1)
         {
             this.m_localizationProgress = NGUILocalization.instance.GetAllLanguagesWWWLoadingProgress();
+            this.UpdateOverallProgress();
         }
 
         if (this.m_view.LoadingProgress >= 1.0f)

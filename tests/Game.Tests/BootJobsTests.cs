@@ -156,10 +156,9 @@ public class BootJobsTests
 			LoginScreenView login = root.Find(BallisticUI.ViewPath.LoginView).GetComponent<LoginScreenView>();
 			Assert.False(login.gameObject.activeSelf);
 
-			// The menu levels are there to stream (90%); once the translations are in (5%, shown with the next login
-			// progress) the login screen shows.
+			// The menu levels are there to stream (90%); once the translations are in (5%) the login screen shows.
 			Assert.True(Host.StepUntil(() => login.gameObject.activeSelf, 60));
-			Assert.Equal(0.9f, loading.LoadingProgress, 3);
+			Assert.Equal(0.95f, loading.LoadingProgress, 3);
 			Assert.Equal(new[] { "login_step_connect", "login_step_sync" }, StepItems(login).Select(p_item => p_item.LocalizationLabel.key));
 			Assert.Equal(new[] { "Connecting", "Syncing your data" }, StepItems(login).Select(p_item => p_item.LocalizationLabel.GetComponent<UILabel>().text));
 
