@@ -287,12 +287,18 @@ public class GameLoadout
     public override int GetHashCode() {
         int hash = 17;
 
-        // The set and the explosive array contribute reference hashes, not content hashes.
-        hash = hash * 23 + m_skillsSet.GetHashCode();
+        // The set and the explosive array contribute content hashes; the set's order does not matter.
+        int skillsHash = 0;
+        foreach (HeroSkill skill in m_skillsSet) {
+            skillsHash ^= skill.GetHashCode();
+        }
+        hash = hash * 23 + skillsHash;
         hash = hash * 23 + m_primaryWeaponId.GetHashCode();
         hash = hash * 23 + m_secondaryWeaponId.GetHashCode();
         hash = hash * 23 + m_meleeWeaponId.GetHashCode();
-        hash = hash * 23 + m_explosiveIds.GetHashCode();
+        foreach (string explosiveId in m_explosiveIds) {
+            hash = hash * 23 + explosiveId.GetHashCode();
+        }
         hash = hash * 23 + heroId.GetHashCode();
         hash = hash * 23 + m_heroSkinId.GetHashCode();
         hash = hash * 23 + m_heroClassSelected.GetHashCode();
