@@ -59,9 +59,9 @@ public class GetBonusValue : CustomActionModifier
 
 	public override void OnExit()
 	{
-		if(internalVariable != null)
+		if(clearOnExit && internalVariable != null)
 		{
-			// Once a variable was found, it is always reset to 0 on exit.
+			// When clearOnExit is set and a variable was found, it is reset to 0 on exit.
 			internalVariable.Value = 0;
 		}
 	}

@@ -244,6 +244,31 @@ public class SkillFxToolsJobsTests
 	}
 
 	[Fact]
+	public void ABonusValueTheSkillReadsStaysInItsVariableOnceTheStateIsLeft()
+	{
+		using (InMatch l_match = InMatch.Play())
+		{
+			LocalCharacter l_me;
+			SkillController l_controller = Skills(l_match, out l_me);
+			// On a reload the skill reads the movement speed bonus (none: 1) into its variable, then goes on.
+			PlayMakerFSM l_skill = SkillFsm(l_controller, HeroSkill.Sturdy, p_fsm =>
+			{
+				p_fsm.AddState("Idle");
+				p_fsm.AddState("Read", new GetBonusValue { bonusType = SkillEnums.BonusType.MovementSpeed, variableToStore = "speed" });
+				p_fsm.AddState("Done");
+				p_fsm.AddTransition("Read", "FINISHED", "Done");
+				p_fsm.AddGlobalTransition("OnReload", "Read");
+			});
+			Host.Step();
+
+			l_controller.FireEvent(SkillEnums.PlayerEvent.OnReload);
+			Host.Step();
+			Assert.Equal("Done", l_skill.Fsm.ActiveStateName);
+			Assert.Equal(1f, l_skill.FsmVariables.GetFsmFloat("speed").Value);
+		}
+	}
+
+	[Fact]
 	public void AbilityActionsActOnThePlayerAndThenSendTheirEvent()
 	{
 		using (InMatch l_match = InMatch.Play())
