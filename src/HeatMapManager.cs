@@ -204,10 +204,10 @@ public class HeatMapManager : MonoBehaviour
 		
 		Vector3[] planeVerts = new Vector3[4];
 		
-		planeVerts[0] = cam.ScreenToWorldPoint(new Vector2(0, 0));
-		planeVerts[1] = cam.ScreenToWorldPoint(new Vector2(cam.pixelWidth, 0));
-		planeVerts[2] = cam.ScreenToWorldPoint(new Vector2(0, cam.pixelHeight));
-		planeVerts[3] = cam.ScreenToWorldPoint(new Vector2(cam.pixelWidth, cam.pixelHeight));
+		planeVerts[0] = cam.ScreenToWorldPoint(new Vector3(0, 0, cam.nearClipPlane));
+		planeVerts[1] = cam.ScreenToWorldPoint(new Vector3(cam.pixelWidth, 0, cam.nearClipPlane));
+		planeVerts[2] = cam.ScreenToWorldPoint(new Vector3(0, cam.pixelHeight, cam.nearClipPlane));
+		planeVerts[3] = cam.ScreenToWorldPoint(new Vector3(cam.pixelWidth, cam.pixelHeight, cam.nearClipPlane));
 		
 		Vector2[] uvs = new Vector2[4];
 		
@@ -232,7 +232,8 @@ public class HeatMapManager : MonoBehaviour
 		{
 			// On reuse, the previous mesh and texture are destroyed before being replaced.
 			DestroyImmediate(ProjectionPlane.GetComponent<MeshFilter>().sharedMesh);
-			DestroyImmediate(ProjectionPlane.GetComponent<MeshRenderer>().sharedMaterial.mainTexture);
+			if (ProjectionPlane.GetComponent<MeshRenderer>().sharedMaterial.mainTexture != map)
+				DestroyImmediate(ProjectionPlane.GetComponent<MeshRenderer>().sharedMaterial.mainTexture);
 		}
 		
 		ProjectionPlane.GetComponent<MeshFilter>().sharedMesh = planeMesh;
