@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 
 /// <summary>
 /// Per-class level ranges: each LevelBasedProperty gets a min and max from the "HeroData" XML node,
@@ -375,122 +376,122 @@ public class HeroData : XmlBasedData
 		// Missing keys throw on ToString(), so every min/max key here is required. An unparseable
 		// value leaves that bound as it was, which can leave a min above a max if only one side is
 		// updated.
-		if(float.TryParse(heroDataTable["minMoveSpeedMultiplier"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["minMoveSpeedMultiplier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			MoveSpeedMultiplier.MinValue = parsedValue;
 		
-		if(float.TryParse(heroDataTable["maxMoveSpeedMultiplier"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["maxMoveSpeedMultiplier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			MoveSpeedMultiplier.MaxValue = parsedValue;
 		
-		if(float.TryParse(heroDataTable["minCrouchSpeedMultiplier"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["minCrouchSpeedMultiplier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			CrouchSpeedMultiplier.MinValue = parsedValue;
 		
-		if(float.TryParse(heroDataTable["maxCrouchSpeedMultiplier"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["maxCrouchSpeedMultiplier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			CrouchSpeedMultiplier.MaxValue = parsedValue;
 		
-		if(float.TryParse(heroDataTable["minAimMoveSpeedMultiplier"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["minAimMoveSpeedMultiplier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			AimMoveSpeedMultiplier.MinValue = parsedValue;
 		
-		if(float.TryParse(heroDataTable["maxAimMoveSpeedMultiplier"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["maxAimMoveSpeedMultiplier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			AimMoveSpeedMultiplier.MaxValue = parsedValue;
 		
-		if(float.TryParse(heroDataTable["minCrouchAimMoveSpeedMultiplier"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["minCrouchAimMoveSpeedMultiplier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			CrouchAimMoveSpeedMultiplier.MinValue = parsedValue;
 		
-		if(float.TryParse(heroDataTable["maxCrouchAimMoveSpeedMultiplier"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["maxCrouchAimMoveSpeedMultiplier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			CrouchAimMoveSpeedMultiplier.MaxValue = parsedValue;
 		
-		if(float.TryParse(heroDataTable["minSprintSpeedMultiplier"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["minSprintSpeedMultiplier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			SprintSpeedMultiplier.MinValue = parsedValue;
 		
-		if(float.TryParse(heroDataTable["maxSprintSpeedMultiplier"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["maxSprintSpeedMultiplier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			SprintSpeedMultiplier.MaxValue = parsedValue;
 		
-		if(float.TryParse(heroDataTable["minSprintDurationMultiplier"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["minSprintDurationMultiplier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			SprintDurationMultiplier.MinValue = parsedValue;
 		
-		if(float.TryParse(heroDataTable["maxSprintDurationMultiplier"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["maxSprintDurationMultiplier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			SprintDurationMultiplier.MaxValue = parsedValue;
 		
-		if(float.TryParse(heroDataTable["minSprintRecoverDurationMultiplier"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["minSprintRecoverDurationMultiplier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			SprintRecoverDurationMultiplier.MinValue = parsedValue;
 		
-		if(float.TryParse(heroDataTable["maxSprintRecoverDurationMultiplier"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["maxSprintRecoverDurationMultiplier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			SprintRecoverDurationMultiplier.MaxValue = parsedValue;
 		
-		if(float.TryParse(heroDataTable["minJumpHeightMultiplier"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["minJumpHeightMultiplier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			JumpHeightMultiplier.MinValue = parsedValue;
 		
-		if(float.TryParse(heroDataTable["maxJumpHeightMultiplier"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["maxJumpHeightMultiplier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			JumpHeightMultiplier.MaxValue = parsedValue;
 		
-		if(float.TryParse(heroDataTable["minStandingHeightMultiplier"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["minStandingHeightMultiplier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			StandingHeightMultiplier.MinValue = parsedValue;
 		
-		if(float.TryParse(heroDataTable["maxStandingHeightMultiplier"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["maxStandingHeightMultiplier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			StandingHeightMultiplier.MaxValue = parsedValue;
 		
-		if(float.TryParse(heroDataTable["minCrouchHeightMultiplier"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["minCrouchHeightMultiplier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			CrouchHeightMultiplier.MinValue = parsedValue;
 		
-		if(float.TryParse(heroDataTable["maxCrouchHeightMultiplier"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["maxCrouchHeightMultiplier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			CrouchHeightMultiplier.MaxValue = parsedValue;
 		
-		if(float.TryParse(heroDataTable["minAirCrouchHeightMultiplier"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["minAirCrouchHeightMultiplier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			AirCrouchHeightMultiplier.MinValue = parsedValue;
 		
-		if(float.TryParse(heroDataTable["maxAirCrouchHeightMultiplier"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["maxAirCrouchHeightMultiplier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			AirCrouchHeightMultiplier.MaxValue = parsedValue;
 		
 		// These keys have no "Multiplier" suffix, unlike the damage keys below, though they fill
 		// multiplier properties.
-		if(float.TryParse(heroDataTable["minMeleeSkill"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["minMeleeSkill"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			MeleeSkillMultiplier.MinValue = parsedValue;
 		
-		if(float.TryParse(heroDataTable["maxMeleeSkill"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["maxMeleeSkill"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			MeleeSkillMultiplier.MaxValue = parsedValue;
 		
-		if(float.TryParse(heroDataTable["minWeaponHandling"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["minWeaponHandling"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			WeaponHandlingMultiplier.MinValue = parsedValue;
 		
-		if(float.TryParse(heroDataTable["maxWeaponHandling"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["maxWeaponHandling"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			WeaponHandlingMultiplier.MaxValue = parsedValue;
 		
-		if(float.TryParse(heroDataTable["minExplosiveDamageMultiplier"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["minExplosiveDamageMultiplier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			ExplosiveDamageMultiplier.MinValue = parsedValue;
 		
-		if(float.TryParse(heroDataTable["maxExplosiveDamageMultiplier"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["maxExplosiveDamageMultiplier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			ExplosiveDamageMultiplier.MaxValue = parsedValue;
 		
-		if(float.TryParse(heroDataTable["minMeleeDamageMultiplier"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["minMeleeDamageMultiplier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			MeleeDamageMultiplier.MinValue = parsedValue;
 		
-		if(float.TryParse(heroDataTable["maxMeleeDamageMultiplier"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["maxMeleeDamageMultiplier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			MeleeDamageMultiplier.MaxValue = parsedValue;
 		
-		if(float.TryParse(heroDataTable["minWeaponDamageMultiplier"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["minWeaponDamageMultiplier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			WeaponDamageMultiplier.MinValue = parsedValue;
 		
-		if(float.TryParse(heroDataTable["maxWeaponDamageMultiplier"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["maxWeaponDamageMultiplier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			WeaponDamageMultiplier.MaxValue = parsedValue;
 				
 		// UI keys are null-checked: a missing key becomes an empty string, which fails TryParse
 		// and keeps the old value instead of throwing.
-		if(float.TryParse(heroDataTable["uiHealth"] == null ? string.Empty : heroDataTable["uiHealth"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["uiHealth"] == null ? string.Empty : heroDataTable["uiHealth"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			m_uiHealth = parsedValue;
 			
-		if(float.TryParse(heroDataTable["uiArmor"] == null ? string.Empty : heroDataTable["uiArmor"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["uiArmor"] == null ? string.Empty : heroDataTable["uiArmor"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			m_uiArmor = parsedValue;
 			
-		if(float.TryParse(heroDataTable["uiMelee"] == null ? string.Empty : heroDataTable["uiMelee"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["uiMelee"] == null ? string.Empty : heroDataTable["uiMelee"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			m_uiMelee = parsedValue;
 			
-		if(float.TryParse(heroDataTable["uiSkill"] == null ? string.Empty : heroDataTable["uiSkill"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["uiSkill"] == null ? string.Empty : heroDataTable["uiSkill"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			m_uiSkill = parsedValue;
 			
-		if(float.TryParse(heroDataTable["uiWeaponHandling"] == null ? string.Empty : heroDataTable["uiWeaponHandling"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["uiWeaponHandling"] == null ? string.Empty : heroDataTable["uiWeaponHandling"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			m_uiWeaponHandling = parsedValue;
 			
-		if(float.TryParse(heroDataTable["uiMobility"] == null ? string.Empty : heroDataTable["uiMobility"].ToString(), out parsedValue))
+		if(float.TryParse(heroDataTable["uiMobility"] == null ? string.Empty : heroDataTable["uiMobility"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue))
 			m_uiMobility = parsedValue;
 		
 		// True once the node exists, regardless of how many values parsed.
