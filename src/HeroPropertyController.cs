@@ -609,7 +609,7 @@ public class HeroPropertyController: IPropertyController
             return m_baseData.WeaponDamage * m_heroData.WeaponDamageMultiplier.GetValue(0f);
         }
 
-        return m_baseData.WeaponDamage * m_heroData.WeaponDamageMultiplier.GetValue(0f);
+        return m_baseData.WeaponDamage * m_heroData.WeaponDamageMultiplier.GetValue(m_levelRatio);
     }
 
 	/// <returns>The headshot damage multiplier.</returns>
