@@ -339,7 +339,7 @@ private Queue<ChatLineComponent> m_chatLineList;
 		{
 			m_disconnected = false;
 			m_chatDisconnectedWarning.SetActive(false);
-			m_chatLine.gameObject.SetActive(true);
+			m_chatLine.gameObject.SetActive(false);
 		}
 
 	}
