@@ -341,13 +341,13 @@ public class InviteFriendsModalController : BallisticScreenController
 					}
 				}
 
-				// Only reset when the service is active; when inactive m_isBusy stays set, so
-				// later state changes keep queuing and later refreshes do nothing.
+				// Reset once the list is rebuilt, so queued state changes can be applied.
 				this.m_isBusy = false;
 			}
 			else
 			{
 				m_view.SetUnavailabeAtFriends();
+				this.m_isBusy = false;
 			}
 		}
 		yield return null;
@@ -602,6 +602,7 @@ public class InviteFriendsModalController : BallisticScreenController
 	{
 		if(obj.Success)
 		{
+			this.m_relationships.Clear();
 			GoBack();
 		}
 	}

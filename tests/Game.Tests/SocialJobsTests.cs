@@ -370,6 +370,29 @@ public class SocialJobsTests
 	}
 
 	[Fact]
+	public void AFriendInvitedToADisbandedPartyCanBeInvitedAgainInTheNextLobby()
+	{
+		using (MatchmakingScene.OwnInventory())
+		using (SocialSession l_session = SocialSession.LogIn(MatchmakingScene.ReturningPlayer(0), "p2"))
+		using (ErrorLog l_errors = new ErrorLog())
+		{
+			OtherPlayer l_friend = new OtherPlayer(l_session.Menu.Server, "p2");
+			InviteFriendsModal l_lobby = OpenLobby(l_session);
+			Player.Click(FriendRow(l_lobby, "Bravo"), "m_goInviteButton/m_btnInvite");
+			Assert.True(Host.StepUntil(() => Invitation(l_friend) != null, 30), "no invitation");
+
+			// Back disbands the party with the invitation still open; the lobby opened again lists the friend as invitable.
+			Player.Click(l_lobby, "back");
+			Assert.True(Host.StepUntil(() => !l_lobby.IsVisible, 30), "no disband");
+			Player.Click(l_session.Menu.View<LevelSelectionModal>(BallisticModal.ModalPath.LevelSelection), "bracket_0/m_selectButton");
+			Assert.True(Host.StepUntil(() => l_lobby.IsVisible && FriendRow(l_lobby, "Bravo") != null, 30), "no lobby");
+			Assert.True(FriendRow(l_lobby, "Bravo").Find("m_goInviteButton").gameObject.activeSelf);
+			Assert.False(FriendRow(l_lobby, "Bravo").Find("m_goInviteSent").gameObject.activeSelf);
+			l_errors.AssertNone();
+		}
+	}
+
+	[Fact]
 	public void AGuestSeesThePartysMapAndModeGetsReadyThroughItsRowAndLeavesTheParty()
 	{
 		using (SocialSession l_session = SocialSession.LogIn("p2"))
