@@ -86,6 +86,10 @@ public class LoadTextures : MonoBehaviour
     public void OnLevelWasLoaded(int p_level)
     {
         if (ReloadEachScene)
+        {
+            LoadPercentage = 0.0f;
+            m_AlreadyLoaded = 0.0f;
             StartCoroutine(LoadProceduralMaterials());
+        }
     }
 }
