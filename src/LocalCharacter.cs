@@ -925,7 +925,7 @@ public class LocalCharacter : FPSCharacter
         {
             if (weapon.generalWeaponData.weaponCategory == WeaponCategory.DualWield)
             {
-                Transform item = rightHandParent.transform.FindChild(weapon.name.Substring(0, weapon.name.Length - 9) + "_A");
+                Transform item = rightHandParent.transform.FindChild(weapon.name.Substring(0, weapon.name.Length - 5) + "_A");
                 
                 if (item == null)
                 {
@@ -937,7 +937,7 @@ public class LocalCharacter : FPSCharacter
                     Destroy(item.gameObject);
                 }
 
-                item = leftHandParent.transform.FindChild(weapon.name.Substring(0, weapon.name.Length - 9) + "_B");
+                item = leftHandParent.transform.FindChild(weapon.name.Substring(0, weapon.name.Length - 5) + "_B");
                 if (item == null)
                 {
                     UnityEngine.Debug.LogError("[LocalCharacter::InitializeWeapons] Could not find left hand weapon model!");
