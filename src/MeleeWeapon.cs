@@ -73,6 +73,11 @@ public class MeleeWeapon : MonoBehaviour, IShooter
         if (m_routineRunning)
         {
             m_routineRunning = false;
+            m_alreadyHitPlayers.Clear();
+            if (weaponController.localCharacter.state.GetState(PlayerState.State.IsDashing))
+            {
+                weaponController.localCharacter.state.SetState(PlayerState.State.IsDashing, false);
+            }
         }
     }
 
