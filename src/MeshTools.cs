@@ -11,6 +11,9 @@ public class MeshTools : MonoBehaviour
 		l_newMesh.vertices = p_mesh.vertices;
 		l_newMesh.uv = p_mesh.uv;
 		l_newMesh.uv2 = p_mesh.uv2;
+		l_newMesh.normals = p_mesh.normals;
+		l_newMesh.tangents = p_mesh.tangents;
+		l_newMesh.colors = p_mesh.colors;
 		l_newMesh.boneWeights = p_mesh.boneWeights;
 		l_newMesh.bindposes = p_mesh.bindposes;
 		

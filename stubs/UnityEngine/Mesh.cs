@@ -22,6 +22,7 @@ namespace UnityEngine
 		private Vector3[] m_normals = new Vector3[0];
 		private Vector2[] m_uv = new Vector2[0];
 		private Vector2[] m_uv2 = new Vector2[0];
+		private Vector4[] m_tangents = new Vector4[0];
 		private Color[] m_colors = new Color[0];
 		private BoneWeight[] m_boneWeights = new BoneWeight[0];
 		private Matrix4x4[] m_bindposes = new Matrix4x4[0];
@@ -53,6 +54,12 @@ namespace UnityEngine
 		{
 			get { return (Vector2[])m_uv2.Clone(); }
 			set { m_uv2 = (Vector2[])value.Clone(); }
+		}
+
+		public Vector4[] tangents
+		{
+			get { return (Vector4[])m_tangents.Clone(); }
+			set { m_tangents = (Vector4[])value.Clone(); }
 		}
 
 		public Color[] colors
