@@ -98,7 +98,7 @@ public class MinimapHUDController : BallisticScreenController {
         if (sameTeam || characterInfo.state.GetState(PlayerState.State.IsMarkedOnRadar) || m_mapBoostPulsing)
         {
             visibility = true;
-            if (m_mapBoostPulsing && !characterInfo.state.GetState(PlayerState.State.IsMarkedOnRadar) && characterInfo.Skills.HasAbility(SkillEnums.PlayerAbility.InvisibleOnMap))
+            if (!sameTeam && m_mapBoostPulsing && !characterInfo.state.GetState(PlayerState.State.IsMarkedOnRadar) && characterInfo.Skills.HasAbility(SkillEnums.PlayerAbility.InvisibleOnMap))
             {
                 visibility = false;
             }
