@@ -103,6 +103,10 @@ public class MinimapHUDView : BallisticScreen
 		{
 			for (int i = 0; i < m_levels.Length; i++)
 			{
+				foreach (TweenColor tween in m_levels[i].GetComponentsInChildren<TweenColor>(true))
+				{
+					m_teamTweens.Remove(tween);
+				}
 				GameObject.Destroy(m_levels[i].gameObject);
 			}
 		}
@@ -131,7 +135,7 @@ public class MinimapHUDView : BallisticScreen
 			m_levels[i].SetActive(true);
 			
 			// Each floor's TweenColor children join the team tweens so SetTeam recolours new
-			// floors too. The list is appended on every call and never pruned of destroyed floors.
+			// floors too. The tweens of floors destroyed above were removed from the list first.
 			m_teamTweens.AddRange(m_levels[i].GetComponentsInChildren<TweenColor>(true));
 		}
 		
