@@ -27,7 +27,7 @@ public class NearbyCheckerRegister : CustomActionModifier
         {
             // Falls back to the local character. This writes into the FSM variable, so later reads
             // of CheckerOrigin see the character.
-            if (CheckerOrigin.IsNone || CheckerOrigin == null || UseLocalCharacter.Value)
+            if (CheckerOrigin == null || CheckerOrigin.IsNone || CheckerOrigin.Value == null || UseLocalCharacter.Value)
                 CheckerOrigin.Value = LocalCharacter.Instance.gameObject;
 
             NetworkCharacterList.NearbyChecker checker = new NetworkCharacterList.NearbyChecker(CheckerOrigin.Value.transform, Distance.Value, CheckEnemies.Value, CheckAllies.Value);
