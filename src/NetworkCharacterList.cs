@@ -282,7 +282,7 @@ public class NetworkCharacterList : MonoBehaviour
             return false;
         }
 
-        if ((m_localChar.state.position - m_lastKnownPositions[p_char]).sqrMagnitude < NearbyDistance)
+        if ((m_localChar.state.position - m_lastKnownPositions[p_char]).sqrMagnitude < NearbyDistance * NearbyDistance)
         {
             return true;
         }
@@ -596,7 +596,8 @@ public class NetworkCharacterList : MonoBehaviour
             if (CharacterDictionary.ContainsKey(p_char))
             {
                 Character currentChar = CharacterDictionary[p_char];
-                if ((Source.position - currentChar.FPSChar.transform.position).sqrMagnitude < SquareNearbyDistance)
+                bool isAlly = p_char.team == NetworkCharacterList.Instance.m_localChar.team;
+                if ((isAlly ? CheckAllies : CheckEnemies) && (Source.position - currentChar.FPSChar.transform.position).sqrMagnitude < SquareNearbyDistance)
                 {
                     currentChar.Nearby = true;
                 }
