@@ -202,6 +202,8 @@ public class NetworkClock : MonoBehaviour, INetworkComponent
         _esPeer.Engine.GenericErrorResponse += OnGenericError;
 
         SetAutoUpdate(true);
+        // A burst cut by the disconnect or a server switch never ends, so it is dropped here.
+        _bursting = false;
         Sync();
     }
     private void DisconnectedFromServer(DisconnectedFromServerEvent evt)
@@ -298,9 +300,9 @@ public class NetworkClock : MonoBehaviour, INetworkComponent
             return;
         }
         long serverTimeFromClient = serverTime - clientReceiveTime;
-        // Offset estimate: server stamp minus receive time, plus the full round trip. Example:
-        // sent at 1000, received at 1100, server stamp 5050 gives 5050 - 1100 + 100 = 4050.
-        long timeDelta = serverTimeFromClient + pingTime;
+        // Offset estimate: server stamp minus receive time, plus half the round trip. Example:
+        // sent at 1000, received at 1100, server stamp 5050 gives 5050 - 1100 + 50 = 4000.
+        long timeDelta = serverTimeFromClient + pingTime / 2;
 
         NetworkDeltaTime delta = new NetworkDeltaTime(pingTime, timeDelta);
         _deltas.Add(delta);
