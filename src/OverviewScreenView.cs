@@ -222,6 +222,7 @@ public class OverviewScreenView : BallisticScreen
             else
             {
                 m_heroMaxLevelContainer.Deactivate();
+                m_heroMaxLevelSubscription.Deactivate();
                 m_heroLevelContainer.Deactivate();
                 m_heroNotOwnedSubscriptionContainer.Deactivate();
                 if(p_playerHero.IsOwned)
@@ -241,6 +242,7 @@ public class OverviewScreenView : BallisticScreen
         //CLASSES
         for (var i = 0; i < p_hero.AvailableWeaponCategories.Count && i < ArsenalList.Count; i++)
         {
+            NGUITools.SetActive(ArsenalList[i].button.gameObject, false);
             if(p_hero.AvailableWeaponCategories[i] == WeaponCategory.Sidearm)
             {
                 continue;

@@ -408,6 +408,24 @@ public class MenuJobsTests
 		}
 	}
 
+
+	[Fact]
+	public void TheOverviewShowsNoClassButtonLeftFromTheHeroShownBefore()
+	{
+		using (BootSession l_session = new BootSession())
+		{
+			Assert.True(l_session.BootToHome());
+			OverviewScreenView l_overview = View<OverviewScreenView>(BallisticUI.ViewPath.HeroOverviewView);
+
+			// The marksman's fourth class is its sniper rifle; the vanguard's fourth, its sidearm, has no button.
+			OpenOverview(HeroClass.Marksman);
+			Assert.True(Child(l_overview, "category_3").activeSelf);
+			Player.Click(View<HeroOverviewMenu>(BallisticUI.ViewPath.HeroOverviewMenu), "m_goBackToMain");
+			Assert.True(Host.StepUntil(() => Home().IsVisible, 30));
+			OpenOverview(HeroClass.Vanguard);
+			Assert.False(Child(l_overview, "category_3").activeSelf);
+		}
+	}
 	#endregion
 
 	#region C6 Skins and vanity items
