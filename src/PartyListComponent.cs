@@ -108,6 +108,7 @@ public class PartyListComponent : MonoBehaviour
 			}
 		}
 		SetCapacityLabel();
+		m_goNoParty.SetActive( m_dictionary.Count <= 0 && !m_pwfInactive );
 	}
 
 	public void AddPartyFriend ( string p_gukey, string p_screenName, MemberState p_state, bool p_isMe, bool p_isHost )
