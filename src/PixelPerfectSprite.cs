@@ -85,7 +85,7 @@ public class PixelPerfectSprite : MonoBehaviour
 			Vector3 parentNearestPixel = Vector3.zero;
 			
 			// Signed fractional pixel of the parent: 12.3 gives 0.3 and -12.3 gives -0.3. It is
-			// added so the child allows for the parent's sub-pixel offset.
+			// subtracted so the child cancels the parent's sub-pixel offset.
 			parentNearestPixel.x = Mathf.Sign(parentPosition.x) * Mathf.Repeat (Mathf.Abs(parentPosition.x), 1.0f);
 			parentNearestPixel.y = Mathf.Sign(parentPosition.y) * Mathf.Repeat (Mathf.Abs(parentPosition.y), 1.0f);
 			
@@ -93,7 +93,7 @@ public class PixelPerfectSprite : MonoBehaviour
 			{
 				// Position, Size and the corrections are in pixels and are turned into local units
 				// by pixelSize.
-				position += pixelSize * (Position.x + parentNearestPixel.x + this.PositionPixelCorrection) * m_parentRight;
+				position += pixelSize * (Position.x - parentNearestPixel.x + this.PositionPixelCorrection) * m_parentRight;
 				size += pixelSize * (Size.x + this.SizePixelCorrection) * m_right;
 			}
 			else
@@ -104,7 +104,7 @@ public class PixelPerfectSprite : MonoBehaviour
 
 			if (this.ControlY)
 			{
-				position += pixelSize * (Position.y + parentNearestPixel.y + this.PositionPixelCorrection) * m_parentUp;
+				position += pixelSize * (Position.y - parentNearestPixel.y + this.PositionPixelCorrection) * m_parentUp;
 				size += pixelSize * (Size.y + this.SizePixelCorrection)  * m_up;
 			}
 			else
