@@ -91,10 +91,10 @@ public class PlayerSpawner : MonoBehaviour
                 AssetsToLoad.Add(l_weapon + "_3rd");
 
             if (string.IsNullOrEmpty(l_weaponSkin))
-                l_weaponSkin = "default";
+                continue;
 
-            // A weapon with no skin falls back to "default", e.g. weapon "rifle" with no skin
-            // loads "rifle_skin_default_1st" for the local player.
+            // A weapon with no skin selected gets its default skin in Update, and only when the
+            // weapon has one.
             string skinAssetName = l_weapon + "_skin_" + l_weaponSkin;
             if (m_GameClient.isMe)
                 AssetsToLoad.Add(skinAssetName + "_1st");
