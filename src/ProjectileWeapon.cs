@@ -152,7 +152,7 @@ public class ProjectileWeapon : MonoBehaviour, IShooter
             }
         }
 
-        Vector3 launchVector = launchReference.position;
+        Vector3 launchVector = launchReference != null ? launchReference.position : transform.position;
         Vector3 characterPos = weaponController.localCharacter.transform.position;
         characterPos.y = transform.position.y;
 
@@ -181,7 +181,7 @@ public class ProjectileWeapon : MonoBehaviour, IShooter
                 GrenadeLaunchEvent grenadeEvent = new GrenadeLaunchEvent();
                 // The network event carries the launch reference position, not the possibly moved
                 // spawn point.
-                grenadeEvent.startPosition = launchReference.position;
+                grenadeEvent.startPosition = launchReference != null ? launchReference.position : transform.position;
                 grenadeEvent.startVelocity = launchVectors[i];
                 grenadeEvent.grenadeName = weaponController.WeaponModelName;
                 NetworkManager.networkManager.gameController.RaiseNetworkEvent(grenadeEvent);
