@@ -104,7 +104,7 @@ public class RagdollComponent : MonoBehaviour
 		{
             MassCenter.AddForce(p_direction * p_force, ForceMode.Impulse);
 		}
-		else
+		else if (Torax != null)
 		{
 			Torax.AddForce(p_direction * p_force, ForceMode.Impulse);
 		}
