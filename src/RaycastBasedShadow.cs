@@ -36,7 +36,7 @@ public class RaycastBasedShadow : MonoBehaviour
 	
 	private void Update()
 	{
-		if (!m_isVisible)
+		if (!m_isVisible && renderer.enabled)
 		{
 			return;
 		}
