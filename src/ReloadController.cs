@@ -260,9 +260,9 @@ public class ReloadController : MonoBehaviour {
                             weaponController.shootController.TotalRemainingAmmo -= reloadData.ammoIncrement;
                         }
                     }
-                    // Repeats only while the magazine is below capacity and reserve remains,
-                    // whatever repeatUntilLoaded was set to.
-                    repeatStep = weaponController.shootController.MagazineRemainingAmmo < weaponController.shootController.shootData.magazineSize && weaponController.shootController.TotalRemainingAmmo > 0;
+                    // Repeats only when repeatUntilLoaded is set, while the magazine is below
+                    // capacity and reserve remains.
+                    repeatStep = step.repeatUntilLoaded && weaponController.shootController.MagazineRemainingAmmo < weaponController.shootController.shootData.magazineSize && weaponController.shootController.TotalRemainingAmmo > 0;
                 }
                 else
                 {
