@@ -80,9 +80,8 @@ public class RewardCardComponent : MonoBehaviour
             m_goMaxLevel.SetActive(false);
             m_goNotMaxLevel.SetActive(true);
 
-            // Reads the field before it is assigned from p_nextLevel below, so this shows the
-            // value left from the previous call.
-            m_nextLevelLabel.text = m_nextLevel.ToString();
+            // Shows the level after the stored one, where the bar starts.
+            m_nextLevelLabel.text = (p_level + 1).ToString();
         }
         else
         {

@@ -123,6 +123,24 @@ public class EndOfMatchJobsTests
 	}
 
 	[Fact]
+	public void TheRewardCardComesInShowingTheHerosLevelAndTheNextOne()
+	{
+		using (EndOfMatchSession session = EndOfMatchSession.InMatch(true))
+		{
+			session.Fight(4);
+			session.EndMatch();
+			Player.Click(ToFirstMatchEnd(session), "continue");
+			EndBoardRewardsView cards = session.EndView<EndBoardRewardsView>(BallisticUI.ViewPath.EndBoardRewards);
+			RewardCardComponent card = cards.Cards[0];
+
+			// The vanguard's card, as it comes in (its bar not yet filling): level 1, the next level 2.
+			Assert.True(cards.IsVisible);
+			Assert.Equal("1", EndOfMatchSession.Text(card, "m_previousLevelLabel"));
+			Assert.Equal("2", EndOfMatchSession.Text(card, "m_nextLevelLabel"));
+		}
+	}
+
+	[Fact]
 	public void TheRewardsShowTheHerosXPCreditsLevelAndSkillPointWithAndWithoutBoost()
 	{
 		using (EndOfMatchSession session = EndOfMatchSession.InMatch(true))
