@@ -154,8 +154,8 @@ public class ScopeAnimator : MonoBehaviour
 		m_showState.time = Mathf.Clamp01(m_showState.time);
 		float timeLeft = m_showState.length-m_showState.time;
 		// Speed is scaled so the remaining part of the clip takes p_duration: from time 0.4 of a
-		// 1s clip with duration 0.2, speed is 1/(0.6*0.2) ≈ 8.3.
-		m_showState.speed = 1f/(timeLeft*p_duration);
+		// 1s clip with duration 0.2, speed is 0.6/0.2 = 3.
+		m_showState.speed = timeLeft/p_duration;
 		m_showState.weight = 1;
         
         IsShowing = true;
@@ -174,7 +174,7 @@ public class ScopeAnimator : MonoBehaviour
 			timeLeft = 0.001f;
 		}
 		// Negative speed plays the show clip backward to hide it.
-		m_showState.speed = -1f/(timeLeft*p_duration);
+		m_showState.speed = -timeLeft/p_duration;
 		m_showState.weight = 1;
 
         IsHiding = true;
