@@ -74,10 +74,10 @@ public class ShaderQualityDependentObject : MonoBehaviour
 					}
 				    
 					// Only materials already using one of this component's shaders are collected,
-					// matched by shader name; a null EnableFor field here throws.
-					if (material.shader.name == EnableForHigh.name
-					    || material.shader.name == EnableForMedium.name
-					    || material.shader.name == EnableForVeryLow.name) {
+					// matched by shader name; an unset EnableFor field is skipped.
+					if ((EnableForHigh != null && material.shader.name == EnableForHigh.name)
+					    || (EnableForMedium != null && material.shader.name == EnableForMedium.name)
+					    || (EnableForVeryLow != null && material.shader.name == EnableForVeryLow.name)) {
 						m_currentMaterials.Add (material);
 					}
 				    
@@ -88,11 +88,11 @@ public class ShaderQualityDependentObject : MonoBehaviour
 							extra.CurrentMaterials = new List<Material> ();
 						}
 				        
-						// Every extra entry must have all three quality shaders assigned; a null
-						// one throws when its name is read.
-						if (material.shader.name == extra.EnableForHigh.name
-						    || material.shader.name == extra.EnableForMedium.name
-						    || material.shader.name == extra.EnableForLow.name) {
+						// Quality shaders left unassigned in an extra entry are skipped when
+						// matching.
+						if ((extra.EnableForHigh != null && material.shader.name == extra.EnableForHigh.name)
+						    || (extra.EnableForMedium != null && material.shader.name == extra.EnableForMedium.name)
+						    || (extra.EnableForLow != null && material.shader.name == extra.EnableForLow.name)) {
 							extra.CurrentMaterials.Add (material);
 						}
 					}
