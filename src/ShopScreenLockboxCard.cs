@@ -85,13 +85,17 @@ public class ShopScreenLockboxCard : ShopScreenCard
                     DropChance dropChance = (((LockboxGameItem)p_gameItem.GetGameItem()).GetRarePrize());
                     Weapon weaponLockboxItem = dropChance == null ? null : dropChance.GetWeaponLockboxItem();
 
-                    // If no rare weapon prize is found, both icons are left in their current
-                    // state.
+                    // If no rare weapon prize is found, the lockbox icon is shown instead.
                     if (weaponLockboxItem != null)
                     {
                         m_dynamicWeaponIcon.gameObject.SetActive(true);
                         m_dynamicIcon.gameObject.SetActive(false);
                         m_dynamicWeaponIcon.SetWeaponTexture(weaponLockboxItem.ItemModel, weaponLockboxItem.SkinName);
+                    }
+                    else
+                    {
+                        m_dynamicWeaponIcon.gameObject.SetActive(false);
+                        m_dynamicIcon.gameObject.SetActive(true);
                     }
                 }
                 else
