@@ -83,6 +83,9 @@ public class ShopScreenSkinComponent : ShopScreenComponent {
 			m_goPlat.SetActive(false);
 			m_goPlatOnly.SetActive(true);
 		}
+		else if (m_goPlatOnly != null) {
+			m_goPlatOnly.SetActive(false);
+		}
 	}
 
 	/// <summary>
