@@ -140,7 +140,8 @@ public class SkillNotificationsView : BallisticScreen
 
     public void NotificationDisabled(string p_id, GameObject p_go)
     {
-        if (m_activeNotifications.ContainsKey(p_id))
+        SkillNotificationComponent tracked;
+        if (m_activeNotifications.TryGetValue(p_id, out tracked) && (tracked == null || tracked.gameObject == p_go))
         {
             m_activeNotifications.Remove(p_id);
         }

@@ -357,6 +357,39 @@ public class SkillFxToolsJobsTests
 			Assert.Equal("remove Bloodlust.Damage", l_hud[5]);
 		}
 	}
+
+	[Fact]
+	public void ANoticeTheSkillRemovesAndLaunchesAgainAtOnceStaysOneNoticeOnTheHudWhenChanged()
+	{
+		using (InMatch l_match = InMatch.Play())
+		{
+			LocalCharacter l_me;
+			SkillController l_controller = Skills(l_match, out l_me);
+			SkillFsm(l_controller, HeroSkill.Bloodlust, p_fsm =>
+			{
+				p_fsm.AddState("Idle");
+				p_fsm.AddState("Launch", new LaunchSkillNotification { actionType = LaunchSkillNotification.NotificationActionType.Launch, notificationType = SkillNotificationManager.NotificationType.Simple, modifierType = SkillEnums.ModifierType.Damage, modifierValue = 0.1f, notificationDuration = 0f, newTime = 0f });
+				p_fsm.AddState("Again",
+					new LaunchSkillNotification { actionType = LaunchSkillNotification.NotificationActionType.Remove, modifierType = SkillEnums.ModifierType.Damage, modifierValue = 0f, notificationDuration = 0f, newTime = 0f },
+					new LaunchSkillNotification { actionType = LaunchSkillNotification.NotificationActionType.Launch, notificationType = SkillNotificationManager.NotificationType.Simple, modifierType = SkillEnums.ModifierType.Damage, modifierValue = 0.1f, notificationDuration = 0f, newTime = 0f });
+				p_fsm.AddState("Modify", new LaunchSkillNotification { actionType = LaunchSkillNotification.NotificationActionType.Modify, notificationType = SkillNotificationManager.NotificationType.Simple, modifierType = SkillEnums.ModifierType.Damage, modifierValue = 0.2f, notificationDuration = 0f, newTime = 0f });
+				p_fsm.AddGlobalTransition("OnKill", "Launch");
+				p_fsm.AddGlobalTransition("OnShotFired", "Again");
+				p_fsm.AddGlobalTransition("OnScoreHeadShot", "Modify");
+			});
+			SkillNotificationsView l_view = InMatch.View<SkillNotificationsView>(BallisticUI.ViewPath.SkillNotificationsView);
+
+			// The notice is up; a shot takes it away and launches it again in the same frame; then its value changes.
+			l_controller.FireEvent(SkillEnums.PlayerEvent.OnKill);
+			Host.Step();
+			Fire();
+			l_controller.FireEvent(SkillEnums.PlayerEvent.OnScoreHeadShot);
+			Host.Step();
+
+			SkillNotificationComponent l_notice = Assert.Single(InMatch.Field<UITable>(l_view, "m_notificationTable").GetComponentsInChildren<SkillNotificationComponent>());
+			Assert.Equal("+0.2%", InMatch.Field<UILabel>(l_notice, "m_bonusValueLabel").text);
+		}
+	}
 	#endregion
 
 	#region L5 helpers
