@@ -77,7 +77,7 @@ public class SmallHeroComponent : MonoBehaviour {
 
 	public void SetXPInfo(int p_skillPoints, int p_earnedXP, int p_earnedXPWithBoost, bool p_hasXPBonus) {
 		// Any missing label skips the whole update, including the boost colours.
-		if (m_lblSkillPoins == null || m_lblEarnedXP == null || m_lblEarnedXPWithBoost == null) {
+		if (m_lblSkillPoins == null || m_lblEarnedXP == null || m_lblEarnedXPWithBoost == null || m_lblEarnedXPWithBoostText == null) {
 			return;
 		}
 
