@@ -25,6 +25,7 @@ public class SmokeTrail : MonoBehaviour
 	// runtime variables
 	private MeshFilter 		m_mesh;
 	private MeshRenderer 	m_renderer;
+	private Mesh			m_generatedMesh;
 
 	void Awake()
 	{
@@ -167,8 +168,32 @@ public class SmokeTrail : MonoBehaviour
 		meshNew.uv2 = uv2s.ToArray();
 		meshNew.triangles = triangles.ToArray();
 
-		// A new Mesh is made on every call and the old one is not destroyed.
+		// A new Mesh is made on every call and the previous generated one is destroyed.
+		DestroyGeneratedMesh();
+		m_generatedMesh = meshNew;
 		m_mesh.mesh = meshNew;
+	}
+
+	void OnDestroy()
+	{
+		DestroyGeneratedMesh();
+	}
+
+	private void DestroyGeneratedMesh()
+	{
+		if (m_generatedMesh == null)
+		{
+			return;
+		}
+		if (Application.isPlaying)
+		{
+			Destroy(m_generatedMesh);
+		}
+		else
+		{
+			DestroyImmediate(m_generatedMesh);
+		}
+		m_generatedMesh = null;
 	}
 
 	void Update()
