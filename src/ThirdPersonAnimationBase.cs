@@ -94,7 +94,7 @@ public abstract class ThirdPersonAnimationBase : MonoBehaviour
     public float NormalPushForce                = 1;
 
     /// <summary>
-    /// Fraction of the Death clip's normalized time after which Die switches to ragdoll, e.g. 0.5
+    /// Fraction of the death clip's normalized time after which Die switches to ragdoll, e.g. 0.5
     /// means halfway through.
     /// </summary>
     public float NormalRagdollPercentage        = 0.5f; //50% of death animation
@@ -455,8 +455,8 @@ public abstract class ThirdPersonAnimationBase : MonoBehaviour
     }
 
     /// <summary>
-    /// Plays the death clip every frame while dead and switches to ragdoll once the Death clip
-    /// passes the threshold set in SetupDeath.
+    /// Plays the death clip every frame while dead and switches to ragdoll once the playing death
+    /// clip passes the threshold set in SetupDeath.
     /// </summary>
     void Die()
     {
@@ -471,7 +471,7 @@ public abstract class ThirdPersonAnimationBase : MonoBehaviour
         }
 
         //turn into ragdoll according to animation time and type of death
-        if (GetTarget()[ThirdPersonAnimationsList.Death.clip.name].normalizedTime >= m_PercentageToTurnIntoRagdoll &&
+        if (GetTarget()[(GetIsLastStanding() ? ThirdPersonAnimationsList.LastStandDeath : ThirdPersonAnimationsList.Death).clip.name].normalizedTime >= m_PercentageToTurnIntoRagdoll &&
            GetRagdoll() != null && 
            !GetRagdoll().IsRagdoll)
         {

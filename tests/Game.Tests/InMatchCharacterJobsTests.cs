@@ -280,6 +280,28 @@ public class InMatchCharacterJobsTests
 
 	#region H11 Damage, death, suicide
 	[Fact]
+	public void AnEnemyKilledInLastStandFallsAsARagdoll()
+	{
+		using (InMatch l_match = InMatch.Play())
+		{
+			LocalCharacter l_me = LocalSoldier.Spawn(l_match).Character;
+			OtherPlayer l_enemy;
+			NetworkCharacter l_other = RemoteSoldier.Join(l_match, "enemy", out l_enemy);
+
+			// In sight a few steps ahead, in last stand as its state packets tell; then killed.
+			PlayerState l_state = OtherPlayer.State(l_other.gameClient.gameClientId, NetworkGameController.MatchTimestamp - 1000, l_me.transform.position + new Vector3(0f, 0f, 3f));
+			l_state.SetState(PlayerState.State.IsLastStanding, true);
+			l_enemy.SendState(l_state);
+			Assert.True(Host.StepUntil(() => l_other.state.GetState(PlayerState.State.IsLastStanding), 30));
+			int l_id = l_other.ownerID;
+			l_match.Network.gameController.RaiseNetworkEvent(new UserHitEvent(Shot(l_id, 500f)) { victimGameClientId = l_id });
+			Assert.True(Host.StepUntil(() => l_other.isDead, 30));
+
+			Assert.True(Host.StepUntil(() => l_other.Ragdoll.IsRagdoll, 90));
+		}
+	}
+
+	[Fact]
 	public void EnemyShotsHurtTheSoldierAndTheLastOneShowsItsKillerOnTheDeathCameraThenTheSpawnScreen()
 	{
 		using (InMatch l_match = InMatch.Play())
