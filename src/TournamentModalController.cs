@@ -492,7 +492,7 @@ public class TournamentModalController : BallisticScreenController, IBracketList
         {
             // Only the first prize is shown, and only an item prize that resolves to a Weapon.
             // Tier is shown 1-based.
-            if (m_currentEvent.AvailableTournamentPrizeList[0] is TournamentItemPrizeEntry)
+            if (m_currentEvent.AvailableTournamentPrizeList.Count > 0 && m_currentEvent.AvailableTournamentPrizeList[0] is TournamentItemPrizeEntry)
             {
                 TournamentItemPrizeEntry t_entry = m_currentEvent.AvailableTournamentPrizeList[0] as TournamentItemPrizeEntry;
                 string t_prizeItemName = t_entry.TournamentPrizeValue;

@@ -365,6 +365,25 @@ public class PurchaseJobsTests
 	}
 
 	[Fact]
+	public void ATournamentWithoutPrizesStillShowsItsScheduleAndJoin()
+	{
+		// The event settings list no prizes for the tournament.
+		using (MatchmakingScene.OwnInventory())
+		using (BootSession l_session = new BootSession())
+		{
+			PurchaseScreens.Tournament(l_session.Server).removeVariable("g");
+			Assert.True(l_session.BootToHome());
+			using (ErrorLog l_errors = new ErrorLog())
+			{
+				TournamentModal l_modal = ShowTournament();
+				Assert.Single(Copies<TournamentHeaderComponent>(PurchaseScreens.Field<UIGrid>(l_modal, "m_grid").transform));
+				Assert.True(PurchaseScreens.Field<UIButtonMultiTarget>(l_modal, "m_button").isEnabled);
+				l_errors.AssertNone();
+			}
+		}
+	}
+
+	[Fact]
 	public void JoiningNeedsAHeroInTheLevelRangeAndARatingInRangeAndALaterSlotCountsDownToItsStart()
 	{
 		// The player's rating (1000) above the range.
