@@ -10,7 +10,7 @@ public class TransformTools : MonoBehaviour
 	{
 		string l_path = p_node.transform.name;
 		
-		if(p_node.transform.parent == p_root)
+		if(p_node.transform.parent == (p_root == null ? null : p_root.transform))
 		{
 			return l_path;
 		}
