@@ -42,6 +42,7 @@ public class UIAnimationStep : MonoBehaviour {
 	private bool m_isPlaying = false;
 	private bool m_isForward = false;
 	private float m_stoppingTime = 0f;
+	private int m_targetIndex = 0;
 	
 	public EventHandler OnStepChange;
 	
@@ -170,7 +171,7 @@ public class UIAnimationStep : MonoBehaviour {
 			
 			if(i > m_index)
 				Next();
-			else
+			else if(i < m_index)
 				Previous();
 		}
 	}
@@ -184,6 +185,7 @@ public class UIAnimationStep : MonoBehaviour {
 		m_animation[Clip.name].time = fTime;
 		
 		m_stoppingTime = p_index == 0 ? 0 : StepTimes[p_index -1];
+		m_targetIndex = p_index;
 		if (p_index > m_index)
 		{
 			m_animation[Clip.name].speed = 1;
@@ -224,7 +226,7 @@ public class UIAnimationStep : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Index moves one step in the played direction and wraps only when Looping. Listeners receive
+	/// Index moves to the target step of the finished play. Listeners receive
 	/// the new index.
 	/// </summary>
 	private void Stop()
@@ -234,7 +236,7 @@ public class UIAnimationStep : MonoBehaviour {
 		m_animation[Clip.name].time = m_stoppingTime;
 		if(m_isForward)
 		{
-			m_index ++;
+			m_index = m_targetIndex;
 			if(Looping)
 			{
 				if(m_index >= StepTimes.Count)
@@ -243,7 +245,7 @@ public class UIAnimationStep : MonoBehaviour {
 		}
 		else
 		{
-			m_index --;
+			m_index = m_targetIndex;
 			if(Looping)
 			{
 				if(m_index < 0)
