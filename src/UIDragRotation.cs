@@ -59,7 +59,6 @@ public class UIDragRotation : MonoBehaviour
 		// Starting at the middle leaves room to drag both ways.
 		m_slider.sliderValue	= 0.5f;
 		m_lastValue				= 0.5f;
-		SliderDirection			= UISlider.Direction.Horizontal;
 		m_slider.direction   	= SliderDirection;
         m_hasStarted	        = true;
     }
