@@ -316,8 +316,8 @@ public class UIMenuController : MonoBehaviour
 
     void AppendNetworkListeners()
     {
-        // Subscribed once per Start; the handlers are not removed here, so each menu load adds
-        // another subscription.
+        // Subscribed once per Start; the handlers are removed in OnDestroy, so each menu load keeps
+        // a single subscription.
         NetworkManager.networkManager.serverController.onKeepAlive += this.UpdateConnectedUsers;
         {
             NetworkManager.networkManager.serverController.Clock.onClockReady += ClockSynchronized;
@@ -326,6 +326,24 @@ public class UIMenuController : MonoBehaviour
         NetworkManager.networkManager.serverController.onConnectionFailed += ConnectionFailed;
         NetworkManager.networkManager.serverController.onDisconnectedFromServer += DisconnetedFromServer;
         NetworkManager.networkManager.serverController.onChatMessage += ChatMessageReceived;
+    }
+
+    void OnDestroy()
+    {
+        if (NetworkManager.networkManager == null || NetworkManager.networkManager.serverController == null)
+        {
+            return;
+        }
+
+        NetworkManager.networkManager.serverController.onKeepAlive -= this.UpdateConnectedUsers;
+        if (NetworkManager.networkManager.serverController.Clock != null)
+        {
+            NetworkManager.networkManager.serverController.Clock.onClockReady -= ClockSynchronized;
+        }
+        NetworkManager.networkManager.serverController.onConnectedToServer -= ConnectedToServer;
+        NetworkManager.networkManager.serverController.onConnectionFailed -= ConnectionFailed;
+        NetworkManager.networkManager.serverController.onDisconnectedFromServer -= DisconnetedFromServer;
+        NetworkManager.networkManager.serverController.onChatMessage -= ChatMessageReceived;
     }
 
     void ChatMessageReceived(EsCustomMessage p_message)    
