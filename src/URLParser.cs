@@ -93,9 +93,8 @@ public class URLParser
         }
 
 
-      // Dictionary.Add throws on a repeated key, so a query such as "k=1&k=2" makes the
-      // constructor throw.
-      m_values.Add(key, value);
+      // A repeated key keeps its last value, so a query such as "k=1&k=2" gives k = "2".
+      m_values[key] = value;
       }
 
     }
