@@ -67,6 +67,11 @@ public class VoteKickView : BallisticScreen
 		if(m_activePlayers.ContainsKey(p_nickname)) {
 			RemoveUser(p_nickname);
 			yield return null;
+			
+			// A later call already made the row for this nickname while waiting.
+			if(m_activePlayers.ContainsKey(p_nickname)) {
+				yield break;
+			}
 		}
 		
 		// Copies the template under the same parent and transform so the grid can lay it out.

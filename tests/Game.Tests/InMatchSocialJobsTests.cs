@@ -316,6 +316,35 @@ public class InMatchSocialJobsTests
 			l_errors.AssertNone();
 		}
 	}
+
+	[Fact]
+	public void APlayerWhoChangesTeamKeepsOneRowOnTheVoteKickScreenOfItsNewTeam()
+	{
+		using (InMatch l_match = InMatch.Play())
+		using (ErrorLog l_errors = new ErrorLog())
+		{
+			OtherPlayer l_second = l_match.Join("second");
+			OtherPlayer l_third = l_match.Join("third");
+			VoteKickView l_screen = VoteKickScreen();
+			Host.Step(3);
+
+			// The one of them on the team of two moves to the other team while the screen shows.
+			GameClient l_mover = NetworkManager.networkManager.gameController.GetClientByGukey("third");
+			OtherPlayer l_player = l_third;
+			if (l_mover.team != UserProfile.LocalGameClient.team)
+			{
+				l_mover = NetworkManager.networkManager.gameController.GetClientByGukey("second");
+				l_player = l_second;
+			}
+			Team l_newTeam = l_mover.team == Team.MFA ? Team.SMOKE : Team.MFA;
+			l_player.SendToGame(new UserJoinTeamEvent { team = l_newTeam }.ToEsObject());
+			Assert.True(Host.StepUntil(() => l_mover.team == l_newTeam, 30));
+			Host.Step(5);
+
+			Assert.Equal(l_newTeam, Row(l_screen, l_mover.nickname).Team);
+			l_errors.AssertNone();
+		}
+	}
 	#endregion
 
 	#region H16 Leaving the match
