@@ -165,12 +165,11 @@ public class WeaponController : MonoBehaviour
             generalWeaponData.weaponCategory != WeaponCategory.Explosive;
 
         AnimationInfo drawAnimationToUse;
-        // The check reads the current weapon's quickDraw clip, but this weapon's quickDraw is the
-        // one played.
-        if(localCharacter.isSpawning || localCharacter.currentWeapon.animationData.quickDraw.clip == null)
+        // The normal draw is played while spawning or when this weapon has no quickDraw clip.
+        if(localCharacter.isSpawning || animationData.quickDraw.clip == null)
         {
             swapSpeedMultiplier = localCharacter.Skills.GetDrawSpeed(activateHeroModifier);
-            drawAnimationToUse = animationData.quickDraw;
+            drawAnimationToUse = animationData.draw;
         }
         else
         {
