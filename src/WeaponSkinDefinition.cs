@@ -252,7 +252,7 @@ public class WeaponSkinDefinition : MonoBehaviour
                         // comparing with the source name.
                         string name = assignedMaterials[i].name.Replace("(Instance)", string.Empty).Trim();
 
-                        if (name == pair.MaterialToReplace.name)
+                        if (pair.MaterialToReplace != null && name == pair.MaterialToReplace.name)
                         {
                             assignedMaterials[i] = pair.SkinMaterial;
 
