@@ -120,9 +120,9 @@ public class XPCardComponent : MonoBehaviour {
 					yield return null;
 				}
 
-				// Labels advance one level per bar, e.g. from level 5 the second bar shows 7 to 8.
-				m_previousLevelLabel.text = (m_level + i + 1).ToString();
-				m_nextLevelLabel.text = (m_level + i + 2).ToString();
+				// Labels advance one level per bar, e.g. from level 5 the second bar shows 6 to 7.
+				m_previousLevelLabel.text = (m_level + i).ToString();
+				m_nextLevelLabel.text = (m_level + i + 1).ToString();
 				
 				m_view.StartBarSound();
 				m_newXPScroll.sliderValue = 0.0f;
@@ -141,8 +141,8 @@ public class XPCardComponent : MonoBehaviour {
 				m_view.StopBarSound();
 			}
 
-			m_previousLevelLabel.text = (m_level + m_levelUp + 1).ToString();
-			m_nextLevelLabel.text = (m_level + m_levelUp + 2).ToString();
+			m_previousLevelLabel.text = (m_level + m_levelUp).ToString();
+			m_nextLevelLabel.text = (m_level + m_levelUp + 1).ToString();
 
 			m_newXPScroll.sliderValue = 0.0f;
 			m_previousXpScroll.sliderValue = 0.0f;
