@@ -76,13 +76,13 @@ public class XmlBasedData : ScriptableObject {
 			}
 			if (hashtable.ContainsKey(key))
 			{
-				if (hashtable[key] is List<Hashtable>)
+				if (hashtable[key] is List<Hashtable> && !(value is string))
 				{
 					List<Hashtable> list = (List<Hashtable>) hashtable[key];
 					list.Add((Hashtable) value);
 					hashtable[key] = list;
 				}
-				else if (hashtable[key] is Hashtable)
+				else if (hashtable[key] is Hashtable && !(value is string))
 				{
 					List<Hashtable> list2 = new List<Hashtable>();
 					Hashtable item = (Hashtable) hashtable[key];
