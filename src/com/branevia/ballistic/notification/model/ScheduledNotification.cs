@@ -24,11 +24,11 @@ namespace com.branevia.ballistic.notification.model
         }
 
         /// <summary>
-        /// True while Date is now or later, meaning the date has not yet passed.
+        /// True once Date is now or earlier, meaning the date has been reached.
         /// </summary>
         public bool ScheduleAchieved()
         {
-            return Date.CompareTo(DateTime.Now) >= 0;
+            return Date.CompareTo(DateTime.Now) <= 0;
         }
     }
 }
