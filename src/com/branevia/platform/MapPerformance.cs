@@ -67,6 +67,7 @@ namespace com.branevia.platform
 			m_fpsMin = data.getFloat(FPS_MIN);
 			m_fpsAverage = data.getFloat(FPS_AVERAGE);
 			m_totalPlayTime = data.getInteger(TOTAL_PLAY_TIME);
+			m_qualitySetting = data.getString(CLIENT_QUALITY);
 			m_clientPingLagCount = data.getInteger(CLIENT_PING_LAG_COUNT);
 			m_clientFrameLagCount = data.getInteger(CLIENT_FRAME_LAG_COUNT);
 		}
