@@ -82,8 +82,7 @@ namespace com.branevia.platform
         }
 
         /// <summary>
-        /// Updated settings go through Add, so a type that is already stored throws unless it was
-        /// reset or removed first.
+        /// Updated settings replace any setting of the same type that is already stored.
         /// </summary>
         public void Synchronize(SettingsSyncResponse p_response)
         {
@@ -91,7 +90,7 @@ namespace com.branevia.platform
             {
                 foreach (BaseSettings baseSettings in p_response.UpdatedItems)
                 {
-                    AddSettings(baseSettings);
+                    SettingsList[baseSettings.SettingType] = baseSettings;
                 }
             }
 
