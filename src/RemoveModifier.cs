@@ -11,11 +11,14 @@ public class RemoveModifier : CustomActionModifier
     public bool everyFrame;
     public bool restoreOnExit;
 
+    private float m_removedValue;
+
     public override void OnEnter()
     {
         base.OnEnter();
 
         m_controller.RemoveModifier(modifierType, modifierValue.Value);
+        m_removedValue = modifierValue.Value;
 
         if (!everyFrame)
            Finish();
@@ -23,7 +26,9 @@ public class RemoveModifier : CustomActionModifier
 
     public override void OnUpdate()
     {
+        m_controller.AddModifier(modifierType, m_removedValue);
         m_controller.RemoveModifier(modifierType, modifierValue.Value);
+        m_removedValue = modifierValue.Value;
     }
 
     /// <summary>
