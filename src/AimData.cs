@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 
 
 /// <summary>
@@ -229,73 +230,73 @@ public class AimData : XmlBasedData
 
         // A required key that is absent makes the indexer return null and ToString throw; a value
         // that fails to parse sets the field to 0 instead of keeping its default.
-        float.TryParse(properties["precision"].ToString(), out this.precision);
-        float.TryParse(properties["precisionChangeSpeed"].ToString(), out this.precisionChangeSpeed);
-        float.TryParse(properties["shootPrecisionLossSpeed"].ToString(), out this.shootPrecisionLossSpeed);
-        float.TryParse(properties["shootPrecisionRecoverySpeed"].ToString(), out this.shootPrecisionRecoverySpeed);
-        float.TryParse(properties["movePrecisionLossSpeed"].ToString(), out this.movePrecisionLossSpeed);
-        float.TryParse(properties["movePrecisionRecoverySpeed"].ToString(), out this.movePrecisionRecoverySpeed);
-        float.TryParse(properties["jumpPrecisionSpeedModifier"].ToString(), out this.jumpPrecisionSpeedModifier);
-        float.TryParse(properties["crouchPrecisionSpeedModifier"].ToString(), out this.crouchPrecisionSpeedModifier);
+        float.TryParse(properties["precision"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.precision);
+        float.TryParse(properties["precisionChangeSpeed"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.precisionChangeSpeed);
+        float.TryParse(properties["shootPrecisionLossSpeed"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.shootPrecisionLossSpeed);
+        float.TryParse(properties["shootPrecisionRecoverySpeed"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.shootPrecisionRecoverySpeed);
+        float.TryParse(properties["movePrecisionLossSpeed"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.movePrecisionLossSpeed);
+        float.TryParse(properties["movePrecisionRecoverySpeed"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.movePrecisionRecoverySpeed);
+        float.TryParse(properties["jumpPrecisionSpeedModifier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.jumpPrecisionSpeedModifier);
+        float.TryParse(properties["crouchPrecisionSpeedModifier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.crouchPrecisionSpeedModifier);
 
-        float.TryParse(properties["jumpPrecision"].ToString(), out this.m_jumpPrecision);
-        float.TryParse(properties["crouchPrecision"].ToString(), out this.crouchPrecision);
-        float.TryParse(properties["walkPrecision"].ToString(), out this.m_walkPrecision);
-        float.TryParse(properties["shootPrecision"].ToString(), out this.m_shootPrecision);
+        float.TryParse(properties["jumpPrecision"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.m_jumpPrecision);
+        float.TryParse(properties["crouchPrecision"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.crouchPrecision);
+        float.TryParse(properties["walkPrecision"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.m_walkPrecision);
+        float.TryParse(properties["shootPrecision"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.m_shootPrecision);
 
-        float.TryParse(properties["aimPrecision"].ToString(), out this.aimPrecision);
-        float.TryParse(properties["aimPrecisionChangeSpeed"].ToString(), out this.aimPrecisionChangeSpeed);
+        float.TryParse(properties["aimPrecision"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.aimPrecision);
+        float.TryParse(properties["aimPrecisionChangeSpeed"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.aimPrecisionChangeSpeed);
 
-        float.TryParse(properties["aimJumpPrecision"].ToString(), out this.m_aimJumpPrecision);
-        float.TryParse(properties["aimCrouchPrecision"].ToString(), out this.aimCrouchPrecision);
-        float.TryParse(properties["aimWalkPrecision"].ToString(), out this.m_aimWalkPrecision);
-        float.TryParse(properties["aimShootPrecision"].ToString(), out this.m_aimShootPrecision);
+        float.TryParse(properties["aimJumpPrecision"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.m_aimJumpPrecision);
+        float.TryParse(properties["aimCrouchPrecision"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.aimCrouchPrecision);
+        float.TryParse(properties["aimWalkPrecision"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.m_aimWalkPrecision);
+        float.TryParse(properties["aimShootPrecision"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.m_aimShootPrecision);
 
-        float.TryParse(properties["recoilReturnSpeed"].ToString(), out this.recoilReturnSpeed);
-        float.TryParse(properties["recoilSpeed"].ToString(), out this.recoilSpeed);
-        float.TryParse(properties["recoil"].ToString(), out this.recoil);
-        float.TryParse(properties["upRecoil"].ToString(), out this.upRecoil);
-        float.TryParse(properties["upRecoilLimit"].ToString(), out this.upRecoilLimit);
+        float.TryParse(properties["recoilReturnSpeed"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.recoilReturnSpeed);
+        float.TryParse(properties["recoilSpeed"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.recoilSpeed);
+        float.TryParse(properties["recoil"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.recoil);
+        float.TryParse(properties["upRecoil"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.upRecoil);
+        float.TryParse(properties["upRecoilLimit"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.upRecoilLimit);
 
-        float.TryParse(properties["crouchRecoil"].ToString(), out this.crouchRecoil);
-        float.TryParse(properties["crouchUpRecoil"].ToString(), out this.crouchUpRecoil);
+        float.TryParse(properties["crouchRecoil"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.crouchRecoil);
+        float.TryParse(properties["crouchUpRecoil"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.crouchUpRecoil);
 
-        float.TryParse(properties["aimingRecoil"].ToString(), out this.aimingRecoil);
-        float.TryParse(properties["aimingUpRecoil"].ToString(), out this.aimingUpRecoil);
-        float.TryParse(properties["aimingUpRecoilLimit"].ToString(), out this.aimingUpRecoilLimit);
+        float.TryParse(properties["aimingRecoil"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.aimingRecoil);
+        float.TryParse(properties["aimingUpRecoil"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.aimingUpRecoil);
+        float.TryParse(properties["aimingUpRecoilLimit"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.aimingUpRecoilLimit);
 
-        float.TryParse(properties["aimingRecoilReturnSpeed"].ToString(), out this.aimingRecoilReturnSpeed);
+        float.TryParse(properties["aimingRecoilReturnSpeed"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.aimingRecoilReturnSpeed);
 
-        float.TryParse(properties["aimingCrouchRecoil"].ToString(), out this.aimingCrouchRecoil);
-        float.TryParse(properties["aimingCrouchUpRecoil"].ToString(), out this.aimingCrouchUpRecoil);
+        float.TryParse(properties["aimingCrouchRecoil"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.aimingCrouchRecoil);
+        float.TryParse(properties["aimingCrouchUpRecoil"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.aimingCrouchUpRecoil);
 
         int.TryParse(properties["shotsWithExtraPrecision"].ToString(), out this.shotsWithExtraPrecision);
-        float.TryParse(properties["extraAimDelay"].ToString(), out this.extraAimDelay);
-        float.TryParse(properties["extraAim1"].ToString(), out this.extraAim1);
-        float.TryParse(properties["extraAim2"].ToString(), out this.extraAim2);
-        float.TryParse(properties["extraAimProbability1"].ToString(), out this.extraAimProbability1);
-        float.TryParse(properties["extraAimProbability2"].ToString(), out this.extraAimProbability2);
+        float.TryParse(properties["extraAimDelay"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.extraAimDelay);
+        float.TryParse(properties["extraAim1"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.extraAim1);
+        float.TryParse(properties["extraAim2"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.extraAim2);
+        float.TryParse(properties["extraAimProbability1"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.extraAimProbability1);
+        float.TryParse(properties["extraAimProbability2"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.extraAimProbability2);
 
         float tempFloat;
 
         // Optional keys: null maps to an empty string, whose parse fails, so the property keeps
         // its value.
-        if (float.TryParse(properties["onHitaccLoss"] == null ? string.Empty : properties["onHitaccLoss"].ToString(), out tempFloat))
+        if (float.TryParse(properties["onHitaccLoss"] == null ? string.Empty : properties["onHitaccLoss"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out tempFloat))
         {
             OnHitAccuracyLoss = tempFloat;
         }
 
-        if (float.TryParse(properties["onHitCameraShake"] == null ? string.Empty : properties["onHitCameraShake"].ToString(), out tempFloat))
+        if (float.TryParse(properties["onHitCameraShake"] == null ? string.Empty : properties["onHitCameraShake"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out tempFloat))
         {
             OnHitCameraShake = tempFloat;
         }
 
-        if (float.TryParse(properties["sprintAccLoss"] == null ? string.Empty : properties["sprintAccLoss"].ToString(), out tempFloat))
+        if (float.TryParse(properties["sprintAccLoss"] == null ? string.Empty : properties["sprintAccLoss"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out tempFloat))
         {
             SprintAccuracyLoss = tempFloat;
         }
 
-        if (float.TryParse(properties["sprintAccRecoverSpeed"] == null ? string.Empty : properties["sprintAccRecoverSpeed"].ToString(), out tempFloat))
+        if (float.TryParse(properties["sprintAccRecoverSpeed"] == null ? string.Empty : properties["sprintAccRecoverSpeed"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out tempFloat))
         {
             SprintAccuracyRecoverSpeed = tempFloat;
         }
