@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using com.branevia.ballistic.model.item.game;
 using com.branevia.ballistic.model.item.game.weapon;
@@ -33,8 +34,8 @@ public class NewWeaponData : XmlBasedData
 
         // A missing key throws on ToString; a value that fails to parse sets the modifier to 0,
         // not the default.
-        float.TryParse(table["mobilityModifier"].ToString(), out mobilityModifier);
-        float.TryParse(table["aimingMobilityModifier"].ToString(), out aimingMobilityModifier);
+        float.TryParse(table["mobilityModifier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out mobilityModifier);
+        float.TryParse(table["aimingMobilityModifier"].ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out aimingMobilityModifier);
 
         return true;
     }
