@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Ballistic.Signalling;
 using Ballistic.Signals.Weapons;
@@ -766,42 +767,42 @@ public class ShootData : XmlBasedData
 
         // These four parse straight into the fields. A missing or unparsable value sets the field
         // to 0, because TryParse always assigns its out argument.
-        float.TryParse((attributes["damagePerShot"] == null) ? string.Empty : (attributes["damagePerShot"]).ToString(), out damagePerShot);
-        float.TryParse((attributes["minDamagePerShot"] == null) ? string.Empty : (attributes["minDamagePerShot"]).ToString(), out minDamagePerShot);
-        float.TryParse((attributes["hsMultiplier"] == null) ? string.Empty : (attributes["hsMultiplier"]).ToString(), out headshotMultiplier);
-        float.TryParse((attributes["firerate"] == null) ? string.Empty : (attributes["firerate"].ToString()), out fireRate);
+        float.TryParse((attributes["damagePerShot"] == null) ? string.Empty : (attributes["damagePerShot"]).ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out damagePerShot);
+        float.TryParse((attributes["minDamagePerShot"] == null) ? string.Empty : (attributes["minDamagePerShot"]).ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out minDamagePerShot);
+        float.TryParse((attributes["hsMultiplier"] == null) ? string.Empty : (attributes["hsMultiplier"]).ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out headshotMultiplier);
+        float.TryParse((attributes["firerate"] == null) ? string.Empty : (attributes["firerate"].ToString()), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out fireRate);
 
         //DAMAGE PLANAR SAMPLER
-        if (float.TryParse(((attributes["minRange"] == null) ? string.Empty : attributes["minRange"]).ToString(), out floatData)) {
+        if (float.TryParse(((attributes["minRange"] == null) ? string.Empty : attributes["minRange"]).ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out floatData)) {
             damageCurve.MinX = floatData;
         }
 
-        if (float.TryParse(((attributes["maxRange"] == null) ? string.Empty : attributes["maxRange"]).ToString(), out floatData)) {
+        if (float.TryParse(((attributes["maxRange"] == null) ? string.Empty : attributes["maxRange"]).ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out floatData)) {
             damageCurve.MaxX = floatData;
         }
 
-        if (float.TryParse(((attributes["minRangeDmg"] == null) ? string.Empty : attributes["minRangeDmg"]).ToString(), out floatData)) {
+        if (float.TryParse(((attributes["minRangeDmg"] == null) ? string.Empty : attributes["minRangeDmg"]).ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out floatData)) {
             damageCurve.MinY = floatData;
         }
 
-        if (float.TryParse(((attributes["maxRangeDmg"] == null) ? string.Empty : attributes["maxRangeDmg"]).ToString(), out floatData)) {
+        if (float.TryParse(((attributes["maxRangeDmg"] == null) ? string.Empty : attributes["maxRangeDmg"]).ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out floatData)) {
             damageCurve.MaxY = floatData;
         }
 
         //HS MULTIPLIER CURVE SAMPLER
-        if (float.TryParse(((attributes["minHSMultiplierRange"] == null) ? string.Empty : attributes["minHSMultiplierRange"]).ToString(), out floatData)) {
+        if (float.TryParse(((attributes["minHSMultiplierRange"] == null) ? string.Empty : attributes["minHSMultiplierRange"]).ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out floatData)) {
             headshotMultiplierCurve.MinX = floatData;
         }
 
-        if (float.TryParse(((attributes["maxHSMultiplierRange"] == null) ? string.Empty : attributes["maxHSMultiplierRange"]).ToString(), out floatData)) {
+        if (float.TryParse(((attributes["maxHSMultiplierRange"] == null) ? string.Empty : attributes["maxHSMultiplierRange"]).ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out floatData)) {
             headshotMultiplierCurve.MaxX = floatData;
         }
 
-        if (float.TryParse(((attributes["minHSMultiplierRangeDmg"] == null) ? string.Empty : attributes["minHSMultiplierRangeDmg"]).ToString(), out floatData)) {
+        if (float.TryParse(((attributes["minHSMultiplierRangeDmg"] == null) ? string.Empty : attributes["minHSMultiplierRangeDmg"]).ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out floatData)) {
             headshotMultiplierCurve.MinY = floatData;
         }
 
-        if (float.TryParse(((attributes["maxHSMultiplierRangeDmg"] == null) ? string.Empty : attributes["maxHSMultiplierRangeDmg"]).ToString(), out floatData)) {
+        if (float.TryParse(((attributes["maxHSMultiplierRangeDmg"] == null) ? string.Empty : attributes["maxHSMultiplierRangeDmg"]).ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out floatData)) {
             headshotMultiplierCurve.MaxY = floatData;
         }
 
