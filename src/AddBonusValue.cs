@@ -16,11 +16,14 @@ public class AddBonusValue : CustomActionModifier
 
 	public SkillNotificationManager.NotificationType notification;
 
+	private float m_addedValue;
+
 	public override void OnEnter()
 	{
 		base.OnEnter();
 		
 		m_controller.AddBonusValue(bonusType, bonusValue.Value);
+		m_addedValue = bonusValue.Value;
 
 		if(notification != SkillNotificationManager.NotificationType.None)
 		{
@@ -39,7 +42,9 @@ public class AddBonusValue : CustomActionModifier
 	
 	public override void OnUpdate()
 	{
+		m_controller.RemoveBonus(bonusType, m_addedValue);
 		m_controller.AddBonusValue(bonusType, bonusValue.Value);
+		m_addedValue = bonusValue.Value;
 	}
 
 	public override void OnExit()
