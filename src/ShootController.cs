@@ -199,7 +199,7 @@ public partial class ShootController : MonoBehaviour
         ShootingInput();
     }
 
-    public bool maybeGetIsShooting() {
+    public bool IsShooting() {
         return weaponController.localCharacter.state.GetState(PlayerState.State.IsShooting);
     }
 
@@ -356,7 +356,7 @@ public partial class ShootController : MonoBehaviour
         }
 
         //If player is already shooting, do not shoot
-        if(maybeGetIsShooting() && !weaponController.localCharacter.state.GetState(PlayerState.State.IsKamikazing)) {
+        if(IsShooting() && !weaponController.localCharacter.state.GetState(PlayerState.State.IsKamikazing)) {
             return;
         }
 
@@ -402,7 +402,7 @@ public partial class ShootController : MonoBehaviour
             return;
         }
 
-        if (maybeGetFireRateTimer() > 0.0f)
+        if (GetFireRateTimer() > 0.0f)
             return;
 
 

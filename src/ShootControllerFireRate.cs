@@ -6,7 +6,7 @@ public partial class ShootController
 	/// <summary>
 	/// Seconds left before the weapon may fire again; 0 or less when it may.
 	/// </summary>
-	private float maybeGetFireRateTimer()
+	private float GetFireRateTimer()
 	{
 		return fireRateTimer;
 	}
