@@ -8,15 +8,15 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Area A, assets: asset bundles from the player's metadata/ folder through the versioned cache (A3), remote
-/// textures and images (A4), in-match asset streaming and the end of the loading screen (A7). The bundles are the
+/// Assets: asset bundles from the player's metadata/ folder through the versioned cache, remote
+/// textures and images, in-match asset streaming and the end of the loading screen. The bundles are the
 /// blank placeholder files shipped in src/Data/player/metadata (named by the MD5 of the asset name, listed in its
 /// version.txt); the engine stand-in's bundle of an asset name hands over the prefab example's Scenes registered
 /// under that name.
 /// </summary>
 public class AssetJobsTests
 {
-	#region A3 Asset-bundle loading and cache
+	#region Asset-bundle loading and cache
 
 	[Fact]
 	public void AMapBundleComesFromMetadataIntoTheVersionedCacheAndTheMapIsReported()
@@ -115,7 +115,7 @@ public class AssetJobsTests
 
 	#endregion
 
-	#region A4 Remote textures and images
+	#region Remote textures and images
 
 	[Fact]
 	public void AMapThumbnailIsDownloadedFromTheAssetFolderAndHandedToItsNGUITexture()
@@ -200,7 +200,7 @@ public class AssetJobsTests
 
 	#endregion
 
-	#region A7 In-match asset streaming and loading end
+	#region In-match asset streaming and loading end
 
 	[Fact]
 	public void OnceTheMapsTexturesAreMadeTheLoadingEndsAndASpawnedPlayersGearIsCountedAsItStreams()

@@ -7,13 +7,13 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Area A, boot and loading: the client's boot in 0_loading up to the menu load (A1), the scene flow between menu,
-/// match and end of match (A2), the loading and login progress screens (A5) and the match loading screen (A6), run
+/// Boot and loading: the client's boot in 0_loading up to the menu load, the scene flow between menu,
+/// match and end of match, the loading and login progress screens and the match loading screen, run
 /// from the first scene with the stand-in page, platform and game server (BootSession, Scenes).
 /// </summary>
 public class BootJobsTests
 {
-	#region A1 Boot client and get launch data
+	#region Boot client and get launch data
 
 	[Fact]
 	public void LoadingGetsTheBrowserAndLaunchDataAndTheTranslationsThenLoadsTheMenu()
@@ -56,7 +56,7 @@ public class BootJobsTests
 
 	#endregion
 
-	#region A2 Scene flow
+	#region Scene flow
 
 	[Fact]
 	public void TheMenuComesThroughTheMapLoadingSceneAndItsScreensAreBuiltUnderTheMenuUIRoot()
@@ -143,7 +143,7 @@ public class BootJobsTests
 
 	#endregion
 
-	#region A5 Loading and login progress UI
+	#region Loading and login progress UI
 
 	[Fact]
 	public void TheLoadingBarFillsWithStreamingTranslationsAndLoginStepsAndBothScreensCloseOnceConnected()
@@ -244,7 +244,7 @@ public class BootJobsTests
 
 	#endregion
 
-	#region A6 Match loading screen
+	#region Match loading screen
 
 	[Fact]
 	public void TheMatchLoadingScreenShowsTheMapItsModeATipAndTheProgressThenGoesAway()

@@ -18,14 +18,14 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Area L, the client's services: funnel telemetry and the login's figures (L1; the match's performance reports are
+/// The client's services: funnel telemetry and the login's figures (the match's performance reports are
 /// tried with the match's end and quit, GameModeJobsTests and InMatchSocialJobsTests), settings kept in the engine's
-/// PlayerPrefs and on the game server (L2), music and sound effects in a match (L3: the player's soldier of the asset
-/// bundles, InMatch), localization (L4).
+/// PlayerPrefs and on the game server, music and sound effects in a match (the player's soldier of the asset
+/// bundles, InMatch), localization.
 /// </summary>
 public class ClientServicesJobsTests
 {
-	#region L1 Telemetry and performance reports
+	#region Telemetry and performance reports
 	[Fact]
 	public void AFunnelStepReachesTheTelemetryServiceOnceWithTheLaunchDetails()
 	{
@@ -72,7 +72,7 @@ public class ClientServicesJobsTests
 	}
 	#endregion
 
-	#region L2 Settings persistence
+	#region Settings persistence
 	[Fact]
 	public void OptionsChosenInASessionComeBackFromThePrefsFileInTheNext()
 	{
@@ -183,7 +183,7 @@ public class ClientServicesJobsTests
 	}
 	#endregion
 
-	#region L3 Music and sound effects
+	#region Music and sound effects
 	[Fact]
 	public void TheRiflesSoundsItBroughtToMasterAudioPlayAsThePlayerFiresAimsReloadsAndDrawsIt()
 	{
@@ -376,7 +376,7 @@ public class ClientServicesJobsTests
 	}
 	#endregion
 
-	#region L4 Localization
+	#region Localization
 	[Fact]
 	public void AWeaponsHeroesAreNamedInTheDownloadedLanguage()
 	{

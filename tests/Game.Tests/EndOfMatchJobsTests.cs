@@ -8,13 +8,13 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Area J, end of match: J1 the match end and the end-game scene, J2 the rewards and match statistics, J3 the
-/// end-of-match lockboxes, J4 the post-match menu. A match on the game server stand-in, played from the home screen
+/// End of match: the match end and the end-game scene, the rewards and match statistics, the
+/// end-of-match lockboxes, the post-match menu. A match on the game server stand-in, played from the home screen
 /// and ended by the server (EndOfMatchSession); the screens are clicked as a player would.
 /// </summary>
 public class EndOfMatchJobsTests
 {
-	#region J1 Match end and end-game scene
+	#region Match end and end-game scene
 
 	[Fact]
 	public void TheMatchEndSendsTheMapPerformanceShowsTheScoreboardThenLoadsTheEndSceneWithTheProfileRefreshed()
@@ -83,7 +83,7 @@ public class EndOfMatchJobsTests
 
 	#endregion
 
-	#region J2 Rewards and match statistics
+	#region Rewards and match statistics
 
 	[Fact]
 	public void TheRewardCardFillsTheHerosXPBarThroughItsLevelUpThenContinuesToTheLockboxes()
@@ -286,7 +286,7 @@ public class EndOfMatchJobsTests
 
 	#endregion
 
-	#region J3 End-of-match lockboxes
+	#region End-of-match lockboxes
 
 	[Fact]
 	public void TheLockboxCardCountsTheMatchsPointsAFullCardUnlocksItsLockboxWithThemAndTheOtherCardsFollowTheClaim()
@@ -375,7 +375,7 @@ public class EndOfMatchJobsTests
 
 	#endregion
 
-	#region J4 Post-match menu
+	#region Post-match menu
 
 	[Fact]
 	public void PlayAgainAsksForTheQueuedGameAgainAndLoadsIt()

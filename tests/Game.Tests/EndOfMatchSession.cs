@@ -10,7 +10,7 @@ using StandIn.Chat;
 using UnityEngine;
 
 /// <summary>
-/// A match of the client on the game server stand-in, up to its end (area J): the client booted to the home screen
+/// A match of the client on the game server stand-in, up to its end: the client booted to the home screen
 /// (BootSession, with the chat server; no party or new player's match left from another test), playing as a player
 /// does (Play and a nickname typed, a fresh profile having none, for the game the matchmaking finds; the tournament's
 /// join; or a party's game), on the map with the mode ready and, when asked, spawned from the spawn screen. Dispose

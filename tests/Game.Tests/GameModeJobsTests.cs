@@ -12,15 +12,15 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// The game modes (area G): the match bootstrap in the map scene (G1); the deathmatch family, team deathmatch "T",
-/// arena "A" and free for all "F" (G2); the capture-point modes, conquest "C" and king of the hill "P" (G3). The client
+/// The game modes: the match bootstrap in the map scene; the deathmatch family, team deathmatch "T",
+/// arena "A" and free for all "F"; the capture-point modes, conquest "C" and king of the hill "P". The client
 /// is booted to its home screen as a returning player and plays on the game server stand-in the game of the map and mode
 /// it picked in the lobby (InMatch), on the maps of Scenes, each holding the modes the server's map configuration gives
 /// it; other players are OtherPlayers.
 /// </summary>
 public class GameModeJobsTests
 {
-	#region G1 match bootstrap
+	#region Match bootstrap
 	[Fact]
 	public void TheMapsStartMakesTheGameControllerWhichTakesTheModeStartsTheAFKCheckAsksForThePlayersAndTracksThePerformance()
 	{
@@ -154,7 +154,7 @@ public class GameModeJobsTests
 	}
 	#endregion
 
-	#region G2 deathmatch family
+	#region Deathmatch family
 	[Fact]
 	public void TheArenaModeOfTheMapTakesTheModeInfoWhileTheOtherModesGoAwayAndADeathCostsItsTeamATicket()
 	{
@@ -344,7 +344,7 @@ public class GameModeJobsTests
 	}
 	#endregion
 
-	#region G3 capture-point modes
+	#region Capture-point modes
 	[Fact]
 	public void APlayerStayingOnAConquestPointTellsTheServerAndItsCaptureTurnsThePointToItsTeamOnTheMapAndInTheHud()
 	{

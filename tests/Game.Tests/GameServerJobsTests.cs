@@ -9,13 +9,13 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The jobs that run against the game server stand-in's plugins (issue SERVERS): the connection manager's release
-/// and reconnect, a generic error (K3); request game, wait, cancel (F3); a hit and a kill between two players' clients
-/// and the match end (K2); a party made between two clients (K4).
+/// The jobs that run against the game server stand-in's plugins: the connection manager's release
+/// and reconnect, a generic error; request game, wait, cancel; a hit and a kill between two players' clients
+/// and the match end; a party made between two clients.
 /// </summary>
 public class GameServerJobsTests
 {
-	#region K3 session: connection manager, generic errors
+	#region Session: connection manager, generic errors
 	[Fact]
 	public void ConnectingElsewhereWhileConnectedReleasesTheProfileAndLogsInThere()
 	{
@@ -83,7 +83,7 @@ public class GameServerJobsTests
 	}
 	#endregion
 
-	#region F3 request game, wait, cancel
+	#region Request game, wait, cancel
 	[Fact]
 	public void AGameRequestWaitsForPlayersAndCancellingItFromTheModalTakesItBack()
 	{
@@ -130,7 +130,7 @@ public class GameServerJobsTests
 	}
 	#endregion
 
-	#region K2 game plugin events
+	#region Game plugin events
 	[Fact]
 	public void AnotherPlayersHitsReachTheClientAsHitsAndADeathAndTheEndReachesTheMode()
 	{
@@ -186,7 +186,7 @@ public class GameServerJobsTests
 	}
 	#endregion
 
-	#region K4 party
+	#region Party
 	[Fact]
 	public void AnInvitationTheOtherClientAcceptsMakesItAMemberOfTheParty()
 	{

@@ -17,7 +17,7 @@ using com.branevia.platform;
 namespace Gameplay
 {
 	/// <summary>
-	/// The soldiers in a match (issue GAMEPLAY, InMatch): the soldier's state packets going out and coming back into
+	/// The soldiers in a match (InMatch): the soldier's state packets going out and coming back into
 	/// another player's soldier, and the rules of the state packets, the anti-cheat state validator, the gun damage and
 	/// the deaths' assists.
 	/// </summary>

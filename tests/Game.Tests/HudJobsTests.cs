@@ -9,15 +9,15 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The HUD (area I): the in-match screen switching (I1); the player HUD, crosshair and action feedback (I2); the kill
-/// feed and the score system (I3); the minimap (I4); the world overlays (I5); the scoreboard and the server's notices
-/// (I6). The client plays a match on the game server stand-in as matchmaking loads it (InMatch): the map loader built
+/// The HUD: the in-match screen switching; the player HUD, crosshair and action feedback; the kill
+/// feed and the score system; the minimap; the world overlays; the scoreboard and the server's notices.
+/// The client plays a match on the game server stand-in as matchmaking loads it (InMatch): the map loader built
 /// the match screens; the player's soldier is made from the asset bundles and held behind its integrity check
 /// (LocalSoldier); other players are OtherPlayers, their soldiers the spawn system's (RemoteSoldier).
 /// </summary>
 public class HudJobsTests
 {
-	#region I1 screen switching
+	#region Screen switching
 	[Fact]
 	public void TheScoresKeyHoldsTheScoreboardUpTheMenuKeyOpensTheSpawnScreenAndReturnGivesTheHudBackWithTheCursorLocked()
 	{
@@ -138,7 +138,7 @@ public class HudJobsTests
 	}
 	#endregion
 
-	#region I2 player HUD, crosshair and action feedback
+	#region Player HUD, crosshair and action feedback
 	[Fact]
 	public void TheHudShowsTheSoldiersLifeArmorAmmoAndTeamAndTheLifeAHitLeaves()
 	{
@@ -278,7 +278,7 @@ public class HudJobsTests
 	}
 	#endregion
 
-	#region I3 kill feed and scoring
+	#region Kill feed and scoring
 	[Fact]
 	public void TheKillFeedTellsWhoKilledWhomAndWhoCameAndWentAndThePlayersKillScoresItsBonusWithItsSound()
 	{
@@ -429,7 +429,7 @@ public class HudJobsTests
 	}
 	#endregion
 
-	#region I4 minimap
+	#region Minimap
 	[Fact]
 	public void TheMinimapDrawsTheMapsFloorsAndFollowsThePlayerAcrossThemNamingItsTeamAndClass()
 	{
@@ -520,7 +520,7 @@ public class HudJobsTests
 	}
 	#endregion
 
-	#region I5 world overlays
+	#region World overlays
 	[Fact]
 	public void TheWorldOverlaysMarkTheSpawnBlockersAndTheResupplyStationAtTheSpawnAndTheDamageArrowPointsToTheShooter()
 	{
@@ -625,7 +625,7 @@ public class HudJobsTests
 	}
 	#endregion
 
-	#region I6 scoreboard and server notices
+	#region Scoreboard and server notices
 	[Fact]
 	public void TheScoreboardListsEachTeamByScoreWithTheTimeLeftAndTheTeamsScoresAndFollowsAKill()
 	{

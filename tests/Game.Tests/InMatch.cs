@@ -12,7 +12,7 @@ using StandIn.Chat;
 using UnityEngine;
 
 /// <summary>
-/// The client in a match on the game server stand-in, for the in-match actions (area H) and the HUD (area I): booted to
+/// The client in a match on the game server stand-in, for the in-match actions and the HUD: booted to
 /// its home screen (BootSession) as a returning player (MatchmakingScene.ReturningPlayer), in the game of the map and
 /// mode picked in the lobby (a team deathmatch on the first map unless told), the map loaded by matchmaking's game
 /// start (so the map loader built the match screens), the mode ready and the spawn screen shown (the player is past its

@@ -15,14 +15,14 @@ using com.branevia.ballistic.model.item.game.hero.skill;
 using com.branevia.ballistic.model.item.game.weapon;
 
 /// <summary>
-/// Area H, jobs H9-H12 of the soldiers in a match: resupply, the heroes' skills through the characters, damage and
+/// Jobs of the soldiers in a match: resupply, the heroes' skills through the characters, damage and
 /// death, and the other players' soldiers kept in step with their state packets. The local soldier is LocalSoldier's,
 /// held before its Start (LocalCharacter.Start and Spawn run the integrity check, which stays in force); the other
 /// players' soldiers are the spawn system's (RemoteSoldier); the skills' FSMs are the map's.
 /// </summary>
 public class InMatchCharacterJobsTests
 {
-	#region H9 Resupply
+	#region Resupply
 	[Fact]
 	public void WalkingIntoAResupplyStationAndHoldingActionRefillsTheSoldierAndTheStationCoolsDown()
 	{
@@ -124,7 +124,7 @@ public class InMatchCharacterJobsTests
 	}
 	#endregion
 
-	#region H10 Hero skills through the soldiers
+	#region Hero skills through the soldiers
 	[Fact]
 	public void AHitThatPutsTheSoldierInLastStandRunsItsSkillWhichShowsItsNoticeAndTheNextHitEndsIt()
 	{
@@ -278,7 +278,7 @@ public class InMatchCharacterJobsTests
 	}
 	#endregion
 
-	#region H11 Damage, death, suicide
+	#region Damage, death, suicide
 	[Fact]
 	public void AnEnemyKilledInLastStandFallsAsARagdoll()
 	{
@@ -454,7 +454,7 @@ public class InMatchCharacterJobsTests
 	}
 	#endregion
 
-	#region H12 Other players' soldiers
+	#region Other players' soldiers
 	[Fact]
 	public void AnotherPlayerWhoSpawnsShowsAsASoldierOfItsGearAndItsStatePacketsMoveItSmoothly()
 	{

@@ -7,7 +7,7 @@ using com.branevia.ballistic.model.item.game.weapon;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// Area H, jobs H1-H8 of the player's own soldier in a match (InMatch, on the game server stand-in): spawning from the
+/// Jobs of the player's own soldier in a match (InMatch, on the game server stand-in): spawning from the
 /// spawn screen, moving and looking, aiming, shooting, reloading, switching weapons, throwing the grenade and striking
 /// with the knife, from the keys and mouse of the engine stand-in. The soldier is LocalSoldier's, held before its
 /// Start: LocalCharacter.Start and Spawn run the integrity check, which stays in force; its gear comes from the asset
@@ -16,7 +16,7 @@ using Object = UnityEngine.Object;
 /// </summary>
 public class InMatchJobsTests
 {
-	#region H1 Pick hero and loadout, spawn
+	#region Pick hero and loadout, spawn
 	[Fact]
 	public void PickingAHeroAndALoadoutThenEnterSpawnsThePlayerAtItsWaveAtTheSpawnPointWithTheHud()
 	{
@@ -155,7 +155,7 @@ public class InMatchJobsTests
 	}
 	#endregion
 
-	#region H2 Move, look, jump, crouch, sprint
+	#region Move, look, jump, crouch, sprint
 	[Fact]
 	public void HoldingForwardWalksWithFootstepsAndSprintRunsFasterOnStamina()
 	{
@@ -360,7 +360,7 @@ public class InMatchJobsTests
 	}
 	#endregion
 
-	#region H3 Aim
+	#region Aim
 	[Fact]
 	public void AimingTheRifleZoomsTheCamerasSwaysAndPutsTheScopeOverTheArms()
 	{
@@ -440,7 +440,7 @@ public class InMatchJobsTests
 	}
 	#endregion
 
-	#region H4 Shoot
+	#region Shoot
 	[Fact]
 	public void FiringTheRifleMarksTheWallAndItsHitsOnTheEnemyTakeHisLifeOnTheServer()
 	{
@@ -563,7 +563,7 @@ public class InMatchJobsTests
 	}
 	#endregion
 
-	#region H5 Reload
+	#region Reload
 	[Fact]
 	public void ReloadingRefillsTheMagazineFromTheReserveOnceItsAnimationPlayed()
 	{
@@ -664,7 +664,7 @@ public class InMatchJobsTests
 	}
 	#endregion
 
-	#region H6 Switch weapon
+	#region Switch weapon
 	[Fact]
 	public void PressingTwoDrawsThePistolAndTheServerTellsTheOtherPlayers()
 	{
@@ -724,7 +724,7 @@ public class InMatchJobsTests
 	}
 	#endregion
 
-	#region H7 Grenade
+	#region Grenade
 	[Fact]
 	public void PressingGThrowsTheGrenadeWhichLandsAheadAndHurtsTheEnemyThereNotTheThrower()
 	{
@@ -841,7 +841,7 @@ public class InMatchJobsTests
 	}
 	#endregion
 
-	#region H8 Melee
+	#region Melee
 	[Fact]
 	public void PressingFStabsTheEnemyInFrontWithTheKnifeAndTheRifleComesBack()
 	{

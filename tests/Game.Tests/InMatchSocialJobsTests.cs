@@ -12,12 +12,12 @@ using jabber.server;
 using StandIn.Chat;
 
 /// <summary>
-/// Area H, jobs H13-H16 of a match in progress, through the match UI: the briefing's team change, the match chat, the
+/// Jobs of a match in progress, through the match UI: the briefing's team change, the match chat, the
 /// vote kick and leaving the match (quit, idle kick).
 /// </summary>
 public class InMatchSocialJobsTests
 {
-	#region H13 Briefing and team change
+	#region Briefing and team change
 	[Fact]
 	public void TheBriefingShowsTheMapAndTeamsAndItsTeamChangeMovesThePlayerToTheOtherTeam()
 	{
@@ -73,7 +73,7 @@ public class InMatchSocialJobsTests
 	}
 	#endregion
 
-	#region H14 In-match chat
+	#region In-match chat
 	[Fact]
 	public void OnTheSpawnScreenTheChatKeysOpenTheMatchChatWhoseLinesGoThroughTheGameRoomWithoutTheChatServer()
 	{
@@ -202,7 +202,7 @@ public class InMatchSocialJobsTests
 	}
 	#endregion
 
-	#region H15 Vote kick
+	#region Vote kick
 	[Fact]
 	public void APlayerKickedFromTheVoteKickScreenAndSecondedByAnotherLeavesTheGameAndTheHudSaysSo()
 	{
@@ -347,7 +347,7 @@ public class InMatchSocialJobsTests
 	}
 	#endregion
 
-	#region H16 Leaving the match
+	#region Leaving the match
 	[Fact]
 	public void QuittingTheMatchLeavesTheGameRoomAndGoesBackToTheMenuWithTheProfileReloaded()
 	{

@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 using Gear = Scenes.SoldierGear;
 
 /// <summary>
-/// The local player's soldier in a match (area H, InMatch), as the spawn makes it, held before its Start:
+/// The local player's soldier in a match (InMatch), as the spawn makes it, held before its Start:
 /// LocalCharacter.Start and LocalCharacter.Spawn run the integrity check that halts a client without its allow-list
 /// resource, so the player's spawner is held before it places the soldier (Hold), the soldier's LocalCharacter is
 /// disabled once made (no Start: what it does before the check is done here), Spawn itself is not called but the

@@ -9,14 +9,14 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Area F, matchmaking and joining a game: F1 quick play and the custom game queue with their routes, F2 the tier
-/// (level bracket) choice, F3 the game request (ping check, tournament, the party's start), F4 the room join and the
+/// Matchmaking and joining a game: quick play and the custom game queue with their routes, the tier
+/// (level bracket) choice, the game request (ping check, tournament, the party's start), the room join and the
 /// game start handshake. The menu is the one the program reaches after login (MenuSession), the game server stand-in
-/// answering; F4's game start runs through the program's scenes (BootSession).
+/// answering; the game start runs through the program's scenes (BootSession).
 /// </summary>
 public class MatchmakingJobsTests
 {
-	#region F1 quick play, custom game queue
+	#region Quick play, custom game queue
 	[Fact]
 	public void PlayNowSendsAReturningPlayerToTheTierPickerWhileATournamentRuns()
 	{
@@ -161,7 +161,7 @@ public class MatchmakingJobsTests
 	}
 	#endregion
 
-	#region F2 tier choice
+	#region Tier choice
 	[Fact]
 	public void PickingATierOpensTheLobbyForThatBracketAndItsGameIsAskedInThatBracket()
 	{
@@ -230,7 +230,7 @@ public class MatchmakingJobsTests
 	}
 	#endregion
 
-	#region F3 game request: ping, tournament, party
+	#region Game request: ping, tournament, party
 	[Fact]
 	public void AGameRequestWithThePingOverTheLimitIsNotSentButTakenBackWithTheHighLatencyError()
 	{
@@ -382,7 +382,7 @@ public class MatchmakingJobsTests
 	}
 	#endregion
 
-	#region F4 room join and game start
+	#region Room join and game start
 	[Fact]
 	public void AfterTheRoomJoinTheGameStartsOnTheRoomsMapAndTheChatJoinsTheGamesRoom()
 	{

@@ -14,7 +14,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Area C, main menu and meta screens (C1-C9): the home screen and its daily bonus, the patch notes and the lockbox
+/// Main menu and meta screens: the home screen and its daily bonus, the patch notes and the lockbox
 /// checks after them, the header with the wallet and the paywall, the army, the hero overview, skins and vanity
 /// items, the arsenal, loadouts and skills, and the shop. Each runs from the first scene (BootSession, the scenes as
 /// Scenes builds them) against the game server, platform and page stand-ins, reaching its screens by the scene's
@@ -22,7 +22,7 @@ using Xunit;
 /// </summary>
 public class MenuJobsTests
 {
-	#region C1 Home screen and daily bonus
+	#region Home screen and daily bonus
 
 	[Fact]
 	public void TheHomeScreenShowsTheBuildAndNewNotesAndSendsShopTournamentAndPlayOn()
@@ -111,7 +111,7 @@ public class MenuJobsTests
 
 	#endregion
 
-	#region C2 Patch notes, then the lockbox checks
+	#region Patch notes, then the lockbox checks
 
 	[Fact]
 	public void TheUpdateNotesShowOnceForTheBuildAndStaySeenInTheNextSession()
@@ -227,7 +227,7 @@ public class MenuJobsTests
 
 	#endregion
 
-	#region C3 Header, wallet and paywall
+	#region Header, wallet and paywall
 
 	[Fact]
 	public void TheHeaderShowsThePlayerAndTheWalletAndThePaywallOpensOnThePageUnpaid()
@@ -274,7 +274,7 @@ public class MenuJobsTests
 
 	#endregion
 
-	#region C4 Army
+	#region Army
 
 	[Fact]
 	public void TheArmyListsTheCatalogsHeroesAndAHeroOpensItsOverviewWithItsSoldierAndBackLeadsHome()
@@ -363,7 +363,7 @@ public class MenuJobsTests
 
 	#endregion
 
-	#region C5 Hero overview
+	#region Hero overview
 
 	[Fact]
 	public void TheOverviewShowsTheHerosStatsAndLevelAndItsOffersOpenThePurchase()
@@ -428,7 +428,7 @@ public class MenuJobsTests
 	}
 	#endregion
 
-	#region C6 Skins and vanity items
+	#region Skins and vanity items
 
 	[Fact]
 	public void OwnedSkinsAndVanityItemsAreWornOnTheServerAndTheHeroFollows()
@@ -507,7 +507,7 @@ public class MenuJobsTests
 
 	#endregion
 
-	#region C7 Arsenal
+	#region Arsenal
 
 	[Fact]
 	public void TheArsenalEquipsAWeaponInTheLoadoutRenamesItAndSendsLockedSlotsAndBuysOn()
@@ -556,7 +556,7 @@ public class MenuJobsTests
 
 	#endregion
 
-	#region C8 Loadout and skill tree
+	#region Loadout and skill tree
 
 	[Fact]
 	public void TheLoadoutScreenUnlocksASkillWithItsPointsRespecsAndSendsLevelAndLoadoutBuysOn()
@@ -680,7 +680,7 @@ public class MenuJobsTests
 
 	#endregion
 
-	#region C9 Shop
+	#region Shop
 
 	[Fact]
 	public void TheShopListsEachTabsItemsAndSendsTheirBuyAndInfoToTheirScreens()

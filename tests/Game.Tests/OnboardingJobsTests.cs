@@ -7,13 +7,13 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Area D, onboarding: D1 the nickname (alias) step of Play on a fresh profile, D2 the onboarding tour's steps, kept
+/// Onboarding: the nickname (alias) step of Play on a fresh profile, the onboarding tour's steps, kept
 /// in the server-side persistent prefs. The menu is the one the program reaches after login (MenuSession), the matches
 /// played from it as a player plays them (EndOfMatchSession), with the game server stand-in answering.
 /// </summary>
 public class OnboardingJobsTests
 {
-	#region D1 Choose nickname
+	#region Choose nickname
 
 	[Fact]
 	public void PlayOnAFreshProfileAsksANicknameRefusesAnEmptyAndATakenOneAndPlaysTheFirstMatchWithAGoodOne()
@@ -85,7 +85,7 @@ public class OnboardingJobsTests
 
 	#endregion
 
-	#region D2 Onboarding tour
+	#region Onboarding tour
 
 	[Fact]
 	public void TheFirstMatchsEndSendsThePlayerToTheStoreUntilTheArmyIsSeenAndEachStepIsKeptInTheServerPrefs()

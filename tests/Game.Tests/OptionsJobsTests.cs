@@ -5,13 +5,13 @@ using WebPage;
 using Xunit;
 
 /// <summary>
-/// Area D, options: D3 language, region and chat settings, D4 controls and key bindings, D5 graphics, display and
+/// Options: language, region and chat settings, controls and key bindings, graphics, display and
 /// audio. The screens are the menu's (MenuSession), driven by the clicks the toolkit sends them; the results are in
 /// the server-side persistent prefs (game server stand-in), the PlayerPrefs, the engine's display and the page.
 /// </summary>
 public class OptionsJobsTests
 {
-	#region D3 Language, region and chat
+	#region Language, region and chat
 
 	[Fact]
 	public void SettingsSwitchTheLanguageAndTheChatAndAnotherRegionReloadsThePageThere()
@@ -77,7 +77,7 @@ public class OptionsJobsTests
 
 	#endregion
 
-	#region D4 Controls and key bindings
+	#region Controls and key bindings
 
 	[Fact]
 	public void AKeyBindingButtonBindsTheNextKeyReleasedAndTheControlsAreSavedInTheServerPrefs()
@@ -180,7 +180,7 @@ public class OptionsJobsTests
 
 	#endregion
 
-	#region D5 Graphics, display and audio
+	#region Graphics, display and audio
 
 	[Fact]
 	public void GraphicsQualityAndSwitchesAreKeptInPlayerPrefsAndTheQualityReachesTheScene()

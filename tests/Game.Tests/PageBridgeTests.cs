@@ -9,8 +9,8 @@ using WebPage;
 using Xunit;
 
 /// <summary>
-/// K7 and the launch-data part of A1: the game's calls to the hosting page stand-in and the page's answers sent
-/// back into named GameObjects.
+/// The page bridge and the boot's launch data: the game's calls to the hosting page stand-in and the page's answers
+/// sent back into named GameObjects.
 /// </summary>
 public class PageBridgeTests
 {

@@ -9,7 +9,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// K1, the platform actions over ES: PlatformManager's requests through NetworkGameServerController to the game server
+/// The platform actions over ES: PlatformManager's requests through NetworkGameServerController to the game server
 /// stand-in (plugin "U"), its replies into PlatformManager's events, the profile and the inventory; then the rules the
 /// actions rest on: wallet, loadouts, skills, skins and vanity items, lockboxes, nickname, prefs and region, rankings.
 /// The player logs in fresh (the stand-in's new player: 1000 credits, 50 platinum, 40 lockbox currency, the vanguard

@@ -12,7 +12,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// K6: the platform web ("rapi") calls, from the friendship providers (queued by PlatformManager) and
+/// The platform web ("rapi") calls, from the friendship providers (queued by PlatformManager) and
 /// TelemetryController, to the platform web service stand-in and back into the game's models.
 /// </summary>
 public class PlatformCallTests

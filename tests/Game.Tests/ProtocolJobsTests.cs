@@ -22,15 +22,15 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The network protocol jobs (area K) in the branches the other tests leave out (PlatformActionTests, NetworkCoreTests,
+/// The network protocol jobs in the branches the other tests leave out (PlatformActionTests, NetworkCoreTests,
 /// GameServerJobsTests, XmppChatTests, PlatformCallTests, PageBridgeTests hold the rest): the game plugin's relays,
-/// answers and vote kick (K2); a server notice, and chat refused after the server put the player out of its room
-/// (K3); the party as a guest, a kick, a party on another game server, the owner's refusals (K4); the chat in a game
-/// room and its reconnect (K5); an account read and an error log (K6).
+/// answers and vote kick; a server notice, and chat refused after the server put the player out of its room; the
+/// party as a guest, a kick, a party on another game server, the owner's refusals; the chat in a game room and its
+/// reconnect; an account read and an error log.
 /// </summary>
 public class ProtocolJobsTests
 {
-	#region K2 game plugin events
+	#region Game plugin events
 	[Fact]
 	public void ASpawnAWeaponChangeAndAGrenadeComeBackAsEventsAboutTheirSender()
 	{
@@ -174,7 +174,7 @@ public class ProtocolJobsTests
 	}
 	#endregion
 
-	#region K3 session: server notices, chat refused
+	#region Session: server notices, chat refused
 	[Fact]
 	public void AServerNoticeReachesTheChatAsAServerMessage()
 	{
@@ -215,7 +215,7 @@ public class ProtocolJobsTests
 	}
 	#endregion
 
-	#region K4 party
+	#region Party
 	[Fact]
 	public void AsAGuestThePlayerJoinsWithTheMembersAndTheGameHearsTheUpdatesAndTheStartAndTheDisband()
 	{
@@ -457,7 +457,7 @@ public class ProtocolJobsTests
 	}
 	#endregion
 
-	#region K5 chat in a game room
+	#region Chat in a game room
 	[Fact]
 	public void InAGameTheChatShowsThePlayerInGameAndCarriesTheGameRoomsMessagesBothWays()
 	{
@@ -577,7 +577,7 @@ public class ProtocolJobsTests
 	}
 	#endregion
 
-	#region K6 platform calls
+	#region Platform calls
 	[Fact]
 	public void AnAccountReadGivesThePlayersScreenName()
 	{

@@ -11,7 +11,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Area C, main menu and meta screens (C10-C18): the purchase modals, lockboxes, special offers and banners, the
+/// Main menu and meta screens: the purchase modals, lockboxes, special offers and banners, the
 /// tournament, the season event, the XP transfer, career stats and the rating leaderboard, rental expiry and the
 /// subscription. Each runs in the menu reached from the first scene (BootSession, the scenes as Scenes builds them)
 /// against the game server, platform and page stand-ins, with no error logged; purchases the wallet cannot pay go to
@@ -19,7 +19,7 @@ using Xunit;
 /// </summary>
 public class PurchaseJobsTests
 {
-	#region C10 Purchase modals
+	#region Purchase modals
 
 	[Fact]
 	public void AHeroBoughtInTheShopIsChargedByTheServerAndConfirmedWithItsLines()
@@ -127,7 +127,7 @@ public class PurchaseJobsTests
 
 	#endregion
 
-	#region C11 Lockboxes
+	#region Lockboxes
 
 	[Fact]
 	public void AShopLockboxBoughtWithCreditsOpensIntoAPrizeIsClaimedOpenedAgainAndClosed()
@@ -223,7 +223,7 @@ public class PurchaseJobsTests
 
 	#endregion
 
-	#region C12 Special offers and banners
+	#region Special offers and banners
 
 	[Fact]
 	public void TheHomeScreensOffersAreTheFeaturedItemsThePlayerLacksTheirBuyGoesToTheirPurchaseAndInviteGoesToThePage()
@@ -322,7 +322,7 @@ public class PurchaseJobsTests
 
 	#endregion
 
-	#region C13 Tournament
+	#region Tournament
 
 	[Fact]
 	public void TheTournamentShowsTheRegionsRunningScheduleAndRequirementsAndJoinAsksForTheEventsGame()
@@ -457,7 +457,7 @@ public class PurchaseJobsTests
 
 	#endregion
 
-	#region C14 Season event
+	#region Season event
 
 	[Fact]
 	public void WhileTheEventRunsItsTierPickerShowsTheTicketsAndEachGetMoreTicketsOffersThePackWhoseTicketsLetTheBracketIn()
@@ -596,7 +596,7 @@ public class PurchaseJobsTests
 
 	#endregion
 
-	#region C15 XP transfer
+	#region XP transfer
 
 	[Fact]
 	public void AMaxLevelHerosXPGoesToTheReceiverPickedInChargesBoughtWithPlatinumAndTheReceiverLevelsUp()
@@ -671,7 +671,7 @@ public class PurchaseJobsTests
 
 	#endregion
 
-	#region C16 Career stats and rating leaderboard
+	#region Career stats and rating leaderboard
 
 	[Fact]
 	public void TheStatsButtonShowsTheCareerWithTheRatingRankAndTheAveragesOfTheLastMatchesAndItsCloseTakesItOut()
@@ -750,7 +750,7 @@ public class PurchaseJobsTests
 
 	#endregion
 
-	#region C17 Rental expiry
+	#region Rental expiry
 
 	[Fact]
 	public void WhenTheServerClockPassesARentalTheProfileIsAskedAndTheExpiredPopupOffersItAgainUntilRebought()
@@ -835,7 +835,7 @@ public class PurchaseJobsTests
 
 	#endregion
 
-	#region C18 Subscription
+	#region Subscription
 
 	// No player act reaches these screens in the program: nothing of the game's code shows the subscription offer (no
 	// caller of DisplaySubscription nor of StartCheckingSubscriptionStatus) or the trial's up-sell (DisplayUpSell comes

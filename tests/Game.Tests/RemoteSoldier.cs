@@ -2,7 +2,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Another player's soldier as the spawn system makes it on this client (area H), through its own spawn: the spawner
+/// Another player's soldier as the spawn system makes it on this client, through its own spawn: the spawner
 /// loads the player's third-person gear from the asset bundles (its body, the loadout's weapons and skins), then makes
 /// the soldier out of the map's enemy character container and spawns it (NetworkCharacter.Spawn, which has no integrity
 /// check). It stands out of sight until its player's state packets place it.

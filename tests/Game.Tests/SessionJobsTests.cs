@@ -12,15 +12,15 @@ using WebPage;
 using Xunit;
 
 /// <summary>
-/// Area B, login and session: the menu's login (B1), the login steps and the data syncs (B2), the session start and
-/// the home screen (B3), the ban and suspension gate (B4), the clock and the ping (B5), the connection errors, the
-/// ping limit and a server switch (B6). The client runs from its first scene (BootSession, Scenes), or from the
+/// Login and session: the menu's login, the login steps and the data syncs, the session start and the home screen,
+/// the ban and suspension gate, the clock and the ping, the connection errors, the ping limit and a server switch.
+/// The client runs from its first scene (BootSession, Scenes), or from the
 /// menu (MenuSession), or as its network core alone (GameServerSession), with the stand-in page, platform and game
 /// server.
 /// </summary>
 public class SessionJobsTests
 {
-	#region B1 Connect and authenticate
+	#region Connect and authenticate
 
 	[Fact]
 	public void TwoSecondsAfterTheMenuStartsTheClientConnectsAndLogsInAsThePlatformPlayerWithItsTokenDeviceAndBootTime()
@@ -83,7 +83,7 @@ public class SessionJobsTests
 
 	#endregion
 
-	#region B2 Login steps and initial data sync
+	#region Login steps and initial data sync
 
 	[Fact]
 	public void AfterTheLoginPluginTheGameItemsSettingsConfigItemsAndUserInfoSyncInOrderAndTheUserUpdateCompletesTheLogin()
@@ -151,7 +151,7 @@ public class SessionJobsTests
 
 	#endregion
 
-	#region B3 Session start and home routing
+	#region Session start and home routing
 
 	[Fact]
 	public void OnceConnectedTheOnboardingIsLoadedTheHomeScreenShowsTheSessionStartsAndThePageIsTold()
@@ -211,7 +211,7 @@ public class SessionJobsTests
 
 	#endregion
 
-	#region B4 Ban and suspension gate
+	#region Ban and suspension gate
 
 	[Fact]
 	public void TheGateIsOffSoABannedPlayerGetsTheHomeScreenButTheBanCheckShowsTheBanPopup()
@@ -293,7 +293,7 @@ public class SessionJobsTests
 
 	#endregion
 
-	#region B5 Clock sync and ping
+	#region Clock sync and ping
 
 	[Fact]
 	public void OnceLockedAndThenEveryMinuteTheClockReportsItsPingToTheTimePluginAndTheGameRoomAndSyncsAgain()
@@ -349,7 +349,7 @@ public class SessionJobsTests
 
 	#endregion
 
-	#region B6 Connection errors, ping limit, server switch
+	#region Connection errors, ping limit, server switch
 
 	[Fact]
 	public void WhereNoGameServerAnswersTheMenuShowsTheConnectionFailedPopupWhoseContinueRefreshesThePage()

@@ -12,13 +12,13 @@ using Electrotank.Electroserver5.Api;
 using Xunit;
 
 /// <summary>
-/// Area L, what runs in the scene: the PlayMaker actions of the skill FSMs (L5), the combat and world effects
-/// (L6) and the developer tools (L7). The skills and effects are those of the player's soldier in a match (LocalSoldier,
+/// What runs in the scene: the PlayMaker actions of the skill FSMs, the combat and world effects and the
+/// developer tools. The skills and effects are those of the player's soldier in a match (LocalSoldier,
 /// InMatch) and of the other players' soldiers (RemoteSoldier); an action's test builds a small FSM of its own.
 /// </summary>
 public class SkillFxToolsJobsTests
 {
-	#region L5 PlayMaker skill actions
+	#region PlayMaker skill actions
 	[Fact]
 	public void TakingEnemyFireWhileCrouchedLetsTheSkillFsmRaiseTheDamageReduction()
 	{
@@ -392,7 +392,7 @@ public class SkillFxToolsJobsTests
 	}
 	#endregion
 
-	#region L5 helpers
+	#region Helpers
 	private static FsmEvent Yes()
 	{
 		return new FsmEvent("YES");
@@ -513,7 +513,7 @@ public class SkillFxToolsJobsTests
 	}
 	#endregion
 
-	#region L6 Combat and world visual effects
+	#region Combat and world visual effects
 	[Fact]
 	public void ABulletHitLeavesADecalOnTheSurfaceAndAHitParticleWhereItStruck()
 	{
@@ -722,7 +722,7 @@ public class SkillFxToolsJobsTests
 	}
 	#endregion
 
-	#region L6 helpers
+	#region Helpers
 	/// <summary>A round of the player's weapon: the trigger pressed for a frame, then let go, and the weapon ready again.</summary>
 	private static void Fire()
 	{
@@ -754,7 +754,7 @@ public class SkillFxToolsJobsTests
 	}
 	#endregion
 
-	#region L7 Developer and test tools
+	#region Developer and test tools
 	[Fact]
 	public void TheDebugOverlayOpensOnKeypadZeroAndShowsTheChatStatusScreen()
 	{
@@ -896,7 +896,7 @@ public class SkillFxToolsJobsTests
 	}
 	#endregion
 
-	#region L7 helpers
+	#region Helpers
 	/// <summary>A prefab of the developer tools (a particle effect's object), kept out of the scene under an inactive root.</summary>
 	private static GameObject ParticlePrefab(string p_name)
 	{
@@ -926,7 +926,7 @@ public class SkillFxToolsJobsTests
 	private static TextAsset TextFile(string p_name, string p_text)
 	{
 		string l_previous = Host.ResourcesFolder;
-		string l_folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "jobs-l-assets-" + Guid.NewGuid().ToString("N"));
+		string l_folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "skill-fx-tools-assets-" + Guid.NewGuid().ToString("N"));
 		System.IO.Directory.CreateDirectory(l_folder);
 		try
 		{

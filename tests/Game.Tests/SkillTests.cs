@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// H10 hero skills: a kill runs the skill's FSM (the map's, of example's Scenes; the project's own actions), which
+/// Hero skills: a kill runs the skill's FSM (the map's, of example's Scenes; the project's own actions), which
 /// changes the hero's stats and raises a HUD notice; then the rules of modifiers, bonuses and notices. The skills are
 /// those of the player's soldier in a match (LocalSoldier).
 /// </summary>

@@ -15,7 +15,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Area E, social (E1-E6): the friends screen with the friends' chat presence, friend requests made and answered,
+/// Social: the friends screen with the friends' chat presence, friend requests made and answered,
 /// private chat, notifications and news, the party lobby, party invitations and party chat. Each runs from the menu
 /// (SocialSession: MenuSession's login with a chat server stand-in and players of the platform's seed data signed in
 /// to it) against the platform web service, chat and game server stand-ins. The player is p1 (Alpha): friend of p2
@@ -26,7 +26,7 @@ public class SocialJobsTests
 	/// <summary>The PlayerPrefs key of the player's notifications.</summary>
 	private const string NOTIFICATIONS = "notifications" + PlatformLaunch.PlayerGukey;
 
-	#region E1 Friends list and presence
+	#region Friends list and presence
 
 	[Fact]
 	public void TheFriendsScreenListsThePlatformsFriendsWithTheirChatPresence()
@@ -58,7 +58,7 @@ public class SocialJobsTests
 
 	#endregion
 
-	#region E2 Add friend and answer requests
+	#region Add friend and answer requests
 
 	[Fact]
 	public void AcceptingAFriendRequestInTheNewsMakesThePlayersFriends()
@@ -141,7 +141,7 @@ public class SocialJobsTests
 
 	#endregion
 
-	#region E3 Private chat with friends
+	#region Private chat with friends
 
 	[Fact]
 	public void AFriendsMessageOpensAnUnreadTabAndTheAnswerGoesBack()
@@ -207,7 +207,7 @@ public class SocialJobsTests
 
 	#endregion
 
-	#region E4 Notifications and news
+	#region Notifications and news
 
 	[Fact]
 	public void TheNewsCountsWhatCameInUntilSeenAndTakesAHeroWithUnspentSkillPointsToItsSkills()
@@ -296,7 +296,7 @@ public class SocialJobsTests
 
 	#endregion
 
-	#region E5 Party lobby
+	#region Party lobby
 
 	[Fact]
 	public void AnOnlineFriendInvitedFromTheLobbyJoinsThePartyAndItsReadinessAllowsTheStart()
@@ -453,7 +453,7 @@ public class SocialJobsTests
 
 	#endregion
 
-	#region E6 Party invitation and party chat
+	#region Party invitation and party chat
 
 	[Fact]
 	public void AnInvitationAcceptedInItsPopupJoinsThePartyAndItsChatRoom()

@@ -10,7 +10,7 @@ using StandIn.Chat;
 using UnityEngine;
 
 /// <summary>
-/// The menu with the chat (area E): MenuSession's login with a chat server stand-in at the launch data's chat
+/// The menu with the chat: MenuSession's login with a chat server stand-in at the launch data's chat
 /// address, and players of the platform's seed data (p2 Bravo, p3 Charlie, p4 Delta, p5 Echo) signed in to it as
 /// plain jabber clients that show themselves online. As at a page load, the player is not logged in yet, the party
 /// services (one for the process) hold no party, member, invitation or listener of another test, the chat no

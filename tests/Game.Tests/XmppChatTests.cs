@@ -9,7 +9,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// K5, XMPP chat and presence: XmppController as the menu starts it (the friends screen initializes it once the
+/// XMPP chat and presence: XmppController as the menu starts it (the friends screen initializes it once the
 /// player has logged in; its Update connects after the delay and drives XmppManager.Dispatch) against the chat
 /// server stand-in (MenuSession, SocialSession). The other player is a plain jabber client signed in to the same
 /// server. Private and party messages are tried through the screens in SocialJobsTests.
