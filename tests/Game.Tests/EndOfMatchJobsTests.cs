@@ -32,7 +32,7 @@ public class EndOfMatchJobsTests
 
 				// The map's performance goes to the game plugin; the scoreboard shows the teams' tickets (no one died: a
 				// tie, won by MFA, the player's team) and the rating the win gave.
-				Assert.Single(new List<PluginRequest>(session.Server.PluginRequests).FindAll(p_request => p_request.PluginName == ElectroServerConstants.GameControllerPluginName && p_request.Parameters.getByte("a") == 24 && p_request.Parameters.variableExists("m")));
+				Assert.Single(new List<PluginRequest>(session.Server.PluginRequests).FindAll(p_request => p_request.PluginName == ElectroServerConstants.GameControllerPluginName && p_request.Parameters.getByte("a") == (byte)NetworkGameAction.MAP_PERFORMANCE && p_request.Parameters.variableExists("m")));
 				Assert.True(session.Scoreboard.IsVisible);
 				Assert.Equal("20", EndOfMatchSession.Text(session.Scoreboard, "m_blueTeamScoreLabel"));
 				Assert.Equal("20", EndOfMatchSession.Text(session.Scoreboard, "m_redTeamScoreLabel"));

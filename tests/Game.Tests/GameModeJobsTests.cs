@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Threading;
 using com.branevia.ballistic.model.item.game.weapon;
+using com.branevia.ballistic.model.settings;
 using com.branevia.platform;
 using Electrotank.Electroserver5.Api;
 using GameServer;
@@ -324,7 +325,7 @@ public class GameModeJobsTests
 
 			// The empty game settings (type 12): checked from now on, with no time given to fill up (two players at
 			// least); the match closes when it stays empty.
-			EsObject l_settings = l_session.Server.Settings.Find(p_setting => p_setting.getByte("a") == 12);
+			EsObject l_settings = l_session.Server.Settings.Find(p_setting => p_setting.getByte("a") == (byte)SettingType.EmptyGame);
 			l_settings.setInteger("e", 0);
 			l_settings.setInteger("c", 0);
 			List<string> l_heard = new List<string>();

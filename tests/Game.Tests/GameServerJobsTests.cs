@@ -213,7 +213,7 @@ public class GameServerJobsTests
 			l_party.InviteByGukey(l_friend.Name);
 			Assert.True(Host.StepUntil(() => l_invited != null, 30), "no invite response");
 			Assert.True(l_invited.Success);
-			EsObject l_invitation = l_friend.Of("PTY", 2).Find(p_message => p_message.getBoolean("e", false));
+			EsObject l_invitation = l_friend.Of("PTY", (byte)PartyEventType.INVITE).Find(p_message => p_message.getBoolean("e", false));
 			Assert.Equal(l_partyId, l_invitation.getString("p"));
 			Assert.Equal(PlatformLaunch.PlayerGukey, l_invitation.getString("u"));
 			Assert.Equal(MemberState.Invited, l_party.MemberData.Members[l_friend.Name]);

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using Ballistic.Signals.Match;
+using com.branevia.ballistic.model.settings;
 using com.branevia.platform;
 using Electrotank.Electroserver5.Api;
 using UnityEngine;
@@ -773,7 +774,7 @@ public class HudJobsTests
 			Assert.False(l_notice.IsVisible);
 
 			// The empty game settings checked from now on: one player of the two needed, the server says so.
-			EsObject l_settings = l_match.Server.Settings.Find(p_setting => p_setting.getByte("a") == 12);
+			EsObject l_settings = l_match.Server.Settings.Find(p_setting => p_setting.getByte("a") == (byte)SettingType.EmptyGame);
 			l_settings.setInteger("e", 0);
 			OtherPlayer l_clock = new OtherPlayer(l_match.Server, "clock");
 			Assert.True(Tick(l_clock, () => l_notice.IsVisible), "no notice");

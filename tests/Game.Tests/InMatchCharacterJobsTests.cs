@@ -62,8 +62,8 @@ public class InMatchCharacterJobsTests
 			Assert.True(l_answers[0].Success);
 			Assert.Equal(1f, l_me.energy);
 			Assert.Equal(1f, l_me.state.currentLife);
-			Assert.Equal(30, l_rifle.shootController.MagazineRemainingAmmo);
-			Assert.Equal(90, l_rifle.shootController.TotalRemainingAmmo);
+			Assert.Equal(LocalSoldier.RIFLE_MAGAZINE, l_rifle.shootController.MagazineRemainingAmmo);
+			Assert.Equal(LocalSoldier.RIFLE_RESERVE, l_rifle.shootController.TotalRemainingAmmo);
 			Assert.Equal(1, l_grenade.shootController.MagazineRemainingAmmo);
 
 			// The station cools down for the five seconds the server gave, the key still held: no other request.

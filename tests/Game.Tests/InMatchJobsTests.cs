@@ -4,6 +4,7 @@ using UnityEngine;
 using Xunit;
 using com.branevia.ballistic.model.item.game.hero;
 using com.branevia.ballistic.model.item.game.weapon;
+using com.branevia.ballistic.model.item.player;
 using Object = UnityEngine.Object;
 
 /// <summary>
@@ -918,7 +919,7 @@ public class InMatchJobsTests
 	private static void SecondHeroAndLoadout(GameServer.EsGameServer p_server)
 	{
 		EsObject l_hero = new EsObject();
-		l_hero.setByte("a", 1);
+		l_hero.setByte("a", (byte)PlayerItemType.PlayerHero);
 		l_hero.setString("b", "hero-2");
 		l_hero.setString("e", "marksman");
 		l_hero.setBoolean("f", true);
@@ -929,7 +930,7 @@ public class InMatchJobsTests
 		l_hero.setInteger("m", 1);
 		l_hero.setString("n", "skin-2");
 		EsObject l_skin = new EsObject();
-		l_skin.setByte("a", 2);
+		l_skin.setByte("a", (byte)PlayerItemType.PlayerHeroSkin);
 		l_skin.setString("b", "skin-2");
 		l_skin.setString("e", "marksman_default");
 		l_skin.setBoolean("f", true);
@@ -943,7 +944,7 @@ public class InMatchJobsTests
 	private static EsObject Loadout(string p_id, string p_item, string p_name, int p_number, string p_hero)
 	{
 		EsObject l_loadout = new EsObject();
-		l_loadout.setByte("a", 3);
+		l_loadout.setByte("a", (byte)PlayerItemType.PlayerLoadout);
 		l_loadout.setString("b", p_id);
 		l_loadout.setString("e", p_item);
 		l_loadout.setBoolean("f", true);

@@ -374,7 +374,7 @@ public class InMatchSocialJobsTests
 			Assert.Equal(30f, l_performance.getFloat("d"), 2);
 			Assert.Equal(OptionController.CurrentQualityLevel.ToString(), l_performance.getString("f"));
 			Assert.True(Host.StepUntil(() => !NetworkManager.networkManager.roomController.IsConnectedToRoom, 30));
-			Assert.True(Host.StepUntil(() => l_other.Of(l_other.GamePlugin, USER_LIST_CHANGED).Count(p_change => !p_change.getBoolean("ue")) == 1, 30));
+			Assert.True(Host.StepUntil(() => l_other.Of(l_other.GamePlugin, (byte)NetworkGameAction.USER_LIST_CHANGED).Count(p_change => !p_change.getBoolean("ue")) == 1, 30));
 
 			Assert.True(Host.StepUntil(() => Application.loadedLevelName == "1_menu" && QCApplication.Instance.UI.MainMenu != null && QCApplication.Instance.UI.MainMenu.IsVisible, 600));
 			Assert.Equal(l_profiles + 1, l_match.Boot.ProfileRequests());
@@ -432,9 +432,6 @@ public class InMatchSocialJobsTests
 	#endregion
 
 	#region Helpers
-	/// <summary>The game plugin's action telling of a player joining or leaving the room (with "ue" true or false).</summary>
-	private const byte USER_LIST_CHANGED = 12;
-
 	/// <summary>The match chat of the spawn screen (which the match begins on).</summary>
 	private static ChatView SpawnScreenChat()
 	{

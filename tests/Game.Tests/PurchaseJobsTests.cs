@@ -156,7 +156,7 @@ public class PurchaseJobsTests
 				Assert.True(Host.StepUntil(() => l_drops.Any(p_drop => PlayerItemContainer.Instance.GetPlayerItemByTypeId<PlayerItem>(p_drop).Count > 0), 60));
 				Assert.Equal(500L, Profile(l_session).getLongArray("u")[0]);
 				Assert.True(Host.StepUntil(() => Label(l_popup, "m_weaponPrizeNameLabel") != string.Empty || Label(l_popup, "m_genericPrizeLabel") != string.Empty, 60));
-				Assert.Empty(l_session.Server.PlayerItems(PlatformLaunch.PlayerGukey).FindAll(p_item => p_item.getByte("a") == 6));
+				Assert.Empty(l_session.Server.PlayerItems(PlatformLaunch.PlayerGukey).FindAll(p_item => p_item.getByte("a") == (byte)PlayerItemType.PlayerLockbox));
 				Assert.True(Host.StepUntil(() => Child(l_popup, "m_claimComponents").activeSelf, 5));
 
 				// The claim: the open-again offer, for credits; opened again, its prize is claimed too.

@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Branevia.Ballistic.Presentation.View.UnifiedPurchaseModal;
 using com.branevia.ballistic.model.item.game;
+using com.branevia.ballistic.model.item.player;
+using com.branevia.ballistic.model.settings;
 using com.branevia.platform;
 using Electrotank.Electroserver5.Api;
 using GameServer;
@@ -78,7 +80,7 @@ internal static class PurchaseScreens
 	/// <summary>The tournament of the event settings (event info, type 14).</summary>
 	public static EsObject Tournament(EsGameServer p_server)
 	{
-		return Setting(p_server, 14).getEsObjectArray("b")[0];
+		return Setting(p_server, (byte)SettingType.EventInfo).getEsObjectArray("b")[0];
 	}
 
 	/// <summary>The server's time now (ms since 1970).</summary>
@@ -90,7 +92,7 @@ internal static class PurchaseScreens
 	/// <summary>A price model of one permanent price in one currency, added to the price model setting.</summary>
 	private static void AddPriceModel(EsGameServer p_server, int p_id, InGameCurrency p_currency, int p_price)
 	{
-		EsObject l_models = Setting(p_server, 22);
+		EsObject l_models = Setting(p_server, (byte)SettingType.PriceModelV2);
 		l_models.setIntegerArray("b", new List<int>(l_models.getIntegerArray("b")) { p_id << 16 | 1 << 8 }.ToArray());
 		l_models.setIntegerArray("c", new List<int>(l_models.getIntegerArray("c")) { 1 << 16 | 1 }.ToArray());
 		l_models.setShortArray("d", new List<short>(l_models.getShortArray("d", null)) { (short)((int)p_currency << 8 | 1) }.ToArray());
@@ -124,7 +126,7 @@ internal static class PurchaseScreens
 		{
 			l_curve[i] = 1000;
 		}
-		Setting(p_server, 5).setIntegerArray("b", l_curve);
+		Setting(p_server, (byte)SettingType.HeroXPCurve).setIntegerArray("b", l_curve);
 	}
 
 	/// <summary>
@@ -155,7 +157,7 @@ internal static class PurchaseScreens
 		foreach (string l_hero in new[] { "marksman", "tank" })
 		{
 			EsObject l_item = new EsObject();
-			l_item.setByte("a", 1);
+			l_item.setByte("a", (byte)PlayerItemType.PlayerHero);
 			l_item.setString("b", "trial-" + l_hero);
 			l_item.setString("e", l_hero);
 			l_item.setBoolean("f", false);
@@ -181,7 +183,7 @@ internal static class PurchaseScreens
 	/// <summary>The banner settings name the game's loading banner image for the home screen's top (location 3).</summary>
 	public static void HomeScreenBanner(EsGameServer p_server)
 	{
-		EsObject l_banners = Setting(p_server, 25);
+		EsObject l_banners = Setting(p_server, (byte)SettingType.BannerSetting);
 		l_banners.setByteArray("b", new byte[] { (byte)com.branevia.ballistic.model.settings.marketing.BannerLocation.HomeScreenTopBanner });
 		l_banners.setStringArray("c", new[] { "game_loading.jpg" });
 	}

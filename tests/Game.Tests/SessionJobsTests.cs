@@ -344,7 +344,7 @@ public class SessionJobsTests
 	/// </summary>
 	private static List<EsObject> PingReports(EsGameServer p_server, string p_plugin)
 	{
-		return p_server.PluginRequests.Where(p_request => p_request.PluginName == p_plugin && (p_plugin == "NT" ? p_request.Parameters.variableExists("2") : p_request.Parameters.getByte("a") == 23)).Select(p_request => p_request.Parameters).ToList();
+		return p_server.PluginRequests.Where(p_request => p_request.PluginName == p_plugin && (p_plugin == "NT" ? p_request.Parameters.variableExists("2") : p_request.Parameters.getByte("a") == (byte)NetworkGameAction.UPDATE_PING)).Select(p_request => p_request.Parameters).ToList();
 	}
 
 	#endregion
