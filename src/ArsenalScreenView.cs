@@ -48,6 +48,7 @@ public class ArsenalScreenView : BallisticScreen {
 			m_loadoutButtonList = new List<LoadoutNumberButton>(array);
 		}
 		for(int i=0; i<m_loadoutButtonList.Count; i++) {
+			m_loadoutButtonList[i].onLoadoutButtonClick -= HandleLoadoutButtonClick;
 			m_loadoutButtonList[i].onLoadoutButtonClick += HandleLoadoutButtonClick;
 			m_loadoutButtonList[i].InputField.onSubmit += OnLoadoutRename;
 		}
@@ -206,8 +207,7 @@ public class ArsenalScreenView : BallisticScreen {
 	public void SetAvailableLoadouts(int p_count) {
 		
 		// When this runs before Start, buttons are found and click handlers attached here. Start
-		// then finds the list non-null and subscribes nothing, so rename submits are never hooked
-		// in that order.
+		// takes the click handler off before adding it, so each button holds it once.
 		if (m_loadoutButtonList == null) {
 			LoadoutNumberButton[] array = gameObject.GetComponentsInChildren<LoadoutNumberButton>(true);
 			m_loadoutButtonList = new List<LoadoutNumberButton>(array);
