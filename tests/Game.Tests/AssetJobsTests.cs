@@ -91,6 +91,24 @@ public class AssetJobsTests
 	}
 
 	[Fact]
+	public void ABundleThatCannotBeDownloadedIsDroppedAndTheNextOfItsQueueStillComes()
+	{
+		Host.Reset();
+		List<string> loaded = new List<string>();
+		CacheLayer.AssetBundleLoadedDelegate record = (p_name, p_bundle) => loaded.Add(p_name);
+		string missing = AssetLoader.GetInnerPathToAsset("no_such_map");
+		string museum = AssetLoader.GetInnerPathToAsset("museum");
+		Assert.NotNull(AssetLoader.Instance);
+
+		CacheLayer.Instance.LoadBundle(missing, AssetLoader.MapLoadQueue, record);
+		CacheLayer.Instance.LoadBundle(museum, AssetLoader.MapLoadQueue, record);
+
+		Assert.True(Host.StepUntil(() => loaded.Count == 1, 10));
+		Assert.Equal(new[] { museum }, loaded);
+		Assert.False(CacheLayer.Instance.IsBundleLoadedOrBeingLoadedAlready(missing));
+	}
+
+	[Fact]
 	public void GearComesFromTheBundleOfItsPrefabNameAndOneInactiveInstanceAnswersEveryRequest()
 	{
 		Host.Reset();

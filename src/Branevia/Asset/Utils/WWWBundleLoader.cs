@@ -72,6 +72,9 @@ namespace Branevia.Asset.Utils
                 else
                 {
                     Debug.LogError( "Bundle loader error [" + AssetName + "]: " + m_WWW.error );
+                    // The failed bundle's callbacks are dropped, and its queue moves on.
+                    m_AssetBundleToCache.ClearDelegate();
+                    SingletonBehaviour<CacheLayer>.Instance.BundleLoadedByWWW( m_AssetBundleToCache.AssetName, null, m_AssetBundleToCache );
                 }
 
                 // Set before Kill so that Kill leaves loaded the bundle that was handed to the
