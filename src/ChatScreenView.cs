@@ -32,10 +32,6 @@ public class ChatScreenView : BaseChatView {
 	#region INIT
 
 	protected override void Start() {
-		base.Start();
-
-		// base.Start runs before this guard, so each call registers listeners again. On first run
-		// base.Start executes twice.
 		if(m_started) {
 			return;
 		}
