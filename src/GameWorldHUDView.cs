@@ -587,10 +587,9 @@ public class GameWorldHUDView : BallisticScreen
 			}
 			
 			overlay.LastIsFriend = p_isFriend;
-			// The party flag is stored only when the friend flag changes. A party change alone
-			// does not reach LastIsOnParty.
-			overlay.LastIsOnParty = p_isOnParty;
 		}
+		
+		overlay.LastIsOnParty = p_isOnParty;
 		
 		// Set position and state
 		overlay.WorldPosition = p_position + m_playerOverlays.OverlayHeight * Vector3.up;
