@@ -745,13 +745,12 @@ public class LockboxPopupView : BallisticScreen {
         m_controller.OpenCurrentLockbox();
     }
 
-    // Close the lockbox animation before closing the popup
+    // Wait for the lockbox's close animation, which Claim fired, before closing the popup
     private IEnumerator CloseLockboxAndPopup() {
         if (m_currentConfig != null) {
-            // Here the flag is set before Close fires the animation, unlike the other routines. If
-            // m_currentConfig is null, the loop below runs with whatever flag state is left over.
+            // If m_currentConfig is null, the loop below runs with whatever flag state is left
+            // over.
             WaitForAnimation();
-            m_currentConfig.Close();
         }
         while (m_waitingForAnimation) { yield return null; }
         Close();
