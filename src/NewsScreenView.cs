@@ -79,6 +79,11 @@ public class NewsScreenView : BallisticScreen
         {
             Start();
         }
+        // One row per user key; a repeat request leaves the list unchanged.
+        if (m_requestList.ContainsKey(p_gukey))
+        {
+            return;
+        }
         var request = Instantiate(m_friendRequestReference) as SystemNotificationComponent;
         requestCount--;
         request.name = requestCount + "_" + p_screenName;
@@ -99,8 +104,6 @@ public class NewsScreenView : BallisticScreen
             request.DivisionBar.enabled = false;
         }
 
-        // A second friend request from the same user key throws here, after the row was already
-        // created.
         m_requestList.Add(p_gukey, request);
         m_table.repositionNow = true;
         m_lblNoNotifications.enabled = false;
@@ -113,6 +116,11 @@ public class NewsScreenView : BallisticScreen
         if (!m_started)
         {
             Start();
+        }
+        // The message text is also the key, so an identical message already listed is not added again.
+        if (m_requestList.ContainsKey(p_key))
+        {
+            return;
         }
         var request = Instantiate(m_serverNotificationReference) as SystemNotificationComponent;
         requestCount--;
@@ -132,7 +140,6 @@ public class NewsScreenView : BallisticScreen
             request.DivisionBar.enabled = false;
         }
 
-        // The message text is also the key, so two identical server messages throw here.
         m_requestList.Add(p_key, request);
         m_table.repositionNow = true;
         m_lblNoNotifications.enabled = false;

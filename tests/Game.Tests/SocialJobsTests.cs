@@ -230,6 +230,12 @@ public class SocialJobsTests
 
 			ShowNotifications(l_session, "news");
 			Assert.False(l_counter.gameObject.activeSelf);
+			// The same notice again keeps its one row.
+			Transform l_notice = NewsTableRow(l_news, "Servers restart at noon");
+			l_session.Menu.Server.SendServerMessage(PlatformLaunch.PlayerGukey, "Servers restart at noon");
+			Host.Step(10);
+			Assert.Single(l_news.transform.Find("m_table").Cast<Transform>(), p_row => p_row.name.EndsWith("_Servers restart at noon"));
+			Assert.Same(l_notice, NewsTableRow(l_news, "Servers restart at noon"));
 
 			Player.Click(l_skills, "skills");
 
