@@ -47,14 +47,14 @@ public class StaminaBarComponent : MonoBehaviour {
 	private bool m_errorTweenDirection = true;
 	// Use this for initialization
 	void Start () {
-		LocalCharacter.Instance.localCharacterMovement.onStaminaUseAttempt += StaminaUnavailable;
-		LocalCharacter.Instance.localCharacterMovement.onStaminaDepleted += StaminaEnded;
-		LocalCharacter.Instance.localCharacterMovement.onStaminaRecharged += StaminaRecharged;
 		StartCoroutine(FirstSpawnCR());
 	}
 	
 	IEnumerator FirstSpawnCR() {
 		while(LocalCharacter.Instance == null) yield return null;
+		LocalCharacter.Instance.localCharacterMovement.onStaminaUseAttempt += StaminaUnavailable;
+		LocalCharacter.Instance.localCharacterMovement.onStaminaDepleted += StaminaEnded;
+		LocalCharacter.Instance.localCharacterMovement.onStaminaRecharged += StaminaRecharged;
 		SetupBar(LocalCharacter.Instance.localCharacterMovement.totalStamina);
 		yield return null;
 	}
