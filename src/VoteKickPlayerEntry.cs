@@ -37,6 +37,7 @@ public class VoteKickPlayerEntry : MonoBehaviour
 		PlayerName.text = p_nickname;
 		Nickname = p_nickname;
 		Team = p_team;
+		LastFrameUpdated = Time.frameCount;
 	}
 	
 	public void SetBackground( bool p_active )

@@ -217,6 +217,10 @@ public class InMatchSocialJobsTests
 			Host.Step(3);
 			VoteKickPlayerEntry l_cheater = Row(l_screen, "cheater");
 			Assert.True(l_cheater.KickButtonGroup.activeSelf);
+			// The screen keeps each row from frame to frame.
+			VoteKickPlayerEntry l_secondRow = Row(l_screen, "second");
+			Host.Step(3);
+			Assert.Same(l_secondRow, Row(l_screen, "second"));
 			Assert.Equal(3, UserProfile.Instance.UserData.VoteKick.RemainingVoteStarts);
 
 			// The kick button of the cheater's row starts the vote: a vote start is spent, the HUD shows the vote.
