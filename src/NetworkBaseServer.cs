@@ -128,7 +128,7 @@ public partial class NetworkBaseServer : MonoBehaviour, INetworkComponent
         
 		m_changingServer = p_willChangeServers;
 		
-        if (m_esPeer != null && m_isConnected)
+        if (m_esPeer != null)
         {
 			if(!m_changingServer)
 			{

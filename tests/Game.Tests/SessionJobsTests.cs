@@ -141,6 +141,11 @@ public class SessionJobsTests
 				Assert.Empty(PlatformActions(l_session.Server));
 				Assert.True(l_popup.IsVisible);
 				Assert.Equal("Connection failed", Label(l_popup, "m_title"));
+
+				// The connection is closed: the server's one place is free, so another player's login goes through.
+				l_session.Server.MaxPlayers = 1;
+				OtherPlayer l_other = new OtherPlayer(l_session.Server, "p2");
+				Assert.True(Host.StepUntil(() => l_other.Messages.Any(p_message => p_message.PluginName == "LoginPlugin" && EsObjectToLoginEventMapper.buildLoginEvent(p_message.Parameters) is LoginResultEvent l_result && l_result.Status), 30));
 			}
 			finally
 			{
