@@ -123,6 +123,7 @@ public class GameWorldHUDController : BallisticScreenController
 
 		m_stations = new List<ResupplyStation>(FindObjectsOfType<ResupplyStation>());
 		//Update resupply hints for new key bindings
+		OptionControls.onKeyBindingChanged -= OnKeyBindingChanged;
 		OptionControls.onKeyBindingChanged += OnKeyBindingChanged;
     }
     private void HandleOnProjectileEnterPlayerRange( OnProjectileEnterPlayerRangeData p_data )
