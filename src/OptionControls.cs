@@ -624,7 +624,10 @@ public class OptionControls : ISerializable, ICloneable
 
 	public object Clone()
 	{
-		return this.MemberwiseClone();
+		// The copy gets its own key array, so rebinding it leaves this one unchanged.
+		OptionControls l_clone = (OptionControls)this.MemberwiseClone();
+		l_clone.m_keyCodes = (KeyCode[])m_keyCodes.Clone();
+		return l_clone;
 	}
 
 	public static void EnableInput()
